@@ -1,0 +1,54 @@
+using System;
+using System.Xml.Linq;
+using BelraLor.Helpers;
+
+namespace QuaroDex.DataLayer.Property.Constraints
+{
+    /// <summary>
+    /// Lower integer limit for a property value.
+    /// </summary>
+    public class MinimumIntegerConstraint : PropertyConstraint
+    {
+        #region Required constants
+
+        /// <summary>
+        /// Identifies this constraint in XML; it must stay the same for saved files to load.
+        /// </summary>
+        public const string ClassId = "1a0ec3ec-dcdc-4fcd-b947-f9daac975f53";
+
+        #endregion Required constants
+
+        #region Feilds
+
+        public int Value { get; set; }
+
+        #endregion Feilds
+
+        public MinimumIntegerConstraint(string value)
+        {
+            int float_val;
+            // Parsed with the current culture, unlike the float constraints; null or overflowing
+            // text throws FormatException.
+            if (int.TryParse(value, out float_val))
+            {
+                Value = float_val;
+            }
+            else
+                throw new FormatException(string.Format("Incorrect format of 'constraint' tag. Tag with 'classid' equals to '{0}' should has integer type", ClassId));
+        }
+
+        #region Saving
+
+        public override XElement Save()
+        {
+            return
+                new XElement("constraint",
+                    new XAttribute("classid", ClassId),
+                    new XAttribute("platform", Platform.ToString()),
+                    new XAttribute("value", Value.ToString())
+                );
+        }
+
+        #endregion Saving
+    }
+}

@@ -1,0 +1,34 @@
+using System.Windows.Forms;
+using LSDialogs;
+using AlnoTix;
+using PropertyGrid;
+using System.Drawing.Design;
+using EditorFramework;
+using System.IO.Compression;
+using DortaLor;
+using NodeGraph;
+using System.Runtime.Serialization.Json;
+using DialogPluginUI.GraphControl;
+using DialogPluginUI.GraphControl.InstanceSelectionDialog;
+using DialogPlugin.Serialization;
+using DialogPluginUI.DialogBrewerControl;
+
+namespace AlreRio
+{
+    /// <summary>
+    /// Represents the dialog template factory.
+    /// </summary>
+    public class MDialogTemplateFactory : IDialogTemplateFactory
+    {
+        /// <summary>
+        /// Keeps the native template manager pointer as given; this constructor never allocates,
+        /// copies or frees it, so the caller decides how long it lives.
+        /// </summary>
+        public unsafe MDialogTemplateFactory(TemplateManager* f)
+        {
+            m_NativeFactory = f;
+        }
+
+        private unsafe TemplateManager* m_NativeFactory = null;
+    }
+}

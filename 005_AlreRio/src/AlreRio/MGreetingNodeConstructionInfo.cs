@@ -1,0 +1,36 @@
+namespace AlreRio
+{
+    using VisualHint.SmartPropertyGrid;
+
+    /// <summary>
+    /// Greeting nodes start a conversation, so they have outputs but accept no incoming links.
+    /// </summary>
+    public class MGreetingNodeConstructionInfo : IDialogNodeConstructionInfo
+    {
+        public override string GetName()
+        {
+            return "Greeting";
+        }
+
+        public override bool HasInputs()
+        {
+            return false;
+        }
+
+        public override bool HasOutputs()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// A null node is ignored rather than disposed.
+        /// </summary>
+        public override void DestroyInstance(MDialogNode node)
+        {
+            if (node != null)
+            {
+                node.Dispose();
+            }
+        }
+    }
+}

@@ -1,0 +1,495 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
+using System.Windows.Forms;
+
+namespace AlreRio;
+
+internal class GlobalFunctions
+{
+	internal static uint UIntValue800 = 800u;
+
+	internal static int IntValue100 = 100;
+
+	internal static int IntValue28 = 28;
+
+	internal static int IntValue512 = 512;
+
+	internal static float FloatValue500 = 500f;
+
+	internal static float FloatValue300 = 300f;
+
+	internal static float FloatValue1000 = 1000f;
+
+	internal static bool IsSerializable(object obj)
+	{
+		MemoryStream serializationStream = new MemoryStream();
+		BinaryFormatter binaryFormatter = new BinaryFormatter();
+		try
+		{
+			binaryFormatter.Serialize(serializationStream, obj);
+			return true;
+		}
+		catch (Exception ex)
+		{
+			MessageBox.Show("Your object cannot be serialized::" + " The reason is: " + ex.ToString());
+			return false;
+		}
+	}
+
+	internal static ContainerControl GetTopLevelContainer(Control c)
+	{
+		Control control = c;
+		if (c != null)
+		{
+			while (control.Parent != null)
+			{
+				control = control.Parent;
+			}
+		}
+		return control as ContainerControl;
+	}
+
+	internal static string ReadRtfToken(ref string str)
+	{
+		int length = str.Length;
+		string token = "";
+		int i = 0;
+		bool stopped = false;
+		while (i < length)
+		{
+			if (str[i] == '\n' || str[i] == '\r')
+			{
+				i++;
+				continue;
+			}
+			if (str[i] == '\\' || str[i] == '}')
+			{
+				stopped = true;
+				break;
+			}
+			token += str[i];
+			i++;
+		}
+		if (stopped)
+		{
+			if (token.Length != 0)
+			{
+				str = str.Substring(i);
+				return token;
+			}
+			// Empty token here means the scan stopped on its first character, so the token is the
+			// control word or brace that begins at i.
+			token += str[i];
+			i++;
+			while (i < length)
+			{
+				char c = str[i];
+				if (c == ' ')
+				{
+					// A space right after a control word such as "\b " is its delimiter and is
+					// consumed. Index 1 is the first letter after the backslash; a control symbol
+					// like "\'" keeps the space as text.
+					if (char.IsLetterOrDigit(token, 1))
+					{
+						i++;
+					}
+					break;
+				}
+				if (c == '\\' || c == '\r' || c == '\n')
+				{
+					break;
+				}
+				token += c;
+				i++;
+			}
+			// When the scan reached the end, str becomes empty, which lets the caller's next read
+			// return an empty token and end its loop.
+			str = (i < length) ? str.Substring(i) : "";
+			return token;
+		}
+		// Plain text ran to the end without a stop character, so nothing is left to read.
+		if (i == length)
+		{
+			str = "";
+		}
+		return token;
+	}
+
+	internal static string GetRtfHeader(string ret)
+	{
+		string text = "";
+		int depth = 0;
+		for (int i = 0; i < ret.Length; i++)
+		{
+			text += ret[i];
+			if (ret[i] == '{')
+			{
+				depth++;
+			}
+			else if (ret[i] == '}')
+			{
+				depth--;
+				// Depth 1 after a closing brace means a first-level group such as the font or
+				// colour table has just closed, so everything up to here counts as header.
+				if (depth == 1)
+				{
+					if (i < ret.Length - 1)
+					{
+						return text;
+					}
+					// A group that closes on the last character leaves no body, so the whole input
+					// is treated as body instead of header.
+					return "";
+				}
+			}
+		}
+		return text;
+	}
+
+	internal static string GetRtfBody(string ret)
+	{
+		// The header is a prefix of ret, so its length marks where the body starts.
+		return ret.Substring(GetRtfHeader(ret).Length);
+	}
+
+	internal static string TaggedTextToRtf(string str, bool addColorTags)
+	{
+		string fontTagStart = "<font color=rgb(";
+		string blackFontTag = "<font color=rgb(0,0,0)>";
+		string result;
+		int num = str.IndexOf(fontTagStart, 0);
+		string colorTable = "";
+		List<string> list = new List<string>();
+		if (num >= 0)
+		{
+			HashSet<string> hashSet = new HashSet<string>();
+			// Black is always entry 0 of the list, so colour tag k in the list becomes \cfk.
+			// Colour table entry 0 is the empty "auto" entry before the first semicolon.
+			hashSet.Add(blackFontTag);
+			list.Add(blackFontTag);
+			do
+			{
+				int num2 = str.IndexOf(">", num);
+				// For "<font color=rgb(255,0,0)>" the inner text is "255,0,0". The trailing ")>"
+				// is the 2 characters cut off in the line that builds the colour table.
+				string text = str.Substring(num, num2 - num + 1);
+				if (hashSet.Add(text))
+				{
+					list.Add(text);
+				}
+				num = str.IndexOf(fontTagStart, num + 1);
+			}
+			while (num >= 0);
+			colorTable = "{\\colortbl ;";
+			for (int num3 = 1; num3 < list.Count; num3++)
+			{
+				string text2 = list[num3].Substring(fontTagStart.Length, list[num3].Length - 2 - fontTagStart.Length);
+				string[] array = text2.Split(',');
+				colorTable = colorTable + "\\red" + array[0] + "\\green" + array[1] + "\\blue" + array[2];
+				colorTable = colorTable + ";";
+			}
+			colorTable = colorTable + "}";
+		}
+		using (RichTextBox richTextBox = new RichTextBox())
+		{
+			richTextBox.Text = str;
+			string text3 = richTextBox.Rtf;
+			string text4 = GetRtfHeader(text3);
+			int length = text4.Length;
+			int num4 = text4.IndexOf("{\\fonttbl{");
+			if (num4 >= 0)
+			{
+				int num5 = text4.IndexOf("\\fcharset");
+				string text5 = "";
+				if (num5 >= 0)
+				{
+					text5 = text4.Substring(num5);
+					int num6 = text5.IndexOf(" ");
+					text5 = text5.Substring(0, num6);
+				}
+				if (addColorTags)
+				{
+					text4 = text4.Remove(num4);
+					// The font table is rebuilt with the caption font and the colour table is
+					// appended. This happens only when colour tags are wanted, because otherwise
+					// the tags are stripped.
+					text4 = text4 + "{\\fonttbl{\\f0\\fnil" + text5 + " " + SystemFonts.CaptionFont.Name + "; }" + colorTable + "}";
+				}
+			}
+			result = text4 + text3.Substring(length);
+			// \fs17 is 8.5 pt in half-points; it is raised to 12 pt.
+			result = result.Replace("\\fs17", "\\fs24");
+			result = result.Replace("<b>", "\\b ");
+			result = result.Replace("</b>", "\\b0 ");
+			result = result.Replace("<i>", "\\i ");
+			result = result.Replace("</i>", "\\i0 ");
+			result = result.Replace("<u>", "\\ul ");
+			result = result.Replace("</u>", "\\ul0 ");
+			result = result.Replace("<br>", "\\line ");
+			// Closing font tags are dropped. The next \cf switch changes the colour, so RTF needs
+			// no closing mark.
+			result = result.Replace("</font>", "");
+			for (int num7 = 0; num7 < list.Count; num7++)
+			{
+				string text6 = list[num7];
+				result = addColorTags ? result.Replace(text6, "\\cf" + num7 + " ") : result.Replace(text6, "");
+			}
+		}
+		return result;
+	}
+
+	internal static string RtfToTaggedText(string rtfText, bool addColorTags)
+	{
+		string text = rtfText;
+		string header = GetRtfHeader(rtfText);
+		string str = "";
+		int openFonts = 0;
+		int codePage = 0;
+		Stack<string> stack = new Stack<string>();
+		List<Color> list = new List<Color>();
+		bool inHeader = true;
+		while (true)
+		{
+			string token = ReadRtfToken(ref text);
+			if (inHeader)
+			{
+				// Once a token is not found in the header text, parsing leaves header mode for
+				// good.
+				inHeader = header.Contains(token);
+			}
+			if (token.Length == 0)
+			{
+				break;
+			}
+			if (inHeader)
+			{
+				if (token.StartsWith("\\fcharset"))
+				{
+					// The charset number minus 128 picks a code page. For example, \fcharset128
+					// gives 932 and \fcharset204 gives 1251. Other charsets keep the previous
+					// value.
+					switch (int.Parse(token.Substring("\\fcharset".Length)) - 128)
+					{
+					case 0:
+						codePage = 932;
+						break;
+					case 1:
+						codePage = 949;
+						break;
+					case 6:
+						codePage = 936;
+						break;
+					case 8:
+						codePage = 950;
+						break;
+					case 33:
+						codePage = 1253;
+						break;
+					case 34:
+						codePage = 1254;
+						break;
+					case 49:
+						codePage = 1255;
+						break;
+					case 50:
+						codePage = 1256;
+						break;
+					case 58:
+						codePage = 1257;
+						break;
+					case 76:
+						codePage = 1251;
+						break;
+					case 94:
+						codePage = 874;
+						break;
+					case 110:
+						codePage = 1250;
+						break;
+					}
+				}
+			}
+			else if (token.StartsWith("\\ansicpg"))
+			{
+				codePage = int.Parse(token.Substring("\\ansicpg".Length));
+			}
+			else if (token == "\\b")
+			{
+				stack.Push(token);
+				str = str + "<b>";
+			}
+			else if (token == "\\b0")
+			{
+				// The closing tag is written only when the matching style is on top of the stack.
+				// Peek throws when the stack is empty.
+				if (stack.Peek() == "\\b")
+				{
+					stack.Pop();
+					str = str + "</b>";
+				}
+			}
+			else if (token == "\\i")
+			{
+				stack.Push(token);
+				str = str + "<i>";
+			}
+			else if (token == "\\i0")
+			{
+				if (stack.Peek() == "\\i")
+				{
+					stack.Pop();
+					str = str + "</i>";
+				}
+			}
+			else if (token == "\\ul")
+			{
+				stack.Push(token);
+				str = str + "<u>";
+			}
+			else if (token == "\\ul0" || token == "\\ulnone")
+			{
+				if (stack.Peek() == "\\ul")
+				{
+					stack.Pop();
+					str = str + "</u>";
+				}
+			}
+			else if (token == "\\line")
+			{
+				str = str + "<br>";
+			}
+			else if (token == "\\par")
+			{
+				str = str + "<br>";
+			}
+			else if (token == "\\lquote")
+			{
+				str = str + "'";
+			}
+			else if (token == "\\rquote")
+			{
+				str = str + "'";
+			}
+			else if (token == "\\rdblquote")
+			{
+				str = str + "\"";
+			}
+			else if (token == "\\ldblquote")
+			{
+				str = str + "\"";
+			}
+			else if (token == "\\colortbl")
+			{
+				// The colour table runs up to the first '}'. It is consumed here so its numbers
+				// are not read as body text.
+				string colorTable = text.Substring(0, text.IndexOf('}'));
+				if (addColorTags)
+				{
+					string[] array = colorTable.Split(';');
+					for (int i = 0; i < array.Length; i++)
+					{
+						Color item = default(Color);
+						string entry = array[i];
+						// An empty entry that is not last is the leading auto entry, and it maps
+						// to black to keep \cf indices aligned. The empty piece after the final
+						// ';' is skipped.
+						if (entry.Length == 0 && i != array.Length - 1)
+						{
+							item = Color.Black;
+						}
+						else
+						{
+							if (string.IsNullOrWhiteSpace(entry))
+							{
+								continue;
+							}
+							string red = ReadRtfToken(ref entry);
+							red = red.Substring("\\red".Length);
+							string green = ReadRtfToken(ref entry);
+							green = green.Substring("\\green".Length);
+							string blue = ReadRtfToken(ref entry);
+							blue = blue.Substring("\\blue".Length);
+							item = Color.FromArgb(255, int.Parse(red), int.Parse(green), int.Parse(blue));
+						}
+						list.Add(item);
+					}
+				}
+				text = text.Substring(colorTable.Length + 1);
+			}
+			else if (token.StartsWith("\\cf"))
+			{
+				if (addColorTags)
+				{
+					int colorIndex = int.Parse(token.Substring("\\cf".Length));
+					if (colorIndex >= 0 && colorIndex < list.Count)
+					{
+						Color color = list[colorIndex];
+						if (openFonts != 0)
+						{
+							openFonts--;
+							str = str + "</font>";
+						}
+						// Black opens no font tag, which matches the writer treating black as the
+						// default.
+						if (!(color.R == 0 && color.G == 0 && color.B == 0))
+						{
+							openFonts++;
+							str = str + "<font color=rgb(" + color.R + "," + color.G + "," + color.B + ")>";
+						}
+					}
+				}
+			}
+			else if (token.StartsWith("\\'"))
+			{
+				string s = token.Substring("\\'".Length, 2);
+				string rest = "";
+				if (token.Length > "\\'xx".Length)
+				{
+					rest = token.Substring("\\'xx".Length);
+				}
+				int value = int.Parse(s, NumberStyles.HexNumber);
+				byte[] bytes = new byte[1];
+				bytes[0] = (byte)value;
+				// Code page 0 selects the system default ANSI encoding.
+				Encoding encoding = Encoding.GetEncoding(codePage);
+				str = str + encoding.GetString(bytes);
+				str = str + rest;
+			}
+			else if (token[0] != '\\' && token[0] != '}' && token[0] != '{')
+			{
+				str = str + token;
+			}
+		}
+		if (str.EndsWith("<br>"))
+		{
+			// A trailing \par would otherwise leave one extra line break at the end.
+			str = str.Substring(0, str.LastIndexOf("<br>"));
+		}
+		if (openFonts != 0)
+		{
+			str = str + "</font>";
+		}
+		while (stack.Count != 0)
+		{
+			string tag = stack.Pop();
+			if (tag == "\\b")
+			{
+				str = str + "</b>";
+			}
+			else if (tag == "\\i")
+			{
+				str = str + "</i>";
+			}
+			else if (tag == "\\ul")
+			{
+				str = str + "</u>";
+			}
+		}
+		return str;
+	}
+}

@@ -1,0 +1,90 @@
+using System;
+
+namespace AlreRio
+{
+	public class MInvalidFlagCombination
+	{
+		private bool m_Ignore;
+
+		private MFlagSet m_Flags;
+
+		private string m_ParentNodeUUID;
+
+		private IDialog m_Dialog;
+
+		public bool Ignore
+		{
+			get
+			{
+				return m_Ignore;
+			}
+			set
+			{
+				m_Ignore = value;
+			}
+		}
+
+		public MFlagSet Flags
+		{
+			get
+			{
+				return m_Flags;
+			}
+			set
+			{
+				m_Flags = value;
+			}
+		}
+
+		public string ParentNodeUUIDDescription
+		{
+			get
+			{
+				string result;
+				// A null or empty parent UUID denotes the greeting node, so the grid shows a label
+				// instead of a blank cell.
+				if (!string.IsNullOrEmpty(m_ParentNodeUUID))
+				{
+					result = m_ParentNodeUUID;
+				}
+				else
+				{
+					result = "Greeting node";
+				}
+				return result;
+			}
+		}
+
+		public string ParentNodeUUID
+		{
+			get
+			{
+				return m_ParentNodeUUID;
+			}
+			set
+			{
+				m_ParentNodeUUID = value;
+			}
+		}
+
+		public MInvalidFlagCombination(IDialog dialog)
+		{
+			m_Dialog = dialog;
+		}
+
+		/// <summary>
+		/// Flag sets compare without regard to order, and Ignore is part of the match, so the same
+		/// flags with different Ignore marks are unequal. GetHashCode is not overridden, so hashed
+		/// collections will not honour this equality.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			if (obj != null && GetType() == obj.GetType())
+			{
+				MInvalidFlagCombination mInvalidFlagCombination = (MInvalidFlagCombination)obj;
+				return mInvalidFlagCombination.m_Ignore.Equals(m_Ignore) && mInvalidFlagCombination.m_Flags.EqualsIgnoreOrder(m_Flags) && string.Equals(mInvalidFlagCombination.m_ParentNodeUUID, m_ParentNodeUUID);
+			}
+			return false;
+		}
+	}
+}

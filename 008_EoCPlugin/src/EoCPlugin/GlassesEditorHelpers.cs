@@ -1,0 +1,8 @@
+namespace EoCPlugin
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    public unsafe class GlassesEditorHelpers {
+    }
+}

@@ -1,0 +1,786 @@
+using AlnoTix;
+using DortaLor;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Reflection;
+using VisualHint.SmartPropertyGrid;
+
+namespace EoCPlugin
+{
+  public unsafe class MEoCTrigger : MGameObjectTemplate
+  {
+    #region GIZMOS
+
+    public void CreateGizmo()
+    {
+      // The marker is created and registered only once. Later calls just show it again and resync
+      // its position and rotation.
+      if (m_Gizmo == null)
+      {
+        // Get the type specifier GUID
+        string balloonguid;
+        // The marker's type specifier depends on the trigger type. Every type not listed shares
+        // the default identifier.
+        switch (TriggerType)
+        {
+          case ETriggerType.PointSound:
+            balloonguid = "140da1e5-1d62-49e8-97ff-99e908713c47";
+            break;
+          case ETriggerType.PointSoundDummy:
+            balloonguid = "1ba67723-310e-42a4-9a98-6722b4312506";
+            break;
+          case ETriggerType.Spectator:
+            balloonguid = "05771a6c-abfc-448c-91f7-1bccfe8a278a";
+            break;
+          default:
+            balloonguid = "24018844-d697-488d-bca0-20f64642b724";
+            break;
+        }
+
+        MTriggerGizmo gizmo = new MTriggerGizmo(this, balloonguid);
+        m_Gizmo = gizmo;
+        MGizmoManager.Instance.AddGizmo(gizmo, DortaLor.EGizmoType.TriggerGizmo);
+      }
+
+      m_Gizmo.Show();
+      m_Gizmo.Position = this.Position;
+      m_Gizmo.Rotation = this.TransformProp.Rotate;
+    }
+
+    public void DestroyGizmo()
+    {
+      // The marker is unregistered from the manager before it is hidden and destroyed. The field
+      // is cleared afterwards, so a repeated call does nothing.
+      MEntityGizmo gizmo = m_Gizmo;
+      if (null != gizmo)
+      {
+        MGizmoManager.Instance.RemoveGizmo(gizmo, DortaLor.EGizmoType.TriggerGizmo);
+        m_Gizmo.Hide();
+        m_Gizmo.Destroy();
+        m_Gizmo = null;
+      }
+    }
+
+    #endregion
+
+    public override void SetPosition(Vector3 pos)
+    {
+      base.SetPosition(pos);
+      MEntityGizmo gizmo = m_Gizmo;
+      if (null != gizmo)
+        gizmo.Position = pos;
+    }
+
+    public override void ApplyTransform(Transform transform)
+    {
+      base.ApplyTransform(transform);
+
+      if (m_Gizmo != null)
+      {
+        // After a transform, the marker follows the stored translate and rotate rather than a
+        // passed position.
+        m_Gizmo.Position = this.TransformProp.Translate;
+        m_Gizmo.Rotation = this.TransformProp.Rotate;
+      }
+    }
+
+    // Called when a managed property value changes
+    public override void NotifyPropertyChanged(string info, object oldValue)
+    {
+      base.NotifyPropertyChanged(info, oldValue);
+      // Shape edits need the visualizer to rebind. The server trigger gets a full unbind and bind.
+      // The client's bounding box is refreshed only when no server object exists.
+      if (info == "Extents" || info == "Points" || info == "TriggerHeight")
+      {
+        GameObjects.Trigger* gameobject = (GameObjects.Trigger*)GetClientGameObject();
+        GameObjects.Trigger* gameobject2 = (GameObjects.Trigger*)GetServerGameObject();
+        if (gameobject2 != null)
+        {
+          NativeGlobals.TriggerVisualizer->UnbindAreaTrigger(gameobject2);
+          NativeGlobals.TriggerVisualizer->BindAreaTrigger(gameobject2);
+        }
+
+        if (gameobject != null)
+        {
+          NativeGlobals.TriggerVisualizer->BindDynamicAreaTrigger(gameobject);
+          if (gameobject2 == null) NativeGlobals.TriggerVisualizer->UpdateBoundingBox(gameobject);
+        }
+      }
+    }
+
+    // Called when the object is deleted
+    private void Destruct()
+    {
+      DestroyGizmo();
+    }
+
+    #region properties
+
+    [PropertyLook(typeof(PropertyCheckboxLook))]
+    [PropertyFeel("checkbox")]
+    [DefaultValue("")]
+    public override bool Global
+    {
+      get { return ((GameObjects.GameObjectTemplate*)this.GetTemplate())->Global != 0; }
+    }
+
+    [PropertyLook(typeof(PropertyCheckboxLook))]
+    [PropertyFeel("checkbox")]
+    [Category("Trigger editing")]
+    public override bool Pickable
+    {
+      get { return base.Pickable; }
+      set { base.Pickable = value; }
+    }
+
+    [PropertyLook(typeof(PropertyCheckboxLook))]
+    [PropertyFeel("checkbox")]
+    [Category("Trigger editing")]
+    public bool Show
+    {
+      get { return m_Visible; }
+      set
+      {
+        GameObjects.IGameObject* gameobject = (GameObjects.IGameObject*)GetServerGameObject();
+        if (gameobject != null)
+        {
+          // Bind and unbind happen only on a real transition, so setting the same value twice
+          // never binds twice. The flag is stored even when there is no server object.
+          if (m_Visible == false && value == true)
+          {
+            NativeGlobals.TriggerVisualizer->BindAreaTrigger((GameObjects.Trigger*)(gameobject));
+          }
+          if (m_Visible == true && value == false)
+          {
+            NativeGlobals.TriggerVisualizer->UnbindAreaTrigger((GameObjects.Trigger*)(gameobject));
+          }
+        }
+        m_Visible = value;
+      }
+    }
+
+
+
+
+
+    [Category("Trigger")]
+    public ETriggerPhysicsType PhysicsType
+    {
+      get
+      {
+        switch (GetTriggerTemplate()->PhysicsType)
+        {
+          case GameObjects.ETriggerPhysicsType.TPT_Sphere:
+            return ETriggerPhysicsType.Sphere;
+          case GameObjects.ETriggerPhysicsType.TPT_Box:
+            return ETriggerPhysicsType.Box;
+          case GameObjects.ETriggerPhysicsType.TPT_Polygon:
+            return ETriggerPhysicsType.Polygon;
+          default:
+            return ETriggerPhysicsType.None;
+        }
+      }
+      set 
+      {
+        // The old value is read before the template changes, so the change notification reports
+        // the previous kind.
+        ETriggerPhysicsType curValue = PhysicsType;
+        GameObjects.TriggerTemplate* triggerTemplate = GetTriggerTemplate();
+        // None maps to 0, and any value not listed also leaves 0.
+        GameObjects.ETriggerPhysicsType physicsType = 0;
+        switch (value)
+        {
+          case ETriggerPhysicsType.None:
+            physicsType = 0;
+            break;
+          case ETriggerPhysicsType.Sphere:
+            physicsType = GameObjects.ETriggerPhysicsType.TPT_Sphere;
+            break;
+          case ETriggerPhysicsType.Box:
+            physicsType = GameObjects.ETriggerPhysicsType.TPT_Box;
+            break;
+          case ETriggerPhysicsType.Polygon:
+            physicsType = GameObjects.ETriggerPhysicsType.TPT_Polygon;
+            break;
+        }
+        // The template's physics data is swapped first, because the factories below build the
+        // game-side physics from the template.
+        triggerTemplate->ChangeTriggerPhysicsType(physicsType);
+        GameObjects.Trigger* mygameobject = (GameObjects.Trigger*)GetClientGameObject();
+        GameObjects.Trigger* mygameobject2 = (GameObjects.Trigger*)GetServerGameObject();
+
+        if (mygameobject != null)
+        { // for the client
+          // Client physics are rebuilt, then bound as a dynamic area and the bounds refreshed, so
+          // the marker matches the new shape.
+          NativeGlobals.ClientTriggerFactory->CreateTriggerPhysics(mygameobject, triggerTemplate);
+          mon.EoCTriggerVisualizer* triggerVisualizer = NativeGlobals.TriggerVisualizer;
+          triggerVisualizer->BindDynamicAreaTrigger(mygameobject);
+          triggerVisualizer->UpdateBoundingBox(mygameobject);
+        }
+
+        // including server-changes in Editor-Mode
+        if (mygameobject2 != null)
+        {
+          NativeGlobals.ServerTriggerFactory->CreateTriggerPhysics(mygameobject2, triggerTemplate);
+          mon.EoCTriggerVisualizer* triggerVisualizer = NativeGlobals.TriggerVisualizer;
+          // The server trigger is unbound before it is bound again, so the visualizer picks up the
+          // rebuilt physics instead of keeping the old binding.
+          triggerVisualizer->UnbindAreaTrigger(mygameobject2);
+          triggerVisualizer->BindAreaTrigger(mygameobject2);
+        }
+
+        NotifyPropertyChanged("PhysicsType", curValue);
+      }
+    }
+
+
+
+    [EditableContext(EContext.D3D)]
+    [TypeConverter(typeof(Vector3TypeConverter))]
+    [Category("Trigger")]
+    public Vector3 Color
+    {
+      // Color is read as three consecutive floats at byte offsets 0, 4 and 8 of the template
+      // color.
+      get { return new Vector3(*(float*)((IntPtr)this.GetTriggerTemplate()->Color + 0), *(float*)((IntPtr)this.GetTriggerTemplate()->Color + 4), *(float*)((IntPtr)this.GetTriggerTemplate()->Color + 8)); }
+    }
+
+    [Category("TriggerPhysics: Sphere")]
+    public float Radius
+    {
+      get
+      {
+        GameObjects.TriggerTemplate* templ = GetTriggerTemplate();
+        if (templ->PhysicsType == GameObjects.ETriggerPhysicsType.TPT_Sphere)
+        {
+          return ((GameObjects.SpherePhysicsData*)templ->PhysicsData)->Radius;
+        }
+        return 0;
+      }
+      set
+      {
+        GameObjects.TriggerTemplate* templ = GetTriggerTemplate();
+        if (templ->PhysicsType == GameObjects.ETriggerPhysicsType.TPT_Sphere)
+        {
+          // The old radius is kept before it is overwritten, so the notification carries the
+          // previous value.
+          GameObjects.SpherePhysicsData* data = ((GameObjects.SpherePhysicsData*)templ->PhysicsData);
+          float radiusValue = data->Radius;
+          data->Radius = value;
+
+          // for client
+          GameObjects.Trigger* mygameobject = (GameObjects.Trigger*)GetClientGameObject();
+          GameObjects.Trigger* mygameobject2 = (GameObjects.Trigger*)GetServerGameObject();
+          // Only one side is updated: the server is reached only when there is no client object.
+          // Height, by contrast, updates both.
+          if (mygameobject != null)
+          { // for the client
+            GameObjects.SphereTriggerPhysics* trigger =(GameObjects.SphereTriggerPhysics*)mygameobject->AreaTRG;
+            trigger->SetRadius(value);
+          }
+          // including server-changes in Editor-Mode
+          else if (mygameobject2 != null)
+          {
+            GameObjects.SphereTriggerPhysics* trigger = (GameObjects.SphereTriggerPhysics*)mygameobject2->AreaTRG;
+            trigger->SetRadius(value);
+          }
+
+          // The object's scale follows the radius, so a sphere with radius 5 gets Scale 5.
+          Scale = value;
+          NotifyPropertyChanged("Radius", radiusValue);
+        }
+      }
+    }
+
+    [Category("TriggerPhysics: Box")]
+    [TypeConverter(typeof(Vector3TypeConverter))]
+    public Vector3 Extents
+    {
+      get
+      {
+        GameObjects.TriggerTemplate* templ = GetTriggerTemplate();
+        if (templ->PhysicsType == GameObjects.ETriggerPhysicsType.TPT_Box)
+        {
+          return new Vector3(
+            ((GameObjects.BoxPhysicsData*)templ->PhysicsData)->BoundaryX,
+            ((GameObjects.BoxPhysicsData*)templ->PhysicsData)->BoundaryY,
+            ((GameObjects.BoxPhysicsData*)templ->PhysicsData)->BoundaryZ
+            );
+        }
+        return Vector3.Zero;
+      }
+    }
+
+
+
+
+    [Category("TriggerPhysics: Polygon")]
+    public List<Vector2> Points
+    {
+      get
+      {
+        // A new list is built on every read, so callers get a snapshot, and editing it does not
+        // change the template.
+        List<Vector2> pointsList = new List<Vector2>();
+        GameObjects.TriggerTemplate* templ = GetTriggerTemplate();
+        if (templ->PhysicsType == GameObjects.ETriggerPhysicsType.TPT_Polygon)
+        {
+          GameObjects.PolyPhysicsData* data = ((GameObjects.PolyPhysicsData*)templ->PhysicsData);
+          // Each point record is 8 bytes: X as a float at offset 0 and Y at offset 4. For example,
+          // 3 points read 24 bytes.
+          PointRecord* pointerToPoints = (PointRecord*)data->Points;
+          uint numPoints = (uint)data->NumPoints;
+          // The count is checked first because the do-while body runs at least once. With zero
+          // points the list is returned empty.
+          if (numPoints > 0)
+          {
+            uint i = numPoints;
+            do
+            {
+              Vector2 point = new Vector2(
+                *(float*)pointerToPoints,
+                *(float*)((byte*)pointerToPoints + 4)
+                );
+              pointsList.Add(point);
+              pointerToPoints = (PointRecord*)((byte*)pointerToPoints + 8);
+              --i;
+            } while (i > 0);
+          }
+
+          return pointsList;
+        }
+        return pointsList;
+      }
+    }
+
+
+    
+    [Category("TriggerPhysics: Polygon")]
+    public float TriggerHeight
+    {
+      get
+      {
+        GameObjects.TriggerTemplate* templ = GetTriggerTemplate();
+        if (templ->PhysicsType == GameObjects.ETriggerPhysicsType.TPT_Polygon)
+        {
+          return ((GameObjects.PolyPhysicsData*)templ->PhysicsData)->Height;
+        }
+        return 0;
+      }
+      set
+      {
+        GameObjects.TriggerTemplate* templ = GetTriggerTemplate();
+        if (templ->PhysicsType == GameObjects.ETriggerPhysicsType.TPT_Polygon)
+        {
+          GameObjects.PolyPhysicsData* data = ((GameObjects.PolyPhysicsData*)templ->PhysicsData);
+          float height = data->Height;
+          data->Height = value;
+
+          // for client
+          GameObjects.Trigger* mygameobject = (GameObjects.Trigger*)GetClientGameObject();
+          GameObjects.Trigger* mygameobject2 = (GameObjects.Trigger*)GetServerGameObject();
+          if (mygameobject != null)
+          { // for the client
+            GameObjects.PolyTriggerPhysics* trigger =(GameObjects.PolyTriggerPhysics*)mygameobject->AreaTRG;
+            // Area trigger physics may be absent, so a null check guards the height update on each
+            // side.
+            if (trigger != null)
+            {
+              trigger->SetHeight(value);
+            }
+          }
+          // including server-changes in Editor-Mode
+          if (mygameobject2 != null)
+          {
+            GameObjects.PolyTriggerPhysics* trigger = (GameObjects.PolyTriggerPhysics*)mygameobject2->AreaTRG;
+            if (trigger != null)
+            {
+              trigger->SetHeight(value);
+            }
+          }
+
+          NotifyPropertyChanged("TriggerHeight", height);
+        }
+      }
+    }
+    #endregion
+
+    [Browsable(false)]
+    public override int ImageIndex
+    {
+      get
+      {
+        return 13;
+      }
+    }
+
+    public override Vector3 Position
+    {
+      get
+      {
+        return base.Position;
+      }
+
+      set
+      {
+        // Locked objects ignore position changes. SetPosition moves the marker and TransformProp
+        // is replaced with a copy, so its setter sees the new translate.
+        if (!Locked)
+        {
+          SetPosition(value);
+          Transform transform = new Transform(TransformProp);
+          transform.Translate = value;
+          TransformProp = transform;
+        }
+      }
+    }
+
+
+
+    // Returns the initial game object this template represents
+    public GameObjects.IGameObject* GetGameObjectForEdit()
+    {
+      GameObjects.IGameObject* serverGameObject = (GameObjects.IGameObject*)GetServerGameObject();
+      if (serverGameObject != null)
+        return serverGameObject;
+      else
+        return (GameObjects.IGameObject*)GetClientGameObject();
+    }
+
+    // Create a copy of this object
+    public override ISelectable Clone(bool bUpdateView)
+    {
+      ISelectable clone = null;
+      // Global triggers are never cloned. A warning is posted and null is returned.
+      if (this.Global == false)
+      {
+        // Triggers that have a shape go through the trigger manager. Triggers without physics use
+        // the base clone.
+        if (GetTriggerTemplate()->PhysicsType != GameObjects.ETriggerPhysicsType.TPT_None)
+        {
+          // Policy: For trigger we do NOT replicate contents, just attributes
+          clone = MTriggerManager.Instance.CloneTrigger(this, bUpdateView);
+        }
+        else
+        {
+          clone = base.Clone(bUpdateView);
+        }
+      }
+      else
+      {
+        MessageService messageService = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));
+        messageService.PostWarningMessage("Unable to clone a global trigger! - Operation aborted");
+      }
+      return clone;
+    }
+
+    // Returns the template this object represents
+    public GameObjects.TriggerTemplate* GetTriggerTemplate()
+    {
+      return (GameObjects.TriggerTemplate*)(GetTemplate());
+    }
+
+    // Updates this template from the root template
+    public override void UpdateFromRootTemplate(bool forceReset)
+    {
+      // Every value is captured before the base reset so that only the ones it changed are
+      // reassigned below. Self-assignment runs each setter's side effects, such as rebinding the
+      // visualizer and raising change notifications.
+      bool currentGlobalValue = Global;
+      ETriggerType currentTypeValue = this.TriggerType;
+      ETriggerPhysicsType currentPhysicsType = PhysicsType;
+      Vector3 currentColor = Color;
+
+      // physics
+      float currentRadius = Radius;
+      Vector3 currentExtents = Extents;
+      List<Vector2> currentPoints = Points;
+      float currentHeight = TriggerHeight;
+
+      // type-specifics
+      float currentDamage = Damage;
+      int currentPlayer = Player;
+      string currentAtmosphere = Atmosphere;
+      string currentRegion = Region;
+      string currentPointSound = PointSound;
+      string currentSoundResource = SoundResource;
+      string currentMusicResource = MusicResource;
+      string currentAmbientResource = AmbientResource;
+      string currentEnterEvent = EnterEvent;
+      string currentLeaveEvent = LeaveEvent;
+      float currentFadeTime = FadeTime;
+      float currentAttenuationScale = AttenuationScale;
+      float currentOcclusion = Occlusion;
+      int currentAuxBus1 = AuxBus1;
+      int currentAuxBus2 = AuxBus2;
+      int currentAuxBus3 = AuxBus3;
+      bool currentShroudGen = ShroudGen;
+      bool currentCameraLock = CameraLock;
+      float currentFOV = FOV;
+
+      // This may replace the template data that the captured values were read from.
+      base.UpdateFromRootTemplate(forceReset);
+
+      // this or the type or the physictype changed -> update all changed values, layout etc.
+      if (currentGlobalValue != Global)
+        Global = Global;
+      if (currentTypeValue != TriggerType)
+        TriggerType = TriggerType;
+      if (currentPhysicsType != PhysicsType)
+        PhysicsType = PhysicsType;
+      if (currentColor != Color)
+        Color = Color;
+
+        // Only the physics values that fit the current kind are compared, because the getters
+        // return 0 or Zero for the other kinds.
+        switch (PhysicsType)
+        {
+          case ETriggerPhysicsType.Sphere:
+            if (currentRadius != Radius)
+              Radius = Radius;
+            break;
+          case ETriggerPhysicsType.Box:
+            if (currentExtents != Extents)
+              Extents = Extents;
+            break;
+          case ETriggerPhysicsType.Polygon:
+            // Points returns a fresh list each time, so this reference comparison is always true
+            // for polygons.
+            if (currentPoints != Points)
+              Points = Points;
+            if (currentHeight != TriggerHeight)
+              TriggerHeight = TriggerHeight;
+            break;
+        }
+
+      switch (TriggerType)
+      {
+        case ETriggerType.Kill:
+            if (currentPlayer != Player)
+              Player = Player;
+            break;
+        case ETriggerType.Start:
+          if (currentDamage != Damage)
+            Damage = Damage;
+          break;
+        case ETriggerType.Atmosphere:
+          if (currentAtmosphere != Atmosphere)
+            Atmosphere = Atmosphere;
+          if (currentFadeTime != FadeTime)
+            FadeTime = FadeTime;
+          break;
+        case ETriggerType.PointSound:
+          break;
+        case ETriggerType.PointSoundDummy:
+          if (currentSoundResource != SoundResource)
+            SoundResource = SoundResource;
+          if (currentAttenuationScale != AttenuationScale)
+            AttenuationScale = AttenuationScale;
+          break;
+        case ETriggerType.SoundVolume:
+          if (currentPointSound != PointSound)
+            PointSound = PointSound;
+          break;
+        case ETriggerType.Region:
+          if (currentMusicResource != MusicResource)
+            MusicResource = MusicResource;
+          if (currentAmbientResource != AmbientResource)
+            AmbientResource = AmbientResource;
+          if (currentOcclusion != Occlusion)
+            Occlusion = Occlusion;
+          if (currentAuxBus1 != AuxBus1)
+            AuxBus1 = AuxBus1;
+          if (currentAuxBus2 != AuxBus2)
+            AuxBus2 = AuxBus2;
+          if (currentAuxBus3 != AuxBus3)
+            AuxBus3 = AuxBus3;
+          break;
+        case ETriggerType.Event:
+          if (currentRegion != Region)
+            Region = Region;
+          if (currentShroudGen != ShroudGen)
+            ShroudGen = ShroudGen;
+          if (currentCameraLock != CameraLock)
+            CameraLock = CameraLock;
+          break;
+        case ETriggerType.PhantomCamera:
+          break;
+        case ETriggerType.Event2:
+          if (currentEnterEvent != EnterEvent)
+            EnterEvent = EnterEvent;
+          if (currentLeaveEvent != LeaveEvent)
+            LeaveEvent = LeaveEvent;
+          break;
+        case ETriggerType.Spectator:
+          if (currentFOV != FOV)
+            FOV = FOV;
+          break;
+      }
+    }
+
+    // Copies values from another template
+    public override void CopyFrom(MGameObjectTemplate temp)
+    {
+      base.CopyFrom(temp);
+      MEoCTrigger temp2 = temp as MEoCTrigger;
+      if (temp2 != null)
+      {
+        Global = temp2.Global;
+        TriggerType = temp2.TriggerType;
+        PhysicsType = temp2.PhysicsType;
+        Color = temp2.Color;
+
+        // Type-physics-specifics
+        switch (PhysicsType)
+        {
+          case ETriggerPhysicsType.Sphere:
+            Radius = temp2.Radius;
+            break;
+          case ETriggerPhysicsType.Box:
+            Extents = temp2.Extents;
+            break;
+          case ETriggerPhysicsType.Polygon:
+            Points = temp2.Points;
+            TriggerHeight = temp2.TriggerHeight;
+            break;
+        }
+
+        // Type-specifics
+        switch (TriggerType)
+        {
+          case ETriggerType.Kill:
+              Player = temp2.Player;
+              break;
+          case ETriggerType.Start:
+            Damage = temp2.Damage;
+            break;
+          case ETriggerType.Atmosphere:
+            Atmosphere = temp2.Atmosphere;
+            FadeTime = temp2.FadeTime;
+            break;
+          case ETriggerType.PointSound:
+            break;
+          case ETriggerType.PointSoundDummy:
+            SoundResource = temp2.SoundResource;
+            AttenuationScale = temp2.AttenuationScale;
+            break;
+          case ETriggerType.SoundVolume:
+            PointSound = temp2.PointSound;
+            break;
+          case ETriggerType.Region:
+            MusicResource = temp2.MusicResource;
+            AmbientResource = temp2.AmbientResource;
+            Occlusion = temp2.Occlusion;
+            AuxBus1 = temp2.AuxBus1;
+            AuxBus2 = temp2.AuxBus2;
+            AuxBus3 = temp2.AuxBus3;
+            break;
+          case ETriggerType.Event:
+            Region = temp2.Region;
+            ShroudGen = temp2.ShroudGen;
+            CameraLock = temp2.CameraLock;
+            break;
+          case ETriggerType.PhantomCamera:
+            break;
+          case ETriggerType.Event2:
+            EnterEvent = temp2.EnterEvent;
+            LeaveEvent = temp2.LeaveEvent;
+            break;
+        }
+      }
+    }
+
+
+
+    public void Activate()
+    {
+      // Only spectator triggers activate. The client object is used without a null check, so one
+      // must exist.
+      if (TriggerType == ETriggerType.Spectator)
+      {
+        ecl.SpectatorTrigger* spectatorTrigger = (ecl.SpectatorTrigger*)this.GetClientGameObject();
+        spectatorTrigger->Activate(false); 
+      }
+    }
+
+    // Edits a managed property info
+    protected override bool EditPropertyInfo(PropertyInfo info, System.Attribute[] attributes)
+    {
+      if (base.EditPropertyInfo(info, attributes))
+      {
+        // Scale is driven by Radius in the sphere setter, so it is not offered for direct editing.
+        if (info.Name == "Scale")
+          return false;
+        if (info.Name == "Points")
+          return false;
+        // Start triggers never show the physics kind, so it cannot be changed from the grid.
+        if (TriggerType == ETriggerType.Start && info.Name == "PhysicsType")
+          return false;
+
+
+        // create a list of containing our categories we would show in the Editor without the ones we will filter now
+        ArrayList categories = new ArrayList(); 
+        categories.Add("TriggerPhysics: Sphere");
+        categories.Add("TriggerPhysics: Box");
+        categories.Add("TriggerPhysics: Polygon");
+        categories.Add("TriggerType: Kill");
+        categories.Add("TriggerType: Start");
+        categories.Add("TriggerType: Atmosphere");
+        categories.Add("TriggerType: PointSound");
+        categories.Add("TriggerType: PointSoundDummy");
+        categories.Add("TriggerType: SoundVolume");
+        categories.Add("TriggerType: Region");
+        categories.Add("TriggerType: Event");
+        categories.Add("TriggerType: Spectator");
+        // The category text is built from the enum name, so an enum value must match its category
+        // suffix exactly or its properties are hidden too.
+        string typeValue = "TriggerType: " + ((ETriggerType)this.TriggerType).ToString();
+        // Removing the current type and physics categories leaves only the ones to hide. A kind
+        // with no entry here, such as None, Event2 or PhantomCamera, removes nothing, so all
+        // type-specific categories stay hidden for it.
+        categories.Remove(typeValue);
+        categories.Remove("TriggerPhysics: " + ((ETriggerPhysicsType)this.PhysicsType).ToString());
+
+        // Hide properties of the categories that do not apply
+        foreach (string category in categories)
+        {
+          for (int i = 0; i < attributes.Length; ++i)
+          {
+            // A property is hidden when its category names any kind that does not apply, unless
+            // that category also names the current trigger type, so a category shared with the
+            // current type stays visible.
+            if (attributes[i].GetType() == typeof(CategoryAttribute) && ((CategoryAttribute)attributes[i]).Category.Contains(category) && ((!(((CategoryAttribute)attributes[i]).Category.Contains(typeValue)))))
+              return false;
+          }
+        }
+        
+        return true;
+      }
+      return false;
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing)
+      {
+        // The finally block makes sure the base cleanup runs even if tearing down the marker
+        // throws.
+        try
+        {
+          Destruct();
+        }
+        finally
+        {
+          base.Dispose(true);
+        }
+      }
+      else
+      {
+        base.Dispose(false);
+      }
+    }
+  }
+}

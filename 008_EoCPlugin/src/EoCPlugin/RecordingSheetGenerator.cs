@@ -1,0 +1,220 @@
+using System;
+using System.Xml;
+
+namespace EoCPlugin
+{
+    public class RecordingSheetGenerator : IDisposable
+    {
+        public RecordingSheetGenerator()
+        {
+        }
+
+        private void jay()
+        {
+        }
+
+        private static XmlAttribute CreateStringTypeAttribute(XmlDocument doc)
+        {
+            XmlAttribute xmlAttribute = doc.CreateAttribute("Type", NameSpaceSS);
+            xmlAttribute.Value = "String";
+            return xmlAttribute;
+        }
+
+        private static XmlAttribute CreateIntegerTypeAttribute(XmlDocument doc)
+        {
+            XmlAttribute xmlAttribute = doc.CreateAttribute("Type", NameSpaceSS);
+            xmlAttribute.Value = "Number";
+            return xmlAttribute;
+        }
+
+        private static XmlNode CreateCell(XmlDocument doc, int value)
+        {
+            XmlNode xmlNode = doc.CreateNode(XmlNodeType.Element, "Cell", "");
+            XmlNode xmlNode2 = doc.CreateNode(XmlNodeType.Element, "Data", "");
+            XmlAttribute xmlAttribute = doc.CreateAttribute("Type", NameSpaceSS);
+            xmlAttribute.Value = "Number";
+            xmlNode2.Attributes.Append(xmlAttribute);
+            xmlNode2.InnerText = Convert.ToString(value);
+            xmlNode.AppendChild(xmlNode2);
+            return xmlNode;
+        }
+
+        private static XmlNode CreateCell(XmlDocument doc, string value)
+        {
+            XmlNode xmlNode = doc.CreateNode(XmlNodeType.Element, "Cell", "");
+            XmlNode xmlNode2 = doc.CreateNode(XmlNodeType.Element, "Data", "");
+            XmlAttribute xmlAttribute = doc.CreateAttribute("Type", NameSpaceSS);
+            xmlAttribute.Value = "String";
+            xmlNode2.Attributes.Append(xmlAttribute);
+            xmlNode2.InnerText = value;
+            xmlNode.AppendChild(xmlNode2);
+            return xmlNode;
+        }
+
+        private static void AddAttribute(XmlDocument doc, XmlNode node, string attribName, string value, string ns)
+        {
+            XmlAttribute xmlAttribute = doc.CreateAttribute(attribName, ns);
+            xmlAttribute.Value = value;
+            node.Attributes.Append(xmlAttribute);
+        }
+
+        private static void AddAttribute(XmlDocument doc, XmlElement element, string attribName, string value)
+        {
+            XmlAttribute xmlAttribute = doc.CreateAttribute(attribName, NameSpaceSS);
+            xmlAttribute.Value = value;
+            element.Attributes.Append(xmlAttribute);
+        }
+
+        private static void AddAttribute(XmlDocument doc, XmlNode node, string attribName, string value)
+        {
+            XmlAttribute xmlAttribute = doc.CreateAttribute(attribName, NameSpaceSS);
+            xmlAttribute.Value = value;
+            node.Attributes.Append(xmlAttribute);
+        }
+
+        private static RowDiff DiffRow(XmlNode row, XmlDocument existingDoc)
+        {
+            // Rows with fewer than six cells are never flagged.
+            if (row.ChildNodes.Count < 6)
+            {
+                return RowDiff.None;
+            }
+            string text = row.ChildNodes[2].InnerText;
+            // Rows with an empty column 2, or one starting with "*", are never flagged.
+            if (!string.IsNullOrEmpty(text) && !text.StartsWith("*"))
+            {
+                // Rows are matched on column 0 together with column 2. If several exported rows
+                // share that pair, only the first in document order is used.
+                XmlNode xmlNode = FindRowWithAudioID(existingDoc.ChildNodes, row.ChildNodes[0].FirstChild.InnerText, row.ChildNodes[2].FirstChild.InnerText);
+                if (xmlNode == null)
+                {
+                    return RowDiff.New;
+                }
+                RowDiff result = RowDiff.New;
+                if (AreRowsEqual(xmlNode, row, ref result))
+                {
+                    return RowDiff.None;
+                }
+                return result;
+            }
+            return RowDiff.None;
+        }
+
+        /// <summary>
+        /// Searches depth first. Any node that is not a non-empty Row is searched through, so rows
+        /// nested at any depth are found. Each non-empty Row must have at least three cells, each
+        /// with a child node.
+        /// </summary>
+        private static XmlNode FindRowWithAudioID(XmlNodeList nodeList, string context, string id)
+        {
+            foreach (XmlNode xmlNode in nodeList)
+            {
+                if (xmlNode.Name == "Row" && xmlNode.ChildNodes.Count != 0)
+                {
+                    if (xmlNode.ChildNodes[0].FirstChild.InnerText == context && xmlNode.ChildNodes[2].FirstChild.InnerText == id)
+                    {
+                        return xmlNode;
+                    }
+                }
+                else
+                {
+                    XmlNode xmlNode2 = FindRowWithAudioID(xmlNode.ChildNodes, context, id);
+                    if (xmlNode2 != null)
+                    {
+                        return xmlNode2;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Compares an existing exported row (node1) with a freshly built row (node2) and writes
+        /// the kind of change to diff. The caller must not pass SpeakersChanged in, or the check
+        /// before the speakers comparison reports a change that was never found.
+        /// </summary>
+        private static bool AreRowsEqual(XmlNode node1, XmlNode node2, ref RowDiff diff)
+        {
+            if (node1.ChildNodes.Count < 6 || node2.ChildNodes.Count < 6)
+            {
+                diff = RowDiff.New;
+                return false;
+            }
+            // Any difference in columns 0 to 3 counts as a new line, not as an edit.
+            for (int i = 0; i < 4; i++)
+            {
+                if (node1.ChildNodes[i].FirstChild.InnerText != node2.ChildNodes[i].FirstChild.InnerText)
+                {
+                    diff = RowDiff.New;
+                    return false;
+                }
+            }
+            // Column 7 of the exported row holds the status from the last export. "New" and "Text
+            // changed" carry over, so a line that has not been recorded yet stays flagged even
+            // when nothing differs now.
+            if (node1.ChildNodes.Count >= 8)
+            {
+                string innerText = node1.ChildNodes[7].FirstChild.InnerText;
+                if (!string.IsNullOrEmpty(innerText))
+                {
+                    bool flag = innerText == "New";
+                    if (flag)
+                    {
+                        diff = RowDiff.New;
+                        return false;
+                    }
+                    bool flag2 = innerText == "Text changed";
+                    if (flag2)
+                    {
+                        diff = RowDiff.TextChanged;
+                        return false;
+                    }
+                    bool flag3 = innerText == "Speakers changed";
+                    if (flag3)
+                    {
+                        diff = RowDiff.SpeakersChanged;
+                    }
+                }
+            }
+            // A text change in column 5 outranks a carried-over "Speakers changed", so the check
+            // order sets which flag wins.
+            if (node1.ChildNodes[5].FirstChild.InnerText != node2.ChildNodes[5].FirstChild.InnerText)
+            {
+                diff = RowDiff.TextChanged;
+                return false;
+            }
+            if (diff == RowDiff.SpeakersChanged)
+            {
+                return false;
+            }
+            if (node1.ChildNodes[4].FirstChild.InnerText != node2.ChildNodes[4].FirstChild.InnerText)
+            {
+                diff = RowDiff.SpeakersChanged;
+                return false;
+            }
+            return true;
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        private static readonly string NameSpaceSS = "urn:schemas-microsoft-com:office:spreadsheet";
+
+        private static readonly string NameSpaceX = "urn:schemas-microsoft-com:office:excel";
+
+        private enum RowDiff
+        {
+            None,
+            New,
+            SpeakersChanged,
+            TextChanged
+        }
+    }
+}

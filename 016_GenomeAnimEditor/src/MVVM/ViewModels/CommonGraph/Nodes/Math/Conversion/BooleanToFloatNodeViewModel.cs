@@ -1,0 +1,16 @@
+using GraphLibrary.MVVM.ViewModels;
+namespace Genome.AnimEditor.MVVM.ViewModels.CommonGraph.Nodes.Math.Conversion
+{
+    /// <summary>
+    /// Paired with BooleanToFloatNode through the attribute; a sealed view model that passes its
+    /// graph and item straight to the base.
+    /// </summary>
+    [DataModelType(typeof(DataModel.CommonGraph.Nodes.Math.Conversion.BooleanToFloatNode))]
+    public sealed class BooleanToFloatNodeViewModel : GraphLibrary.MVVM.ViewModels.GraphItems.GraphItemViewModel
+    {
+        public BooleanToFloatNodeViewModel(GraphViewModel graphViewModel, BelraLor.Graph.GraphItem graphItemModel)
+            : base(graphViewModel, graphItemModel)
+        {
+        }
+    }
+}

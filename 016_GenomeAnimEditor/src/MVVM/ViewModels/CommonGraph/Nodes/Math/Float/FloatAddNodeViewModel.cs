@@ -1,0 +1,16 @@
+using GraphLibrary.MVVM.ViewModels;
+namespace Genome.AnimEditor.MVVM.ViewModels.CommonGraph.Nodes.Math.Float
+{
+    /// <summary>
+    /// Paired with FloatAddNode through the attribute; the constructor only forwards the owning
+    /// graph and stored item to the base.
+    /// </summary>
+    [DataModelType(typeof(DataModel.CommonGraph.Nodes.Math.Float.FloatAddNode))]
+    public sealed class FloatAddNodeViewModel : GraphLibrary.MVVM.ViewModels.GraphItems.GraphItemViewModel
+    {
+        public FloatAddNodeViewModel(GraphViewModel graphViewModel, BelraLor.Graph.GraphItem graphItemModel)
+            : base(graphViewModel, graphItemModel)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using GraphLibrary.MVVM.ViewModels;
+namespace Genome.AnimEditor.MVVM.ViewModels.CommonGraph.Nodes.Math.Float
+{
+    /// <summary>
+    /// Paired with FloatNeNode through the attribute; a sealed view model that passes its graph and
+    /// item straight to the base.
+    /// </summary>
+    [DataModelType(typeof(DataModel.CommonGraph.Nodes.Math.Float.FloatNeNode))]
+    public sealed class FloatNeNodeViewModel : GraphLibrary.MVVM.ViewModels.GraphItems.GraphItemViewModel
+    {
+        public FloatNeNodeViewModel(GraphViewModel graphViewModel, BelraLor.Graph.GraphItem graphItemModel)
+            : base(graphViewModel, graphItemModel)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using GraphLibrary.MVVM.ViewModels;
+namespace Genome.AnimEditor.MVVM.ViewModels.CommonGraph.Nodes.Math.Integer
+{
+    /// <summary>
+    /// Paired with IntegerEqNode through the attribute; a sealed view model that passes its graph
+    /// and item straight to the base.
+    /// </summary>
+    [DataModelType(typeof(DataModel.CommonGraph.Nodes.Math.Integer.IntegerEqNode))]
+    public sealed class IntegerEqNodeViewModel : GraphLibrary.MVVM.ViewModels.GraphItems.GraphItemViewModel
+    {
+        public IntegerEqNodeViewModel(GraphViewModel graphViewModel, BelraLor.Graph.GraphItem graphItemModel)
+            : base(graphViewModel, graphItemModel)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using GraphLibrary.MVVM.ViewModels;
+namespace Genome.AnimEditor.MVVM.ViewModels.CommonGraph.Nodes.Math.Integer
+{
+    /// <summary>
+    /// Paired with IntegerGtNode through the attribute; the constructor only forwards the owning
+    /// graph and the stored item to the base.
+    /// </summary>
+    [DataModelType(typeof(DataModel.CommonGraph.Nodes.Math.Integer.IntegerGtNode))]
+    public sealed class IntegerGtNodeViewModel : GraphLibrary.MVVM.ViewModels.GraphItems.GraphItemViewModel
+    {
+        public IntegerGtNodeViewModel(GraphViewModel graphViewModel, BelraLor.Graph.GraphItem graphItemModel)
+            : base(graphViewModel, graphItemModel)
+        {
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using Genome.DataModel.CommonGraph.Nodes.Utilities.String;
+using GraphLibrary.MVVM.ViewModels;
+using GraphLibrary.MVVM.ViewModels.GraphItems;
+using BelraLor.Graph;
+
+namespace Genome.AnimEditor.MVVM.ViewModels.CommonGraph.Nodes.Utilities.String
+{
+
+    /// <summary>
+    /// Binds the node that turns an animation sequence into a string. It adds nothing to the base
+    /// graph item.
+    /// </summary>
+    [DataModelType(typeof(AnimationSequenceToStringNode))]
+    public sealed class AnimationSequenceToStringNodeViewModel : GraphItemViewModel
+    {
+        public AnimationSequenceToStringNodeViewModel(GraphViewModel graphViewModel, GraphItem graphItemModel)
+            : base(graphViewModel, graphItemModel)
+        {
+        }
+    }
+
+}

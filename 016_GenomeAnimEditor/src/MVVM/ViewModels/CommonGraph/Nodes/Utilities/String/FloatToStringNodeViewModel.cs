@@ -1,0 +1,21 @@
+using Genome.DataModel.CommonGraph.Nodes.Utilities.String;
+using GraphLibrary.MVVM.ViewModels;
+using GraphLibrary.MVVM.ViewModels.GraphItems;
+using BelraLor.Graph;
+
+namespace Genome.AnimEditor.MVVM.ViewModels.CommonGraph.Nodes.Utilities.String
+{
+
+    /// <summary>
+    /// Binds the node that turns a float into a string. It adds nothing to the base graph item.
+    /// </summary>
+    [DataModelType(typeof(FloatToStringNode))]
+    public sealed class FloatToStringNodeViewModel : GraphItemViewModel
+    {
+        public FloatToStringNodeViewModel(GraphViewModel graphViewModel, GraphItem graphItemModel)
+            : base(graphViewModel, graphItemModel)
+        {
+        }
+    }
+
+}

@@ -1,0 +1,21 @@
+using Genome.DataModel.CommonGraph.Nodes.Variables;
+using GraphLibrary.MVVM.ViewModels;
+using GraphLibrary.MVVM.ViewModels.GraphItems;
+using BelraLor.Graph;
+
+namespace Genome.AnimEditor.MVVM.ViewModels.CommonGraph.Nodes.Variables
+{
+
+    /// <summary>
+    /// Binds the node that gets a boolean variable. It adds nothing to the base graph item.
+    /// </summary>
+    [DataModelType(typeof(GetBooleanVariableNode))]
+    public sealed class GetBooleanVariableNodeViewModel : GraphItemViewModel
+    {
+        public GetBooleanVariableNodeViewModel(GraphViewModel graphViewModel, GraphItem graphItemModel)
+            : base(graphViewModel, graphItemModel)
+        {
+        }
+    }
+
+}

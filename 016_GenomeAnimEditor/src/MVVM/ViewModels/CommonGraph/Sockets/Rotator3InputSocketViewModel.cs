@@ -1,0 +1,109 @@
+using Genome.AnimEditor.Commands;
+using Genome.DataModel.CommonGraph.Sockets;
+using GraphLibrary.MVVM.ViewModels;
+using GraphLibrary.MVVM.ViewModels.GraphItems;
+using GraphLibrary.MVVM.ViewModels.Sockets;
+using BelraLor;
+using UiLibrary.Commands;
+
+namespace Genome.AnimEditor.MVVM.ViewModels.CommonGraph.Sockets
+{
+
+    /// <summary>
+    /// Binds the rotation input socket model. The default value is edited one component at a time.
+    /// </summary>
+    [DataModelType(typeof(Rotator3InputSocket))]
+    public sealed class Rotator3InputSocketViewModel : InputSocketViewModel
+    {
+
+        /// <summary>
+        /// The field itself is never reassigned. Only its X, Y and Z components change through the
+        /// setters below.
+        /// </summary>
+        private readonly Rotator3 defaultValue = Rotator3.Zero;
+
+
+
+        public Rotator3InputSocketViewModel(Rotator3InputSocket socketModel, GraphItemViewModel owner)
+            : base(socketModel, owner)
+        { }
+
+
+
+        private Rotator3InputSocket SocketModel
+        {
+            get { return (Rotator3InputSocket)base.SocketModel; }
+        }
+
+        /// <summary>
+        /// Each component setter skips the write and the change notice when the value is equal. The
+        /// same holds for Y and Z.
+        /// </summary>
+        public float X
+        {
+            get { return defaultValue.X; }
+            set {
+                if (!defaultValue.X.Equals(value))
+                {
+                    defaultValue.X = value;
+                    OnPropertyChanged("X");
+                }
+            }
+        }
+
+        public float Y
+        {
+            get { return defaultValue.Y; }
+            set
+            {
+                if (!defaultValue.Y.Equals(value))
+                {
+                    defaultValue.Y = value;
+                    OnPropertyChanged("Y");
+                }
+            }
+        }
+
+        public float Z
+        {
+            get { return defaultValue.Z; }
+            set
+            {
+                if (!defaultValue.Z.Equals(value))
+                {
+                    defaultValue.Z = value;
+                    OnPropertyChanged("Z");
+                }
+            }
+        }
+
+
+
+        /// <summary>
+        /// Runs the base sync first, then copies X, Y and Z from the model's default, one component
+        /// at a time.
+        /// </summary>
+        public override void SyncToModel()
+        {
+            base.SyncToModel();
+
+            X = SocketModel.DefaultValue.X;
+            Y = SocketModel.DefaultValue.Y;
+            Z = SocketModel.DefaultValue.Z;
+        }
+
+        /// <summary>
+        /// Compares by reference rather than by component values before issuing the change command.
+        /// The socket command goes before the base commit.
+        /// </summary>
+        public override void CommitChanges()
+        {
+            if (!ReferenceEquals(defaultValue, SocketModel.DefaultValue))
+                Owner.CommitSocketChanges(this, new ChangeRotator3InputSocketDefaultValueCommand(SocketModel, defaultValue));
+
+            base.CommitChanges();
+        }
+
+    }
+
+}

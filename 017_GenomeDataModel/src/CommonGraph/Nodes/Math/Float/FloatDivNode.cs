@@ -1,0 +1,40 @@
+using Genome.DataModel.Attributes;
+using Genome.DataModel.CommonGraph.Sockets;
+using Genome.DataModel.Resources;
+using BelraLor.Graph;
+
+namespace Genome.DataModel.CommonGraph.Nodes.Math.Float
+{
+    /// <summary>
+    /// Node for float division with exactly two inputs, so the order of the operands matters.
+    /// </summary>
+    [GraphItemUsage(GraphTypes.AnimationGraph
+                  | GraphTypes.ConditionRule
+                  | GraphTypes.Conduit
+                  | GraphTypes.State
+                  | GraphTypes.EventGraph)]
+    [Category("Math")]
+    [DefaultName("Float / Float")]
+    public sealed class FloatDivNode : TwoInOneOutNode<FloatInputSocket, FloatOutputSocket>
+    {
+        public override string TextDescription => GraphItemsTextDescriptions.DivNodeDescription;
+
+        public FloatDivNode()
+        {
+        }
+
+        /// <summary>
+        /// Copy constructor used by Clone; all the socket copying happens in the base.
+        /// </summary>
+        public FloatDivNode(FloatDivNode other)
+            : base(other)
+        {
+        }
+
+        public override GraphItem Clone()
+        {
+            // Returns the concrete type so a copied node keeps the division operation.
+            return new FloatDivNode(this);
+        }
+    }
+}

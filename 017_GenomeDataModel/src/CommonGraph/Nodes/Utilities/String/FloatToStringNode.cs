@@ -1,0 +1,40 @@
+using System;
+
+using Genome.DataModel.Attributes;
+using Genome.DataModel.CommonGraph.Sockets;
+using Genome.DataModel.Resources;
+
+namespace Genome.DataModel.CommonGraph.Nodes.Utilities.String
+{
+    /// <summary>
+    /// Converts a float input to a string output. Socket handling comes from OneInOneOutNode.
+    /// </summary>
+    [GraphItemUsage(GraphTypes.AnimationGraph | GraphTypes.ConditionRule | GraphTypes.Conduit | GraphTypes.State | GraphTypes.EventGraph)]
+    [Category("Conversion")]
+	[DefaultName("ToString (Float)")]
+	public sealed class FloatToStringNode : OneInOneOutNode<FloatInputSocket, StringOutputSocket>
+	{
+		public override string TextDescription
+		{
+			get
+			{
+				return GraphItemsTextDescriptions.FloatToStringNodeDescription;
+			}
+		}
+
+		public FloatToStringNode()
+		{
+		}
+
+		public FloatToStringNode(FloatToStringNode other)
+			: base(other)
+		{
+		}
+
+		public override BelraLor.Graph.GraphItem Clone()
+		{
+			// The base copy constructor copies the sockets, so cloning needs no other state.
+			return new FloatToStringNode(this);
+		}
+	}
+}

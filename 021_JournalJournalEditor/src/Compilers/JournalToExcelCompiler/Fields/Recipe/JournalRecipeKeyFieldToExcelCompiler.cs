@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+
+using BelraLor.Attributes;
+using Journal.JournalEditor.MVVM.ViewModels.Fields.Recipe;
+using Journal.JournalEditor.Compilers.JournalToExcelCompiler.Common;
+
+namespace Journal.JournalEditor.Compilers.JournalToExcelCompiler.Fields.Recipe
+{
+  /// <summary>
+  /// Found by the factory through this attribute, which maps JournalRecipeKeyField models to this
+  /// converter.
+  /// </summary>
+  [ModelType(typeof(JournalRecipeKeyField))]
+  public sealed class JournalRecipeKeyFieldToExcelCompiler : AbstractExcelCompiler
+  {
+    public JournalRecipeKeyFieldToExcelCompiler(JournalRecipeKeyField model)
+      : base(model)
+    {
+
+    }
+
+    public override void Compile(JournalToExcelCompiler root, TextWriter writer)
+    {
+      // A null key writes nothing, so the cell stays empty.
+      if (Model is JournalRecipeKeyField field && field.Key != null)
+        writer.Write(field.Key);
+    }
+
+    public override bool Decompile(JournalToExcelCompiler root, string compiledValue)
+    {
+      // An empty cell leaves the existing key unchanged and reports failure.
+      if (String.IsNullOrEmpty(compiledValue))
+        return false;
+
+      if (Model is JournalRecipeKeyField field)
+      {
+        field.Key = compiledValue;
+        return true;
+      }
+      return false;
+    }
+  }
+}

@@ -1,0 +1,32 @@
+using Journal.JournalEditor.Converters;
+using Journal.JournalEditor.MVVM.Controls;
+using Journal.JournalEditor.MVVM.ViewModels.Fields;
+using System.Windows;
+using System.Windows.Data;
+using Xceed.Wpf.Toolkit.PropertyGrid;
+using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
+
+namespace Journal.JournalEditor.Editors
+{
+    /// <summary>
+    /// Property-grid editor that shows a JournalMarkerIdEditor for a JournalMarkerIdField value.
+    /// </summary>
+    public class JournalMarkerIdFieldTypeEditor : ITypeEditor
+    {
+        public FrameworkElement ResolveEditor(PropertyItem propertyItem)
+        {
+            JournalMarkerIdEditor journalEditor = new JournalMarkerIdEditor();
+            // One-way binding: the editor reads the item's Value through the converter, and edits
+            // never flow back through this binding.
+            Binding journalBinding = new Binding("Value")
+            {
+                Source    = propertyItem,
+                Mode      = BindingMode.OneWay,
+                Converter = new FieldConverter<JournalMarkerIdField>()
+            };
+
+            BindingOperations.SetBinding(journalEditor, JournalMarkerIdEditor.FieldProperty, journalBinding);
+            return journalEditor;
+        }
+    }
+}

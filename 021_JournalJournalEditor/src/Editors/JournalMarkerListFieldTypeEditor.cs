@@ -1,0 +1,33 @@
+using Journal.JournalEditor.Converters;
+using Journal.JournalEditor.MVVM.Controls;
+using Journal.JournalEditor.MVVM.ViewModels.Fields;
+using System.Windows;
+using System.Windows.Data;
+using Xceed.Wpf.Toolkit.PropertyGrid;
+using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
+
+namespace Journal.JournalEditor.Editors
+{
+    /// <summary>
+    /// Property-grid editor that shows a JournalMarkerListEditor for a JournalMarkerListField
+    /// value.
+    /// </summary>
+    public class JournalMarkerListFieldTypeEditor : ITypeEditor
+    {
+        public FrameworkElement ResolveEditor(PropertyItem propertyItem)
+        {
+            JournalMarkerListEditor journalEditor = new JournalMarkerListEditor();
+            // One-way binding: the editor reads the item's Value through the converter, and edits
+            // never flow back through this binding.
+            Binding journalBinding = new Binding("Value")
+            {
+                Source    = propertyItem,
+                Mode      = BindingMode.OneWay,
+                Converter = new FieldConverter<JournalMarkerListField>()
+            };
+
+            BindingOperations.SetBinding(journalEditor, JournalMarkerListEditor.FieldProperty, journalBinding);
+            return journalEditor;
+        }
+    }
+}

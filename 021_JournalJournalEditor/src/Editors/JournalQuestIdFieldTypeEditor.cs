@@ -1,0 +1,32 @@
+using Journal.JournalEditor.Converters;
+using Journal.JournalEditor.MVVM.Controls;
+using Journal.JournalEditor.MVVM.ViewModels.Fields;
+using System.Windows;
+using System.Windows.Data;
+using Xceed.Wpf.Toolkit.PropertyGrid;
+using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
+
+namespace Journal.JournalEditor.Editors
+{
+    /// <summary>
+    /// Property-grid editor that shows a JournalQuestIdEditor for a JournalQuestIdField value.
+    /// </summary>
+    public class JournalQuestIdFieldTypeEditor : ITypeEditor
+    {
+        public FrameworkElement ResolveEditor(PropertyItem propertyItem)
+        {
+            JournalQuestIdEditor journalEditor = new JournalQuestIdEditor();
+            // One-way binding: the editor reads the item's Value through the converter, and edits
+            // never flow back through this binding.
+            Binding journalBinding = new Binding("Value")
+            {
+                Source    = propertyItem,
+                Mode      = BindingMode.OneWay,
+                Converter = new FieldConverter<JournalQuestIdField>()
+            };
+
+            BindingOperations.SetBinding(journalEditor, JournalQuestIdEditor.FieldProperty, journalBinding);
+            return journalEditor;
+        }
+    }
+}

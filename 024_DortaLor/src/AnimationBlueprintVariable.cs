@@ -1,0 +1,453 @@
+using BelraLor;
+using gn;
+using BelraLor.Helpers;
+using System;
+using System.CodeDom;
+using System.Runtime.InteropServices;
+
+namespace DortaLor
+{
+    public sealed partial class AnimationBlueprintBooleanVariable : AnimationBlueprintVariable
+    {
+        /// <summary>
+        /// The value is read from the variant right away. The three-argument overload turns
+        /// autoApply on, so every Value assignment writes straight through.
+        /// </summary>
+        public unsafe AnimationBlueprintBooleanVariable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public unsafe AnimationBlueprintBooleanVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        /// <summary>
+        /// Rereads the variant and drops any local edit not yet applied. It behaves the same as
+        /// RefreshValue.
+        /// </summary>
+        public sealed override void RevertChanges()
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public sealed override void RefreshValue()
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        private unsafe void InitializeValueFromVariant()
+        {
+            // Reset first, so a refresh with no variant gives false instead of keeping the
+            // previous value.
+            this.m_Value = false;
+            if (this.m_Variant != null)
+            {
+                bool* pointer1 = GenomeVariantHelper.GetBool(this.m_Variant);
+                this.m_Value = *(pointer1);
+            }
+        }
+
+        public sealed override string Text
+        {
+            get
+            {
+                bool flag1 = this.m_Value;
+                return flag1.ToString();
+            }
+        }
+
+        /// <summary>
+        /// With m_AutoApply off, a new value stays local until ApplyChanges is called or
+        /// RevertChanges discards it.
+        /// </summary>
+        public bool Value
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return this.m_Value;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+                this.m_Value = value;
+                if (this.m_AutoApply)
+                {
+                    this.ApplyChanges();
+                }
+            }
+        }
+
+
+        private bool m_Value;
+    }
+
+    
+
+    public sealed partial class AnimationBlueprintIntegerVariable : AnimationBlueprintVariable
+    {
+        public unsafe AnimationBlueprintIntegerVariable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public unsafe AnimationBlueprintIntegerVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public sealed override void RevertChanges()
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public sealed override void RefreshValue()
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        private unsafe void InitializeValueFromVariant()
+        {
+            // 0 when there is no variant, as with the boolean default.
+            this.m_Value = 0;
+            if (this.m_Variant != null)
+            {
+                int* pointer1 = GenomeVariantHelper.GetInt(this.m_Variant);
+                this.m_Value = *(pointer1);
+            }
+        }
+
+        public sealed override string Text
+        {
+            get
+            {
+                int num1 = this.m_Value;
+                return num1.ToString();
+            }
+        }
+
+        public int Value
+        {
+            get
+            {
+                return this.m_Value;
+            }
+            set
+            {
+                this.m_Value = value;
+                if (this.m_AutoApply)
+                {
+                    this.ApplyChanges();
+                }
+            }
+        }
+
+
+        private int m_Value;
+    }
+
+    public sealed partial class AnimationBlueprintFloatVariable : AnimationBlueprintVariable
+    {
+        public unsafe AnimationBlueprintFloatVariable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public unsafe AnimationBlueprintFloatVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public sealed override void RevertChanges()
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public sealed override void RefreshValue()
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        private unsafe void InitializeValueFromVariant()
+        {
+            // 0 when there is no variant.
+            this.m_Value = 0f;
+            if (this.m_Variant != null)
+            {
+                float* singlePointer1 = GenomeVariantHelper.GetFloat(this.m_Variant);
+                this.m_Value = *(singlePointer1);
+            }
+        }
+
+        public sealed override string Text
+        {
+            get
+            {
+                string text1;
+                // Values of magnitude 1000 or more show one decimal and smaller ones show two. For
+                // example, 1234.56 gives "1234.6" and 3.14159 gives "3.14".
+                if (Math.Abs(this.m_Value) >= 1000f)
+                {
+                    text1 = "0.0";
+                }
+                else
+                {
+                    text1 = "0.00";
+                }
+                float num1 = this.m_Value;
+                // This uses GlobalizationHelper's number format rather than the thread culture, so
+                // the decimal separator does not follow the user's settings.
+                return num1.ToString(text1, GlobalizationHelper.NumberFormatInfo);
+            }
+        }
+
+        public float Value
+        {
+            get
+            {
+                return this.m_Value;
+            }
+            set
+            {
+                this.m_Value = value;
+                if (this.m_AutoApply)
+                {
+                    this.ApplyChanges();
+                }
+            }
+        }
+        private float m_Value;
+    }
+
+    /// <summary>
+    /// Reading and applying live in the base class. This type only copies the variant's native text
+    /// into a new managed string.
+    /// </summary>
+    public sealed class AnimationBlueprintStringVariable : AnimationBlueprintStringVariableBase
+    {
+        public unsafe AnimationBlueprintStringVariable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        {
+        }
+
+        public unsafe AnimationBlueprintStringVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        {
+        }
+
+        protected sealed override unsafe string GetStringFromVariant(GenomeVariant* var)
+        {
+            return new string(GenomeVariantHelper.GetCString(GenomeVariantHelper.GetString(var)));
+        }
+    }
+
+    /// <summary>
+    /// Gives vectors and rotations a common X/Y/Z surface, so an editor can handle either one
+    /// through this type.
+    /// </summary>
+    public abstract class AnimationBlueprintTripletVariable : AnimationBlueprintVariable
+    {
+        public unsafe AnimationBlueprintTripletVariable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        {
+        }
+
+        public unsafe AnimationBlueprintTripletVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        {
+        }
+
+        public abstract float X { get; set; }
+
+        public abstract float Y { get; set; }
+
+        public abstract float Z { get; set; }
+    }
+
+    public sealed partial class AnimationBlueprintVector3Variable : AnimationBlueprintTripletVariable
+    {
+        public unsafe AnimationBlueprintVector3Variable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public unsafe AnimationBlueprintVector3Variable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public sealed override void RevertChanges()
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public sealed override void RefreshValue()
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        /// <summary>
+        /// Components are joined by single spaces using default ToString, so the separator follows
+        /// the current culture, unlike the float variable's Text. For example, (1, 2.5, 0) gives "1
+        /// 2.5 0".
+        /// </summary>
+        public sealed override string Text
+        {
+            get
+            {
+                float num2;
+                float num3 = this.m_Value.Z;
+                num2 = this.m_Value.Y;
+                return (this.m_Value.X.ToString() + " " + num2.ToString() + " " + num3.ToString());
+            }
+        }
+
+        public Vector3 Value
+        {
+            get
+            {
+                return this.m_Value;
+            }
+            set
+            {
+                this.m_Value = value;
+                if (this.m_AutoApply)
+                {
+                    this.ApplyChanges();
+                }
+            }
+        }
+
+        public override float X
+        {
+            get
+            {
+                return this.m_Value.X;
+            }
+            // Setting one component never triggers auto-apply, unlike Value. Call ApplyChanges to
+            // push edits made through X, Y or Z.
+            set
+            {
+                this.m_Value.X = value;
+            }
+        }
+
+        public override float Y
+        {
+            get
+            {
+                return this.m_Value.Y;
+            }
+            set
+            {
+                this.m_Value.Y = value;
+            }
+        }
+
+        public override float Z
+        {
+            get
+            {
+                return this.m_Value.Z;
+            }
+            set
+            {
+                this.m_Value.Z = value;
+            }
+        }
+        /// <summary>
+        /// Field initializers run before the base constructor, so this zero only holds until the
+        /// constructor body reads the variant.
+        /// </summary>
+        private Vector3 m_Value = Vector3.Zero;
+    }
+
+    public sealed partial class AnimationBlueprintRotator3Variable : AnimationBlueprintTripletVariable
+    {
+        public unsafe AnimationBlueprintRotator3Variable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public unsafe AnimationBlueprintRotator3Variable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public sealed override void RevertChanges()
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        public sealed override void RefreshValue()
+        {
+            this.InitializeValueFromVariant();
+        }
+
+        /// <summary>
+        /// Same space-separated, culture-dependent format as the vector variable.
+        /// </summary>
+        public sealed override string Text
+        {
+            get
+            {
+                float num2;
+                float num3 = this.m_Value.Z;
+                num2 = this.m_Value.Y;
+                return (this.m_Value.X.ToString() + " " + num2.ToString() + " " + num3.ToString());
+            }
+        }
+
+        public Rotator3 Value
+        {
+            get
+            {
+                return this.m_Value;
+            }
+            set
+            {
+                this.m_Value = value;
+                if (this.m_AutoApply)
+                {
+                    this.ApplyChanges();
+                }
+            }
+        }
+
+        public override float X
+        {
+            get
+            {
+                return this.m_Value.X;
+            }
+            // As with the vector, component setters skip auto-apply.
+            set
+            {
+                this.m_Value.X = value;
+            }
+        }
+
+        public override float Y
+        {
+            get
+            {
+                return this.m_Value.Y;
+            }
+            set
+            {
+                this.m_Value.Y = value;
+            }
+        }
+
+        public override float Z
+        {
+            get
+            {
+                return this.m_Value.Z;
+            }
+            set
+            {
+                this.m_Value.Z = value;
+            }
+        }
+        private Rotator3 m_Value = Rotator3.Zero;
+    }
+}

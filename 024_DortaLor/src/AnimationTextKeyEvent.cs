@@ -1,0 +1,38 @@
+using AlnoTix;
+
+namespace DortaLor
+{
+	/// <summary>
+	/// Base for the per-type property sets of an animation text-key event; Copy must return an
+	/// independent instance of the same concrete type.
+	/// </summary>
+	public abstract class MAnimationEventProperties
+	{
+		/// <summary>
+		/// Determines the type of the event.
+		/// </summary>
+		/// <returns>the type of the event.</returns>
+		public abstract MAnimationTextkeyEventType GetEventType();
+
+		public abstract MAnimationEventProperties Copy();
+	}
+
+	public class AnimationDefaultEventProperties : MAnimationEventProperties
+	{
+		/// <summary>
+		/// Determines the type of the event.
+		/// </summary>
+		/// <returns>the type of the event.</returns>
+		public override MAnimationTextkeyEventType GetEventType()
+		{
+			return MAnimationTextkeyEventType.Default;
+		}
+
+		public override MAnimationEventProperties Copy()
+		{
+			// No state to carry over, so a fresh instance is a full copy.
+			AnimationDefaultEventProperties copy = new AnimationDefaultEventProperties();
+			return copy;
+		}
+	}
+}

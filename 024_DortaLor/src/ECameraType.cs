@@ -1,0 +1,21 @@
+using System.Windows.Forms;
+using UI;
+using PropertyGrid;
+using Hk;
+using EditorFramework;
+using HKDialog;
+using Microsoft.Win32;
+using System.Xml.Serialization;
+using System.Resources;
+
+namespace DortaLor
+{
+	/// <summary>
+	/// Camera projection kind; perspective is value 0 and so the default.
+	/// </summary>
+	public enum ECameraType
+	{
+		eCameraType_Perspective,
+		eCameraType_Orthographic
+	}
+}

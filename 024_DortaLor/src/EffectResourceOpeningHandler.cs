@@ -1,0 +1,17 @@
+using System.Windows.Forms;
+using UI;
+using PropertyGrid;
+using Hk;
+using EditorFramework;
+using HKDialog;
+using Microsoft.Win32;
+using System.Xml.Serialization;
+using System.Resources;
+
+namespace DortaLor
+{
+	/// <summary>
+	/// Signature for handlers raised when an effect asset is being opened.
+	/// </summary>
+	public delegate void EffectResourceOpeningHandler(object sender, EffectResourceOpeningEventArgs e);
+}

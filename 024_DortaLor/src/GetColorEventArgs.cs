@@ -1,0 +1,22 @@
+namespace DortaLor
+{
+    using Cemetery.Misc;
+    using Cemetery.Mogre;
+    using ls;
+    using Misc;
+    using Skinning;
+    using System.Drawing;
+    using System.Resources;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// Carries the subset, simple name and colour.
+    /// </summary>
+    public class GetColorEventArgs
+    {
+        public int m_SubSet;
+        public TAnimationSimpleName m_SimpleName;
+        public Color m_Color;
+    }
+
+}

@@ -1,0 +1,110 @@
+using System;
+using System.Windows.Forms;
+
+using AlnoTix;
+using BelraLor;
+
+namespace DortaLor
+{
+    /// <summary>
+    /// Base for spline undo steps: holds the spline guid, the node index and an owned copy of the
+    /// node properties.
+    /// </summary>
+    public abstract class SplineOperation : IOperation, IDisposable
+    {
+        protected Guid m_SplineGuid = Guid.Empty;
+        protected int m_Index = -1;
+        protected unsafe SplineNodeProperties* m_Props;
+
+        unsafe void FreeProperties()
+        {
+            // The properties are freed and then deleted, so this must run at most once per
+            // instance.
+            if (m_Props != null)
+            {
+                SplineNodeProperties.Free(m_Props);
+                SplineNodeProperties.Delete(m_Props);
+            }
+        }
+
+        public override void Finish()
+        {
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                this.FreeProperties();
+            }
+        }
+
+        public sealed override void Dispose()
+        {
+            this.Dispose(true);
+            // Finalization is suppressed because the unmanaged properties have already been
+            // released.
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    public class SplineCreated : SplineOperation
+    {
+        public unsafe SplineCreated(MSpline spline, int index, SplineNodeProperties* nodeProperties)
+            : base(spline, index, nodeProperties)
+        {
+
+        }
+
+        public override string Identifier
+        {
+            get
+            {
+                return "Spline Added/Inserted";
+            }
+        }
+
+        public override void Undo()
+        {
+            // The spline is looked up by guid on every call, so undo does nothing once that spline
+            // no longer exists.
+            MSpline myTarget = MSplineTool.Instance.RetrieveObject(m_SplineGuid);
+            if (myTarget != null)
+            {
+                // The spline is selected first because RemoveSpline acts on the selected spline at
+                // the given index.
+                MSplineTool.Instance.SetSelectedSpline(myTarget);
+                MSplineTool.Instance.RemoveSpline(m_Index);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Mirror of SplineCreated: undo replays the creation and redo repeats the removal.
+    /// </summary>
+    public class SplineDestroyed : SplineCreated
+    {
+        public unsafe SplineDestroyed(MSpline spline, int index, SplineNodeProperties* nodeProperties)
+            : base(spline, index, nodeProperties)
+        {
+        }
+
+        public override void Undo()
+        {
+            base.Redo();
+        }
+
+        public override void Redo()
+        {
+            base.Undo();
+        }
+
+        public override string Identifier
+        {
+            get
+            {
+                return "Spline removed";
+            }
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using EditorFramework.CommonDialogEditor;
+using EditorFramework;
+using BelraLor;
+using ToolFramework.Commands;
+using AlnoTix;
+using FBXUtility;
+using FrameworkCS;
+using EditorFramework.Exporting;
+using System.Windows;
+using FileUtility;
+using AssetManagement;
+
+namespace DortaLor
+{
+    /// <summary>
+    /// Describes how to export .OBJ files.
+    /// </summary>
+    public partial class OBJExportDescriptor : IDisposable
+    {
+        unsafe ls.acq* m_GameObjectList;
+
+        /// <summary>
+        /// Clean runs only when disposing is true. m_GameObjectList is a native pointer that the
+        /// garbage collector does not track.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Clean();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,174 @@
+using System.Drawing;
+
+namespace AlnoTix
+{
+  /// <summary>
+  /// Base for interaction modes. It keeps the active flag and the toolbar button's checked state in
+  /// step.
+  /// </summary>
+  public abstract class BaseInteractionMode: IInteractionMode
+  {
+    protected object m_senderToListenTo;
+    protected System.Drawing.Image m_Icon;
+    protected InteractionModeButton m_Button;
+    protected bool m_Active;
+
+    /// <summary>
+    /// senderToListenTo decides which event sources the service forwards to this mode. Null accepts
+    /// every source.
+    /// </summary>
+    public BaseInteractionMode (object senderToListenTo)
+    {
+      m_senderToListenTo = senderToListenTo;
+      m_Icon = null;
+      m_Button = null;
+      m_Active = false;
+
+      // The button is created with this instance, so every mode has a button as soon as it is
+      // constructed.
+      m_Button = new InteractionModeButton (this);
+    }
+
+    public virtual bool IsActive
+    {
+      get
+      {
+        bool _return_value_ = m_Active;
+        return _return_value_;
+      }
+    }
+
+    public virtual object Sender
+    {
+      get
+      {
+        object _return_value_ = m_senderToListenTo;
+        return _return_value_;
+      }
+    }
+
+    public virtual System.Drawing.Image Icon
+    {
+      get
+      {
+        System.Drawing.Image _return_value_ = m_Icon;
+        return _return_value_;
+      }
+    }
+
+    public abstract string Name
+    {
+      get;
+    }
+
+    public virtual string ToolTip
+    {
+      get
+      {
+        string _return_value_ = "No tooltip specified!";
+        return _return_value_;
+      }
+    }
+
+    /// <summary>
+    /// Null means the mode has no options.
+    /// </summary>
+    public virtual object Options
+    {
+      get
+      {
+        object _return_value_ = null;
+        return _return_value_;
+      }
+    }
+
+    public virtual InteractionModeButton Button
+    {
+      get
+      {
+        InteractionModeButton _return_value_ = m_Button;
+        return _return_value_;
+      }
+      set
+      {  
+        m_Button = value;
+      }
+    }
+
+    public virtual void MouseDown(object sender, System.Windows.Forms.MouseEventArgs eventArgs)
+    {
+    }
+
+    public virtual void MouseMove(object sender, System.Windows.Forms.MouseEventArgs eventArgs)
+    {
+    }
+
+    public virtual void MouseDrag(object sender, System.Windows.Forms.DragEventArgs eventArgs)
+    {
+    }
+
+    public virtual void DragDrop(object sender, System.Windows.Forms.DragEventArgs eventArgs)
+    {
+    }
+
+    public virtual void MouseWheel(object sender, System.Windows.Forms.MouseEventArgs eventArgs)
+    {
+    }
+
+    public virtual void MouseUp(object sender, System.Windows.Forms.MouseEventArgs eventArgs)
+    {
+    }
+
+    public virtual void DoubleClick(object sender, System.Windows.Forms.MouseEventArgs eventArgs)
+    {
+    }
+
+    public virtual void KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+    {
+    }
+
+    public virtual void KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
+    {
+    }
+    
+    unsafe public virtual void ProcessKeys(byte* keys, float deltaTime)
+    {
+    }
+
+    public virtual void Update(double currentTime, float deltaTime)
+    {
+    }
+
+    public virtual void KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
+    {
+    }
+
+    /// <summary>
+    /// Always succeeds. Overrides that return false make the service keep the current mode.
+    /// </summary>
+    public virtual bool Activate ()
+    { 
+      m_Button.Checked = true;
+      m_Active = true;
+      bool _return_value_ = true;
+      return _return_value_;
+    }
+
+    /// <summary>
+    /// Returning false here stops the service from switching away from this mode.
+    /// </summary>
+    public virtual bool Deactivate ()
+    { 
+      m_Button.Checked = false;
+      m_Active = false;
+      bool _return_value_ = true;
+      return _return_value_;
+    }
+      
+    public virtual bool RequestActivated ()
+    {
+      bool _return_value_ = false;
+      return _return_value_;
+    }
+  }
+}

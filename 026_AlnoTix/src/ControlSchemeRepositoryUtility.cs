@@ -1,0 +1,91 @@
+namespace AlnoTix
+{
+    public enum ECameraDamping
+    {
+        High,
+        Medium,
+        Low,
+        Off
+    }
+
+    public enum ECoordinateSystem
+    {
+        Local,
+        World
+    }
+
+    public enum ERotatePivot
+    {
+        ObjectCenter,
+        SelectionCenter
+    }
+
+    public enum EScaleCenter
+    {
+        ObjectCenter,
+        SelectionCenter
+    }
+
+    /// <summary>
+    /// eShapeType_BaseCount counts the real shapes and must stay after the last one if a shape is
+    /// added.
+    /// </summary>
+    public enum EShapeType : int
+    {
+        eShapeType_None = 0,
+        eShapeType_Box = 1,
+        eShapeType_Sphere = 2,
+        eShapeType_Cone = 3,
+        eShapeType_Cylinder = 4,
+        eShapeType_BaseCount = 5,
+    }
+
+    /// <summary>
+    /// Values count up from NOAXIS at -2, so IGNOREAXIS is -1 and XAXIS is 0; inserting a member
+    /// shifts every value after it.
+    /// </summary>
+    public enum EGizmoAxis
+    {
+        NOAXIS = -2,
+        IGNOREAXIS,
+        XAXIS,
+        YAXIS,
+        ZAXIS,
+        YZPLANE,
+        XZPLANE,
+        XYPLANE,
+        XposFACE,
+        XminFACE,
+        YposFACE,
+        YminFACE,
+        ZposFACE,
+        ZminFACE,
+        XposTEDGE,
+        XposBEDGE,
+        XminTEDGE,
+        XminBEDGE,
+        ZposLEDGE,
+        ZposREDGE,
+        ZposTEDGE,
+        ZposBEDGE,
+        ZminLEDGE,
+        ZminREDGE,
+        ZminTEDGE,
+        ZminBEDGE,
+        ZposLTVERTEX,
+        ZposRTVERTEX,
+        ZposLBVERTEX,
+        ZposRBVERTEX,
+        ZminLTVERTEX,
+        ZminRTVERTEX,
+        ZminLBVERTEX,
+        ZminRBVERTEX,
+        SPHEREAXIS,
+        CONEAXIS,
+        BASEAXIS,
+        CYLINDERTOPAXIS,
+        CYLINDERSIDEAXIS,
+        CYLINDERBOTTOMAXIS,
+        BOX
+    }
+}

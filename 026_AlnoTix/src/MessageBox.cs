@@ -1,0 +1,48 @@
+using System;
+
+namespace AlnoTix
+{
+    /// <summary>
+    /// an event that a normal message is send to the message service
+    /// </summary>
+    public class MessageEventArgs : EventArgs
+    {
+        private Message m_message;
+
+        public MessageEventArgs(Message msg)
+        {
+            m_message = msg;
+        }
+
+        public Message MessageInstance
+        {
+            get
+            {
+                Message result = m_message;
+                return result;
+            }
+        }
+    }
+
+    /// <summary>
+    /// an event that a debug message is send to the message service
+    /// </summary>
+    public class DebugMessageEventArgs : EventArgs
+    {
+        private DebugMessage m_message;
+
+        public DebugMessageEventArgs(DebugMessage msg)
+        {
+            m_message = msg;
+        }
+
+        public DebugMessage MessageInstance
+        {
+            get
+            {
+                DebugMessage result = m_message;
+                return result;
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace AlnoTix
+{
+    public class PalettesSaveTask : SaveTask
+    {
+        protected override bool Execute()
+        {
+            EntityPanel panel = m_Panel as EntityPanel;
+
+            // Reports success when there is no entity panel, so the save chain is not stopped.
+            return (panel != null) ? panel.SavePalettes() : true;
+        }
+
+        EntityPanel m_Panel;
+    }
+}

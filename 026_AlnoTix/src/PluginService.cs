@@ -1,0 +1,409 @@
+namespace AlnoTix
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Windows.Forms;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// A service that holds plugins and fans each service call out to them in the order they were
+    /// added.
+    /// </summary>
+    public class PluginService : IService
+    {
+        private List<IPlugin> m_plugins;
+
+        public PluginService()
+        {
+            this.m_plugins = new List<IPlugin>();
+        }
+
+        #region IService Members
+
+        public virtual string Name => "PluginService";
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual bool Initialize() => true;
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual bool Start()
+        {
+            // All plugins are started even after one fails, because & does not short-circuit; the
+            // result is true only if every Start succeeded.
+            bool result;
+            IPlugin current = null;
+            bool flag2 = true;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                flag2 = flag2 & current.Start();
+            }
+            result = flag2;
+            return result;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual bool Stop()
+        {
+            // Stopping removes every plugin, so they must be added again before another Start.
+            this.RemoveAll();
+            bool flag = true;
+            return flag;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual bool AutoSave(string path, AutoSavePlugin plugin)
+        {
+            bool result;
+            IPlugin current = null;
+            bool flag2 = true;
+            // Every plugin gets the chance to save; the result is true only if all of them report
+            // success.
+            foreach (IPlugin plugin2 in this.m_plugins)
+            {
+                current = plugin2;
+                flag2 = flag2 & current.AutoSave(path, plugin);
+            }
+            result = flag2;
+            return result;
+        }
+
+        public virtual void AddMenuItem()
+        {
+        }
+
+        #region IWorldEventHandler Members
+
+        public virtual void OnGameStarted(object sender, EventArgs e)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.OnGameStarted(sender, e);
+            }
+        }
+
+        public virtual void OnGameExits(object sender, EventArgs e)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.OnGameExits(sender, e);
+            }
+        }
+
+        public virtual void OnGamePaused(object sender, EventArgs e)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.OnGamePaused(sender, e);
+            }
+        }
+
+        public virtual void OnGameUnPaused(object sender, EventArgs e)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.OnGameUnPaused(sender, e);
+            }
+        }
+
+        public virtual void OnLevelLoaded(object sender, EventArgs e)
+        {
+            // The command service is looked up so commands are blocked while plugins react to the
+            // loaded level.
+            CommandService service = null;
+            if (ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null)
+            {
+                service = (CommandService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(CommandService));
+            }
+            else
+            {
+                service = null;
+            }
+            // If the framework or its service manager is absent, or no CommandService is
+            // registered, service is null and this call throws.
+            service.BlockCommands();
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.OnLevelLoaded(sender, e);
+            }
+            // Not reached if a plugin throws, which leaves commands blocked.
+            service.UnBlockCommands();
+        }
+
+        public virtual void OnLevelUnloaded(object sender, EventArgs e)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.OnLevelUnloaded(sender, e);
+            }
+        }
+
+        public virtual void OnModuleLoaded(object sender, EventArgs e)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.OnModuleLoaded(sender, e);
+            }
+        }
+        public virtual void OnModuleUnloaded(object sender, EventArgs e)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.OnModuleUnloaded(sender, e);
+            }
+        }
+
+        public virtual void OnDrawDebug(object sender, EventArgs e)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.OnDrawDebug(sender, e);
+            }
+        }
+
+        #endregion
+
+        #region IMouseEventHandler Members
+
+        /// <summary>
+        /// First plugin returning true consumes the event and the rest are skipped.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual bool MouseUp(object sender, MouseEventArgs eventArgs)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                if (current.MouseUp(sender, eventArgs))
+                    return true;
+            }
+            return false;
+        }
+
+        public virtual void MouseDrag(object sender, DragEventArgs eventArgs)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.MouseDrag(sender, eventArgs);
+            }
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual bool MouseMove(object sender, MouseEventArgs eventArgs)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                if (current.MouseMove(sender, eventArgs))
+                    return true;
+            }
+            return false;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual bool MouseDown(object sender, MouseEventArgs eventArgs)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                if (current.MouseDown(sender, eventArgs))
+                    return true;
+            }
+            return false;
+        }
+
+        public virtual void MouseWheel(object sender, MouseEventArgs eventArgs)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.MouseWheel(sender, eventArgs);
+            }
+        }
+
+        public virtual void DragDrop(object sender, DragEventArgs eventArgs)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.DragDrop(sender, eventArgs);
+            }
+        }
+
+        public virtual void KeyDown(object sender, KeyEventArgs eventArgs)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.KeyDown(sender, eventArgs);
+            }
+        }
+
+        public virtual void KeyUp(object sender, KeyEventArgs eventArgs)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.KeyUp(sender, eventArgs);
+            }
+        }
+
+        public virtual void KeyPress(object sender, KeyPressEventArgs eventArgs)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.KeyPress(sender, eventArgs);
+            }
+        }
+
+        public virtual void DoubleClick(object sender, MouseEventArgs e)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                current.DoubleClick(sender, e);
+            }
+        }
+        #endregion
+
+        public virtual void SaveLayout(object sender, EventArgs e)
+        {
+        }
+
+        public virtual void LoadLayout(object sender, EventArgs e)
+        {
+        }
+
+        public virtual void EnableUI()
+        {
+        }
+
+        public virtual void DisableUI()
+        {
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Every plugin appends its findings to the same out_Feedback list, in plugin order.
+        /// </summary>
+        public void FindReferences(IResource resource, List<string> out_Feedback)
+        {
+            IPlugin plugin = null;
+            foreach (IPlugin plugin2 in this.m_plugins)
+            {
+                plugin = plugin2;
+                plugin.FindReferences(resource, out_Feedback);
+            }
+        }
+
+        /// <summary>
+        /// Adds a new plugin to the plugin service.
+        /// </summary>
+        /// <param name="plugin">Plugin</param>
+        /// <returns>True if successfully added</returns>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool AddPlugin(IPlugin plugin)
+        {
+            // Refuses a plugin already present by reference, so each instance is initialized once.
+            bool result;
+            IPlugin current = null;
+            foreach (IPlugin plugin2 in this.m_plugins)
+            {
+                current = plugin2;
+                if (current == plugin)
+                {
+                    result = false;
+                    return result;
+                }
+            }
+            // The result of Init is ignored; the plugin is added even when it reports failure.
+            plugin.Init();
+            this.m_plugins.Add(plugin);
+            result = true;
+            return result;
+        }
+
+        /// <summary>
+        /// Remveos a plugin.
+        /// </summary>
+        /// <param name="plugin">Plugin</param>
+        /// <returns>True if successfully removed</returns>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool RemovePlugin(IPlugin plugin)
+        {
+            bool result;
+            // Removed even if Stop fails; the returned value only reports the Stop result.
+            bool flag = plugin.Stop();
+            this.m_plugins.Remove(plugin);
+            result = flag;
+            return result;
+        }
+
+        /// <summary>
+        /// Removes all plugins.
+        /// </summary>
+        /// <returns>True if successfully removed all plugins</returns>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool RemoveAll()
+        {
+            bool retValue = true;
+            // Removes from the end so plugins stop in reverse order of addition; every plugin is
+            // stopped even after a failure.
+            while (this.m_plugins.Count > 0)
+            {
+                retValue = retValue & this.RemovePlugin(this.m_plugins[this.m_plugins.Count - 1]);
+            }
+            return retValue;
+        }
+
+        /// <summary>
+        /// Retrieves a type of plugin.
+        /// </summary>
+        /// <param name="pluginType">Plugin Type</param>
+        /// <returns>IPlugin</returns>
+        public IPlugin GetPlugin(Type pluginType)
+        {
+            IPlugin current = null;
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                current = plugin;
+                if (current.GetType() == pluginType)
+                {
+                    return current;
+                }
+            }
+            return null;
+        }
+    }
+}

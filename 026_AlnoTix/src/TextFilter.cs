@@ -1,0 +1,70 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+
+namespace AlnoTix
+{
+	/// <summary>
+	/// Filters objects based on their name.
+	/// </summary>
+	public class TextFilter : EditableObjectFilter
+	{
+		/// <summary>
+		/// Each space-separated word becomes its own lookahead, so every word must occur in the
+		/// name in any order; "door red" builds ^(?=.*door)(?=.*red).*$.
+		/// </summary>
+		private string m_FilterText;
+		private Regex m_GUIDRegex = new Regex(@"[a-fA-F0-9]{8}-[a-fA-F0-9]{4}-[a-fA-F0-9]{4}-[a-fA-F0-9]{4}-[a-fA-F0-9]{12}", RegexOptions.Compiled);
+
+		/// <summary>
+		/// Get/set enabled state.
+		/// </summary>
+		public override bool Enabled
+		{
+			// A filter with empty text reports disabled even when switched on, so Filter passes
+			// every object through.
+			get { return base.Enabled && !string.IsNullOrEmpty(FilterText); }
+			set { base.Enabled = value; }
+		}
+
+		/// <summary>
+		/// Get/set filter text.
+		/// </summary>
+		public string FilterText
+		{
+			get { return m_FilterText; }
+			set { m_FilterText = value; }
+		}
+
+		/// <summary>
+		/// Filter an input EditableObject.
+		/// </summary>
+		/// <param name="obj">Object to filter.</param>
+		/// <returns>Filtered result.</returns>
+		public override EditableObject Filter(EditableObject obj)
+		{
+			string words = null;
+			words = "";
+			bool filterGUID = false;
+			
+			if (!string.IsNullOrEmpty(m_FilterText))
+			{
+				// Words are inserted unescaped, so regex metacharacters in the filter text act as
+				// pattern syntax.
+				words = m_FilterText.Replace(" ", ")(?=.*");
+
+				// Only a full 36-character GUID text enables the exact ID match, compared against
+				// obj.GUID.ToString().
+				if (m_FilterText.Length == 36 && m_GUIDRegex.IsMatch(m_FilterText))
+					filterGUID = true;
+			}
+
+			Regex nameRegex = new Regex(@"^(?=.*" + words + ").*$", RegexOptions.IgnoreCase);
+
+			if (Enabled)
+				return (nameRegex.IsMatch(obj.Name) || (filterGUID && obj.GUID.ToString() == m_FilterText)) ? obj : null;
+
+			return obj;
+		}
+	}
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Drawing.Design;
+using System.Runtime.Serialization;
+using NodeGraph;
+
+namespace MaterialGenerator
+{
+    /// <summary>
+    /// Emits the screen-space derivative of the input along y.
+    /// </summary>
+    [DataContract]
+    public class DDYNode : MaterialFragmentNode
+    {
+        #region Fields
+        [DataMember]
+        private NodeConnector m_ValueConnector;
+        [DataMember]
+        private NodeConnector m_ResultConnector;
+        #endregion
+
+
+        #region Constructor
+        public DDYNode()
+            : base("DDY")
+        {
+            m_ValueConnector = new NodeConnector("", ConnectorType.Input);
+            m_ResultConnector = new NodeConnector("", ConnectorType.Output);
+            this.AddConnector(m_ValueConnector);
+            this.AddConnector(m_ResultConnector);
+        }
+        #endregion
+
+        #region Update
+        public override bool UpdateMaterialFragmentNode(Material material, Effect effect, Shader shader, ShaderFunction func)
+        {
+            m_Errors.Clear();
+            ShaderVariable valueInput = null;
+
+            if (m_ValueConnector.Connected)
+            { 
+                valueInput = m_ValueConnector.Connections.First().From.Tag as ShaderVariable;
+            }
+            if (valueInput == null)
+            {
+                m_Errors.Add(new MaterialFragmentNodeError(this, "Value-input not connected"));
+                return false;
+            }
+
+            ShaderVariable ddy = null;
+            try
+            {
+                // DDY throws ShaderGenerateException when the input cannot be differentiated, and
+                // that message is reported on the node. No shader stage check is made here.
+                ddy = func.DDY(valueInput);
+            }
+            catch (ShaderGenerateException e)
+            {
+                ddy = null;
+                m_Errors.Add(new MaterialFragmentNodeError(this, e.Message));
+                return false;
+            }
+
+            ShaderVariable result = func.DeclareVariable(ddy.Type);
+            ShaderVariable resultAssignment = new ShaderVariable(result.Type, result.Code, result.Code);
+            func.AddCodeLine(func.Equalize(resultAssignment, ddy).Code);
+            m_ResultConnector.Tag = result;
+
+            return true;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using Stats.StatsDataModel.Stats;
+using System.IO;
+using System.Linq;
+using Stats.StatsDataModel.Stats.Object;
+using Stats.StatsDataModel.Stats.Definitions.Fields;
+using Stats.Stats2ExcelCompiler.StatObject;
+
+namespace Stats.Stats2ExcelCompiler
+{
+	/// <summary>
+	/// Writes every stat object as one tab-separated row, optionally preceded by a header row of
+	/// non-internal field display names.
+	/// </summary>
+	public sealed class StatsToExcelCompiler
+	{
+		private readonly Stats.StatsDataModel.Stats.Stats stats;
+		private readonly bool copyFieldHeaders;
+
+		public StatsToExcelCompiler(Stats.StatsDataModel.Stats.Stats stats, bool copyFieldHeaders)
+		{
+			if (stats == null)
+			{
+				throw new NullReferenceException("stats");
+			}
+
+			this.stats = stats;
+			this.copyFieldHeaders = copyFieldHeaders;
+		}
+
+		public void Compile(TextWriter writer)
+		{
+			if (copyFieldHeaders)
+			{
+				// Header cells come in dictionary order, unsorted, while row cells are sorted by
+				// Index, so columns line up only if those orders agree.
+				stats.StatObjectDefinition.Container.Items.Values.Where(item => !item.IsInternal).ToList().ForEach(field => {
+					writer.Write(field.DisplayName);
+					writer.Write("\t");
+				});
+				writer.WriteLine();
+			}
+
+			// Rows are ordered by Index, not by dictionary order.
+			stats.Container.Items.Values.OrderBy(x => x.Index).ToList().ForEach(e =>
+				new StatObjectToExcelCompiler(e).Compile(writer)
+			);
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using WorldOutlinerPlugin.LSFrameworkPluginDataModel;
+using WorldOutlinerPlugin.EoCPluginDataModel;
+using WorldOutlinerPlugin.AlnoTixDataModel;
+using WorldOutlinerPlugin.WorldOutliner.MVVM.Views;
+using BelraLor.Attributes;
+
+namespace WorldOutlinerPlugin.WorldOutliner.MVVM.ViewModels
+{
+    /// <summary>
+    /// ModelType links this view model to CharacterEntity; changing the constructor's parameters
+    /// can break its reflective creation.
+    /// </summary>
+    [ModelType(typeof(CharacterEntity))]
+    public sealed class CharacterEntityViewModel : EntityViewModel
+    {
+        #region Construction
+
+        /// <summary>
+        /// Should be invoked via dynamic reflection during initialization.
+        /// </summary>
+        /// <param name="parent"></param>
+        /// <param name="item"></param>
+        public CharacterEntityViewModel(EntityViewModel parent, Entity item)
+            : base(parent, item) { }
+
+        #endregion
+    }
+}
