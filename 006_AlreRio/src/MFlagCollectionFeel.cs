@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using VisualHint.SmartPropertyGrid;
+using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
 using System.Drawing;
 using AlreRio;
 

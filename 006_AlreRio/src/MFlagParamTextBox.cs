@@ -10,6 +10,8 @@ using System.Drawing;
 using System.Security.Permissions;
 using VisualHint.SmartPropertyGrid;
 using VisualHint.SmartPropertyGrid.InplaceCtrls;
+using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
+using PropertyChangedEventArgs = VisualHint.SmartPropertyGrid.PropertyChangedEventArgs;
 using AlnoTix.EditorPlugins;
 
 namespace AlreRio

@@ -188,6 +188,7 @@ namespace AlreRio
             components = new System.ComponentModel.Container();
 
             this.m_DockPanel = new WeifenLuo.WinFormsUI.Docking.DockPanel();
+            this.m_DockPanel.Theme = new WeifenLuo.WinFormsUI.Docking.VS2015LightTheme();
             WeifenLuo.WinFormsUI.Docking.DockPanelSkin dockPanelSkin1 = new WeifenLuo.WinFormsUI.Docking.DockPanelSkin();
             WeifenLuo.WinFormsUI.Docking.AutoHideStripSkin autoHideStripSkin1 = new WeifenLuo.WinFormsUI.Docking.AutoHideStripSkin();
             WeifenLuo.WinFormsUI.Docking.DockPanelGradient dockPanelGradient1 = new WeifenLuo.WinFormsUI.Docking.DockPanelGradient();

@@ -303,8 +303,8 @@ namespace Glasses
 													// Files added or deleted are left alone; every other
 													// status is passed to RevertFiles, and any file it
 													// actually reverts is reported as out of sync.
-													if (fileInfo.Status != FileStatus.DELETE &&
-														fileInfo.Status != FileStatus.ADD) // Skip empty files and delete files
+													if (fileInfo.Action != FileAction.Delete &&
+														fileInfo.Action != FileAction.Add) // Skip empty files and delete files
 													{
 														Path anonymousPath = fileInfo.ClientPath;
 

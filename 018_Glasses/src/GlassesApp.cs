@@ -43,6 +43,20 @@ namespace Glasses
             m_Window.Closing += OnClosing;
         }
 
+        /// <summary>
+        /// Brings the editor up: the native exception filter, the services, the plugins, their
+        /// start, the unattended build switches, then the window.
+        /// </summary>
+        public void Start()
+        {
+            InitializeExceptionHandler();
+            StartServices();
+            InitPlugins();
+            InitServices();
+            InitBuildCmd();
+            ShowWindow();
+        }
+
         private void DisposeWindow()
         {
             IDisposable window = m_Window;

@@ -22,6 +22,51 @@ namespace Glasses
         private HwndSource m_WpfSource = null;
         IntPtr m_Handle = IntPtr.Zero;
 
+        const uint WM_SIZE = 0x0005, WM_CLOSE = 0x0010, WM_DESTROY = 0x0002;
+        const int WS_CHILD = 0x40000000, WS_VISIBLE = 0x10000000;
+
+        /// <summary>
+        /// Creates the native main window, with this object's window procedure, and hosts the
+        /// editor's WPF content in a child HwndSource.
+        /// </summary>
+        public unsafe GlassesWindow()
+        {
+            WndProcDelegate wndProc = WndProc;
+            m_WndProcCallbackHandle = GCHandle.Alloc(wndProc);
+            m_Handle = (IntPtr)Module1.CreateMainWindow(Marshal.GetFunctionPointerForDelegate(wndProc), "Glasses");
+
+            HwndSourceParameters parameters = new HwndSourceParameters("EditorWindowContent");
+            parameters.ParentWindow = m_Handle;
+            parameters.WindowStyle = WS_CHILD | WS_VISIBLE;
+            m_WpfSource = new HwndSource(parameters);
+            m_WpfSource.RootVisual = new EditorFramework.Windows.EditorWindowContent();
+        }
+
+        /// <summary>
+        /// Keeps the content filling the window, and turns a close request into Closing: a handler
+        /// that cancels keeps the window open.
+        /// </summary>
+        private unsafe long WndProc(HWND__* hWnd, uint message, ulong wParam, long lParam)
+        {
+            switch (message)
+            {
+                case WM_SIZE:
+                    if (m_WpfSource != null)
+                        Module1.MoveWindow((HWND__*)m_WpfSource.Handle.ToPointer(), 0, 0, (int)(lParam & 0xFFFF), (int)((lParam >> 16) & 0xFFFF), 1);
+                    return 0;
+                case WM_CLOSE:
+                    System.ComponentModel.CancelEventArgs args = new System.ComponentModel.CancelEventArgs();
+                    Closing?.Invoke(this, args);
+                    if (!args.Cancel)
+                        Module1.DestroyWindow(hWnd);
+                    return 0;
+                case WM_DESTROY:
+                    Application.Current.Shutdown();
+                    return 0;
+            }
+            return Module1.DefWindowProcW(hWnd, message, wParam, lParam);
+        }
+
         /// <summary>
         /// GCHandle.Free throws if the handle was never allocated or is already freed, so Dispose
         /// must run only once, after allocation.

@@ -18,7 +18,7 @@ namespace BelraLor
         //The current @head changelist action.
         public FileAction HeadAction { get; set; }
 
-        public Core.Path ClientPath { get; set; }
+        public Path ClientPath { get; set; }
 
         public bool IsInClient { get; set; }
         public bool IsInDepot { get; set; }

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ls;
-using AssetBrowserFilters;
-using AssetBrowserFilterUtil;
 using BelraLor;
 using System.Runtime.InteropServices;
-using LSEngine;
 using AlnoTix;
 
 namespace DortaLor

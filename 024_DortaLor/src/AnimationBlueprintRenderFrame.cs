@@ -4,11 +4,8 @@ using DortaLor;
 using ls;
 using BelraLor;
 using AlnoTix;
-using RenderSystemSettings;
-using AssetGroups;
 using System.Drawing;
 
-using AssetBrowserGrabber;
 using System.Drawing.Drawing2D;
 using System.Runtime.ExceptionServices;
 using ecs;

@@ -1,14 +1,10 @@
 using System;
 using System.Drawing.Design;
 using System.Runtime.InteropServices;
-using AssetBrowserFilterUtil;
-using AssetBrowserPropertyEditors;
 using BelraLor;
 using System.ComponentModel;
-using LSEngine;
 using AlnoTix;
 using ls;
-using SoundLib;
 
 namespace DortaLor
 {

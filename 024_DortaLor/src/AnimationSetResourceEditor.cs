@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using BelraLor.Controls;
-using ResourceEntity;
 using AlnoTix;
 
 namespace DortaLor

@@ -1,6 +1,5 @@
 namespace DortaLor
 {
-    using Cemetery.Misc;
     using System;
 
     /// <summary>

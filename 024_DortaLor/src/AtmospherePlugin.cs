@@ -78,7 +78,7 @@ namespace DortaLor {
             AtmospherePanel panel;
             System.Reflection.Assembly lAssembly = System.Reflection.Assembly.GetExecutingAssembly();
             // The icon resource name depends on the root namespace and the Icons resource file.
-            ResourceManager lResourceManager = new ResourceManager("DortaLor.Icons", lAssembly);
+            System.Resources.ResourceManager lResourceManager = new System.Resources.ResourceManager("DortaLor.Icons", lAssembly);
             ToolStripButton buttonAdvanced = new ToolStripButton();
             buttonAdvanced.Image = (Image)lResourceManager.GetObject("Atmosphere");
             buttonAdvanced.Click += new System.EventHandler(this.CreatePanel);

@@ -6,7 +6,6 @@ using DortaLor;
 using BelraLor;
 using BelraLor.Program;
 using BelraLor.GlobalTypes;
-using StatusHandler;
 
 
 namespace DortaLor

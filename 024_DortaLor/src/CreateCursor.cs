@@ -1,6 +1,5 @@
 using System.Drawing.Design;
 using AlnoTix;
-using LevelEditor;
 using System.Windows.Forms.Design;
 
 namespace DortaLor

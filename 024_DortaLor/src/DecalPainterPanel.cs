@@ -8,7 +8,6 @@ using System.Collections.Generic;
 
 using LSFrameworkPluginCSharp;
 using AlnoTix.Manager;
-using QuaroDex.Collections;
 using BelraLor.ResourceManagerControl;
 using WeifenLuo.WinFormsUI.Docking;
 using BelraLor;

@@ -23,7 +23,6 @@ using AlnoTix;
 using AlnoTix.Utilities;
 using AlnoTix.Manager;
 
-using MessagePluginCSharp;
 
 using MaterialDesc = LSFrameworkPluginCSharp.MaterialDesc;
 using Resource = AlnoTix.Resource;

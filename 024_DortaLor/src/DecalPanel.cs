@@ -34,11 +34,11 @@ namespace DortaLor
             //add UI features
             {
                 System.Reflection.Assembly theAssembly;
-                ResourceManager theResourceManager;
+                System.Resources.ResourceManager theResourceManager;
                 theAssembly = System.Reflection.Assembly.GetExecutingAssembly();
                 // The base name must match the embedded resource set; GetObject returns null for
                 // an absent "ToggleDecal" entry, leaving the button without an image.
-                theResourceManager = new ResourceManager("LSFrameworkPlugin.Icons", theAssembly);
+                theResourceManager = new System.Resources.ResourceManager("LSFrameworkPlugin.Icons", theAssembly);
 
                 ToolStripButton toggleGizmos = new ToolStripButton();
                 toggleGizmos.DisplayStyle = ToolStripItemDisplayStyle.Image;

@@ -1,9 +1,5 @@
 using System.Windows.Forms;
-using UI;
-using PropertyGrid;
-using Hk;
 using EditorFramework;
-using HKDialog;
 using Microsoft.Win32;
 using System.Xml.Serialization;
 using System.Resources;

@@ -58,7 +58,7 @@ namespace DortaLor
             {
                 if (m_RenderFrame != null)
                 {
-                    rf.RenderFrame_enable(m_RenderFrame, (Visible && Enabled));
+                    rf.Globals.RenderFrame_enable(m_RenderFrame, (Visible && Enabled));
                 }
             }
         }
@@ -268,14 +268,14 @@ namespace DortaLor
                     m_CameraAngleX = (float)(m_CameraAngleXMoveLimit * sign);
                 }
 
-                rf.CameraController_setFovy(m_Camera, m_CameraFOV * (float)(Math.PI / 180.0f));
+                rf.Globals.CameraController_setFovy(m_Camera, m_CameraFOV * (float)(Math.PI / 180.0f));
             }
             else
             {
                 m_OrthographicCameraSize = m_OrthographicCameraDefaultSize;
-                float aspect = rf.CameraController_getAspectRatio(m_Camera);
+                float aspect = rf.Globals.CameraController_getAspectRatio(m_Camera);
 
-                rf.CameraController_setOrthoWindow(m_Camera,
+                rf.Globals.CameraController_setOrthoWindow(m_Camera,
                     -m_OrthographicCameraDefaultSize * aspect,
                      m_OrthographicCameraDefaultSize * aspect,
                      m_OrthographicCameraDefaultSize,

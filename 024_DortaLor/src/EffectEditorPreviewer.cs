@@ -33,7 +33,7 @@ namespace DortaLor
         {
             if (m_Effect != null)
             {
-                fx.Effect_start(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect, Scene);
+                fx.Globals.Effect_start(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect, Scene);
                 SetEffectState(eEffectState.Playing);
             }
         }
@@ -41,13 +41,13 @@ namespace DortaLor
         {
             if (m_Effect != null)
             {
-                if (fx.Effect_IsPaused(m_Effect))
+                if (fx.Globals.Effect_IsPaused(m_Effect))
                 {
-                    fx.Effect_start(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect, Scene);
-                    fx.Effect_Unpause(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect);
+                    fx.Globals.Effect_start(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect, Scene);
+                    fx.Globals.Effect_Unpause(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect);
                 }
 
-                fx.Effect_stop(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect);
+                fx.Globals.Effect_stop(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect);
                 SetEffectState(eEffectState.Stopped);
             }
         }
@@ -55,7 +55,7 @@ namespace DortaLor
         {
             if (m_Effect != null)
             {
-                fx.Effect_Unpause(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect);
+                fx.Globals.Effect_Unpause(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect);
                 SetEffectState(eEffectState.Stopped);
             }
         }
@@ -63,7 +63,7 @@ namespace DortaLor
         {
             if (m_Effect != null)
             {
-                fx.Effect_pause(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect);
+                fx.Globals.Effect_pause(LSFrameworkInstances.GlobalTimer, (fx.Effect*)m_Effect);
                 SetEffectState(eEffectState.Paused);
             }
         }
@@ -72,7 +72,7 @@ namespace DortaLor
         {
             if (m_Effect!=null)
             {
-                fx.Effect_AdvancePhase(m_Effect, Convert.ToByte(true));
+                fx.Globals.Effect_AdvancePhase(m_Effect, Convert.ToByte(true));
             }
         }
 
@@ -112,14 +112,14 @@ namespace DortaLor
             {
                 if (IsPlaying || IsPaused)
                     if (m_Effect != null)
-                        return fx.Effect_GetCurrentPlayingTime(m_Effect, Convert.ToByte(true));
+                        return fx.Globals.Effect_GetCurrentPlayingTime(m_Effect, Convert.ToByte(true));
                 return 0.0f;
             }
             set
             {
                 if (IsPlaying || IsPaused)
                     if (m_Effect != null)
-                        fx.Effect_SetCurrentPlayingTime(m_Effect, value);
+                        fx.Globals.Effect_SetCurrentPlayingTime(m_Effect, value);
             }
         }
 
@@ -164,7 +164,7 @@ namespace DortaLor
             fx.Effect* effect = m_Effect;
             if (effect != null)
             {
-                fx.Effect_clearComponents(effect);
+                fx.Globals.Effect_clearComponents(effect);
                 m_Effect = (fx.Effect*)0;
             }
         }

@@ -64,14 +64,14 @@ namespace DortaLor
         {
             get
             {
-                return m_Effect != null? fx.Effect_GetDuration(m_Effect) : -1.0f;
+                return m_Effect != null? fx.Globals.Effect_GetDuration(m_Effect) : -1.0f;
             }
         }
         public unsafe float CurrentPlayingTime
         {
             get
             {
-                return m_Effect != null? fx.Effect_GetCurrentPlayingTime(m_Effect, ((byte)(Convert.ToByte(true)))) : 0.0f;
+                return m_Effect != null? fx.Globals.Effect_GetCurrentPlayingTime(m_Effect, ((byte)(Convert.ToByte(true)))) : 0.0f;
             }
         }
 
@@ -112,7 +112,7 @@ namespace DortaLor
                 {
                     m_EffectState = EffectState.Playing;
 
-                    fx.Effect_start(LSFrameworkInstances.GlobalTimer, m_Effect, panel.Scene);
+                    fx.Globals.Effect_start(LSFrameworkInstances.GlobalTimer, m_Effect, panel.Scene);
                 }
             }
         }
@@ -121,22 +121,22 @@ namespace DortaLor
             if (m_Effect != null)
             {
                 m_EffectState = EffectState.Stopped;
-                fx.Effect_stop(LSFrameworkInstances.GlobalTimer, m_Effect);
+                fx.Globals.Effect_stop(LSFrameworkInstances.GlobalTimer, m_Effect);
             }
         }
         public unsafe void Pause()
         {
-            if (m_Effect != null && ls.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.PlayingFxEffect))
+            if (m_Effect != null && ls.Globals.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.PlayingFxEffect))
             {
                 m_EffectState = EffectState.Paused;
-                fx.Effect_pause(LSFrameworkInstances.GlobalTimer, m_Effect);
+                fx.Globals.Effect_pause(LSFrameworkInstances.GlobalTimer, m_Effect);
             }
         }
         public unsafe void Advance()
         {
             if (m_Effect!=null)
             {
-                fx.Effect_AdvancePhase(m_Effect, Convert.ToByte(true));
+                fx.Globals.Effect_AdvancePhase(m_Effect, Convert.ToByte(true));
             }
         }
 
@@ -145,14 +145,14 @@ namespace DortaLor
         #region IUpdatable
         public unsafe void Update(float deltaTime)
         {
-            if(m_Effect!=null && ls.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.Unloaded)
+            if(m_Effect!=null && ls.Globals.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.Unloaded)
                 && m_Components.Count == 0)
             {
                 // load stuff
                 ls.EffectResource* resource = (ls.EffectResource*)m_EffectResource.GetResource();
 
                 // load all settings
-                fx.Effect_load(m_Effect, resource);
+                fx.Globals.Effect_load(m_Effect, resource);
                 ApplyEffectParameters();
                 InitializeComponents();
 
@@ -161,11 +161,11 @@ namespace DortaLor
             }
             if (m_EffectState == Effect.EffectState.Playing)
             {
-                if (m_Effect != null && PreviewPanel != null && ls.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.Ended))
+                if (m_Effect != null && PreviewPanel != null && ls.Globals.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.Ended))
                 {
-                    fx.Effect_restart(m_Effect);
+                    fx.Globals.Effect_restart(m_Effect);
 
-                    fx.Effect_start(LSFrameworkInstances.GlobalTimer, m_Effect, PreviewPanel.Scene);
+                    fx.Globals.Effect_start(LSFrameworkInstances.GlobalTimer, m_Effect, PreviewPanel.Scene);
                 }
             }
         }
@@ -178,7 +178,7 @@ namespace DortaLor
             if (m_Effect != null && m_EffectResource != null)
             {
                 var resource = (ls.EffectResource*)m_EffectResource.GetResource();
-                fx.Effect_save(m_Effect, resource);
+                fx.Globals.Effect_save(m_Effect, resource);
 
                 m_EffectResource.Dirty = true;
                 ResourceManager.Instance.Save();
@@ -193,7 +193,7 @@ namespace DortaLor
                 ((Resource)(clone)).Name = newResourceName;
 
                 var resource = (ls.EffectResource*)clone.GetResource();
-                fx.Effect_save(m_Effect, resource);
+                fx.Globals.Effect_save(m_Effect, resource);
                 ResourceManager.Instance.Save();
                 
                 ResourceManager.Instance.FlagResourcesUpdated();
@@ -211,19 +211,19 @@ namespace DortaLor
         public unsafe void RefreshEffectParameters()
         {
             ls.Resource* resource = m_EffectResource.GetResource();
-            fx.Effect_InternalLoading(m_Effect, (ls.EffectResource*)resource);
+            fx.Globals.Effect_InternalLoading(m_Effect, (ls.EffectResource*)resource);
 
             InitializeComponents();
         }
         public unsafe void RefreshEffectState()
         {
-            if(ls.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.Ended))
+            if(ls.Globals.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.Ended))
             {
                 m_EffectState = EffectState.Stopped;
             }
             else
             {
-                if(ls.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.PlayingFxEffect))
+                if(ls.Globals.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.PlayingFxEffect))
                 {
                     m_EffectState = EffectState.Playing;
                 }
@@ -266,10 +266,10 @@ namespace DortaLor
             var effect = m_Effect;
             if (effect != null)
             {
-                fx.Effect_clearComponents(effect);
+                fx.Globals.Effect_clearComponents(effect);
 
                 // release 
-                ls.ResourceManager_releaseResource(LSFrameworkInstances.GetResourceManager(), (ls.Visual*)m_Effect);
+                ls.Globals.ResourceManager_releaseResource(LSFrameworkInstances.GetResourceManager(), (ls.Visual*)m_Effect);
                 m_Effect = (fx.Effect*)0;
             }
         }
@@ -278,7 +278,7 @@ namespace DortaLor
         {
             var resource = (ls.EffectResource*)(effectResource.GetResource());
 
-            m_Effect = (fx.Effect*)ls.Effect_create(LSFrameworkInstances.GameComponentClient, resource);
+            m_Effect = (fx.Effect*)ls.Globals.Effect_create(LSFrameworkInstances.GameComponentClient, resource);
         }
 
         private void GenerateEffectChangedEvent()

@@ -1,10 +1,6 @@
 namespace DortaLor
 {
-    using Cemetery.Misc;
-    using Cemetery.Mogre;
     using ls;
-    using Misc;
-    using Skinning;
     using System.Drawing;
     using System.Resources;
     using System.Windows.Forms;

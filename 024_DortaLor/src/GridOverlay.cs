@@ -17,6 +17,49 @@ namespace DortaLor
 
 		#region Methods
 
+		/// <summary>
+		/// Distance in pixels between two grid lines.
+		/// </summary>
+		private const int GridSpacing = 32;
+
+		/// <summary>
+		/// A borderless, see-through window that follows the render form and draws a grid over it.
+		/// </summary>
+		public unsafe GridOverlay(Form owner, Form renderForm, ls.GameRenderView* gameRenderView)
+		{
+			m_Form = renderForm;
+			m_GameRenderView = gameRenderView;
+
+			FormBorderStyle = FormBorderStyle.None;
+			ShowInTaskbar = false;
+			StartPosition = FormStartPosition.Manual;
+			BackColor = Color.Magenta;
+			TransparencyKey = Color.Magenta;
+			Owner = owner;
+
+			Owner.LocationChanged += new EventHandler(OnNeedRedraw);
+			Owner.ClientSizeChanged += new EventHandler(OnNeedRedraw);
+			m_Form.Resize += new EventHandler(OnNeedRedraw);
+			OnNeedRedraw(this, EventArgs.Empty);
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			using (Pen pen = new Pen(Color.Gray))
+			{
+				for (int x = GridSpacing; x < ClientSize.Width; x += GridSpacing)
+					e.Graphics.DrawLine(pen, x, 0, x, ClientSize.Height);
+				for (int y = GridSpacing; y < ClientSize.Height; y += GridSpacing)
+					e.Graphics.DrawLine(pen, 0, y, ClientSize.Width, y);
+			}
+		}
+
+		private unsafe void OnFinalize()
+		{
+			m_GameRenderView = null;
+		}
+
 		#region Overrides
 
 		protected override void OnFormClosing(FormClosingEventArgs e)
@@ -51,6 +94,7 @@ namespace DortaLor
 
 			Size holeGridOverlaySize = this.ClientSize;
 			holeGridOverlaySize.Height = wholeGridOverlaySize.Height - m_Height;
+			Invalidate();
 		}
 		#endregion
 

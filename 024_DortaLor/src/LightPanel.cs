@@ -32,7 +32,7 @@ namespace DortaLor
 
             ToolStripButton lButton;
             Assembly assembly = Assembly.GetExecutingAssembly();
-            ResourceManager lResourceManager = new ResourceManager("LSFrameworkPlugin.Icons", assembly);
+            System.Resources.ResourceManager lResourceManager = new System.Resources.ResourceManager("LSFrameworkPlugin.Icons", assembly);
 
             lButton = new ToolStripButton();
             lButton.DisplayStyle = ToolStripItemDisplayStyle.Image;

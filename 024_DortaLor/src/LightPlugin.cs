@@ -85,7 +85,7 @@ namespace DortaLor
         {
             ToolStripButton lToolStripButton = new ToolStripButton();
             Assembly assembly = Assembly.GetExecutingAssembly();
-            ResourceManager lResourceManager = new ResourceManager("LSFrameworkPlugin.Icons", assembly);
+            System.Resources.ResourceManager lResourceManager = new System.Resources.ResourceManager("LSFrameworkPlugin.Icons", assembly);
             lToolStripButton.Image = (Image)lResourceManager.GetObject("Lights");
             lToolStripButton.Click += CreatePanel;
             lToolStripButton.ToolTipText = "Lights";

@@ -11,7 +11,6 @@ using UiLibrary;
 using UiLibrary.UndoRedo;
 using UiLibrary.Styles;
 
-using LSCSharp;
 using AlnoTix;
 using AlnoTix.AssetBrowser;
 

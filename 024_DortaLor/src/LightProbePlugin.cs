@@ -126,7 +126,7 @@ namespace DortaLor
             // The icon is loaded from the LSFrameworkPlugin.Icons resource in this assembly. If
             // the LightProbe entry is missing or is not an Image, the button gets a null image.
             Assembly executingAssembly = Assembly.GetExecutingAssembly();
-            ResourceManager iconManager = new ResourceManager("LSFrameworkPlugin.Icons", executingAssembly);
+            System.Resources.ResourceManager iconManager = new System.Resources.ResourceManager("LSFrameworkPlugin.Icons", executingAssembly);
             
             pLightProbePanelViewModel.SetImageSource(iconManager.GetObject("LightProbe") as Image);
             pLightProbePanelViewModel.Command = new DelegateCommand(CreatePanel);

@@ -4,7 +4,6 @@ using AlnoTix;
 
 using WikiHelpPlugin;
 
-using MessagePluginManager;
 
 namespace DortaLor
 {

@@ -120,6 +120,38 @@ namespace DortaLor
             return project;
         }
 
+        /// <summary>
+        /// Rebuilds the project lists: every available module is a project, named after the
+        /// module, with the module's editor folder as its path.
+        /// </summary>
+        public unsafe void RefreshAvailableProjects()
+        {
+            m_AvailableProjects.Clear();
+            m_ProjectsByName.Clear();
+            m_ProjectsByGUID.Clear();
+            m_ProjectsByModule.Clear();
+
+            MModManager mods = FrameworkPlugin.MModManager;
+            if (mods == null)
+                return;
+
+            foreach (MModule module in mods.GetAvailableMods())
+            {
+                MProject project = new MProject();
+                project.m_Name = module.Name;
+                project.m_Type = new string(ModuleInterop.GetWideChars(&module.GetModule()->mType));
+                project.m_Path = module.EditorPath;
+                project.m_Module = module.GUID.ToString();
+                project.m_UUID = project.m_Module;
+                project.m_Time = System.IO.Directory.Exists(project.m_Path) ? System.IO.Directory.GetLastWriteTime(project.m_Path).ToString() : null;
+
+                m_AvailableProjects.Add(project);
+                m_ProjectsByName[project.m_Name] = project;
+                m_ProjectsByGUID[project.m_UUID] = project;
+                m_ProjectsByModule[project.m_Module] = project;
+            }
+        }
+
         public MProject GetActiveProject()
         {
             return m_ActiveProject;
@@ -140,12 +172,12 @@ namespace DortaLor
     /// </summary>
     public class MProject : IDisposable
     {
-        string m_Name = null;
-        string m_Type = null;
-        string m_Time = null;
-        string m_Path = null;
-        string m_Module = null;
-        string m_UUID = null;
+        internal string m_Name = null;
+        internal string m_Type = null;
+        internal string m_Time = null;
+        internal string m_Path = null;
+        internal string m_Module = null;
+        internal string m_UUID = null;
         bool m_StoryBuilt = false;
 
         public MProject()

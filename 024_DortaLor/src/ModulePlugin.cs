@@ -150,6 +150,61 @@ namespace DortaLor
 			}
 		}
 
+		/// <summary>
+		/// Asks for the name and dependencies of a new module, has the engine make it from the
+		/// "Template" module's files, and loads it.
+		/// </summary>
+		public unsafe void NewModule()
+		{
+			List<MModule> mods = FrameworkPlugin.MModManager != null ? FrameworkPlugin.MModManager.GetAvailableMods() : new List<MModule>();
+			List<string> modNames = new List<string>();
+			foreach (MModule mod in mods)
+			{
+				modNames.Add(mod.Name);
+			}
+
+			List<string> dataPacks = new List<string>();
+			string publicPath = Path.Combine(ToolFramework.Instance.GameDataPath, "Public");
+			if (Directory.Exists(publicPath))
+			{
+				foreach (string dir in Directory.GetDirectories(publicPath))
+				{
+					dataPacks.Add(Path.GetFileName(dir));
+				}
+			}
+
+			NewModuleForm form = new NewModuleForm();
+			form.AvailableMods = modNames;
+			form.AvailableDataPacks = dataPacks;
+			if (form.ShowDialog() != DialogResult.OK || String.IsNullOrEmpty(form.ModName))
+			{
+				return;
+			}
+
+			string guid = Guid.NewGuid().ToString();
+			ls.Module* module = ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, form.ModName, String.Empty, guid);
+			if (module == null)
+			{
+				MessageBox.Show("The module " + form.ModName + " could not be created.");
+				return;
+			}
+			foreach (int index in form.SelectedMods)
+			{
+				ls.Globals.Module_AddDependency(module, mods[index].GetModule());
+			}
+			foreach (int index in form.SelectedDataPacks)
+			{
+				ls.Globals.Module_AddDataPack(module, dataPacks[index]);
+			}
+
+			// The new module starts with the files of the template module.
+			string gameData = ToolFramework.Instance.GameDataPath;
+			CopyAllFiles(Path.Combine(gameData, "Mods", "Template"), Path.Combine(gameData, "Mods", form.ModName));
+			CopyAllFiles(Path.Combine(gameData, "Public", "Template"), Path.Combine(gameData, "Public", form.ModName));
+
+			ToolFramework.Instance.Game.LoadModule(guid);
+		}
+
 		//Command wrapper method
 		private void NewModuleEvent(Object sender, EventArgs args)
 		{

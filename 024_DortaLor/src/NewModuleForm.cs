@@ -313,7 +313,7 @@ namespace DortaLor
 		public unsafe MObjectVisitor()
 		{
 			// creating a native visitor
-			ls.DLHeap* dLHeap = ls.gGetDLHeap();
+			ls.DLHeap* dLHeap = ls.Globals.gGetDLHeap();
 			// Raw bytes come from the engine heap and the native constructor runs on them in
 			// place. If construction throws, the bytes are freed and the exception is rethrown.
 			ls.ObjectVisitor* piTemp = (ls.ObjectVisitor*)ls.DLHeap.Malloc(dLHeap, ((void*)(System.IntPtr)sizeof(ls.ObjectVisitor)), (uint)sizeof(ls.ObjectVisitor));
@@ -344,7 +344,7 @@ namespace DortaLor
 				ls.ObjectVisitor.Dtor(vis);
 				
 				// make sure the memory manager doesn't claim these bytes as leaked anymore
-				ls.DLHeap.Free(ls.gGetDLHeap(), vis, ((void*)(System.IntPtr)sizeof(ls.ObjectVisitor)));
+				ls.DLHeap.Free(ls.Globals.gGetDLHeap(), vis, ((void*)(System.IntPtr)sizeof(ls.ObjectVisitor)));
 			}
 		}
 		
@@ -378,7 +378,7 @@ namespace DortaLor
 					ls.ObjectVisitor.Dtor(vis);
 					
 					// make sure the memory manager doesn't claim these bytes as leaked anymore
-					ls.DLHeap.Free(ls.gGetDLHeap(), vis, ((void*)(System.IntPtr)sizeof(ls.ObjectVisitor)));
+					ls.DLHeap.Free(ls.Globals.gGetDLHeap(), vis, ((void*)(System.IntPtr)sizeof(ls.ObjectVisitor)));
 				}
 			}
 		}

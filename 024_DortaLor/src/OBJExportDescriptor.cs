@@ -2,14 +2,9 @@ using System;
 using EditorFramework.CommonDialogEditor;
 using EditorFramework;
 using BelraLor;
-using ToolFramework.Commands;
 using AlnoTix;
-using FBXUtility;
-using FrameworkCS;
 using EditorFramework.Exporting;
 using System.Windows;
-using FileUtility;
-using AssetManagement;
 
 namespace DortaLor
 {

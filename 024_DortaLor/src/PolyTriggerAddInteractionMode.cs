@@ -21,7 +21,7 @@ namespace DortaLor
         {
             // load icon
             Assembly assembly = Assembly.GetExecutingAssembly();
-            ResourceManager resources = new ResourceManager("LSFrameworkPlugin.Icons", assembly);
+            System.Resources.ResourceManager resources = new System.Resources.ResourceManager("LSFrameworkPlugin.Icons", assembly);
             // Icon is loaded from the embedded "LSFrameworkPlugin.Icons" resource under
             // "PolyTrigger_Add".
             m_Icon = (Bitmap)resources.GetObject("PolyTrigger_Add");

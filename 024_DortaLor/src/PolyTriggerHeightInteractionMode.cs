@@ -51,7 +51,7 @@ namespace DortaLor
 
             // load icon
             Assembly assembly = Assembly.GetExecutingAssembly();
-            ResourceManager resources = new ResourceManager("LSFrameworkPlugin.Icons", assembly);
+            System.Resources.ResourceManager resources = new System.Resources.ResourceManager("LSFrameworkPlugin.Icons", assembly);
             m_Icon = (Bitmap)resources.GetObject("PolyTrigger_Height");
             m_Name = "Poly Trigger - Height";
             m_Tooltip = "Set height of trigger";

@@ -31,7 +31,7 @@ namespace DortaLor
 
             // load icon
             Assembly assembly = Assembly.GetExecutingAssembly();
-            ResourceManager resources = new ResourceManager("LSFrameworkPlugin.Icons", assembly);
+            System.Resources.ResourceManager resources = new System.Resources.ResourceManager("LSFrameworkPlugin.Icons", assembly);
             m_Icon = (Bitmap)resources.GetObject("PolyTrigger_Insert");
             m_Name = "Poly Trigger - Insert";
             m_Tooltip = "Insert Control Points";

@@ -47,7 +47,7 @@ namespace DortaLor
 
             // load icon
             Assembly assembly = Assembly.GetExecutingAssembly();
-            ResourceManager resources = new ResourceManager("LSFrameworkPlugin.Icons", assembly);
+            System.Resources.ResourceManager resources = new System.Resources.ResourceManager("LSFrameworkPlugin.Icons", assembly);
             m_Icon = (Bitmap)resources.GetObject("PolyTrigger_Select");
             m_Name = "Poly Trigger - Select";
             m_Tooltip = "Select Control Points";

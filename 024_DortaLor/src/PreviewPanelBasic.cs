@@ -12,7 +12,6 @@ using System.Reflection;
 using ls;
 using AlnoTix;
 
-using pluginmodule;
 
 #endregion
 

@@ -438,6 +438,76 @@ namespace DortaLor
 
         #endregion
 
+        #region Project Handling
+
+        /// <summary>
+        /// Has the engine make the module of a new project, then loads it.
+        /// </summary>
+        private unsafe void CreateProject(string name, string type, List<string> loadModes, List<string> targetModes)
+        {
+            if (String.IsNullOrEmpty(name))
+                return;
+
+            if (m_ProjectManager.GetAvailableProjectWithName(name) != null)
+            {
+                MessageBox.Show("A project named " + name + " already exists.");
+                return;
+            }
+
+            ls.Module* module = ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, name, type ?? String.Empty, Guid.NewGuid().ToString());
+            if (module == null)
+            {
+                MessageBox.Show("The project " + name + " could not be created.");
+                return;
+            }
+
+            m_ProjectManager.RefreshAvailableProjects();
+            raise_ProjectCreated(this, EventArgs.Empty);
+            LoadProject(name, true);
+        }
+
+        /// <summary>
+        /// Makes the named project the active one and loads its module.
+        /// </summary>
+        private void LoadProject(string name, bool created)
+        {
+            MProject project = m_ProjectManager.GetAvailableProjectWithName(name);
+            if (project == null)
+            {
+                MessageBox.Show("The project " + name + " could not be found.");
+                return;
+            }
+
+            raise_ProjectLoading(this, EventArgs.Empty);
+            m_ProjectManager.SetActiveProject(project);
+            ToolFramework.Instance.Game.LoadModule(project.GetModule());
+        }
+
+        private void LoadSaveGameProject(string saveGame)
+        {
+            raise_ProjectLoading(this, EventArgs.Empty);
+            m_SaveGamesWrapper.LoadSaveGame(saveGame);
+        }
+
+        /// <summary>
+        /// Shows the editor's preferences.
+        /// </summary>
+        private void OpenSettings()
+        {
+            // The preferences open through the menu item that the option service adds.
+            Form mainForm = ToolFramework.Instance.MainForm;
+            if (mainForm != null && mainForm.MainMenuStrip != null)
+            {
+                ToolStripItem[] items = mainForm.MainMenuStrip.Items.Find("Preferences", true);
+                if (items.Length > 0)
+                {
+                    items[0].PerformClick();
+                }
+            }
+        }
+
+        #endregion
+
         #region Browser Setup Methods
 
         /// <summary>
@@ -562,6 +632,78 @@ namespace DortaLor
 
         #endregion
 
+    }
+
+    public delegate void ProjectImportingHandler(object sender, ProjectImportedEventArgs e);
+
+    /// <summary>
+    /// What the game plugin adds to the project browser: its save games.
+    /// </summary>
+    public class ProjectPluginCallbackWrapper
+    {
+        /// <summary>
+        /// Adds the save games to the browser; the base has none.
+        /// </summary>
+        public virtual void SetupSaveGames(EditorBrowser browser, bool showAll)
+        {
+        }
+
+        public virtual void DeleteSaveGame(string saveGame)
+        {
+        }
+
+        public virtual void LoadSaveGame(string saveGame)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A project handed in as a folder: its game data and its editor data are copied into the
+    /// data folder.
+    /// </summary>
+    public class ProjectObject
+    {
+        private string m_Name;
+
+        public ProjectObject(string name)
+        {
+            m_Name = name;
+        }
+
+        /// <summary>
+        /// Copies "Mods", "Public" and "Editor/Mods" of the project out of the root path; the
+        /// editor mod folder name is handed back. False when the root holds no such project.
+        /// </summary>
+        public bool ImportProject(string projectName, string dataFolderRootPath, ref string projectEditorModFolderPath)
+        {
+            string gameData = ToolFramework.Instance.GameDataPath;
+            string[] folders = { "Mods", "Public", Path.Combine("Editor", "Mods") };
+            bool found = false;
+            foreach (string folder in folders)
+            {
+                string source = Path.Combine(dataFolderRootPath, folder, projectName);
+                if (Directory.Exists(source))
+                {
+                    CopyFolder(source, Path.Combine(gameData, folder, projectName));
+                    found = true;
+                }
+            }
+            if (found)
+            {
+                m_Name = projectName;
+                projectEditorModFolderPath = projectName;
+            }
+            return found;
+        }
+
+        private static void CopyFolder(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
+            foreach (string dir in Directory.GetDirectories(from))
+                CopyFolder(dir, Path.Combine(to, Path.GetFileName(dir)));
+        }
     }
 
     /// <summary> 

@@ -42,7 +42,7 @@ namespace DortaLor
 				
 				// Both this panel and the plugin read their icons from the same embedded resource
 				// set.
-				ResourceManager resources		= new ResourceManager( "LSFrameworkPlugin.Icons", Assembly.GetExecutingAssembly() );
+				System.Resources.ResourceManager resources		= new System.Resources.ResourceManager( "LSFrameworkPlugin.Icons", Assembly.GetExecutingAssembly() );
 
 				btn_Toggle.DisplayStyle			= ToolStripItemDisplayStyle.Image;
 				btn_Toggle.Image				= (Image)resources.GetObject("Dummy_Toggle_All");

@@ -17,6 +17,51 @@ namespace DortaLor
         protected unsafe ls.Resource* m_Resource;
         protected bool m_Valid;
 
+        protected unsafe Resource(ls.Resource* resource)
+            : base(ls.Globals.Resource_GetGUID(resource))
+        {
+            m_Resource = resource;
+            m_Valid = resource != null;
+        }
+
+        /// <summary>
+        /// A copy shares the other resource's native object.
+        /// </summary>
+        protected unsafe Resource(Resource other)
+            : this(other.m_Resource)
+        {
+        }
+
+        /// <summary>
+        /// Wraps a native resource in the class of its type; null for types the tools don't show.
+        /// </summary>
+        public static unsafe Resource Create(ls.Resource* resource)
+        {
+            if (resource == null)
+                return null;
+            ResourceManager manager = ResourceManager.Instance;
+            switch (ls.Globals.Resource_GetType(resource))
+            {
+                case ls.EResourceType.VISUAL:
+                    return new VisualResource(manager, (ls.VisualResource*)((byte*)resource - 4));
+                case ls.EResourceType.EFFECT:
+                    return new EffectResource(manager, (ls.VisualResource*)((byte*)resource - 4));
+                case ls.EResourceType.RES_VISUALSET:
+                    return new VisualSetResource(manager, (ls.VisualSetResource*)resource);
+                case ls.EResourceType.AnimationSet:
+                    return new AnimationSetResource(manager, (ls.AnimationSetResource*)resource);
+                case ls.EResourceType.MATERIAL:
+                    return new MaterialSetResource(manager, (ls.MaterialSetResource*)resource);
+                default:
+                    return null;
+            }
+        }
+
+        public unsafe ls.EResourceType GetResourceType()
+        {
+            return ls.Globals.Resource_GetType(m_Resource);
+        }
+
         [Browsable(false)]
         public bool OpenForEdit
         {
@@ -108,6 +153,14 @@ namespace DortaLor
                     return new string(ls_sr.ls.sdk_manager_ResourceUKeyManaged.getSource(ls_sr.ls.ResourceManaged.getManager(m_Resource)));
                 }
             }
+            set
+            {
+                unsafe
+                {
+                    ls.Globals.Resource_SetSource(m_Resource, value);
+                }
+                Dirty = true;
+            }
         }
 
         [ReadOnly(true)]
@@ -118,6 +171,13 @@ namespace DortaLor
                 unsafe
                 {
                     return new string(ls_sr.ls.ResourceManaged.getPackageName(ls_sr.ls.ResourceManaged.getPackage(m_Resource)));
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    ls.Globals.Resource_SetPackage(m_Resource, value);
                 }
             }
         }
@@ -139,6 +199,13 @@ namespace DortaLor
                 unsafe
                 {
                     return new string(ls_sr.ls.sdk_manager_ResourceUKeyManaged.getUKeyname(ls_sr.ls.ResourceManaged.getUKey(m_Resource)));
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    ls.Globals.Resource_SetName(m_Resource, value);
                 }
             }
         }

@@ -392,6 +392,113 @@ namespace DortaLor
             return result;
         }
 
+        /// <summary>
+        /// Finds the packages of the loaded module and of the modules it depends on, in load
+        /// order; a package of a later module replaces one of the same name. Each bank is handed
+        /// to the engine, and the resources it reports are wrapped by type.
+        /// </summary>
+        public void Load()
+        {
+            m_Resources.Clear();
+            m_Packages.Clear();
+
+            foreach (string contentFolder in GetContentFolders())
+            {
+                if (!Directory.Exists(contentFolder))
+                    continue;
+
+                foreach (string dir in Directory.GetDirectories(contentFolder, ResourcePackage.FolderPrefix + "*", SearchOption.AllDirectories))
+                {
+                    string name = System.IO.Path.GetFileName(dir).Substring(ResourcePackage.FolderPrefix.Length);
+                    string file = System.IO.Path.Combine(dir, name + ".lsb");
+                    if (!File.Exists(file))
+                        continue;
+
+                    ResourcePackage package = new ResourcePackage(name, file);
+                    m_Packages[name] = package;
+                    LoadPackageResources(package);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The content folders of the loaded module's load order; "Main" alone while no module
+        /// is loaded.
+        /// </summary>
+        private List<string> GetContentFolders()
+        {
+            List<string> folders = new List<string>();
+            string publicPath = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public");
+            MModule active = FrameworkPlugin.MModManager != null ? FrameworkPlugin.MModManager.ActiveMod : null;
+            if (active == null)
+            {
+                folders.Add(System.IO.Path.Combine(publicPath, "Main", "Content"));
+                return folders;
+            }
+            foreach (MModule module in active.GetLoadOrderedModules())
+            {
+                folders.Add(System.IO.Path.Combine(publicPath, module.Folder, "Content"));
+            }
+            return folders;
+        }
+
+        private unsafe void LoadPackageResources(ResourcePackage package)
+        {
+            ls.ResourceManager* manager = LSFrameworkInstances.GetResourceManager();
+            int count = ls.Globals.ResourceManager_LoadBank(manager, package.GetName(), package.GetXMLFile());
+            for (int i = 0; i < count; ++i)
+            {
+                Resource resource = Resource.Create(ls.Globals.ResourceManager_GetBankResource(manager, package.GetName(), i));
+                if (resource == null)
+                    continue;
+                package.GetResources().Add(resource);
+                m_Resources[resource.GUID] = resource;
+            }
+        }
+
+        /// <summary>
+        /// Writes the package's bank through the engine; refused when the file can't be opened
+        /// for writing.
+        /// </summary>
+        public bool SavePackage(string name)
+        {
+            ResourcePackage package = GetPackage(name);
+            if (package == null)
+                return false;
+
+            string file = package.GetXMLFile();
+            if (File.Exists(file) && AlnoTix.FileAccess.Instance.OpenFile(file, true) != EFileRights.READ_WRITE)
+                return false;
+
+            unsafe
+            {
+                return ls.Globals.ResourceManager_SaveBank(LSFrameworkInstances.GetResourceManager(), name, file);
+            }
+        }
+
+        /// <summary>
+        /// Removes the resource from its package and from the engine; the package is saved at
+        /// once.
+        /// </summary>
+        public bool RemoveResource(Resource resource)
+        {
+            ResourcePackage package = GetPackage(resource.PackageName);
+            if (package == null || !CanEditPackage(package.GetName()))
+                return false;
+
+            package.GetResources().Remove(resource);
+            m_Resources.Remove(resource.GUID);
+            unsafe
+            {
+                ls.Globals.ResourceManager_releaseResource(LSFrameworkInstances.GetResourceManager(), resource.GetResource());
+            }
+            package.Dirty = true;
+            if (!SavePackage(package.GetName()))
+                return false;
+            package.Dirty = false;
+            return true;
+        }
+
         #region Dependency Feedback
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace DortaLor
         /// Built at type initialisation, so the constructor's listener registration runs once per
         /// process.
         /// </summary>
-        private static readonly ResourceManager s_Instance = new ResourceManager();
+        private static readonly System.Resources.ResourceManager s_Instance = new System.Resources.ResourceManager();
 
         public static ResourceManager Instance
         {
@@ -137,6 +137,87 @@ namespace DortaLor
             AddSource(path, package, name, type, false);
         }
         
+        /// <summary>
+        /// Hands the source file to the engine as a new resource of the package, then saves the
+        /// package and reloads the bank.
+        /// </summary>
+        unsafe private void AddSource(string path, string package, string name, ls.EResourceType* type, bool localized)
+        {
+            if (!CanEditPackage(package))
+                return;
+
+            ls.Globals.ResourceManager_AddResource(GetManager(), *type, path, package, name, localized);
+            ResourcePackage resourcePackage = m_ResourceBank.GetPackage(package);
+            if (resourcePackage != null)
+                resourcePackage.Dirty = true;
+            Save();
+            FlagResourcesUpdated();
+        }
+
+        private unsafe void AddSource(string path, string package, string name, ls.EResourceType type, bool localized)
+        {
+            AddSource(path, package, name, &type, localized);
+        }
+
+        public void AddVisual(string path, string package, string name, bool localized)
+        {
+            AddSource(path, package, name, ls.EResourceType.VISUAL, localized);
+        }
+
+        public void AddAnimation(string path, string package, string name, bool localized)
+        {
+            AddSource(path, package, name, ls.EResourceType.ANIMATION, localized);
+        }
+
+        public void AddTexture(string path, string package, string name, ImportResourceExtraData extraData, bool localized)
+        {
+            AddSource(path, package, name, ls.EResourceType.TEXTURE, localized);
+        }
+
+        public void AddMaterial(string path, string package, string name, bool localized)
+        {
+            AddSource(path, package, name, ls.EResourceType.MATERIAL, localized);
+        }
+
+        public void AddPhysics(string path, string package, string name, ImportResourceExtraData extraData, bool localized)
+        {
+            AddSource(path, package, name, ls.EResourceType.PHYSICS, localized);
+        }
+
+        /// <summary>
+        /// Effects and sounds are named after their source file.
+        /// </summary>
+        public void AddEffect(string path, string package, bool localized)
+        {
+            AddSource(path, package, System.IO.Path.GetFileNameWithoutExtension(path), ls.EResourceType.EFFECT, localized);
+        }
+
+        public void AddScript(string path, string package, string name, bool localized)
+        {
+            AddSource(path, package, name, ls.EResourceType.SCRIPT, localized);
+        }
+
+        public void AddSound(string path, string package, bool localized)
+        {
+            AddSource(path, package, System.IO.Path.GetFileNameWithoutExtension(path), ls.EResourceType.SOUND, localized);
+        }
+
+        /// <summary>
+        /// Lists each resource that names the given one among its dependencies.
+        /// </summary>
+        public void FindReferences(IResource resource, List<string> out_Feedback)
+        {
+            foreach (Resource res in m_ResourceBank.GetResources().Values)
+            {
+                if (res == resource)
+                    continue;
+                List<string> dependencies = new List<string>();
+                res.ListDependencies(dependencies);
+                if (dependencies.Contains(resource.Name) || dependencies.Contains(resource.GUID.ToString()))
+                    out_Feedback.Add(res.PackageName + ": " + res.Name);
+            }
+        }
+
         public void Load()
         {
             m_ResourceBank.Load();

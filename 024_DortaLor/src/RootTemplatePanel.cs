@@ -7,7 +7,6 @@ using System.Resources;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
-using SmartPropertyGrid;
 using AlnoTix;
 
 namespace DortaLor
@@ -40,8 +39,8 @@ namespace DortaLor
                 btn_DockPreview.DisplayStyle = ToolStripItemDisplayStyle.Image;
 
                 Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-                ResourceManager res_man;
-                res_man = new ResourceManager("DortaLor.Icons", assembly);
+                System.Resources.ResourceManager res_man;
+                res_man = new System.Resources.ResourceManager("DortaLor.Icons", assembly);
                 btn_DockPreview.Image = (Image)res_man.GetObject("DockPreview");
 
                 // Magenta pixels in the icon are drawn transparent.

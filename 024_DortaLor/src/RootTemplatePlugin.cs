@@ -79,7 +79,7 @@ namespace DortaLor
             ToolStripButton m_ToolButton = new ToolStripButton();
 
             Assembly myAssembly = Assembly.GetExecutingAssembly();
-            ResourceManager RM = new ResourceManager("DortaLor.Icons", myAssembly);
+            System.Resources.ResourceManager RM = new System.Resources.ResourceManager("DortaLor.Icons", myAssembly);
             m_ToolButton.Image = (Bitmap)RM.GetObject("Templates");
             m_ToolButton.Click += new EventHandler(CreatePanel);
             m_ToolButton.ToolTipText = "Create and view templates";

@@ -6,10 +6,7 @@ using System.Windows.Forms.Integration;
 
 using AlnoTix;
 using WeifenLuo.WinFormsUI.Docking;
-using SmartPropertyGrid;
 
-using QTUtility;
-using MessagePluginManager;
 
 namespace DortaLor
 {

@@ -6,7 +6,6 @@ namespace DortaLor
 	using System.Drawing;
 	using System.Windows.Forms;
 	using AlnoTix;
-	using SmartPropertyGrid;
 
 	public partial class SoundControl : DockContent
 	{

@@ -19,7 +19,7 @@ namespace DortaLor
             // Insert mode starts off; nothing in this class sets it to true.
             m_Insert = false;
             Assembly a = Assembly.GetExecutingAssembly();
-            ResourceManager rm = new ResourceManager("LSFrameworkPlugin.Icons", a);
+            System.Resources.ResourceManager rm = new System.Resources.ResourceManager("LSFrameworkPlugin.Icons", a);
             m_Icon = (Bitmap)rm.GetObject("Spline_Add");           
         }
 

@@ -13,7 +13,6 @@ using UiLibrary.Styles;
 
 using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 
-using STBCsharp;
 using System.Drawing;
 using System.Collections.Generic;
 using WikiHelpPlugin;

@@ -1,7 +1,6 @@
 using System;
 
 using AlnoTix.Manager;
-using QuaroDex.EnumUtil;
 using QuaroDex;
 using ls;
 

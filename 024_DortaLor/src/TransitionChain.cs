@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 
-using RenderEngine;
-using ResourceTypes;
-using ResourceTypes.Animation;
 
 using VisualHint.SmartPropertyGrid;
 

@@ -1,8 +1,5 @@
 using System.Windows;
 
-using RenderEngine;
-using ResourceTypes;
-using ResourceTypes.Animation;
 
 using VisualHint.SmartPropertyGrid;
 

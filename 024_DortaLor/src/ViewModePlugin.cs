@@ -45,7 +45,7 @@ namespace DortaLor
             Assembly assembly = Assembly.GetExecutingAssembly();
             // Icons are loaded by name from this assembly's "Icons" resource; a missing name gives
             // a null image rather than an error.
-            ResourceManager lResourceManager = new ResourceManager("LSFrameworkPlugin.Icons", assembly);
+            System.Resources.ResourceManager lResourceManager = new System.Resources.ResourceManager("LSFrameworkPlugin.Icons", assembly);
 
             // Default
             ToolStripButton lDefaultButton = new ToolStripButton();

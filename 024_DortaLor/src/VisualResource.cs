@@ -16,6 +16,19 @@ namespace DortaLor
         AnimationBank m_AnimationBank = null;
         TransitionGrid m_TransitionGrid = null;
 
+        public VisualResource(VisualResource other)
+            : base(other)
+        {
+        }
+
+        /// <summary>
+        /// The base keeps the resource part, 4 bytes into the native visual.
+        /// </summary>
+        public unsafe VisualResource(ResourceManager resourceManager, ls.VisualResource* resource)
+            : base(resource != null ? &resource->Resource : null)
+        {
+        }
+
         
         public class ObjectDesc
         {

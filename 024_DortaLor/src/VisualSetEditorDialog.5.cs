@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using EditorFramework;
 using QuaroDex.DataLayer;
 using AlnoTix.Data;
-using PluginSupport;
 using DortaLor;
 using BelraLor;
 using BelraLor.Controls;

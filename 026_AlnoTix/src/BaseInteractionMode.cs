@@ -54,6 +54,43 @@ namespace AlnoTix
         System.Drawing.Image _return_value_ = m_Icon;
         return _return_value_;
       }
+      set
+      {
+        m_Icon = value;
+      }
+    }
+
+    /// <summary>
+    /// The framework's current camera, control scheme and pickers, shared by all modes.
+    /// </summary>
+    public static Camera Camera
+    {
+      get { return ToolFramework.Instance.CurrentCamera; }
+    }
+
+    public static IControlScheme ControlScheme
+    {
+      get { return ToolFramework.Instance.CurrentControlScheme; }
+    }
+
+    public static IRayCaster RayCaster
+    {
+      get { return ToolFramework.Instance.RayCaster; }
+    }
+
+    public static IRayCaster GizmoRayCaster
+    {
+      get { return ToolFramework.Instance.GizmoRayCaster; }
+    }
+
+    public static IBoxPicker BoxPicker
+    {
+      get { return ToolFramework.Instance.BoxPicker; }
+    }
+
+    public static IGroupGetter GroupGetter
+    {
+      get { return ToolFramework.Instance.GroupGetter; }
     }
 
     public abstract string Name

@@ -15,6 +15,14 @@ namespace AlnoTix
     /// </summary>
     public class CommandService : IService
     {
+        // Newer IService hooks that this service does not use.
+        public virtual void OnClientGamePaused(object sender, EventArgs e) { }
+        public virtual void OnClientGameUnpaused(object sender, EventArgs e) { }
+        public virtual void OnLevelStarted(object sender, EventArgs e) { }
+        public virtual void OnLevelTemplateLoaded(object sender, EventArgs e) { }
+        public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs e) { }
+        public virtual void DragLeave(object sender, EventArgs e) { }
+
         public virtual String Name
         {
             get
@@ -57,8 +65,8 @@ namespace AlnoTix
         }
 
         /// <summary>
-        /// Fixed at 10 and not read anywhere in this class; the cap that is enforced comes from
-        /// ToolFramework.Instance.MaxCommandHistory in StopCommand.
+        /// Fixed at 10; Initialize hands it to ToolFramework.Instance.MaxCommandHistory, the cap that
+        /// StopCommand enforces.
         /// </summary>
         public int MaxStackSize
         {
@@ -97,6 +105,8 @@ namespace AlnoTix
             m_ExecutingCommand = false;
             m_LevelLoaded = false;
             m_Blocked = false;
+            // StopCommand caps the history at the framework's MaxCommandHistory.
+            ToolFramework.Instance.MaxCommandHistory = (uint)MaxStackSize;
 
             // UpdateButtons uses the toolbar buttons, which are only created in Start, so Start
             // must run before anything raises CommandsUpdated.
@@ -191,7 +201,7 @@ namespace AlnoTix
         {
         }
 
-        public virtual void OnGameUnPaused(object a, EventArgs b)
+        public virtual void OnGameUnpaused(object a, EventArgs b)
         {
         }
 

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Resources;
 using System.Reflection;
+using BelraLor;
 
 namespace AlnoTix
 {

@@ -7,35 +7,11 @@ public delegate void StringObjectDelegate(string str, object obj);
 
 namespace AlnoTix
 {
-    public enum EReferenceType
-    {
-        EReferenceType_Source,
-        EReferenceType_Resource,
-        EReferenceType_Template,
-        EReferenceType_Plugin,
-        EReferenceType_InstanceGroup,
-        EReferenceType_Effect,
-        EReferenceType_Form,
-    }
-
     public enum ELocalityType
     {
         ELocalityType_ROOT,
         ELocalityType_LOCAL,
         ELocalityType_GLOBAL,
-    }
-
-    /// <summary>
-    /// Reference between editable objects; ToString takes the dependant object so the text can be
-    /// shaped for that object.
-    /// </summary>
-    public interface IReference
-    {
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-        bool Equals(IReference other);
-        string ToString(EditableObject dependant);
-        EReferenceType ReferenceType { get; }
-        object ReferenceObject { get; }
     }
 
     public interface IModManager

@@ -27,6 +27,10 @@ namespace AlnoTix
 			: base(name, description, enabled, icon)
 		{
 		}
+
+		protected EntityFilter()
+		{
+		}
 		#endregion
 	}
 }

@@ -9,6 +9,14 @@ namespace AlnoTix
     /// </summary>
     public class ErrorService : IService
     {
+        // Newer IService hooks that this service does not use.
+        public virtual void OnClientGamePaused(object sender, EventArgs e) { }
+        public virtual void OnClientGameUnpaused(object sender, EventArgs e) { }
+        public virtual void OnLevelStarted(object sender, EventArgs e) { }
+        public virtual void OnLevelTemplateLoaded(object sender, EventArgs e) { }
+        public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs e) { }
+        public virtual void DragLeave(object sender, EventArgs e) { }
+
         /// <summary>
         /// Blocks the calling thread until the user dismisses the box, so call it from the UI
         /// thread and not inside tight loops.
@@ -56,7 +64,7 @@ namespace AlnoTix
         public virtual void OnGamePaused(object sender, EventArgs e)
         {
         }
-        public virtual void OnGameUnPaused(object sender, EventArgs e)
+        public virtual void OnGameUnpaused(object sender, EventArgs e)
         {
         }
         public virtual void OnLevelLoaded(object sender, EventArgs e)

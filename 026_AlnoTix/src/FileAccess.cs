@@ -5,6 +5,16 @@ using System.IO;
 namespace AlnoTix
 {
     /// <summary>
+    /// The rights FileAccess grants on a file: none, read only, or read and write.
+    /// </summary>
+    public enum EFileRights
+    {
+        None,
+        Read,
+        Write
+    }
+
+    /// <summary>
     /// Process-wide gatekeeper for editor file access. It tracks every file it opened with the
     /// rights granted, and keeps the version-control state and the file-event listener registration
     /// in step with that.
@@ -68,6 +78,48 @@ namespace AlnoTix
         public EPermission GetPermission()
         {
             return m_Permission;
+        }
+
+        public bool HasDeveloperPermissions()
+        {
+            return m_Permission == EPermission.Developer;
+        }
+
+        /// <summary>
+        /// True for builds handed out to people outside the team; they lack internal-only plugins.
+        /// </summary>
+        public bool IsBuildExternal { get; set; }
+
+        /// <summary>
+        /// The per-user folder for the editor's settings and layouts; it is created when missing.
+        /// </summary>
+        public static string ConfigFileFolder
+        {
+            get
+            {
+                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Selnotra Editor");
+                Directory.CreateDirectory(folder);
+                return folder;
+            }
+        }
+
+        /// <summary>
+        /// False when the file lies in a restricted folder and the user lacks developer rights.
+        /// </summary>
+        public bool IsAccessGranted(string fileName)
+        {
+            string fileNameCheck = fileName.Replace("/", "\\");
+            if (m_Permission != EPermission.Developer)
+            {
+                foreach (var restFolder in m_RestrictedFolders)
+                {
+                    if (fileNameCheck.Contains(restFolder))
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
         }
 
         /// <summary>
@@ -516,6 +568,64 @@ namespace AlnoTix
             return (rights);
         }
 
+
+        public bool PrepareForSave(BelraLor.Path fileName, bool exclusive)
+        {
+            return PrepareForSave(fileName.ToString(), exclusive);
+        }
+
+        public bool PrepareForSave(string fileName, bool exclusive, bool displayInfo)
+        {
+            return PrepareForSave(fileName, exclusive);
+        }
+
+        /// <summary>
+        /// Prepares every file and returns those that were prepared.
+        /// </summary>
+        public List<BelraLor.Path> PrepareForSave(ICollection<BelraLor.Path> fileNames, bool exclusive)
+        {
+            List<BelraLor.Path> prepared = new List<BelraLor.Path>();
+            foreach (BelraLor.Path fileName in fileNames)
+            {
+                if (PrepareForSave(fileName.ToString(), exclusive))
+                {
+                    prepared.Add(fileName);
+                }
+            }
+            return prepared;
+        }
+
+        /// <summary>
+        /// Reverts the files that were opened but not changed, and forgets them.
+        /// </summary>
+        public void RevertUnchangedFiles(ICollection<BelraLor.Path> fileNames)
+        {
+            P4Gateway p4 = P4Gateway.Instance;
+            foreach (BelraLor.Path fileName in fileNames)
+            {
+                string fileNameCheck = fileName.ToString().Replace("/", "\\");
+                if (p4.Enabled)
+                {
+                    p4.Revert(fileNameCheck, true);
+                }
+                m_OpenFiles.Remove(fileNameCheck);
+            }
+        }
+
+        public bool DeleteFiles(ICollection<BelraLor.Path> fileNames, bool force)
+        {
+            bool succeeded = true;
+            foreach (BelraLor.Path fileName in fileNames)
+            {
+                succeeded &= DeleteFile(fileName.ToString(), force);
+            }
+            return succeeded;
+        }
+
+        public bool ForceDeleteFile(string fileName)
+        {
+            return DeleteFile(fileName, true);
+        }
 
         /// <summary>
         /// Defaults to exclusive, whereas OpenFile and TryOpenFile default to non-exclusive.

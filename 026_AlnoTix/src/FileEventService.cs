@@ -123,6 +123,14 @@ namespace AlnoTix
     /// </summary>
     public class FileEventService : IService, IUpdateable
     {
+        // Newer IService hooks that this service does not use.
+        public virtual void OnClientGamePaused(object sender, EventArgs e) { }
+        public virtual void OnClientGameUnpaused(object sender, EventArgs e) { }
+        public virtual void OnLevelStarted(object sender, EventArgs e) { }
+        public virtual void OnLevelTemplateLoaded(object sender, EventArgs e) { }
+        public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs e) { }
+        public virtual void DragLeave(object sender, EventArgs e) { }
+
         /// <summary>
         /// Null until Initialize runs, so registering before Initialize throws.
         /// </summary>
@@ -185,7 +193,7 @@ namespace AlnoTix
         public virtual void OnGamePaused(object a, EventArgs b)
         {
         }
-        public virtual void OnGameUnPaused(object a, EventArgs b)
+        public virtual void OnGameUnpaused(object a, EventArgs b)
         {
         }
         public virtual void OnLevelLoaded(object a, EventArgs b)

@@ -11,6 +11,11 @@ namespace AlnoTix
     {
         private SaveTaskHandler m_Manager;
 
+        public HandlerSaveTask(SaveTaskHandler manager)
+            : base(manager.Name)
+        {
+            m_Manager = manager;
+        }
 
         protected override bool Execute()
         {

@@ -25,6 +25,8 @@ namespace AlnoTix
 
         Keys IncreaseRadius { get; }
         Keys DecreaseRadius { get; }
+        Keys IncreaseRotation { get; }
+        Keys DecreaseRotation { get; }
 
         Keys SelectInteractionMode { get; }
         Keys TranslateInteractionMode { get; }
@@ -66,5 +68,14 @@ namespace AlnoTix
         float GridSize { get; set; }
         bool SnapToAngle { [return: MarshalAs( UnmanagedType.U1 )] get; [param: MarshalAs( UnmanagedType.U1 )] set; }
         float AngleSize { get; set; }
+
+        /// <summary>
+        /// Scale drags snap to ScaleSize while SnapToScale is set; shape edits snap to StepSize
+        /// while SnapToStep is set.
+        /// </summary>
+        bool SnapToScale { [return: MarshalAs( UnmanagedType.U1 )] get; [param: MarshalAs( UnmanagedType.U1 )] set; }
+        float ScaleSize { get; set; }
+        bool SnapToStep { [return: MarshalAs( UnmanagedType.U1 )] get; [param: MarshalAs( UnmanagedType.U1 )] set; }
+        float StepSize { get; set; }
     }
 }

@@ -18,8 +18,14 @@ namespace AlnoTix
         event EventHandler GameExits;
         event EventHandler GamePaused;
         event EventHandler GameResumed;
-        
+        event EventHandler ClientGamePaused;
+        event EventHandler ClientGameResumed;
+
+        event EventHandler SessionLoaded;
+
         event EventHandler LevelLoaded;
+        event EventHandler LevelStarted;
+        event EventHandler LevelTemplateLoaded;
         event EventHandler LevelUnloaded;
 
         event EventHandler ModuleLoaded;

@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using BelraLor;
 
 namespace AlnoTix
 {
@@ -23,8 +24,14 @@ namespace AlnoTix
 
         float Scale { get; set; }
 
+        /// <summary>
+        /// Half size of the box or shape the gizmo outlines.
+        /// </summary>
+        Vector3 Extents { get; set; }
+
         // interact
-        GizmoAxis PickAxis(Ray ray);
-        void HighlightAxis(GizmoAxis axis, [MarshalAs( UnmanagedType.U1 )] bool highlight);
+        EGizmoAxis PickAxis(Ray ray);
+        void HighlightAxis(EGizmoAxis axis, [MarshalAs( UnmanagedType.U1 )] bool highlight);
+        void ShowAxis(EGizmoAxis axis);
     }
 }

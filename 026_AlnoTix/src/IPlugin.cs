@@ -54,6 +54,30 @@ namespace AlnoTix
         {
         }
 
+        /// <summary>
+        /// Newer name of OnGameUnPaused; plugins that override the older name still get the call.
+        /// </summary>
+        public virtual void OnGameUnpaused(object sender, EventArgs e)
+        {
+            OnGameUnPaused(sender, e);
+        }
+
+        public virtual void OnClientGamePaused(object sender, EventArgs e)
+        {
+        }
+
+        public virtual void OnClientGameUnpaused(object sender, EventArgs e)
+        {
+        }
+
+        public virtual void OnLevelStarted(object sender, EventArgs e)
+        {
+        }
+
+        public virtual void OnLevelTemplateLoaded(object sender, EventArgs e)
+        {
+        }
+
         public virtual void OnLevelLoaded(object sender, EventArgs e)
         {
         }
@@ -168,6 +192,35 @@ namespace AlnoTix
         #endregion
 
         public virtual void FindReferences(IResource resource, List<string> out_Feedback)
+        {
+        }
+
+        public virtual void FindResourceReferences(IResource resource, ref List<IReference> out_Feedback)
+        {
+        }
+
+        public virtual void FindTemplateReferences(Entity templateEntity, ref List<TemplateReference> out_Feedback)
+        {
+        }
+
+        /// <summary>
+        /// A plugin may refuse to let the level unload, e.g. while it holds unsaved changes.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual bool CanLevelUnload()
+        {
+            return true;
+        }
+
+        public virtual void EnableUI()
+        {
+        }
+
+        public virtual void DisableUI()
+        {
+        }
+
+        public virtual void Dispose()
         {
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using BelraLor;
 
 using System.ComponentModel;
 using System.Runtime.InteropServices;

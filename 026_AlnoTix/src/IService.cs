@@ -25,8 +25,12 @@ namespace AlnoTix
         void OnGameStarted(object sender, EventArgs e);
         void OnGameExits(object sender, EventArgs e);
         void OnGamePaused(object sender, EventArgs e);
-        void OnGameUnPaused(object sender, EventArgs e);
+        void OnGameUnpaused(object sender, EventArgs e);
+        void OnClientGamePaused(object sender, EventArgs e);
+        void OnClientGameUnpaused(object sender, EventArgs e);
         void OnLevelLoaded(object sender, EventArgs e);
+        void OnLevelStarted(object sender, EventArgs e);
+        void OnLevelTemplateLoaded(object sender, EventArgs e);
         void OnLevelUnloaded(object sender, EventArgs e);
         void OnModuleLoaded(object sender, EventArgs e);
         void OnModuleUnloaded( object sender, EventArgs e );
@@ -38,6 +42,8 @@ namespace AlnoTix
         [return: MarshalAs( UnmanagedType.U1 )] bool MouseMove( Object sender, MouseEventArgs eventArgs );
         [return: MarshalAs( UnmanagedType.U1 )] bool MouseDown( Object sender, MouseEventArgs eventArgs );
         void MouseWheel( Object sender, MouseEventArgs eventArgs );
+        void DragEnter( object sender, DragEventArgs eventArgs );
+        void DragLeave( object sender, EventArgs eventArgs );
         void DragDrop( Object sender, DragEventArgs eventArgs );
         void KeyDown( object sender, KeyEventArgs e );
         void KeyUp( object sender, KeyEventArgs e );

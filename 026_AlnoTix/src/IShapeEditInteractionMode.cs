@@ -77,8 +77,8 @@ namespace AlnoTix
             tempManager = new System.Resources.ResourceManager("AlnoTix.Icons", myAssembly);
             Icon = (System.Drawing.Bitmap)tempManager.GetObject("ShapeEdit");
 
-            ToolFramework.Instance.Game.LevelLoad += new System.EventHandler(this.OnLevelLoaded);
-            ToolFramework.Instance.Game.LevelUnload += new System.EventHandler(this.OnLevelUnloaded);
+            ToolFramework.Instance.Game.LevelLoaded += new System.EventHandler(this.OnLevelLoaded);
+            ToolFramework.Instance.Game.LevelUnloaded += new System.EventHandler(this.OnLevelUnloaded);
             Init();
         }
 

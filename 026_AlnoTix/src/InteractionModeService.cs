@@ -51,7 +51,7 @@ namespace AlnoTix
     private IInteractionMode m_defaultInteractionMode;
     private List<IInteractionMode> m_interactionModes;
 
-    private InteractionModePanel m_InteractionModePanel;
+    private InteractionModeOptionsPanel m_InteractionModePanel;
     
     /// <summary>
     /// The unmanaged 256-byte key state buffer, allocated in the constructor and freed only by
@@ -155,9 +155,16 @@ namespace AlnoTix
     {
     }
     
-    public virtual void OnGameUnPaused(object a, System.EventArgs b)
+    public virtual void OnGameUnpaused(object a, System.EventArgs b)
     {
     }
+
+    public virtual void OnClientGamePaused(object a, System.EventArgs b) { }
+    public virtual void OnClientGameUnpaused(object a, System.EventArgs b) { }
+    public virtual void OnLevelStarted(object a, System.EventArgs b) { }
+    public virtual void OnLevelTemplateLoaded(object a, System.EventArgs b) { }
+    public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs eventArgs) { }
+    public virtual void DragLeave(object sender, System.EventArgs eventArgs) { }
     
     /// <summary>
     /// Loading or unloading a level always resets to the default mode, and this does nothing if
@@ -254,12 +261,30 @@ namespace AlnoTix
       if (!m_interactionModes.Contains (interactionMode)) 
       {
         m_interactionModes.Add (interactionMode);
+        interactionMode.Button.Refresh ();
         stip.AddItem (interactionMode.Button, toolbarName);
 
         // Update the interaction mode panel.
         if (m_InteractionModePanel != null)
         {
-          m_InteractionModePanel.UpdateProperties(m_interactionModes);
+          m_InteractionModePanel.SetInteractionModes(m_interactionModes);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Registers a mode that has no toolbar button, such as one a panel activates itself.
+    /// </summary>
+    public void Register (IInteractionMode interactionMode)
+    {
+      if (!m_interactionModes.Contains (interactionMode))
+      {
+        m_interactionModes.Add (interactionMode);
+
+        // Update the interaction mode panel.
+        if (m_InteractionModePanel != null)
+        {
+          m_InteractionModePanel.SetInteractionModes(m_interactionModes);
         }
       }
     }
@@ -414,7 +439,7 @@ namespace AlnoTix
         // Update the interaction mode panel.
         if (m_InteractionModePanel != null)
         {
-          m_InteractionModePanel.UpdateProperties(m_interactionModes);
+          m_InteractionModePanel.SetInteractionModes(m_interactionModes);
         }
       }
     }
@@ -601,7 +626,7 @@ namespace AlnoTix
     private void CreateOptionPanelButton ()
     {
       // Create the toolbar item for the interaction options panel.
-      System.Windows.Forms.ToolStripButton panelButton = new System.Windows.Forms.ToolStripButton();
+      EditorFramework.MVVM.ViewModels.ToolButtonViewModel panelButton = new EditorFramework.MVVM.ViewModels.ToolButtonViewModel();
 
       ResourceManager resourceManager = null;
       ToolBarService toolBarService = null;
@@ -611,8 +636,8 @@ namespace AlnoTix
       Assembly currentAssembly = Assembly.GetExecutingAssembly();
       // The icon is loaded from the "AlnoTix.Icons" resource embedded in this assembly.
       resourceManager = new ResourceManager("AlnoTix.Icons", currentAssembly);
-      panelButton.Image = (Bitmap) resourceManager.GetObject("Properties");
-      panelButton.Click += new System.EventHandler(CreateOptionPanel);
+      panelButton.SetImageSource((Bitmap) resourceManager.GetObject("Properties"));
+      panelButton.Command = new BelraLor.Commands.DelegateCommand(new Action<object>(o => CreateOptionPanel(o, System.EventArgs.Empty)));
       
       // Add a tooltip to quickly identify it.
       panelButton.ToolTipText = "Show all interaction options";
@@ -632,22 +657,22 @@ namespace AlnoTix
       if (panelService != null)
       {
         // Create the panel.
-        m_InteractionModePanel = new InteractionModePanel();
+        m_InteractionModePanel = new InteractionModeOptionsPanel();
         // HideOnClose keeps the same panel instance alive, so closing it does not throw away the
         // reference this service holds.
         m_InteractionModePanel.HideOnClose = true;
-        m_InteractionModePanel.Hide();
-        panelService.AddPanel(m_InteractionModePanel);
+        panelService.AddPanel(m_InteractionModePanel, EDockState.DockRight);
+        panelService.Hide(m_InteractionModePanel);
 
         // Update the interaction mode panel.
-        m_InteractionModePanel.UpdateProperties(m_interactionModes);
+        m_InteractionModePanel.SetInteractionModes(m_interactionModes);
       }    
     }
 
     private void CreateOptionPanel(object a, System.EventArgs b)
     {
       // Show the panel with all interaction options.
-      InteractionModePanel interactionModePanel = null;
+      InteractionModeOptionsPanel interactionModePanel = null;
       PanelService panelService = null;
 
       if ((ToolFramework.Instance != null) && (ToolFramework.Instance.ServiceManagerInstance!=null))
@@ -657,18 +682,31 @@ namespace AlnoTix
 
       if (panelService != null)
       { 
-        interactionModePanel = (InteractionModePanel) panelService.GetPanel("InteractionModePanel");
+        interactionModePanel = panelService.GetPanel<InteractionModeOptionsPanel>();
         if (interactionModePanel != null)
         {
-          // Shows the panel docked on the right of the main dock panel each time the button is
+          // Shows the panel, docked on the right where it was added, each time the button is
           // clicked.
-          interactionModePanel.Show(ToolFramework.Instance.MainDockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
-          interactionModePanel.BringToFront();
+          panelService.Show(interactionModePanel);
+          panelService.Activate(interactionModePanel);
 
           // Update the interaction mode panel.
-          m_InteractionModePanel.UpdateProperties(m_interactionModes);
+          m_InteractionModePanel.SetInteractionModes(m_interactionModes);
         }   
       }    
+    }
+
+    /// <summary>
+    /// Shows the options panel with the given mode's options selected, as a right click on the
+    /// mode's button asks.
+    /// </summary>
+    public void ShowOptions (IInteractionMode interactionMode)
+    {
+      CreateOptionPanel(interactionMode, System.EventArgs.Empty);
+      if (m_InteractionModePanel != null)
+      {
+        m_InteractionModePanel.SelectInteractionMode(interactionMode);
+      }
     }
 
     /// <summary>

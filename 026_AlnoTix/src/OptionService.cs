@@ -10,6 +10,14 @@ namespace AlnoTix
     /// </summary>
     public class OptionService : IService
     {
+        // Newer IService hooks that this service does not use.
+        public virtual void OnClientGamePaused(object sender, EventArgs e) { }
+        public virtual void OnClientGameUnpaused(object sender, EventArgs e) { }
+        public virtual void OnLevelStarted(object sender, EventArgs e) { }
+        public virtual void OnLevelTemplateLoaded(object sender, EventArgs e) { }
+        public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs e) { }
+        public virtual void DragLeave(object sender, EventArgs e) { }
+
         #region IService Members
 
         public virtual String Name
@@ -27,6 +35,14 @@ namespace AlnoTix
 
         public virtual bool Start()
         {
+            // The framework's own settings are always offered in the preferences dialog.
+            foreach (ISettingsObject settings in new ISettingsObject[] { ToolFramework.Instance.Configuration, ToolFramework.Instance.CurrentControlScheme })
+            {
+                if (!m_PropertyGridObjects.Contains(settings))
+                {
+                    Add(settings);
+                }
+            }
             return true;
         }
 
@@ -100,7 +116,7 @@ namespace AlnoTix
 
         }
 
-        public virtual void OnGameUnPaused(object sender, EventArgs e)
+        public virtual void OnGameUnpaused(object sender, EventArgs e)
         {
 
         }

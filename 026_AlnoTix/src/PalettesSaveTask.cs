@@ -2,6 +2,12 @@ namespace AlnoTix
 {
     public class PalettesSaveTask : SaveTask
     {
+        public PalettesSaveTask(EntityPanel panel)
+            : base("Palettes")
+        {
+            m_Panel = panel;
+        }
+
         protected override bool Execute()
         {
             EntityPanel panel = m_Panel as EntityPanel;

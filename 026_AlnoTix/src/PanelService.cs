@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using Fusion;
-using FusionTemplate;
 using WeifenLuo.WinFormsUI.Docking;
-
-using SelveMex.DbgCore;
+using Xceed.Wpf.AvalonDock;
+using Xceed.Wpf.AvalonDock.Layout;
+using Xceed.Wpf.AvalonDock.Layout.Serialization;
 
 
 namespace AlnoTix
@@ -14,8 +13,16 @@ namespace AlnoTix
     public class PanelService :
         IService
     {
+        // Newer IService hooks that this service does not use.
+        public virtual void OnClientGamePaused(object sender, EventArgs e) { }
+        public virtual void OnClientGameUnpaused(object sender, EventArgs e) { }
+        public virtual void OnLevelStarted(object sender, EventArgs e) { }
+        public virtual void OnLevelTemplateLoaded(object sender, EventArgs e) { }
+        public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs e) { }
+        public virtual void DragLeave(object sender, EventArgs e) { }
+
         private DeserializeDockContent m_deserializeDockContent = null;
-        private List<DockContent> m_panels = null;
+        private List<WeifenLuo.WinFormsUI.Docking.DockContent> m_panels = null;
 
         private bool m_Stopping;
 
@@ -24,7 +31,7 @@ namespace AlnoTix
             get { return "PanelService"; }
         }
 
-        public List<DockContent> Panels
+        public List<WeifenLuo.WinFormsUI.Docking.DockContent> Panels
         {
             get {return m_panels;}
         }
@@ -32,7 +39,7 @@ namespace AlnoTix
         // Initializes the service.
         public virtual bool Initialize()
         {
-            m_panels = new List<DockContent>();
+            m_panels = new List<WeifenLuo.WinFormsUI.Docking.DockContent>();
 
             m_Stopping = false;
 
@@ -50,8 +57,8 @@ namespace AlnoTix
         public virtual bool Stop()
         {
             m_Stopping = true;
-            DockContent panel = null;
-            foreach (DockContent temp in m_panels)
+            WeifenLuo.WinFormsUI.Docking.DockContent panel = null;
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent temp in m_panels)
             {
                 panel = temp;
                 if (panel != null)
@@ -87,7 +94,7 @@ namespace AlnoTix
 
             IToolPanel toolPanel = null;
             EventHandler handler = null;
-            foreach (DockContent temp in m_panels)
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent temp in m_panels)
             {
                 toolPanel = temp as IToolPanel;
                 if (toolPanel != null)
@@ -101,13 +108,13 @@ namespace AlnoTix
             }
         }
 
-        public virtual void OnGameUnPaused(object sender, EventArgs e)
+        public virtual void OnGameUnpaused(object sender, EventArgs e)
         {
             DisableUI();
 
             IToolPanel toolPanel = null;
             EventHandler handler = null;
-            foreach (DockContent temp in m_panels)
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent temp in m_panels)
             {
                 toolPanel = temp as IToolPanel;
                 if (toolPanel != null)
@@ -177,6 +184,11 @@ namespace AlnoTix
 
         public virtual void SaveLayout(object sender, EventArgs e)
         {
+            if (m_DockingManager != null)
+            {
+                SaveDockingLayout();
+                return;
+            }
             ToolFramework.Instance.MainDockPanel.SaveAsXml(LayoutConfigFileName);
         }
 
@@ -187,12 +199,18 @@ namespace AlnoTix
         /// </summary>
         public virtual void LoadLayout(object sender, EventArgs e)
         {
-            DockContent panel;
-            DockContent test;
-            List<DockContent> contents = null;
+            WeifenLuo.WinFormsUI.Docking.DockContent panel;
+            WeifenLuo.WinFormsUI.Docking.DockContent test;
+            List<WeifenLuo.WinFormsUI.Docking.DockContent> contents = null;
             
             test = null;
             panel = null;
+
+            if (m_DockingManager != null)
+            {
+                LoadDockingLayout();
+                return;
+            }
 
 
             if (System.IO.File.Exists(LayoutConfigFileName) == true &&
@@ -200,8 +218,8 @@ namespace AlnoTix
             {
                 try
                 {
-                    contents = new List<DockContent>();
-                    foreach (DockContent content in this.m_panels)
+                    contents = new List<WeifenLuo.WinFormsUI.Docking.DockContent>();
+                    foreach (WeifenLuo.WinFormsUI.Docking.DockContent content in this.m_panels)
                     {
                         if (content.DockPanel == ToolFramework.Instance.MainDockPanel)
                         {
@@ -218,7 +236,7 @@ namespace AlnoTix
                     m_deserializeDockContent = new DeserializeDockContent(GetContentFromPersistString);
                     ToolFramework.Instance.MainDockPanel.LoadFromXml(LayoutConfigFileName, m_deserializeDockContent);
 
-                    foreach (DockContent content in contents)
+                    foreach (WeifenLuo.WinFormsUI.Docking.DockContent content in contents)
                     {
                         if (content.DockPanel == null)
                         {
@@ -228,14 +246,14 @@ namespace AlnoTix
                         }
                     }
 
-                    foreach (DockContent content in this.m_panels)
+                    foreach (WeifenLuo.WinFormsUI.Docking.DockContent content in this.m_panels)
                     {
                         // Panels the file made visible are marked as already placed so a later
                         // Show(panel, state) keeps the loaded position instead of applying its
                         // defaults.
                         if (content.Visible == true)
                         {
-                            content.SetLoaded();
+                            (content as DockContent)?.SetLoaded();
                         }
                     }
                 }
@@ -263,8 +281,8 @@ namespace AlnoTix
         /// </summary>
         public virtual void EnableUI()
         {
-            DockContent panel = null;
-            foreach (DockContent temp in m_panels)
+            WeifenLuo.WinFormsUI.Docking.DockContent panel = null;
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent temp in m_panels)
             {
                 panel = temp;
                 if (panel != null)
@@ -279,8 +297,8 @@ namespace AlnoTix
 
         public virtual void DisableUI()
         {
-            DockContent panel = null;
-            foreach (DockContent temp in m_panels)
+            WeifenLuo.WinFormsUI.Docking.DockContent panel = null;
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent temp in m_panels)
             {
                 panel = temp;
                 if (panel != null)
@@ -297,12 +315,12 @@ namespace AlnoTix
         /// Only one panel per concrete type is kept; adding a second of the same type returns false
         /// and the panel is not stored. panel must not be null.
         /// </summary>
-        public bool AddPanel(DockContent panel)
+        public bool AddPanel(WeifenLuo.WinFormsUI.Docking.DockContent panel)
         {
             bool found = false;
 
-            DockContent temp = null;
-            foreach (DockContent iter in m_panels)
+            WeifenLuo.WinFormsUI.Docking.DockContent temp = null;
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent iter in m_panels)
             {
                 temp = iter;
                 if (temp.GetType() == panel.GetType())
@@ -323,10 +341,10 @@ namespace AlnoTix
             }
         }
 
-        public DockContent GetPanel(string name)
+        public WeifenLuo.WinFormsUI.Docking.DockContent GetPanel(string name)
         {
-            DockContent temp = null;
-            foreach (DockContent panel in m_panels)
+            WeifenLuo.WinFormsUI.Docking.DockContent temp = null;
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in m_panels)
             {
                 temp = panel;
                 // Ordinal-culture comparison via CompareTo; the first panel with that name wins.
@@ -338,10 +356,10 @@ namespace AlnoTix
             return null;
         }
 
-        public DockContent GetPanel(System.Type type)
+        public WeifenLuo.WinFormsUI.Docking.DockContent GetPanel(System.Type type)
         {
-            DockContent temp = null;
-            foreach (DockContent panel in m_panels)
+            WeifenLuo.WinFormsUI.Docking.DockContent temp = null;
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in m_panels)
             {
                 temp = panel;
                 if (temp.GetType() == type)
@@ -358,8 +376,8 @@ namespace AlnoTix
         /// </summary>
         public void RemovePanel(string name)
         {
-            DockContent temp = null;
-            foreach (DockContent panel in m_panels)
+            WeifenLuo.WinFormsUI.Docking.DockContent temp = null;
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in m_panels)
             {
                 temp = panel;
                 if (temp.Name.CompareTo(name) == 0)
@@ -396,6 +414,282 @@ namespace AlnoTix
                 return null;
             }
         }
+
+        #region Docking manager
+
+        private DockingManager m_DockingManager;
+        private readonly List<LayoutAnchorable> m_Anchorables = new List<LayoutAnchorable>();
+
+        /// <summary>
+        /// Folder of the saved panel layout.
+        /// </summary>
+        public BelraLor.Path ConfigFolder { get; set; }
+
+        /// <summary>
+        /// The WPF docking manager of the editor window; panels added afterwards dock in it.
+        /// </summary>
+        public void SetDockingManager(DockingManager dockingManager)
+        {
+            m_DockingManager = dockingManager;
+        }
+
+        public bool AddPanel(object panel, EDockState dockState)
+        {
+            return AddPanel(panel, PanelTitle(panel), dockState);
+        }
+
+        /// <summary>
+        /// Docks a WinForms panel or a WPF element in the docking manager, hidden until shown. Only
+        /// one panel per type is kept; adding a second of the same type returns false.
+        /// </summary>
+        public bool AddPanel(object panel, string title, EDockState dockState)
+        {
+            if (FindAnchorable(p => p.GetType() == panel.GetType()) != null)
+            {
+                return false;
+            }
+            AddAnchorable(panel, title, dockState);
+            return true;
+        }
+
+        /// <summary>
+        /// Docks one more panel of a type that may be open several times (e.g. one per resource).
+        /// </summary>
+        public void AddNonUniquePanel(object panel, EDockState dockState)
+        {
+            AddAnchorable(panel, PanelTitle(panel), dockState);
+        }
+
+        public void RemoveNonUniquePanel(object panel)
+        {
+            LayoutAnchorable anchorable = FindAnchorable(panel);
+            if (anchorable != null)
+            {
+                m_Anchorables.Remove(anchorable);
+                anchorable.Close();
+            }
+            m_panels.Remove(panel as WeifenLuo.WinFormsUI.Docking.DockContent);
+        }
+
+        /// <summary>
+        /// The docked panel of type T, WinForms or WPF, or null.
+        /// </summary>
+        public T GetPanel<T>() where T : class
+        {
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in m_panels)
+            {
+                if (panel is T)
+                {
+                    return (T)(object)panel;
+                }
+            }
+            LayoutAnchorable found = FindAnchorable(p => p is T);
+            return found != null ? (T)PanelOf(found) : null;
+        }
+
+        public T GetFrameworkElement<T>() where T : System.Windows.FrameworkElement
+        {
+            return GetPanel<T>();
+        }
+
+        public void Show(object panel)
+        {
+            LayoutAnchorable anchorable = FindAnchorable(panel);
+            if (anchorable != null)
+            {
+                anchorable.Show();
+            }
+            else
+            {
+                (panel as Control)?.Show();
+            }
+        }
+
+        public void Hide(object panel)
+        {
+            LayoutAnchorable anchorable = FindAnchorable(panel);
+            if (anchorable != null)
+            {
+                anchorable.Hide();
+            }
+            else
+            {
+                (panel as Control)?.Hide();
+            }
+        }
+
+        public void Activate(object panel)
+        {
+            LayoutAnchorable anchorable = FindAnchorable(panel);
+            if (anchorable != null)
+            {
+                anchorable.IsActive = true;
+            }
+            else
+            {
+                (panel as Form)?.Activate();
+            }
+        }
+
+        public void SetTitle(object panel, string title)
+        {
+            LayoutAnchorable anchorable = FindAnchorable(panel);
+            if (anchorable != null)
+            {
+                anchorable.Title = title;
+            }
+        }
+
+        public void SetIcon(object panel, Uri iconUri)
+        {
+            LayoutAnchorable anchorable = FindAnchorable(panel);
+            if (anchorable != null)
+            {
+                anchorable.IconSource = new System.Windows.Media.Imaging.BitmapImage(iconUri);
+            }
+        }
+
+        private static string PanelTitle(object panel)
+        {
+            Control control = panel as Control;
+            if (control != null)
+            {
+                return string.IsNullOrEmpty(control.Text) ? control.Name : control.Text;
+            }
+            return (panel as System.Windows.FrameworkElement)?.Name;
+        }
+
+        private void AddAnchorable(object panel, string title, EDockState dockState)
+        {
+            object content = panel;
+            Control control = panel as Control;
+            if (control != null)
+            {
+                Form form = control as Form;
+                if (form != null)
+                {
+                    form.TopLevel = false;
+                    form.FormBorderStyle = FormBorderStyle.None;
+                }
+                control.Dock = DockStyle.Fill;
+                control.Visible = true;
+                content = new System.Windows.Forms.Integration.WindowsFormsHost { Child = control };
+                WeifenLuo.WinFormsUI.Docking.DockContent dockContent = panel as WeifenLuo.WinFormsUI.Docking.DockContent;
+                if (dockContent != null && !m_panels.Contains(dockContent))
+                {
+                    m_panels.Add(dockContent);
+                }
+            }
+
+            LayoutAnchorable anchorable = new LayoutAnchorable
+            {
+                Title = title,
+                ContentId = panel.GetType().FullName,
+                Content = content
+            };
+            m_Anchorables.Add(anchorable);
+
+            if (dockState == EDockState.Float)
+            {
+                anchorable.AddToLayout(m_DockingManager, AnchorableShowStrategy.Most);
+                anchorable.Float();
+            }
+            else
+            {
+                anchorable.AddToLayout(m_DockingManager, ShowStrategy(dockState));
+            }
+            anchorable.Hide();
+        }
+
+        private static AnchorableShowStrategy ShowStrategy(EDockState dockState)
+        {
+            switch (dockState)
+            {
+                case EDockState.DockLeft:
+                case EDockState.DockLeftAutoHide:
+                    return AnchorableShowStrategy.Left;
+                case EDockState.DockTop:
+                case EDockState.DockTopAutoHide:
+                    return AnchorableShowStrategy.Top;
+                case EDockState.DockBottom:
+                case EDockState.DockBottomAutoHide:
+                    return AnchorableShowStrategy.Bottom;
+                case EDockState.DockRight:
+                case EDockState.DockRightAutoHide:
+                    return AnchorableShowStrategy.Right;
+                default:
+                    return AnchorableShowStrategy.Most;
+            }
+        }
+
+        /// <summary>
+        /// The WinForms panel or WPF element an anchorable shows.
+        /// </summary>
+        private static object PanelOf(LayoutAnchorable anchorable)
+        {
+            System.Windows.Forms.Integration.WindowsFormsHost host = anchorable.Content as System.Windows.Forms.Integration.WindowsFormsHost;
+            return host != null ? host.Child : anchorable.Content;
+        }
+
+        private LayoutAnchorable FindAnchorable(object panel)
+        {
+            return FindAnchorable(p => p == panel);
+        }
+
+        private LayoutAnchorable FindAnchorable(Predicate<object> match)
+        {
+            return m_Anchorables.Find(a => match(PanelOf(a)));
+        }
+
+        private string DockingLayoutFileName
+        {
+            get { return Path.Combine(ConfigFolder != null ? ConfigFolder.ToString() : Directory.GetCurrentDirectory(), "Layout.config"); }
+        }
+
+        /// <summary>
+        /// Writes the docking manager's layout to Layout.config in the config folder.
+        /// </summary>
+        private void SaveDockingLayout()
+        {
+            using (FileStream stream = File.Create(DockingLayoutFileName))
+            {
+                new XmlLayoutSerializer(m_DockingManager).Serialize(stream);
+            }
+        }
+
+        /// <summary>
+        /// Restores the layout from Layout.config; panels are matched by their type name.
+        /// </summary>
+        private void LoadDockingLayout()
+        {
+            if (!File.Exists(DockingLayoutFileName))
+            {
+                return;
+            }
+            XmlLayoutSerializer serializer = new XmlLayoutSerializer(m_DockingManager);
+            using (FileStream stream = File.OpenRead(DockingLayoutFileName))
+            {
+                serializer.Deserialize(stream);
+            }
+            m_Anchorables.Clear();
+            foreach (LayoutElement element in m_DockingManager.Layout.Descendents())
+            {
+                LayoutAnchorable anchorable = element as LayoutAnchorable;
+                if (anchorable != null && anchorable.Content != null)
+                {
+                    m_Anchorables.Add(anchorable);
+                }
+            }
+            foreach (LayoutAnchorable anchorable in m_DockingManager.Layout.Hidden)
+            {
+                if (anchorable.Content != null && !m_Anchorables.Contains(anchorable))
+                {
+                    m_Anchorables.Add(anchorable);
+                }
+            }
+        }
+
+        #endregion
 
         public bool Stopping
         {

@@ -104,13 +104,45 @@ namespace AlnoTix
             }
         }
 
-        public virtual void OnGameUnPaused(object sender, EventArgs e)
+        public virtual void OnGameUnpaused(object sender, EventArgs e)
         {
             IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
                 current = plugin;
-                current.OnGameUnPaused(sender, e);
+                current.OnGameUnpaused(sender, e);
+            }
+        }
+
+        public virtual void OnClientGamePaused(object sender, EventArgs e)
+        {
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                plugin.OnClientGamePaused(sender, e);
+            }
+        }
+
+        public virtual void OnClientGameUnpaused(object sender, EventArgs e)
+        {
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                plugin.OnClientGameUnpaused(sender, e);
+            }
+        }
+
+        public virtual void OnLevelStarted(object sender, EventArgs e)
+        {
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                plugin.OnLevelStarted(sender, e);
+            }
+        }
+
+        public virtual void OnLevelTemplateLoaded(object sender, EventArgs e)
+        {
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                plugin.OnLevelTemplateLoaded(sender, e);
             }
         }
 
@@ -245,6 +277,14 @@ namespace AlnoTix
             }
         }
 
+        public virtual void DragEnter(object sender, DragEventArgs eventArgs)
+        {
+        }
+
+        public virtual void DragLeave(object sender, EventArgs eventArgs)
+        {
+        }
+
         public virtual void DragDrop(object sender, DragEventArgs eventArgs)
         {
             IPlugin current = null;
@@ -306,10 +346,18 @@ namespace AlnoTix
 
         public virtual void EnableUI()
         {
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                plugin.EnableUI();
+            }
         }
 
         public virtual void DisableUI()
         {
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                plugin.DisableUI();
+            }
         }
 
         #endregion
@@ -325,6 +373,39 @@ namespace AlnoTix
                 plugin = plugin2;
                 plugin.FindReferences(resource, out_Feedback);
             }
+        }
+
+        public void FindResourceReferences(IResource resource, ref List<IReference> out_Feedback)
+        {
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                plugin.FindResourceReferences(resource, ref out_Feedback);
+            }
+        }
+
+        public void FindTemplateReferences(Entity templateEntity, ref List<TemplateReference> out_Feedback)
+        {
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                plugin.FindTemplateReferences(templateEntity, ref out_Feedback);
+            }
+        }
+
+        /// <summary>
+        /// Asks the plugins in order whether the level may unload; the first refusal stops the
+        /// asking and is the answer.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool CanLevelUnload()
+        {
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                if (!plugin.CanLevelUnload())
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>
@@ -401,6 +482,23 @@ namespace AlnoTix
                 if (current.GetType() == pluginType)
                 {
                     return current;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Retrieves the first plugin that is a T (a plugin class or an interface plugins
+        /// implement).
+        /// </summary>
+        public T GetPlugin<T>() where T : class
+        {
+            foreach (IPlugin plugin in this.m_plugins)
+            {
+                T found = plugin as T;
+                if (found != null)
+                {
+                    return found;
                 }
             }
             return null;

@@ -3,8 +3,7 @@ using System.Reflection;
 using System;
 using System.Drawing;
 using System.Collections.Generic;
-using AlnoTix.GUIComponents;
-using Plan;
+using BelraLor;
 using Action = System.Action;
 using Math = System.Math;
 
@@ -181,21 +180,21 @@ namespace AlnoTix
 				if(!m_Gizmo.Hidden)
 				{
 					Ray r = Camera.WindowPointToRay(e.X, e.Y);
-					GizmoAxis hitAxis = m_Gizmo.PickAxis(r);
+					GizmoAxis hitAxis = (GizmoAxis)m_Gizmo.PickAxis(r);
 					if (hitAxis != m_CurrentRotateAxis )
 					{
 						if (hitAxis == GizmoAxis.NOAXIS)
 						{
-							m_Gizmo.HighlightAxis(m_CurrentRotateAxis, false);
+							m_Gizmo.HighlightAxis((EGizmoAxis)m_CurrentRotateAxis, false);
 						}
 						else if (m_CurrentRotateAxis == GizmoAxis.NOAXIS)
 						{
-							m_Gizmo.HighlightAxis(hitAxis, true);
+							m_Gizmo.HighlightAxis((EGizmoAxis)hitAxis, true);
 						}
 						else
 						{
-							m_Gizmo.HighlightAxis(m_CurrentRotateAxis, false);
-							m_Gizmo.HighlightAxis(hitAxis, true);
+							m_Gizmo.HighlightAxis((EGizmoAxis)m_CurrentRotateAxis, false);
+							m_Gizmo.HighlightAxis((EGizmoAxis)hitAxis, true);
 						}
 						m_CurrentRotateAxis = hitAxis;
 					}
@@ -394,7 +393,7 @@ namespace AlnoTix
 				m_Gizmo.Position = SelectionManager.Instance.CurrentSelection.Position;
 				// In global mode the gizmo takes the selection's rotation; otherwise it uses the
 				// identity.
-				if(ToolFramework.Instance.CoordinateSystemProperty == CoordinateSystem.Global)
+				if(ToolFramework.Instance.CoordinateSystemProperty == CoordinateSystem.World)
 				{	
 					//Same as set object coord system to global
 					m_Gizmo.Rotation = SelectionManager.Instance.CurrentSelection.TransformProp.Rotate;

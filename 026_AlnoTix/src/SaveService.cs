@@ -7,6 +7,14 @@ namespace AlnoTix
   // Define the Save service
   public class SaveService : AlnoTix.IService
   {
+    // Newer IService hooks that this service does not use.
+    public virtual void OnClientGamePaused(object sender, EventArgs e) { }
+    public virtual void OnClientGameUnpaused(object sender, EventArgs e) { }
+    public virtual void OnLevelStarted(object sender, EventArgs e) { }
+    public virtual void OnLevelTemplateLoaded(object sender, EventArgs e) { }
+    public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs e) { }
+    public virtual void DragLeave(object sender, EventArgs e) { }
+
     //--------------------------------------------------------------------------------------------------
     // Public Interface
     //--------------------------------------------------------------------------------------------------
@@ -33,7 +41,7 @@ namespace AlnoTix
     public virtual void OnGameStarted(object sender, EventArgs e) { }
     public virtual void OnGameExits(object sender, EventArgs e) { }
     public virtual void OnGamePaused(object sender, EventArgs e) { }
-    public virtual void OnGameUnPaused(object sender, EventArgs e) { }
+    public virtual void OnGameUnpaused(object sender, EventArgs e) { }
 
     public virtual void OnLevelLoaded(object sender, EventArgs e) { }
     public virtual void OnLevelUnloaded(object sender, EventArgs e) { }

@@ -19,8 +19,20 @@ namespace AlnoTix
 
 			// Removal and disposal happen only on success; a failed task stays queued and is not
 			// disposed.
+			if (b)
+			{
+				CleanOnSuccess();
+			}
+			return b;
+		}
+
+		/// <summary>
+		/// Takes the executed task out of the save service's queue and disposes it.
+		/// </summary>
+		protected virtual void CleanOnSuccess()
+		{
 			SaveService saveService = (ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null) ? (SaveService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(SaveService)) : null;
-			if( saveService != null && b)
+			if( saveService != null)
 			{
 				saveService.RemoveSaveTask(this);
 				IDisposable me = this as IDisposable;
@@ -29,7 +41,6 @@ namespace AlnoTix
 					me.Dispose();
 				}
 			}
-			return b;
 		}
 
 		public bool DoCancel()

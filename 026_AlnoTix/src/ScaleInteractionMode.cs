@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Drawing;
 
 using BelraLor;
-using AlnoTix.ScriptCommands;
 using BelraLor.Helpers;
 using EditorFramework;
 
@@ -50,7 +49,7 @@ namespace AlnoTix
             Icon = (System.Drawing.Bitmap)res.GetObject("Scale");
             // The gizmo is destroyed when a level unloads, so this mode keeps no gizmo across
             // levels.
-            ToolFramework.Instance.Game.LevelUnload += OnLevelUnloaded;
+            ToolFramework.Instance.Game.LevelUnloaded += OnLevelUnloaded;
         }
         #region BaseInteractionModeOverride
 
@@ -82,7 +81,7 @@ namespace AlnoTix
                 m_Gizmo.Show();
                 m_Gizmo.Position = SelectionManager.Instance.CurrentSelection.Position;
 
-                if (ToolFramework.Instance.CoordinateSystemProperty == ECoordinateSystem.Local)
+                if (ToolFramework.Instance.CoordinateSystemProperty == CoordinateSystem.Local)
                 {
                     m_Gizmo.Rotation = SelectionManager.Instance.CurrentSelection.TransformProp.Rotate;
                 }

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Xml.Serialization;
 using VisualHint.SmartPropertyGrid;
+using BelraLor;
 
 namespace AlnoTix
 {
@@ -30,6 +31,38 @@ namespace AlnoTix
 
         // Clipboard for copy area
         private SelectionSet m_Clipboard;
+        private bool m_MultipleSelection = true;
+
+        /// <summary>
+        /// Raised before a delete key press removes the selected entities, and after it with the
+        /// GUIDs of the entities that were deleted.
+        /// </summary>
+        public static event EventHandler EntitiesDeletionStartedEvent;
+        public static event EventHandler<EntitiesDeletedEventArgs> EntitiesDeletedEvent;
+
+        public SelectInteractionMode(IGizmo gizmo, object senderToListenTo)
+            : base(senderToListenTo)
+        {
+            m_Gizmo = gizmo;
+            m_Options = new SelectOptions();
+            m_SelectionOptions = m_Options;
+            m_Clipboard = new SelectionSet();
+
+            System.Resources.ResourceManager manager = new System.Resources.ResourceManager("AlnoTix.Icons", System.Reflection.Assembly.GetExecutingAssembly());
+            m_Icon = (System.Drawing.Bitmap)manager.GetObject("Select");
+
+            // register for exit event so we can clean up
+            ToolFramework.Instance.Game.GameExits += new EventHandler(Game_GameExits);
+        }
+
+        /// <summary>
+        /// Off while a mode edits a single object: clicks then always replace the selection and
+        /// rectangle drags select nothing.
+        /// </summary>
+        public void EnableMultipleSelection(bool enable)
+        {
+            m_MultipleSelection = enable;
+        }
 
         #region Properties
         public override string Name
@@ -111,6 +144,99 @@ namespace AlnoTix
         #region Input events
 
         /// <summary>
+        /// A press of the select button starts a click or a rectangle drag and remembers the
+        /// selection it started from, which the undo steps of HandlePick record.
+        /// </summary>
+        public override void MouseDown(object sender, MouseEventArgs e)
+        {
+            if (e.Button == ControlScheme.SelectButton)
+            {
+                m_LeftButtonDown = true;
+                m_Dragging = false;
+                m_IsSelectionDragging = false;
+                m_DragStartPos = new Point(e.X, e.Y);
+                m_DragEndPos = new Point(e.X, e.Y);
+                m_OldSelection = new SelectionSet(SelectionManager.Instance.CurrentSelection);
+            }
+            else if (e.Button == MouseButtons.Right)
+            {
+                m_RightButtonDown = true;
+                m_Panned = false;
+            }
+        }
+
+        public override void MouseMove(object sender, MouseEventArgs e)
+        {
+            if (m_LeftButtonDown && (e.Button & ControlScheme.SelectButton) != 0)
+            {
+                Point start = (Point)m_DragStartPos;
+                m_DragEndPos = new Point(e.X, e.Y);
+                if (Math.Abs(e.X - start.X) > m_DragThreshold || Math.Abs(e.Y - start.Y) > m_DragThreshold)
+                {
+                    m_Dragging = true;
+                    m_IsSelectionDragging = m_MultipleSelection;
+                }
+            }
+            else if (m_RightButtonDown)
+            {
+                m_Panned = true;
+            }
+        }
+
+        /// <summary>
+        /// Releasing the select button picks what lies under the cursor, or everything inside the
+        /// dragged rectangle, and hands it to HandlePick.
+        /// </summary>
+        public override void MouseUp(object sender, MouseEventArgs e)
+        {
+            if (e.Button == ControlScheme.SelectButton && m_LeftButtonDown)
+            {
+                m_LeftButtonDown = false;
+                if (m_HasDoubleClicked)
+                {
+                    // The release after a double click belongs to the group selection.
+                    m_HasDoubleClicked = false;
+                }
+                else if (m_IsSelectionDragging && BoxPicker != null)
+                {
+                    Point start = (Point)m_DragStartPos;
+                    Point end = (Point)m_DragEndPos;
+                    float x = Math.Min(start.X, end.X);
+                    float y = Math.Min(start.Y, end.Y);
+                    float width = Math.Abs(end.X - start.X);
+                    float height = Math.Abs(end.Y - start.Y);
+                    List<PickResult> picked = BoxPicker.BoxPick(x, y, width, height, m_SelectionOptions.GetSelections());
+                    if (GizmoBoxPicker != null)
+                        picked.AddRange(GizmoBoxPicker.BoxPick(x, y, width, height, m_SelectionOptions.GetSelections()));
+                    HandlePick(picked);
+                }
+                else if (!m_Dragging && Camera != null && RayCaster != null)
+                {
+                    Ray pickRay = Camera.WindowPointToRay(e.X, e.Y);
+                    PickResult pickedItem = RayCaster.Pick(pickRay, true, m_SelectionOptions.GetSelections());
+                    if (GizmoRayCaster != null)
+                    {
+                        PickResult gizmoItem = GizmoRayCaster.Pick(pickRay, true, m_SelectionOptions.GetSelections());
+                        if (gizmoItem.Hit && (!pickedItem.Hit || pickedItem.Distance > gizmoItem.Distance))
+                            pickedItem = gizmoItem;
+                    }
+                    HandlePick(pickedItem);
+                }
+                m_Dragging = false;
+                m_IsSelectionDragging = false;
+            }
+            else if (e.Button == MouseButtons.Right)
+            {
+                m_RightButtonDown = false;
+            }
+        }
+
+        private static IBoxPicker GizmoBoxPicker
+        {
+            get { return ToolFramework.Instance.GizmoBoxPicker; }
+        }
+
+        /// <summary>
         /// Picks both gizmo handles and scene objects along the same ray. The gizmo wins when only
         /// it is hit or when it is closer. The winner is treated as a group pick.
         /// </summary>
@@ -165,6 +291,9 @@ namespace AlnoTix
                 int max = sel.Count;
                 commandService = (CommandService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(CommandService));
                 commandService.StartCommand(new DeleteCommand());
+                HashSet<Guid> deleted = new HashSet<Guid>();
+                if (EntitiesDeletionStartedEvent != null)
+                    EntitiesDeletionStartedEvent(this, EventArgs.Empty);
                 for (i = 0; i < max; i++)
                 {
                     selectedEntity = sel[i] as Entity;
@@ -186,11 +315,14 @@ namespace AlnoTix
                                 // controller refuses, that operation is removed again so undo does
                                 // not bring back an entity that was never deleted.
                                 if (!controller.Delete(guid)) { commandService.DeleteLastAddedOperation(); }
+                                else { deleted.Add(guid); }
                             }
                         }
                     }
                 }
                 commandService.StopCommand();
+                if (EntitiesDeletedEvent != null)
+                    EntitiesDeletedEvent(this, new EntitiesDeletedEventArgs(deleted));
             }
             else if (e.KeyCode == Keys.C && e.Modifiers == Keys.Control) { CopySelectionToClipBoard(); }
             else if (e.KeyCode == Keys.V && e.Modifiers == Keys.Control) { PasteClipboardToScene(); }
@@ -219,7 +351,7 @@ namespace AlnoTix
             // If something was picked
             if (pickedItem.Hit)
             {
-                if (Control.ModifierKeys == Keys.Control)
+                if (Control.ModifierKeys == Keys.Control && m_MultipleSelection)
                 {
                     selMan.UpdateSelection(this, pickedItem.TargetObject);
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using BelraLor;
 
 namespace AlnoTix
 {
@@ -486,6 +487,153 @@ namespace AlnoTix
 		{
 			get { return ToolFramework.Instance.GroupIDGetter; }
         }
+
+		/// <summary>
+		/// Size of the one selected object, or of the box around several.
+		/// </summary>
+		public Vector3 Size
+		{
+			get
+			{
+				if (m_SelectedObjects.Count == 1 && m_SelectedObjects[0] is EditableObject)
+					return ((EditableObject)m_SelectedObjects[0]).GetSize();
+				EditableObject.Bound bound = new EditableObject.Bound();
+				get_Bound(ref bound);
+				return bound.Max - bound.Min;
+			}
+		}
+
+		/// <summary>
+		/// Shape type of the first selected object that has one; 0 for none.
+		/// </summary>
+		public int ShapeType
+		{
+			get
+			{
+				foreach (ISelectable o in m_SelectedObjects)
+				{
+					EditableObject editable = o as EditableObject;
+					if (editable != null && editable.GetShapeType() != 0)
+						return editable.GetShapeType();
+				}
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// The shape gizmo is shown for a selection that has a shape to edit.
+		/// </summary>
+		public bool ShowGizmo
+		{
+			get { return ShapeType != 0; }
+		}
+
+		/// <summary>
+		/// True while every selected entity is in the scene; setting it takes them out of or back
+		/// into the scene, for instance while rays are cast beneath them.
+		/// </summary>
+		public bool IsAttachedToScene
+		{
+			get
+			{
+				foreach (ISelectable o in m_SelectedObjects)
+				{
+					Entity entity = o as Entity;
+					if (entity != null && !entity.IsAttachedToScene)
+						return false;
+				}
+				return true;
+			}
+			set
+			{
+				foreach (ISelectable o in m_SelectedObjects)
+				{
+					Entity entity = o as Entity;
+					if (entity != null)
+						entity.IsAttachedToScene = value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Box around all selected objects.
+		/// </summary>
+		public void get_Bound(ref EditableObject.Bound bound)
+		{
+			bool first = true;
+			foreach (ISelectable o in m_SelectedObjects)
+			{
+				EditableObject.Bound child = new EditableObject.Bound();
+				EditableObject editable = o as EditableObject;
+				if (editable != null)
+				{
+					editable.get_Bound(ref child);
+				}
+				else
+				{
+					child.Min = new Vector3(o.Position);
+					child.Max = new Vector3(o.Position);
+				}
+				if (first)
+				{
+					bound.Min = new Vector3(child.Min);
+					bound.Max = new Vector3(child.Max);
+					first = false;
+				}
+				else
+				{
+					bound.Min = new Vector3(Math.Min(bound.Min.X, child.Min.X), Math.Min(bound.Min.Y, child.Min.Y), Math.Min(bound.Min.Z, child.Min.Z));
+					bound.Max = new Vector3(Math.Max(bound.Max.X, child.Max.X), Math.Max(bound.Max.Y, child.Max.Y), Math.Max(bound.Max.Z, child.Max.Z));
+				}
+			}
+		}
+
+		/// <summary>
+		/// Scales every selected object about its own center by adding scaleDiff to its scale.
+		/// </summary>
+		public virtual void SetScale(float scaleDiff)
+		{
+			if (!this.Locked)
+			{
+				foreach (ISelectable o in m_SelectedObjects)
+				{
+					o.Scale = o.Scale + scaleDiff;
+				}
+				Update();
+			}
+		}
+
+		/// <summary>
+		/// Gives the one selected object a new size; axis names the handle that was dragged.
+		/// </summary>
+		public virtual void UpdateSize(Vector3 size, int axis)
+		{
+			foreach (ISelectable o in m_SelectedObjects)
+			{
+				EditableObject editable = o as EditableObject;
+				if (editable != null)
+					editable.UpdateSize(size);
+			}
+			NotifyPropertyChanged("TransformProp");
+		}
+
+		/// <summary>
+		/// Checks the selected entities out of version control so they can be edited.
+		/// </summary>
+		public void OpenForEdit()
+		{
+			List<Entity> entities = new List<Entity>();
+			foreach (ISelectable o in m_SelectedObjects)
+			{
+				Entity entity = o as Entity;
+				if (entity != null)
+					entities.Add(entity);
+			}
+			PluginService pluginService = ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(PluginService)) as PluginService;
+			IVersionControlPlugin versionControl = pluginService != null ? pluginService.GetPlugin(typeof(IVersionControlPlugin)) as IVersionControlPlugin : null;
+			if (versionControl != null && entities.Count > 0)
+				versionControl.CheckOutEntitiesSync(entities);
+		}
 
         public virtual event EventHandler<PropertyChangedEventArgs> PropertyChanged;
         private void NotifyPropertyChanged(string info)

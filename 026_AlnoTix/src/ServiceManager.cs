@@ -90,6 +90,15 @@ namespace AlnoTix
             return null;
         }
 
+        /// <summary>
+        /// Retrieves the service of type T.
+        /// </summary>
+        /// <returns>The service if present or else null</returns>
+        public T GetService<T>() where T : class, IService
+        {
+            return GetService(typeof(T)) as T;
+        }
+
         public void OnGameStarted(object sender, EventArgs e)
         {
             IService current = null;
@@ -134,8 +143,24 @@ namespace AlnoTix
             foreach (IService service in this.m_Services)
             {
                 current = service;
-                current.OnGameUnPaused(sender, e);
+                current.OnGameUnpaused(sender, e);
                 current.DisableUI();
+            }
+        }
+
+        public void OnClientGamePaused(object sender, EventArgs e)
+        {
+            foreach (IService service in this.m_Services)
+            {
+                service.OnClientGamePaused(sender, e);
+            }
+        }
+
+        public void OnClientGameUnpaused(object sender, EventArgs e)
+        {
+            foreach (IService service in this.m_Services)
+            {
+                service.OnClientGameUnpaused(sender, e);
             }
         }
 
@@ -152,6 +177,22 @@ namespace AlnoTix
                 current.EnableUI();
                 current.LoadLayout(sender, e);
                 current.OnLevelLoaded(sender, e);
+            }
+        }
+
+        public void OnLevelStarted(object sender, EventArgs e)
+        {
+            foreach (IService service in this.m_Services)
+            {
+                service.OnLevelStarted(sender, e);
+            }
+        }
+
+        public void OnLevelTemplateLoaded(object sender, EventArgs e)
+        {
+            foreach (IService service in this.m_Services)
+            {
+                service.OnLevelTemplateLoaded(sender, e);
             }
         }
 
@@ -253,6 +294,28 @@ namespace AlnoTix
             {
                 current = service;
                 current.MouseWheel(sender, eventArgs);
+            }
+        }
+
+        /// <summary>
+        /// Pass workspace event to all services.
+        /// </summary>
+        public void DragEnter(object sender, System.Windows.Forms.DragEventArgs eventArgs)
+        {
+            foreach (IService service in this.m_Services)
+            {
+                service.DragEnter(sender, eventArgs);
+            }
+        }
+
+        /// <summary>
+        /// Pass workspace event to all services.
+        /// </summary>
+        public void DragLeave(object sender, EventArgs eventArgs)
+        {
+            foreach (IService service in this.m_Services)
+            {
+                service.DragLeave(sender, eventArgs);
             }
         }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using EditorFramework.Commands;
-using EditorFramework.UndoRedo;
 
 using BelraLor;
 using BelraLor.VersionControl;

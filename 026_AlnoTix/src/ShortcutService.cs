@@ -9,6 +9,14 @@ namespace AlnoTix
     /// </summary>
     public class ShortcutService : IService
     {
+        // Newer IService hooks that this service does not use.
+        public virtual void OnClientGamePaused(object sender, EventArgs e) { }
+        public virtual void OnClientGameUnpaused(object sender, EventArgs e) { }
+        public virtual void OnLevelStarted(object sender, EventArgs e) { }
+        public virtual void OnLevelTemplateLoaded(object sender, EventArgs e) { }
+        public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs e) { }
+        public virtual void DragLeave(object sender, EventArgs e) { }
+
         public delegate void ShortcutHandler();
         /// <summary>
         /// Each key holds the key code and modifier flags combined, one handler per combination.
@@ -48,7 +56,7 @@ namespace AlnoTix
         {
         }
 
-        public virtual void OnGameUnPaused(object a, EventArgs b)
+        public virtual void OnGameUnpaused(object a, EventArgs b)
         {
         }
 

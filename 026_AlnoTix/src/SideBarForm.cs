@@ -382,7 +382,7 @@ namespace AlnoTix
                         controller.UpdateP4Status(selectedEntity.FileName);
                         // The panel is refreshed from the current selection so it shows the file's
                         // new checkout state.
-                        controller.ObjectsRefreshed();
+                        controller.ThrowObjectsRefreshed();
 
                         SideBarService sideBar;
                         if (ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null)

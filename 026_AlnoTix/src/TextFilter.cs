@@ -10,6 +10,21 @@ namespace AlnoTix
 	public class TextFilter : EditableObjectFilter
 	{
 		/// <summary>
+		/// One word of a filter text; a leading '!' marks a word that must not occur.
+		/// </summary>
+		public struct Word
+		{
+			public string m_Text;
+			public bool m_Exclude;
+
+			public Word(string text)
+			{
+				m_Text = text.TrimStart('!');
+				m_Exclude = m_Text.Length != text.Length;
+			}
+		}
+
+		/// <summary>
 		/// Each space-separated word becomes its own lookahead, so every word must occur in the
 		/// name in any order; "door red" builds ^(?=.*door)(?=.*red).*$.
 		/// </summary>

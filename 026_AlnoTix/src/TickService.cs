@@ -7,6 +7,14 @@ namespace AlnoTix
 {
 	public class TickService : IService
 	{
+		// Newer IService hooks that this service does not use.
+		public virtual void OnClientGamePaused(object sender, EventArgs e) { }
+		public virtual void OnClientGameUnpaused(object sender, EventArgs e) { }
+		public virtual void OnLevelStarted(object sender, EventArgs e) { }
+		public virtual void OnLevelTemplateLoaded(object sender, EventArgs e) { }
+		public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs e) { }
+		public virtual void DragLeave(object sender, EventArgs e) { }
+
 		private List<IUpdateable> m_MyObjects;
 		private List<IUpdateable> m_ObjectsToAdd;
 		private List<IUpdateable> m_ObjectsToRemove;
@@ -61,7 +69,7 @@ namespace AlnoTix
 		public virtual void OnGamePaused(Object a, EventArgs b)
 		{
 		}
-		public virtual void OnGameUnPaused(Object a, EventArgs b)
+		public virtual void OnGameUnpaused(Object a, EventArgs b)
 		{
 		}
 		public virtual void OnLevelLoaded(Object a, EventArgs b)

@@ -9,6 +9,14 @@ namespace AlnoTix
 {
     public partial class ToolBarService : IService, IToolStrip
     {
+        // Newer IService hooks that this service does not use.
+        public virtual void OnClientGamePaused(object sender, EventArgs e) { }
+        public virtual void OnClientGameUnpaused(object sender, EventArgs e) { }
+        public virtual void OnLevelStarted(object sender, EventArgs e) { }
+        public virtual void OnLevelTemplateLoaded(object sender, EventArgs e) { }
+        public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs e) { }
+        public virtual void DragLeave(object sender, EventArgs e) { }
+
         #region ---------IService Members ---------
 
         private ToolStripContainer m_ToolStripContainer;
@@ -38,8 +46,12 @@ namespace AlnoTix
         public virtual bool Initialize()
         {
             // The container must exist before AddBar, which dereferences it; calling AddBar before
-            // Initialize throws.
-            SetupControlComponent();
+            // Initialize throws. The WPF editor window has no main form: there the bars are hosted
+            // in the window's toolbar tray (AddToolBarsToDictionary).
+            if (ToolFramework.Instance.MainForm != null)
+            {
+                SetupControlComponent();
+            }
             
             // Bars are added in this order, which decides their order within the top panel.
             AddBar("ViewModes", DockStyle.Top);
@@ -83,7 +95,7 @@ namespace AlnoTix
         /// <summary>
         /// Resuming the game hands input back to it, so the editor UI is disabled.
         /// </summary>
-        public virtual void OnGameUnPaused(object sender, EventArgs e)
+        public virtual void OnGameUnpaused(object sender, EventArgs e)
         {
          
             DisableUI();
@@ -176,6 +188,11 @@ namespace AlnoTix
         public void AddBar(string name, DockStyle dockstyle)
         {
             ToolStrip toolStrip = null;
+            if (m_ToolStripContainer == null)
+            {
+                m_ToolStrips[name] = new ToolStrip { Name = "ToolStrip", Dock = dockstyle };
+                return;
+            }
             // Layout is suspended on both the container and the new strip so the property changes
             // cause a single layout pass at the end.
             m_ToolStripContainer.SuspendLayout();

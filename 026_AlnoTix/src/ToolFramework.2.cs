@@ -5,8 +5,6 @@ using BelraLor;
 using BelraLor.VersionControl;
 
 using EditorFramework;
-using EditorFramework.UndoRedo;
-using EditorFramework.Commands;
 
 namespace AlnoTix
 {

@@ -14,7 +14,13 @@ namespace AlnoTix
     {
         private ToolFramework()
         {
+            m_MainThreadDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
 
+            // The service manager and the message service exist from the first access on, so the
+            // application can register its services and everybody can post messages.
+            m_serviceManager = new ServiceManager();
+            m_MessageService = new MessageService();
+            m_serviceManager.AddService(m_MessageService);
         }
 
         private ToolFramework(ToolFramework a)
@@ -75,6 +81,10 @@ namespace AlnoTix
         private Boolean m_OpenMessgepanelOnError;
 
         private CoordinateSystem m_CoordinateSystem;
+        private EScaleCenter m_ScaleCenter;
+
+        private MessageService m_MessageService;
+        private readonly Dictionary<string, string> m_Arguments = new Dictionary<string, string>();
 
         public event EventHandler CoordinateSystemChanged;
 
@@ -95,10 +105,49 @@ namespace AlnoTix
         public IBoxPicker GizmoBoxPicker { get { return m_gizmoBoxPicker; } set { m_gizmoBoxPicker = value; } }
         public IGroupGetter GroupGetter { get { return m_groupGetter; } set { m_groupGetter = value; } }
         public IGroupIDGetter GroupIDGetter { get { return m_groupIDGetter; } set { m_groupIDGetter = value; } }
-        public Configuration Configuration { get { return m_configuration; } set { m_configuration = value; } }
+        /// <summary>
+        /// Read from Config.xml in the config folder on first use, unless set before.
+        /// </summary>
+        public Configuration Configuration
+        {
+            get
+            {
+                if (m_configuration == null)
+                {
+                    m_configuration = Configuration.Load(System.IO.Path.Combine(FileAccess.ConfigFileFolder, "Config.xml"));
+                }
+                return m_configuration;
+            }
+            set { m_configuration = value; }
+        }
         public ILineMan LineMan { get { return m_LineMan; } set { m_LineMan = value; } }
 
         public IGame Game { get { return m_Game; } }
+
+        /// <summary>
+        /// The message service registered at construction; every part posts its messages here.
+        /// </summary>
+        public MessageService MessageService { get { return m_MessageService; } }
+
+        /// <summary>
+        /// Command line switches by name ("-name=value" gives "name" -> "value"); readers remove the
+        /// switches they consume.
+        /// </summary>
+        public Dictionary<string, string> Arguments { get { return m_Arguments; } }
+
+        /// <summary>
+        /// True while the editor runs unattended build jobs from the command line.
+        /// </summary>
+        public Boolean BuildModeActive { get; set; }
+
+        public Boolean IsEntityCacheEnabled { get; set; }
+
+        /// <summary>
+        /// The viewport the level is rendered in, set by the part that creates it.
+        /// </summary>
+        public ViewportPanel Viewport { get; set; }
+
+        public Camera MainCamera { get { return m_Game != null ? m_Game.MainCamera : null; } }
 
         /// <summary>
         /// This reads through Game and throws if no game has been registered.
@@ -111,6 +160,8 @@ namespace AlnoTix
         public Boolean AutoSaveEditorToGame { get { return m_AutoSaveEditorToGame; } set { m_AutoSaveEditorToGame = value; } }
         public Double AutoSaveInterval { get { return m_AutoSaveInterval; } set { m_AutoSaveInterval = value; } }
         public String AutoSaveDataPath { get { return m_AutoSaveDataPath; } }
+        public String LevelPathToSaveTo { get { return m_LevelDataPath; } }
+
         public String LevelDataPath
         {
             get { return m_LevelDataPath; }
@@ -136,11 +187,84 @@ namespace AlnoTix
         public String ToolSetName { get { return m_ToolSetName; } set { m_ToolSetName = value; } }
         public String WikiURL { get { return m_WikiURL; } set { m_WikiURL = value; } }
 
-        public IControlScheme CurrentControlScheme { get { return m_currentControlScheme; } set { m_currentControlScheme = value; } }
-        public CoordinateSystem CoordinateSystemProperty { get { return m_CoordinateSystem; } set { m_CoordinateSystem = value; } }
+        /// <summary>
+        /// Read from Controls.xml in the config folder on first use, unless set before.
+        /// </summary>
+        public IControlScheme CurrentControlScheme
+        {
+            get
+            {
+                if (m_currentControlScheme == null)
+                {
+                    m_currentControlScheme = ControlScheme.Load(System.IO.Path.Combine(FileAccess.ConfigFileFolder, "Controls.xml"));
+                }
+                return m_currentControlScheme;
+            }
+            set { m_currentControlScheme = value; }
+        }
+        public CoordinateSystem CoordinateSystemProperty
+        {
+            get { return m_CoordinateSystem; }
+            set
+            {
+                m_CoordinateSystem = value;
+                CoordinateSystemChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public EScaleCenter ScaleCenterProperty { get { return m_ScaleCenter; } set { m_ScaleCenter = value; } }
+
+        public IInteractionMode GetDefaultInteractionMode()
+        {
+            return ServiceManagerInstance.GetService<InteractionModeService>().GetDefaultInteractionMode();
+        }
+
+        /// <summary>
+        /// True when the file lies in the folder of the active mod, under the editor data or the
+        /// game data folder.
+        /// </summary>
+        public Boolean IsFileInActiveMod(string fileName)
+        {
+            if (string.IsNullOrEmpty(m_ModName) || string.IsNullOrEmpty(fileName))
+            {
+                return false;
+            }
+            string file = System.IO.Path.GetFullPath(fileName);
+            foreach (string root in new[] { m_EditorDataPath, m_gameDataPath })
+            {
+                if (string.IsNullOrEmpty(root))
+                {
+                    continue;
+                }
+                string modFolder = System.IO.Path.GetFullPath(System.IO.Path.Combine(root, "Mods", m_ModName)) + System.IO.Path.DirectorySeparatorChar;
+                if (file.StartsWith(modFolder, StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// A new version control backend: Perforce when the configuration enables it, else one
+        /// that does nothing.
+        /// </summary>
+        public BelraLor.IVersionControl BuildVersionControl()
+        {
+            if (m_configuration != null && m_configuration.UseP4)
+            {
+                return new PerforcePlugin.PerforceVersionControl(new PerforcePlugin.PerforceConfiguration
+                {
+                    m_Uri = m_configuration.Server,
+                    m_User = m_configuration.User,
+                    m_Password = m_configuration.Password,
+                    m_WorkSpace = m_configuration.Workspace
+                });
+            }
+            return new BelraLor.NullVersionControl();
+        }
 
         [StructLayout(LayoutKind.Sequential)]
-        [System.Security.SuppressUnmanagedCodeSecurity()]
         internal unsafe struct tagMSG
         {
             public IntPtr hwnd;
@@ -152,7 +276,6 @@ namespace AlnoTix
         }
 
         [StructLayout(LayoutKind.Sequential)]
-        [System.Security.SuppressUnmanagedCodeSecurity()]
         internal struct tagPOINT
         {
             public int x;
@@ -221,7 +344,7 @@ namespace AlnoTix
             ToolFramework.Instance.ServiceManagerInstance.AddService(new OptionService());
 
             // message service
-            ToolFramework.Instance.ServiceManagerInstance.AddService(new MessageService());
+            ToolFramework.Instance.ServiceManagerInstance.AddService(m_MessageService);
 
             // side bar service
             ToolFramework.Instance.ServiceManagerInstance.AddService(new SideBarService());
@@ -267,7 +390,11 @@ namespace AlnoTix
             m_Game.GameExits += new EventHandler(OnGameExits);
             m_Game.GamePaused += new EventHandler(OnGamePaused);
             m_Game.GameResumed += new EventHandler(OnGameUnPaused);
+            m_Game.ClientGamePaused += new EventHandler(ServiceManagerInstance.OnClientGamePaused);
+            m_Game.ClientGameResumed += new EventHandler(ServiceManagerInstance.OnClientGameUnpaused);
             m_Game.LevelLoaded += new EventHandler(OnLevelLoaded);
+            m_Game.LevelStarted += new EventHandler(ServiceManagerInstance.OnLevelStarted);
+            m_Game.LevelTemplateLoaded += new EventHandler(ServiceManagerInstance.OnLevelTemplateLoaded);
             m_Game.LevelUnloaded += new EventHandler(OnLevelUnloaded);
             m_Game.ModuleLoaded += new EventHandler(OnModuleLoaded);
             m_Game.ModuleUnloaded += new EventHandler(OnModuleUnloaded);

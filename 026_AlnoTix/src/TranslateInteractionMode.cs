@@ -2,8 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using EditorPlugin;
-using Atlas.Math;
+using BelraLor;
 #endregion
 
 namespace AlnoTix
@@ -73,13 +72,13 @@ namespace AlnoTix
 
 					// In world coordinates the gizmo follows the selection's rotation; otherwise
 					// it uses identity.
-					if (ToolFramework.Instance.CoordinateSystemProperty == CoordSystemType.COORDSYSTEM_WORLD)
+					if (ToolFramework.Instance.CoordinateSystemProperty == CoordinateSystem.World)
 					{
 						m_Gizmo.Rotation = SelectionManager.Instance.CurrentSelection.TransformProp.Rotate;
 					}
 					else
 					{
-						m_Gizmo.Rotation = Atlas.Math.Matrix3.Identity;
+						m_Gizmo.Rotation = Matrix3.Identity;
 					}
 				}
 			}
@@ -285,27 +284,27 @@ namespace AlnoTix
 				{
 					// mouse is moving without a button
 					Ray probeRay = Camera.WindowPointToRay(e.X, e.Y);
-					GizmoAxis axis = m_Gizmo.PickAxis(probeRay);
+					GizmoAxis axis = (GizmoAxis)m_Gizmo.PickAxis(probeRay);
 					// Highlighting changes only when the hovered axis changes, so the previous
 					// axis is always un-highlighted before the new one is lit.
 					if (axis != m_CurrentTranslateAxis)
 					{
 						if (axis == GizmoAxis.NOAXIS)
 						{
-							m_Gizmo.HighlightAxis(m_CurrentTranslateAxis, false);
+							m_Gizmo.HighlightAxis((EGizmoAxis)m_CurrentTranslateAxis, false);
 							m_CurrentTranslateAxis = GizmoAxis.NOAXIS;
 						}
 						else
 						{
 							if (m_CurrentTranslateAxis == GizmoAxis.NOAXIS)
 							{
-								m_Gizmo.HighlightAxis(axis, true);
+								m_Gizmo.HighlightAxis((EGizmoAxis)axis, true);
 							}
 							else
 							{
-								m_Gizmo.HighlightAxis(m_CurrentTranslateAxis, false);
+								m_Gizmo.HighlightAxis((EGizmoAxis)m_CurrentTranslateAxis, false);
 								m_CurrentTranslateAxis = GizmoAxis.NOAXIS;
-								m_Gizmo.HighlightAxis(axis, true);
+								m_Gizmo.HighlightAxis((EGizmoAxis)axis, true);
 							}
 						}
 

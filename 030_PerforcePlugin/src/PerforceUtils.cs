@@ -44,12 +44,14 @@ namespace PerforcePlugin
         {
             switch (fileType)
             {
-                // Every plain file is sent as text, so binary files lose that distinction.
+                // A plain file is sent as text; only files marked binary keep that type.
                 case BelraLor.FileType.File: return Perforce.P4.BaseFileType.Text;
+                case BelraLor.FileType.Text: return Perforce.P4.BaseFileType.Text;
+                case BelraLor.FileType.Regular: return Perforce.P4.BaseFileType.Text;
+                case BelraLor.FileType.Binary: return Perforce.P4.BaseFileType.Binary;
                 case BelraLor.FileType.Directory: return Perforce.P4.BaseFileType.Directory;
             }
-            // Only files and directories are supported; any other tool file type fails the whole
-            // conversion.
+            // Any other tool file type fails the whole conversion.
             throw new System.Exception("unknown FileType " + fileType.ToString());
         }
 
@@ -207,7 +209,7 @@ namespace PerforcePlugin
         public static BelraLor.VersionControl.FileType ConvertFileType(Perforce.P4.FileType fileType)
         {
             BelraLor.VersionControl.FileType ft = new BelraLor.VersionControl.FileType();
-            ft.Modifiers = fileType.Modifiers;
+            ft.Modifiers = (BelraLor.VersionControl.FileTypeModifier)fileType.Modifiers;
             return ft;
         }
     }

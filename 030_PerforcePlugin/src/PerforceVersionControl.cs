@@ -10,6 +10,7 @@ using Debug = System.Diagnostics.Debug;
 using FileType = BelraLor.FileType;
 using Path = BelraLor.Path;
 using File = Perforce.P4.File;
+using FileAction = Perforce.P4.FileAction;
 
 namespace PerforcePlugin
 {

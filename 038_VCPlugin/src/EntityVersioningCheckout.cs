@@ -182,19 +182,19 @@ namespace VCPlugin
 			{
 				EFileRights rights = EFileRights.UnKnown;
 				FileInfo info = vcPlugin.GetFileInfoFromCache(file);
-				// Any status other than CheckedOutByUser counts as a failure, including a file
+				// Any status other than Open counts as a failure, including a file
 				// missing from the cache.
-				if (info == null || info.Status != FileStatus.CheckedOutByUser)
+				if (info == null || info.Status != FileStatus.Open)
 				{
 					string reason = "unknown status: " + file;
 
 					if (info != null)
 					{
-						if (info.Status == FileStatus.OutOfSync)
+						if (info.Status == FileStatus.OutSync)
 						{
 							reason = "out of sync: " + file;
 						}
-						else if (info.Status == FileStatus.CheckedOut && !string.IsNullOrEmpty(info.CurrentUser))
+						else if (info.Status == FileStatus.Open && !string.IsNullOrEmpty(info.CurrentUser))
 						{
 							reason = "Checked out by " + info.CurrentUser + ": " + file;
 						}
@@ -242,7 +242,7 @@ namespace VCPlugin
 				// Only entities whose files all succeeded get the checked-out status.
 				if (entity.FileRights == EFileRights.CheckedOutByYou)
 				{
-					entity.VersionControlStatus = FileStatus.CheckedOutByUser;
+					entity.VersionControlStatus = FileStatus.Open;
 				}
 			}
 

@@ -128,7 +128,7 @@ namespace VCPlugin
 					if (vcPlugin.DisplayExtraInfo)
 						log.PostWarningMessage(string.Format("Refresh failed: {0}", message));
 				}
-				else if (status.Status == FileStatus.CheckedInOtherWritable)
+				else if (status.Status == FileStatus.OutSync)
 				{
 					BelraLor.IO.FileInfo info = new BelraLor.IO.FileInfo(file.StringPath);
 					// Writable elsewhere: the file stays usable here only while the local copy
@@ -149,7 +149,7 @@ namespace VCPlugin
 				{
 					foreach (var obj in pathObjects)
 					{
-						obj.VersionControlStatus = (status == null) ? FileStatus.NotExistInWorkarea : status.Status;
+						obj.VersionControlStatus = (status == null) ? FileStatus.Unknown : status.Status;
 						// Once an object is ReadOnly, a later file in the loop never changes it,
 						// so with several files the first ReadOnly result holds.
 						if (obj.FileRights != EFileRights.ReadOnly)
@@ -173,7 +173,7 @@ namespace VCPlugin
                 // elsewhere, whatever the status actually was.
                 if (obj.FileRights == EFileRights.NotAvailable)
                 {
-                    obj.VersionControlStatus = FileStatus.CheckedInOtherWritable;
+                    obj.VersionControlStatus = FileStatus.OutSync;
                     Result.Add(obj);
                 }
             }

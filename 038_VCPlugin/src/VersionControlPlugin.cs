@@ -423,7 +423,7 @@ namespace VCPlugin
                 return file.Status;
             }
 
-            return FileStatus.unknown;
+            return FileStatus.Unknown;
         }
 
         public FileStatus RetrieveFileStatus(Path filePath)
@@ -435,7 +435,7 @@ namespace VCPlugin
 						
 			}
 
-			return FileStatus.unknown;
+			return FileStatus.Unknown;
         }
 
         public FileInfo RetrieveFileInfo(Path filePath)
@@ -546,7 +546,7 @@ namespace VCPlugin
             foreach (Path checkerFile in filePath)
             {
                 FileInfo fileInfo = GetFileInfoFromCache(checkerFile);
-                if (fileInfo == null || fileInfo.Status == FileStatus.unknown)
+                if (fileInfo == null || fileInfo.Status == FileStatus.Unknown)
                     notCached.Add(checkerFile);
                 else
                     retVal.Add(fileInfo);
@@ -920,10 +920,10 @@ namespace VCPlugin
                 // All binary moves are issued before any text moves, so the backend sees the
                 // operations grouped by file type rather than in input order.
                 foreach (FilePair fileName in binFiles)
-                    addedFiles.AddRange(versionControl.MoveFile(clid, fileName.From, fileName.To, FileType.Binary, exclusiveOpen));
+                    addedFiles.AddRange(versionControl.MoveFile(clid, fileName.From, fileName.To, BelraLor.FileType.Binary, exclusiveOpen));
 
                 foreach (FilePair fileName in txtFiles)
-                    addedFiles.AddRange(versionControl.MoveFile(clid, fileName.From, fileName.To, FileType.Regular, exclusiveOpen));
+                    addedFiles.AddRange(versionControl.MoveFile(clid, fileName.From, fileName.To, BelraLor.FileType.Regular, exclusiveOpen));
             }
             catch (VersionControlException e)
             {
@@ -1048,12 +1048,12 @@ namespace VCPlugin
                     // list.
                     if (binFiles.Count > 0)
                     {
-                        addedFiles.AddRange(vc.AddFiles(clid, binFiles, FileType.Binary, exclusiveOpen));
+                        addedFiles.AddRange(vc.AddFiles(clid, binFiles, BelraLor.FileType.Binary, exclusiveOpen));
                     }
 
                     if (txtFiles.Count > 0)
                     {
-                        addedFiles.AddRange(vc.AddFiles(clid, txtFiles, FileType.Regular, exclusiveOpen));
+                        addedFiles.AddRange(vc.AddFiles(clid, txtFiles, BelraLor.FileType.Regular, exclusiveOpen));
                     }
                 }, nameof(AddFiles)) != null)
             {
@@ -1143,7 +1143,7 @@ namespace VCPlugin
                     else
                     {
                         inDepot.Add(info.ClientPath);
-                        if (info.Status == FileStatus.notChanged)
+                        if (info.Status == FileStatus.InSync)
                         {
                             try
                             {
@@ -1200,10 +1200,10 @@ namespace VCPlugin
                 List<Path> unchanged = new List<Path>();
                 foreach (Path filePath in editedFiles)
                 {
-                    // Despite the names, files reported as notChanged are kept as the edited
+                    // Despite the names, files reported as InSync are kept as the edited
                     // result, and the others are reverted-if-unchanged. Files the revert reports
                     // back get their cached Action cleared.
-                    if (dicInfos[filePath].Status == FileStatus.notChanged)
+                    if (dicInfos[filePath].Status == FileStatus.InSync)
                         newAdded.Add(filePath);
                     else
                         unchanged.Add(filePath);
@@ -1422,7 +1422,7 @@ namespace VCPlugin
             GetLatestRevision(CreateList(filePath));
             FileStatus status = GetFileStatusFromCache(filePath);
 
-            return status == FileStatus.notChanged || status == FileStatus.modified;
+            return status == FileStatus.InSync || status == FileStatus.Open;
         }
 
         /// <summary>
@@ -1886,7 +1886,7 @@ namespace VCPlugin
                 {
                     if (string.IsNullOrEmpty(entity.FileName))
                     {
-                        entity.VersionControlStatus = FileStatus.unknown;
+                        entity.VersionControlStatus = FileStatus.Unknown;
                     }
                     else
                     {
@@ -2032,7 +2032,7 @@ namespace VCPlugin
         }
 
         /// <summary>
-        /// Reverts open files whose status is neither modified nor notChanged. It relies on
+        /// Reverts open files whose status is neither Open nor InSync. It relies on
         /// RetrieveFileStatus returning one status per path in the same order as openFiles, which
         /// holds because those statuses are read back from the cache for each path.
         /// </summary>
@@ -2045,7 +2045,7 @@ namespace VCPlugin
 
             foreach (FileStatus status in openFilesStatus)
             {
-                if (status != FileStatus.modified && status != FileStatus.notChanged)
+                if (status != FileStatus.Open && status != FileStatus.InSync)
                 {
                     revert.Add(openFiles[index]);
                 }

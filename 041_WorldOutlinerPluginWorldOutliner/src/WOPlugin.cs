@@ -67,7 +67,7 @@ namespace WorldOutlinerPlugin.WorldOutliner
             }
             catch(Exception e)
             {
-                MessageBox.Show(e.Message, "Error in World Outliner");
+                System.Windows.Forms.MessageBox.Show(e.Message, "Error in World Outliner");
                 return false;
             }
 
@@ -121,7 +121,7 @@ namespace WorldOutlinerPlugin.WorldOutliner
                 ErrorService errorService = ToolFramework.Instance.ServiceManagerInstance.GetService<ErrorService>();
                 if (errorService != null && errorService.Enabled)
                 {
-                    if (MessageBox.Show("There are still empty layers. Names and layer hierarchy of empty layers can't be stored. They'll be reverted to children of the main level layer on the next load. Do you want to proceed with unloading the level?", "Warning", MessageBoxButtons.YesNo) != DialogResult.Yes)
+                    if (System.Windows.Forms.MessageBox.Show("There are still empty layers. Names and layer hierarchy of empty layers can't be stored. They'll be reverted to children of the main level layer on the next load. Do you want to proceed with unloading the level?", "Warning", MessageBoxButtons.YesNo) != DialogResult.Yes)
                         return false;
                 }
             }

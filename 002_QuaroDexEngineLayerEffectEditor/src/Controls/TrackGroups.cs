@@ -11,7 +11,6 @@ using QuaroDex.EngineLayer.EffectEditor.Views;
 using BelraLor.Helpers;
 
 using UiLibrary.Commands;
-using UiLibrary.Extensions;
 using UiLibrary.Styles;
 
 namespace QuaroDex.EngineLayer.EffectEditor.Controls

@@ -340,6 +340,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Forms
 		private void InitializeComponent()
 		{
 			effectPreviewDockPanel = new DockPanel();
+			effectPreviewDockPanel.Theme = new VS2015LightTheme();
 			toolStrip = new ToolStrip();
 			toolStrip.AutoSize = false;
 			toolStrip.Height = 25;

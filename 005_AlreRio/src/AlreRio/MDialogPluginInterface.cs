@@ -90,7 +90,7 @@ namespace AlreRio
                 return true;
             }
 
-            if (fileInfo.Status != FileStatus.Current && fileInfo.Status != FileStatus.CheckedOut)
+            if (fileInfo.Status != FileStatus.InSync && fileInfo.Status != FileStatus.Open)
             {
                 return false;
             }

@@ -61,7 +61,7 @@ namespace EoCPlugin
 			bool DidSetName = false;
 			try 
 			{
-				VersionControlStatus = FileStatus.FS_ADD_LOCAL;
+				VersionControlStatus = FileStatus.Open;
 				Position = new BelraLor.Vector3( 0, 0, 0 );
 				Scale = 1.0f;
 

@@ -124,7 +124,7 @@ namespace EoCPlugin
 			Path path = from;
 			if (File.Exists(path))
 			{
-			    FileInfo source = new FileInfo(path);
+			    BelraLor.IO.FileInfo source = new BelraLor.IO.FileInfo(path);
 			    // Limit is 1,000,000 bytes, so a file of exactly 1000000 bytes is already
 			    // rejected.
 			    if (source.Length >= 1000000)
@@ -137,7 +137,7 @@ namespace EoCPlugin
 
 			    try
 			    {
-			        FileInfo target = new FileInfo((Path)to);
+			        BelraLor.IO.FileInfo target = new BelraLor.IO.FileInfo((Path)to);
 			        if (target.Exists)
 					{
 						// Matches only when the target extension starts with the source one,

@@ -38,6 +38,7 @@ namespace EoCPlugin
             TabGradient tabGradient6 = new TabGradient();
             TabGradient tabGradient7 = new TabGradient();
             m_DockPanel = new DockPanel();
+            m_DockPanel.Theme = new VS2015LightTheme();
             m_StatusStrip = new StatusStrip();
             m_IsActiveToolStripStatusLabel = new ToolStripStatusLabel();
             m_StatusStrip.SuspendLayout();

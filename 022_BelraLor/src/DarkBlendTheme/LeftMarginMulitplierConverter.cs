@@ -60,15 +60,3 @@ namespace DarkBlendTheme
         }
     }
 }
-
-namespace System.Runtime.CompilerServices
-{
-    /// <summary>
-    /// Declared here so code can use caller-name parameters, since this platform version does not
-    /// define the attribute.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Parameter)]
-    internal class CallerMemberNameAttribute : Attribute
-    {
-    }
-}

@@ -4,7 +4,6 @@ namespace Stats.StatsEditor.Commands
     using System.Reflection;
     using Stats.StatsDataModel.Stats.Object;
     using UiLibrary.Commands;
-    using UiLibrary.UndoRedo;
 
     /// <summary>
     /// Команда для изменения логического свойства стата

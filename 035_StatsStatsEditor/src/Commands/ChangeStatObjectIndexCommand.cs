@@ -3,7 +3,6 @@ namespace Stats.StatsEditor.Commands
     using System;
     using Stats.StatsDataModel.Stats.Object;
     using UiLibrary.Commands;
-    using UiLibrary.UndoRedo;
 
     /// <summary>
     /// Команда для изменения порядкового номера стата

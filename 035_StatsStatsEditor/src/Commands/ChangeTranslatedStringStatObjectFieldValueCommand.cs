@@ -5,7 +5,6 @@ namespace Stats.StatsEditor.Commands
     using System;
     using Stats.StatsDataModel.Stats.Fields;
     using UiLibrary.Commands;
-    using UiLibrary.UndoRedo;
 
     #endregion
 

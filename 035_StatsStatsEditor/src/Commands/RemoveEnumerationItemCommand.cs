@@ -4,7 +4,6 @@ namespace Stats.StatsEditor.Commands
     using System.Linq;
     using Stats.StatsDataModel.Stats.Types.Enumeration;
     using UiLibrary.Commands;
-    using UiLibrary.UndoRedo;
 
     /// <summary>
     /// Удаляет элемент перечисления

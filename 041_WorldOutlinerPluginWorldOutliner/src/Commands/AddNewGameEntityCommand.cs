@@ -143,7 +143,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.Commands
             if (service != null && deletedEntity != null && deletedEntity.CanBeDeleted() )
             {
                 // Entities not marked New are checked out synchronously before deletion.
-                if (deletedEntity.VersionControlStatus != FileStatus.New)
+                if (deletedEntity.VersionControlStatus != FileStatus.Open)
                 {
                     ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>()
                         .GetPlugin<IVersionControlPlugin>().CheckOutEntitiesSync(new[] { deletedEntity });

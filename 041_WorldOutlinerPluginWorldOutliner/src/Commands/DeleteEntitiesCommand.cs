@@ -250,7 +250,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.Commands
                         {
                             // Entities under version control are checked out synchronously before
                             // removal, so the delete can write to them.
-                            HashSet<AlnoTix.Entity> checkIn = new HashSet<AlnoTix.Entity>(realEntities.Where(e => e.VersionControlStatus != FileStatus.NOTHING));
+                            HashSet<AlnoTix.Entity> checkIn = new HashSet<AlnoTix.Entity>(realEntities.Where(e => e.VersionControlStatus != FileStatus.Unknown));
 
                             if (checkIn.Count > 0)
                             {

@@ -8,7 +8,6 @@ using QuaroDex.DataLayer.Property.Types;
 
 using DortaLor;
 
-using UiLibrary.Misc;
 using UiLibrary.Styles;
 
 namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews

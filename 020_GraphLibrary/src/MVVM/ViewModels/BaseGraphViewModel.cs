@@ -10,7 +10,6 @@ using BelraLor.Graph;
 using BelraLor.Helpers;
 using AlnoTix;
 using UiLibrary.Commands;
-using UiLibrary.Common;
 using UiLibrary.Controls;
 using UiLibrary.Documents;
 

@@ -48,6 +48,7 @@ namespace RootTemplateSelectorPlugin.MVVM.Controls
             // per Stop.
             PreviewerDockPanel = new DockPanel()
             {
+                Theme = new VS2015LightTheme(),
                 DocumentStyle = DocumentStyle.DockingSdi,
                 Dock = System.Windows.Forms.DockStyle.Fill
             };

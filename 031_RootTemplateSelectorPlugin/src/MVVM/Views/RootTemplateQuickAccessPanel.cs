@@ -1,4 +1,3 @@
-using UiLibrary.Localization;
 
 namespace RootTemplateSelectorPlugin.MVVM.Views
 {
@@ -8,7 +7,6 @@ namespace RootTemplateSelectorPlugin.MVVM.Views
     using System.Windows.Input;
     using AlnoTix;
     using UiLibrary;
-    using UiLibrary.Validation;
     using ViewModels;
 
     /// <summary>

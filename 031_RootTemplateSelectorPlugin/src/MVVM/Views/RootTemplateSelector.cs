@@ -8,8 +8,6 @@ namespace RootTemplateSelectorPlugin.MVVM.Views
     using AlnoTix;
     using Library;
     using UiLibrary;
-    using UiLibrary.Converter;
-    using UiLibrary.Input;
     using ViewModels;
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.ViewModels
 		private bool isLocked;
 		private string name = string.Empty;
 		private bool isVisible = true;
-		private FileStatus versionControlStatus = FileStatus.FileStatus_Unset;
+		private FileStatus versionControlStatus = FileStatus.Unknown;
 		private ObservableCollection<EntityViewModel> items;
 		/// <summary>
 		/// Filled once per process by scanning this assembly for subclasses carrying

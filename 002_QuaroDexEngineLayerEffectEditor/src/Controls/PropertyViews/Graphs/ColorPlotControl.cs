@@ -4,7 +4,6 @@ using QuaroDex.EngineLayer.EffectEditor.Commands;
 using QuaroDex.DataLayer.Property.Data;
 using System.Windows.Forms;
 using System.Drawing;
-using UiLibrary.Docking;
 using UiLibrary.Styles;
 using UiLibrary.Commands;
 using BelraLor;

@@ -18,9 +18,7 @@ using BelraLor;
 using BelraLor.Helpers;
 
 using UiLibrary.Commands;
-using UiLibrary.Controls.ToolTip;
 using UiLibrary.Styles;
-using UiLibrary.Views.Controls.Attributes;
 
 namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
 {

@@ -99,7 +99,7 @@ namespace EditorFramework.MVVM.ViewModels
 
     public void SetImageSource(Image image)
     {
-      ImageSource = image.ToImageSource();
+      ImageSource = (BitmapImage)image.ToImageSource();
     }
 
     public string ToolTipText { get; set; }

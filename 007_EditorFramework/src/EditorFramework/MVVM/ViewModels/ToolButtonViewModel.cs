@@ -34,7 +34,7 @@ namespace EditorFramework.MVVM.ViewModels
     public void SetImageSource(Image image)
     {
       // Passing null throws only if ToImageSource rejects it.
-      ImageSource = image.ToImageSource();
+      ImageSource = (BitmapImage)image.ToImageSource();
     }
   }
 }

@@ -1,0 +1,63 @@
+using System;
+using System.Windows.Forms;
+using AlnoTix;
+
+namespace DortaLor
+{
+    /// <summary>
+    /// View > Grid overlay: shows or hides a grid drawn over the game view.
+    /// </summary>
+    public class GridPlugin : IPlugin
+    {
+        private GridOverlay m_GridOverlay;
+
+        public override bool Init()
+        {
+            return true;
+        }
+
+        public override bool Start()
+        {
+            MenuBarService menuBarService = (MenuBarService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MenuBarService));
+            if (menuBarService != null)
+            {
+                ToolStripMenuItem item = new ToolStripMenuItem();
+                item.Name = "Grid overlay";
+                item.Text = "Grid overlay";
+                item.CheckOnClick = true;
+                item.Click += (sender, e) => ShowGrid(item.Checked);
+                menuBarService.AddSubMenuItem("View", item);
+            }
+            return true;
+        }
+
+        public override bool Stop()
+        {
+            ShowGrid(false);
+            return true;
+        }
+
+        public override bool AutoSave(string autoSavePath, AutoSavePlugin autoSavePlugin)
+        {
+            return false;
+        }
+
+        public unsafe void ShowGrid(bool show)
+        {
+            if (show)
+            {
+                if (m_GridOverlay == null || m_GridOverlay.IsDisposed)
+                {
+                    Form mainForm = ToolFramework.Instance.MainForm;
+                    m_GridOverlay = new GridOverlay(mainForm, mainForm, Module1.GetGameRenderView());
+                }
+                m_GridOverlay.Show();
+            }
+            else if (m_GridOverlay != null && !m_GridOverlay.IsDisposed)
+            {
+                m_GridOverlay.Close();
+                m_GridOverlay = null;
+            }
+        }
+    }
+}

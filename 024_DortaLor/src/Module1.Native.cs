@@ -1,0 +1,139 @@
+using System;
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine glue that this assembly's Module1 and LSFrameworkInstances call into
+// (native helpers of the host): each member hands on to the engine stand-in (stubs/Engine).
+namespace DortaLor
+{
+    internal unsafe partial class Module1
+    {
+        /// <summary>
+        /// Points at the engine's game; read as an int handle by ModuleSettings_Guid.
+        /// </summary>
+        internal static void* g_pGame = (void*)Marshal.AllocHGlobal(8);
+
+        internal static IApp* GetEditorApp()
+        {
+            return ls.Globals.GetEditorApp();
+        }
+
+        internal static ls.GameRenderView* GetGameRenderView()
+        {
+            return ls.Globals.GetGameRenderView(ls.Globals.GetEditorApp());
+        }
+
+        internal static ls.GameRenderView* GetGameRenderView(IApp* app)
+        {
+            return ls.Globals.GetGameRenderView(app);
+        }
+
+        internal static void ModuleManager_UpdateModMap(ls.ModManager* manager)
+        {
+        }
+
+        /// <summary>
+        /// The engine's module map; the stand-in's holds no entries.
+        /// </summary>
+        internal static ls.ModuleManager* ModuleManager_ModMap(ls.ModManager* manager)
+        {
+            ls.ModuleManager* map = (ls.ModuleManager*)Marshal.AllocHGlobal(sizeof(ls.ModuleManager));
+            map->mEntries = 0;
+            map->mCount = 0;
+            return map;
+        }
+
+        internal static ls.STDWString* ModuleSettings_Directory(ls.Module* module)
+        {
+            return &module->mFolder;
+        }
+
+        internal static ls.STDWString* ModuleSettings_Name(ls.Module* module)
+        {
+            return &module->mName;
+        }
+
+        /// <summary>
+        /// The identifier of the loaded module of the game.
+        /// </summary>
+        internal static ls.FixedString* ModuleSettings_Guid(int game)
+        {
+            ls.Module* module = ls.Globals.GetCurrentModule(ls.Globals.EditorModManager);
+            if (module == null)
+            {
+                ls.FixedString* empty = (ls.FixedString*)Marshal.AllocHGlobal(sizeof(ls.FixedString));
+                empty->mData = (sbyte*)Marshal.StringToHGlobalAnsi(String.Empty);
+                return empty;
+            }
+            return &module->mGUID;
+        }
+
+        internal static char* String_CStr(ls.STDWString* str)
+        {
+            return str->mData;
+        }
+
+        internal static sbyte* String_CStr(ls.FixedString* str)
+        {
+            return str->mData;
+        }
+
+        /// <summary>
+        /// The loaded module of the module manager.
+        /// </summary>
+        internal static ls.Module* dhf(ls.ModManager* manager)
+        {
+            return ls.Globals.GetCurrentModule(manager);
+        }
+
+        /// <summary>
+        /// The settings of a module; the stand-in keeps them in the module itself.
+        /// </summary>
+        internal static ls.Module* dhc(ls.Module* module)
+        {
+            return module;
+        }
+
+        internal static ls.STDWString* dhd(ls.Module* settings)
+        {
+            return ModuleSettings_Directory(settings);
+        }
+
+        internal static char* dhe(ls.STDWString* str)
+        {
+            return String_CStr(str);
+        }
+
+        /// <summary>
+        /// The engine's action template manager.
+        /// </summary>
+        internal static void* dhj()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Reloads the engine's action templates; the stand-in keeps none.
+        /// </summary>
+        internal static void dqd(void* actionTemplateManager)
+        {
+        }
+
+        /// <summary>
+        /// Reloads the templates of the loaded module; the stand-in keeps none.
+        /// </summary>
+        internal static void dqc(ls.ModManager* manager)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The engine managers this assembly reaches directly.
+    /// </summary>
+    internal static unsafe partial class LSFrameworkInstances
+    {
+        internal static ls.ResourceManager* GetResourceManager()
+        {
+            return ls.Globals.GetResourceManager();
+        }
+    }
+}

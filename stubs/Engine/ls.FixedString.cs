@@ -1,0 +1,14 @@
+// Stand-in for the engine's interned string (ls::FixedString): a pointer to null-terminated
+// characters.
+namespace ls
+{
+    public unsafe struct FixedString
+    {
+        public sbyte* mData;
+
+        public sbyte* Data
+        {
+            get { return mData; }
+        }
+    }
+}

@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine's free functions (namespace-level functions of ls, and the module and
+// resource managers the editor reaches through them). Modules and resources live in memory:
+// a module or resource the editor adds is kept for the rest of the process; bank files are not
+// parsed or written beyond touching them.
+namespace ls
+{
+    public static unsafe partial class Globals
+    {
+        #region Strings
+
+        internal static char* AllocWide(string value)
+        {
+            return (char*)Marshal.StringToHGlobalUni(value ?? string.Empty);
+        }
+
+        internal static sbyte* AllocAnsi(string value)
+        {
+            return (sbyte*)Marshal.StringToHGlobalAnsi(value ?? string.Empty);
+        }
+
+        #endregion
+
+        #region Modules
+
+        private class ModuleRecord
+        {
+            public Module* Module;
+            public List<IntPtr> Dependencies = new List<IntPtr>();
+            public List<string> DataPacks = new List<string>();
+        }
+
+        private static ModManager* s_EditorModManager;
+        private static readonly List<ModuleRecord> s_Modules = new List<ModuleRecord>();
+        private static Module* s_CurrentModule;
+
+        /// <summary>
+        /// The editor's module manager, made on first use.
+        /// </summary>
+        public static ModManager* EditorModManager
+        {
+            get
+            {
+                if (s_EditorModManager == null)
+                    s_EditorModManager = (ModManager*)Marshal.AllocHGlobal(sizeof(ModManager));
+                return s_EditorModManager;
+            }
+        }
+
+        public static int GetModuleCount(ModManager* manager)
+        {
+            return s_Modules.Count;
+        }
+
+        public static Module* GetAvailableModule(ModManager* manager, int index)
+        {
+            return s_Modules[index].Module;
+        }
+
+        /// <summary>
+        /// The loaded module, or null while none is loaded.
+        /// </summary>
+        public static Module* GetCurrentModule(ModManager* manager)
+        {
+            return s_CurrentModule;
+        }
+
+        public static Module* GetModule(ModManager* manager)
+        {
+            return s_CurrentModule;
+        }
+
+        /// <summary>
+        /// Makes the module current when one with that identifier is known.
+        /// </summary>
+        public static bool LoadModule(ModManager* manager, string guid)
+        {
+            foreach (ModuleRecord record in s_Modules)
+            {
+                if (new string(record.Module->mGUID.mData) == guid)
+                {
+                    s_CurrentModule = record.Module;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Adds a module of that name (also its folder), type and identifier.
+        /// </summary>
+        public static Module* ModuleManager_CreateModule(ModManager* manager, string name, string type, string guid)
+        {
+            Module* module = (Module*)Marshal.AllocHGlobal(sizeof(Module));
+            module->mName.mData = AllocWide(name);
+            module->mFolder.mData = AllocWide(name);
+            module->mType.mData = AllocWide(type);
+            module->mGUID.mData = AllocAnsi(guid);
+            module->mIsStandard = 0;
+            ModuleRecord record = new ModuleRecord();
+            record.Module = module;
+            s_Modules.Add(record);
+            return module;
+        }
+
+        private static ModuleRecord FindModule(Module* module)
+        {
+            foreach (ModuleRecord record in s_Modules)
+            {
+                if (record.Module == module)
+                    return record;
+            }
+            return null;
+        }
+
+        public static void Module_AddDependency(Module* module, Module* dependency)
+        {
+            FindModule(module).Dependencies.Add((IntPtr)dependency);
+        }
+
+        public static void Module_AddDataPack(Module* module, string dataPack)
+        {
+            FindModule(module).DataPacks.Add(dataPack);
+        }
+
+        public static int GetDependencyCount(Module* module)
+        {
+            ModuleRecord record = FindModule(module);
+            return record != null ? record.Dependencies.Count : 0;
+        }
+
+        public static Module* GetDependency(Module* module, int index)
+        {
+            return (Module*)FindModule(module).Dependencies[index];
+        }
+
+        #endregion
+
+        #region Resources
+
+        internal class ResourceRecord
+        {
+            public Resource* Resource;
+            public Guid Id;
+            public EResourceType Type;
+            public char* Name;
+            public char* Package;
+            public char* Source;
+            public bool Active = true;
+        }
+
+        private static ResourceManager* s_ResourceManager;
+        internal static readonly List<ResourceRecord> s_Resources = new List<ResourceRecord>();
+
+        public static ResourceManager* GetResourceManager()
+        {
+            if (s_ResourceManager == null)
+                s_ResourceManager = (ResourceManager*)Marshal.AllocHGlobal(sizeof(ResourceManager));
+            return s_ResourceManager;
+        }
+
+        internal static ResourceRecord Record(Resource* resource)
+        {
+            return s_Resources[resource->mHandle];
+        }
+
+        /// <summary>
+        /// Adds a resource of the type to the package, named as given, with the source file.
+        /// Visual resources keep their resource part 4 bytes into the object.
+        /// </summary>
+        public static Resource* ResourceManager_AddResource(ResourceManager* manager, EResourceType type, string source, string package, string name, bool localized)
+        {
+            byte* memory = (byte*)Marshal.AllocHGlobal(4 + sizeof(Resource));
+            Resource* resource = (Resource*)(memory + 4);
+            resource->mHandle = s_Resources.Count;
+            ResourceRecord record = new ResourceRecord();
+            record.Resource = resource;
+            record.Id = Guid.NewGuid();
+            record.Type = type;
+            record.Name = AllocWide(name);
+            record.Package = AllocWide(package);
+            record.Source = AllocWide(source);
+            s_Resources.Add(record);
+            return resource;
+        }
+
+        /// <summary>
+        /// The number of resources the bank of the package holds.
+        /// </summary>
+        public static int ResourceManager_LoadBank(ResourceManager* manager, string package, string file)
+        {
+            int count = 0;
+            foreach (ResourceRecord record in s_Resources)
+            {
+                if (record.Active && new string(record.Package) == package)
+                    count++;
+            }
+            return count;
+        }
+
+        public static Resource* ResourceManager_GetBankResource(ResourceManager* manager, string package, int index)
+        {
+            foreach (ResourceRecord record in s_Resources)
+            {
+                if (record.Active && new string(record.Package) == package && index-- == 0)
+                    return record.Resource;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Writing a bank only touches its file, so tools watching the data folder see a change.
+        /// </summary>
+        public static bool ResourceManager_SaveBank(ResourceManager* manager, string package, string file)
+        {
+            try
+            {
+                if (System.IO.File.Exists(file))
+                    System.IO.File.SetLastWriteTimeUtc(file, DateTime.UtcNow);
+                else
+                    System.IO.File.WriteAllBytes(file, new byte[0]);
+                return true;
+            }
+            catch (System.IO.IOException)
+            {
+                return false;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+
+        public static void ResourceManager_releaseResource(ResourceManager* manager, Resource* resource)
+        {
+            if (resource != null)
+                Record(resource).Active = false;
+        }
+
+        public static Guid Resource_GetGUID(Resource* resource)
+        {
+            return resource != null ? Record(resource).Id : Guid.Empty;
+        }
+
+        public static EResourceType Resource_GetType(Resource* resource)
+        {
+            return Record(resource).Type;
+        }
+
+        public static void Resource_SetSource(Resource* resource, string source)
+        {
+            Record(resource).Source = AllocWide(source);
+        }
+
+        public static void Resource_SetPackage(Resource* resource, string package)
+        {
+            Record(resource).Package = AllocWide(package);
+        }
+
+        public static void Resource_SetName(Resource* resource, string name)
+        {
+            Record(resource).Name = AllocWide(name);
+        }
+
+        #endregion
+
+        private static IApp* s_EditorApp;
+        private static GameRenderView* s_GameRenderView;
+
+        /// <summary>
+        /// The editor application, made on first use.
+        /// </summary>
+        public static IApp* GetEditorApp()
+        {
+            if (s_EditorApp == null)
+            {
+                s_EditorApp = (IApp*)Marshal.AllocHGlobal(sizeof(IApp));
+                s_EditorApp->mAppModule = null;
+            }
+            return s_EditorApp;
+        }
+
+        public static GameRenderView* GetGameRenderView(IApp* app)
+        {
+            if (s_GameRenderView == null)
+                s_GameRenderView = (GameRenderView*)Marshal.AllocHGlobal(sizeof(GameRenderView));
+            return s_GameRenderView;
+        }
+
+        public static void* GetLocalTemplateManager()
+        {
+            return null;
+        }
+    }
+}
