@@ -301,7 +301,7 @@ namespace Glasses
 												foreach (FileInfo fileInfo in paths)
 												{
 													// Files added or deleted are left alone; every other
-													// status is passed to RevertFiles, and any file it
+													// file is passed to RevertFiles, and any file it
 													// actually reverts is reported as out of sync.
 													if (fileInfo.Action != FileAction.Delete &&
 														fileInfo.Action != FileAction.Add) // Skip empty files and delete files

@@ -8,15 +8,12 @@ namespace BelraLor
     /// whatever the case of the letters and the kind of separator.
     /// </summary>
     [Serializable]
-    public class Path : IEquatable<Path>, IComparable<Path>
+    public class Path : IEquatable<Path>
     {
         /// <summary>
         /// Prefix that lifts the length limit of Windows file calls.
         /// </summary>
         private const string s_ExtendedPrefix = @"\\?\";
-
-        public static readonly char DirectorySeparatorChar = CEFIO.Path.DirectorySeparatorChar;
-        public static readonly char AltDirectorySeparatorChar = CEFIO.Path.AltDirectorySeparatorChar;
 
         public static Path Empty
         {
@@ -51,11 +48,6 @@ namespace BelraLor
             get { return string.IsNullOrEmpty(m_Path); }
         }
 
-        public bool IsValid
-        {
-            get { return CheckIsPathValid(m_Path); }
-        }
-
         public string GetExtension()
         {
             return GetExtension(m_Path);
@@ -74,11 +66,6 @@ namespace BelraLor
         public string GetDirectoryName()
         {
             return GetDirectoryName(m_Path);
-        }
-
-        public string GetFullPath()
-        {
-            return GetFullPath(m_Path);
         }
 
         #region Static helpers
@@ -111,16 +98,6 @@ namespace BelraLor
         public static string GetFullPath(string path)
         {
             return CEFIO.Path.GetFullPath(Native(path));
-        }
-
-        public static string GetRandomFileName()
-        {
-            return CEFIO.Path.GetRandomFileName();
-        }
-
-        public static char[] GetInvalidPathChars()
-        {
-            return CEFIO.Path.GetInvalidPathChars();
         }
 
         /// <summary>
@@ -208,13 +185,6 @@ namespace BelraLor
         public override int GetHashCode()
         {
             return Key.GetHashCode();
-        }
-
-        public int CompareTo(Path other)
-        {
-            if (ReferenceEquals(other, null))
-                return 1;
-            return string.CompareOrdinal(Key, other.Key);
         }
 
         public static bool operator ==(Path a, Path b)

@@ -98,6 +98,11 @@ namespace BelraLor
             Set(X + other.X, Y + other.Y, Z + other.Z);
         }
 
+        public void Add(float x, float y, float z)
+        {
+            Set(X + x, Y + y, Z + z);
+        }
+
         public void Sub(Vector3 other)
         {
             Set(X - other.X, Y - other.Y, Z - other.Z);

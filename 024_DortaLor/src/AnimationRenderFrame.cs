@@ -1,7 +1,6 @@
 namespace DortaLor
 {
     using FreeImageAPI;
-    using FreeImageAPI.Plugins;
     using BelraLor;
     using LSFrameworkPluginCSharp;
     using AlnoTix;

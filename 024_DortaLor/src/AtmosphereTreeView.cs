@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using DortaLor;
 using BelraLor;
-using BelraLor.Program;
-using BelraLor.GlobalTypes;
 
 
 namespace DortaLor

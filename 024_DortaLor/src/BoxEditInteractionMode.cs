@@ -6,7 +6,7 @@ using BelraLor;
 using BelraLor.Helpers;
 using AlnoTix;
 using LSFrameworkPlugin.Properties;
-using Matrix3 = BelraLor.Matrix3;
+using Matrix3 = AlnoTix.Matrix3;
 using Vector3 = BelraLor.Vector3;
 using Ray = AlnoTix.Ray;
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 
 using LSFrameworkPluginCSharp;
 using AlnoTix.Manager;
-using BelraLor.ResourceManagerControl;
 using WeifenLuo.WinFormsUI.Docking;
 using BelraLor;
 using MaterialDesc = LSFrameworkPluginCSharp.MaterialDesc;
@@ -16,7 +15,6 @@ using Resource = AlnoTix.Resource;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Resources;
-using BelraLor.Logging;
 
 using QuaroDex;
 using ls;

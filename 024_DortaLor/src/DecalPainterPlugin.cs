@@ -15,7 +15,6 @@ using EditorFramework.MVVM.ViewModels;
 using BelraLor;
 using BelraLor.Commands;
 using BelraLor.Controls;
-using BelraLor.Logging;
 
 using LSFrameworkPluginCSharp;
 

@@ -8,7 +8,6 @@ using System.Media;
 
 using BelraLor;
 using BelraLor.Commands;
-using BelraLor.Logging;
 using EditorFramework.MVVM.ViewModels;
 using ls;
 

@@ -2,7 +2,6 @@ using System;
 using ls;
 using BelraLor;
 using BelraLor.Helpers;
-using BelraLor.Logging;
 using AlnoTix;
 using System.Windows.Media;
 using System.Diagnostics.CodeAnalysis;

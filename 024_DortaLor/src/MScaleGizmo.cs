@@ -34,7 +34,7 @@ namespace DortaLor
         #endregion
 
         #region Managed Types
-        BelraLor.Matrix3 m_Rotation;
+        AlnoTix.Matrix3 m_Rotation;
         BelraLor.Vector3 m_Position;
 
         float m_Scale;
@@ -55,7 +55,7 @@ namespace DortaLor
         {
             m_GameRenderView = renderView;
             m_Scale = 1.0f;
-            m_Rotation = BelraLor.Matrix3.Identity;
+            m_Rotation = AlnoTix.Matrix3.Identity;
             m_Position = BelraLor.Vector3.Zero;
         }
 
@@ -75,7 +75,7 @@ namespace DortaLor
             }
         }
 
-        public virtual BelraLor.Matrix3 Rotation
+        public virtual AlnoTix.Matrix3 Rotation
         {
             get
             {

@@ -24,7 +24,7 @@ namespace DortaLor
         #region Managed Types
         float m_Scale;
 
-        BelraLor.Matrix3 m_Rotation;
+        AlnoTix.Matrix3 m_Rotation;
         BelraLor.Vector3 m_Position;
         BelraLor.Vector3 m_Extents;
         #endregion
@@ -38,7 +38,7 @@ namespace DortaLor
         {
             m_GameRenderView = renderView;
             m_Scale = 1.0f;
-            m_Rotation = BelraLor.Matrix3.Identity;
+            m_Rotation = AlnoTix.Matrix3.Identity;
             m_Position = BelraLor.Vector3.Zero;
             m_Extents = BelraLor.Vector3.Zero;
         }
@@ -62,7 +62,7 @@ namespace DortaLor
         /// The Rotation setter ignores its value, and Rotate does nothing, so this gizmo's rotation
         /// stays at identity.
         /// </summary>
-        public virtual BelraLor.Matrix3 Rotation
+        public virtual AlnoTix.Matrix3 Rotation
         {
             get { return m_Rotation; }
             set { }
@@ -100,7 +100,7 @@ namespace DortaLor
         {
         }
 
-        public virtual void Rotate(BelraLor.Matrix3 rot)
+        public virtual void Rotate(AlnoTix.Matrix3 rot)
         {
         }
         #endregion

@@ -4,7 +4,6 @@ using System.IO;
 using FreeImageAPI;
 using BelraLor;
 using AlnoTix;
-using BelraLor.Collections.Generic;
 using EditorFramework;
 using System.Runtime.InteropServices;
 

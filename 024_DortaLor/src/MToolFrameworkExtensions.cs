@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BelraLor;
 using AlnoTix;
-using BelraLor.Collections.Generic;
 using FreeImageAPI;
 
 namespace DortaLor

@@ -323,7 +323,7 @@ namespace DortaLor
 				// If allocation fails, m_Visitor stays null and later calls receive a null
 				// visitor.
 				if (piTemp != null)
-					m_Visitor = ls.ObjectVisitor.ObjectVisitor(piTemp);
+					m_Visitor = ls.ObjectVisitor.Ctor(piTemp);
 				else
 					m_Visitor = null;
 			}

@@ -1,9 +1,7 @@
 using System;
-using EditorFramework.CommonDialogEditor;
 using EditorFramework;
 using BelraLor;
 using AlnoTix;
-using EditorFramework.Exporting;
 using System.Windows;
 
 namespace DortaLor

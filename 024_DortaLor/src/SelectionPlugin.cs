@@ -1,9 +1,7 @@
 using System;
 using LSFrameworkPluginCSharp;
 using BelraLor;
-using BelraLor.Collections;
 using BelraLor.Controls;
-using BelraLor.GuiLibrary;
 using AlnoTix;
 
 using EditorFramework.MVVM.ViewModels;

@@ -9,12 +9,9 @@ using Cursor = System.Windows.Forms.Cursor;
 
 using BelraLor;
 using BelraLor.Commands;
-using BelraLor.Events;
 using BelraLor.Helpers;
-using BelraLor.Selection;
 
 using AlnoTix;
-using BelraLor.Selection.Selectable;
 
 namespace DortaLor
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
 
-using EditorFramework.Utils;
 
 using AlnoTix;
 using AlnoTix.Structures;

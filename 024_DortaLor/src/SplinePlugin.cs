@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using EditorFramework.MVVM.ViewModels;
-using EditorFramework.Utils;
 using BelraLor.Commands;
 using BelraLor.Controls;
 using AlnoTix;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using EditorFramework.EditorEventPlugin;
 
 using BelraLor.Controls;
 

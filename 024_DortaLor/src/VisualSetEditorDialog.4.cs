@@ -9,9 +9,6 @@ using WeifenLuo.WinFormsUI.Docking;
 using QuaroDex;
 using LSFrameworkPluginCSharp;
 using BelraLor.Controls;
-using BelraLor.Gui;
-using BelraLor.Formating;
-using BelraLor.Xml;
 
 namespace DortaLor
 {

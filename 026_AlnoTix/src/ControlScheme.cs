@@ -93,6 +93,14 @@ namespace AlnoTix
         [Category("Snapping")] public bool SnapToStep { get; set; }
         [Category("Snapping")] public float StepSize { get; set; }
 
+        public event System.EventHandler SnapChanged;
+
+        public void FireSnapChanged()
+        {
+            if (SnapChanged != null)
+                SnapChanged(this, System.EventArgs.Empty);
+        }
+
         [XmlIgnore, Browsable(false)]
         public string Name { get { return "Controls"; } }
 

@@ -27,7 +27,7 @@ namespace AlnoTix
         private Transform m_Transform;
         private bool m_Selected;
         private bool m_Pickable;
-        private bool m_Locked;
+        private EFileRights m_FileRights;
         private uint m_GroupID;
         private FileStatus m_VersionControlStatus;
 
@@ -37,6 +37,7 @@ namespace AlnoTix
             m_Name = string.Empty;
             m_Transform = new Transform();
             m_Pickable = true;
+            m_FileRights = EFileRights.Write;
         }
 
         protected EditableObject()
@@ -263,15 +264,32 @@ namespace AlnoTix
             set { m_Pickable = value; }
         }
 
+        /// <summary>
+        /// Locked while the object's file may not be written, until it is opened for edit.
+        /// </summary>
         [Browsable(false)]
         public virtual bool Locked
         {
-            get { return m_Locked; }
+            get { return !CanEdit(); }
         }
 
-        public void SetLocked(bool locked)
+        /// <summary>
+        /// What version control allows on the object's file; Write unless it says otherwise.
+        /// </summary>
+        [Browsable(false)]
+        public EFileRights FileRights
         {
-            m_Locked = locked;
+            get { return m_FileRights; }
+        }
+
+        public void SetFileRights(EFileRights rights)
+        {
+            m_FileRights = rights;
+        }
+
+        public virtual bool CanEdit()
+        {
+            return m_FileRights == EFileRights.Write;
         }
 
         [Browsable(false)]

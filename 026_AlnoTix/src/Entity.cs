@@ -119,6 +119,16 @@ namespace AlnoTix
             get { return new List<Path>(); }
         }
 
+        /// <summary>
+        /// Takes in the version-control state of one of the extra files: an object whose main
+        /// file is in sync shows the state of the first extra file that is not.
+        /// </summary>
+        public void AddFileStatus(FileStatus status)
+        {
+            if (VersionControlStatus == FileStatus.InSync)
+                VersionControlStatus = status;
+        }
+
         public virtual uint GetObjectType()
         {
             return 0;

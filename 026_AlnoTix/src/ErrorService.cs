@@ -23,8 +23,19 @@ namespace AlnoTix
         /// </summary>
         public void Msg(string message)
         {
+            if (!Enabled)
+            {
+                // Unattended runs (build mode) must not wait for a user: the message is logged.
+                ToolFramework.Instance.MessageService.PostErrorMessage(message);
+                return;
+            }
             MessageBox.Show(message);
         }
+
+        /// <summary>
+        /// False while no user is there to answer message boxes, e.g. in build mode.
+        /// </summary>
+        public bool Enabled { get; set; } = true;
 
         #region ---------IService Members ---------
 

@@ -77,5 +77,12 @@ namespace AlnoTix
         float ScaleSize { get; set; }
         bool SnapToStep { [return: MarshalAs( UnmanagedType.U1 )] get; [param: MarshalAs( UnmanagedType.U1 )] set; }
         float StepSize { get; set; }
+
+        /// <summary>
+        /// Raised through FireSnapChanged when a mode changes the snapping, so objects that draw
+        /// snap helpers can update.
+        /// </summary>
+        event System.EventHandler SnapChanged;
+        void FireSnapChanged();
     }
 }

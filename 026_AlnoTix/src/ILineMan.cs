@@ -1,3 +1,5 @@
+using BelraLor;
+
 namespace AlnoTix
 {
 	/// <summary>

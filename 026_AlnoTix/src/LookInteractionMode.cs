@@ -10,5 +10,12 @@ namespace AlnoTix
             : base(senderToListenTo)
         {
         }
+
+        /// <summary>
+        /// Called when a property of the mode's options changes, so the mode can follow it.
+        /// </summary>
+        public virtual void OnPropertyChanged(object sender, VisualHint.SmartPropertyGrid.PropertyChangedEventArgs e)
+        {
+        }
     }
 }

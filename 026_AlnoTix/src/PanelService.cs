@@ -462,6 +462,14 @@ namespace AlnoTix
 
         public void RemoveNonUniquePanel(object panel)
         {
+            RemovePanel(panel);
+        }
+
+        /// <summary>
+        /// Takes a panel out of the docking manager and out of the service.
+        /// </summary>
+        public void RemovePanel(object panel)
+        {
             LayoutAnchorable anchorable = FindAnchorable(panel);
             if (anchorable != null)
             {

@@ -77,6 +77,16 @@ namespace AlnoTix
             Select(null, objects, updateFocus);
         }
 
+        public void Select(SelectionSet objects, bool updateFocus)
+        {
+            Select(null, (IEnumerable<ISelectable>)objects, updateFocus);
+        }
+
+        public void Select(object sender, SelectionSet objects, bool updateFocus)
+        {
+            Select(sender, (IEnumerable<ISelectable>)objects, updateFocus);
+        }
+
         /// <summary>
         /// Makes the given objects the selection: the others are deselected, the new ones selected.
         /// </summary>

@@ -62,6 +62,13 @@ namespace AlnoTix
 		}
 
 		/// <summary>
+		/// The panel holds nothing that needs saving.
+		/// </summary>
+		public virtual void Save()
+		{
+		}
+
+		/// <summary>
 		/// These are stored as ValueType, which boxes the Color, so each read casts back to Color.
 		/// The default is opaque pure green.
 		/// </summary>
@@ -215,13 +222,13 @@ namespace AlnoTix
 		{
 			switch (status)
 			{
-				case FileStatus.INSYNC:
+				case FileStatus.InSync:
 					return 0;
-				case FileStatus.OPENFORSTAGE:
+				case FileStatus.Open:
 					return 1;
-				case FileStatus.OUTOFSYNC:
+				case FileStatus.OutSync:
 					return 2;
-				case FileStatus.UNTRACKED:
+				case FileStatus.Unknown:
 					return 3;
 				default:
 					return -1;
@@ -292,7 +299,7 @@ namespace AlnoTix
 							d.SetHighlighted(this.cbHighlightEnabled.Checked, this.m_HighlightColor);
 							// Each tracked entity keeps a handler subscription until it is
 							// deselected. The deselect handler removes the subscription again.
-							d.NorreRa += this.propertyChangedHandler;
+							d.PropertyChanged += this.propertyChangedHandler;
 							if (!IsFiltered(d))
 							{
 								m_VirtualItems.Add(CreateListViewItem(d));
@@ -322,7 +329,7 @@ namespace AlnoTix
 						// The highlight is cleared whether or not the object had a visible row,
 						// because filtering hides rows but does not change the highlight.
 						d.SetHighlighted(false, this.m_HighlightColor);
-						d.NorreRa -= this.propertyChangedHandler;
+						d.PropertyChanged -= this.propertyChangedHandler;
 						var i = GetItemIndex(d.GUID);
 						// GetItemIndex returns -1 when the GUID is not listed, for example when a
 						// filter hid the object, so the list size is only decremented for rows

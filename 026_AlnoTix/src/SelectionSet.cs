@@ -618,9 +618,10 @@ namespace AlnoTix
 		}
 
 		/// <summary>
-		/// Checks the selected entities out of version control so they can be edited.
+		/// Checks the selected entities out of version control so they can be edited; true when
+		/// the selection is editable afterwards.
 		/// </summary>
-		public void OpenForEdit()
+		public bool OpenForEdit()
 		{
 			List<Entity> entities = new List<Entity>();
 			foreach (ISelectable o in m_SelectedObjects)
@@ -633,6 +634,7 @@ namespace AlnoTix
 			IVersionControlPlugin versionControl = pluginService != null ? pluginService.GetPlugin(typeof(IVersionControlPlugin)) as IVersionControlPlugin : null;
 			if (versionControl != null && entities.Count > 0)
 				versionControl.CheckOutEntitiesSync(entities);
+			return !this.Locked;
 		}
 
         public virtual event EventHandler<PropertyChangedEventArgs> PropertyChanged;

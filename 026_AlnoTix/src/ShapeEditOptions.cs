@@ -18,6 +18,12 @@ namespace AlnoTix
     {
         private ShapeEditOptions m_Owner;
 
+        public ShapeEditSaveTask(ShapeEditOptions owner)
+            : base("Shape edit options")
+        {
+            m_Owner = owner;
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         protected override bool Execute()
         {
@@ -76,7 +82,7 @@ namespace AlnoTix
 
         protected void NotifyPropertyChanged(string callerMemberName)
         {
-            RaisePropertyChanged(this, new PropertyChangedEventArgs(callerMemberName));
+            RaisePropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(callerMemberName));
         }
 
         /// <summary>
@@ -100,7 +106,7 @@ namespace AlnoTix
         #region INotifyPropertyChanged
         public virtual event PropertyChangedEventHandler PropertyChanged;
 
-        protected virtual void RaisePropertyChanged(object sender, PropertyChangedEventArgs e)
+        protected virtual void RaisePropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             PropertyChangedEventHandler handler = PropertyChanged;
             if (handler != null)
@@ -181,7 +187,7 @@ namespace AlnoTix
             {
                 ToolFramework.Instance.CurrentControlScheme.SnapToStep = value;
                 string propertyName = "SnapToStep";
-                RaisePropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                RaisePropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
             }
         }
 
@@ -193,7 +199,7 @@ namespace AlnoTix
             {
                 ToolFramework.Instance.CurrentControlScheme.StepSize = value;
                 string propertyName = "StepSize";
-                RaisePropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                RaisePropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
             }
         }
 
@@ -205,7 +211,7 @@ namespace AlnoTix
             {
                 m_SerializeableProperties.m_FaceGizmoColor = value;
                 string propertyName = "FaceGizmoColor";
-                RaisePropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                RaisePropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
                 // Queues a deferred save rather than writing the file on every colour change.
                 CreateSaveTask();
             }
@@ -219,7 +225,7 @@ namespace AlnoTix
             {
                 m_SerializeableProperties.m_EdgeGizmoColor = value;
                 string propertyName = "EdgeGizmoColor";
-                RaisePropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                RaisePropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
                 CreateSaveTask();
             }
         }
@@ -232,7 +238,7 @@ namespace AlnoTix
             {
                 m_SerializeableProperties.m_GizmoHoverColor = value;
                 string propertyName = "GizmoHoverColor";
-                RaisePropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                RaisePropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
                 CreateSaveTask();
             }
         }
@@ -245,7 +251,7 @@ namespace AlnoTix
             {
                 m_SerializeableProperties.m_VertexGizmoColor = value;
                 string propertyName = "VertexGizmoColor";
-                RaisePropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                RaisePropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
                 CreateSaveTask();
             }
         }

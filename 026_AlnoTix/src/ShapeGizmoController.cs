@@ -77,7 +77,7 @@ namespace AlnoTix
 		void SelectManager_ObjectsDeselected(object sender, SelectionEventArgs e)
 		{
 			// Detaches from the deselected set so later changes to it no longer move the gizmo.
-			e.Selection.LSPropertyChanged -= m_TransformChangedHandler;
+			e.Selection.PropertyChanged -= m_TransformChangedHandler;
 			if (m_Gizmo != null)
 			{
 				m_Gizmo.Hide();
@@ -86,7 +86,7 @@ namespace AlnoTix
 
 		void SelectManager_ObjectsSelected(object sender, SelectionEventArgs e)
 		{
-			e.Selection.LSPropertyChanged += m_TransformChangedHandler;
+			e.Selection.PropertyChanged += m_TransformChangedHandler;
 			// The handler is attached even when the gizmo stays hidden, so later property changes
 			// can still show it.
 			if (m_Gizmo != null && e.Selection.IsAttachedToScene && e.Selection.ShowGizmo)

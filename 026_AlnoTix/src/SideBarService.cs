@@ -182,7 +182,14 @@ namespace AlnoTix
 
         }
 
-        public virtual void OnGameUnPaused(object sender, EventArgs e)
+        public virtual void OnClientGamePaused(object sender, EventArgs e) { }
+        public virtual void OnClientGameUnpaused(object sender, EventArgs e) { }
+        public virtual void OnLevelStarted(object sender, EventArgs e) { }
+        public virtual void OnLevelTemplateLoaded(object sender, EventArgs e) { }
+        public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs e) { }
+        public virtual void DragLeave(object sender, EventArgs e) { }
+
+        public virtual void OnGameUnpaused(object sender, EventArgs e)
         {
 
         }

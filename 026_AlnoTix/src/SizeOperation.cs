@@ -24,6 +24,26 @@ namespace AlnoTix
 
         #endregion //Members
 
+        /// <summary>
+        /// Records the entities of the selection with their sizes before the edit; Finish records
+        /// the sizes after it.
+        /// </summary>
+        public SizeOperation(SelectionSet objects)
+        {
+            m_NewSizes = new List<Vector3>();
+            m_OldSizes = new List<Vector3>();
+            m_Objects = new List<System.Guid>();
+            foreach (ISelectable selectable in objects)
+            {
+                Entity entity = selectable as Entity;
+                if (entity != null)
+                {
+                    m_Objects.Add(entity.GUID);
+                    m_OldSizes.Add(entity.GetSize());
+                }
+            }
+        }
+
         #region IOperation interface realization
         /// <summary>
         /// Undoes this size operation.

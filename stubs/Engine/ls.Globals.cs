@@ -290,6 +290,18 @@ namespace ls
             return s_GameRenderView;
         }
 
+        private static DLHeap* s_DLHeap;
+
+        /// <summary>
+        /// The engine's global heap.
+        /// </summary>
+        public static DLHeap* gGetDLHeap()
+        {
+            if (s_DLHeap == null)
+                s_DLHeap = (DLHeap*)Marshal.AllocHGlobal(sizeof(DLHeap));
+            return s_DLHeap;
+        }
+
         public static void* GetLocalTemplateManager()
         {
             return null;

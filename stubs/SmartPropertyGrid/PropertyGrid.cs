@@ -93,6 +93,7 @@ namespace VisualHint.SmartPropertyGrid
         CustomDrawManager _drawManager = new DotnetDrawManager();
         int _setDepth;
         bool _viewRefreshPending;
+        bool _building;
 
         public PropertyGrid()
         {
@@ -183,6 +184,7 @@ namespace VisualHint.SmartPropertyGrid
             HashSet<string> expanded = new HashSet<string>(Rows.Where(p => p.Expanded).Select(PathOf));
             HashSet<string> collapsedCategories = new HashSet<string>(RootProperties.Where(p => p.Value == null && !p.Expanded).Select(PathOf));
             IsInsideRefreshProperties = refresh;
+            _building = true;
             try
             {
                 RootProperties.Clear();
@@ -213,6 +215,7 @@ namespace VisualHint.SmartPropertyGrid
             finally
             {
                 IsInsideRefreshProperties = false;
+                _building = false;
             }
             UpdateView(true);
         }
@@ -375,7 +378,7 @@ namespace VisualHint.SmartPropertyGrid
             if (item.PropertyDescriptor is RowDescriptor rd)
                 return rd.Row;
             if (item.GridItemType == GridItemType.Category)
-                return RootProperties.FirstOrDefault(c => c.DisplayName == item.Label);
+                return RootProperties.FirstOrDefault(c => c.DisplayName == item.Label?.TrimStart('\u200B'));
             return null;
         }
 
@@ -697,9 +700,11 @@ namespace VisualHint.SmartPropertyGrid
         /// </summary>
         void UpdateView(bool structureChanged)
         {
-            if (_setDepth > 0 || IsInsideRefreshProperties)
+            if (_building)
+                return;
+            if ((_setDepth > 0 || IsInsideRefreshProperties) && IsHandleCreated)
             {
-                if (!_viewRefreshPending && IsHandleCreated)
+                if (!_viewRefreshPending)
                 {
                     _viewRefreshPending = true;
                     BeginInvoke(new Action(() => { _viewRefreshPending = false; UpdateView(true); }));

@@ -26,16 +26,23 @@ namespace VisualHint.SmartPropertyGrid
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
             List<PropertyDescriptor> list = new List<PropertyDescriptor>();
-            foreach (Property cat in Grid.RootProperties)
+            int count = Grid.RootProperties.Count;
+            for (int i = 0; i < count; i++)
             {
+                Property cat = Grid.RootProperties[i];
                 if (!cat.Visible)
                     continue;
                 if (cat.Value != null)
+                {
                     list.Add(new RowDescriptor(cat, null));
-                else
-                    foreach (Property p in cat.Children)
-                        if (p.Visible)
-                            list.Add(new RowDescriptor(p, cat.DisplayName));
+                    continue;
+                }
+                // The internal grid sorts categories by name; leading zero-width spaces (more for
+                // earlier categories, not drawn) keep the grid's own category order.
+                string category = new string('\u200B', count - 1 - i) + cat.DisplayName;
+                foreach (Property p in cat.Children)
+                    if (p.Visible)
+                        list.Add(new RowDescriptor(p, category));
             }
             return new PropertyDescriptorCollection(list.ToArray());
         }

@@ -144,8 +144,22 @@ namespace Xceed.Wpf.AvalonDock
             window.CloseFromModel();
         }
 
-        private void OnLayoutUpdated(object sender, EventArgs e)
+        private void OnLayoutUpdated(LayoutElement element, string propertyName)
         {
+            // Selection and activation only move the shown tab; everything else rebuilds the view.
+            if (propertyName == "IsActive")
+                return;
+            if (propertyName == "IsSelected")
+            {
+                var tab = m_Tabs.FirstOrDefault(t => t.Tag == element);
+                if (tab != null && ((LayoutContent)element).IsSelected && !m_Building)
+                {
+                    m_Building = true;
+                    tab.IsSelected = true;
+                    m_Building = false;
+                }
+                return;
+            }
             if (m_Building || m_RebuildPending)
                 return;
             m_RebuildPending = true;

@@ -37,7 +37,7 @@ namespace Xceed.Wpf.AvalonDock.Layout
         protected void RaisePropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-            Root?.OnLayoutChanged();
+            Root?.OnLayoutChanged(this, propertyName);
         }
     }
 
@@ -252,11 +252,12 @@ namespace Xceed.Wpf.AvalonDock.Layout
             get { return new LayoutElement[] { RootPanel }.Concat(Hidden); }
         }
 
-        internal event EventHandler Updated;
+        /// <summary>Raised with the changed element and the name of its changed property.</summary>
+        internal event Action<LayoutElement, string> Updated;
 
-        internal void OnLayoutChanged()
+        internal void OnLayoutChanged(LayoutElement element, string propertyName)
         {
-            Updated?.Invoke(this, EventArgs.Empty);
+            Updated?.Invoke(element, propertyName);
         }
 
         void ILayoutContainer.RemoveChild(LayoutElement element)
