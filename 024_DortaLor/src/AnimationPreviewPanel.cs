@@ -121,7 +121,7 @@ namespace DortaLor
         private float m_CameraRadius;
         private float m_CameraFar;
         private float m_VisualRotation;
-        private AlnoTix.Vector3 m_CameraOffset;
+        private BelraLor.Vector3 m_CameraOffset;
 
         private VisualResource m_VisualResource;
         private VisualResource m_InitialVisualResource;
@@ -365,7 +365,7 @@ namespace DortaLor
         {
             m_CameraAngleX = 35f;
             m_CameraAngleY = 90f;
-            m_CameraOffset = AlnoTix.Vector3.Zero;
+            m_CameraOffset = BelraLor.Vector3.Zero;
             this.UpdateCamera();
         }
 

@@ -8,7 +8,7 @@ using AlnoTix;
 
 namespace DortaLor
 {
-    public partial class AtmospherePanel : DockContent, AlnoTix.IToolPanel
+    public partial class AtmospherePanel : DockContent, EditorFramework.Interfaces.IToolPanel
     {
         
         public void InitializeComponent()

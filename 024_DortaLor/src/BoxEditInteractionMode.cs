@@ -10,6 +10,8 @@ using Matrix3 = AlnoTix.Matrix3;
 using Vector3 = BelraLor.Vector3;
 using Ray = AlnoTix.Ray;
 
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
+
 namespace DortaLor
 {
     public class BoxEditInteractionMode : IShapeEditInteractionMode

@@ -9,6 +9,8 @@ using BelraLor.Helpers;
 using BelraLor.IO;
 using AlnoTix;
 
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
+
 namespace DortaLor
 {
 

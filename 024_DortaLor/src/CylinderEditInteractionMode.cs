@@ -6,6 +6,8 @@ using BelraLor;
 using BelraLor.Helpers;
 using System.Diagnostics.CodeAnalysis;
 
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
+
 namespace DortaLor
 {
     /// <summary>

@@ -7,11 +7,9 @@ using AlnoTix;
 using System.Collections.Generic;
 
 using LSFrameworkPluginCSharp;
-using AlnoTix.Manager;
 using WeifenLuo.WinFormsUI.Docking;
 using BelraLor;
 using MaterialDesc = LSFrameworkPluginCSharp.MaterialDesc;
-using Resource = AlnoTix.Resource;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Resources;

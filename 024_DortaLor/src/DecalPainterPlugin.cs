@@ -19,13 +19,9 @@ using BelraLor.Controls;
 using LSFrameworkPluginCSharp;
 
 using AlnoTix;
-using AlnoTix.Utilities;
-using AlnoTix.Manager;
 
 
 using MaterialDesc = LSFrameworkPluginCSharp.MaterialDesc;
-using Resource = AlnoTix.Resource;
-using ResourceManagerPlugin = BelraLor.ResourceManagerControl.ResourceManagerPlugin;
 using PropertyChangedEventArgs = AlnoTix.PropertyChangedEventArgs;
 
 namespace DortaLor

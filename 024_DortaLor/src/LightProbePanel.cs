@@ -12,7 +12,6 @@ using UiLibrary.UndoRedo;
 using UiLibrary.Styles;
 
 using AlnoTix;
-using AlnoTix.AssetBrowser;
 
 namespace DortaLor
 {

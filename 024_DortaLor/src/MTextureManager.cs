@@ -58,6 +58,72 @@ namespace DortaLor
             }
         }
 
+        /// <summary>
+        /// Makes the preview image of the object: a texture is scaled down from its source file,
+        /// anything else is shown in the preview panel and its frame captured. ImageRendered
+        /// reports the image, null when none could be made.
+        /// </summary>
+        public void RequestPreviewImage(EditableObject editableObject)
+        {
+            TextureResource texture = editableObject as TextureResource;
+            if (texture != null)
+            {
+                RequestPreviewImage(texture);
+                return;
+            }
+
+            m_Id = editableObject.GUID;
+            int frameId = GetFrameForScreenshot(editableObject);
+            if (frameId < 0)
+            {
+                OnScreenshotTaken();
+                return;
+            }
+
+            m_ScreenshotPath = Path.Combine(Path.GetTempPath(), m_Id.ToString("N") + ".png");
+            CdeclAction callback = OnScreenshotTaken;
+            m_CallbackHandle = GCHandle.Alloc(callback);
+            unsafe
+            {
+                rf.Globals.RequestScreenshot(frameId, m_ScreenshotPath, m_PreviewImageSize, Marshal.GetFunctionPointerForDelegate(callback));
+            }
+        }
+
+        /// <summary>
+        /// Called once the engine has written the frame: reads it, deletes the file and reports.
+        /// </summary>
+        private void OnScreenshotTaken()
+        {
+            if (m_CallbackHandle.IsAllocated)
+            {
+                m_CallbackHandle.Free();
+            }
+
+            Image image = null;
+            if (m_ScreenshotPath != null && File.Exists(m_ScreenshotPath))
+            {
+                image = ReadImage(m_ScreenshotPath);
+                File.Delete(m_ScreenshotPath);
+            }
+            m_ScreenshotPath = null;
+
+            Guid id = m_Id;
+            m_Id = Guid.Empty;
+            EventHandler<ImageRenderedEventArgs> imageRenderedHandler = ImageRendered;
+            if (imageRenderedHandler != null)
+            {
+                imageRenderedHandler(this, new ImageRenderedEventArgs(id, image));
+            }
+        }
+
+        /// <summary>
+        /// Points the preview camera at the shown object.
+        /// </summary>
+        private void ConfigurePreviewCamera(PreviewPanelBasic panel, EditableObject editableObject)
+        {
+            panel.ResetCamera();
+        }
+
         private void RequestPreviewImage(TextureResource texture)
         {
             Image resultImage = null;
@@ -161,6 +227,7 @@ namespace DortaLor
 
         System.Guid m_Id;
         System.Runtime.InteropServices.GCHandle m_CallbackHandle;
+        string m_ScreenshotPath;
         PreviewPanelBasic m_TargetPanel;
     }
 }

@@ -631,7 +631,7 @@ internal partial class Module1
 
     internal static unsafe void ToNativeMatrix3(AlnoTix.Matrix3 source, cs* target)
     {
-        AlnoTix.Vector3 row = new AlnoTix.Vector3();
+        BelraLor.Vector3 row = new BelraLor.Vector3();
         float* values = (float*)target;
         source.GetRow(0, row);
         values[0] = row.X;

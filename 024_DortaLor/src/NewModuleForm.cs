@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using AlnoTix;
-using AlnoTix.Utilities;
 using System.Windows.Forms;
 
 

@@ -58,9 +58,9 @@ namespace DortaLor
         public void DockPreviewWindow()
         {
             PreviewService previewService = ToolFramework.Instance.ServiceManagerInstance.GetService<PreviewService>();
-            if (previewService != null && previewService.PreviewPanel != null)
+            if (previewService != null)
             {
-                previewService.PreviewPanel.Show(ToolFramework.Instance.MainDockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
+                previewService.DockPanel(ToolFramework.Instance.MainDockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
             }
         }
 

@@ -4,7 +4,7 @@ using AlnoTix;
 
 // Import math classes without the AlnoTix
 // prefix
-using Vector3 = AlnoTix.Vector3;
+using Vector3 = BelraLor.Vector3;
 using Ray = AlnoTix.Ray;
 
 namespace DortaLor

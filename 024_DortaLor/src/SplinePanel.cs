@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 
 using AlnoTix;
-using AlnoTix.Structures;
 
 using BelraLor.Controls;
 

@@ -1,6 +1,5 @@
 using System;
 
-using AlnoTix.Manager;
 using QuaroDex;
 using ls;
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using AlnoTix.Components;
 using WeifenLuo.WinFormsUI.Docking;
 using QuaroDex;
 using LSFrameworkPluginCSharp;

@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using EditorFramework;
 using QuaroDex.DataLayer;
-using AlnoTix.Data;
 using DortaLor;
 using BelraLor;
 using BelraLor.Controls;

@@ -94,7 +94,7 @@ namespace AlnoTix
 
             try
             {
-                stream = file.Open(FileMode.Open, FileAccess.Read, FileShare.None);
+                stream = file.Open(FileMode.Open, System.IO.FileAccess.Read, FileShare.None);
             }
             catch (IOException ex)
             {

@@ -10,7 +10,7 @@ using System.Runtime.InteropServices;
 /// P/Invoke helpers that give the service an unmanaged 256-byte buffer, which the Win32 keyboard
 /// state call fills in place.
 /// </summary>
-static class Module1
+static partial class Module1
 {
     /// <summary>
     /// GetKeyboardState writes one byte per virtual key into a 256-byte buffer, and a nonzero

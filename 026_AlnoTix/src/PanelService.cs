@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using EditorFramework.Interfaces;
 using WeifenLuo.WinFormsUI.Docking;
 using Xceed.Wpf.AvalonDock;
 using Xceed.Wpf.AvalonDock.Layout;
@@ -184,7 +185,7 @@ namespace AlnoTix
 
         public virtual void SaveLayout(object sender, EventArgs e)
         {
-            if (m_DockingManager != null)
+            if (m_Docking != null)
             {
                 SaveDockingLayout();
                 return;
@@ -206,7 +207,7 @@ namespace AlnoTix
             test = null;
             panel = null;
 
-            if (m_DockingManager != null)
+            if (m_Docking != null)
             {
                 LoadDockingLayout();
                 return;
@@ -230,7 +231,10 @@ namespace AlnoTix
                     // All contents are removed first because LoadFromXml needs an empty dock
                     // panel; the panels were collected beforehand so they can be re-docked
                     // afterwards.
-                    ToolFramework.Instance.MainDockPanel.Contents.RemoveAll();
+                    foreach (IDockContent content in new List<IDockContent>(ToolFramework.Instance.MainDockPanel.Contents))
+                    {
+                        content.DockHandler.DockPanel = null;
+                    }
 
                     // The delegate is kept in a field for the duration of the load.
                     m_deserializeDockContent = new DeserializeDockContent(GetContentFromPersistString);
@@ -407,7 +411,7 @@ namespace AlnoTix
 
             if (ToolFramework.Instance.RenderForm.GetType().ToString() == persistString)
             {
-                return ToolFramework.Instance.RenderForm;
+                return ToolFramework.Instance.RenderForm as IDockContent;
             }
             else
             {
@@ -417,8 +421,16 @@ namespace AlnoTix
 
         #region Docking manager
 
-        private DockingManager m_DockingManager;
-        private readonly List<LayoutAnchorable> m_Anchorables = new List<LayoutAnchorable>();
+        /// <summary>
+        /// The WPF docking state, kept apart so the service also loads where WPF is missing.
+        /// </summary>
+        private sealed class Docking
+        {
+            public DockingManager Manager;
+            public readonly List<LayoutAnchorable> Anchorables = new List<LayoutAnchorable>();
+        }
+
+        private Docking m_Docking;
 
         /// <summary>
         /// Folder of the saved panel layout.
@@ -430,7 +442,7 @@ namespace AlnoTix
         /// </summary>
         public void SetDockingManager(DockingManager dockingManager)
         {
-            m_DockingManager = dockingManager;
+            m_Docking = new Docking { Manager = dockingManager };
         }
 
         public bool AddPanel(object panel, EDockState dockState)
@@ -473,7 +485,7 @@ namespace AlnoTix
             LayoutAnchorable anchorable = FindAnchorable(panel);
             if (anchorable != null)
             {
-                m_Anchorables.Remove(anchorable);
+                m_Docking.Anchorables.Remove(anchorable);
                 anchorable.Close();
             }
             m_panels.Remove(panel as WeifenLuo.WinFormsUI.Docking.DockContent);
@@ -595,16 +607,16 @@ namespace AlnoTix
                 ContentId = panel.GetType().FullName,
                 Content = content
             };
-            m_Anchorables.Add(anchorable);
+            m_Docking.Anchorables.Add(anchorable);
 
             if (dockState == EDockState.Float)
             {
-                anchorable.AddToLayout(m_DockingManager, AnchorableShowStrategy.Most);
+                anchorable.AddToLayout(m_Docking.Manager, AnchorableShowStrategy.Most);
                 anchorable.Float();
             }
             else
             {
-                anchorable.AddToLayout(m_DockingManager, ShowStrategy(dockState));
+                anchorable.AddToLayout(m_Docking.Manager, ShowStrategy(dockState));
             }
             anchorable.Hide();
         }
@@ -646,7 +658,12 @@ namespace AlnoTix
 
         private LayoutAnchorable FindAnchorable(Predicate<object> match)
         {
-            return m_Anchorables.Find(a => match(PanelOf(a)));
+            return m_Docking != null ? FindDockedAnchorable(match) : null;
+        }
+
+        private LayoutAnchorable FindDockedAnchorable(Predicate<object> match)
+        {
+            return m_Docking.Anchorables.Find(a => match(PanelOf(a)));
         }
 
         private string DockingLayoutFileName
@@ -661,7 +678,7 @@ namespace AlnoTix
         {
             using (FileStream stream = File.Create(DockingLayoutFileName))
             {
-                new XmlLayoutSerializer(m_DockingManager).Serialize(stream);
+                new XmlLayoutSerializer(m_Docking.Manager).Serialize(stream);
             }
         }
 
@@ -674,25 +691,25 @@ namespace AlnoTix
             {
                 return;
             }
-            XmlLayoutSerializer serializer = new XmlLayoutSerializer(m_DockingManager);
+            XmlLayoutSerializer serializer = new XmlLayoutSerializer(m_Docking.Manager);
             using (FileStream stream = File.OpenRead(DockingLayoutFileName))
             {
                 serializer.Deserialize(stream);
             }
-            m_Anchorables.Clear();
-            foreach (LayoutElement element in m_DockingManager.Layout.Descendents())
+            m_Docking.Anchorables.Clear();
+            foreach (LayoutElement element in m_Docking.Manager.Layout.Descendents())
             {
                 LayoutAnchorable anchorable = element as LayoutAnchorable;
                 if (anchorable != null && anchorable.Content != null)
                 {
-                    m_Anchorables.Add(anchorable);
+                    m_Docking.Anchorables.Add(anchorable);
                 }
             }
-            foreach (LayoutAnchorable anchorable in m_DockingManager.Layout.Hidden)
+            foreach (LayoutAnchorable anchorable in m_Docking.Manager.Layout.Hidden)
             {
-                if (anchorable.Content != null && !m_Anchorables.Contains(anchorable))
+                if (anchorable.Content != null && !m_Docking.Anchorables.Contains(anchorable))
                 {
-                    m_Anchorables.Add(anchorable);
+                    m_Docking.Anchorables.Add(anchorable);
                 }
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -125,7 +126,7 @@ namespace AlnoTix
             {
                 foreach (ToolItemViewModel item in e.OldItems)
                 {
-                    foreach (object control in new List<object>((System.Collections.IEnumerable)toolBar.Items))
+                    foreach (object control in new List<object>(toolBar.Items.Cast<object>()))
                     {
                         if ((control as FrameworkElement)?.DataContext == item)
                         {

@@ -542,7 +542,7 @@ namespace AlnoTix
             menuBar.AddSubMenuItem("Options", loadLayout);
 
             // setup tick callback
-            Application.Idle += new System.EventHandler(tickService.Update);
+            System.Windows.Forms.Application.Idle += new System.EventHandler(tickService.Update);
             tickService.AddUpdateableObject(interactionMode);
 
             ToolBarService toolBar = null;

@@ -206,8 +206,14 @@ namespace VisualHint.SmartPropertyGrid
                     {
                         DisplayedValuesNeededEventArgs dv = new DisplayedValuesNeededEventArgs(PropertyEnumerator.For(p));
                         OnDisplayedValuesNeeded(dv);
-                        p.Value.DisplayedValues = dv.DisplayedValues;
                         p.Value.DisplayedValuePairs = dv.DisplayedValuePairs;
+                        // Texts given for a type with standard values (bool, enum) name those
+                        // values in order; otherwise they are the values offered.
+                        if (dv.DisplayedValues != null && dv.DisplayedValues.All(v => v is string) && p.Value.UnderlyingType != typeof(string)
+                            && p.Value.TypeConverter != null && p.Value.TypeConverter.GetStandardValuesSupported(p.Value.Context))
+                            p.Value.DisplayedAs = dv.DisplayedValues.Cast<string>().ToArray();
+                        else
+                            p.Value.DisplayedValues = dv.DisplayedValues;
                     }
                     OnPropertyCreated(new PropertyCreatedEventArgs(PropertyEnumerator.For(p)));
                 }

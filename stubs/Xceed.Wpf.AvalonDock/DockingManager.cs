@@ -114,8 +114,7 @@ namespace Xceed.Wpf.AvalonDock
 
         private IEnumerable<LayoutContent> AllContents()
         {
-            var docked = Layout?.Descendents().OfType<LayoutContent>() ?? Enumerable.Empty<LayoutContent>();
-            return docked.Concat(m_FloatingWindows.Select(w => w.Model)).ToList();
+            return Layout?.Descendents().OfType<LayoutContent>().ToList() ?? new List<LayoutContent>();
         }
 
         internal void OnContentActivated(LayoutContent content, bool isActive)

@@ -201,8 +201,9 @@ namespace Xceed.Wpf.AvalonDock.Layout
     }
 
     /// <summary>
-    /// The top of a layout: the docked tree under RootPanel, and the hidden anchorables, which
-    /// keep their content so that Show can bring them back.
+    /// The top of a layout: the docked tree under RootPanel, the hidden anchorables, which keep
+    /// their content so that Show can bring them back, and (among its descendents) the contents
+    /// floating in the manager's windows.
     /// </summary>
     [ContentProperty("RootPanel")]
     public class LayoutRoot : LayoutElement, ILayoutContainer
@@ -249,7 +250,11 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
         internal override IEnumerable<LayoutElement> ChildElements
         {
-            get { return new LayoutElement[] { RootPanel }.Concat(Hidden); }
+            get
+            {
+                var floating = Manager?.FloatingWindows.Select(w => (LayoutElement)w.Model) ?? Enumerable.Empty<LayoutElement>();
+                return new LayoutElement[] { RootPanel }.Concat(Hidden).Concat(floating);
+            }
         }
 
         /// <summary>Raised with the changed element and the name of its changed property.</summary>

@@ -64,7 +64,6 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
         {
             var xml = XDocument.Load(stream).Root;
             var previous = m_Manager.Layout.Descendents().OfType<LayoutContent>()
-                .Concat(m_Manager.FloatingWindows.Select(w => w.Model))
                 .Where(c => !string.IsNullOrEmpty(c.ContentId))
                 .GroupBy(c => c.ContentId).ToDictionary(g => g.Key, g => g.First().Content);
 
