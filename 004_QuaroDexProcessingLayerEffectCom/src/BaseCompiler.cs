@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Linq;
 
-using BelraLor;
+using AlnoTix;
 
 namespace QuaroDex.ProcessingLayer.EffectCompiler
 {
@@ -120,7 +120,7 @@ namespace QuaroDex.ProcessingLayer.EffectCompiler
             // instead.
             XElement vector3 = new XElement(AttributeTag,
                     new XAttribute(IdTag, Name),
-                    new XAttribute(TypeTag, (int)VisitorDataType.Vector3));
+                    new XAttribute(TypeTag, (int)VisitorDataType.Vec3));
 
             // The array needs at least three items: fewer throws IndexOutOfRangeException, and any
             // beyond the third are ignored.
@@ -135,7 +135,7 @@ namespace QuaroDex.ProcessingLayer.EffectCompiler
         {
             XElement vector4 = new XElement(AttributeTag,
                 new XAttribute(IdTag, Name),
-                new XAttribute(TypeTag, (int)VisitorDataType.Vector4));
+                new XAttribute(TypeTag, (int)VisitorDataType.Vec4));
 
             vector4.Add(new XElement("float4", new XAttribute("x", Value.X),
                                 new XAttribute("y", Value.Y),

@@ -53,7 +53,7 @@ namespace QuaroDex.ProcessingLayer.EffectCompiler
             {
                 // A value may hold a resource name with an id or a bare Guid; if neither parses,
                 // compilation stops with the offending value in the message.
-                if (!PropertyDataHelper.ParseResourceNameAndId(value, ref resourceName, ref id) && !Guid.TryParse(value, out id))
+                if (!PropertyDataHelper.ParseResourceNameAndId(value, out resourceName, out id) && !Guid.TryParse(value, out id))
 				{
 					throw new ArgumentException(string.Format("Cannot parse guid from value: '{0}'", value));
 			    }

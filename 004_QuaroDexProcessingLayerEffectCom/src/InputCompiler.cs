@@ -27,11 +27,11 @@ namespace QuaroDex.ProcessingLayer.EffectCompiler
     /// </summary>
     private static Dictionary<Type, InputType> inputTypes = new Dictionary<Type, InputType>
     {
-      { typeof(Property.Types.FloatProperty), InputType.eInputType_Float },
-      { typeof(Property.Types.Vector3Property), InputType.eInputType_Vector3 },
-      { typeof(Property.Types.ColorRampProperty), InputType.eInputType_ColorRamp },
-      { typeof(Property.Types.FixedStringProperty), InputType.eInputType_FixedString },
-      { typeof(Property.Types.GuidProperty), InputType.eInputType_FixedString }
+      { typeof(DataLayer.Property.Types.FloatProperty), InputType.eInputType_Float },
+      { typeof(DataLayer.Property.Types.Vector3Property), InputType.eInputType_Vector3 },
+      { typeof(DataLayer.Property.Types.ColorRampProperty), InputType.eInputType_ColorRamp },
+      { typeof(DataLayer.Property.Types.FixedStringProperty), InputType.eInputType_FixedString },
+      { typeof(DataLayer.Property.Types.GuidProperty), InputType.eInputType_FixedString }
     };
 
     private readonly Input input;

@@ -1,5 +1,4 @@
 using System;
-using MessagePlugin;
 using EditorFramework;
 using gn;
 using ls;

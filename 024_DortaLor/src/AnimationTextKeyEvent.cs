@@ -15,6 +15,21 @@ namespace DortaLor
 		public abstract MAnimationTextkeyEventType GetEventType();
 
 		public abstract MAnimationEventProperties Copy();
+
+		/// <summary>
+		/// Takes the values of the text key; the base has none to take.
+		/// </summary>
+		public virtual void Initialize(TextKeyBase textKey)
+		{
+		}
+
+		/// <summary>
+		/// Whether the other properties are of the same event type with the same values.
+		/// </summary>
+		public virtual bool Equals(MAnimationEventProperties other)
+		{
+			return other != null && other.GetEventType() == GetEventType();
+		}
 	}
 
 	public class AnimationDefaultEventProperties : MAnimationEventProperties

@@ -1,3 +1,4 @@
+using EditorFramework.Interfaces;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;

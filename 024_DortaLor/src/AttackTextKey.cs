@@ -1,6 +1,5 @@
 using System.Windows.Interop;
 using System.Xml.Linq;
-using WikiHelpPlugin.Model;
 
 namespace DortaLor
 {

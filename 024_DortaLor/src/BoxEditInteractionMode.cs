@@ -5,7 +5,6 @@ using System.ComponentModel;
 using BelraLor;
 using BelraLor.Helpers;
 using AlnoTix;
-using LSFrameworkPlugin.Properties;
 using Matrix3 = AlnoTix.Matrix3;
 using Vector3 = BelraLor.Vector3;
 using Ray = AlnoTix.Ray;

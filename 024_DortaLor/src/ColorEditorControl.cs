@@ -1,7 +1,6 @@
 using System;
 using BelraLor;
 using LSFrameworkPluginCSharp.AtmospherePlugin;
-using MessagePlugin;
 using System.Windows.Forms;
 using System.Drawing;
 using LSFrameworkPluginCSharp;

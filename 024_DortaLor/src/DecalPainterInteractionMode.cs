@@ -1,6 +1,5 @@
 using AlnoTix;
 using System.Windows.Forms;
-using MessagePlugin;
 
 namespace DortaLor
 {

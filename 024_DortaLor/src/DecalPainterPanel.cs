@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Resources;
 
-using QuaroDex;
 using ls;
 
 namespace DortaLor

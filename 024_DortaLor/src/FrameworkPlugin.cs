@@ -35,6 +35,14 @@ namespace DortaLor
             get { return s_MModManager; }
         }
 
+        /// <summary>
+        /// The form the game is rendered into.
+        /// </summary>
+        public System.Windows.Forms.Form RenderFrm
+        {
+            get { return ToolFramework.Instance.RenderForm; }
+        }
+
         public override unsafe bool Init()
         {
             s_AppInstance = Module1.GetEditorApp();

@@ -21,7 +21,7 @@ namespace DortaLor
 			// Both modes share the framework's render form and are registered and unregistered
 			// together as one list.
 			m_IModes = new List<AlnoTix.IInteractionMode>();
-			RenderForm renderForm = ToolFramework.Instance.RenderForm;
+			System.Windows.Forms.Form renderForm = ToolFramework.Instance.RenderForm;
 			m_PaintInteractionMode = new InstancePaintInteractionMode(renderForm);
 			m_AlignInteractionMode = new InstanceAlignInteractionMode(renderForm);
 			m_IModes.Add(m_PaintInteractionMode);

@@ -27,7 +27,7 @@ namespace DortaLor
 		private System.ComponentModel.Container components;
 
 		private byte m_LOD;
-		private List<ObjectDesc> m_Objects;
+		private List<VisualResource.ObjectDesc> m_Objects;
 		private EditVisualResourceDialog m_ParentForm;
 
 		public LODEditor()
@@ -45,7 +45,7 @@ namespace DortaLor
 				//
 				InitializeComponent();
 
-				m_Objects = new List<ObjectDesc>();
+				m_Objects = new List<VisualResource.ObjectDesc>();
 				this.dataGridViewMaterials.AutoSize = true;
 				dispose = true;
 			}
@@ -100,7 +100,7 @@ namespace DortaLor
 			this.numericUpDownLODDistance.Value = val;
 		}
 
-		public void AddObject(ObjectDesc objectDesc)
+		public void AddObject(VisualResource.ObjectDesc objectDesc)
 		{			
 			m_Objects.Add(objectDesc);
 			string tID = objectDesc.ObjectID;
@@ -131,11 +131,11 @@ namespace DortaLor
 		/// Copies each grid row's UUID back to the object with the same ObjectID. If IDs repeat,
 		/// the last matching row wins.
 		/// </summary>
-		public List<ObjectDesc> GetObjects()
+		public List<VisualResource.ObjectDesc> GetObjects()
 		{
 			int indRO = dataGridViewMaterials.Columns.IndexOf(dataGridViewMaterials.Columns["matROCol"]);
 			int indMatUUID = dataGridViewMaterials.Columns.IndexOf(dataGridViewMaterials.Columns["matUUIDCol"]);
-			foreach(ObjectDesc o in m_Objects)
+			foreach(VisualResource.ObjectDesc o in m_Objects)
 			{
 				foreach (DataGridViewRow row in this.dataGridViewMaterials.Rows)
 				{

@@ -117,9 +117,9 @@ namespace DortaLor
 
         #region Box Info
 
-        public virtual Vector3 Position { get { return m_Position; } }
-        public virtual Matrix3 Rotation { get { return m_Rotation; } }
-        public virtual float Scale { get { return m_Scale; } }
+        public virtual Vector3 Position { get { return m_Position; } set { m_Position = value; UpdateBox(); } }
+        public virtual Matrix3 Rotation { get { return m_Rotation; } set { m_Rotation = value; UpdateBox(); } }
+        public virtual float Scale { get { return m_Scale; } set { m_Scale = value; UpdateBox(); } }
 
         public virtual Color FaceColor
         {
@@ -168,7 +168,7 @@ namespace DortaLor
             }
         }
 
-        public virtual Vector3 Extents { get { return m_Extents; } }
+        public virtual Vector3 Extents { get { return m_Extents; } set { m_Extents = value; UpdateBox(); } }
 
         /// <summary>
         /// The axis flags are read by UpdateBox, so changing one does not rebuild any shapes by

@@ -93,6 +93,7 @@ namespace DortaLor
         virtual public Vector3 Position
         {
             get { return m_Position; }
+            set { m_Position = value; }
         }
 
         /// <summary>
@@ -112,6 +113,7 @@ namespace DortaLor
         virtual public float Scale
         {
             get { return m_Scale; }
+            set { m_Scale = value; }
         }
 
         /// <summary>
@@ -149,6 +151,7 @@ namespace DortaLor
         virtual public Vector3 Extents
         {
             get { return m_Extents; }
+            set { m_Extents = value; }
         }
 
         /// <summary>

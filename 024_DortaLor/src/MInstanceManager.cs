@@ -51,4 +51,10 @@ namespace DortaLor
         }
 
     }
+    /// <summary>
+    /// Keeps the instance batches of the level.
+    /// </summary>
+    public partial class MInstanceManager
+    {
+    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using AlnoTix;
 
-using WikiHelpPlugin;
 
 
 namespace DortaLor

@@ -1,9 +1,10 @@
+using BelraLor;
 using System;
 using AlnoTix;
 
 namespace DortaLor
 {
-    public class MRotateGizmo : IGizmo, IDisposable
+    public partial class MRotateGizmo : IGizmo, IDisposable
     {
         /// <summary>
         /// Starts at unit scale, identity rotation and the origin, with no game object attached.
@@ -47,16 +48,19 @@ namespace DortaLor
         public virtual Vector3 Position
         {
             get { return m_Position; }
+            set { m_Position = value; }
         }
 
         public virtual Matrix3 Rotation
         {
             get { return  m_Rotation; }
+            set { m_Rotation = value; }
         }
 
         public virtual float Scale
         {
             get { return m_Scale; }
+            set { m_Scale = value; }
         }
 
         Matrix3 m_Rotation;

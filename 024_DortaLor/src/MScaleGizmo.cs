@@ -73,6 +73,7 @@ namespace DortaLor
             {
                 return m_Position;
             }
+            set { m_Position = value; }
         }
 
         public virtual AlnoTix.Matrix3 Rotation
@@ -81,6 +82,7 @@ namespace DortaLor
             {
                 return m_Rotation;
             }
+            set { m_Rotation = value; }
         }
 
         public virtual float Scale
@@ -89,6 +91,7 @@ namespace DortaLor
             {
                 return m_Scale;
             }
+            set { m_Scale = value; }
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using BelraLor;
 using System;
 using AlnoTix;
 
@@ -118,13 +119,13 @@ namespace DortaLor
             this.UpdateLines();
         }
 
-        public virtual GizmoAxis PickAxis(Ray ray)
+        public virtual EGizmoAxis PickAxis(Ray ray)
         {
             // -1 is outside the axis values, so this gizmo never reports a picked axis.
-            return unchecked((AlnoTix.GizmoAxis)(-1));
+            return unchecked((AlnoTix.EGizmoAxis)(-1));
         }
 
-        public virtual void HighlightAxis(GizmoAxis axis, bool highlight)
+        public virtual void HighlightAxis(EGizmoAxis axis, bool highlight)
         {
         }
 

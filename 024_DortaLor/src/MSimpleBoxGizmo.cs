@@ -23,9 +23,9 @@ namespace DortaLor
             m_Position = Vector3.Zero;
             m_Extents = Vector3.Zero;
         }
-        virtual public Vector3 Position { get { return m_Position; } }
-        virtual public Matrix3 Rotation { get { return m_Rotation; } }
-        virtual public float Scale { get { return m_Scale; } }
+        virtual public Vector3 Position { get { return m_Position; } set { m_Position = value; } }
+        virtual public Matrix3 Rotation { get { return m_Rotation; } set { m_Rotation = value; } }
+        virtual public float Scale { get { return m_Scale; } set { m_Scale = value; } }
         public unsafe bool IsInteractive
         { 
             // U1 marshals the bool as a single byte for native callers instead of the default
@@ -43,7 +43,7 @@ namespace DortaLor
                 }
             }
         }
-        virtual public Vector3 Extents { get { return m_Extents; } }
+        virtual public Vector3 Extents { get { return m_Extents; } set { m_Extents = value; } }
 
         virtual public void ShowAxis(EGizmoAxis axis) { }
         /// <summary>

@@ -32,7 +32,7 @@ namespace DortaLor
         #region Constructors
 
         /// <summary>
-        /// Extents start at zero and have no setter, so only the gizmo itself can change them.
+        /// Extents start at zero.
         /// </summary>
         public unsafe MSphereGizmo(ls.GameRenderView* renderView)
         {
@@ -56,6 +56,7 @@ namespace DortaLor
         public virtual BelraLor.Vector3 Position
         {
             get { return m_Position; }
+            set { m_Position = value; }
         }
 
         /// <summary>
@@ -71,6 +72,7 @@ namespace DortaLor
         public virtual float Scale
         {
             get { return m_Scale; }
+            set { m_Scale = value; }
         }
 
         public virtual Color FaceColor
@@ -94,6 +96,7 @@ namespace DortaLor
         public virtual BelraLor.Vector3 Extents
         {
             get { return m_Extents; }
+            set { m_Extents = value; }
         }
 
         public virtual void ShowAxis(EGizmoAxis axis)

@@ -1,3 +1,5 @@
+using rf;
+using ls;
 using System;
 using System.Collections.Generic;
 using BelraLor;

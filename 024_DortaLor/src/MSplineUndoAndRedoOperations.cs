@@ -1,3 +1,4 @@
+using ls;
 using System;
 using System.Windows.Forms;
 

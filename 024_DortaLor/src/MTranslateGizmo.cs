@@ -1,3 +1,4 @@
+using BelraLor;
 using System;
 using AlnoTix;
 
@@ -42,16 +43,19 @@ namespace DortaLor
         public virtual Vector3 Position
         {
             get { return this.m_Position; }
+            set { m_Position = value; }
         }
 
         public virtual Matrix3 Rotation
         {
             get{ return this.m_Rotation; }
+            set { m_Rotation = value; }
         }
 
         public virtual float Scale
         {
             get { return this.m_Scale; }
+            set { m_Scale = value; }
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using BelraLor;
 using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;

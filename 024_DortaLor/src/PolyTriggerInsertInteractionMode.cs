@@ -1,3 +1,4 @@
+using BelraLor;
 using System;
 
 using System.Windows.Forms;

@@ -10,7 +10,7 @@ namespace DortaLor
     {
         MPrefabManager m_PrefabManager;
 
-        RenderForm m_RenderForm;
+        System.Windows.Forms.Form m_RenderForm;
 
 
         public override bool Init()

@@ -1,3 +1,4 @@
+using EditorFramework.Interfaces;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -377,7 +377,7 @@ namespace DortaLor
         }
 
         
-        private P4.EP4Status GetAndUpdateFileStatus(string fileName)
+        private AlnoTix.P4.EP4Status GetAndUpdateFileStatus(string fileName)
         {
             // Empty names get OutOfDate without a lookup, matching ApplyP4Status.
             if( String.IsNullOrEmpty( fileName ) ) return AlnoTix.P4.EP4Status.OutOfDate;            

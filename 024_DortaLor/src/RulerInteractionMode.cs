@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using BelraLor;
 using AlnoTix;
 using EditorFramework;
-using QuaroDex.DataLayer;
 using ls;
 
 namespace DortaLor

@@ -13,7 +13,6 @@ using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 
 using System.Drawing;
 using System.Collections.Generic;
-using WikiHelpPlugin;
 using System.Runtime.ExceptionServices;
 
 namespace DortaLor

@@ -1,6 +1,5 @@
 using System;
 
-using QuaroDex;
 using ls;
 
 namespace DortaLor

@@ -1,3 +1,4 @@
+using AlnoTix;
 using System;
 using System.ComponentModel;
 using System.Drawing;

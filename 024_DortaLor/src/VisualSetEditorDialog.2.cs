@@ -11,7 +11,6 @@ using AlnoTix;
 using ls;
 using WeifenLuo.WinFormsUI.Docking;
 using MessageBox = BelraLor.Controls.MessageBox;
-using Module1 = global::LSFrameworkPlugin.Module1;
 
 namespace DortaLor
 {

@@ -13,11 +13,9 @@ using WeifenLuo.WinFormsUI.Docking;
 
 using BelraLor;
 
-using DortaLorCSharp;
 
 using AlnoTix;
 
-using MessagePlugin;
 
 using Timer = System.Windows.Forms.Timer;
 

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using WeifenLuo.WinFormsUI.Docking;
-using QuaroDex;
 using LSFrameworkPluginCSharp;
 using BelraLor.Controls;
 

@@ -1,12 +1,9 @@
-using DortaLorCSharp;
 using AlnoTix;
-using Sys = QuaroDex.DataLayer.LS_Quarodex_Shell;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using EditorFramework;
-using QuaroDex.DataLayer;
 using DortaLor;
 using BelraLor;
 using BelraLor.Controls;

@@ -2,7 +2,6 @@ namespace DortaLor
 {
     using BelraLor;
     using BelraLor.Controls;
-    using DortaLorCSharp;
     using AlnoTix;
     using System;
     using System.Collections.Generic;

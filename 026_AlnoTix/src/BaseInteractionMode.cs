@@ -6,7 +6,7 @@ namespace AlnoTix
   /// Base for interaction modes. It keeps the active flag and the toolbar button's checked state in
   /// step.
   /// </summary>
-  public abstract class BaseInteractionMode: IInteractionMode
+  public abstract class BaseInteractionMode: IInteractionMode, System.IDisposable
   {
     protected object m_senderToListenTo;
     protected System.Drawing.Image m_Icon;
@@ -145,6 +145,21 @@ namespace AlnoTix
     }
 
     public virtual void DragDrop(object sender, System.Windows.Forms.DragEventArgs eventArgs)
+    {
+    }
+
+    public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs eventArgs)
+    {
+    }
+
+    public virtual void DragLeave(object sender, System.EventArgs eventArgs)
+    {
+    }
+
+    /// <summary>
+    /// Modes that hold engine objects release them here.
+    /// </summary>
+    public virtual void Dispose()
     {
     }
 

@@ -308,6 +308,13 @@ namespace AlnoTix
         }
 
         /// <summary>
+        /// Adds a reference for each use of the resource by this object.
+        /// </summary>
+        public virtual void FindResourceReferences(IResource resource, ref List<IReference> outReferences)
+        {
+        }
+
+        /// <summary>
         /// Shows or hides the selection highlight in the given color; the viewport draws it.
         /// </summary>
         public virtual void SetHighlighted(bool highlighted, ValueType color)

@@ -164,10 +164,6 @@ namespace AlnoTix
         {
         }
 
-        public virtual void FindResourceReferences(IResource resource, ref List<IReference> outReferences)
-        {
-        }
-
         public virtual void FindTemplateReferences(Entity entity, ref List<TemplateReference> outReferences)
         {
         }

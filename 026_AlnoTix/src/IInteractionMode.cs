@@ -40,6 +40,8 @@ namespace AlnoTix
         void MouseWheel( object sender, MouseEventArgs e );
 
         void DragDrop( object sender, DragEventArgs e );
+        void DragEnter( object sender, DragEventArgs e );
+        void DragLeave( object sender, System.EventArgs e );
 
         void KeyPress( object sender, KeyPressEventArgs e );
         void KeyDown( object sender, KeyEventArgs e );

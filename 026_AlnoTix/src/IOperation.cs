@@ -20,6 +20,13 @@ namespace AlnoTix
         /// </summary>
         public abstract string Identifier { get; }
 
+        /// <summary>
+        /// Operations that hold engine data release it here.
+        /// </summary>
+        public virtual void Dispose()
+        {
+        }
+
         public ISelectable Owner
         {
             get => this.m_Owner;

@@ -163,8 +163,21 @@ namespace AlnoTix
     public virtual void OnClientGameUnpaused(object a, System.EventArgs b) { }
     public virtual void OnLevelStarted(object a, System.EventArgs b) { }
     public virtual void OnLevelTemplateLoaded(object a, System.EventArgs b) { }
-    public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs eventArgs) { }
-    public virtual void DragLeave(object sender, System.EventArgs eventArgs) { }
+    public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs eventArgs)
+    {
+      if (m_interactionMode != null && (m_interactionMode.Sender == null || m_interactionMode.Sender.GetType() == sender.GetType()))
+      {
+        m_interactionMode.DragEnter(sender, eventArgs);
+      }
+    }
+
+    public virtual void DragLeave(object sender, System.EventArgs eventArgs)
+    {
+      if (m_interactionMode != null && (m_interactionMode.Sender == null || m_interactionMode.Sender.GetType() == sender.GetType()))
+      {
+        m_interactionMode.DragLeave(sender, eventArgs);
+      }
+    }
     
     /// <summary>
     /// Loading or unloading a level always resets to the default mode, and this does nothing if

@@ -218,11 +218,14 @@ namespace AlnoTix
 
             // The old set lets go of its objects before the new set takes them, so each set
             // follows the transforms of its own objects only.
-            m_Selection.SetSelected(false);
+            SelectionSet old = m_Selection;
+            old.SetSelected(false);
             SelectionSet selection = new SelectionSet(remaining);
             selection.SetSelected(true);
             m_Selection = selection;
-            SelectionSet left = new SelectionSet(leaving);
+            // When everything leaves, listeners get the old set itself, so they can let go of the
+            // set they were given when it was selected.
+            SelectionSet left = leaving.Count == old.Count ? old : new SelectionSet(leaving);
 
             if (leaving.Count > 0 && ObjectsDeselected != null)
             {

@@ -319,9 +319,15 @@ namespace WeifenLuo.WinFormsUI.Docking
                 string text = kv.Value.Content.DockHandler.TabText ?? "";
                 if (vertical)
                 {
-                    using (StringFormat f = new StringFormat(StringFormatFlags.DirectionVertical) { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+                    // Side strips read top to bottom: the text is drawn turned by 90 degrees.
+                    Rectangle r = kv.Key;
+                    GraphicsState state = e.Graphics.Save();
+                    e.Graphics.TranslateTransform(r.Left + r.Width / 2f, r.Top + r.Height / 2f);
+                    e.Graphics.RotateTransform(90);
+                    using (StringFormat f = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
                     using (SolidBrush t = new SolidBrush(Colors.Text))
-                        e.Graphics.DrawString(text, Font, t, kv.Key, f);
+                        e.Graphics.DrawString(text, Font, t, new RectangleF(-r.Height / 2f, -r.Width / 2f, r.Height, r.Width), f);
+                    e.Graphics.Restore(state);
                 }
                 else
                 {

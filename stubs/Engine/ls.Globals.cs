@@ -302,6 +302,49 @@ namespace ls
             return s_DLHeap;
         }
 
+        #region Visuals
+
+        /// <summary>
+        /// Makes a visual of the resource; nothing is drawn.
+        /// </summary>
+        public static Visual* Visual_Create(string resourceId)
+        {
+            Visual* visual = (Visual*)Marshal.AllocHGlobal(sizeof(Visual));
+            *visual = default(Visual);
+            return visual;
+        }
+
+        public static void Visual_SetVisible(Visual* visual, bool visible)
+        {
+        }
+
+        /// <summary>
+        /// Nothing is drawn, so no visual lies under the screen rectangle.
+        /// </summary>
+        public static bool Visual_BoxPick(Visual* visual, float x, float y, float width, float height)
+        {
+            return false;
+        }
+
+        public static void Visual_Destroy(Visual* visual)
+        {
+            if (visual != null)
+                Marshal.FreeHGlobal((IntPtr)visual);
+        }
+
+        public static Shape* Shape_Create(GameRenderView* view)
+        {
+            Shape* shape = (Shape*)Marshal.AllocHGlobal(sizeof(Shape));
+            *shape = default(Shape);
+            return shape;
+        }
+
+        public static void Shape_SetVisible(Shape* shape, bool visible)
+        {
+        }
+
+        #endregion
+
         public static void* GetLocalTemplateManager()
         {
             return null;

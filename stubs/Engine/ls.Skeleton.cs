@@ -5,5 +5,10 @@ namespace ls
     public unsafe struct Skeleton
     {
         private int m_Id;
+
+        public struct Bone
+        {
+            private int m_Id;
+        }
     }
 }

@@ -111,7 +111,7 @@ namespace Perforce.P4
                     depot.Execute(command, args ?? new string[0], form, result);
                     depot.Save();
                 }
-                catch (DepotException e)
+                catch (Exception e) when (e is DepotException || e is IOException || e is UnauthorizedAccessException || e is FormatException)
                 {
                     result.Errors.Add(new P4ClientError(ErrorSeverity.E_FAILED, 0, e.Message));
                 }

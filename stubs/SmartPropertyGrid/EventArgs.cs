@@ -20,8 +20,6 @@ namespace VisualHint.SmartPropertyGrid
         public PropertyChangedEventArgs(PropertyEnumerator propEnum) : base(propEnum)
         {
         }
-
-        public object AdditionalValueKey { get; set; }
     }
 
     public class PropertyChangingEventArgs : PropertyEventArgs
@@ -40,9 +38,6 @@ namespace VisualHint.SmartPropertyGrid
         public PropertyButtonClickedEventArgs(PropertyEnumerator propEnum) : base(propEnum)
         {
         }
-
-        /// <summary>Set by the handler when it changed the value, so the grid refreshes it.</summary>
-        public bool PropertyValueChanged { get; set; }
     }
 
     public class PropertyCreatedEventArgs : PropertyEventArgs
@@ -57,16 +52,6 @@ namespace VisualHint.SmartPropertyGrid
         public PropertySelectedEventArgs(PropertyEnumerator propEnum) : base(propEnum)
         {
         }
-    }
-
-    public class PropertyExpandedEventArgs : PropertyEventArgs
-    {
-        public PropertyExpandedEventArgs(PropertyEnumerator propEnum, bool expanded) : base(propEnum)
-        {
-            Expanded = expanded;
-        }
-
-        public bool Expanded { get; }
     }
 
     /// <summary>
@@ -117,7 +102,6 @@ namespace VisualHint.SmartPropertyGrid
         public object Value { get; }
         public PropertyValue.ValueValidationResult ValueValidationResult { get; }
         public Exception Exception { get; }
-        public string Message { get; set; }
     }
 
     /// <summary>Brackets a value commit made by an in-place control.</summary>
@@ -125,11 +109,6 @@ namespace VisualHint.SmartPropertyGrid
     {
         public CommitChangesEventArgs(PropertyEnumerator propEnum, object value, bool multipleChanges) : base(propEnum)
         {
-            Value = value;
-            MultipleChanges = multipleChanges;
         }
-
-        public object Value { get; }
-        public bool MultipleChanges { get; }
     }
 }

@@ -18,20 +18,9 @@ namespace VisualHint.SmartPropertyGrid
 
         public PropertyValue Value { get; set; }
 
-        public bool NoFeelForReadOnly => mNoFeelForReadOnly;
-
         /// <summary>Lets the look set the row's HeightMultiplier; one line by default.</summary>
         public virtual void ControlHeightMultiplier()
         {
-        }
-
-        /// <summary>The text drawn for the value.</summary>
-        public virtual string GetDisplayString(string str) => str;
-
-        public virtual void OnDraw(Control control, Graphics graphics, Rectangle valueRect, Rectangle textRect, PropertyEnumerator propEnum, Color textColor)
-        {
-            TextRenderer.DrawText(graphics, propEnum.Property.Value.DisplayString, Value.Font, textRect, textColor,
-                TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
         }
     }
 
@@ -49,9 +38,6 @@ namespace VisualHint.SmartPropertyGrid
     public class PropertyMultiLineLook : PropertyLook { }
     public class PropertyNumericLook : PropertyLook { }
     public class PropertySpinBoxLook : PropertyLook { }
-    public class PropertyColorLook : PropertyLook { }
-    public class PropertyProgressBarLook : PropertyLook { }
-    public class PropertyPasswordLook : PropertyLook { }
 
     /// <summary>
     /// Edits a property value with an in-place control. Feels are registered on the grid by name
@@ -59,13 +45,7 @@ namespace VisualHint.SmartPropertyGrid
     /// </summary>
     public class PropertyFeel
     {
-        public const string FeelNone = "none";
-        public const string FeelEditUpDown = "updown";
-        public const string FeelList = "list";
-        public const string FeelEdit = "edit";
-        public const string FeelButton = "button";
-        public const string FeelCheckbox = "checkbox";
-        public const string FeelTrackbarEdit = "trackbaredit";
+        internal const string FeelButton = "button";
 
         /// <summary>The one in-place control of this feel, created on first use.</summary>
         protected Control mInPlaceCtrl;
@@ -80,10 +60,6 @@ namespace VisualHint.SmartPropertyGrid
             _grid = grid;
             mParentWnd = grid?.InPlaceHost;
         }
-
-        public PropertyGrid Grid => _grid;
-
-        public Control InPlaceCtrl => mInPlaceCtrl;
 
         /// <summary>Shows the in-place control over valueRect for propEnum and returns it.</summary>
         public virtual Control ShowControl(Rectangle valueRect, PropertyEnumerator propEnum)
@@ -107,7 +83,7 @@ namespace VisualHint.SmartPropertyGrid
                 mInPlaceCtrl.Bounds = valueRect;
         }
 
-        public virtual void HideControl()
+        internal void HideControl()
         {
             if (mInPlaceCtrl != null && mInPlaceCtrl.Visible)
             {
@@ -159,8 +135,6 @@ namespace VisualHint.SmartPropertyGrid
     }
 
     public class DotnetDrawManager : CustomDrawManager { }
-    public class ThemedDrawManager : CustomDrawManager { }
-    public class LightColorDrawManager : CustomDrawManager { }
 
     /// <summary>
     /// Text measuring and drawing helpers, and managed versions of the few window messages the

@@ -27,18 +27,17 @@ namespace VisualHint.SmartPropertyGrid
         public PropertyGrid ParentGrid { get; }
         public string Name { get; }
         public string DisplayName { get; set; }
-        public string Comment { get; set; }
+        internal string Comment { get; set; }
         public PropertyValue Value { get; internal set; }
         public int HeightMultiplier { get; set; } = 1;
         public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
-        public bool Expanded { get; set; }
+        internal bool Visible { get; set; } = true;
+        internal bool Expanded { get; set; }
         public IInPlaceControl InPlaceCtrlInAction { get; set; }
 
         /// <summary>Colour and font of the label cell; empty/null use the grid's.</summary>
         public Color BackColor { get; set; } = Color.Empty;
         public Font Font { get; set; }
-        public int Id { get; set; }
 
         /// <summary>The value under a key; this grid keeps a single value per property.</summary>
         public PropertyValue GetValue(object key)
@@ -51,111 +50,49 @@ namespace VisualHint.SmartPropertyGrid
 
     /// <summary>
     /// Cursor over the grid's rows in display order (depth first). RightBound is the position past
-    /// the last row.
+    /// the last row. The cursor holds its row, so rows re-created elsewhere do not move it.
     /// </summary>
     public class PropertyEnumerator : ICloneable
     {
         readonly PropertyGrid _grid;
-        int _index;
+        Property _property;
 
-        internal PropertyEnumerator(PropertyGrid grid, int index)
+        internal PropertyEnumerator(PropertyGrid grid, Property property)
         {
             _grid = grid;
-            _index = index;
+            _property = property;
         }
 
-        internal static PropertyEnumerator For(Property p)
-        {
-            if (p == null)
-                return null;
-            int i = p.ParentGrid.Rows.IndexOf(p);
-            return new PropertyEnumerator(p.ParentGrid, i < 0 ? p.ParentGrid.Rows.Count : i);
-        }
+        internal static PropertyEnumerator For(Property p) => p == null ? null : new PropertyEnumerator(p.ParentGrid, p);
 
-        public Property Property => _index >= 0 && _index < _grid.Rows.Count ? _grid.Rows[_index] : null;
+        public Property Property => _property;
 
-        public PropertyGrid Grid => _grid;
+        public bool HasParent => _property?.ParentProperty != null;
 
-        public bool HasParent => Property?.ParentProperty != null;
-
-        public PropertyEnumerator Parent
-        {
-            get
-            {
-                Property p = Property?.ParentProperty;
-                return p == null ? _grid.RightBound : For(p);
-            }
-        }
-
-        public int Depth
-        {
-            get
-            {
-                int d = 0;
-                for (Property p = Property?.ParentProperty; p != null; p = p.ParentProperty)
-                    d++;
-                return d;
-            }
-        }
-
-        public bool HasChildren => Property != null && Property.Children.Count > 0;
-
-        public PropertyEnumerator Children
-        {
-            get
-            {
-                Property p = Property;
-                return p == null || p.Children.Count == 0 ? _grid.RightBound : For(p.Children[0]);
-            }
-        }
+        public PropertyEnumerator Parent => new PropertyEnumerator(_grid, _property?.ParentProperty);
 
         public PropertyEnumerator MoveNext()
         {
-            if (_index < _grid.Rows.Count)
-                _index++;
+            if (_property != null)
+            {
+                List<Property> rows = _grid.Rows;
+                int i = rows.IndexOf(_property);
+                _property = i >= 0 && i + 1 < rows.Count ? rows[i + 1] : null;
+            }
             return this;
         }
 
-        public PropertyEnumerator MovePrev()
-        {
-            if (_index > 0)
-                _index--;
-            return this;
-        }
-
-        /// <summary>Next row with the same parent, or RightBound.</summary>
-        public PropertyEnumerator MoveNextSibling()
-        {
-            Property p = Property;
-            if (p == null)
-                return this;
-            List<Property> siblings = p.ParentProperty != null ? p.ParentProperty.Children : _grid.RootProperties;
-            int i = siblings.IndexOf(p);
-            if (i >= 0 && i + 1 < siblings.Count)
-                _index = _grid.Rows.IndexOf(siblings[i + 1]);
-            else
-                _index = _grid.Rows.Count;
-            return this;
-        }
-
-        public object Clone() => new PropertyEnumerator(_grid, _index);
+        public object Clone() => new PropertyEnumerator(_grid, _property);
 
         public override bool Equals(object obj)
         {
             PropertyEnumerator o = obj as PropertyEnumerator;
-            if (o is null)
-                return false;
-            return o._grid == _grid && o.Property == Property;
+            return !(o is null) && o._grid == _grid && o._property == _property;
         }
 
-        public override int GetHashCode() => Property?.GetHashCode() ?? 0;
+        public override int GetHashCode() => _property?.GetHashCode() ?? 0;
 
-        public static bool operator ==(PropertyEnumerator a, PropertyEnumerator b)
-        {
-            if (a is null)
-                return b is null;
-            return a.Equals(b);
-        }
+        public static bool operator ==(PropertyEnumerator a, PropertyEnumerator b) => a is null ? b is null : a.Equals(b);
 
         public static bool operator !=(PropertyEnumerator a, PropertyEnumerator b) => !(a == b);
     }
@@ -212,13 +149,7 @@ namespace VisualHint.SmartPropertyGrid
         /// <summary>The first selected object that holds this property.</summary>
         public object TargetInstance => Targets != null && Targets.Length > 0 ? Targets[0] : null;
 
-        public object[] TargetInstances => Targets;
-
-        public PropertyDescriptor PropertyDescriptor => Descriptor;
-
-        public Type UnderlyingType => Descriptor.PropertyType;
-
-        public string Name => Descriptor.Name;
+        internal Type UnderlyingType => Descriptor.PropertyType;
 
         public Font Font
         {
@@ -292,7 +223,7 @@ namespace VisualHint.SmartPropertyGrid
             }
         }
 
-        public PropertyValidatorBase Validator { get; set; }
+        internal PropertyValidatorBase Validator { get; set; }
 
         internal object[] DisplayedValues;
         internal object[] DisplayedValuePairs;
@@ -300,9 +231,7 @@ namespace VisualHint.SmartPropertyGrid
 
         public Attribute GetAttribute(Type attributeType) => Descriptor.Attributes[attributeType];
 
-        public AttributeCollection Attributes => Descriptor.Attributes;
-
-        public TypeConverter TypeConverter => Descriptor.Converter;
+        internal TypeConverter TypeConverter => Descriptor.Converter;
 
         public bool ReadOnly => Descriptor.IsReadOnly || ReadOnlyByTypeConverter || GetAttribute(typeof(PropertyDisableAttribute)) != null;
 
@@ -370,7 +299,7 @@ namespace VisualHint.SmartPropertyGrid
             }
         }
 
-        public string GetDisplayString(object value)
+        internal string GetDisplayString(object value)
         {
             if (DisplayedValuePairs != null)
                 for (int i = 0; i + 1 < DisplayedValuePairs.Length; i += 2)
@@ -410,7 +339,7 @@ namespace VisualHint.SmartPropertyGrid
         }
 
         /// <summary>The strings the user can pick from, or null when the value is free text.</summary>
-        public string[] GetDisplayedValues()
+        internal string[] GetDisplayedValues()
         {
             if (DisplayedValuePairs != null)
             {
@@ -433,7 +362,7 @@ namespace VisualHint.SmartPropertyGrid
         }
 
         /// <summary>Turns a shown string back into a value of the property's type.</summary>
-        public object ConvertFromString(string text)
+        internal object ConvertFromString(string text)
         {
             if (DisplayedValuePairs != null)
                 for (int i = 0; i + 1 < DisplayedValuePairs.Length; i += 2)
@@ -458,21 +387,6 @@ namespace VisualHint.SmartPropertyGrid
             if (tc != null && tc.CanConvertFrom(Context, typeof(string)))
                 return tc.ConvertFrom(Context, CultureInfo, text);
             return text;
-        }
-
-        /// <summary>Sets a string as typed by the user.</summary>
-        public ValueValidationResult SetValueFromString(string text)
-        {
-            object value;
-            try
-            {
-                value = ConvertFromString(text);
-            }
-            catch (Exception)
-            {
-                return ValueValidationResult.ValueConvertError;
-            }
-            return SetValueFromInPlaceCtrl(value, out _, null);
         }
 
         public void SetValue(object value)
@@ -588,7 +502,6 @@ namespace VisualHint.SmartPropertyGrid
         public IContainer Container => null;
         public object Instance { get; }
         public PropertyDescriptor PropertyDescriptor { get; }
-        public PropertyEnumerator OwnerPropertyEnumerator => PropertyEnumerator.For(_property);
 
         public object GetService(Type serviceType) => null;
         public void OnComponentChanged() { }

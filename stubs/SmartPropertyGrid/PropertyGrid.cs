@@ -19,7 +19,6 @@ namespace VisualHint.SmartPropertyGrid
         public delegate void PropertyButtonClickedEventHandler(object sender, PropertyButtonClickedEventArgs e);
         public delegate void PropertyCreatedEventHandler(object sender, PropertyCreatedEventArgs e);
         public delegate void PropertySelectedEventHandler(object sender, PropertySelectedEventArgs e);
-        public delegate void PropertyExpandedEventHandler(object sender, PropertyExpandedEventArgs e);
         public delegate void DisplayedValuesNeededEventHandler(object sender, DisplayedValuesNeededEventArgs e);
         public delegate void SelectedObjectChangedEventHandler(object sender, SelectedObjectChangedEventArgs e);
         public delegate void InPlaceCtrlVisibleEventHandler(object sender, InPlaceCtrlVisibleEventArgs e);
@@ -77,7 +76,6 @@ namespace VisualHint.SmartPropertyGrid
         public event PropertyButtonClickedEventHandler PropertyButtonClicked;
         public event PropertyCreatedEventHandler PropertyCreated;
         public event PropertySelectedEventHandler PropertySelected;
-        public event PropertyExpandedEventHandler PropertyExpanded;
         public event DisplayedValuesNeededEventHandler DisplayedValuesNeeded;
         public event SelectedObjectChangedEventHandler SelectedObjectChanged;
         public event InPlaceCtrlVisibleEventHandler InPlaceCtrlVisible;
@@ -342,31 +340,13 @@ namespace VisualHint.SmartPropertyGrid
             _feels[feelName] = feel;
         }
 
-        public PropertyFeel GetRegisteredFeel(string feelName)
-        {
-            _feels.TryGetValue(feelName, out PropertyFeel feel);
-            return feel;
-        }
-
         #endregion
 
         #region Enumeration
 
-        public PropertyEnumerator FirstProperty => new PropertyEnumerator(this, 0);
+        public PropertyEnumerator FirstProperty => new PropertyEnumerator(this, Rows.Count > 0 ? Rows[0] : null);
 
-        public PropertyEnumerator RightBound => new PropertyEnumerator(this, Rows.Count);
-
-        public PropertyEnumerator LeftBound => new PropertyEnumerator(this, -1);
-
-        public int PropertyCount => Rows.Count;
-
-        public PropertyEnumerator FindProperty(string name)
-        {
-            foreach (Property p in Rows)
-                if (p.Name == name)
-                    return PropertyEnumerator.For(p);
-            return RightBound;
-        }
+        public PropertyEnumerator RightBound => new PropertyEnumerator(this, null);
 
         public PropertyEnumerator SelectedPropertyEnumerator
         {
@@ -398,7 +378,6 @@ namespace VisualHint.SmartPropertyGrid
             if (p == null)
                 return;
             p.Expanded = expand;
-            OnPropertyExpanded(new PropertyExpandedEventArgs(propEnum, expand));
             UpdateView(false);
         }
 
@@ -425,11 +404,6 @@ namespace VisualHint.SmartPropertyGrid
                 return;
             p.Enabled = enable;
             UpdateView(true);
-        }
-
-        public void SelectProperty(PropertyEnumerator propEnum)
-        {
-            SelectAndFocusProperty(propEnum, false);
         }
 
         public void SelectAndFocusProperty(PropertyEnumerator propEnum, bool focusInPlaceCtrl)
@@ -605,7 +579,6 @@ namespace VisualHint.SmartPropertyGrid
         protected virtual void OnPropertyButtonClicked(PropertyButtonClickedEventArgs e) => PropertyButtonClicked?.Invoke(this, e);
         protected virtual void OnPropertyCreated(PropertyCreatedEventArgs e) => PropertyCreated?.Invoke(this, e);
         protected virtual void OnPropertySelected(PropertySelectedEventArgs e) => PropertySelected?.Invoke(this, e);
-        protected virtual void OnPropertyExpanded(PropertyExpandedEventArgs e) => PropertyExpanded?.Invoke(this, e);
         protected virtual void OnDisplayedValuesNeeded(DisplayedValuesNeededEventArgs e) => DisplayedValuesNeeded?.Invoke(this, e);
         protected virtual void OnSelectedObjectChanged(SelectedObjectChangedEventArgs e) => SelectedObjectChanged?.Invoke(this, e);
         protected virtual void OnInPlaceCtrlVisible(InPlaceCtrlVisibleEventArgs e) => InPlaceCtrlVisible?.Invoke(this, e);
@@ -617,11 +590,9 @@ namespace VisualHint.SmartPropertyGrid
         internal void RaiseInPlaceCtrlVisible(InPlaceCtrlVisibleEventArgs e) => OnInPlaceCtrlVisible(e);
         internal void RaiseInPlaceCtrlHidden(InPlaceCtrlVisibleEventArgs e) => OnInPlaceCtrlHidden(e);
 
-        internal bool RaisePropertyButtonClicked(Property p)
+        internal void RaisePropertyButtonClicked(Property p)
         {
-            PropertyButtonClickedEventArgs e = new PropertyButtonClickedEventArgs(PropertyEnumerator.For(p));
-            OnPropertyButtonClicked(e);
-            return e.PropertyValueChanged;
+            OnPropertyButtonClicked(new PropertyButtonClickedEventArgs(PropertyEnumerator.For(p)));
         }
 
         /// <summary>In-place controls report the outcome of a value check here.</summary>
@@ -671,7 +642,7 @@ namespace VisualHint.SmartPropertyGrid
         }
 
         /// <summary>The drop-down window open over the grid, if any.</summary>
-        public Control DropDownTopWindow { get; private set; }
+        internal Control DropDownTopWindow { get; private set; }
 
         public void SetDropDownTopWindow(Control window)
         {

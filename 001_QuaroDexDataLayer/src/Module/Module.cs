@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using QuaroDex.DataLayer.Platforms;
 using QuaroDex.DataLayer.Property;
 using QuaroDex.DataLayer.Property.Data;
-using LSCore.Extensions;
+using BelraLor.Helpers;
 
 namespace QuaroDex.DataLayer.Module
 {

@@ -43,7 +43,7 @@ namespace QuaroDex.ProcessingLayer.EffectCompiler.PropertyCompiler
 			
 			switch (data.FunctionType)
 			{
-				case FixedFunctionType.Ramp:
+				case FixedFunctionType.Linear:
 					// Ramp stores slope and offset: A = end - start, B = start. Values 2 and 5
 					// give A=3, B=2.
 					result.Add(
@@ -51,14 +51,14 @@ namespace QuaroDex.ProcessingLayer.EffectCompiler.PropertyCompiler
 						CreateFloatDataElement(BAttributeName, data.FunctionValues[0])
 						);
 					break;
-				case FixedFunctionType.Pulse:
+				case FixedFunctionType.Quadratic:
 					result.Add(
 						CreateFloatDataElement(AAttributeName, data.FunctionValues[0]),
 						CreateFloatDataElement(BAttributeName, data.FunctionValues[1]),
 						CreateFloatDataElement(CAttributeName, data.FunctionValues[2])
 						);
 					break;
-				case FixedFunctionType.Periodic:
+				case FixedFunctionType.Sinusoidal:
 					// Periodic converts cycles to radians for frequency and phase: a frequency of
 					// 0.5 becomes B≈3.1416.
 					result.Add(

@@ -37,7 +37,7 @@ namespace QuaroDex.ProcessingLayer.EffectCompiler.PropertyCompiler
             Guid guid = default(Guid);
             string resourceName = null;
             // When parsing fails or the value is empty, the raw text is written unchanged.
-            if (!string.IsNullOrEmpty(guidValue) && PropertyDataHelper.ParseResourceNameAndId(guidValue, ref resourceName, ref guid))
+            if (!string.IsNullOrEmpty(guidValue) && PropertyDataHelper.ParseResourceNameAndId(guidValue, out resourceName, out guid))
             {
                 guidValue = guid.ToString();
             }

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Xml.Linq;
 using QuaroDex.DataLayer.Property.Data;
-using BelraLor;
+using AlnoTix;
 
 namespace QuaroDex.ProcessingLayer.EffectCompiler.PropertyDataCompiler
 {

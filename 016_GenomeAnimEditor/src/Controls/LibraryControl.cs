@@ -176,7 +176,7 @@ namespace Genome.AnimEditor.Controls
 		/// Navigation keys move the highlight first, then the scrollbar is adjusted to keep the
 		/// highlighted row visible; the key still goes on to the base handler.
 		/// </summary>
-		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
 		{
 			if ( keyData == Keys.Down || keyData == Keys.Up || keyData == Keys.Left || keyData == Keys.Right || keyData == Keys.Enter )
 			{

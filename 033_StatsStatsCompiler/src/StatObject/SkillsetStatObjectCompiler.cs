@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Stats.StatsCompiler.Field;
 using Stats.StatsCompiler.Field.SkillSet;
 using Stats.StatsDataModel.Stats.Fields;
 using Stats.StatsDataModel.Stats.Object;

@@ -3,8 +3,8 @@ namespace Stats.StatsCompiler.StatObject
 using System;
 using System.IO;
 using System.Linq;
-using StatsCompiler.Attributes;
-using StatsCompiler.Field;
+using Stats.StatsCompiler.Attributes;
+using Stats.StatsCompiler.Field;
 using StatsDataModel.Stats.Fields;
 using StatsDataModel.Stats.Object;
 

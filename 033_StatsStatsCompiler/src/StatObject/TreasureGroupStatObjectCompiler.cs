@@ -2,9 +2,9 @@ namespace Stats.StatsCompiler.StatObject
 {
 using System.IO;
 using System.Linq;
-using StatsCompiler.Attributes;
-using StatsCompiler.Field;
-using StatsCompiler.Field.TreasureGroup;
+using Stats.StatsCompiler.Attributes;
+using Stats.StatsCompiler.Field;
+using Stats.StatsCompiler.Field.TreasureGroup;
 using StatsDataModel.Stats.Fields;
 using StatsDataModel.Stats.Object;
 

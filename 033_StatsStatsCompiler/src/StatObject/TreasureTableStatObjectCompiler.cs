@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using StatsCompiler.Field;
+using Stats.StatsCompiler.Field;
 using StatsDataModel.Stats.Definitions.Fields;
 using StatsDataModel.Stats.Fields;
 using StatsDataModel.Stats.Object;

@@ -117,5 +117,37 @@ namespace Editor.Tests
             Assert.Equal(new Vector3(3, 1, 0), old.Position);
             Assert.Equal(new Vector3(4, 2, 0), SelectionManager.Instance.CurrentSelection.Position);
         }
+        [Fact]
+        public void DeletingASelectedObject_DeselectsAndUnregistersIt_AndUndoGivesItBack()
+        {
+            PlacedEntity a = Add("a", 0, 0, 0), b = Add("b", 1, 0, 0);
+            SelectionManager.Instance.Select(null, new List<ISelectable> { a, b }, true);
+            ServiceManager serviceManager = ToolFramework.Instance.ServiceManagerInstance;
+            serviceManager.AddService(ToolFramework.Instance.MessageService);
+            serviceManager.AddService(new ToolBarService());
+            serviceManager.AddService(new ShortcutService());
+            CommandService commands = new CommandService();
+            serviceManager.AddService(commands);
+            ToolFramework.Instance.CurrentControlScheme = new ControlScheme();
+            commands.Start();
+
+            // What the select mode's delete key does for each selected entity.
+            commands.StartCommand(new DeleteCommand());
+            commands.AddOperationToCurrentCommand(new EntityDeleteOperation(a));
+            Assert.True(m_Controller.Delete(a.GUID));
+            commands.StopCommand();
+
+            Assert.Null(EntityRegistry.Instance.GetObject(a.GUID));
+            Assert.False(m_Controller.Objects.ContainsKey(a.GUID));
+            Assert.Equal("b", Names(SelectionManager.Instance.CurrentSelection));
+            // An object that is not there any more cannot be deleted twice.
+            Assert.False(m_Controller.Delete(a.GUID));
+
+            commands.Undo();
+            Assert.Same(a, EntityRegistry.Instance.GetObject(a.GUID));
+            Assert.Same(a, m_Controller.Objects[a.GUID]);
+            commands.Redo();
+            Assert.Null(EntityRegistry.Instance.GetObject(a.GUID));
+        }
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Linq;
-using LSCore.Extensions;
+using BelraLor.Helpers;
 
 namespace QuaroDex.DataLayer.Property.Constraints
 {

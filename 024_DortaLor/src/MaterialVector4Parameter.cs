@@ -1,0 +1,46 @@
+using System;
+using AlnoTix;
+using BelraLor;
+
+namespace DortaLor
+{
+    /// <summary>
+    /// A four-component parameter of a material resource, with its value.
+    /// </summary>
+    public class MaterialVector4Parameter : IMaterialParameter
+    {
+        private readonly string m_ParameterName;
+        private readonly string m_GroupName;
+        private bool m_Enabled;
+        private Vector4 m_Value;
+
+        public MaterialVector4Parameter(string parameterName, string groupName, Vector4 value)
+        {
+            m_ParameterName = parameterName;
+            m_GroupName = groupName;
+            m_Value = value;
+        }
+
+        public override bool Enabled
+        {
+            get { return m_Enabled; }
+            set { m_Enabled = value; }
+        }
+
+        public override string ParameterName
+        {
+            get { return m_ParameterName; }
+        }
+
+        public override string GroupName
+        {
+            get { return m_GroupName; }
+        }
+
+        public Vector4 Value
+        {
+            get { return m_Value; }
+            set { m_Value = value; }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in for the engine's placement cursor (::Cursor): used by the editor through a pointer.
+public struct Cursor
+{
+    private int m_Id;
+}

@@ -1,0 +1,9 @@
+// Stand-in for the engine enumeration ls::EInputRawType.
+namespace ls
+{
+    public enum EInputRawType
+    {
+        Mouse,
+        Keyboard,
+    }
+}
