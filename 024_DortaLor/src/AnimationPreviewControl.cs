@@ -13,7 +13,7 @@ namespace DortaLor
     /// Timeline element for an animation preview. Timing and layout values live in the wrapped
     /// AnimationData; name, offsets, parent, native animation pointer and text keys are kept here.
     /// </summary>
-    public unsafe class AnimationPreviewControl : IElementData
+    public unsafe partial class AnimationPreviewControl : IElementData
     {
         #region Members
         private AnimationData m_WrappedControl = null;

@@ -14,7 +14,7 @@ namespace DortaLor
     /// Timeline element for one text-key event of an animation preview. Its event type decides
     /// which property set the grid shows under TypeProperties.
     /// </summary>
-    public class AnimationPreviewTextkeyControl : IElementData
+    public partial class AnimationPreviewTextkeyControl : IElementData
     {
         #region Members
         private AnimationData m_WrappedControl = null;

@@ -1,14 +1,23 @@
-using System;
-using System.Collections.Generic;
 using AlnoTix;
-using BelraLor;
 
 namespace DortaLor
 {
     /// <summary>
     /// Saves the atmospheres when the save service runs its tasks.
     /// </summary>
-    public class AtmosphereSaveTask : AlnoTix.SaveTask
+    public class AtmosphereSaveTask : SaveTask
     {
+        private readonly MAtmosphereManager m_Manager;
+
+        public AtmosphereSaveTask(MAtmosphereManager manager)
+            : base("Atmospheres")
+        {
+            m_Manager = manager;
+        }
+
+        protected override bool Execute()
+        {
+            return m_Manager.Save();
+        }
     }
 }

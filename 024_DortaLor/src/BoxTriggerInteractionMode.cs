@@ -2,6 +2,8 @@ using BelraLor;
 using ls;
 using AlnoTix;
 
+using Vector3 = BelraLor.Vector3;
+
 namespace DortaLor
 {
     /// <summary>

@@ -18,5 +18,26 @@ namespace DortaLor
             // before any dereference.
             m_Cursor = null;
         }
+
+        /// <summary>
+        /// Has the engine show its placement cursor.
+        /// </summary>
+        public unsafe void Activate()
+        {
+            if (m_Cursor == null)
+                m_Cursor = ls.Globals.Cursor_Create();
+        }
+
+        public unsafe void Deactivate()
+        {
+            ls.Globals.Cursor_Destroy(m_Cursor);
+            m_Cursor = null;
+        }
+
+        public unsafe void SetPosition(BelraLor.Vector3 position)
+        {
+            if (m_Cursor != null)
+                ls.Globals.Cursor_SetPosition(m_Cursor, position.X, position.Y, position.Z);
+        }
     }
 }

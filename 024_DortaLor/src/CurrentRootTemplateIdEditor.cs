@@ -98,7 +98,7 @@ namespace DortaLor
             Control.Header = "Template";
         }
 
-        public override bool TryGetSingleItemName(Guid itemId, ref string itemName)
+        public override bool TryGetSingleItemName(Guid itemId, out string itemName)
         {
             Entity EntityData = null;
             // An id in the manager still yields no name unless its template fits the current

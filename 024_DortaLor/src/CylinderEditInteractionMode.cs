@@ -14,7 +14,7 @@ namespace DortaLor
     /// Edit mode for a cylinder shape: one gizmo outlines the cylinder and the edit gizmo drives
     /// height and radius changes, snapped to the step size.
     /// </summary>
-    public class CylinderEditInteractionMode : IShapeEditInteractionMode
+    public partial class CylinderEditInteractionMode : IShapeEditInteractionMode
     {
         #region Private Members
         /// <summary>

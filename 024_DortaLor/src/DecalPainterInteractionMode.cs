@@ -7,7 +7,7 @@ namespace DortaLor
     /// Mode for placing decals: the preview follows the mouse, keys resize and rotate it, a click
     /// places it and a right click goes back to the previous mode.
     /// </summary>
-    public class DecalPainterInteractionMode : LookInteractionMode
+    public partial class DecalPainterInteractionMode : LookInteractionMode
     {
         public DecalPainterInteractionMode(object senderToListenTo)
             : base(senderToListenTo)

@@ -35,6 +35,17 @@ namespace DortaLor
             get { return s_MModManager; }
         }
 
+        private EditorFramework.Interfaces.IFrame m_ActiveFrame;
+
+        /// <summary>
+        /// The render frame that last had the focus.
+        /// </summary>
+        public EditorFramework.Interfaces.IFrame ActiveFrame
+        {
+            get { return m_ActiveFrame; }
+            set { m_ActiveFrame = value; }
+        }
+
         /// <summary>
         /// The form the game is rendered into.
         /// </summary>

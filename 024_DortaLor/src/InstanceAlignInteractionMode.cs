@@ -1,14 +1,21 @@
 using System;
-using System.Collections.Generic;
 using AlnoTix;
-using BelraLor;
 
 namespace DortaLor
 {
     /// <summary>
-    /// Aligns the selected instances to the ground.
+    /// Aligns the selected instances to the ground under them.
     /// </summary>
-    public class InstanceAlignInteractionMode : AlnoTix.BaseInteractionMode
+    public partial class InstanceAlignInteractionMode : LookInteractionMode
     {
+        public InstanceAlignInteractionMode(object senderToListenTo)
+            : base(senderToListenTo)
+        {
+        }
+
+        public override string Name
+        {
+            get { return "Instance Align"; }
+        }
     }
 }

@@ -1,14 +1,21 @@
 using System;
-using System.Collections.Generic;
 using AlnoTix;
-using BelraLor;
 
 namespace DortaLor
 {
     /// <summary>
-    /// Paints instances onto the ground.
+    /// Paints instances onto the ground under the mouse.
     /// </summary>
-    public class InstancePaintInteractionMode : AlnoTix.BaseInteractionMode
+    public partial class InstancePaintInteractionMode : LookInteractionMode
     {
+        public InstancePaintInteractionMode(object senderToListenTo)
+            : base(senderToListenTo)
+        {
+        }
+
+        public override string Name
+        {
+            get { return "Instance Paint"; }
+        }
     }
 }

@@ -8,7 +8,6 @@ using System.Resources;
 using System.Windows.Forms;
 
 using UiLibrary;
-using UiLibrary.UndoRedo;
 using UiLibrary.Styles;
 
 using AlnoTix;

@@ -6,6 +6,8 @@ using AlnoTix;
 using System.Windows.Media;
 using System.Diagnostics.CodeAnalysis;
 
+using Vector3 = BelraLor.Vector3;
+
 namespace DortaLor
 {
 	/// <summary>

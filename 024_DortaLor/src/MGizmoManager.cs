@@ -12,7 +12,7 @@ namespace DortaLor
     /// run time through RegisterGizmoType, with their visibility kept in a parallel dictionary. The
     /// two ways keep their own lists and flags.
     /// </summary>
-    public class MGizmoManager : IRayCaster, IBoxPicker, IDisposable
+    public partial class MGizmoManager : IRayCaster, IBoxPicker, IDisposable
     {
         private static MGizmoManager s_Instance;
 

@@ -25,7 +25,7 @@ namespace DortaLor
         /// The constructor is protected, so outside code obtains the manager through Instance.
         /// </summary>
         protected MInvalidObjectManager() { }
-        protected override void DoLoad()
+        public override void DoLoad()
         {
             // CommandService must be registered here, since its result is used without a null
             // check.
@@ -35,7 +35,7 @@ namespace DortaLor
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool b)
         {
         }
-        public sealed override void Dispose()
+        public new void Dispose()
         {
             Dispose(true);
             System.GC.SuppressFinalize(this);

@@ -82,7 +82,7 @@ namespace DortaLor
         /// <summary>
         /// Sealed, so subclasses extend cleanup through Dispose(bool) instead.
         /// </summary>
-        public override sealed void Dispose()
+        public new void Dispose()
         {
             Dispose(true);
             GC.SuppressFinalize(this);

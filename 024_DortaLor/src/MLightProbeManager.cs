@@ -90,12 +90,12 @@ namespace DortaLor {
             base.Clear(andLevelTemplateObjects);
         }
 
-        protected override void		DoInit()
+        public override void		DoInit()
         {
             // Guid.Empty stands for the level itself rather than a merged level template.
             InitLocals(System.Guid.Empty);
         }
-        protected override void		DoMerge(System.ValueType levelTemplateId)
+        protected virtual void		DoMerge(System.ValueType levelTemplateId)
         {
             // A merge loads the locals that belong to the given level template.
             InitLocals(levelTemplateId);

@@ -123,7 +123,7 @@ namespace DortaLor
             }
         }
 
-        public sealed override bool DoDestroy()
+        protected sealed override bool DoDestroy()
         {
             // Destruction always goes through the overload with false.
             return DoDestroy(false);

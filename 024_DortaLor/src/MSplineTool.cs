@@ -200,12 +200,12 @@ namespace DortaLor
         /// A plain initialization loads locals with an empty template id; a merge passes the id of
         /// the template being merged.
         /// </summary>
-        protected override void DoInit()
+        public override void DoInit()
         {
             InitLocals(Guid.Empty);
         }
 
-        protected override void DoMerge(ValueType levelTemplateId)
+        protected virtual void DoMerge(ValueType levelTemplateId)
         {
             InitLocals(levelTemplateId);
         }

@@ -49,7 +49,7 @@ namespace DortaLor
         }
     }
 
-    public class SplineCreated : SplineOperation
+    public partial class SplineCreated : SplineOperation
     {
         public unsafe SplineCreated(MSpline spline, int index, SplineNodeProperties* nodeProperties)
             : base(spline, index, nodeProperties)

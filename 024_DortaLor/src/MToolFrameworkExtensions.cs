@@ -6,7 +6,7 @@ using FreeImageAPI;
 
 namespace DortaLor
 {
-    public class InstanceCheckoutInteractionMode : LookInteractionMode, IDisposable
+    public partial class InstanceCheckoutInteractionMode : LookInteractionMode, IDisposable
     {
 
         public InstanceCheckoutInteractionMode(object senderToListenTo) : base(senderToListenTo)

@@ -9,7 +9,7 @@ namespace DortaLor
     /// Property-grid field that binds a texture resource to a material parameter by GUID text; it
     /// assumes m_Parameter is always a MaterialTexture2DParameter and casts it without checking.
     /// </summary>
-    public class MaterialTextureParameterItem : MaterialParameterItem
+    public partial class MaterialTextureParameterItem : MaterialParameterItem
     {
 
         private string m_InitialValue;

@@ -135,5 +135,10 @@ namespace DortaLor
         {
             return ls.Globals.GetResourceManager();
         }
+
+        internal static ls.CameraManager* GetCameraManager()
+        {
+            return ls.Globals.GetCameraManager();
+        }
     }
 }

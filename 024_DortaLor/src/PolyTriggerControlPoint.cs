@@ -4,6 +4,8 @@ using System;
 using ls;
 using AlnoTix;
 
+using Vector3 = BelraLor.Vector3;
+
 namespace DortaLor
 {
     /// <summary>

@@ -9,6 +9,8 @@ using AlnoTix;
 using System.Reflection;
 using System.Resources;
 
+using Vector3 = BelraLor.Vector3;
+
 namespace DortaLor
 {
     /// <summary>

@@ -9,6 +9,8 @@ using System.Drawing;
 using ls;
 using AlnoTix;
 
+using Vector3 = BelraLor.Vector3;
+
 namespace DortaLor
 {
     /// <summary>

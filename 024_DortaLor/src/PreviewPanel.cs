@@ -25,6 +25,19 @@ namespace DortaLor
             InitializePanel();
         }
 
+        public ToolStrip ToolStrip
+        {
+            get { return m_ToolStrip; }
+        }
+
+        /// <summary>
+        /// Draws the preview once more after the time has advanced.
+        /// </summary>
+        public void Update(float deltaTime)
+        {
+            RenderScene();
+        }
+
         /// <summary>
         /// Adds the panel's own buttons to the tool strip.
         /// </summary>

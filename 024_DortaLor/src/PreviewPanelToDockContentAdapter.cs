@@ -7,7 +7,7 @@ namespace DortaLor
     /// <summary>
     /// Hosts a panel of TPanelType inside a dock window; the adapter creates the panel and owns it.
     /// </summary>
-    public class PreviewPanelToDockContentAdapter<TPanelType> : AlnoTix.DockContent where TPanelType : UserControl
+    public class PreviewPanelToDockContentAdapter<TPanelType> : AlnoTix.DockContent where TPanelType : Control
     {
         private TPanelType m_PreviewPanel;
 
@@ -16,13 +16,29 @@ namespace DortaLor
             get { return m_PreviewPanel; }
         }
 
+        /// <summary>
+        /// A panel that is a form is hosted as a plain control filling the window.
+        /// </summary>
+        private void AddPanel()
+        {
+            Form form = m_PreviewPanel as Form;
+            if (form != null)
+            {
+                form.TopLevel = false;
+                form.FormBorderStyle = FormBorderStyle.None;
+                form.Visible = true;
+            }
+            m_PreviewPanel.Dock = DockStyle.Fill;
+            Controls.Add(m_PreviewPanel);
+        }
+
         public PreviewPanelToDockContentAdapter()
         {
             try
             {
                 // Created by reflection, so TPanelType needs a public parameterless constructor.
                 m_PreviewPanel = (TPanelType)Activator.CreateInstance(typeof(TPanelType));
-                Controls.Add(m_PreviewPanel);
+                AddPanel();
             }
             catch
             {
@@ -39,7 +55,7 @@ namespace DortaLor
             {
                 // TPanelType needs a public constructor that accepts this one argument.
                 m_PreviewPanel = (TPanelType)Activator.CreateInstance(typeof(TPanelType), new object[] { param });
-                Controls.Add(m_PreviewPanel);
+                AddPanel();
             }
             catch
             {
@@ -55,7 +71,7 @@ namespace DortaLor
                 // The array is passed as the constructor arguments, so its length and types must
                 // match a public constructor.
                 m_PreviewPanel = (TPanelType)Activator.CreateInstance(typeof(TPanelType), @params);
-                Controls.Add(m_PreviewPanel);
+                AddPanel();
             }
             catch
             {

@@ -224,12 +224,12 @@ namespace DortaLor
         /// <summary>
         /// The base refuses rename and destroy. Resources change only through their package tools.
         /// </summary>
-        public override bool DoRename(String newName)
+        protected override bool DoRename(String newName)
         {
             return false;
         }
 
-        public override bool DoDestroy()
+        protected override bool DoDestroy()
         {
             return false;
         }
@@ -259,6 +259,26 @@ namespace DortaLor
         public virtual void Reload()
         {
             SourceFile = SourceFile;
+        }
+
+        /// <summary>
+        /// The id the resource's action map is stored under.
+        /// </summary>
+        /// <summary>
+        /// The version-control state of the resource's file, as the resource bank last read it.
+        /// </summary>
+        [Browsable(false)]
+        public AlnoTix.P4.EP4Status P4Status
+        {
+            get { return m_P4Status; }
+            set { m_P4Status = value; }
+        }
+
+        private AlnoTix.P4.EP4Status m_P4Status = AlnoTix.P4.EP4Status.Unknown;
+
+        public virtual string GetActionMapID()
+        {
+            return GUID.ToString();
         }
 
         public virtual void CleanupModding()

@@ -87,7 +87,7 @@ namespace DortaLor
                     // Opening with write intent may change the file's state; anything short of
                     // READ_WRITE refuses the edit.
                     EFileRights rights = AlnoTix.FileAccess.Instance.OpenFile(xmlFile, true);
-                    if (rights != EFileRights.READ_WRITE)
+                    if (rights != EFileRights.Write)
                         return false;
                 }
             }
@@ -110,7 +110,7 @@ namespace DortaLor
                 // result comes out.
                 using (AlnoTix.ScopedFileAccess access = new AlnoTix.ScopedFileAccess(package.GetXMLFile(), true))
                 {
-                    return access.FileRights == EFileRights.READ_WRITE ? true : false;
+                    return access.FileRights == EFileRights.Write ? true : false;
                 }
             }            
             return false;
@@ -148,7 +148,7 @@ namespace DortaLor
                 // A resource with no file name is shown as OutOfDate and is never looked up.
                 if (String.IsNullOrEmpty(name))
                 {
-                    resource.P4Status = AlnoTix.P4.EP4Status.OutOfDate;                    
+                    resource.P4Status = AlnoTix.P4.EP4Status.OutSync;                    
                 }
                 else
                 {
@@ -259,7 +259,7 @@ namespace DortaLor
         /// <summary>
         /// Refreshes all the actiontemplates for all the visuals in the bank
         /// </summary>
-        public void RefreshActionTemplates()
+        public unsafe void RefreshActionTemplates()
         {
             List<MActionMap> updatedMaps = new List<MActionMap>();
 
@@ -297,7 +297,7 @@ namespace DortaLor
                 while (i < updatedFiles.Count)
                 {
                     string filename = updatedFiles[i];
-                    if (AlnoTix.FileAccess.Instance.OpenFile(filename, true) != EFileRights.READ_WRITE)
+                    if (AlnoTix.FileAccess.Instance.OpenFile(filename, true) != EFileRights.Write)
                     {
                         ms.PostWarningMessage("Could not update '" + filename + "', file could not be opened.");
                         updatedFiles.Remove(filename);
@@ -336,7 +336,7 @@ namespace DortaLor
         /// <summary>
         /// Checks all the actiontemplates for all the visuals in the bank
         /// </summary>
-        public void CheckActionTemplates()
+        public unsafe void CheckActionTemplates()
         {
             List<string> updatedFiles = new List<string>();
 
@@ -380,7 +380,7 @@ namespace DortaLor
         private AlnoTix.P4.EP4Status GetAndUpdateFileStatus(string fileName)
         {
             // Empty names get OutOfDate without a lookup, matching ApplyP4Status.
-            if( String.IsNullOrEmpty( fileName ) ) return AlnoTix.P4.EP4Status.OutOfDate;            
+            if( String.IsNullOrEmpty( fileName ) ) return AlnoTix.P4.EP4Status.OutSync;            
             
             if(m_FileStatus.ContainsKey(fileName))
             {
@@ -467,7 +467,7 @@ namespace DortaLor
                 return false;
 
             string file = package.GetXMLFile();
-            if (File.Exists(file) && AlnoTix.FileAccess.Instance.OpenFile(file, true) != EFileRights.READ_WRITE)
+            if (File.Exists(file) && AlnoTix.FileAccess.Instance.OpenFile(file, true) != EFileRights.Write)
                 return false;
 
             unsafe

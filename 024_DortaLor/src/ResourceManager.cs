@@ -16,7 +16,7 @@ namespace DortaLor
         /// Built at type initialisation, so the constructor's listener registration runs once per
         /// process.
         /// </summary>
-        private static readonly System.Resources.ResourceManager s_Instance = new System.Resources.ResourceManager();
+        private static readonly ResourceManager s_Instance = new ResourceManager();
 
         public static ResourceManager Instance
         {

@@ -12,7 +12,7 @@ namespace DortaLor
     /// level load and unload to that panel, and clears the template manager when the level unloads
     /// or the game exits.
     /// </summary>
-    public class RootTemplatePlugin : IPlugin
+    public partial class RootTemplatePlugin : IPlugin
     {
         private ITemplateManager m_TemplateManager;
 
@@ -116,7 +116,7 @@ namespace DortaLor
             }
         }
 
-        public void AddFilter(AlnoTix.TypeFilter filter)
+        public void AddFilter(AlnoTix.TypeFilterBase filter)
         {            
             // Unlike the other lookups, this one does not check the panel service for null before
             // using it.

@@ -15,7 +15,7 @@ using AlnoTix;
 
 namespace DortaLor
 {
-    public class SphereEditInteractionMode : IShapeEditInteractionMode
+    public partial class SphereEditInteractionMode : IShapeEditInteractionMode
     {
         private MSphereGizmo m_SphereGizmo;
 

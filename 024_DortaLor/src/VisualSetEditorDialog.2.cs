@@ -34,14 +34,14 @@ namespace DortaLor
 				((Form)m_PreviewPanel).TopMost = false;
 				((DockContent)m_PreviewPanel).Show();
 				m_AnimationDropDown = new ToolStripComboBox();
-				m_PreviewPanel.MemberSelection.ToolStrip.Items.Add((ToolStripItem)(object)m_AnimationDropDown);
+				m_PreviewPanel.ActualPanel.ToolStrip.Items.Add((ToolStripItem)(object)m_AnimationDropDown);
 				m_AnimationDropDown.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
 				m_AnimationDropDown.AutoCompleteSource = AutoCompleteSource.ListItems;
 				m_AnimationDropDown.Width = 350;
 				ToolStripButton playAnimationButton = new ToolStripButton("Play Animation");
-				m_PreviewPanel.MemberSelection.ToolStrip.Items.Add((ToolStripItem)(object)playAnimationButton);
+				m_PreviewPanel.ActualPanel.ToolStrip.Items.Add((ToolStripItem)(object)playAnimationButton);
 				((ToolStripItem)playAnimationButton).Click += PlayAnimation_Click;
-				m_PreviewPanel.MemberSelection.ToolStrip.Items.Add((ToolStripItem)(object)new ToolStripSeparator());
+				m_PreviewPanel.ActualPanel.ToolStrip.Items.Add((ToolStripItem)(object)new ToolStripSeparator());
 				// The resource text box and browse button are added only when a preview exists and
 				// the selector is requested.
 				if (withVisualResourceSelector)
@@ -50,13 +50,13 @@ namespace DortaLor
 					m_PreviewResourceTextBox.AutoSize = false;
 					m_PreviewResourceTextBox.Width = 260;
 					((ToolStripControlHost)m_PreviewResourceTextBox).Text = string.Empty;
-					m_PreviewPanel.MemberSelection.ToolStrip.Items.Add((ToolStripItem)(object)m_PreviewResourceTextBox);
+					m_PreviewPanel.ActualPanel.ToolStrip.Items.Add((ToolStripItem)(object)m_PreviewResourceTextBox);
 					ToolStripButton resourcesButton = new ToolStripButton();
 					resourcesButton.Image = (Image)new ComponentResourceManager(typeof(VisualSetEditorDialog)).GetObject("btnResources.Image");
 					Size size = new Size(29, 26);
 					resourcesButton.Size = size;
 					((ToolStripItem)resourcesButton).Click += btnResources_Click;
-					m_PreviewPanel.MemberSelection.ToolStrip.Items.Add((ToolStripItem)(object)resourcesButton);
+					m_PreviewPanel.ActualPanel.ToolStrip.Items.Add((ToolStripItem)(object)resourcesButton);
 				}
 				((Control)m_PreviewPanelPanel).ResumeLayout(true);
 				((Control)m_PreviewPanel).ResumeLayout(true);
@@ -573,11 +573,11 @@ namespace DortaLor
 		{
 			get
 			{
-				return rmy;
+				return m_TypeContexts;
 			}
 			set
 			{
-				rmy = value;
+				m_TypeContexts = value;
 			}
 		}
 
@@ -585,11 +585,11 @@ namespace DortaLor
 		{
 			get
 			{
-				return rmz;
+				return m_ColorContexts;
 			}
 			set
 			{
-				rmz = value;
+				m_ColorContexts = value;
 			}
 		}
 	}

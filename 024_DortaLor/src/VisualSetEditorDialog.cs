@@ -533,7 +533,7 @@ namespace DortaLor
             // are skipped otherwise.
             if (this.m_PreviewPanel != null)
             {
-                this.m_PreviewPanel.Content.Update(deltaTime);
+                this.m_PreviewPanel.ActualPanel.Update(deltaTime);
             }
         }
 

@@ -126,7 +126,7 @@ namespace DortaLor
 		}
 
 		[Category("Rendering"), DefaultValue(""), PropertyLook(typeof(PropertyCheckboxLook)), PropertyFeel("checkbox")]
-		public bool CastShadow
+		public virtual bool CastShadow
 		{
 			get { return template_get_cast_shadow(GetTemplate()); }
 			set
@@ -140,7 +140,7 @@ namespace DortaLor
 		}
 
 		[Category("Rendering"), DefaultValue(""), PropertyLook(typeof(PropertyCheckboxLook)), PropertyFeel("checkbox")]
-		public bool RecieveDecal
+		public virtual bool ReceiveDecal
 		{
 			get { return template_get_recieve_decal(GetTemplate()); }
 			set
@@ -148,12 +148,12 @@ namespace DortaLor
 				bool old = template_get_recieve_decal(GetTemplate());
 				template_set_recieve_decal(GetTemplate(), value);
 				UpdateVisual();
-				NotifyPropertyChanged("RecieveDecal", old);
+				NotifyPropertyChanged("ReceiveDecal", old);
 			}
 		}
 
 		[Category("Rendering"), DefaultValue(""), PropertyLook(typeof(PropertyCheckboxLook)), PropertyFeel("checkbox")]
-		public bool Reflecting
+		public virtual bool Reflecting
 		{
 			get { return template_get_reflecting(GetTemplate()); }
 			set
@@ -166,7 +166,7 @@ namespace DortaLor
 		}
 
 		[Category("Rendering"), DefaultValue("")]
-		public ERenderChannel RenderChannel
+		public virtual ERenderChannel RenderChannel
 		{
 			get
 			{
@@ -334,7 +334,7 @@ namespace DortaLor
 			// refreshes the visual several times.
 			FileName = temp.FileName;
 			CastShadow = temp.CastShadow;
-			RecieveDecal = temp.RecieveDecal;
+			ReceiveDecal = temp.ReceiveDecal;
 			Reflecting = temp.Reflecting;
 			RenderChannel = temp.RenderChannel;
 			GroupID = temp.GroupID;

@@ -52,6 +52,20 @@ namespace AlnoTix
             }
         }
 
+        /// <summary>
+        /// Replaces every entry by what the function makes of it.
+        /// </summary>
+        public void Remap(Func<object, object> remap)
+        {
+            lock (m_Entries)
+            {
+                for (int i = 0; i < m_Entries.Count; i++)
+                {
+                    m_Entries[i] = remap(m_Entries[i]);
+                }
+            }
+        }
+
         public IEnumerator GetEnumerator()
         {
             return m_Entries.GetEnumerator();
@@ -82,10 +96,24 @@ namespace AlnoTix
         /// </summary>
         public MessageJournal Messages { get { return m_Journal; } }
 
+        private Func<Message, object> m_JournalEntryFactory;
+
         /// <summary>
         /// Turns a posted message into the entry stored in Messages; by default the message itself.
+        /// Setting it also turns the messages already stored into such entries.
         /// </summary>
-        public Func<Message, object> JournalEntryFactory { get; set; }
+        public Func<Message, object> JournalEntryFactory
+        {
+            get { return m_JournalEntryFactory; }
+            set
+            {
+                m_JournalEntryFactory = value;
+                if (value != null)
+                {
+                    m_Journal.Remap(entry => entry is Message ? value((Message)entry) : entry);
+                }
+            }
+        }
 
         /// <summary>
         /// Raised with each new journal entry, after it is stored in Messages.
@@ -272,7 +300,7 @@ namespace AlnoTix
 
         private void AddJournalEntry(Message message)
         {
-            object entry = JournalEntryFactory != null ? JournalEntryFactory(message) : message;
+            object entry = m_JournalEntryFactory != null ? m_JournalEntryFactory(message) : message;
             m_Journal.Add(entry);
             JournalEntryAdded?.Invoke(this, new JournalEntryEventArgs(entry));
         }

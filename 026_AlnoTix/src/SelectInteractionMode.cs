@@ -510,7 +510,7 @@ namespace AlnoTix
             if (m_Clipboard.Count > 0)
             {
                 // Pick where the mouse is
-                Point mousePosition = Cursor.Position;
+                Point mousePosition = System.Windows.Forms.Cursor.Position;
                 Point formPosition = ToolFramework.Instance.RenderForm.PointToClient(mousePosition);
                 mouseRay = LookInteractionMode.Camera.WindowPointToRay(formPosition.X, formPosition.Y);
                 if (ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null)

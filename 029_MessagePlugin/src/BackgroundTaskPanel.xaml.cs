@@ -7,6 +7,7 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 
 namespace MessagePlugin
 {
@@ -21,7 +22,7 @@ namespace MessagePlugin.AsyncTaskPanel
     /// <summary>
     /// Interaction logic for BackgroundTaskPanel.xaml
     /// </summary>
-    public partial class BackgroundTaskPanel : UserControl, INotifyPropertyChanged
+    public partial class BackgroundTaskPanel : UserControl, INotifyPropertyChanged, IBackgroundTaskHost
     {
         public event PropertyChangedEventHandler PropertyChanged;
         public event ClickedEvent Clicked;
@@ -93,6 +94,21 @@ namespace MessagePlugin.AsyncTaskPanel
             }
 
             return false;
+        }
+
+        IBackgroundTaskItem IBackgroundTaskHost.AddTask(string taskName)
+        {
+            return this.Dispatcher.Invoke(() => this.AddTask(taskName));
+        }
+
+        IBackgroundTaskItem IBackgroundTaskHost.GetTask(string taskName)
+        {
+            return this.Dispatcher.Invoke(() => this.GetTask(taskName));
+        }
+
+        bool IBackgroundTaskHost.RemoveTask(string taskName)
+        {
+            return this.Dispatcher.Invoke(() => this.RemoveTask(taskName));
         }
 
         private void OnSubtaskCountChanged(BackgroundTaskItem sender, int taskCount)

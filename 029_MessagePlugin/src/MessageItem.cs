@@ -124,15 +124,3 @@ namespace MessagePlugin
 
   }
 }
-
-namespace System.Runtime.CompilerServices
-{
-    /// <summary>
-    /// Lets [CallerMemberName] compile on .NET Framework 4.0, which lacks this attribute; the
-    /// compiler matches it by its full name.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Parameter)]
-    public sealed class CallerMemberNameAttribute : Attribute
-    {
-    }
-}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using EditorFramework.Interfaces;
+using AlnoTix;
 using System.Windows.Threading;
 
 namespace MessagePlugin
@@ -29,6 +30,27 @@ namespace MessagePlugin
       // per message.
       m_Timer.Interval = TimeSpan.FromMilliseconds(200);
       m_Timer.Start();
+
+      // The service stores each posted message as a MessageItem and hands it on from the posting
+      // thread; the timer brings it to the UI.
+      messageService.JournalEntryFactory = CreateMessageItem;
+      messageService.JournalEntryAdded += (sender, e) => AddMessage((MessageItem)e.Entry);
+    }
+
+    /// <summary>
+    /// The panel's entry for a posted message; a debug message's source goes into ExtraInfo.
+    /// </summary>
+    public static MessageItem CreateMessageItem(Message message)
+    {
+      DebugMessage debugMessage = message as DebugMessage;
+      return new MessageItem
+      {
+        Time = message.time,
+        Type = message.messageType,
+        Category = message.category,
+        Message = message.text ?? "",
+        ExtraInfo = debugMessage != null ? string.Format("{0}({1}): {2}", debugMessage.file, debugMessage.line, debugMessage.funct) : ""
+      };
     }
 
     protected void Dispose(bool disposing)

@@ -28,6 +28,19 @@ namespace MessagePlugin
         handler(this, e);
     }
 
+    /// <summary>
+    /// The newest item goes to the head, so the tail holds the oldest ones that RemoveTail trims.
+    /// </summary>
+    public void Add(T item)
+    {
+      m_List.AddFirst(item);
+      if (m_Dirty == false)
+      {
+        OnPropertyChanged("Count");
+        OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, 0));
+      }
+    }
+
     public void Clear()
     {
       m_List.Clear();

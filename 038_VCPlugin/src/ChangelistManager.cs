@@ -3,7 +3,6 @@ using System.Linq;
 using BelraLor;
 using BelraLor.VersionControl;
 using AlnoTix;
-using AlnoTix.Extensions;
 
 namespace VCPlugin
 {

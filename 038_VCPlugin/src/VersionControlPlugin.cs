@@ -19,10 +19,8 @@ using BelraLor;
 using BelraLor.Commands;
 using BelraLor.Controls;
 using BelraLor.VersionControl;
-using BelraLor.VersionControl.Packages.Perforce;
 
 using AlnoTix;
-using AlnoTix.MessagePlugin;
 
 using MessagePlugin;
 
@@ -289,7 +287,7 @@ namespace VCPlugin
             // adding panel
             var panelService = MacrosHelper.GetService<PanelService>();
             panelService.AddPanel(m_VersionControlPanel, "Version Control Panel",
-                EDockState.DockedBottom);
+                EDockState.DockBottom);
             m_VersionControlPanel.GetTitleAsync(text => { panelService.SetTitle(m_VersionControlPanel, text); });
             panelService.SetIcon(m_VersionControlPanel, new System.Uri("/VersionControlPlugin;component/Resources/perforce.png", UriKind.Relative));
         }
@@ -2062,12 +2060,12 @@ namespace VCPlugin
 
         #region Changelist management
 
-        public void GetActiveConfigurationAndCallback(Action<Configuration> del)
+        public void GetActiveConfigurationAndCallback(Action<BelraLor.VersionControl.Configuration> del)
         {
             ExecuteAsync(new Operations.GetConfigurationOperation(del));
         }
 
-        public Configuration GetActiveConfigurationSync()
+        public BelraLor.VersionControl.Configuration GetActiveConfigurationSync()
         {
             return ExecuteSync(new Operations.GetConfigurationOperation(null));
         }

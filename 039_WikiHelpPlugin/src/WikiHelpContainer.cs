@@ -2,7 +2,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Linq;
-using BelraLor.Extensions;
 
 namespace WikiHelpPlugin
 {

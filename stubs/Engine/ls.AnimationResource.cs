@@ -1,9 +1,13 @@
-// Stand-in for the engine type ls::AnimationResource: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine's animation resource (ls::AnimationResource): the resource part lies 4
+// bytes in.
 namespace ls
 {
-    public unsafe struct AnimationResource
+    [StructLayout(LayoutKind.Explicit)]
+    public struct AnimationResource
     {
-        private int m_Id;
+        [FieldOffset(4)]
+        public Resource Resource;
     }
 }

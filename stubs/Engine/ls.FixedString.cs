@@ -10,5 +10,15 @@ namespace ls
         {
             get { return mData; }
         }
+
+        public sbyte* Value
+        {
+            get { return mData; }
+        }
+
+        public sbyte* GetBuffer()
+        {
+            return mData;
+        }
     }
 }

@@ -169,11 +169,14 @@ namespace ls
 
         /// <summary>
         /// Adds a resource of the type to the package, named as given, with the source file.
-        /// Visual resources keep their resource part 4 bytes into the object.
+        /// Typed resources keep their resource part 4 bytes into the object.
         /// </summary>
         public static Resource* ResourceManager_AddResource(ResourceManager* manager, EResourceType type, string source, string package, string name, bool localized)
         {
-            byte* memory = (byte*)Marshal.AllocHGlobal(4 + sizeof(Resource));
+            // Room for the largest typed resource the editor reads (texture, sound, ...).
+            byte* memory = (byte*)Marshal.AllocHGlobal(64);
+            for (int i = 0; i < 64; ++i)
+                memory[i] = 0;
             Resource* resource = (Resource*)(memory + 4);
             resource->mHandle = s_Resources.Count;
             ResourceRecord record = new ResourceRecord();
@@ -331,6 +334,81 @@ namespace ls
             if (visual != null)
                 Marshal.FreeHGlobal((IntPtr)visual);
         }
+
+        /// <summary>
+        /// Draws the scene into the frame; nothing is drawn.
+        /// </summary>
+        public static void Scene_Render(Scene* scene, CameraController* camera, int frameId)
+        {
+        }
+
+        private static CameraManager* s_CameraManager;
+
+        public static CameraManager* GetCameraManager()
+        {
+            if (s_CameraManager == null)
+                s_CameraManager = (CameraManager*)Marshal.AllocHGlobal(sizeof(CameraManager));
+            return s_CameraManager;
+        }
+
+        public static global::Cursor* Cursor_Create()
+        {
+            return (global::Cursor*)Marshal.AllocHGlobal(sizeof(global::Cursor));
+        }
+
+        public static void Cursor_Destroy(global::Cursor* cursor)
+        {
+            if (cursor != null)
+                Marshal.FreeHGlobal((IntPtr)cursor);
+        }
+
+        public static void Cursor_SetPosition(global::Cursor* cursor, float x, float y, float z)
+        {
+        }
+
+        /// <summary>
+        /// Writes the level's layers; the stand-in keeps no level data, so there is nothing to
+        /// write.
+        /// </summary>
+        public static bool LayerManager_Save(Guid[] layers, bool localData)
+        {
+            return true;
+        }
+
+        #region Action maps
+
+        private static readonly Dictionary<string, string> s_ActionMapFiles = new Dictionary<string, string>();
+        private static readonly Dictionary<string, int[]> s_ActionMapTypes = new Dictionary<string, int[]>();
+
+        /// <summary>
+        /// The action template file of the visual, or null when it has none.
+        /// </summary>
+        public static string ActionMap_GetFile(string visualId)
+        {
+            string file;
+            return s_ActionMapFiles.TryGetValue(visualId, out file) ? file : null;
+        }
+
+        public static int[] ActionMap_GetTypes(string visualId)
+        {
+            int[] types;
+            return s_ActionMapTypes.TryGetValue(visualId, out types) ? types : new int[0];
+        }
+
+        /// <summary>
+        /// The stand-in keeps no animations, so no action template is out of date.
+        /// </summary>
+        public static bool ActionMap_Refresh(string file)
+        {
+            return false;
+        }
+
+        public static bool ActionMap_Save(string file)
+        {
+            return System.IO.File.Exists(file);
+        }
+
+        #endregion
 
         public static Shape* Shape_Create(GameRenderView* view)
         {

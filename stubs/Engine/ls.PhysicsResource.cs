@@ -1,9 +1,15 @@
-// Stand-in for the engine type ls::PhysicsResource: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine's physics resource (ls::PhysicsResource): the resource part lies 4 bytes
+// in; it keeps whether it was made from a file.
 namespace ls
 {
-    public unsafe struct PhysicsResource
+    [StructLayout(LayoutKind.Explicit)]
+    public struct PhysicsResource
     {
-        private int m_Id;
+        [FieldOffset(4)]
+        public Resource Resource;
+        [FieldOffset(8)]
+        public bool mCreatedFromFile;
     }
 }

@@ -1,9 +1,23 @@
-// Stand-in for the engine type ls::STDString: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine's narrow string (std::string as the engine lays it out): a pointer to
+// null-terminated characters.
 namespace ls
 {
     public unsafe struct STDString
     {
-        private int m_Id;
+        public sbyte* mData;
+
+        public sbyte* c_str()
+        {
+            if (mData == null)
+                mData = (sbyte*)Marshal.StringToHGlobalAnsi(string.Empty);
+            return mData;
+        }
+
+        public void assign(string value)
+        {
+            mData = (sbyte*)Marshal.StringToHGlobalAnsi(value ?? string.Empty);
+        }
     }
 }

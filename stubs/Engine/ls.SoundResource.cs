@@ -1,9 +1,19 @@
-// Stand-in for the engine type ls::SoundResource: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine's sound resource (ls::SoundResource): the resource part lies 4 bytes in;
+// it keeps the sound's bank file, event id and preload flag.
 namespace ls
 {
+    [StructLayout(LayoutKind.Explicit)]
     public unsafe struct SoundResource
     {
-        private int m_Id;
+        [FieldOffset(4)]
+        public Resource Resource;
+        [FieldOffset(8)]
+        public uint mEventID;
+        [FieldOffset(12)]
+        public bool mPreload;
+        [FieldOffset(16)]
+        public char* mBankFilename;
     }
 }

@@ -1,9 +1,10 @@
-// Stand-in for the engine type ls::lu: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine's attachment array of a visual resource (ls::lu): descriptors 36 bytes
+// apart, the visual id at offset 4 and the bone name at offset 8 of each.
 namespace ls
 {
     public unsafe struct lu
     {
-        private int m_Id;
+        public int mCount;
+        public sbyte* mpDescs;
     }
 }

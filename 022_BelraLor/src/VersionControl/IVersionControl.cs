@@ -27,8 +27,6 @@ namespace BelraLor
         List<Path> SyncFiles(ICollection<Path> files);
         List<Path> LockFiles(ICollection<Path> files);
         List<Path> UnlockFiles(ICollection<Path> files);
-        List<Path> SubmitFiles(ICollection<Path> files, string comment);
-        List<Path> GetOpenFiles(string changelist);
         Path GetWorkspaceRoot();
 
         List<Path> SubmitChangelist(int changelistId);

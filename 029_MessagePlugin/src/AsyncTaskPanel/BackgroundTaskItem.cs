@@ -12,6 +12,7 @@ using BelraLor.Commands;
 using AlnoTix;
 using Color = System.Drawing.Color;
 using Brush = System.Windows.Media.Brush;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 
 namespace MessagePlugin.AsyncTaskPanel
 {
@@ -92,8 +93,8 @@ namespace MessagePlugin.AsyncTaskPanel
 
         public bool IsBusy
         {
-            get { return this.Stage == EProgressStage.INITIALIZED || this.Stage == EProgressStage.LIMITED_DATA || 
-                        this.Stage == EProgressStage.BUSY; }
+            get { return this.Stage == EProgressStage.Queued || this.Stage == EProgressStage.OnHold || 
+                        this.Stage == EProgressStage.InProgress; }
         }
 
         public Visibility CancelVisibility
@@ -138,22 +139,22 @@ namespace MessagePlugin.AsyncTaskPanel
         {
             get
             {
-                // Precedence: any BUSY subtask wins. FINISHED and CANCELLED are reported only when
-                // every subtask has that stage; any other mix, or no subtasks, reports
-                // INITIALIZED, which IsBusy counts as busy.
+                // Precedence: any InProgress subtask wins. Finished and Cancelled are reported only
+                // when every subtask has that stage; any other mix, or no subtasks, reports
+                // Queued, which IsBusy counts as busy.
                 if (this.m_SubtaskItems.Count > 0)
                 {
-                    if (CountSubtaskStage(EProgressStage.BUSY) > 0)
-                        return EProgressStage.BUSY;
+                    if (CountSubtaskStage(EProgressStage.InProgress) > 0)
+                        return EProgressStage.InProgress;
 
-                    if (this.CountSubtaskStage(EProgressStage.FINISHED) >= this.SubtaskItems.Count)
-                        return EProgressStage.FINISHED;
+                    if (this.CountSubtaskStage(EProgressStage.Finished) >= this.SubtaskItems.Count)
+                        return EProgressStage.Finished;
 
-                    if (this.CountSubtaskStage(EProgressStage.CANCELLED) >= this.SubtaskItems.Count)
-                        return EProgressStage.CANCELLED;
+                    if (this.CountSubtaskStage(EProgressStage.Cancelled) >= this.SubtaskItems.Count)
+                        return EProgressStage.Cancelled;
                 }
 
-                return EProgressStage.INITIALIZED;
+                return EProgressStage.Queued;
             }
             set
             {
@@ -193,8 +194,8 @@ namespace MessagePlugin.AsyncTaskPanel
                 // assigned colour is kept for when the stage changes back.
                 switch (this.Stage)
                 {
-                    case EProgressStage.NOTRUNNING:
-                    case EProgressStage.CANCELLED:
+                    case EProgressStage.Error:
+                    case EProgressStage.Cancelled:
                         return DefaultTaskColors.CancelledTaskColor;
                     default:
                         return this.m_TaskColor;
@@ -222,7 +223,7 @@ namespace MessagePlugin.AsyncTaskPanel
             if (this.Worker != null)
             {
                 this.Worker.CancelAsync();
-                this.Stage = EProgressStage.CANCELLED;
+                this.Stage = EProgressStage.Cancelled;
             }
 
             // Raised even without a worker, so the host still gets the click.
@@ -239,7 +240,7 @@ namespace MessagePlugin.AsyncTaskPanel
             {
                 item = new BackgroundSubtaskItem(taskName)
                 {
-                    Stage = EProgressStage.INITIALIZED,
+                    Stage = EProgressStage.Queued,
                     DisplayName = taskName,
                     Progress = 0.0f
                 };
@@ -264,7 +265,7 @@ namespace MessagePlugin.AsyncTaskPanel
             }
             else
             {
-                item.Stage = EProgressStage.INITIALIZED;
+                item.Stage = EProgressStage.Queued;
                 item.DisplayName = taskName;
                 item.Progress = 0.0f;
             }
@@ -320,7 +321,7 @@ namespace MessagePlugin.AsyncTaskPanel
                     if (item.ListenTo(this.m_Worker))
                     {
                         m_CurrentActiveSubtask = item;
-                        m_CurrentActiveSubtask.Stage = EProgressStage.BUSY;
+                        m_CurrentActiveSubtask.Stage = EProgressStage.InProgress;
 
                         return true;
                     }
@@ -344,7 +345,7 @@ namespace MessagePlugin.AsyncTaskPanel
 
                 if (item != null)
                 {
-                    // Detach before marking FINISHED. A subtask finished during cancellation keeps
+                    // Detach before marking Finished. A subtask finished during cancellation keeps
                     // its current stage.
                     if (subTask == m_CurrentActiveSubtask)
                     {
@@ -353,7 +354,7 @@ namespace MessagePlugin.AsyncTaskPanel
                     }
 
                     if (!m_Worker.CancellationPending)
-                        item.Stage = EProgressStage.FINISHED;
+                        item.Stage = EProgressStage.Finished;
                 }
             }
 

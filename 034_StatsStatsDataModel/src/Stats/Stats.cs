@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml.Linq;
 using Stats.StatsDataModel.Stats.Definitions;
 using Stats.StatsDataModel.Stats.Definitions.Fields;
+using Stats.StatsDataModel.Stats.Fields;
 using Stats.StatsDataModel.Stats.Object;
 
 namespace Stats.StatsDataModel.Stats
@@ -44,6 +45,12 @@ namespace Stats.StatsDataModel.Stats
 
         public Filter.Filter Filter { get; set; } = new Filter.Filter();
 
+        /// <summary>
+        /// When set, Load ends the table with an empty stat object: the editor's blank last row
+        /// for typing a new stat. Empty stat objects are neither saved nor compiled.
+        /// </summary>
+        public bool ShouldCreateEmptyStatOnLoad { get; set; } = true;
+
         public Stats(StatsContainer owner)
         {
             Owner = owner;
@@ -74,6 +81,16 @@ namespace Stats.StatsDataModel.Stats
             if (statObjects != null)
             {
                 Container.Load(statObjects);
+            }
+
+            if (ShouldCreateEmptyStatOnLoad)
+            {
+                var empty = StatObjectDefinition.Create();
+                ((NameStatObjectField)empty.Container.Items[StatObject.NameFieldName]).StatObjectName = StatObject.EmptyStatObjectName;
+                empty.IsEmpty = true;
+                empty.Index = empty.VisibleIndex = (uint)Container.Items.Count;
+                empty.Owner = Container;
+                Container.Items.Add(empty.Name, empty);
             }
             return this;
         }

@@ -55,5 +55,33 @@ namespace Editor.Tests
             Assert.Equal("Current Selection (1/1)", m_Panel.Text);
             Assert.Equal("b", list.Items[0].Text);
         }
+        [Fact]
+        public void AnEntityPanel_ListsItsControllersObjects_AndItsRowsAndTheSelectionFollowEachOther()
+        {
+            PlacedEntity a = Add("a"), b = Add("b");
+            EntityPanel panel = new EntityPanel(m_Controller, null);
+            panel.Show();
+            try
+            {
+                ListView list = (ListView)panel.Controls.Find("m_lstPalettes", true)[0];
+                Assert.Equal(2, list.Items.Count);
+
+                list.Items[a.GUID.ToString()].Selected = true;
+                Assert.Equal(new ISelectable[] { a }, SelectionManager.Instance.CurrentSelection);
+
+                SelectionManager.Instance.Select(b, true);
+                Assert.False(list.Items[a.GUID.ToString()].Selected);
+                Assert.True(list.Items[b.GUID.ToString()].Selected);
+
+                // An object the controller takes later shows up in the list.
+                Add("c");
+                Assert.Equal(3, list.Items.Count);
+            }
+            finally
+            {
+                SelectionManager.Instance.DeselectAll(null, true);
+                panel.Dispose();
+            }
+        }
     }
 }

@@ -70,8 +70,8 @@ namespace Editor.Tests
                 Path file = WriteFile("level.lsx", "v1");
 
                 Changelist first = vc.CreateChangelist("add level");
-                Assert.Single(vc.AddFiles(first.Id, new[] { file }, BelraLor.FileType.File, false));
-                Assert.Single(vc.SubmitChangelist(first.Id));
+                Assert.Single(vc.AddFiles(first.ChangelistId, new[] { file }, BelraLor.FileType.File, false));
+                Assert.Single(vc.SubmitChangelist(first.ChangelistId));
                 Assert.True(vc.IsUnderVersionControl(file));
                 Assert.True((File.GetAttributes(file.StringPath) & FileAttributes.ReadOnly) != 0);
 
@@ -79,21 +79,21 @@ namespace Editor.Tests
                 Assert.Single(vc.EditFiles(Changelist.s_ChangelistIdDefault, new[] { file }, false));
                 WriteFile("level.lsx", "v2");
                 Changelist second = vc.CreateChangelist("move the door");
-                Assert.Equal(new[] { file }, vc.MoveFilesToChangelist(new[] { file }, second.Id));
-                Assert.Equal(new[] { file }, vc.GetOpenedFiles(null, second.Id));
+                Assert.Equal(new[] { file }, vc.MoveFilesToChangelist(new[] { file }, second.ChangelistId));
+                Assert.Equal(new[] { file }, vc.GetOpenedFiles(null, second.ChangelistId));
                 BelraLor.FileInfo stats = vc.GetFilesStats(new[] { file }).Single();
                 Assert.Equal(BelraLor.FileAction.Edit, stats.Action);
-                Assert.Equal(second.Id, stats.ClientChangelistId);
+                Assert.Equal(second.ChangelistId, stats.ClientChangelistId);
                 Assert.Equal(1, stats.WorkspaceRevision);
 
-                Assert.Single(vc.SubmitChangelist(second.Id));
+                Assert.Single(vc.SubmitChangelist(second.ChangelistId));
                 Assert.Empty(vc.GetOpenedFiles(null, -1));
                 var history = vc.GetFileHistory(file);
                 Assert.Equal(new[] { 2, 1 }, history.Select(h => h.VersionNumber));
                 Assert.Equal(new[] { "move the door", "add level" }, history.Select(h => h.Description));
-                Assert.Equal(new[] { second.Id, first.Id }, history.Select(h => h.ChangelistId));
+                Assert.Equal(new[] { second.ChangelistId, first.ChangelistId }, history.Select(h => h.ChangelistId));
                 Assert.Equal("tester", history[0].SubmittedBy);
-                Assert.False(vc.GetChangelist(second.Id).IsPending);
+                Assert.False(vc.GetChangelist(second.ChangelistId).IsPending);
             }
         }
 
@@ -105,8 +105,8 @@ namespace Editor.Tests
                 Path changed = WriteFile("a.txt", "one");
                 Path untouched = WriteFile("b.txt", "two");
                 Changelist add = vc.CreateChangelist("add");
-                vc.AddFiles(add.Id, new[] { changed, untouched }, BelraLor.FileType.File, false);
-                vc.SubmitChangelist(add.Id);
+                vc.AddFiles(add.ChangelistId, new[] { changed, untouched }, BelraLor.FileType.File, false);
+                vc.SubmitChangelist(add.ChangelistId);
 
                 vc.EditFiles(Changelist.s_ChangelistIdDefault, new[] { changed, untouched }, false);
                 WriteFile("a.txt", "edited");
@@ -125,15 +125,15 @@ namespace Editor.Tests
             using (var vc = Connect())
             {
                 Changelist pending = vc.GetOrCreateChangelist(-1, "work");
-                Assert.Equal(pending.Id, vc.GetOrCreateChangelist(pending.Id, "work").Id);
-                Assert.True(vc.RenamePendingChangelist(pending.Id, "renamed"));
+                Assert.Equal(pending.ChangelistId, vc.GetOrCreateChangelist(pending.ChangelistId, "work").ChangelistId);
+                Assert.True(vc.RenamePendingChangelist(pending.ChangelistId, "renamed"));
                 Assert.Equal("renamed", vc.GetChangelists(null, ChangelistStatus.Pending).Single().Description);
 
                 // A changelist holding an opened file cannot be deleted.
                 Path file = WriteFile("c.txt", "x");
-                vc.AddFiles(pending.Id, new[] { file }, BelraLor.FileType.File, false);
-                Assert.ThrowsAny<Exception>(() => vc.DeletePendingChangelist(pending.Id));
-                Assert.Equal(1, vc.RevertChangelist(pending.Id, false));
+                vc.AddFiles(pending.ChangelistId, new[] { file }, BelraLor.FileType.File, false);
+                Assert.ThrowsAny<Exception>(() => vc.DeletePendingChangelist(pending.ChangelistId));
+                Assert.Equal(1, vc.RevertChangelist(pending.ChangelistId, false));
                 Assert.Empty(vc.GetChangelists(null, ChangelistStatus.None));
             }
         }
@@ -146,8 +146,8 @@ namespace Editor.Tests
             using (var other = Connect("ws2"))
             {
                 Changelist add = mine.CreateChangelist("add");
-                mine.AddFiles(add.Id, new[] { file }, BelraLor.FileType.File, false);
-                mine.SubmitChangelist(add.Id);
+                mine.AddFiles(add.ChangelistId, new[] { file }, BelraLor.FileType.File, false);
+                mine.SubmitChangelist(add.ChangelistId);
                 other.SyncFiles(new[] { file });
 
                 mine.EditFiles(Changelist.s_ChangelistIdDefault, new[] { file }, true);

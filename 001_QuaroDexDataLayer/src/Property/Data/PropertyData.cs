@@ -6,8 +6,8 @@ namespace QuaroDex.DataLayer.Property.Data
 {
 	/// <summary>
 	/// Value of one property for one platform and level of detail. The platform and level of
-	/// detail are where the owner's data store holds this object; data outside it reports the
-	/// default platform and level of detail.
+	/// detail are where the owner's data store holds this object; data outside it reports where
+	/// it was last found, at first the default platform and level of detail.
 	/// </summary>
 	public abstract class PropertyData
 	{
@@ -77,13 +77,17 @@ namespace QuaroDex.DataLayer.Property.Data
 					{
 						if (ReferenceEquals(lod.Value, this))
 						{
-							return new System.Collections.Generic.KeyValuePair<Guid, Guid>(platform.Key, lod.Key);
+							lastKeys = new System.Collections.Generic.KeyValuePair<Guid, Guid>(platform.Key, lod.Key);
+							return lastKeys;
 						}
 					}
 				}
 			}
-			return new System.Collections.Generic.KeyValuePair<Guid, Guid>(Platforms.DefaultPlatform.PlatformId, LodCategory.DefaultLevelOfDetailsId);
+			return lastKeys;
 		}
+
+		private System.Collections.Generic.KeyValuePair<Guid, Guid> lastKeys =
+			new System.Collections.Generic.KeyValuePair<Guid, Guid>(Platforms.DefaultPlatform.PlatformId, LodCategory.DefaultLevelOfDetailsId);
 	}
 
 	/// <summary>

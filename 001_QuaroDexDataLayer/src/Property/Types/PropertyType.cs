@@ -123,6 +123,15 @@ namespace QuaroDex.DataLayer.Property.Types
 	}
 
 	/// <summary>
+	/// Colour kept as its ARGB integer, as colours are stored everywhere in these files.
+	/// </summary>
+	public class ColorPropertyType : PropertyType
+	{
+		public ColorPropertyType() : base("8b0e5d7c-3f1a-4a52-9c6e-0b1d2f3a4c10") { }
+		public override Property CreateProperty(PropertyDefinition propertyDefinition) { return new IntegerProperty(propertyDefinition); }
+	}
+
+	/// <summary>
 	/// Reference to a resource, stored as "ResourceName &lt;ResourceId&gt;"; GuidTypeName on the
 	/// definition names the kind of resource.
 	/// </summary>

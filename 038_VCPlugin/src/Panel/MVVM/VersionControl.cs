@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using BelraLor;
 using BelraLor.Commands;
-using BelraLor.Serializers;
 using RoutedEventArgs = System.Windows.RoutedEventArgs;
 
 

@@ -21,6 +21,11 @@ namespace Stats.StatsDataModel.Stats.Definitions.Fields
             Descending
         }
 
+        /// <summary>
+        /// Name prefix of fields added in the definition editor.
+        /// </summary>
+        public const string DefaultFieldNamePrefix = "New_Field_";
+
         public static readonly string Tag = "field_definition";
         public static readonly string TypeTag = "type";
         private static readonly string nameTag = "name";

@@ -13,6 +13,8 @@ namespace Stats.StatsDataModel.Stats.Types.Enumeration
         private static readonly string nameTag = "name";
         private static readonly string indexTag = "index";
 
+        public Guid Id { get; set; } = Guid.NewGuid();
+
         public string Name { get; set; } = string.Empty;
 
         public int Index { get; set; }

@@ -13,7 +13,7 @@ namespace Stats.StatsDataModel.Stats.Types.Enumeration
         private static readonly string valueTag = "value";
         private static readonly string indexTag = "index";
 
-        public Guid Id { get; } = Guid.NewGuid();
+        public Guid Id { get; set; } = Guid.NewGuid();
 
         public string Value { get; set; } = string.Empty;
 

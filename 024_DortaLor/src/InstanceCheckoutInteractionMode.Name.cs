@@ -1,0 +1,10 @@
+namespace DortaLor
+{
+    public partial class InstanceCheckoutInteractionMode
+    {
+        public override string Name
+        {
+            get { return "Instance Checkout"; }
+        }
+    }
+}

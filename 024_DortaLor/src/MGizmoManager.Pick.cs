@@ -1,0 +1,15 @@
+using AlnoTix;
+
+namespace DortaLor
+{
+    public partial class MGizmoManager
+    {
+        /// <summary>
+        /// Gizmos are picked by box only: a ray hits none of them.
+        /// </summary>
+        public virtual PickResult Pick(Ray ray, bool bPickVisual, int types, bool bIgnoreDetached = false)
+        {
+            return new PickResult();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace DortaLor
+{
+    public partial class WorkAtmospherePanel
+    {
+        public void Save()
+        {
+            SaveSettings();
+        }
+    }
+}

@@ -1,0 +1,3 @@
+namespace VCPlugin.Panel.Presentation.Misc.Utils
+{
+}
