@@ -10,5 +10,16 @@ namespace DortaLor
     /// </summary>
     public class MDecalManager : MGameObjectController
     {
+        private static MDecalManager s_Instance;
+
+        public static MDecalManager Instance
+        {
+            get
+            {
+                if (s_Instance == null)
+                    s_Instance = new MDecalManager();
+                return s_Instance;
+            }
+        }
     }
 }

@@ -80,7 +80,7 @@ namespace DortaLor
                 return;
             }
 
-            m_ScreenshotPath = Path.Combine(Path.GetTempPath(), m_Id.ToString("N") + ".png");
+            m_ScreenshotPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), m_Id.ToString("N") + ".png");
             CdeclAction callback = OnScreenshotTaken;
             m_CallbackHandle = GCHandle.Alloc(callback);
             unsafe

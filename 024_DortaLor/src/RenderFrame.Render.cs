@@ -11,6 +11,16 @@ namespace DortaLor
         }
 
         /// <summary>
+        /// Gives the frame's scene back to the engine.
+        /// </summary>
+        protected virtual unsafe void ReleaseFrame()
+        {
+            ls.Globals.Frame_Release(m_FrameID);
+            m_Scene = null;
+            m_Camera = null;
+        }
+
+        /// <summary>
         /// Has the engine draw the frame's scene from its camera.
         /// </summary>
         protected virtual unsafe void RenderScene()

@@ -153,6 +153,22 @@ namespace DortaLor
             }
         }
 
+        /// <summary>
+        /// Adds the resources whose named property equals the value (or differs from it, when
+        /// sameValue is false) to the list the side bar selects.
+        /// </summary>
+        public void CallSelectObjectsWithProperty(object sender, string propertyName, object propertyValue, bool sameValue, ref SelectionSet outList)
+        {
+            foreach (Resource resource in ResourceManager.Instance.GetResources().Values)
+            {
+                System.Reflection.PropertyInfo property = resource.GetType().GetProperty(propertyName);
+                if (property == null || !property.CanRead)
+                    continue;
+                if (Equals(property.GetValue(resource, null), propertyValue) == sameValue)
+                    outList.Add(resource);
+            }
+        }
+
         public void DockPreviewWindow()
         {
             if (m_Dialog != null)

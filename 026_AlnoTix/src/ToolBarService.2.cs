@@ -28,9 +28,17 @@ namespace AlnoTix
             {
                 AddToolBar(toolBar);
             }
+            // An older WinForms bar goes at the end of the tray's bar of the same name, or into a
+            // bar of its own.
             foreach (KeyValuePair<string, System.Windows.Forms.ToolStrip> strip in m_ToolStrips)
             {
-                toolBarTray.ToolBars.Add(new ToolBar { Name = strip.Key, Items = { new WindowsFormsHost { Child = strip.Value } } });
+                ToolBar toolBar = toolBarTray.ToolBars.FirstOrDefault(bar => bar.Name == strip.Key);
+                if (toolBar == null)
+                {
+                    toolBar = new ToolBar { Name = strip.Key };
+                    toolBarTray.ToolBars.Add(toolBar);
+                }
+                toolBar.Items.Add(new WindowsFormsHost { Child = strip.Value });
             }
         }
 

@@ -15,6 +15,7 @@ namespace AlnoTix
         private ToolFramework()
         {
             m_MainThreadDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+            m_EditorDataPath = String.Empty;
 
             // The service manager and the message service exist from the first access on, so the
             // application can register its services and everybody can post messages.
@@ -185,7 +186,21 @@ namespace AlnoTix
 
         public String BuildServerPath { get { return m_BuildServerPath; } set { m_BuildServerPath = value; } }
         public String ToolSetName { get { return m_ToolSetName; } set { m_ToolSetName = value; } }
-        public String WikiURL { get { return m_WikiURL; } set { m_WikiURL = value; } }
+        /// <summary>
+        /// Setting it loads the wiki help map that the help buttons read, when the file is there.
+        /// </summary>
+        public String WikiURL
+        {
+            get { return m_WikiURL; }
+            set
+            {
+                m_WikiURL = value;
+                if (!string.IsNullOrEmpty(value) && BelraLor.IO.File.Exists((BelraLor.Path)value))
+                {
+                    WikiHelpPlugin.HelpManager.Instance.Load(value);
+                }
+            }
+        }
 
         /// <summary>
         /// Read from Controls.xml in the config folder on first use, unless set before.

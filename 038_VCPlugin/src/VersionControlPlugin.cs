@@ -22,7 +22,6 @@ using BelraLor.VersionControl;
 
 using AlnoTix;
 
-using MessagePlugin;
 
 using UiLibrary;
 

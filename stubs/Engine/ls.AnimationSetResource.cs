@@ -1,9 +1,15 @@
-// Stand-in for the engine type ls::AnimationSetResource: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine's animation set resource (ls::AnimationSetResource): the resource at the
+// start, then its animation set.
 namespace ls
 {
-    public unsafe struct AnimationSetResource
+    [StructLayout(LayoutKind.Explicit)]
+    public struct AnimationSetResource
     {
-        private int m_Id;
+        [FieldOffset(0)]
+        public Resource Resource;
+        [FieldOffset(8)]
+        public AnimationSet mAnimationSet;
     }
 }

@@ -1,9 +1,15 @@
-// Stand-in for the engine type ls::DeferredLoadableResource: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine's loadable resource (ls::DeferredLoadableResource): the resource part
+// lies 4 bytes in; it keeps whether it is loaded.
 namespace ls
 {
-    public unsafe struct DeferredLoadableResource
+    [StructLayout(LayoutKind.Explicit)]
+    public struct DeferredLoadableResource
     {
-        private int m_Id;
+        [FieldOffset(4)]
+        public Resource Resource;
+        [FieldOffset(8)]
+        public bool mLoaded;
     }
 }

@@ -410,6 +410,30 @@ namespace ls
 
         #endregion
 
+        /// <summary>
+        /// The number of variables of the blueprint; the stand-in's blueprints have none.
+        /// </summary>
+        public static int AnimationBlueprint_GetVariableCount(AnimationBlueprintResource* resource)
+        {
+            return 0;
+        }
+
+        public static gn.GenomeVariant* AnimationBlueprint_GetVariable(AnimationBlueprintResource* resource, int index, out string name, out Guid uuid)
+        {
+            throw new ArgumentOutOfRangeException("index");
+        }
+
+        /// <summary>
+        /// Shows or hides the level's dummies and their names; nothing is drawn.
+        /// </summary>
+        public static void Dummies_SetVisible(bool dummies, bool overhead)
+        {
+        }
+
+        public static void Frame_Release(int frameId)
+        {
+        }
+
         public static Shape* Shape_Create(GameRenderView* view)
         {
             Shape* shape = (Shape*)Marshal.AllocHGlobal(sizeof(Shape));

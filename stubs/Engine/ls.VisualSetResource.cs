@@ -1,9 +1,15 @@
-// Stand-in for the engine type ls::VisualSetResource: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine's visual set resource (ls::VisualSetResource): the resource at the start,
+// then the visual last shown in its preview.
 namespace ls
 {
+    [StructLayout(LayoutKind.Explicit)]
     public unsafe struct VisualSetResource
     {
-        private int m_Id;
+        [FieldOffset(0)]
+        public Resource Resource;
+        [FieldOffset(8)]
+        public STDString mLastUsedPreviewVisual;
     }
 }

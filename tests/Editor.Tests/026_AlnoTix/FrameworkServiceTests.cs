@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
 using AlnoTix;
 using Xunit;
@@ -18,6 +19,7 @@ namespace Editor.Tests
         private readonly string m_Name;
         private readonly List<string> m_Log;
 
+        public List<string> AutoSavePaths { get; } = new List<string>();
         public bool HandlesMouseDown { get; set; }
         public bool AllowsUnload { get; set; } = true;
         public Action OnLoaded { get; set; }
@@ -39,6 +41,7 @@ namespace Editor.Tests
         public override void OnLevelLoaded(object sender, EventArgs e) { m_Log.Add(m_Name + ":LevelLoaded"); OnLoaded?.Invoke(); }
         public override bool MouseDown(object sender, MouseEventArgs e) { m_Log.Add(m_Name + ":MouseDown"); return HandlesMouseDown; }
         public override bool CanLevelUnload() { m_Log.Add(m_Name + ":CanUnload"); return AllowsUnload; }
+        public override bool AutoSave(string path, AutoSavePlugin plugin) { AutoSavePaths.Add(path); return true; }
     }
 
     // An operation that sets a value on a shared box; Undo puts the old value back.
@@ -309,6 +312,42 @@ namespace Editor.Tests
             Assert.False(handler.HasSaveTask);
             Assert.True(saveService.PerformSaveTasks());
             Assert.Equal(1, handler.Saves);
+        }
+
+        [Fact]
+        public void AutoSave_EachElapsedInterval_SavesThePluginsIntoTheNextRotatingSlot()
+        {
+            ServiceManager serviceManager = NewServiceManager();
+            PluginService pluginService = new PluginService();
+            serviceManager.AddService(pluginService);
+            RecordingPlugin plugin = new RecordingPlugin("a", new List<string>());
+            pluginService.AddPlugin(plugin);
+            AutoSavePlugin autoSave = new AutoSavePlugin();
+            pluginService.AddPlugin(autoSave);
+            string root = Path.Combine(Path.GetTempPath(), "autosave-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            ToolFramework.Instance.EditorDataPath = root;
+            ToolFramework.Instance.AutoSaveInterval = 10;
+            ToolFramework.Instance.AutoSaveCount = 2;
+            try
+            {
+                autoSave.Update(0, 0);
+                autoSave.Update(5, 0);
+                autoSave.Update(11, 0);
+                autoSave.Update(22, 0);
+                autoSave.Update(33, 0);
+
+                Assert.Equal(new[] { "0", "1", "0" }, plugin.AutoSavePaths);
+                Assert.True(Directory.Exists(root + "1"));
+            }
+            finally
+            {
+                ToolFramework.Instance.AutoSaveCount = 0;
+                ToolFramework.Instance.EditorDataPath = string.Empty;
+                if (Directory.Exists(root))
+                {
+                    Directory.Delete(root, true);
+                }
+            }
         }
 
         [Fact]

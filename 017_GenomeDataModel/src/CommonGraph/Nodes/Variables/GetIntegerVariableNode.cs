@@ -5,10 +5,7 @@ using Genome.DataModel.Attributes;
 using Genome.DataModel.CommonGraph.Sockets;
 using Genome.DataModel.Variables;
 
-using BelraLor.Ast;
 using BelraLor.Graph;
-using BelraLor.Lexer;
-using BelraLor.Parser;
 
 namespace Genome.DataModel.CommonGraph.Nodes.Variables
 {

@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 
-using BelraLor.Ast;
 using BelraLor.Graph;
-using BelraLor.Lexer;
-using BelraLor.Parser;
 
 using Genome.DataModel.Attributes;
 using Genome.DataModel.CommonGraph.Sockets;

@@ -61,4 +61,18 @@ namespace Genome.DataModel.TransitionControlGraph.Nodes.DependentBase
             return base.GetSocketName(s);
         }
     }
+
+    /// <summary>
+    /// Float-result dependent node whose dependence source is an item of type T.
+    /// </summary>
+    public abstract class FloatResultDependentNode<T> : FloatResultDependentNode where T : class
+    {
+        protected FloatResultDependentNode()
+        {
+        }
+
+        protected FloatResultDependentNode(FloatResultDependentNode<T> node) : base(node)
+        {
+        }
+    }
 }

@@ -5,7 +5,7 @@ namespace Genome.DataModel.TransitionControlGraph.Nodes.DependentBase
     /// <summary>
     /// Base class for all float result nodes which are dependent on a State
     /// </summary>
-    public abstract class FloatResultStateDependentNode : FloatResultDependentNode<State>
+    public abstract class FloatResultStateDependentNode : FloatResultDependentNode<StateMachine.States.State>
     {
         #region ctors
 
