@@ -19,6 +19,14 @@ namespace DortaLor
 
 
         // Simple is the don_idle syntax
+        /// <summary>
+        /// The animation of that name in the list, or null.
+        /// </summary>
+        public static Animation GetAnimation(System.Collections.Generic.List<Animation> animations, string name)
+        {
+            return animations.Find(a => a.Name == name);
+        }
+
         public string Name
         {
             get { return m_SimpleName; }

@@ -1,14 +1,19 @@
-using System;
 using System.Collections.Generic;
-using AlnoTix;
-using BelraLor;
 
 namespace DortaLor
 {
     /// <summary>
-    /// The animations a visual resource can play.
+    /// The animations a visual resource can play, and the type of its skeleton.
     /// </summary>
     public class AnimationBank
     {
+        private readonly List<Animation> m_Animations = new List<Animation>();
+
+        public string Type { get; set; }
+
+        public List<Animation> Animations
+        {
+            get { return m_Animations; }
+        }
     }
 }

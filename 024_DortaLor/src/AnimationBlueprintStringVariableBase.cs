@@ -11,8 +11,8 @@ namespace DortaLor
         /// Both constructors load the value from the variant at once, so Value and Text are valid
         /// straight after construction.
         /// </summary>
-        public unsafe AnimationBlueprintStringVariableBase(GenomeVariant* var, string name, Guid uuid, [global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply) { InitializeValueFromVariant(); }
-        public unsafe AnimationBlueprintStringVariableBase(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true) { InitializeValueFromVariant(); }
+        public unsafe AnimationBlueprintStringVariableBase(gn.GenomeVariant* var, string name, Guid uuid, [global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply) { InitializeValueFromVariant(); }
+        public unsafe AnimationBlueprintStringVariableBase(gn.GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true) { InitializeValueFromVariant(); }
 
         public override string Text { get { return m_Value; } }
         public string Value
@@ -43,16 +43,16 @@ namespace DortaLor
             InitializeValueFromVariant();
         }
 
-        protected abstract unsafe string GetStringFromVariant(GenomeVariant* var);
+        protected abstract unsafe string GetStringFromVariant(gn.GenomeVariant* var);
         private string m_Value;
     }
 
     public sealed partial class AnimationBlueprintShortNameReferenceVariable : AnimationBlueprintStringVariableBase
     {
-        public unsafe AnimationBlueprintShortNameReferenceVariable(GenomeVariant* var, string name, Guid uuid, [global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply) {}
-        public unsafe AnimationBlueprintShortNameReferenceVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true) { }
+        public unsafe AnimationBlueprintShortNameReferenceVariable(gn.GenomeVariant* var, string name, Guid uuid, [global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply) {}
+        public unsafe AnimationBlueprintShortNameReferenceVariable(gn.GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true) { }
 
-        protected sealed override unsafe string GetStringFromVariant(GenomeVariant* var)
+        protected sealed override unsafe string GetStringFromVariant(gn.GenomeVariant* var)
         {
             // The native fixed string is copied into a new managed string, so the result does not
             // depend on the variant's memory.

@@ -13,12 +13,12 @@ namespace DortaLor
         /// The value is read from the variant right away. The three-argument overload turns
         /// autoApply on, so every Value assignment writes straight through.
         /// </summary>
-        public unsafe AnimationBlueprintBooleanVariable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        public unsafe AnimationBlueprintBooleanVariable(gn.GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
         {
             this.InitializeValueFromVariant();
         }
 
-        public unsafe AnimationBlueprintBooleanVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        public unsafe AnimationBlueprintBooleanVariable(gn.GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
         {
             this.InitializeValueFromVariant();
         }
@@ -88,12 +88,12 @@ namespace DortaLor
 
     public sealed partial class AnimationBlueprintIntegerVariable : AnimationBlueprintVariable
     {
-        public unsafe AnimationBlueprintIntegerVariable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        public unsafe AnimationBlueprintIntegerVariable(gn.GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
         {
             this.InitializeValueFromVariant();
         }
 
-        public unsafe AnimationBlueprintIntegerVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        public unsafe AnimationBlueprintIntegerVariable(gn.GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
         {
             this.InitializeValueFromVariant();
         }
@@ -150,12 +150,12 @@ namespace DortaLor
 
     public sealed partial class AnimationBlueprintFloatVariable : AnimationBlueprintVariable
     {
-        public unsafe AnimationBlueprintFloatVariable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        public unsafe AnimationBlueprintFloatVariable(gn.GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
         {
             this.InitializeValueFromVariant();
         }
 
-        public unsafe AnimationBlueprintFloatVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        public unsafe AnimationBlueprintFloatVariable(gn.GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
         {
             this.InitializeValueFromVariant();
         }
@@ -227,15 +227,15 @@ namespace DortaLor
     /// </summary>
     public sealed class AnimationBlueprintStringVariable : AnimationBlueprintStringVariableBase
     {
-        public unsafe AnimationBlueprintStringVariable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        public unsafe AnimationBlueprintStringVariable(gn.GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
         {
         }
 
-        public unsafe AnimationBlueprintStringVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        public unsafe AnimationBlueprintStringVariable(gn.GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
         {
         }
 
-        protected sealed override unsafe string GetStringFromVariant(GenomeVariant* var)
+        protected sealed override unsafe string GetStringFromVariant(gn.GenomeVariant* var)
         {
             return new string(GenomeVariantHelper.GetCString(GenomeVariantHelper.GetString(var)));
         }
@@ -247,11 +247,11 @@ namespace DortaLor
     /// </summary>
     public abstract class AnimationBlueprintTripletVariable : AnimationBlueprintVariable
     {
-        public unsafe AnimationBlueprintTripletVariable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        public unsafe AnimationBlueprintTripletVariable(gn.GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
         {
         }
 
-        public unsafe AnimationBlueprintTripletVariable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        public unsafe AnimationBlueprintTripletVariable(gn.GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
         {
         }
 
@@ -264,12 +264,12 @@ namespace DortaLor
 
     public sealed partial class AnimationBlueprintVector3Variable : AnimationBlueprintTripletVariable
     {
-        public unsafe AnimationBlueprintVector3Variable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        public unsafe AnimationBlueprintVector3Variable(gn.GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
         {
             this.InitializeValueFromVariant();
         }
 
-        public unsafe AnimationBlueprintVector3Variable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        public unsafe AnimationBlueprintVector3Variable(gn.GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
         {
             this.InitializeValueFromVariant();
         }
@@ -362,12 +362,12 @@ namespace DortaLor
 
     public sealed partial class AnimationBlueprintRotator3Variable : AnimationBlueprintTripletVariable
     {
-        public unsafe AnimationBlueprintRotator3Variable(GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
+        public unsafe AnimationBlueprintRotator3Variable(gn.GenomeVariant* var, string name, Guid uuid, [MarshalAs(UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply)
         {
             this.InitializeValueFromVariant();
         }
 
-        public unsafe AnimationBlueprintRotator3Variable(GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
+        public unsafe AnimationBlueprintRotator3Variable(gn.GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true)
         {
             this.InitializeValueFromVariant();
         }

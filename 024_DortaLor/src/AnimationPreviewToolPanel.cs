@@ -18,7 +18,7 @@ namespace DortaLor
 	/// <summary>
 	/// Summary description for AnimationPreviewToolPanel.
 	/// </summary>
-	public class AnimationPreviewToolPanel : DockContent, ISynchController, ISynchPointProvider
+	public partial class AnimationPreviewToolPanel : DockContent, ISynchController, ISynchPointProvider
 	{
 		private AnimationsDialog m_AnimationsDialog;
 		private System.ComponentModel.Container components = null;

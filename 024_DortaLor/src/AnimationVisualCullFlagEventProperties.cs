@@ -104,6 +104,9 @@ namespace DortaLor
             
             [Description("Reflecting.")]
             Reflecting = 4,
+
+            [Description("Primary dismemberment.")]
+            DismembermentPrimary = 8,
             
             [Description("Shadow Proxy.")]
             ShadowProxy = 64,

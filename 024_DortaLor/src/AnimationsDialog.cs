@@ -15,7 +15,7 @@ namespace DortaLor
     /// docked. Panels are owned by PanelService and looked up by name, so this form only caches
     /// references to them.
     /// </summary>
-    public class AnimationsDialog : System.Windows.Forms.Form
+    public partial class AnimationsDialog : System.Windows.Forms.Form
     {
         /// <summary>
         /// Lazily created by GetInstance and reset to null in Release, so a disposed dialog is
@@ -750,7 +750,7 @@ namespace DortaLor
             dpstwg.InactiveTabGradient = tabGradient;
             dpss.ToolWindowGradient = dpstwg;
             dps.DockPaneStripSkin = dpss;
-            this.dockPanel.Skin = dps;
+            this.dockPanel.Theme = new VS2015LightTheme();
             this.dockPanel.TabIndex = 0;
             // 
             // AnimationsDialog

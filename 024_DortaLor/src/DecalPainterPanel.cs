@@ -240,7 +240,7 @@ namespace DortaLor
 
             if (selectedResources.Count == 1 && selectedResources[0] != null)
             {
-                if(selectedResources[0].GetResourceType() == EResourceType.cMaterial)
+                if(selectedResources[0].GetResourceType() == EResourceType.MATERIAL)
                 {
                     // The GUID's text is copied into a new string before it is stored.
                     string strGUID = new string(selectedResources[0].GUID.ToString().ToCharArray());
@@ -260,7 +260,7 @@ namespace DortaLor
             var selectedResources = ResourceManager.Instance.SelectedResources;
             if (selectedResources.Count == 1 && selectedResources[0] != null)
             {
-                if (selectedResources[0].GetResourceType() == EResourceType.cMaterial)
+                if (selectedResources[0].GetResourceType() == EResourceType.MATERIAL)
                 {
                     string strGUID = new string(selectedResources[0].GUID.ToString().ToCharArray());
                     Panel.SetReplaceOldMaterial(new MaterialDesc(selectedResources[0].Name, strGUID));
@@ -277,7 +277,7 @@ namespace DortaLor
             var selectedResources = ResourceManager.Instance.SelectedResources;
             if (selectedResources.Count == 1 && selectedResources[0] != null)
             {
-                if (selectedResources[0].GetResourceType() == EResourceType.cMaterial)
+                if (selectedResources[0].GetResourceType() == EResourceType.MATERIAL)
                 {
                     string strGUID = new string(selectedResources[0].GUID.ToString().ToCharArray());
                     Panel.SetReplaceNewMaterial(new MaterialDesc(selectedResources[0].Name, strGUID));
@@ -300,16 +300,16 @@ namespace DortaLor
             cExtraData.GUIDs = materialGUIDs;
 
             // Create Dialog
-            ImportResourceWizard cDialog = new ImportResourceWizard(EResourceType.cMaterialSet, "", cExtraData);
+            ImportResourceWizard cDialog = new ImportResourceWizard(EResourceType.MATERIALSET, "", cExtraData);
 
             // If no package was selected, choose the last active package
-            if (String.IsNullOrEmpty(cDialog.SelectedPackage))
+            if (string.IsNullOrEmpty(cDialog.SelectedPackage))
             {
                 // Falls back to the content browser's first active package if the wizard has none
                 // chosen.
                 ContentBrowser cContentBrowser = ToolFramework.Instance.ServiceManagerInstance
                     .GetService<PanelService>().GetPanel<ContentBrowser>();
-                  if (cContentBrowser != null && !String.IsNullOrEmpty(cContentBrowser.FirstActivePackage))
+                  if (cContentBrowser != null && !string.IsNullOrEmpty(cContentBrowser.FirstActivePackage))
                     cDialog.SelectedPackage = cContentBrowser.FirstActivePackage;
             }
 

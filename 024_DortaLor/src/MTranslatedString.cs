@@ -1,8 +1,3 @@
-using System;
-using System.Collections.Generic;
-using AlnoTix;
-using BelraLor;
-
 namespace DortaLor
 {
     /// <summary>
@@ -10,5 +5,7 @@ namespace DortaLor
     /// </summary>
     public class MTranslatedString
     {
+        public string Key { get; set; }
+        public string Content { get; set; }
     }
 }

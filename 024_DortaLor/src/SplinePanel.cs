@@ -9,7 +9,6 @@ using BelraLor.Controls;
 using UiLibrary;
 using UiLibrary.Styles;
 
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 
 using System.Drawing;
 using System.Collections.Generic;

@@ -65,6 +65,32 @@ namespace DortaLor
             return 0f;
         }
 
+        /// <summary>
+        /// Reads an enum value by its name; a missing or unknown name yields the default.
+        /// </summary>
+        protected T GetAlignmentValue<T>(XElement element, string tag, T defaultValue) where T : struct
+        {
+            T value;
+            if ((element.Attribute(tag) != null) && Enum.TryParse(element.Attribute(tag).Value, out value))
+            {
+                return value;
+            }
+            return defaultValue;
+        }
+
+        /// <summary>
+        /// Reads an enum value stored as its number; a missing or unparsable one leaves the value
+        /// as it was.
+        /// </summary>
+        protected void GetIntValue<T>(XElement element, string tag, ref T value) where T : struct
+        {
+            int number;
+            if ((element.Attribute(tag) != null) && int.TryParse(element.Attribute(tag).Value, out number))
+            {
+                value = (T)Enum.ToObject(typeof(T), number);
+            }
+        }
+
         public const string NameTag = "name";
         public const string TypeTag = "type";
         public const string TextKeyTag = "text_key";

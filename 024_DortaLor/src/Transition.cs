@@ -1,8 +1,3 @@
-using System;
-using System.Collections.Generic;
-using AlnoTix;
-using BelraLor;
-
 namespace DortaLor
 {
     /// <summary>
@@ -10,5 +5,9 @@ namespace DortaLor
     /// </summary>
     public abstract class Transition
     {
+        public string From { get; set; }
+        public string To { get; set; }
+        public ETransitionType Type { get; set; }
+        public ETransitionCurve Curve { get; set; }
     }
 }

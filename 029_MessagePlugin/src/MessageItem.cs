@@ -11,22 +11,22 @@ namespace MessagePlugin
   /// </summary>
   public class MessageItem
   {
-    public static readonly SolidColorBrush WarningColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(225, 190, 0));
+    public static SolidColorBrush WarningColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(225, 190, 0));
     /// <summary>
     /// Built from the Windows Forms OrangeRed components so the WPF brush matches that named color
     /// exactly.
     /// </summary>
-    public static readonly SolidColorBrush ErrorColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(System.Drawing.Color.OrangeRed.R, System.Drawing.Color.OrangeRed.G, System.Drawing.Color.OrangeRed.B));
-    public static readonly SolidColorBrush SystemColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(160, 160, 160));
-    public static readonly SolidColorBrush InfoColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(230, 230, 230));
+    public static SolidColorBrush ErrorColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(System.Drawing.Color.OrangeRed.R, System.Drawing.Color.OrangeRed.G, System.Drawing.Color.OrangeRed.B));
+    public static SolidColorBrush SystemColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(160, 160, 160));
+    public static SolidColorBrush InfoColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(230, 230, 230));
 
-    public static readonly SolidColorBrush CodeColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 156, 255));
-    public static readonly SolidColorBrush ArtColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 170, 0));
-    public static readonly SolidColorBrush DesignColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(230, 75, 39));
-    public static readonly SolidColorBrush AnimColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(24, 201, 36));
-    public static readonly SolidColorBrush ScriptColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 255));
-    public static readonly SolidColorBrush SoundColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(229, 229, 29));
-    public static readonly SolidColorBrush GenomeColor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(142, 28, 229));
+    public static SolidColorBrush CodeColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(0, 156, 255));
+    public static SolidColorBrush ArtColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 170, 0));
+    public static SolidColorBrush DesignColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(230, 75, 39));
+    public static SolidColorBrush AnimColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(24, 201, 36));
+    public static SolidColorBrush ScriptColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 255));
+    public static SolidColorBrush SoundColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(229, 229, 29));
+    public static SolidColorBrush GenomeColor => new SolidColorBrush(System.Windows.Media.Color.FromRgb(142, 28, 229));
 
     public String Time { get; set; }
     public EMessageType Type { get; set; }

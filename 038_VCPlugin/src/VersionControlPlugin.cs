@@ -104,7 +104,16 @@ namespace VCPlugin
         private ConcurrentQueue<UIThreadDelegate> m_UiThreadDelegates = new ConcurrentQueue<UIThreadDelegate>();
         private List<UIThreadDelegate> m_ExecutingUiThreadDelegates = new List<UIThreadDelegate>();
 
-        private VCPlugin.Panel.Presentation.VersionControlPanel m_VersionControlPanel;
+        /// <summary>
+        /// Stored untyped, so the plugin's own type does not name the WPF panel; only the code that
+        /// touches the panel does.
+        /// </summary>
+        private VCPlugin.Panel.Presentation.VersionControlPanel m_VersionControlPanel
+        {
+            get { return (VCPlugin.Panel.Presentation.VersionControlPanel)m_VersionControlPanelObject; }
+            set { m_VersionControlPanelObject = value; }
+        }
+        private object m_VersionControlPanelObject;
         private ToolStripMenuItem m_RefreshMenuItem;
 
         private List<string> m_BinaryExtensions = new List<string>();
@@ -190,8 +199,7 @@ namespace VCPlugin
                     m_UiThreadDelegates.Enqueue(() =>
                     {
                         CLManager.ActivatePreviousOrDefaultChangelist();
-                        m_VersionControlPanel.VersionControl.UserConfiguration.StartRefreshAsync();
-                        m_VersionControlPanel.VersionControl.PendingItemContainer.StartRefreshItemsAsync();
+                        RefreshPanel(true);
                     });
                 }
             });
@@ -289,6 +297,18 @@ namespace VCPlugin
                 EDockState.DockBottom);
             m_VersionControlPanel.GetTitleAsync(text => { panelService.SetTitle(m_VersionControlPanel, text); });
             panelService.SetIcon(m_VersionControlPanel, new System.Uri("/VersionControlPlugin;component/Resources/perforce.png", UriKind.Relative));
+        }
+
+        /// <summary>
+        /// Restarts the panel's refresh of the pending changelists, and of the user configuration
+        /// if asked. Only this code and the panel's own methods name the WPF panel, so the
+        /// operations that call it do not.
+        /// </summary>
+        private void RefreshPanel(bool configuration)
+        {
+            if (configuration)
+                m_VersionControlPanel.VersionControl.UserConfiguration.StartRefreshAsync();
+            m_VersionControlPanel.VersionControl.PendingItemContainer.StartRefreshItemsAsync();
         }
 
         private void ShowPanel()
@@ -1197,10 +1217,10 @@ namespace VCPlugin
                 List<Path> unchanged = new List<Path>();
                 foreach (Path filePath in editedFiles)
                 {
-                    // Despite the names, files reported as InSync are kept as the edited
-                    // result, and the others are reverted-if-unchanged. Files the revert reports
-                    // back get their cached Action cleared.
-                    if (dicInfos[filePath].Status == FileStatus.InSync)
+                    // Files now open at the head revision are kept as the edited result, and
+                    // the others are reverted-if-unchanged. Files the revert reports back get
+                    // their cached Action cleared.
+                    if (dicInfos[filePath].Status == FileStatus.Open)
                         newAdded.Add(filePath);
                     else
                         unchanged.Add(filePath);
@@ -1668,7 +1688,7 @@ namespace VCPlugin
                         CLManager.ActivateEditorChangelist();
                         // The retry path dereferences the panel, so it relies on RegisterPanel
                         // having run.
-                        m_VersionControlPanel.VersionControl.PendingItemContainer.StartRefreshItemsAsync();
+                        RefreshPanel(false);
                         tryAgain = true;
                     }
                     else

@@ -5,5 +5,34 @@ namespace ls
     public unsafe struct GameObjectTemplate
     {
         private int m_Id;
+        public FixedString mName;
+        public FixedString mLevelName;
+        public FixedString mFileName;
+        public FixedString mRootTemplate;
+        public FixedString mVisualID;
+        public FixedString mPhysicsID;
+        public uint mFlags;
+        public uint mGroupID;
+        public int mAlphaChannels;
+        public bool mCastShadow;
+        public bool mReceiveDecal;
+        public bool mReflecting;
+        public uint mTypeId;
+
+        public sbyte* Name
+        {
+            get { return mName.mData; }
+        }
+
+        public FixedString* GetName()
+        {
+            fixed (FixedString* name = &mName)
+                return name;
+        }
+
+        public static uint GetTypeId(GameObjectTemplate* template)
+        {
+            return template->mTypeId;
+        }
     }
 }

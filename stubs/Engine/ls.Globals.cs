@@ -434,6 +434,68 @@ namespace ls
         {
         }
 
+        #region Sound
+
+        private static SoundManager* s_SoundManager;
+
+        public static SoundManager* GetSoundManager(ResourceManager* resourceManager)
+        {
+            if (s_SoundManager == null)
+                s_SoundManager = (SoundManager*)Marshal.AllocHGlobal(sizeof(SoundManager));
+            return s_SoundManager;
+        }
+
+        /// <summary>
+        /// The sound event of the resource hash; the stand-in plays no sound, so each is an empty
+        /// handle.
+        /// </summary>
+        public static SoundEvent* Sound_FindEvent(uint hash)
+        {
+            return (SoundEvent*)Marshal.AllocHGlobal(sizeof(SoundEvent));
+        }
+
+        public static SoundObject* Sound_Play(SoundEvent* soundEvent)
+        {
+            return (SoundObject*)Marshal.AllocHGlobal(sizeof(SoundObject));
+        }
+
+        #endregion
+
+        #region String key maps
+
+        /// <summary>
+        /// Opens a translated string key file; the stand-in does not read the engine's binary
+        /// format, so an existing file gives an empty map and a missing one none.
+        /// </summary>
+        public static ags* StringKeyMap_Load(string path)
+        {
+            if (!System.IO.File.Exists(path))
+                return null;
+            return (ags*)Marshal.AllocHGlobal(sizeof(ags));
+        }
+
+        public static int StringKeyMap_GetCount(ags* map)
+        {
+            return 0;
+        }
+
+        public static string StringKeyMap_GetKey(ags* map, int index)
+        {
+            throw new ArgumentOutOfRangeException("index");
+        }
+
+        public static string StringKeyMap_GetContent(ags* map, int index)
+        {
+            throw new ArgumentOutOfRangeException("index");
+        }
+
+        public static void StringKeyMap_Destroy(ags* map)
+        {
+            Marshal.FreeHGlobal((IntPtr)map);
+        }
+
+        #endregion
+
         public static Shape* Shape_Create(GameRenderView* view)
         {
             Shape* shape = (Shape*)Marshal.AllocHGlobal(sizeof(Shape));

@@ -5,5 +5,11 @@ namespace rf
     public unsafe struct Line
     {
         private int m_Id;
+        public int m_RefCount;
+
+        public void DecRef(int count)
+        {
+            m_RefCount -= count;
+        }
     }
 }

@@ -11,6 +11,7 @@ using BelraLor.Helpers;
 using AlnoTix;
 using UiLibrary.Commands;
 using UiLibrary.Documents;
+using Command = UiLibrary.Commands.Command;
 
 namespace GraphLibrary.Documents
 {

@@ -4,11 +4,11 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using GraphLibrary.Commands;
 using GraphLibrary.MVVM.ViewModels.Sockets;
-using GraphLibrary.Properties;
 using BelraLor;
 using BelraLor.Graph;
 using AlnoTix;
 using UiLibrary.Commands;
+using Command = UiLibrary.Commands.Command;
 
 namespace GraphLibrary.MVVM.ViewModels.GraphItems
 {

@@ -1,0 +1,11 @@
+namespace DortaLor
+{
+    public partial class AnimationPreviewToolPanel
+    {
+        public AnimationPreviewToolPanel(AnimationsDialog animationsDialog)
+        {
+            InitializeComponent();
+            SetParent(animationsDialog);
+        }
+    }
+}

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using AlnoTix;
+using BelraLor.VersionControl;
+using VCPlugin;
+using Xunit;
+using Configuration = AlnoTix.Configuration;
+using FileStatus = BelraLor.FileStatus;
+using Path = BelraLor.Path;
+
+namespace Editor.Tests
+{
+    /// <summary>
+    /// Runs VersionControlPlugin as the program joins it: registered with the plugin service, the
+    /// backend built by ToolFramework.BuildVersionControl from the configuration, its queued work
+    /// driven through Update as the tick service does. With UseP4 the backend is the Perforce one
+    /// over the stand-in's depot folder in a temporary directory.
+    /// </summary>
+    public class VersionControlPluginTests : IDisposable
+    {
+        readonly string m_Root;
+        readonly string m_Depot;
+        readonly string m_Workspace;
+        readonly string m_OldDirectory = Environment.CurrentDirectory;
+        readonly string m_OldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        readonly Configuration m_OldConfiguration = ToolFramework.Instance.Configuration;
+        readonly string m_OldGameDataPath = ToolFramework.Instance.GameDataPath;
+        readonly PluginService m_PluginService;
+        VersionControlPlugin m_Plugin;
+
+        public VersionControlPluginTests()
+        {
+            m_Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "vcplugin-" + Guid.NewGuid().ToString("N"));
+            m_Depot = System.IO.Path.Combine(m_Root, "depot");
+            m_Workspace = System.IO.Path.Combine(m_Root, "ws");
+            Directory.CreateDirectory(m_Depot);
+            Directory.CreateDirectory(m_Workspace);
+
+            // The changelist manager keeps its settings in the user's config folder; a fresh one
+            // per test.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Path.Combine(m_Root, "data"));
+            // The depot stand-in roots a new workspace at the directory it is first used from.
+            Environment.CurrentDirectory = m_Workspace;
+            ToolFramework.Instance.GameDataPath = m_Workspace + System.IO.Path.DirectorySeparatorChar;
+
+            m_PluginService = ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>();
+            if (m_PluginService == null)
+            {
+                m_PluginService = new PluginService();
+                ToolFramework.Instance.ServiceManagerInstance.AddService(m_PluginService);
+            }
+        }
+
+        public void Dispose()
+        {
+            if (m_Plugin != null)
+            {
+                m_PluginService.RemovePlugin(m_Plugin);
+                m_Plugin.Dispose();
+            }
+            ToolFramework.Instance.Configuration = m_OldConfiguration;
+            ToolFramework.Instance.GameDataPath = m_OldGameDataPath;
+            Environment.CurrentDirectory = m_OldDirectory;
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", m_OldDataHome);
+            foreach (string file in Directory.GetFiles(m_Root, "*", SearchOption.AllDirectories))
+                File.SetAttributes(file, FileAttributes.Normal);
+            Directory.Delete(m_Root, true);
+        }
+
+        void StartPlugin(bool useP4)
+        {
+            ToolFramework.Instance.Configuration = new Configuration { UseP4 = useP4, Server = m_Depot, User = "tester", Password = "pw", Workspace = "ws" };
+            m_Plugin = new VersionControlPlugin();
+            Assert.True(m_PluginService.AddPlugin(m_Plugin));
+        }
+
+        /// <summary>
+        /// Ticks the plugin until the condition holds.
+        /// </summary>
+        void Pump(Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < 20000, "timed out");
+                m_Plugin.Update(0, 0);
+                Thread.Sleep(10);
+            }
+        }
+
+        Path WriteFile(string name, string content)
+        {
+            string file = System.IO.Path.Combine(m_Workspace, name);
+            File.WriteAllText(file, content);
+            return new Path(file);
+        }
+
+        static bool IsReadOnly(Path file)
+        {
+            return (File.GetAttributes(file.StringPath) & FileAttributes.ReadOnly) != 0;
+        }
+
+        [Fact]
+        public void AddMoveToNewChangelistSubmitThenCheckOut()
+        {
+            StartPlugin(true);
+            // Once connected, the plugin opens work in an editor changelist of its own.
+            Pump(() => m_Plugin.CLManager.GetActiveChangelistId() > 0);
+            int editorChangelist = m_Plugin.CLManager.GetActiveChangelistId();
+            Assert.Equal("Default editor changelist", m_Plugin.GetPendingChangelistSync(editorChangelist).Description);
+
+            Path level = WriteFile("level.lsx", "v1");
+            Assert.Equal(new List<Path> { level }, m_Plugin.AddFiles(new[] { level }, false));
+            Assert.Equal(FileStatus.Open, m_Plugin.GetFileStatusFromCache(level));
+
+            // The unattended build's commit: the editor changelist's files go to a new changelist,
+            // which is submitted.
+            List<Path> opened = m_Plugin.GetOpenedFilesSync(editorChangelist);
+            Assert.Equal(new List<Path> { level }, opened);
+            Changelist commit = m_Plugin.CreatePendingChangelistSync("Build levels");
+            Assert.True(commit.IsValid && commit.ChangelistId != editorChangelist);
+            Assert.Equal(opened, m_Plugin.MoveFilesToChangelistSync(opened, commit.ChangelistId));
+            Assert.Empty(m_Plugin.GetOpenedFilesSync(editorChangelist));
+            Assert.Equal(opened, m_Plugin.GetOpenedFilesSync(commit.ChangelistId));
+
+            Assert.Equal(opened, m_Plugin.SubmitPendingChangelistSync(commit.ChangelistId, null));
+            Assert.Empty(m_Plugin.GetOpenedFilesSync());
+            Assert.Equal(FileStatus.InSync, m_Plugin.RetrieveFileStatus(level));
+            Assert.True(IsReadOnly(level));
+            Assert.Single(m_Plugin.GetFileHistory(level));
+
+            // Check out: the file opens in the editor changelist and becomes writable.
+            StatusRefreshedEventArgs checkedOut = null;
+            m_Plugin.CheckOutFilesAndCallback(new[] { level }, args => checkedOut = args);
+            Pump(() => checkedOut != null);
+            Assert.Equal(FileStatus.Open, checkedOut.RefreshedFiles[level].Status);
+            Assert.Equal(FileStatus.Open, m_Plugin.GetFileStatusFromCache(level));
+            Assert.False(IsReadOnly(level));
+            Assert.Equal(new List<Path> { level }, m_Plugin.GetOpenedFilesSync(editorChangelist));
+
+            // Unchanged, it goes back on revert-unchanged and is read-only again.
+            Assert.Equal(new List<Path> { level }, m_Plugin.RevertUnchangedFiles(new[] { level }));
+            Assert.Empty(m_Plugin.GetOpenedFilesSync());
+            Assert.True(IsReadOnly(level));
+        }
+
+        [Fact]
+        public void WithoutPerforceEveryWritableFileIsCheckedOut()
+        {
+            StartPlugin(false);
+            Assert.False(m_Plugin.HasEstablishedConnection());
+
+            Path level = WriteFile("level.lsx", "v1");
+            StatusRefreshedEventArgs checkedOut = null;
+            m_Plugin.CheckOutFilesAndCallback(new[] { level }, args => checkedOut = args);
+            Pump(() => checkedOut != null);
+
+            Assert.Equal(FileStatus.Open, checkedOut.RefreshedFiles[level].Status);
+            Assert.Equal(FileStatus.Open, m_Plugin.GetFileStatusFromCache(level));
+        }
+    }
+}
