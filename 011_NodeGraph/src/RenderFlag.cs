@@ -18,5 +18,13 @@ namespace NodeGraph
         Dragging    = 0x08,
         Focus       = 0x10,
         Terminal    = 0x20,
+        Merged      = 0x40,
+
+        // the names the dialog editor uses for the same states
+        Selected                 = Focus,
+        Highlighted              = Focus,
+        UC_RENDER_FLAG_HIGHLIGHT = Focus,
+        MouseOverHighlight       = Hover,
+        NODE_DISABLED_FLAG       = 0x80,
     }
 }

@@ -7,13 +7,14 @@ namespace DortaLor
     /// </summary>
     public class AnimationBank
     {
-        private readonly List<Animation> m_Animations = new List<Animation>();
+        private List<Animation> m_Animations = new List<Animation>();
 
         public string Type { get; set; }
 
         public List<Animation> Animations
         {
             get { return m_Animations; }
+            set { m_Animations = value; }
         }
     }
 }

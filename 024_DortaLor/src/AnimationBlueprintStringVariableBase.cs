@@ -56,7 +56,7 @@ namespace DortaLor
         {
             // The native fixed string is copied into a new managed string, so the result does not
             // depend on the variant's memory.
-            return new string(FixedStringToCString((FixedString*)FixedStringVariantGetFixedString(var)));
+            return new string(GenomeVariantHelper.GetCString(GenomeVariantHelper.GetString(var)));
         }
     }
 }

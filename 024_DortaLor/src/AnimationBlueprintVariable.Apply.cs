@@ -33,6 +33,14 @@ namespace DortaLor
 
     public abstract partial class AnimationBlueprintStringVariableBase
     {
+        /// <summary>
+        /// Rereads the string, dropping an edit not yet applied; empty without a variant.
+        /// </summary>
+        private unsafe void InitializeValueFromVariant()
+        {
+            this.m_Value = this.m_Variant != null ? GetStringFromVariant(this.m_Variant) : string.Empty;
+        }
+
         public override unsafe void ApplyChanges()
         {
             if (this.m_Variant != null)
@@ -42,6 +50,16 @@ namespace DortaLor
 
     public sealed partial class AnimationBlueprintVector3Variable
     {
+        private unsafe void InitializeValueFromVariant()
+        {
+            this.m_Value = BelraLor.Vector3.Zero;
+            if (this.m_Variant != null)
+            {
+                float* value = GenomeVariantHelper.GetVector3(this.m_Variant);
+                this.m_Value = new BelraLor.Vector3(value[0], value[1], value[2]);
+            }
+        }
+
         public sealed override unsafe void ApplyChanges()
         {
             if (this.m_Variant != null)
@@ -56,6 +74,16 @@ namespace DortaLor
 
     public sealed partial class AnimationBlueprintRotator3Variable
     {
+        private unsafe void InitializeValueFromVariant()
+        {
+            this.m_Value = BelraLor.Rotator3.Zero;
+            if (this.m_Variant != null)
+            {
+                float* value = GenomeVariantHelper.GetVector3(this.m_Variant);
+                this.m_Value = new BelraLor.Rotator3(value[0], value[1], value[2]);
+            }
+        }
+
         public sealed override unsafe void ApplyChanges()
         {
             if (this.m_Variant != null)

@@ -78,6 +78,11 @@ namespace DortaLor
     {
         eIOType_Read,
         eIOType_Write,
+
+        Read = eIOType_Read,
+        Write = eIOType_Write,
+        READ = eIOType_Read,
+        IO_WRITE = eIOType_Write,
     }
 
     /// <summary>

@@ -32,11 +32,14 @@ namespace DortaLor
             m_AnimationsDialog = animationsDialog;
         }
 
-        public void SetAnimationsList(List<string> animations, List<string> selected)
+        /// <summary>
+        /// Lists the animation names, the ones in the transition grid ticked.
+        /// </summary>
+        public void SetAnimationsList(Dictionary<string, List<CompactAnimationData>> animations, List<string> selected)
         {
             m_Filling = true;
             m_List.Items.Clear();
-            foreach (string animation in animations)
+            foreach (string animation in animations.Keys)
             {
                 ListViewItem item = m_List.Items.Add(animation);
                 item.Checked = selected != null && selected.Contains(animation);

@@ -87,7 +87,7 @@ namespace DortaLor
             VisualResource visual = m_VisualResource;
             if (visual != null)
             {
-                TransitionResourceList transitions = visual.Transitions;
+                TransitionGrid transitions = visual.Transitions;
                 if (transitions != null)
                 {
                     ls.Visual* activeVisual = m_ActiveVisual;

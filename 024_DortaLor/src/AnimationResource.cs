@@ -58,7 +58,7 @@ namespace DortaLor
         }
     }
 
-    public class AnimationResource : Resource
+    public partial class AnimationResource : Resource
     {
         public List<AnimationTextKey> m_TextKeys = null;
 

@@ -7,7 +7,7 @@ namespace DortaLor
     public class CreateCursor : AlnoTix.ICursor
     {
         // Pointer to the cursorObject
-        private unsafe global::Cursor* m_Cursor;
+        private unsafe ls.Cursor* m_Cursor;
 
         /// <summary>
         /// Constructor

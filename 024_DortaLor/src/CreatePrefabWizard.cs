@@ -71,5 +71,22 @@ namespace DortaLor
 			cbbType.SelectedIndexChanged += new System.EventHandler(this.cbbType_SelectedPrefabChanged);			
 			cbbType.SelectedIndex = 0;					
 		}		
+
+		/// <summary>
+		/// A prefab gets a name of its own kind until one is typed.
+		/// </summary>
+		private void cbbType_SelectedPrefabChanged(object sender, System.EventArgs e)
+		{
+			if (string.IsNullOrEmpty(txtName.Text))
+				txtName.Text = "NewPrefab";
+		}
+
+		/// <summary>
+		/// The prefab is made from the selected objects.
+		/// </summary>
+		protected override bool CreateObject(string type, string name)
+		{
+			return MPrefabManager.Instance.CreatePrefab(name, SelectionManager.Instance.CurrentSelection) != null;
+		}
 	}
 }

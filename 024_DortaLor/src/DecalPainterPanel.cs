@@ -228,7 +228,7 @@ namespace DortaLor
             var plugin = ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>().GetPlugin<ResourceManagerPlugin>();
             if (plugin != null)
             {
-                plugin.CreatePanel(null);
+                plugin.CreatePanel(null, EventArgs.Empty);
             }
         }
 

@@ -16,7 +16,7 @@ namespace DortaLor
             {
                 return obj;
             }
-            if ((decal.DecalType == EDecalType.EDecalType_Decal) && this.StandardDecal)
+            if ((decal.DecalType == EDecalType.EDecalType_DecalStandard) && this.StandardDecal)
             {
                 return obj;
             }

@@ -1,14 +1,26 @@
-using System;
-using System.Collections.Generic;
-using AlnoTix;
-using BelraLor;
+using System.Windows.Forms;
 
 namespace DortaLor
 {
     /// <summary>
-    /// The entries of the opened texture atlas.
+    /// The entries of the opened texture atlas, by name.
     /// </summary>
-    public class EntryPanel : System.Windows.Forms.UserControl
+    public class EntryPanel : UserControl
     {
+        private readonly ListBox m_ListBox;
+
+        public EntryPanel()
+        {
+            m_ListBox = new ListBox();
+            m_ListBox.Dock = DockStyle.Fill;
+            m_ListBox.SelectionMode = SelectionMode.MultiExtended;
+            m_ListBox.Sorted = true;
+            Controls.Add(m_ListBox);
+        }
+
+        public ListBox GetListBox()
+        {
+            return m_ListBox;
+        }
     }
 }

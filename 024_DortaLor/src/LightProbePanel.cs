@@ -203,5 +203,24 @@ namespace DortaLor
             // This renders every probe the manager knows about, whatever the current selection.
             MLightProbeManager.Instance.RenderAllLightProbes(true);
         }
+
+        /// <summary>
+        /// The list shows the objects of the level once it has started, and of each level
+        /// template loaded into it; it empties when the level unloads.
+        /// </summary>
+        public void Engine_OnStarted(object sender, EventArgs e)
+        {
+            ApplyFilters();
+        }
+
+        public void Engine_OnUnloaded(object sender, EventArgs e)
+        {
+            ApplyFilters();
+        }
+
+        public void OnLevelTemplateLoaded(object sender, EventArgs e)
+        {
+            ApplyFilters();
+        }
     }
 }

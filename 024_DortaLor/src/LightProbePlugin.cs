@@ -139,7 +139,7 @@ namespace DortaLor
                 // The panel is created once, at start-up, and stays hidden until the toolbar
                 // button calls CreatePanel, which only shows and activates it.
                 LightProbePanel newPanel = new LightProbePanel(m_LightProbeManager, null);
-                pPanelSvc.AddPanel(newPanel, EDockState.eDockState_RightTop);
+                pPanelSvc.AddPanel(newPanel, EDockState.DockRight);
                 pPanelSvc.Hide(newPanel);
             }
         }

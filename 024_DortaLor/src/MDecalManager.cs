@@ -21,5 +21,36 @@ namespace DortaLor
                 return s_Instance;
             }
         }
+
+        /// <summary>
+        /// Raised when a property of one of the decals changes; the sender is the decal.
+        /// </summary>
+        public event EventHandler<PropertyChangedEventArgs> ObjectPropertyChangedEvent;
+
+        public MDecalManager()
+        {
+            ObjectAdded += OnDecalAdded;
+            ObjectRemoved += OnDecalRemoved;
+        }
+
+        private void OnDecalAdded(object sender, AddObjectEventArgs e)
+        {
+            Entity decal = RetrieveObject(e.AddedObjectUUID);
+            if (decal != null)
+                decal.PropertyChanged += OnDecalPropertyChanged;
+        }
+
+        private void OnDecalRemoved(object sender, RemovedObjectEventArgs e)
+        {
+            Entity decal = e.RemovedObject as Entity;
+            if (decal != null)
+                decal.PropertyChanged -= OnDecalPropertyChanged;
+        }
+
+        private void OnDecalPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (ObjectPropertyChangedEvent != null)
+                ObjectPropertyChangedEvent(sender, e);
+        }
     }
 }

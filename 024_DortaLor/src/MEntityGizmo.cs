@@ -9,11 +9,13 @@ namespace DortaLor
     /// </summary>
     public class MEntityGizmo : IDisposable
     {
-        private readonly Entity m_Entity;
+        protected readonly Entity m_Entity;
         private readonly string m_VisualID;
         private readonly string m_Name;
         private unsafe ls.Visual* m_Visual;
         private bool m_Hidden = true;
+        private BelraLor.Vector3 m_Position = BelraLor.Vector3.Zero;
+        private Matrix3 m_Rotation = Matrix3.Identity;
 
         public MEntityGizmo(Entity entity)
         {
@@ -53,6 +55,30 @@ namespace DortaLor
         }
 
         /// <summary>
+        /// Where the gizmo is drawn; the entity sets it when it moves.
+        /// </summary>
+        public virtual BelraLor.Vector3 Position
+        {
+            get { return m_Position; }
+            set { m_Position = value; }
+        }
+
+        public virtual Matrix3 Rotation
+        {
+            get { return m_Rotation; }
+            set { m_Rotation = value; }
+        }
+
+        /// <summary>
+        /// Releases the gizmo's visual; the gizmo can be shown again afterwards, which loads it anew.
+        /// </summary>
+        public virtual void Destroy()
+        {
+            Dispose(true);
+            m_Hidden = true;
+        }
+
+        /// <summary>
         /// Loads the gizmo's visual on first show and puts it in the scene.
         /// </summary>
         public virtual unsafe void Show()
@@ -73,7 +99,7 @@ namespace DortaLor
         /// <summary>
         /// Whether the shown visual lies in the screen rectangle, seen from the camera.
         /// </summary>
-        public virtual unsafe PickResult BoxPick(float x, float y, float width, float height, Camera camera)
+        public virtual unsafe PickResult BoxPick(float x, float y, float width, float height, AlnoTix.Camera camera)
         {
             PickResult result = new PickResult();
             if (!m_Hidden && m_Visual != null && m_Entity != null)

@@ -11,5 +11,18 @@ namespace DortaLor
         {
             return new PickResult();
         }
+
+        /// <summary>
+        /// Adds the gizmo under its own kind.
+        /// </summary>
+        public bool AddGizmo(MEntityGizmo gizmo)
+        {
+            return AddGizmo(gizmo, gizmo.GizmoType);
+        }
+
+        public bool RemoveGizmo(MEntityGizmo gizmo)
+        {
+            return RemoveGizmo(gizmo, gizmo.GizmoType);
+        }
     }
 }

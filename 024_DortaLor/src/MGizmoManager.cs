@@ -62,7 +62,7 @@ namespace DortaLor
         {
             List<PickResult> pickResults = new List<PickResult>();
             // Read once, so every gizmo is tested against the same camera during this pick.
-            Camera pActiveCamera = ToolFramework.Instance.CurrentCamera;
+            AlnoTix.Camera pActiveCamera = ToolFramework.Instance.CurrentCamera;
 
             foreach (MEntityGizmo lightGizmo in m_LightGizmos)
             {

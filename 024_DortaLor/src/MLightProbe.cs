@@ -605,7 +605,7 @@ namespace DortaLor
                 // the template to the manager.
                 ls.FixedString* templateName = GetClientTemplate()->GetName();
 
-                FrameworkPlugin.TemplateManager.DestroyLocalTemplate(templateName);
+                FrameworkPlugin.TemplateManager.DestroyLocalTemplate(new string(templateName->mData));
                 m_LightProbe = null;
                 return true;
             }

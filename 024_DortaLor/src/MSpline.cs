@@ -74,7 +74,7 @@ namespace DortaLor
 
             // The line is locked while points are added and unlocked before a single RefreshLine,
             // which avoids a redraw for every point.
-            max_count = ls.SplineTemplate.GetChildCount(GetSplineTemplate());
+            max_count = (ulong)ls.SplineTemplate.GetChildCount(GetSplineTemplate());
             mGizmo.LockLine(true);
 
             position = 0;
@@ -408,6 +408,15 @@ namespace DortaLor
             get
             {
                 return new string(Core.GetFixedStringChars(Core.GetSplineTarget(GetSplineTemplate())));
+            }
+            set
+            {
+                string oldValue = Target;
+                if (oldValue != value)
+                {
+                    Core.SetSplineTarget(GetSplineTemplate(), value);
+                    NotifyPropertyChanged("Target", oldValue);
+                }
             }
         }
 

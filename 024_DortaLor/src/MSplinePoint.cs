@@ -230,7 +230,7 @@ namespace DortaLor
             // the pointer makes repeated calls no-ops.
             if (m_BoundLines != null)
             {
-                LSFrameworkInstances.GetLineManager().Dispose(m_BoundLines);
+                LSFrameworkInstances.GetLineManager()->Dispose(m_BoundLines);
                 if (m_BoundLines != null)
                 {
                     m_BoundLines->DecRef(1);

@@ -6,20 +6,30 @@ namespace DortaLor
     /// The gizmo of one point of a spline: the engine shape drawn at the point, in the point's
     /// colour.
     /// </summary>
-    public class MSplinePointGizmo : IDisposable
+    public class MSplinePointGizmo : MEntityGizmo
     {
         private unsafe ls.Shape* m_Shape;
         private Vector3f m_Color;
-        private bool m_Hidden = true;
+        private bool m_ShapeHidden = true;
+
+        public MSplinePointGizmo(AlnoTix.Entity entity)
+            : base(entity)
+        {
+        }
+
+        public override EGizmoType GizmoType
+        {
+            get { return EGizmoType.eGizmoType_Spline; }
+        }
 
         public Vector3f Color
         {
             get { return m_Color; }
         }
 
-        public bool Hidden
+        public bool ShapeHidden
         {
-            get { return m_Hidden; }
+            get { return m_ShapeHidden; }
         }
 
         public unsafe void SetColor(Vector3f* color)
@@ -27,30 +37,25 @@ namespace DortaLor
             m_Color = *color;
         }
 
-        public unsafe void Show()
+        public override unsafe void Show()
         {
             if (m_Shape == null)
                 m_Shape = ls.Globals.Shape_Create(Module1.GetGameRenderView());
             ls.Globals.Shape_SetVisible(m_Shape, true);
-            m_Hidden = false;
+            m_ShapeHidden = false;
         }
 
-        public unsafe void Hide()
+        public override unsafe void Hide()
         {
             if (m_Shape != null)
                 ls.Globals.Shape_SetVisible(m_Shape, false);
-            m_Hidden = true;
+            m_ShapeHidden = true;
         }
 
-        public unsafe void Destroy()
+        public override unsafe void Destroy()
         {
             m_Shape = null;
-            m_Hidden = true;
-        }
-
-        public void Dispose()
-        {
-            Destroy();
+            m_ShapeHidden = true;
         }
     }
 }

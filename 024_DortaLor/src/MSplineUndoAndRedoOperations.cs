@@ -17,6 +17,21 @@ namespace DortaLor
         protected int m_Index = -1;
         protected unsafe SplineNodeProperties* m_Props;
 
+        /// <summary>
+        /// Keeps the spline's guid, the node index and a copy of the node's properties, so the
+        /// step still holds them after the spline lets go of the node.
+        /// </summary>
+        protected unsafe SplineOperation(MSpline spline, int index, SplineNodeProperties* nodeProperties)
+        {
+            m_SplineGuid = spline.GUID;
+            m_Index = index;
+            if (nodeProperties != null)
+            {
+                m_Props = (SplineNodeProperties*)System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(SplineNodeProperties));
+                *m_Props = *nodeProperties;
+            }
+        }
+
         unsafe void FreeProperties()
         {
             // The properties are freed and then deleted, so this must run at most once per
@@ -69,7 +84,7 @@ namespace DortaLor
         {
             // The spline is looked up by guid on every call, so undo does nothing once that spline
             // no longer exists.
-            MSpline myTarget = MSplineTool.Instance.RetrieveObject(m_SplineGuid);
+            MSpline myTarget = MSplineTool.Instance.RetrieveObject(m_SplineGuid) as MSpline;
             if (myTarget != null)
             {
                 // The spline is selected first because RemoveSpline acts on the selected spline at

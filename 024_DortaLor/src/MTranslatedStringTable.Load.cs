@@ -11,25 +11,48 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Reads the keys of a key file through the engine's string key map.
+        /// Reads the keys of a key file.
         /// </summary>
-        public unsafe bool Load(string path)
+        public bool Load(string path)
         {
-            ReleaseStringKeyMap();
-            m_StringKeyMap = ls.Globals.StringKeyMap_Load(path);
-            if (m_StringKeyMap == null)
-                return false;
-            int count = ls.Globals.StringKeyMap_GetCount(m_StringKeyMap);
-            for (int i = 0; i < count; ++i)
+            MObjectVisitor visitor = new MObjectVisitor();
+            bool loaded = visitor.Load(path);
+            if (loaded)
+                Visit(visitor);
+            visitor.Dispose();
+            return loaded;
+        }
+
+        /// <summary>
+        /// Reading takes each row (key, text) into the table; writing puts every key of the table
+        /// into the visitor, in key order.
+        /// </summary>
+        public virtual bool Visit(MObjectVisitor visitor)
+        {
+            if (visitor.IsReading())
             {
-                EditTranslatedString(ls.Globals.StringKeyMap_GetKey(m_StringKeyMap, i), ls.Globals.StringKeyMap_GetContent(m_StringKeyMap, i));
+                foreach (string[] row in visitor.Rows)
+                {
+                    if (row.Length > 0)
+                        EditTranslatedString(row[0], row.Length > 1 ? row[1] : string.Empty);
+                }
+            }
+            else
+            {
+                List<string> keys = new List<string>(m_TranslatedStringTable.Keys);
+                keys.Sort(System.StringComparer.Ordinal);
+                visitor.Rows.Clear();
+                foreach (string key in keys)
+                {
+                    visitor.Rows.Add(new[] { key, m_TranslatedStringTable[key].Content });
+                }
             }
             return true;
         }
 
         private static unsafe void StringKeyMapDestroy(ls.ags* map)
         {
-            ls.Globals.StringKeyMap_Destroy(map);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)map);
         }
     }
 }

@@ -6,9 +6,52 @@ using BelraLor;
 namespace DortaLor
 {
     /// <summary>
-    /// A material resource: a material and the values of its parameters.
+    /// A material resource: the material it instances and the values of its parameters.
     /// </summary>
     public class MaterialResource : Resource
     {
+        private readonly List<MaterialScalarParameter> m_ScalarParameters = new List<MaterialScalarParameter>();
+        private readonly List<MaterialTexture2DParameter> m_Texture2DParameters = new List<MaterialTexture2DParameter>();
+        private readonly List<IMaterialParameter> m_VectorParameters = new List<IMaterialParameter>();
+        private string m_MaterialName = string.Empty;
+
+        public unsafe MaterialResource(ResourceManager resourceManager, ls.MaterialResource* resource)
+            : base((ls.Resource*)resource)
+        {
+        }
+
+        public string MaterialName
+        {
+            get { return m_MaterialName; }
+            set { m_MaterialName = value; }
+        }
+
+        public List<MaterialScalarParameter> ScalarParameters
+        {
+            get { return m_ScalarParameters; }
+        }
+
+        public List<MaterialTexture2DParameter> Texture2DParameters
+        {
+            get { return m_Texture2DParameters; }
+        }
+
+        public List<IMaterialParameter> VectorParameters
+        {
+            get { return m_VectorParameters; }
+        }
+
+        /// <summary>
+        /// Has the engine take the edited parameter values into the loaded material.
+        /// </summary>
+        public unsafe void RefreshLoadedMaterial()
+        {
+            ls.Globals.Material_Refresh(m_Resource);
+        }
+
+        public override string TypeId
+        {
+            get { return "MaterialResource"; }
+        }
     }
 }

@@ -104,6 +104,34 @@ namespace DortaLor
         }
 
         /// <summary>
+        /// The engine's core, which holds the localization roots.
+        /// </summary>
+        internal static void* erj()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The map of the localization roots: their base address at offset 4 and their count at
+        /// offset 12 (32-bit layout); the stand-in's holds none.
+        /// </summary>
+        internal static ls.kr* ere(void* core)
+        {
+            byte* map = (byte*)Marshal.AllocHGlobal(16);
+            for (int i = 0; i < 16; ++i)
+                map[i] = 0;
+            return (ls.kr*)map;
+        }
+
+        /// <summary>
+        /// The path of a localization root entry.
+        /// </summary>
+        internal static char* dgm(int entry)
+        {
+            return ((ls.STDWString*)entry)->mData;
+        }
+
+        /// <summary>
         /// The engine's action template manager.
         /// </summary>
         internal static void* dhj()

@@ -388,6 +388,50 @@ namespace DortaLor
 			System.GC.SuppressFinalize(this);
 		}
 
+		/// <summary>
+		/// The rows the visitor read or is to write: each a key and its values.
+		/// </summary>
+		public System.Collections.Generic.List<string[]> Rows
+		{
+			get { return m_Rows; }
+		}
+
+		/// <summary>
+		/// Reads the file through the engine's serializer; false when it can't be read.
+		/// </summary>
+		public unsafe bool Load(string path)
+		{
+			SetIOType(EIOType.eIOType_Read);
+			System.Collections.Generic.List<string[]> rows = ls.Globals.ObjectVisitor_Read(m_Visitor, path);
+			if (rows == null)
+				return false;
+			m_Rows = rows;
+			return true;
+		}
+
+		/// <summary>
+		/// Reads a file of the given format (lsx, lsf, ...).
+		/// </summary>
+		public bool Load(string path, string format)
+		{
+			return Load(path);
+		}
+
+		public unsafe bool Save(string path)
+		{
+			return ls.Globals.ObjectVisitor_Write(m_Visitor, path, m_Rows);
+		}
+
+		/// <summary>
+		/// Writes what was read in the engine's binary format, next to the file.
+		/// </summary>
+		public bool ConvertToLsf(string path)
+		{
+			return Save(System.IO.Path.ChangeExtension(path, ".lsf"));
+		}
+
+		private System.Collections.Generic.List<string[]> m_Rows = new System.Collections.Generic.List<string[]>();
+
 		// native access
 		private unsafe ls.ObjectVisitor* m_Visitor;
 	}

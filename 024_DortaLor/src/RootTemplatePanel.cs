@@ -237,5 +237,18 @@ namespace DortaLor
 		}
 
 		#endregion
+
+        /// <summary>
+        /// The list shows the objects of the level once it is loaded, and empties when it unloads.
+        /// </summary>
+        public void Engine_OnLoaded(object sender, EventArgs e)
+        {
+            ApplyFilters();
+        }
+
+        public void Engine_OnUnloaded(object sender, EventArgs e)
+        {
+            ApplyFilters();
+        }
     }
 }

@@ -99,7 +99,7 @@ namespace DortaLor
                 // toolstrips match.
                 UiLibrary.Styles.StyleManager.SetToolstripRendererRecursive(panel, UiLibrary.DarkThemeRenderer.Instance);
 
-                panelService.AddPanel(panel, EDockState.BottomLeft);
+                panelService.AddPanel(panel, EDockState.DockBottom);
                 // The panel is registered docked at the bottom left but starts hidden; the toolbar
                 // button shows it later.
                 panelService.Hide(panel);

@@ -7,7 +7,7 @@ namespace DortaLor
         /// </summary>
         public override unsafe void Redo()
         {
-            MSpline myTarget = MSplineTool.Instance.RetrieveObject(m_SplineGuid);
+            MSpline myTarget = MSplineTool.Instance.RetrieveObject(m_SplineGuid) as MSpline;
             if (myTarget != null)
             {
                 MSplineTool.Instance.SetSelectedSpline(myTarget);

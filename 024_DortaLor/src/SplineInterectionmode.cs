@@ -145,7 +145,7 @@ namespace DortaLor
         private void HighLight(Ray ray)
         {
             // Nothing is highlighted when the pick hits nothing.
-            PickResult pickResult = BaseInteractionMode.RayCaster.Pick(ray, true);  //ignore local physics ignore main camera for mouse positions
+            PickResult pickResult = BaseInteractionMode.RayCaster.Pick(ray, true, -1);  //ignore local physics ignore main camera for mouse positions
 
             if (pickResult != null)
             {

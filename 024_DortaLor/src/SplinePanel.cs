@@ -186,5 +186,51 @@ namespace DortaLor
             return extraSelectedObjects;
         }
         #endregion
+
+        /// <summary>
+        /// The list shows the objects of the level once it has started, and of each level
+        /// template loaded into it; it empties when the level unloads.
+        /// </summary>
+        public void Engine_OnStarted(object sender, System.EventArgs e)
+        {
+            ApplyFilters();
+        }
+
+        public void Engine_OnUnloaded(object sender, System.EventArgs e)
+        {
+            ApplyFilters();
+        }
+
+        public void OnLevelTemplateLoaded(object sender, System.EventArgs e)
+        {
+            ApplyFilters();
+        }
+
+        /// <summary>
+        /// Adds a point to the selected spline where the main camera stands, with an undo step.
+        /// </summary>
+        protected unsafe void btn_AddCurrent(object sender, System.EventArgs e)
+        {
+            AlnoTix.Camera camera = AlnoTix.ToolFramework.Instance.MainCamera;
+            MSpline spline = MSplineTool.Instance != null ? MSplineTool.Instance.GetSelectedSpline() : null;
+            if (camera == null || spline == null)
+            {
+                AlnoTix.ToolFramework.Instance.MessageService.PostErrorMessage("Select a spline to add a point on the camera position.");
+                return;
+            }
+
+            Matrix4x4f transform = new Matrix4x4f();
+            transform.m[0] = transform.m[5] = transform.m[10] = transform.m[15] = 1.0f;
+            transform.m[12] = camera.Position.X;
+            transform.m[13] = camera.Position.Y;
+            transform.m[14] = camera.Position.Z;
+            int index = MSplineTool.Instance.AddToSpline(&transform);
+            if (index >= 0)
+            {
+                AlnoTix.CommandService commandService = AlnoTix.ToolFramework.Instance.ServiceManagerInstance.GetService<AlnoTix.CommandService>();
+                if (commandService != null)
+                    commandService.AddOperationToCurrentCommand(new SplineCreated(spline, index, spline.GetSplineTemplate()->Nodes.Items[index]));
+            }
+        }
     }
 }

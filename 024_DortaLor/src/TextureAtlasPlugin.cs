@@ -9,7 +9,7 @@ namespace DortaLor
     /// </summary>
     public class TextureAtlasPlugin : IPlugin
     {
-        private TextureAtlasEditorForm m_Editor;
+        private readonly System.Collections.Generic.List<TextureAtlasEditorForm> m_Dialogs = new System.Collections.Generic.List<TextureAtlasEditorForm>();
 
         public override bool Init()
         {
@@ -32,8 +32,8 @@ namespace DortaLor
 
         public override bool Stop()
         {
-            if (m_Editor != null && !m_Editor.IsDisposed)
-                m_Editor.Close();
+            foreach (TextureAtlasEditorForm dialog in m_Dialogs.ToArray())
+                dialog.Close();
             return true;
         }
 
@@ -42,12 +42,49 @@ namespace DortaLor
             return false;
         }
 
+        /// <summary>
+        /// Each click opens another editor; every open editor can move entries to the others.
+        /// </summary>
         public void ShowEditor(object sender, EventArgs e)
         {
-            if (m_Editor == null || m_Editor.IsDisposed)
-                m_Editor = new TextureAtlasEditorForm();
-            m_Editor.Show(ToolFramework.Instance.MainForm);
-            m_Editor.BringToFront();
+            TextureAtlasEditorForm editor = new TextureAtlasEditorForm();
+            editor.OnAtlasLoaded += OnAtlasLoaded;
+            editor.OnAtlasUnloaded += OnAtlasUnloaded;
+            editor.FormClosed += (s, args) => m_Dialogs.Remove(editor);
+            m_Dialogs.Add(editor);
+            editor.Show(ToolFramework.Instance.MainForm);
+        }
+
+        /// <summary>
+        /// The open texture atlas editors.
+        /// </summary>
+        public System.Collections.Generic.List<TextureAtlasEditorForm> GetDialogs()
+        {
+            return m_Dialogs;
+        }
+
+        /// <summary>
+        /// Tells the other editors that an atlas was opened, so they offer it as a move target.
+        /// </summary>
+        private void OnAtlasLoaded(TextureAtlasEditorForm editor, string file)
+        {
+            foreach (TextureAtlasEditorForm dialog in m_Dialogs)
+            {
+                if (dialog != editor)
+                {
+                    dialog.OnAtlasOpened(file);
+                    editor.OnAtlasOpened(dialog.GetOpenTextureAtlas());
+                }
+            }
+        }
+
+        private void OnAtlasUnloaded(TextureAtlasEditorForm editor, string file)
+        {
+            foreach (TextureAtlasEditorForm dialog in m_Dialogs)
+            {
+                if (dialog != editor)
+                    dialog.OnAtlasClosed(file);
+            }
         }
     }
 }

@@ -71,6 +71,14 @@ namespace DortaLor
                 transition.Curve = curve;
         }
 
+        /// <summary>
+        /// Hands the transitions to the engine's animation player of the visual.
+        /// </summary>
+        public unsafe void RebuildNativeTransitionGrid(ls.Visual* visual)
+        {
+            ls.Globals.Visual_SetTransitions(visual, m_Transitions.Count);
+        }
+
         public void SetTransitionChainData(string fromName, string toName, List<string> chainedAnimations)
         {
             TransitionChain chain = GetTransition(fromName, toName) as TransitionChain;

@@ -32,6 +32,14 @@ namespace DortaLor
             m_SolutionPanel.Show(m_DockPanel, DockState.DockLeft);
         }
 
+        /// <summary>
+        /// The open key file panels.
+        /// </summary>
+        public IEnumerable<TranslatedStringKeyPanel> Panels
+        {
+            get { return m_Panels.Values; }
+        }
+
         public TranslatedStringKeyPanel CurrentPanel
         {
             get { return m_CurrentPanel; }

@@ -172,12 +172,12 @@ namespace DortaLor
 					EFileRights rights = fileAccess.OpenFile(m_FilePath, true);
 					// Each failure returns before Dirty is cleared, so the '*' title and the save
 					// task stay in place.
-					if(rights == EFileRights.CheckedIn_OnyCheckOutPossible)
+					if(rights == EFileRights.Read)
 					{
 					    messageService.PostWarningMessage(String.Format("Saving file Failed: {0} can't check out and onlyFlag is on!", m_FilePath));
 						return false;
 					}
-					else if(rights == EFileRights.FileError)
+					else if(rights == EFileRights.None)
 					{
 						messageService.PostWarningMessage(String.Format("Saving file Failed: {0}!", m_FilePath));
 						return false;
@@ -203,6 +203,9 @@ namespace DortaLor
         unsafe public void LoadFile(String path)
         {
             m_Loading = true;
+            m_FilePath = path;
+            m_FileName = Path.GetFileName(path);
+            Text = m_FileName;
 
             MObjectVisitor file = new MObjectVisitor();
             MessageService messageService = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));

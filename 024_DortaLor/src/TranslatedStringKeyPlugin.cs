@@ -81,6 +81,29 @@ namespace DortaLor
         }
 
         /// <summary>
+        /// The speakers named in the key files open in the editor.
+        /// </summary>
+        public List<string> GetSpeakerList()
+        {
+            List<string> speakers = new List<string>();
+            if (m_EditorForm == null || m_EditorForm.IsDisposed)
+                return speakers;
+            foreach (TranslatedStringKeyPanel panel in m_EditorForm.Panels)
+            {
+                foreach (System.Data.DataRow row in panel.GetTable().Rows)
+                {
+                    foreach (string speaker in new MSpeakerList(row["Speaker"] as string))
+                    {
+                        if (!speakers.Contains(speaker))
+                            speakers.Add(speaker);
+                    }
+                }
+            }
+            speakers.Sort();
+            return speakers;
+        }
+
+        /// <summary>
         /// The localization folders of the loaded module and of the modules it depends on.
         /// </summary>
         public List<string> GetLocalizationRoots()

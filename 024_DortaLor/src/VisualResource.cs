@@ -102,7 +102,7 @@ namespace DortaLor
                             Guid soundGuid = new Guid();
                             // TryParseGuid is used here, so a malformed sound reference is skipped
                             // instead of throwing.
-                            if (ResourceUtils.TryParseGuid(soundResource, ref soundGuid))
+                            if (Module1.TryParseGuid(soundResource, ref soundGuid))
                             {
                                 Resource soundRes = ResourceManager.Instance.GetResource(soundGuid);
                                 if (soundRes != null)
@@ -146,6 +146,20 @@ namespace DortaLor
         [Browsable(false)]
         public List<float> LODDistances
         {
+            get
+            {
+                List<float> distances = new List<float>();
+                unsafe
+                {
+                    ls.VisualResource* res = ((ls.VisualResource*)((m_Resource != null ? (byte*)m_Resource - 4 : null)));
+                    if (res != null)
+                    {
+                        for (int i = 0; i < res->GetLODCount(); ++i)
+                            distances.Add(res->GetLODDistance(i));
+                    }
+                }
+                return distances;
+            }
             set
             {
                 unsafe

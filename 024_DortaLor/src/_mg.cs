@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 
 using AlnoTix;
+using GlobalTemplateManager = ls.GlobalTemplateManager;
 
 using VisualHint.SmartPropertyGrid;
 
@@ -332,7 +333,7 @@ namespace DortaLor
 			}
 			// Each rendering setter below calls UpdateVisual and NotifyPropertyChanged, so a copy
 			// refreshes the visual several times.
-			FileName = temp.FileName;
+			SetFileName(temp.FileName);
 			CastShadow = temp.CastShadow;
 			ReceiveDecal = temp.ReceiveDecal;
 			Reflecting = temp.Reflecting;

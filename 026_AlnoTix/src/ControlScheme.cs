@@ -32,6 +32,7 @@ namespace AlnoTix
             RotateInteractionMode = Keys.D3;
             CreateInteractionMode = Keys.D4;
             JumpToObject = Keys.F;
+            RegeneratePaintedDecal = Keys.G;
             PaintButton = MouseButtons.Left;
             PaintEraseButton = MouseButtons.Right;
             RaiseButton = MouseButtons.Left;
@@ -62,6 +63,7 @@ namespace AlnoTix
         [Category("Edit")] public Keys Redo { get; set; }
         [Category("Edit")] public MouseButtons SelectButton { get; set; }
         [Category("Edit")] public Keys JumpToObject { get; set; }
+        [Category("Edit")] public Keys RegeneratePaintedDecal { get; set; }
         [Category("Edit")] public Keys IncreaseRadius { get; set; }
         [Category("Edit")] public Keys DecreaseRadius { get; set; }
         [Category("Edit")] public Keys IncreaseRotation { get; set; }

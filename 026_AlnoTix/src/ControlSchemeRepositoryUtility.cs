@@ -38,6 +38,9 @@ namespace AlnoTix
         eShapeType_Cone = 3,
         eShapeType_Cylinder = 4,
         eShapeType_BaseCount = 5,
+        eShapeType_LightProbe_Sphere,
+        eShapeType_LightProbe_Box,
+        eShapeType_Invalid = -1,
     }
 
     /// <summary>

@@ -20,6 +20,17 @@ namespace AlnoTix
         {
             public Vector3 Min = new Vector3();
             public Vector3 Max = new Vector3();
+
+            public Vector3 Center
+            {
+                get { return (Min + Max) * 0.5f; }
+            }
+
+            public void Copy(Bound other)
+            {
+                Min = new Vector3(other.Min);
+                Max = new Vector3(other.Max);
+            }
         }
 
         private Guid m_GUID;
@@ -117,8 +128,17 @@ namespace AlnoTix
 
         public bool Destroy()
         {
-            return DoDestroy();
+            if (!DoDestroy())
+                return false;
+            IsEditableObjectDestroyed = true;
+            return true;
         }
+
+        /// <summary>
+        /// True from a successful Destroy until a controller takes the object back.
+        /// </summary>
+        [Browsable(false)]
+        public bool IsEditableObjectDestroyed { get; internal set; }
 
         #endregion
 

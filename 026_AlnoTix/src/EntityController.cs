@@ -163,6 +163,7 @@ namespace AlnoTix
         {
             m_Objects[entity.GUID] = entity;
             entity.Controller = this;
+            entity.IsEditableObjectDestroyed = false;
             if (!EntityRegistry.Instance.HasObject(entity.GUID))
                 EntityRegistry.Instance.RegisterObject(entity);
             if (bModified && !string.IsNullOrEmpty(entity.FileName))

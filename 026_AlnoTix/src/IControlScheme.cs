@@ -34,6 +34,7 @@ namespace AlnoTix
         Keys CreateInteractionMode { get; }
 
         Keys JumpToObject { get; }
+        Keys RegeneratePaintedDecal { get; }
 
         MouseButtons PaintButton { get; }
         MouseButtons PaintEraseButton { get; }

@@ -4,7 +4,7 @@ using System;
 
 namespace AlnoTix
 {
-	internal class SelectOperation : IOperation
+	public class SelectOperation : IOperation
 	{
 		/// <summary>
 		/// Selections are kept as GUIDs instead of object references, so undo and redo look

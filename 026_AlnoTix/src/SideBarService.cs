@@ -12,6 +12,7 @@ namespace AlnoTix
     public class SideBarService : IService
     {
         private SideBarForm m_SideBarForm = null;
+        private SidebarPanelForm m_SidebarPanel = null;
         private bool m_Visible = false;
 
         public SideBarService()
@@ -71,6 +72,15 @@ namespace AlnoTix
             }
         }
 
+        /// <summary>
+        /// The docked sidebar of the current selection; plugins add their own tool strip items to
+        /// it. Null until Start found a PanelService.
+        /// </summary>
+        public SidebarPanelForm SidebarPanel
+        {
+            get { return m_SidebarPanel; }
+        }
+
         public void RefreshSelection()
         {
             UpdateSelection(SelectionManager.Instance.CurrentSelection);
@@ -112,6 +122,10 @@ namespace AlnoTix
                 m_SideBarForm.Hide();
                 // Added hidden; it appears only once DockPanel or ShowPanel is called.
                 panel.AddPanel(m_SideBarForm);
+
+                m_SidebarPanel = new SidebarPanelForm();
+                panel.AddPanel(m_SidebarPanel, EDockState.DockRight);
+                panel.Hide(m_SidebarPanel);
             }
             return true;
         }
@@ -135,6 +149,10 @@ namespace AlnoTix
                 m_SideBarForm.Dispose();
 
             m_SideBarForm = null;
+
+            if (m_SidebarPanel != null)
+                m_SidebarPanel.Dispose();
+            m_SidebarPanel = null;
             return true;
         }
 
@@ -361,6 +379,9 @@ namespace AlnoTix
 
         private void SelectManager_ObjectSelected(object o, SelectionEventArgs e)
         {
+            if (m_SidebarPanel != null && e.UpdateFocus)
+                m_SidebarPanel.SetSelectedObjects(e.Selection);
+
             // While the form is hidden, disposed or locked, selection changes are ignored;
             // DockPanel and ShowPanel catch up on the selection.
             if (m_SideBarForm.Visible == false || m_SideBarForm.IsDisposed == true || m_SideBarForm.SelectedObjectLocked == true)
@@ -375,6 +396,9 @@ namespace AlnoTix
 
         private void SelectManager_ObjectDeselected(object o, SelectionEventArgs e)
         {
+            if (m_SidebarPanel != null && e.UpdateFocus)
+                m_SidebarPanel.SetSelectedObjects(SelectionManager.Instance.CurrentSelection);
+
             if (m_SideBarForm.Visible == false || m_SideBarForm.IsDisposed == true || m_SideBarForm.SelectedObjectLocked == true)
                 return;
 

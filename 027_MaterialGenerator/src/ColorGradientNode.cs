@@ -278,7 +278,7 @@ namespace MaterialGenerator
             }
 
             Types resultType = func.GetResultType(value, defaultValue);
-            if(resultType == Types.Invalid || (defaultValue.Type == Types.Float && resultType != Types.Float))
+            if(resultType == Types.None || (defaultValue.Type == Types.Float && resultType != Types.Float))
             {
                 throw new ShaderGenerateException(errorMessage);
             }

@@ -2058,7 +2058,7 @@ namespace MaterialGenerator
                 {
                     ToolFramework.Instance.MessageService.PostWarningMessage("AddVertexLocalQTangent() for Decal Volumes is invalid because it can't produce adequate tangent space basis in vertex shader!");
                 }
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     m_VertexLocalQTangent = VertexInputStruct.AddVariable(Types.Float4, "LocalQTangent", ESemantic.Normal);
                     m_VertexLocalQTangent.VariableName = ShaderCodeGenerator.AddInputVariableUseString() + m_VertexLocalQTangent.VariableName;
@@ -2086,7 +2086,7 @@ namespace MaterialGenerator
                 {
                     ToolFramework.Instance.MessageService.PostWarningMessage("AddVertexLocalNormal() for Decal Volumes is invalid because it can't produce adequate tangent space basis in vertex shader!");
                 }
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localTangentFrame = AddVertexLocalTangentFrame();
                     m_VertexLocalNormal = VMain.DeclareVariable(Types.Float3, ShaderCodeGenerator.GetGeneratorType() == EMaterialGeneratorType.eMatGenType_GLSL_NX ? "localNormal" : "LocalNormal");
@@ -2115,7 +2115,7 @@ namespace MaterialGenerator
             if (m_VertexLocalNormalNormalized == null)
             {
                 ShaderVariable localNormal = AddVertexLocalNormal();
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localNormalNormalized3 = VMain.Normalize(localNormal);
                     m_VertexLocalNormalNormalized = VMain.DeclareVariable(localNormalNormalized3.Type, "localNormalNormalized");
@@ -2172,7 +2172,7 @@ namespace MaterialGenerator
             {
                 ShaderVariable localNormal = null;
                 bool isNormalDefinedInPS;
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localNormalNormalized = AddVertexLocalNormalNormalized();
 
@@ -2228,7 +2228,7 @@ namespace MaterialGenerator
             if (m_PixelLocalNormalNormalized == null)
             {
                 ShaderVariable localNormal = AddPixelLocalNormal();
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localNormalNormalized3 = PMain.Normalize(localNormal);
                     m_PixelLocalNormalNormalized = PMain.DeclareVariable(localNormalNormalized3.Type, "localNormalNormalized");
@@ -2351,7 +2351,7 @@ namespace MaterialGenerator
                 {
                     ToolFramework.Instance.MessageService.PostWarningMessage("AddVertexLocalBinormal() for Decal Volumes is invalid because it can't produce adequate tangent space basis in vertex shader!");
                 }
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localTangentFrame = AddVertexLocalTangentFrame();
                     m_VertexLocalBinormal = VMain.DeclareVariable(Types.Float3, "LocalBinormal");
@@ -2375,7 +2375,7 @@ namespace MaterialGenerator
             if (m_VertexLocalBinormalNormalized == null)
             {
                 ShaderVariable localBinormal = AddVertexLocalBinormal();
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localBinormalNormalized3 = VMain.Normalize(localBinormal);
                     m_VertexLocalBinormalNormalized = VMain.DeclareVariable(localBinormalNormalized3.Type, "localBinormalNormalized");
@@ -2447,7 +2447,7 @@ namespace MaterialGenerator
         {
             if (m_PixelLocalBinormal == null)
             {
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localBinormalNormalized = AddVertexLocalBinormalNormalized();
 
@@ -2474,7 +2474,7 @@ namespace MaterialGenerator
             if (m_PixelLocalBinormalNormalized == null)
             {
                 ShaderVariable localBinormal = AddPixelLocalBinormal();
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localBinormalNormalized3 = PMain.Normalize(localBinormal);
                     m_PixelLocalBinormalNormalized = PMain.DeclareVariable(localBinormalNormalized3.Type, "localBinormalNormalized");
@@ -2567,7 +2567,7 @@ namespace MaterialGenerator
                 {
                     ToolFramework.Instance.MessageService.PostWarningMessage("AddVertexLocalTangent() for Decal Volumes is invalid because it can't produce adequate tangent space basis in vertex shader!");
                 }
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localTangentFrame = AddVertexLocalTangentFrame();
                     m_VertexLocalTangent = VMain.DeclareVariable(Types.Float3, "LocalTangent");
@@ -2591,7 +2591,7 @@ namespace MaterialGenerator
             if (m_VertexLocalTangentNormalized == null)
             {
                 ShaderVariable localTangent = AddVertexLocalTangent();
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localTangentNormalized3 = VMain.Normalize(localTangent);
                     m_VertexLocalTangentNormalized = VMain.DeclareVariable(localTangentNormalized3.Type, "localTangentNormalized");
@@ -2656,7 +2656,7 @@ namespace MaterialGenerator
         {
             if (m_PixelLocalTangent == null)
             {
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localTangentNormalized = AddVertexLocalTangentNormalized();
 
@@ -2683,7 +2683,7 @@ namespace MaterialGenerator
             if (m_PixelLocalTangentNormalized == null)
             {
                 ShaderVariable localTangent = AddPixelLocalTangent();
-                if (m_ParentMaterial.NormalMapSpace == ENormalMapSpace.TangentSpace)
+                if (m_ParentMaterial.NormalMapSpace == NormalMapSpace.TangentSpace)
                 {
                     ShaderVariable localTangentNormalized3 = PMain.Normalize(localTangent);
                     m_PixelLocalTangentNormalized = PMain.DeclareVariable(localTangentNormalized3.Type, "localTangentNormalized");

@@ -161,7 +161,8 @@ namespace MaterialGenerator
         View,
         WorldX,
         WorldY,
-        WorldZ
+        WorldZ,
+        Sphere
     }
 
     public enum EUsage

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using NodeGraph;
 using System.Runtime.Serialization;
-using LSFramework;
 
 namespace MaterialGenerator
 {
@@ -144,7 +143,7 @@ namespace MaterialGenerator
 		#endregion
 
 		#region Updating
-		public override bool UpdateMaterialFragmentNode(Material material, Effect effect, LSFramework.Shader shader, ShaderFunction func)
+		public override bool UpdateMaterialFragmentNode(Material material, Effect effect, Shader shader, ShaderFunction func)
 		{
 			// Reset
 			m_Errors.Clear();

@@ -883,7 +883,7 @@ namespace MaterialGenerator
             var result = value;
             // A dot is added only if at least one component is set. With all four set to
             // NotAvailable, the value comes back unchanged with no trailing dot.
-            if (c1 != Components.NotAvailable || c2 != Components.NotAvailable || c3 != Components.NotAvailable || c4 != Components.NotAvailable)
+            if (c1 != Components.None || c2 != Components.None || c3 != Components.None || c4 != Components.None)
             {
                 result += ".";
             }

@@ -282,7 +282,7 @@ namespace MaterialGenerator
     {
       switch (component)
       {
-      // Components.Empty and any other value fall through to the empty string; Mask relies on this
+      // Components.None and any other value fall through to the empty string; Mask relies on this
       // to skip unused slots.
       case Components.X: return "x";
       case Components.Y: return "y";
@@ -961,7 +961,7 @@ namespace MaterialGenerator
 
       // A "." is only added when a component is used (e.g. x, y.w,z).
       // This allows node combine to use an empty component.
-      if (c1 != Components.Empty || c2 != Components.Empty || c3 != Components.Empty || c4 != Components.Empty)
+      if (c1 != Components.None || c2 != Components.None || c3 != Components.None || c4 != Components.None)
         result += ".";
 
       // Empty components write nothing, so gaps are allowed; X, Empty, Y gives ".xy".

@@ -217,7 +217,7 @@ namespace MaterialGenerator
 				return "w";
 			}
 
-			// Components.NULL and any other value map to an empty string, which lets Mask skip
+			// Components.None and any other value map to an empty string, which lets Mask skip
 			// unused slots.
 			return string.Empty;
 		}
@@ -678,7 +678,7 @@ namespace MaterialGenerator
 			string variable = value;
 			// The dot is written only when at least one component is set; with all four NULL the
 			// value is returned unchanged.
-			if( ( c1 != Components.NULL ) || ( c2 != Components.NULL ) || ( c3 != Components.NULL ) || ( c4 != Components.NULL ) )
+			if( ( c1 != Components.None ) || ( c2 != Components.None ) || ( c3 != Components.None ) || ( c4 != Components.None ) )
 			{
 				variable += ".";
 			}

@@ -18,7 +18,7 @@ namespace MaterialGenerator
         public LocalPositionNode()
             : base("LocalPosition")
         {
-            m_OutputConnector = new NodeConnector("", ConnectorType.Negative);
+            m_OutputConnector = new NodeConnector("", ConnectorType.Output);
             AddConnector(m_OutputConnector);
         }
 

@@ -18,7 +18,7 @@ namespace MaterialGenerator
         public LocalTangentNode()
             : base("LocalTangent")
         {
-            m_OutputConnector = new NodeConnector("", ConnectorType.Negative);
+            m_OutputConnector = new NodeConnector("", ConnectorType.Output);
             AddConnector(m_OutputConnector);
         }
 

@@ -210,20 +210,20 @@ namespace MaterialGenerator
                 // read-only state of the node set most recently.
                 ReadOnlyAttribute attribute = (ReadOnlyAttribute)TypeDescriptor.GetProperties(GetType())["DepthTest"].Attributes[typeof(ReadOnlyAttribute)];
 
-                // The attribute's private isReadOnly field is written through reflection because
-                // ReadOnlyAttribute exposes no setter. RefreshProperties.All on this property
+                // The attribute's private isReadOnly field (Mono: the IsReadOnly backing field) is
+                // written through reflection because ReadOnlyAttribute exposes no setter. RefreshProperties.All on this property
                 // makes the grid re-read it.
-                attribute.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                (attribute.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attribute.GetType().GetField("<IsReadOnly>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
                    .SetValue(attribute, m_ForceToFarPlane);
             
                 attribute = (ReadOnlyAttribute)TypeDescriptor.GetProperties(GetType())["DepthWrite"].Attributes[typeof(ReadOnlyAttribute)];
 
-                attribute.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                (attribute.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attribute.GetType().GetField("<IsReadOnly>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
                    .SetValue(attribute, m_ForceToFarPlane);
 
                 attribute = (ReadOnlyAttribute)TypeDescriptor.GetProperties(GetType())["DepthFunction"].Attributes[typeof(ReadOnlyAttribute)];
 
-                attribute.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                (attribute.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attribute.GetType().GetField("<IsReadOnly>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
                    .SetValue(attribute, m_ForceToFarPlane);
 
 
@@ -253,7 +253,7 @@ namespace MaterialGenerator
                 ReadOnlyAttribute attribute = (ReadOnlyAttribute)TypeDescriptor.GetProperties(GetType())["DepthWrite"].Attributes[typeof(ReadOnlyAttribute)];
           
 
-                attribute.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                (attribute.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) ?? attribute.GetType().GetField("<IsReadOnly>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
                    .SetValue(attribute, m_EarlyDepthStencil);
             }
         }
@@ -402,7 +402,7 @@ namespace MaterialGenerator
         {
             if (m_MatBaseColorConnector == null)
             {
-                m_MatBaseColorConnector = new NodeConnector("Base Color", ConnectorType.In);
+                m_MatBaseColorConnector = new NodeConnector("Base Color", ConnectorType.Input);
                 // The tag's type and name define the variable that CalculateMaterialValue declares
                 // for this input. Renaming it changes the generated shader identifiers, for
                 // example "matBaseColor".
@@ -412,63 +412,63 @@ namespace MaterialGenerator
             
             if (m_MatMetalMaskConnector == null)
             {
-                m_MatMetalMaskConnector = new NodeConnector("Metal Mask", ConnectorType.In);
+                m_MatMetalMaskConnector = new NodeConnector("Metal Mask", ConnectorType.Input);
                 m_MatMetalMaskConnector.Tag = new ShaderVariable(Types.Float, "matMetalMask");
                 AddConnector(m_MatMetalMaskConnector);
             }
 
             if (m_MatReflectanceConnector == null)
             {
-                m_MatReflectanceConnector = new NodeConnector("Reflectance", ConnectorType.In);
+                m_MatReflectanceConnector = new NodeConnector("Reflectance", ConnectorType.Input);
                 m_MatReflectanceConnector.Tag = new ShaderVariable(Types.Float, "matReflectance");
                 AddConnector(m_MatReflectanceConnector);
             }
 
             if (m_MatRoughnessConnector == null)
             {
-                m_MatRoughnessConnector = new NodeConnector("Roughness", ConnectorType.In);
+                m_MatRoughnessConnector = new NodeConnector("Roughness", ConnectorType.Input);
                 m_MatRoughnessConnector.Tag = new ShaderVariable(Types.Float, "matRoughness");
                 AddConnector(m_MatRoughnessConnector);
             }
 
             if (m_MatEmissiveColorConnector == null)
             {
-                m_MatEmissiveColorConnector = new NodeConnector("Emissive Color", ConnectorType.In);
+                m_MatEmissiveColorConnector = new NodeConnector("Emissive Color", ConnectorType.Input);
                 m_MatEmissiveColorConnector.Tag = new ShaderVariable(Types.Float3, "matEmissiveColor");
                 AddConnector(m_MatEmissiveColorConnector);
             }
 
             if (m_MatOpacityConnector == null)
             {
-                m_MatOpacityConnector = new NodeConnector("Opacity", ConnectorType.In);
+                m_MatOpacityConnector = new NodeConnector("Opacity", ConnectorType.Input);
                 m_MatOpacityConnector.Tag = new ShaderVariable(Types.Float, "matOpacity");
                 AddConnector(m_MatOpacityConnector);
             }
 
             if (m_MatNormalConnector == null)
             {
-                m_MatNormalConnector = new NodeConnector("Normal", ConnectorType.In);
+                m_MatNormalConnector = new NodeConnector("Normal", ConnectorType.Input);
                 m_MatNormalConnector.Tag = new ShaderVariable(Types.Float3, "matNormal");
                 AddConnector(m_MatNormalConnector);
             }
 
             if (m_MatRefractionConnector == null)
             {
-                m_MatRefractionConnector = new NodeConnector("Refraction", ConnectorType.In);
+                m_MatRefractionConnector = new NodeConnector("Refraction", ConnectorType.Input);
                 m_MatRefractionConnector.Tag = new ShaderVariable(Types.Float2, "matRefraction");
                 AddConnector(m_MatRefractionConnector);
             }
 
             if (m_MatWorldPositionOffsetConnector == null)
             {
-                m_MatWorldPositionOffsetConnector = new NodeConnector("World Position Offset", ConnectorType.In);
+                m_MatWorldPositionOffsetConnector = new NodeConnector("World Position Offset", ConnectorType.Input);
                 m_MatWorldPositionOffsetConnector.Tag = new ShaderVariable(Types.Float3, "matWorldPositionOffset");
                 AddConnector(m_MatWorldPositionOffsetConnector);
             }
 
             if (m_MatAnisotropyConnector == null)
             {
-                m_MatAnisotropyConnector = new NodeConnector("Anisotropy", ConnectorType.In);
+                m_MatAnisotropyConnector = new NodeConnector("Anisotropy", ConnectorType.Input);
                 m_MatAnisotropyConnector.Tag = new ShaderVariable(Types.Float, "matAnisotropy");
                 AddConnector(m_MatAnisotropyConnector);
             }
@@ -1580,8 +1580,8 @@ namespace MaterialGenerator
             effect.AddPixelProjectedPosition();
 
             bool removeShader = false;
-            bool isMTLShader = (ShaderCodeGeneratorType.SCGT_MTL & effect.ShaderCodeGenerator.GetGeneratorType()) != 0;
-            bool is360MTLShader = (ShaderCodeGeneratorType.SCGT_360_MTL & effect.ShaderCodeGenerator.GetGeneratorType()) != 0;
+            bool isMTLShader = (EMaterialGeneratorType.eMatGenType_MSL & effect.ShaderCodeGenerator.GetGeneratorType()) != 0;
+            bool is360MTLShader = (EMaterialGeneratorType.eMatGenType_MSL_MAC & effect.ShaderCodeGenerator.GetGeneratorType()) != 0;
             if (isMTLShader || is360MTLShader)
             {
                 removeShader = true;
@@ -1678,8 +1678,8 @@ namespace MaterialGenerator
                 // and for SCGT_360_MTL. It clips each axis of toClip separately and builds the
                 // decal direction from the Z column of the decal view matrix. Every other
                 // generator clips the float3 in one call and takes row 2 instead.
-                bool defaultCodeGeneration = ((ushort)effect.ShaderCodeGenerator.GetGeneratorType() & (ushort)ShaderCodeGeneratorType.SCGT_DebugDecalSpace) > 0 || ((ushort)effect.ShaderCodeGenerator.GetGeneratorType() & (ushort)ShaderCodeGeneratorType.SCGT_360_DebugDecalSpace) > 0;
-                bool contextTimeCodeGeneration = ((ushort)effect.ShaderCodeGenerator.GetGeneratorType() & (ushort)ShaderCodeGeneratorType.SCGT_360_MTL) > 0;
+                bool defaultCodeGeneration = ((ushort)effect.ShaderCodeGenerator.GetGeneratorType() & (ushort)EMaterialGeneratorType.eMatGenType_GLSL) > 0 || ((ushort)effect.ShaderCodeGenerator.GetGeneratorType() & (ushort)EMaterialGeneratorType.eMatGenType_GLSL450) > 0;
+                bool contextTimeCodeGeneration = ((ushort)effect.ShaderCodeGenerator.GetGeneratorType() & (ushort)EMaterialGeneratorType.eMatGenType_MSL_MAC) > 0;
                 if (defaultCodeGeneration || contextTimeCodeGeneration)
                 {
                     ShaderVariable toClipDeclared = pMain.DeclareVariable(toClip2.Type, "toClip");
@@ -1737,7 +1737,7 @@ namespace MaterialGenerator
                 // is an opacity input, the graph feeding it is inspected for a see-through switch
                 // before any code is generated. Every other case skips straight to plain
                 // generation below.
-                if ((((ushort)effect.ShaderCodeGenerator.GetGeneratorType() & (ushort)ShaderCodeGeneratorType.SCGT_360_DebugDecalSpace) > 0) && matInputConnector.Name.Contains("Opacity"))  //Refraction
+                if ((((ushort)effect.ShaderCodeGenerator.GetGeneratorType() & (ushort)EMaterialGeneratorType.eMatGenType_GLSL450) > 0) && matInputConnector.Name.Contains("Opacity"))  //Refraction
                 {
                     MaterialFragmentNode oldNode = matInputConnector.Connections.ElementAt(0).From.Node as MaterialFragmentNode;
                     if(oldNode != null)
@@ -1947,7 +1947,7 @@ namespace MaterialGenerator
         {
             // PBR nodes have no "Diffuse" input, so finding one marks a node from the non-PBR
             // layout.
-            return GetConnector(ConnectorType.In, "Diffuse") != null;
+            return GetConnector(ConnectorType.Input, "Diffuse") != null;
         }
 
         /// <summary>

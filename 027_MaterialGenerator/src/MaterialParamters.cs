@@ -320,6 +320,16 @@ namespace MaterialGenerator
             GroupName = groupName;
         }
 
+        public bool IsLuminance;
+        public ParameterUsage ParameterUsage;
+
+        public MaterialTexture2DParameter(string parameterName, string uniformName, string groupName, string guid, bool ignoreTextureDensity, bool isLuminance, MaterialSamplerStateParameter samplerStateParameter)
+            : this(parameterName, uniformName, groupName, guid, ignoreTextureDensity)
+        {
+            IsLuminance = isLuminance;
+            SamplerStateParameter = samplerStateParameter;
+        }
+
         #region Member Overrides
         public override bool Equals(object obj)
         {

@@ -22,8 +22,8 @@ namespace MaterialGenerator
         public NormalizeNode()
             : base("Normalize")
         {
-            m_ValueConnector = new NodeConnector("", ConnectorType.Positive);
-            m_ResultConnector = new NodeConnector("", ConnectorType.Negative);
+            m_ValueConnector = new NodeConnector("", ConnectorType.Input);
+            m_ResultConnector = new NodeConnector("", ConnectorType.Output);
 
             AddConnector(m_ValueConnector);
             AddConnector(m_ResultConnector);

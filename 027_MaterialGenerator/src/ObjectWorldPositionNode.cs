@@ -35,7 +35,7 @@ namespace MaterialGenerator
             // node never gets a duplicate connector.
             if (this.m_OutputConnector == null)
             {
-                this.m_OutputConnector = new NodeConnector("", ConnectorType.Negative);
+                this.m_OutputConnector = new NodeConnector("", ConnectorType.Output);
                 this.m_OutputConnector.Tag = null;
                 this.AddConnector(m_OutputConnector);
             }

@@ -359,7 +359,7 @@ namespace MaterialGenerator
 					return "w";
 			}
 
-			// Components.NULL, or any unlisted component, adds no characters, which lets Mask skip
+			// Components.None, or any unlisted component, adds no characters, which lets Mask skip
 			// unused slots.
 			return string.Empty;
 		}
@@ -852,10 +852,10 @@ namespace MaterialGenerator
 		}
 		public override string CallLibraryFunction(string functionName, string[] parameters)
 		{
-			// Functions listed in SRT.HhdhFunctions take the resource table as an extra argument,
+			// Functions listed in SRT.EvtavioFunctions take the resource table as an extra argument,
 			// placed last here. CallShaderFunction puts it first instead, so the two orders must
 			// not be mixed up.
-			bool has_hdhdh_parameter = SRT.HhdhFunctions.Contains(functionName);
+			bool has_hdhdh_parameter = SRT.EvtavioFunctions.Contains(functionName);
 
 			if(parameters == null || parameters.Length == 0)
 			{
@@ -884,7 +884,7 @@ namespace MaterialGenerator
 			string mask = value;
 			// The dot is added only when at least one component is set. With all four set to NULL,
 			// the value is returned unchanged with no trailing '.'.
-			if(c1 != Components.NULL || c2 != Components.NULL || c3 != Components.NULL || c4 != Components.NULL )
+			if(c1 != Components.None || c2 != Components.None || c3 != Components.None || c4 != Components.None )
 			{
 				mask += ".";
 			}

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using NodeGraph;
-using LSFramework;
 using System.Runtime.Serialization;
 
 namespace MaterialGenerator
@@ -72,7 +71,7 @@ namespace MaterialGenerator
 		#endregion
 
 		#region Updating
-		public override bool UpdateMaterialFragmentNode(Material material, Effect effect, LSFramework.Shader shader, ShaderFunction func)
+		public override bool UpdateMaterialFragmentNode(Material material, Effect effect, Shader shader, ShaderFunction func)
 		{
 			// Reset
 			m_Errors.Clear();

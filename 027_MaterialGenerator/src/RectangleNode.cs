@@ -142,7 +142,7 @@ namespace MaterialGenerator {
 
                 // This guards the Center ± Width arithmetic below, so that an incompatible pair
                 // gets a specific error instead of the generic one from the catch block.
-                if (func.GetResultType(useWidth, useCenter) == ShaderCodeType.unsupported) {
+                if (func.GetResultType(useWidth, useCenter) == Types.None) {
                     m_Errors.Add(new MaterialFragmentNodeError(this, "Can not use Width-input of type " + useWidth.Type + " with Center-input of type " + useCenter.Type));
                     return false;
                 }
@@ -153,7 +153,7 @@ namespace MaterialGenerator {
                 ShaderVariable GreaterThan = func.Add(useCenter, actualWidth);
                 ShaderVariable LowerThan = func.Subtract(useCenter, actualWidth);
 
-                if (func.GetResultType(GreaterThan, value) == ShaderCodeType.unsupported) {
+                if (func.GetResultType(GreaterThan, value) == Types.None) {
                     m_Errors.Add(new MaterialFragmentNodeError(this, "Can not use Width-input of type " + useWidth.Type + " and Center-input of type " + useCenter.Type + " with Value-input of type " + value.Type));
                     return false;
                 }
@@ -167,7 +167,7 @@ namespace MaterialGenerator {
 
                 // Height must have the same type as the window result or be a scalar, and the
                 // message lists Float only when it is not already the required type.
-                if (func.GetResultType(rectangleResult, useHeight) == ShaderCodeType.unsupported) {
+                if (func.GetResultType(rectangleResult, useHeight) == Types.None) {
                     string message = "Height-input type must be of type " + rectangleResult.Type;
                     if (rectangleResult.Type != Types.Float) {
                         message += " or of type Float";

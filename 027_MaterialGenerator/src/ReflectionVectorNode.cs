@@ -39,13 +39,13 @@ namespace MaterialGenerator
             // survive loading without duplicates.
             if (this.m_NormalConnector == null)
             {
-                this.m_NormalConnector = new NodeConnector("Normal", ConnectorType.Positive);
+                this.m_NormalConnector = new NodeConnector("Normal", ConnectorType.Input);
                 this.m_NormalConnector.Tag = null;
                 this.AddConnector(m_NormalConnector);
             }
             if (this.m_OutputConnector == null)
             {
-                this.m_OutputConnector = new NodeConnector("", ConnectorType.Negative);
+                this.m_OutputConnector = new NodeConnector("", ConnectorType.Output);
                 this.m_OutputConnector.Tag = null;
                 this.AddConnector(m_OutputConnector);
             }

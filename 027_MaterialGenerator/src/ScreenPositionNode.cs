@@ -17,7 +17,7 @@ namespace MaterialGenerator
         public ScreenPositionNode()
             : base("ScreenPosition")
         {
-            m_OutputConnector = new NodeConnector("", ConnectorType.Negative);
+            m_OutputConnector = new NodeConnector("", ConnectorType.Output);
             AddConnector(m_OutputConnector);
         }
 

@@ -52,7 +52,7 @@ namespace MaterialGenerator
 			m_Includes = new HashSet<string>();
 			// The GL test is a flag test, so every generator type carrying the GL bit takes this
 			// branch before any exact-match test below.
-			if ((m_CodeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_GL) > 0) {
+			if ((m_CodeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_GLSL_OGL) > 0) {
 				// All GLSL shaders need this include
 				m_Includes.Add ("Shaders/GLSL3/CommonHelpers.shdh");
 			} else if (m_CodeGenerator.GetGeneratorType () == EMaterialGeneratorType.eMatGenType_HLSL_DX11) {
@@ -81,12 +81,12 @@ namespace MaterialGenerator
 
 			// Targets with no main function make GenerateShaderCode return null, so a stage meant
 			// to produce output must end up with one here.
-			if ((codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_GL) > 0) {
+			if ((codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_GLSL_OGL) > 0) {
 				// OpenGL shaders need this special function
 				m_MainFunction = new ShaderFunction (codeGenerator, "main", Types.Void);
-			} else if (((codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_NX) > 0 && IsVS) || (codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_PSSL) > 0) {
+			} else if (((codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_GLSL_NX) > 0 && IsVS) || (codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_PSSL) > 0) {
 				// No main function is created for these targets
-			} else if ((codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_MTL) > 0) {
+			} else if ((codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_MSL_MAC) > 0) {
 				// Main function needs to return nothing
 				m_MainFunction = new ShaderFunction (codeGenerator, "main", Types.Void);
 
@@ -116,9 +116,9 @@ namespace MaterialGenerator
 
 			// Determine shader language
 			bool isHLSLShader = ((m_CodeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_HLSL) > 0);
-			bool isMetalShader = (m_CodeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_MTL) > 0;
+			bool isMetalShader = (m_CodeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_MSL_MAC) > 0;
 			// Add file name (helpful during debugging between glslv & glslf)
-            if (((m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_GL) > 0) && (this.FileHash != null))
+            if (((m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_GLSL_OGL) > 0) && (this.FileHash != null))
                 shaderCode += "// " + filename + "\n";
 
             // Add version number
@@ -131,7 +131,7 @@ namespace MaterialGenerator
 			// Add include files, if any
 			if (m_Includes.Count > 0) {
 				// OGL specific: tell compiler that we need to use a special include extension
-				if((m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_GL) > 0) {
+				if((m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_GLSL_OGL) > 0) {
 					shaderCode += "#extension GL_ARB_shading_language_include : enable\n";
 					foreach(string include in this.m_Includes) {
 						shaderCode += "#include \"/" + include + "\"\n";
@@ -309,7 +309,7 @@ namespace MaterialGenerator
 			shaderCode += m_MainFunction.GenerateFunctionCode(IsVS);
 
 			// Calcuate File MD5 Hash to debug which file causes problems - not with MTL - trigraphs
-            if (((m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_GL) > 0) && (this.FileHash == null))
+            if (((m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_GLSL_OGL) > 0) && (this.FileHash == null))
 			this.FileHash = CalculateMD5Hash(shaderCode);
 
 			// Return shader code
@@ -449,6 +449,27 @@ namespace MaterialGenerator
 				this.m_Includes.Add (path);
 			}
 		}
+
+        public void AddVtexIncludes()
+        {
+            string path = string.Empty;
+
+            if (m_CodeGenerator.GetGeneratorType() == EMaterialGeneratorType.eMatGenType_HLSL_DX11)
+                path = "Shaders/DX11/VirtualTexture.shdh";
+            else if (m_CodeGenerator.GetGeneratorType() == EMaterialGeneratorType.eMatGenType_GLSL_OGL)
+                path = "Shaders/GLSL3/VirtualTexture.shdh";
+            else if (m_CodeGenerator.GetGeneratorType() == EMaterialGeneratorType.eMatGenType_PSSL_PS4)
+                path = "Shaders/PS4/VirtualTexture.shdh";
+            else if (m_CodeGenerator.GetGeneratorType() == EMaterialGeneratorType.eMatGenType_MSL_MAC)
+                path = "Shaders/Metal/VirtualTexture.shdh";
+            else if (m_CodeGenerator.GetGeneratorType() == EMaterialGeneratorType.eMatGenType_GLSL_NX)
+                path = "Shaders/NX/VirtualTexture.shdh";
+            else
+                MessageBox.Show("Unknown EMaterialGeneratorType! Please update this code!");
+
+            if (string.IsNullOrEmpty(path) == false)
+                this.m_Includes.Add(path);
+        }
 
         public void AddExposureInclude()
         {

@@ -47,7 +47,7 @@ namespace MaterialGenerator
 		/// Used for struct members, uniforms and buffer entries; semanticName may be null, as
 		/// Shader passes var.Semantic unchanged.
 		/// </summary>
-		public abstract string DeclareVariable(Types type, string name, int arrayLength, string semanticName);
+		public abstract string DeclareVariable(Types type, string name, int arrayLength = 1, string semanticName = null);
 
 
 		public abstract string Cast(string value, Types targetType);

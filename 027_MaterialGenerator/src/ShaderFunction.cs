@@ -198,7 +198,7 @@ namespace MaterialGenerator
         {
             // HLSL and CG are handled alike throughout. The generator type is treated as bit
             // flags, so either bit selects this path.
-            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.CG ) > 0 );
+            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_PSSL ) > 0 );
 
             string result = string.Empty;
             result += m_CodeGenerator.GetTypeName( ReturnType ) + " " + FunctionName + "(";
@@ -885,7 +885,7 @@ namespace MaterialGenerator
         /// Null arguments are skipped. For example, a Float2 and a Float give a Float3, and two
         /// Float3 values throw because 6 &gt; 4.
         /// </summary>
-        public ShaderVariable Combine(ShaderVariable v1, ShaderVariable v2, ShaderVariable v3, ShaderVariable v4)
+        public ShaderVariable Combine(ShaderVariable v1, ShaderVariable v2, ShaderVariable v3 = null, ShaderVariable v4 = null)
         {
             int dimension = 0;
 
@@ -1272,7 +1272,7 @@ namespace MaterialGenerator
             return new ShaderVariable( matrixType, matrixName, matrixName );
         }
 
-        public ShaderVariable CreateMat3x3( ShaderVariable vec3_1, ShaderVariable vec3_2, ShaderVariable vec3_3, bool requiresMask )
+        public ShaderVariable CreateMat3x3( ShaderVariable vec3_1, ShaderVariable vec3_2, ShaderVariable vec3_3, bool requiresMask = false )
         {
             if ( GetVectorDimension( vec3_1 ) != 3 )
             {
@@ -1618,7 +1618,7 @@ namespace MaterialGenerator
             string var2 = value2.VariableName;
 
             // Assign var1/var2 if they need to be converted
-            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.CG ) > 0 );
+            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_PSSL ) > 0 );
             // On HLSL/CG, a scalar meeting a vector is wrapped in a constructor of the result
             // type. For example, f + v3 becomes float3(f) + v3.
             if ( toHLSL )
@@ -1652,7 +1652,7 @@ namespace MaterialGenerator
             string var2 = value2.VariableName;
 
             // Assign var1/var2 if they need to be converted
-            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.CG ) > 0 );
+            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_PSSL ) > 0 );
             if ( toHLSL )
             {
                 if (IsScalar(value1) && !IsScalar(value2))
@@ -1685,7 +1685,7 @@ namespace MaterialGenerator
             string var2 = value2.VariableName;
 
             // Assign var1/var2 if they need to be converted
-            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.CG ) > 0 );
+            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_PSSL ) > 0 );
             // Here only bool operands are wrapped, unlike Add and Subtract, which wrap any scalar.
             if ( toHLSL )
             {
@@ -2047,7 +2047,7 @@ namespace MaterialGenerator
             string var2 = value2.VariableName;
             string var3 = value3.VariableName;
 
-            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.CG ) > 0 );
+            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_PSSL ) > 0 );
             if ( toHLSL )
             {
                 if ( value1.Type != returnType)
@@ -2122,7 +2122,7 @@ namespace MaterialGenerator
             // vector. The power is converted when it is not Float, or on HLSL/CG when its type
             // differs from the value's.
             ShaderVariable convertedValue = value.Type != Types.Float ? Convert(value, returnType) : value;
-            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.CG ) > 0 );
+            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_PSSL ) > 0 );
             ShaderVariable convertedPower = ( power.Type != Types.Float || ( toHLSL && value.Type != power.Type )) ? Convert(power, returnType) : power;
 
             string power_result = m_CodeGenerator.Power(convertedValue.VariableName, convertedPower.VariableName);
@@ -2207,7 +2207,7 @@ namespace MaterialGenerator
             }
 
             string step;
-            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.CG ) > 0 );
+            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_PSSL ) > 0 );
             // On HLSL/CG, both operands are converted to the result type. A scalar becomes a
             // splatted vector, and a larger vector is truncated.
             if (toHLSL )
@@ -2402,7 +2402,7 @@ namespace MaterialGenerator
         /// W. The result keeps the base type and has one component per selected slot, so selecting
         /// none throws.
         /// </summary>
-        public virtual ShaderVariable Mask(ShaderVariable value, Components c1, Components c2, Components c3, Components c4)
+        public virtual ShaderVariable Mask(ShaderVariable value, Components c1, Components c2 = Components.None, Components c3 = Components.None, Components c4 = Components.None)
         {
             bool isScalar;
             isScalar = IsScalar(value);
@@ -2603,7 +2603,7 @@ namespace MaterialGenerator
             string maskResult = null;
 
             // Return value as it is if it is a scalar
-            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EGenerateTarget.CG ) > 0 );
+            bool toHLSL = ( ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_HLSL ) > 0 || ( m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_PSSL ) > 0 );
             // On HLSL/CG a scalar's name is used unswizzled, even when more than one X is
             // selected, although the reported type is still widened. For example, selecting X and
             // X yields Float2 with the scalar's bare name.

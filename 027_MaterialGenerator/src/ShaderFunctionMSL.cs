@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Spark;
 
 namespace MaterialGenerator {
 
@@ -392,7 +391,7 @@ namespace MaterialGenerator {
             }
         }
 
-        public override ShaderVariable Mask(ShaderVariable value, Components c1, Components c2, Components c3, Components c4) {
+        public override ShaderVariable Mask(ShaderVariable value, Components c1, Components c2 = Components.None, Components c3 = Components.None, Components c4 = Components.None) {
             // Detect simple case need for masking of primitive scalar values.
             // In metal, we shouldn't be allowed to mask, e.g. a float scalar variable with "r000" or "x000"
             // float variables and scalars, e.g. 1.f. or 0.f are very similar in some respects, and this work around

@@ -32,7 +32,7 @@ namespace MaterialGenerator {
             if (!this.FunctionName.Equals("main")) {
                 // currently, our shader functions don't support any kind of resources
                 // other than the SRT-Pointer itself. Therefore we just pass that one in
-                Types srtInputType = isVertexShader ? Types.VertexSRTInputLayout : Types.PixelSRTInputLayout;
+                Types srtInputType = isVertexShader ? Types.VertexSRTInputLayout : Types.PixelSRTInput;
                 code += m_CodeGenerator.GetTypeName(srtInputType) + " " + SRT.s_SrtVarName + " : S_SRT_DATA";
 
                 // A comma is written only when more parameters follow the SRT.
@@ -69,7 +69,7 @@ namespace MaterialGenerator {
 
             // entrypoint uses SRT as an explicit function parameter
             if (this.FunctionName.Equals("main")) {
-                Types srtInputType = isVertexShader ? Types.VertexSRTInputLayout : Types.PixelSRTInputLayout;
+                Types srtInputType = isVertexShader ? Types.VertexSRTInputLayout : Types.PixelSRTInput;
                 code += ",\n\t" + m_CodeGenerator.GetTypeName(srtInputType) + " " + SRT.s_SrtVarName + " : S_SRT_DATA";
             }
             

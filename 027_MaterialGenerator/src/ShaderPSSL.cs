@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Spark;
 
 namespace MaterialGenerator {
     public class ShaderPSSL : Shader {

@@ -31,6 +31,11 @@ namespace MaterialGenerator
 
         #endregion
 
+        public ShaderVariable(Types type, string variableName)
+            : this(type, variableName, null)
+        {
+        }
+
         public ShaderVariable(Types type, string variableName, string code)
         {
             Type = type;
@@ -40,7 +45,7 @@ namespace MaterialGenerator
             ArrayLength = 1;
         }
 
-        public ShaderVariable(Types type, string name, string code, string semantic)
+        public ShaderVariable(Types type, string name, string code = null, string semantic = null)
         {
             Type = type;
             VariableName = name;

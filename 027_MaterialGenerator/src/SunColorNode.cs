@@ -22,7 +22,7 @@ namespace MaterialGenerator
             // to keep both paths alike.
             Initialize(default(StreamingContext));
 
-            m_OutputConnector = new NodeConnector("", ConnectorType.Negative);
+            m_OutputConnector = new NodeConnector("", ConnectorType.Output);
             AddConnector(m_OutputConnector);
         }
 

@@ -20,8 +20,8 @@ namespace MaterialGenerator
         public TangentToWorldNode()
             : base("TangentToWorld")
         {
-            m_ValueConnector = new NodeConnector("", ConnectorType.Positive);
-            m_ResultConnector = new NodeConnector("", ConnectorType.Negative);
+            m_ValueConnector = new NodeConnector("", ConnectorType.Input);
+            m_ResultConnector = new NodeConnector("", ConnectorType.Output);
 
             AddConnector(m_ValueConnector);
             AddConnector(m_ResultConnector);

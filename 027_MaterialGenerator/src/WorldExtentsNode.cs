@@ -7,19 +7,9 @@ using System.Drawing.Imaging;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using GeomDrawing = System.Drawing;
-using D3D9 = SlimDX.Direct3D9;
-using D3D11 = SlimDX.Direct3D11;
 using AlnoTix;
 using DortaLor;
 using BelraLor;
-using BelraLor.Delegates;
-using BelraLor.Types;
-using BelraLor.Collections;
-using BelraLor.Graphics;
-using BelraLor.GraphicsDevice;
-using BelraLor.Math;
-using BelraLor.System;
-using BelraLor.Sound;
 using BelraLor.UI;
 
 namespace MaterialGenerator

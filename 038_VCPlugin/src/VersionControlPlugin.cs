@@ -895,12 +895,8 @@ namespace VCPlugin
                 if (readOnlyFilesString.Length > Constants.MaxFileListLength)
                     readOnlyFilesString = readOnlyFilesString.Substring(0, Constants.MaxFileListLength) + "...";
 
-                // Dispatcher.Invoke is synchronous. If this runs on the UI thread it runs the
-                // dialog directly; from a background thread it waits for the UI thread.
-                if ((MessageBoxResult)System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(() =>
-                        BelraLor.Controls.MessageBox.Show(EditorFramework.FrameworkClass.Application.EditorWindow.Handle,
-                        "Trying to move files that are readonly on disk, would you like to make them writable? Files:" +
-                        readOnlyFilesString, "Warning", MessageBoxButton.YesNo))) == MessageBoxResult.Yes)
+                if (AskYesNoOnUiThread("Trying to move files that are readonly on disk, would you like to make them writable? Files:" +
+                        readOnlyFilesString))
                 {
                     foreach (FilePair fileName in files)
                     {
@@ -977,6 +973,19 @@ namespace VCPlugin
         }
 
         /// <summary>
+        /// Shows a Yes/No warning on the WPF dispatcher and returns whether Yes was chosen.
+        /// Dispatcher.Invoke is synchronous: on the UI thread it runs the dialog directly, from a
+        /// background thread it waits for the UI thread. Kept apart so that the file operations
+        /// themselves name no WPF type.
+        /// </summary>
+        private static bool AskYesNoOnUiThread(string text)
+        {
+            return (MessageBoxResult)System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(() =>
+                BelraLor.Controls.MessageBox.Show(EditorFramework.FrameworkClass.Application.EditorWindow.Handle,
+                text, "Warning", MessageBoxButton.YesNo))) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>
         /// In build mode no dialog is shown and read-only files are made writable without asking.
         /// Answering No cancels the whole add and returns an empty list. A version-control failure,
         /// reported through TryExecute, also returns an empty list and leaves the cache unchanged.
@@ -1017,16 +1026,14 @@ namespace VCPlugin
                 if (readOnlyFilesString.Length > Constants.MaxFileListLength)
                     readOnlyFilesString = readOnlyFilesString.Substring(0, Constants.MaxFileListLength) + "...";
 
-                MessageBoxResult result = MessageBoxResult.Yes;
+                bool makeWritable = true;
                 if (!ToolFramework.Instance.BuildModeActive)
                 {
-                    result = (MessageBoxResult)System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(() =>
-                        BelraLor.Controls.MessageBox.Show(EditorFramework.FrameworkClass.Application.EditorWindow.Handle,
-                        "Trying to add files to version control that are readonly on disk, would you like to make them writable? Files:" +
-                        readOnlyFilesString, "Warning", MessageBoxButton.YesNo)));
+                    makeWritable = AskYesNoOnUiThread("Trying to add files to version control that are readonly on disk, would you like to make them writable? Files:" +
+                        readOnlyFilesString);
                 }
 
-                if (result == MessageBoxResult.Yes)
+                if (makeWritable)
                 {
                     foreach (Path fileName in files)
                     {

@@ -1,5 +1,8 @@
 // Stand-in for the engine's placement cursor (::Cursor): used by the editor through a pointer.
-public struct Cursor
+namespace ls
 {
-    private int m_Id;
+    public struct Cursor
+    {
+        private int m_Id;
+    }
 }

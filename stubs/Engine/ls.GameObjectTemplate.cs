@@ -17,7 +17,7 @@ namespace ls
         public bool mCastShadow;
         public bool mReceiveDecal;
         public bool mReflecting;
-        public uint mTypeId;
+        public FixedString mTypeId;
 
         public sbyte* Name
         {
@@ -30,9 +30,9 @@ namespace ls
                 return name;
         }
 
-        public static uint GetTypeId(GameObjectTemplate* template)
+        public static FixedString* GetTypeId(GameObjectTemplate* template)
         {
-            return template->mTypeId;
+            return &template->mTypeId;
         }
     }
 }

@@ -351,18 +351,18 @@ namespace ls
             return s_CameraManager;
         }
 
-        public static global::Cursor* Cursor_Create()
+        public static ls.Cursor* Cursor_Create()
         {
-            return (global::Cursor*)Marshal.AllocHGlobal(sizeof(global::Cursor));
+            return (ls.Cursor*)Marshal.AllocHGlobal(sizeof(ls.Cursor));
         }
 
-        public static void Cursor_Destroy(global::Cursor* cursor)
+        public static void Cursor_Destroy(ls.Cursor* cursor)
         {
             if (cursor != null)
                 Marshal.FreeHGlobal((IntPtr)cursor);
         }
 
-        public static void Cursor_SetPosition(global::Cursor* cursor, float x, float y, float z)
+        public static void Cursor_SetPosition(ls.Cursor* cursor, float x, float y, float z)
         {
         }
 
@@ -461,40 +461,21 @@ namespace ls
 
         #endregion
 
-        #region String key maps
-
         /// <summary>
-        /// Opens a translated string key file; the stand-in does not read the engine's binary
-        /// format, so an existing file gives an empty map and a missing one none.
+        /// The number of renderable objects of a visual; the stand-in's visuals have none.
         /// </summary>
-        public static ags* StringKeyMap_Load(string path)
-        {
-            if (!System.IO.File.Exists(path))
-                return null;
-            return (ags*)Marshal.AllocHGlobal(sizeof(ags));
-        }
-
-        public static int StringKeyMap_GetCount(ags* map)
+        public static int VisualResource_GetObjectCount(VisualResource* visual)
         {
             return 0;
         }
 
-        public static string StringKeyMap_GetKey(ags* map, int index)
+        public static void Material_Refresh(Resource* material)
         {
-            throw new ArgumentOutOfRangeException("index");
         }
 
-        public static string StringKeyMap_GetContent(ags* map, int index)
+        public static void Visual_SetTransitions(Visual* visual, int count)
         {
-            throw new ArgumentOutOfRangeException("index");
         }
-
-        public static void StringKeyMap_Destroy(ags* map)
-        {
-            Marshal.FreeHGlobal((IntPtr)map);
-        }
-
-        #endregion
 
         public static Shape* Shape_Create(GameRenderView* view)
         {

@@ -38,7 +38,8 @@ namespace ls
 
     public enum ELightProbeCaptureType
     {
-        Static,
-        Dynamic
+        Diff,
+        Spec,
+        DiffAndSpec
     }
 }

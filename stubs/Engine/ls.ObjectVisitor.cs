@@ -13,12 +13,12 @@ namespace ls
         }
 
         /// <summary>
-        /// Constructs a visitor in place; it starts out reading.
+        /// Constructs a visitor in place; it starts out writing (loading a file makes it read).
         /// </summary>
         public static ObjectVisitor* Ctor(ObjectVisitor* visitor)
         {
             *visitor = default(ls.ObjectVisitor);
-            visitor->m_IOType = IOTYPE.IOTYPE_READ;
+            visitor->m_IOType = IOTYPE.IOTYPE_WRITE;
             return visitor;
         }
 

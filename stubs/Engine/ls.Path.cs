@@ -1,9 +1,24 @@
-// Stand-in for the engine type ls::Path: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine's resource path (ls::Path): a name and the kind of resource it names.
 namespace ls
 {
     public unsafe struct Path
     {
-        private int m_Id;
+        public sbyte* mName;
+        public int mType;
+
+        public int type()
+        {
+            return mType;
+        }
+
+        public static Path* fromn(sbyte* name)
+        {
+            Path* path = (Path*)Marshal.AllocHGlobal(sizeof(Path));
+            path->mName = name;
+            path->mType = 0;
+            return path;
+        }
     }
 }

@@ -1,9 +1,20 @@
-// Stand-in for the engine type ls::ResourceDependencies: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine's list of the templates a loaded resource depends on
+// (ls::ResourceDependencies).
 namespace ls
 {
     public unsafe struct ResourceDependencies
     {
-        private int m_Id;
+        public int mCount;
+        public VisualTemplate** mItems;
+
+        public int count()
+        {
+            return mCount;
+        }
+
+        public VisualTemplate** get(int index)
+        {
+            return mItems + index;
+        }
     }
 }

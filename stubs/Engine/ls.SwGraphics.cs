@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 // Stand-in for the engine's renderer singleton (ls::SwGraphics): it keeps the light probes
-// registered with it and the cubemaps queued for rendering; it renders nothing, so the queue
-// empties on the next count.
+// registered with it and the cubemaps queued for rendering; it draws nothing and counts one
+// queued cubemap as done each time the queue is read.
 namespace ls
 {
     public unsafe class SwGraphics
@@ -30,7 +30,8 @@ namespace ls
         public uint GetNumCubemapsToRender(SwGraphics graphics)
         {
             uint count = m_CubemapsToRender;
-            m_CubemapsToRender = 0;
+            if (m_CubemapsToRender > 0)
+                m_CubemapsToRender--;
             return count;
         }
     }

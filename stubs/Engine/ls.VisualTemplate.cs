@@ -1,9 +1,8 @@
-// Stand-in for the engine type ls::VisualTemplate: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine's visual template (ls::VisualTemplate): the path it was loaded from.
 namespace ls
 {
     public unsafe struct VisualTemplate
     {
-        private int m_Id;
+        public sbyte* m_PathName;
     }
 }

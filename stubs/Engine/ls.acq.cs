@@ -1,9 +1,10 @@
-// Stand-in for the engine type ls::acq: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine type ls::acq: the engine's list of game objects (a count and the
+// object pointers), as the OBJ export gathers them.
 namespace ls
 {
     public unsafe struct acq
     {
-        private int m_Id;
+        public IGameObject** mItems;
+        public int mCount;
     }
 }

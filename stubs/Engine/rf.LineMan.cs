@@ -5,5 +5,12 @@ namespace rf
     public unsafe struct LineMan
     {
         private int m_Id;
+
+        /// <summary>
+        /// Stops drawing the lines; their owner frees them.
+        /// </summary>
+        public void Dispose(Line* lines)
+        {
+        }
     }
 }

@@ -18,7 +18,6 @@ namespace Genome.AnimEditor.Controls
     using AnimEditor.Documents;
     using AnimEditor.Menus;
     using AnimEditor.Views;
-    using DataModel.AnimationGraph.Nodes.AnimationComponents;
     using DataModel.CommonGraph.Nodes.Variables;
     using DataModel.EventGraph.Nodes;
     using DataModel.EventGraph.Nodes.Variables;

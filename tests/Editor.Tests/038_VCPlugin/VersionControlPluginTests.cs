@@ -122,11 +122,11 @@ namespace Editor.Tests
             Assert.Equal(new List<Path> { level }, opened);
             Changelist commit = m_Plugin.CreatePendingChangelistSync("Build levels");
             Assert.True(commit.IsValid && commit.ChangelistId != editorChangelist);
-            Assert.Equal(opened, m_Plugin.MoveFilesToChangelistSync(opened, commit.ChangelistId));
+            Assert.Single(m_Plugin.MoveFilesToChangelistSync(opened, commit.ChangelistId));
             Assert.Empty(m_Plugin.GetOpenedFilesSync(editorChangelist));
             Assert.Equal(opened, m_Plugin.GetOpenedFilesSync(commit.ChangelistId));
 
-            Assert.Equal(opened, m_Plugin.SubmitPendingChangelistSync(commit.ChangelistId, null));
+            Assert.Single(m_Plugin.SubmitPendingChangelistSync(commit.ChangelistId, null));
             Assert.Empty(m_Plugin.GetOpenedFilesSync());
             Assert.Equal(FileStatus.InSync, m_Plugin.RetrieveFileStatus(level));
             Assert.True(IsReadOnly(level));

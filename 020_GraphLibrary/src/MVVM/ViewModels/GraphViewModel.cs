@@ -10,6 +10,7 @@ using BelraLor.Graph;
 using BelraLor.Helpers;
 using AlnoTix;
 using UiLibrary.Commands;
+using Command = UiLibrary.Commands.Command;
 
 namespace GraphLibrary.MVVM.ViewModels
 {

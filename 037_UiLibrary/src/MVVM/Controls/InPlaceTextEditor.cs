@@ -24,6 +24,8 @@ namespace UiLibrary.MVVM.Controls
                 editModeTimer.Stop();
                 SetInEditMode();
             };
+            System.Drawing.Color textColor = UiLibrary.Styles.StyleManager.CurrentStyle.TextForeColor;
+            Foreground = new SolidColorBrush(Color.FromRgb(textColor.R, textColor.G, textColor.B));
             SetReadOnlyLook();
         }
 

@@ -3,7 +3,6 @@ using Genome.AnimEditor.Commands;
 using Genome.DataModel.Property;
 using System.Windows.Controls;
 using Genome.DataModel;
-using Genome.DataModel.AnimBase;
 
 namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 {

@@ -9,7 +9,6 @@ using System.Windows.Interactivity;
 using System.Windows.Media;
 using VCPlugin.Panel.Presentation.Controls;
 using VCPlugin.Panel.Presentation.Events;
-using VCPlugin.Panel.Presentation.Misc.Utils;
 
 namespace VCPlugin.Panel.Presentation.Behaviors
 {

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace BelraLor
+{
+    public static class EnumerableExtension
+    {
+        /// <summary>
+        /// Orders the items with a comparison; items that compare equal keep their order.
+        /// </summary>
+        public static IEnumerable<T> SortBy<T>(this IEnumerable<T> source, Comparison<T> comparison)
+        {
+            return source.OrderBy(item => item, Comparer<T>.Create(comparison));
+        }
+    }
+}

@@ -1,0 +1,218 @@
+using System;
+using System.Runtime.InteropServices;
+using AlnoTix;
+
+namespace DortaLor
+{
+    /// <summary>
+    /// Flags of a game object template.
+    /// </summary>
+    [Flags]
+    public enum GameObjectTemplateFlags : uint
+    {
+        GO_FLAG_NONE = 0,
+        GO_FLAG_MOD_REMOVED = 1,
+    }
+
+    /// <summary>
+    /// The template's client and server halves and the reads and writes of its native values.
+    /// </summary>
+    public abstract unsafe partial class MGameObjectTemplate
+    {
+        private ls.GameObjectTemplate* m_ClientTemplate;
+        private ls.GameObjectTemplate* m_ServerTemplate;
+
+        /// <summary>
+        /// The values are read from the client template, or from the server template when there
+        /// is no client one.
+        /// </summary>
+        protected MGameObjectTemplate(EntityController controller, ls.GameObjectTemplate* clientTemplate, ls.GameObjectTemplate* serverTemplate)
+            : base(controller)
+        {
+            m_ClientTemplate = clientTemplate;
+            m_ServerTemplate = serverTemplate;
+            m_Template = clientTemplate != null ? clientTemplate : serverTemplate;
+        }
+
+        public ls.GameObjectTemplate* GetClientTemplate()
+        {
+            return m_ClientTemplate;
+        }
+
+        public ls.GameObjectTemplate* GetServerTemplate()
+        {
+            return m_ServerTemplate;
+        }
+
+        /// <summary>
+        /// Asks the engine to rebuild the object's visual from the template's values.
+        /// </summary>
+        protected virtual void UpdateVisual()
+        {
+            UpdateTransform();
+        }
+
+        protected virtual void ReloadVisual()
+        {
+            UpdateVisual();
+        }
+
+        protected virtual void ShowSelectionBounds()
+        {
+            if (m_BoundLines == null)
+            {
+                m_BoundLines = (rf.Line*)Marshal.AllocHGlobal(40);
+                *m_BoundLines = new rf.Line();
+                LSFrameworkInstances.AddLine(LSFrameworkInstances.GetLineManager(), m_BoundLines);
+            }
+        }
+
+        protected virtual void ShowSelectionOverlay()
+        {
+            m_OverlayMaterialApplied = m_OverlayMaterial != null;
+        }
+
+        protected virtual void HideSelectionOverlay()
+        {
+            m_OverlayMaterialApplied = false;
+        }
+
+        protected virtual void ShowSelectionPhysics()
+        {
+            m_PhysicsOverlayApplied = true;
+        }
+
+        protected virtual void HideSelectionPhysics()
+        {
+            m_PhysicsOverlayApplied = false;
+        }
+
+        private static void DeleteUniqueRegister(rf.LineMan* lineManager, rf.Line* lines)
+        {
+            LSFrameworkInstances.KillLine(lineManager, lines);
+        }
+
+        private static void delete_lines(rf.Line* lines)
+        {
+            LSFrameworkInstances.LineDestructor(lines);
+        }
+
+        private static void free_lines_memory(void* lines, uint size)
+        {
+            LSFrameworkInstances.Dealloc(lines, size);
+        }
+
+        /// <summary>
+        /// Points the template at another file; copies of a template keep the source's file.
+        /// </summary>
+        protected void SetFileName(string fileName)
+        {
+            m_Template->mFileName.mData = (sbyte*)Marshal.StringToHGlobalAnsi(fileName ?? string.Empty);
+        }
+
+        private static string ReadString(ls.FixedString* value)
+        {
+            return value == null || value->mData == null ? string.Empty : new string(value->mData);
+        }
+
+        private static char[] template_get_name(ls.GameObjectTemplate* template)
+        {
+            return ReadString(&template->mName).ToCharArray();
+        }
+
+        private static char[] template_get_levelname(ls.GameObjectTemplate* template)
+        {
+            return ReadString(&template->mLevelName).ToCharArray();
+        }
+
+        private static char[] template_get_filename(ls.GameObjectTemplate* template)
+        {
+            return ReadString(&template->mFileName).ToCharArray();
+        }
+
+        private static char[] template_get_visual_id(ls.GameObjectTemplate* template)
+        {
+            return ReadString(&template->mVisualID).ToCharArray();
+        }
+
+        private static char[] template_get_physics_id(ls.GameObjectTemplate* template)
+        {
+            return ReadString(&template->mPhysicsID).ToCharArray();
+        }
+
+        private static ls.FixedString* template_get_root_template_id(ls.GameObjectTemplate* template)
+        {
+            return &template->mRootTemplate;
+        }
+
+        private static bool fixedstring_is_null(ls.FixedString* value)
+        {
+            return value == null || value->mData == null;
+        }
+
+        private static int fixedstring_get_length(ls.FixedString* value)
+        {
+            return ReadString(value).Length;
+        }
+
+        private static GameObjectTemplateFlags template_get_flags(ls.GameObjectTemplate* template)
+        {
+            return (GameObjectTemplateFlags)template->mFlags;
+        }
+
+        private static bool template_is_mod_removed(ls.GameObjectTemplate* template)
+        {
+            return (template_get_flags(template) & GameObjectTemplateFlags.GO_FLAG_MOD_REMOVED) != 0;
+        }
+
+        private static bool template_get_cast_shadow(ls.GameObjectTemplate* template)
+        {
+            return template->mCastShadow;
+        }
+
+        private static void template_set_cast_shadow(ls.GameObjectTemplate* template, bool value)
+        {
+            template->mCastShadow = value;
+        }
+
+        private static bool template_get_recieve_decal(ls.GameObjectTemplate* template)
+        {
+            return template->mReceiveDecal;
+        }
+
+        private static void template_set_recieve_decal(ls.GameObjectTemplate* template, bool value)
+        {
+            template->mReceiveDecal = value;
+        }
+
+        private static bool template_get_reflecting(ls.GameObjectTemplate* template)
+        {
+            return template->mReflecting;
+        }
+
+        private static void template_set_reflecting(ls.GameObjectTemplate* template, bool value)
+        {
+            template->mReflecting = value;
+        }
+
+        private static EAlphaChannel template_get_alpha_channels(ls.GameObjectTemplate* template)
+        {
+            return (EAlphaChannel)template->mAlphaChannels;
+        }
+
+        private static void template_set_alpha_channels(ls.GameObjectTemplate* template, EAlphaChannel value)
+        {
+            template->mAlphaChannels = (int)value;
+        }
+
+        private static uint template_get_group_id(ls.GameObjectTemplate* template)
+        {
+            return template->mGroupID;
+        }
+
+        private static void template_set_group_id(ls.GameObjectTemplate* template, uint value)
+        {
+            template->mGroupID = value;
+        }
+    }
+}

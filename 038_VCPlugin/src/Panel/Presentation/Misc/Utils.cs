@@ -1,3 +1,0 @@
-namespace VCPlugin.Panel.Presentation.Misc.Utils
-{
-}
