@@ -7,9 +7,9 @@ using AlreRio;
 
 internal class DialogPluginHelpers
 {
-    internal unsafe static sbyte* ToNativeString(string item, ls._private.o tag)
+    internal unsafe static sbyte* ToNativeString(string item)
     {
-        return new MStringConverter(item).GetChar();
+        return (sbyte*)System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(item);
     }
 
     internal static void MarkTagsAsUsed(List<string> tags, MDialog dialog)

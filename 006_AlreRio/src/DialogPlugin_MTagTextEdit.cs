@@ -11,18 +11,8 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 
 using AlnoTix;
-using AlnoTix.EditorManager;
-using AlnoTix.LSFormatManager.GFF.Node;
-using AlnoTix.LSFormatManager.GFF;
-using AlnoTix.LSFormatManager.GFF.EntryPropertyValue;
-using AlnoTix.LSFormatManager;
-using AlnoTix.GameFileManager;
-using AlnoTix.LocaInfoManager;
-using AlnoTix.Managed;
 using DortaLor;
 using BelraLor;
-using BelraLor.Managed;
-using SmartPropertyGrid;
 
 namespace AlreRio
 {
@@ -496,7 +486,7 @@ namespace AlreRio
             {
                 text2 = str;
             }
-            string text = TextFormatConverter.HtmlToRtf(text2, false);
+            string text = GlobalFunctions.TaggedTextToRtf(text2, false);
             this.m_TextBox.Rtf = text;
             // The index comes from the RTF markup length, which is longer than the visible text,
             // so the caret is placed after the last character.
@@ -505,7 +495,7 @@ namespace AlreRio
 
         public string GetHTMLText()
         {
-            return TextFormatConverter.RtfToHtml(this.m_TextBox.Rtf, false);
+            return GlobalFunctions.RtfToTaggedText(this.m_TextBox.Rtf, false);
         }
 
         private void DisposeComponents()

@@ -3,10 +3,8 @@ using AlnoTix;
 using EditorFramework;
 using System.Windows.Forms;
 using NodeGraph;
-using PluginFramework;
 using System.Windows.Forms.Design;
 using System.Drawing.Design;
-using AlnoTix.Components;
 using ScintillaNET;
 
 namespace AlreRio

@@ -339,6 +339,15 @@ namespace AlreRio
             }
         }
 
+        public virtual void Cleanup()
+        {
+            foreach (MDialogNode clone in m_DiagNodes)
+            {
+                clone.Dispose();
+            }
+            m_DiagNodes.Clear();
+        }
+
         protected void ReAddNodes()
         {
             Debug.Assert(null != m_ParentGraph, "Failed to find parentgraph!");

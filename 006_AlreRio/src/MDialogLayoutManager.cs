@@ -265,7 +265,7 @@ namespace AlreRio
 				// to the moves made here.
 				m_Graph.LockLayout();
 				
-				List<NodeGraph.Node> nodes = e.Nodes;
+				List<NodeGraph.Node> nodes = new List<NodeGraph.Node>(e.Nodes);
 				
 				AddNodes(nodes);
 				

@@ -325,11 +325,11 @@ namespace AlreRio
                         var conn = connections[0];
                         if (conn.From.Node == this)
                         {
-                            return conn.To.Node;
+                            return (MDialogNode)conn.To.Node;
                         }
                         else
                         {
-                            return conn.From.Node;
+                            return (MDialogNode)conn.From.Node;
                         }
                     }
                 }
@@ -347,11 +347,11 @@ namespace AlreRio
                 {
                     if (conn.From.Node == this)
                     {
-                        out_parents.Add(conn.To.Node);
+                        out_parents.Add((MDialogNode)conn.To.Node);
                     }
                     else
                     {
-                        out_parents.Add(conn.From.Node);
+                        out_parents.Add((MDialogNode)conn.From.Node);
                     }
                 }
             }
@@ -367,11 +367,11 @@ namespace AlreRio
                 {
                     if (conn.From.Node == this)
                     {
-                        out_children.Add(conn.To.Node);
+                        out_children.Add((MDialogNode)conn.To.Node);
                     }
                     else
                     {
-                        out_children.Add(conn.From.Node);
+                        out_children.Add((MDialogNode)conn.From.Node);
                     }
                 }
             }
@@ -600,7 +600,7 @@ namespace AlreRio
                                 var child = form as MDialogPlayWindow; 
                                 if (child != null)
                                 {
-                                    mainform = child.Owner;
+                                    mainform = (MMainDialogForm)child.Owner;
                                 }
                             }
                             mainform.CommandQueue.AddToQueue(new MPropertyChangeCommand(mainform.ActiveDialog, this.Properties.UUID, prop, oldVal, newVal));

@@ -547,7 +547,7 @@ namespace AlreRio
 
                 // Bounds are measured with a shared Graphics before adding. Location and bounds
                 // are captured so they stand after AddNode, whatever the base does with them.
-                node.UpdateBounds(m_NodegraphRenderer, graphics);
+                node.UpdateBounds((MDialogNodeRenderer)m_NodegraphRenderer, graphics);
                 PointF location = node.Location;
                 RectangleF bounds = node.Bounds;
 
@@ -621,7 +621,7 @@ namespace AlreRio
             foreach (Node curNode in nodes)
             {
                 MDialogNode node = (MDialogNode) curNode;
-                node.UpdateBounds(m_NodegraphRenderer, graphics);
+                node.UpdateBounds((MDialogNodeRenderer)m_NodegraphRenderer, graphics);
 
                 createdNodes.Add(node);
             }
@@ -1230,7 +1230,7 @@ namespace AlreRio
                 {
                     foreach (Node node in selectedNodes.Nodes)
                     {
-                        Module1.IsSerializable(((MDialogNode)node).Properties);
+                        GlobalFunctions.IsSerializable(((MDialogNode)node).Properties);
                         selectionList.Add(node);
                     }
                 }
@@ -1238,7 +1238,7 @@ namespace AlreRio
 
             if (selectionList.Count > 0)
             {
-                Module1.IsSerializable(selectionList);
+                GlobalFunctions.IsSerializable(selectionList);
                 // -- Need to ensure that copy paste works properly in-app and on the desktop
                 System.Windows.IDataObject data = new System.Windows.DataObject();
                 data.SetData("NodeSelection", selectionList, false);

@@ -146,7 +146,7 @@ namespace AlreRio
                 float y1 = (float)((bounds.Bottom + bounds.Top) * 0.5);
                 float center_x = 0, center_y = 0;
 
-                GraphicsPath connection_path = CreateConnectorLinePath(x1, y1, x, y, ref center_x, ref center_y, true);
+                GraphicsPath connection_path = CreateConnectorLinePath(x1, y1, x, y, out center_x, out center_y, true);
                 Pen pen = new Pen(CalculateColor(NodeGraphConstants.DefaultConnectionColor, renderFlag), 2.0f);
 
                 graphics.DrawPath(pen, connection_path);
@@ -176,7 +176,7 @@ namespace AlreRio
                 float y1 = (float)((bounds.Bottom + bounds.Top) * 0.5);
                 float center_x = 0, center_y = 0;
 
-                GraphicsPath connection_path = CreateConnectorLinePath(x, y, x1, y1, ref center_x, ref center_y, true);
+                GraphicsPath connection_path = CreateConnectorLinePath(x, y, x1, y1, out center_x, out center_y, true);
                 Pen pen = new Pen(CalculateColor(NodeGraphConstants.DefaultConnectionColor, renderFlag), 2.0f);
 
                 graphics.DrawPath(pen, connection_path);
@@ -279,7 +279,7 @@ namespace AlreRio
         /// <param name="centerY">Y co-ordinate of center.</param>
         /// <param name="include_arrow">Flag if arrow should be drawn.</param>
         /// <returns></returns>
-        public virtual GraphicsPath CreateConnectorLinePath(float x1, float y1, float x2, float y2, ref float centerX, ref float centerY,
+        public virtual GraphicsPath CreateConnectorLinePath(float x1, float y1, float x2, float y2, out float centerX, out float centerY,
             bool include_arrow)
         {
             // Midpoint of the segment. For example, (0, 0) to (10, 20) gives (5, 10).
@@ -519,7 +519,7 @@ namespace AlreRio
                 nodeGraphics.Clear(backColor);
 
                 // Draw the actual text
-				String rtfText = Misc.ConvertHtmlToRtf(text, addColorTags);
+				String rtfText = GlobalFunctions.TaggedTextToRtf(text, addColorTags);
                 Graphics_DrawRtfText.DrawRtfText(nodeGraphics, rtfText, rect, backColor);
             }
 
@@ -535,7 +535,7 @@ namespace AlreRio
             RectangleF rtext = new RectangleF();
             Size size = new Size(this.NodeImageSize, this.NodeImageSize);
 
-            int iHeight = Graphics_DrawRtfText.CalculateRtfTextHeight(Misc.ConvertHtmlToRtf(text, false), size);
+            int iHeight = Graphics_DrawRtfText.CalculateRtfTextHeight(GlobalFunctions.TaggedTextToRtf(text, false), size);
 
             rtext = new RectangleF(0, 0, size.Width, iHeight);
 
@@ -658,7 +658,7 @@ namespace AlreRio
             // lightened by CalculateColor when the flag asks for it.
             float centerX = 0, centerY = 0;
 
-            GraphicsPath connectionPath = CreateConnectorLinePath(fromX, fromY, toX, toY, ref centerX, ref centerY, true);
+            GraphicsPath connectionPath = CreateConnectorLinePath(fromX, fromY, toX, toY, out centerX, out centerY, true);
             Pen pen = new Pen(CalculateColor(NodeGraphConstants.DefaultConnectionColor, renderFlag), 2.0f);
             graphics.DrawPath(pen, connectionPath);
         }

@@ -158,7 +158,7 @@ namespace AlreRio
 		}
 
 		//[04/16/03]
-		public override CreateParams CreateParams
+		protected override CreateParams CreateParams
 		{
 			[System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.LinkDemand, Flags=System.Security.Permissions.SecurityPermissionFlag.UnmanagedCode)]
 			get

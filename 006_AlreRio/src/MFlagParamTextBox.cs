@@ -12,7 +12,6 @@ using VisualHint.SmartPropertyGrid;
 using VisualHint.SmartPropertyGrid.InplaceCtrls;
 using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
 using PropertyChangedEventArgs = VisualHint.SmartPropertyGrid.PropertyChangedEventArgs;
-using AlnoTix.EditorPlugins;
 
 namespace AlreRio
 {

@@ -791,8 +791,6 @@ namespace AlreRio
             this.m_DockPanel.DockBackColor = System.Drawing.SystemColors.Control;
             this.m_DockPanel.Location = new System.Drawing.Point(0, 24);
             this.m_DockPanel.Name = "m_DockPanel";
-            this.m_DockPanel.ShowSelectedDocumentInWindowList = false;
-            this.m_DockPanel.ShowTooltipTextInWindowList = false;
             this.m_DockPanel.Size = new System.Drawing.Size(1384, 826);
             dockPanelGradient1.EndColor = System.Drawing.SystemColors.ControlLight;
             dockPanelGradient1.StartColor = System.Drawing.SystemColors.ControlLight;
@@ -803,7 +801,6 @@ namespace AlreRio
             autoHideStripSkin1.TabGradient = tabGradient1;
             autoHideStripSkin1.TextFont = new System.Drawing.Font("Segoe UI", 9F);
             dockPanelSkin1.AutoHideStripSkin = autoHideStripSkin1;
-            dockPaneStripGradient1.ActiveTabBorderColor = System.Drawing.SystemColors.ControlDarkDark;
             tabGradient2.EndColor = System.Drawing.SystemColors.ControlLightLight;
             tabGradient2.StartColor = System.Drawing.SystemColors.ControlLightLight;
             tabGradient2.TextColor = System.Drawing.SystemColors.ControlText;
@@ -811,7 +808,6 @@ namespace AlreRio
             dockPanelGradient2.EndColor = System.Drawing.SystemColors.Control;
             dockPanelGradient2.StartColor = System.Drawing.SystemColors.Control;
             dockPaneStripGradient1.DockStripGradient = dockPanelGradient2;
-            dockPaneStripGradient1.InactiveTabBorderColor = System.Drawing.SystemColors.GrayText;
             tabGradient3.EndColor = System.Drawing.SystemColors.ControlLight;
             tabGradient3.StartColor = System.Drawing.SystemColors.ControlLight;
             tabGradient3.TextColor = System.Drawing.SystemColors.ControlText;
@@ -823,7 +819,6 @@ namespace AlreRio
             tabGradient4.StartColor = System.Drawing.SystemColors.GradientActiveCaption;
             tabGradient4.TextColor = System.Drawing.SystemColors.ActiveCaptionText;
             dockPaneStripToolWindowGradient1.ActiveCaptionGradient = tabGradient4;
-            dockPaneStripToolWindowGradient1.ActiveTabBorderColor = System.Drawing.SystemColors.ControlDarkDark;
             tabGradient5.EndColor = System.Drawing.SystemColors.Control;
             tabGradient5.StartColor = System.Drawing.SystemColors.Control;
             tabGradient5.TextColor = System.Drawing.SystemColors.ControlText;
@@ -836,15 +831,12 @@ namespace AlreRio
             tabGradient6.StartColor = System.Drawing.SystemColors.GradientInactiveCaption;
             tabGradient6.TextColor = System.Drawing.SystemColors.InactiveCaptionText;
             dockPaneStripToolWindowGradient1.InactiveCaptionGradient = tabGradient6;
-            dockPaneStripToolWindowGradient1.InactiveTabBorderColor = System.Drawing.SystemColors.GrayText;
             tabGradient7.EndColor = System.Drawing.Color.Transparent;
             tabGradient7.StartColor = System.Drawing.Color.Transparent;
             tabGradient7.TextColor = System.Drawing.SystemColors.ControlDarkDark;
             dockPaneStripToolWindowGradient1.InactiveTabGradient = tabGradient7;
             dockPaneStripSkin1.ToolWindowGradient = dockPaneStripToolWindowGradient1;
             dockPanelSkin1.DockPaneStripSkin = dockPaneStripSkin1;
-            this.m_DockPanel.Skin = dockPanelSkin1;
-            this.m_DockPanel.SplitterColor = System.Drawing.SystemColors.Control;
             this.m_DockPanel.TabIndex = 3;
 
             // m_TopDialogContent
@@ -1760,7 +1752,7 @@ namespace AlreRio
 
                 object value = selected.Property.Value.GetValue();
 
-                if (Module1.IsSerializable(value))
+                if (GlobalFunctions.IsSerializable(value))
                 {
                     ido.SetData("PropertyValueCopy", value, false);
                     ido.SetData(value.ToString());

@@ -1,8 +1,5 @@
 using System;
 
-using EditorFramework.UIControls.Settings;
-using SmartPropertyGrid.Editors;
-using SmartPropertyGrid.PropertyGridClasses;
 
 using DortaLor;
 

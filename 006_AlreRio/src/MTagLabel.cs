@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using ResourceManager;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using LSCommonVerbs.Speak; 
-using ResourceManager;
 using ScintillaNET;
 
 namespace AlreRio

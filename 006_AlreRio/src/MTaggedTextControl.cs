@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ResourceManager;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace AlreRio

@@ -168,7 +168,7 @@ namespace AlreRio
             // text comes from the saved input instead.
             if (IsShowingTranslatedText())
                 return m_InputText;
-            return MTextConverter.RTFToHTML(this.m_Text.Rtf, m_AddColorTags);
+            return GlobalFunctions.RtfToTaggedText(this.m_Text.Rtf, m_AddColorTags);
         }
 
         public void SetTranslatedText(string str)
@@ -268,7 +268,7 @@ namespace AlreRio
             if (!string.IsNullOrEmpty(str))
                 strTmp = str;
 
-            string result = MTextConverter.HTMLToRTF(strTmp, m_AddColorTags);
+            string result = GlobalFunctions.TaggedTextToRtf(strTmp, m_AddColorTags);
             this.m_Text.Rtf = result;
             // Puts the caret near the end of the new content.
             this.m_Text.Select(result.Length-1, 0);

@@ -5,17 +5,9 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Threading;
 
-using SmartPropertyGrid;
 
 using AlnoTix;
-using AlnoTix.EditorManager;
-using AlnoTix.GameFileManager;
-using AlnoTix.LocaInfoManager;
-using AlnoTix.LSFormatManager.GFF;
-using AlnoTix.LSFormatManager.GFF.Node;
-using AlnoTix.LSFormatManager.GFF.EntryPropertyValue;
 using BelraLor;
-using BelraLor.Managed;
 using DortaLor;
 
 namespace AlreRio

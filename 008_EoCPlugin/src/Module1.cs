@@ -616,19 +616,6 @@ internal partial class Module1
 		return (CharacterVisualSet*)(*(int*)((byte*)characterTemplate + 724));
 	}
 
-	internal static uint WrapIndex(uint index, int mod, uint max)
-	{
-		int wrapped = (int)index + mod;
-		// A zero max returns 0 before the division, so the result is never a division by zero.
-		if (max == 0U)
-		{
-			return 0U;
-		}
-		// The remainder is taken through a float floor. For index 5, mod 2 and max 4, wrapped is
-		// 7, the floor of 7 / 4 is 1, and the result is 7 - 4 = 3.
-		return (uint)wrapped - (uint)(float)Math.Floor((float)wrapped / (float)max) * max;
-	}
-
 	internal unsafe static CharacterVisualSet** AsVisualSetPointer(CharacterVisualSetPointerArray* pointerArray)
 	{
 		return (CharacterVisualSet**)pointerArray;

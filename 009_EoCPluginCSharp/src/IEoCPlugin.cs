@@ -12,7 +12,7 @@ namespace EoCPluginCSharp
         {
             IGame game = AlnoTix.ToolFramework.Instance.Game;
             game.SessionLoaded += OnSessionLoaded;
-            game.SessionLoaded += OnSessionUnloaded;
+            game.SessionUnloaded += OnSessionUnloaded;
         }
 
         public virtual void OnSessionLoaded(object sender, System.EventArgs e) {}

@@ -72,12 +72,6 @@ namespace NodeGraph
         [DefaultValue(true)]
         public bool AllowElementDragging { get; set; }
 
-        [Browsable(false)]
-        public float ZoomScale { get { return m_Scale; } }
-
-        [Browsable(false)]
-        public PointF Translation { get { return m_Translation; } }
-
         /// <summary>
         /// True while a node or a connector is dragged with the mouse.
         /// </summary>
@@ -252,12 +246,6 @@ namespace NodeGraph
             m_Nodes.Insert(0, node);
             Invalidate();
             return true;
-        }
-
-        public void AddNodes(IEnumerable<Node> nodes)
-        {
-            foreach (Node node in nodes.ToList())
-                AddNode(node);
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace GoogleSitesPlugin.GSites
 {
     public static class GSitesUtility
     {
-        public const string s_GoogleSitesRoot = "https://sites.google.com";
+        public static string s_GoogleSitesRoot = "https://sites.google.com";
         public const string s_ContentFeedAppendix = @"feeds/content";
         public const string s_SiteFeedAppendix = @"feeds/site";
         public const string s_RevisionFeedAppendix = @"feeds/revision";

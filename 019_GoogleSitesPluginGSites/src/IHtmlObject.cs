@@ -1,4 +1,3 @@
-using GoogleSitesPlugin.Utility;
 using System;
 
 namespace GoogleSitesPlugin.GSites

@@ -5,6 +5,8 @@ using ls;
 using BelraLor;
 using System.Runtime.InteropServices;
 using AlnoTix;
+using Path = BelraLor.Path;
+using String = System.String;
 
 namespace DortaLor
 {

@@ -9,6 +9,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.ExceptionServices;
 using ecs;
+using Vector3 = BelraLor.Vector3;
 
 namespace DortaLor
 {
@@ -170,6 +171,11 @@ namespace DortaLor
             get
             {
                 return m_CameraType;
+            }
+            set
+            {
+                m_CameraType = value;
+                UpdateCamera();
             }
         }
 

@@ -17,19 +17,35 @@ namespace DortaLor
                 string name;
                 Guid uuid;
                 gn.GenomeVariant* variant = ls.Globals.AnimationBlueprint_GetVariable(resource, i, out name, out uuid);
-                switch (variant->mType)
-                {
-                    case 0: variables.Add(new AnimationBlueprintBooleanVariable(variant, name, uuid)); break;
-                    case 1: variables.Add(new AnimationBlueprintIntegerVariable(variant, name, uuid)); break;
-                    case 2: variables.Add(new AnimationBlueprintFloatVariable(variant, name, uuid)); break;
-                    case 3: variables.Add(new AnimationBlueprintStringVariable(variant, name, uuid)); break;
-                    case 4: variables.Add(new AnimationBlueprintVector3Variable(variant, name, uuid)); break;
-                    default: variables.Add(new AnimationBlueprintAnimationSequenceVariable(variant, name, uuid)); break;
-                }
+                variables.Add(CreateVariable(variant, name, uuid));
             }
             variables.Sort(new VariableComparer());
             m_Variables = variables;
             RaiseReloaded(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Wraps one blueprint variable by the kind of its value; edits apply at once.
+        /// </summary>
+        internal static unsafe AnimationBlueprintVariable CreateVariable(gn.GenomeVariant* variant, string name, Guid uuid)
+        {
+            switch (variant->mType)
+            {
+                case 0: return new AnimationBlueprintBooleanVariable(variant, name, uuid);
+                case 1: return new AnimationBlueprintIntegerVariable(variant, name, uuid);
+                case 2: return new AnimationBlueprintFloatVariable(variant, name, uuid);
+                case 3: return new AnimationBlueprintStringVariable(variant, name, uuid);
+                case 4: return new AnimationBlueprintVector3Variable(variant, name, uuid);
+                default: return new AnimationBlueprintAnimationSequenceVariable(variant, name, uuid);
+            }
+        }
+
+        /// <summary>
+        /// Orders variables by name, as the blueprint's variable list shows them.
+        /// </summary>
+        internal static void SortVariables(List<AnimationBlueprintVariable> variables)
+        {
+            variables.Sort(new VariableComparer());
         }
     }
 

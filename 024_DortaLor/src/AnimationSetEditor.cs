@@ -385,7 +385,7 @@ namespace DortaLor
 				{
 					foreach (AnimationSetAnimationDesc animationSetAnimationDesc in list)
 					{
-						if (animationSetAnimationDesc.SimpleName == animationDescription.m_SimpleName)
+						if (animationSetAnimationDesc.SimpleName.GetValue() == animationDescription.m_SimpleName)
 						{
 							this.AddSubSetAnimation(animationSubSet, animationSetAnimationDesc.SimpleName, animationSetAnimationDesc.AnimationResourceID);
 							// Records which sub-set description the stored animation was matched
@@ -401,7 +401,7 @@ namespace DortaLor
 						continue;
 					}
 				}
-				this.AddSubSetAnimation(animationSubSet, animationDescription.m_SimpleName, "");
+				this.AddSubSetAnimation(animationSubSet, new TAnimationSimpleName(animationDescription.m_SimpleName), "");
 			}
 			animationSubSet.m_Form.AnimationList.ResumeLayout();
 			animationSubSet.m_Form.ResumeLayout();

@@ -13,7 +13,7 @@ using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 
 namespace DortaLor
 {
-    public class BoxEditInteractionMode : IShapeEditInteractionMode
+    public partial class BoxEditInteractionMode : IShapeEditInteractionMode
     {
         MBoxGizmo m_BoxGizmo;
         public BoxEditInteractionMode(MBoxGizmo shapeGizmo, IGizmo editGizmo, Object senderToListenTo) : base(shapeGizmo, editGizmo, senderToListenTo)

@@ -87,7 +87,7 @@ namespace DortaLor
         /// <param name="e">Event parameters.</param>
         public override void MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            ControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
+            IControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
             if (e.Button == scheme.SelectButton)
             {
                 // Two select clicks finish a box: the first fixes the extents and stores the

@@ -113,7 +113,7 @@ namespace DortaLor
         private Vector3 GetHeaderColor()
         {
 			Vector4 color = m_Color;
-            return color.xyz*color.W;
+            return color.ToVector3()*color.W;
         }
 
         private void OnColorWheelChanged(object sender, EventArgs e)

@@ -5,7 +5,7 @@ namespace DortaLor
     /// <summary>
     /// A component is a group of modules.
     /// </summary>
-    public class Component
+    public partial class Component
     {
         private readonly Effect m_Parent;
         /// <summary>

@@ -28,7 +28,7 @@ namespace DortaLor
         {
             // Both overloads share this lookup; if the resource manager or the visual is missing,
             // -1 is returned and the attached visuals stay as they were.
-            ResourceManager* resourceManager = LSFrameworkInstances.GetResourceManager();
+            ls.ResourceManager* resourceManager = LSFrameworkInstances.GetResourceManager();
             if (resourceManager != null)
             {
                 Visual* visual = Module1.GetVisual(resourceManager, attachedVisualID, true, true, true);
@@ -47,7 +47,7 @@ namespace DortaLor
         {
             // Same lookup as SetAttachedVisual, except this adds to the current list instead of
             // replacing it; -1 means nothing was added.
-            ResourceManager* resourceManager = LSFrameworkInstances.GetResourceManager();
+            ls.ResourceManager* resourceManager = LSFrameworkInstances.GetResourceManager();
             if (resourceManager != null)
             {
                 Visual* visual = Module1.GetVisual(resourceManager, attachedVisualID, true, true, true);

@@ -97,7 +97,7 @@ namespace DortaLor
         // Returns the shape type for the edit mode
         public override int ShapeInteractionModeType
         {
-            get { return ((int)ShapeType.SHAPE_CYLINDER); }
+            get { return ((int)EShapeType.eShapeType_Cylinder); }
         }
 
         // Configure the shape to display the correct colour

@@ -12,6 +12,10 @@ namespace DortaLor
 	public enum ECameraType
 	{
 		eCameraType_Perspective,
-		eCameraType_Orthographic
+		eCameraType_Orthographic,
+
+		// The names the animation editor (016) uses for the same two kinds.
+		CAMERA_TYPE_PERSPECTIVE = eCameraType_Perspective,
+		CAMERA_TYPE_ORTHO = eCameraType_Orthographic
 	}
 }

@@ -71,6 +71,10 @@ namespace DortaLor
 
         public bool IsGridVisible
         {
+            get
+            {
+                return m_IsGridVisible;
+            }
             set
             {
                 if (value == m_IsGridVisible)

@@ -76,11 +76,21 @@ namespace DortaLor
             }
         }
 
-        public float PlayingSpeed
+        public unsafe float PlayingSpeed
         {
             get
             {
                 return m_PlayingSpeed;
+            }
+            set
+            {
+                if (m_PlayingSpeed != value)
+                {
+                    m_PlayingSpeed = value;
+                    if (m_Effect != null)
+                        fx.Globals.Effect_SetTimeScale(m_Effect, value);
+                    raise_EffectPlayingSpeedChanged(this, EventArgs.Empty);
+                }
             }
         }
 
@@ -128,6 +138,12 @@ namespace DortaLor
             get
             {
                 return m_AllowEmitterRotation;
+            }
+            set
+            {
+                m_AllowEmitterRotation = value;
+                if (!value)
+                    m_EmitterPosition = 0.0f;
             }
         }
         public float EmitterRotationVelocity

@@ -189,7 +189,7 @@ namespace DortaLor
             if (m_Effect != null && m_EffectResource != null 
                 && !string.IsNullOrEmpty(newResourceName))
             {
-                EffectResource clone = m_EffectResource.Clone(true);
+                EffectResource clone = (EffectResource)m_EffectResource.Clone(true);
                 ((Resource)(clone)).Name = newResourceName;
 
                 var resource = (ls.EffectResource*)clone.GetResource();
@@ -269,7 +269,7 @@ namespace DortaLor
                 fx.Globals.Effect_clearComponents(effect);
 
                 // release 
-                ls.Globals.ResourceManager_releaseResource(LSFrameworkInstances.GetResourceManager(), (ls.Visual*)m_Effect);
+                fx.Globals.Effect_Destroy(m_Effect);
                 m_Effect = (fx.Effect*)0;
             }
         }

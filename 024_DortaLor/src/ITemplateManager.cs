@@ -21,7 +21,7 @@ namespace DortaLor
     /// Holds the root templates of the loaded module, keyed by their identifier, and what the
     /// resource editors read about them.
     /// </summary>
-    public partial class ITemplateManager : EntityController
+    public partial class ITemplateManager : EntityController, IAnimationSetResolver
     {
         /// <summary>
         /// Set by the plugin that owns the template chooser; returns null while none is set.
@@ -70,6 +70,22 @@ namespace DortaLor
             {
                 Objects.Remove(id);
             }
+        }
+
+        /// <summary>
+        /// The animation set types the templates use.
+        /// </summary>
+        public virtual IEnumerable<string> GetAnimationSetTypes()
+        {
+            return m_AnimTypes;
+        }
+
+        /// <summary>
+        /// The animations of a subset of an animation set type; the base manager knows none.
+        /// </summary>
+        public virtual IEnumerable<AnimationDescription> GetAnimationSubSetAnimations(string animationSetType, string subSetName, int subSetId)
+        {
+            return new List<AnimationDescription>();
         }
 
         public virtual void FindReferences(IResource resource, List<string> references)

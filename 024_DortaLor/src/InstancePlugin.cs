@@ -92,7 +92,7 @@ namespace DortaLor
                 msgs.Add("Can not search for references since Level Cache does not exist. Please load a level first.");
                 return;
             }
-            levelCache.FindInstanceReferences(asset, msgs);
+            levelCache.FindInstanceReferences(asset.GUID.ToString(), msgs);
         }
 
         /// <summary>

@@ -254,6 +254,10 @@ namespace DortaLor
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mDistanceFogColor[1] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mDistanceFogColor[2] * 255.0));
 			}
+			set
+			{
+				SetColor(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mDistanceFogColor, value);
+			}
 		}
 
 		public unsafe float DistanceFogIntensity
@@ -306,6 +310,10 @@ namespace DortaLor
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogColor[0] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogColor[1] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogColor[2] * 255.0));
+			}
+			set
+			{
+				SetColor(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogColor, value);
 			}
 		}
 
@@ -381,6 +389,10 @@ namespace DortaLor
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunDiffuseColor[1] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunDiffuseColor[2] * 255.0));
 			}
+			set
+			{
+				SetColor(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunDiffuseColor, value);
+			}
 		}
 
 		public unsafe float SunDiffuseIntensity
@@ -405,6 +417,10 @@ namespace DortaLor
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunAmbientColor[1] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunAmbientColor[2] * 255.0));
 			}
+			set
+			{
+				SetColor(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunAmbientColor, value);
+			}
 		}
 
 		public unsafe System.Drawing.Color SunAmbientGround
@@ -415,6 +431,10 @@ namespace DortaLor
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunGroundColor[0] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunGroundColor[1] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunGroundColor[2] * 255.0));
+			}
+			set
+			{
+				SetColor(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunGroundColor, value);
 			}
 		}
 
@@ -452,6 +472,10 @@ namespace DortaLor
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunSpecularColor[0] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunSpecularColor[1] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunSpecularColor[2] * 255.0));
+			}
+			set
+			{
+				SetColor(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSunSpecularColor, value);
 			}
 		}
 
@@ -817,6 +841,10 @@ namespace DortaLor
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSourceColor[1] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSourceColor[2] * 255.0));
 			}
+			set
+			{
+				SetColor(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mSourceColor, value);
+			}
 		}
 
 		public unsafe System.Drawing.Color TargetColor
@@ -827,6 +855,10 @@ namespace DortaLor
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mTargetColor[0] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mTargetColor[1] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mTargetColor[2] * 255.0));
+			}
+			set
+			{
+				SetColor(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mTargetColor, value);
 			}
 		}
 
@@ -935,6 +967,10 @@ namespace DortaLor
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mVignetteColor[0] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mVignetteColor[1] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mVignetteColor[2] * 255.0));
+			}
+			set
+			{
+				SetColor(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mVignetteColor, value);
 			}
 		}
 
@@ -1165,11 +1201,13 @@ namespace DortaLor
 		public unsafe string AmbientSound
 		{
 			get { return new string(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mAmbientSound.c_str()); }
+			set { SetString(ref ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mAmbientSound, value); }
 		}
 
 		public unsafe string Music
 		{
 			get { return new string(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mMusic.c_str()); }
+			set { SetString(ref ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mMusic, value); }
 		}
 
 		public unsafe bool LocalLightSourceEnabled
@@ -1210,6 +1248,10 @@ namespace DortaLor
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mLocalLightSourceColor[0] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mLocalLightSourceColor[1] * 255.0),
 					(int)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mLocalLightSourceColor[2] * 255.0));
+			}
+			set
+			{
+				SetColor(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mLocalLightSourceColor, value);
 			}
 		}
 

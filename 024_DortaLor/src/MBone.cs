@@ -10,7 +10,7 @@ namespace DortaLor
     /// Managed wrapper over a native bone that holds editor-only selection, expansion and
     /// visibility state; these flags are never written back to the native bone.
     /// </summary>
-    public sealed class MBone
+    public sealed partial class MBone
     {
         private unsafe Skeleton.Bone* m_Bone;
 

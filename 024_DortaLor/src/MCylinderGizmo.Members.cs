@@ -42,5 +42,12 @@ namespace DortaLor
         public virtual void HighlightAxis(EGizmoAxis axis, bool highlight)
         {
         }
+
+        /// <summary>
+        /// The engine colours the gizmo's shapes from the face colour; nothing is drawn here.
+        /// </summary>
+        private void UpdateMaterialColor()
+        {
+        }
     }
 }

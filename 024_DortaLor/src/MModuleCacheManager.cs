@@ -325,7 +325,7 @@ namespace DortaLor
                 {
                     if( m_ModuleCacheEnabled )
                     {
-                        m_RootsAndGlobalsManager = FrameworkPlugin.ModManager;
+                        m_RootsAndGlobalsManager = FrameworkPlugin.TemplateManager;
                     }
 
                     LoadCache();

@@ -30,5 +30,31 @@ namespace DortaLor
         {
             ObjectFolderName = "References";
         }
+
+        private bool m_ShowReferences = true;
+
+        public bool ReferencesVisible
+        {
+            get { return m_ShowReferences; }
+        }
+
+        /// <summary>
+        /// Shows or hides the gizmos of every reference of the level.
+        /// </summary>
+        public void ToggleReferences()
+        {
+            m_ShowReferences = !m_ShowReferences;
+            foreach (Entity entity in Objects.Values)
+            {
+                MGameObjectTemplate reference = entity as MGameObjectTemplate;
+                MEntityGizmo gizmo = reference != null ? reference.GetGizmo() : null;
+                if (gizmo == null)
+                    continue;
+                if (m_ShowReferences)
+                    gizmo.Show();
+                else
+                    gizmo.Hide();
+            }
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace DortaLor
     /// Thin managed view over a native skeleton pointer; bone queries go through the plugin API
     /// each time rather than being cached.
     /// </summary>
-    public sealed unsafe class MSkeleton
+    public sealed unsafe partial class MSkeleton
     {
         unsafe ls.Skeleton* m_Skeleton = null;
 

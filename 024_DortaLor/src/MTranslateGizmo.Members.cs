@@ -59,5 +59,16 @@ namespace DortaLor
             get { return m_Extents; }
             set { m_Extents = value; }
         }
+
+        /// <summary>
+        /// Starts at unit scale, identity rotation and the origin, with no game object attached.
+        /// </summary>
+        public unsafe MTranslateGizmo()
+        {
+            m_GameObject = null;
+            m_Scale = 1.0f;
+            m_Rotation = Matrix3.Identity;
+            m_Position = Vector3.Zero;
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace DortaLor
     {
         private readonly List<MaterialScalarParameter> m_ScalarParameters = new List<MaterialScalarParameter>();
         private readonly List<MaterialTexture2DParameter> m_Texture2DParameters = new List<MaterialTexture2DParameter>();
-        private readonly List<IMaterialParameter> m_VectorParameters = new List<IMaterialParameter>();
+        private readonly List<MaterialVectorParameter> m_VectorParameters = new List<MaterialVectorParameter>();
         private string m_MaterialName = string.Empty;
 
         public unsafe MaterialResource(ResourceManager resourceManager, ls.MaterialResource* resource)
@@ -36,7 +36,7 @@ namespace DortaLor
             get { return m_Texture2DParameters; }
         }
 
-        public List<IMaterialParameter> VectorParameters
+        public List<MaterialVectorParameter> VectorParameters
         {
             get { return m_VectorParameters; }
         }

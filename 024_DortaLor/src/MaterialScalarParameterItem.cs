@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace DortaLor
 {
-    public class MaterialScalarParameterItem : MaterialParameterItem
+    public partial class MaterialScalarParameterItem : MaterialParameterItem
     {
         public TextBox m_TextBox;
         private float m_InitialValue;

@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace DortaLor
 {
-    public class MaterialVector3ParameterItem : MaterialParameterVecItem
+    public partial class MaterialVector3ParameterItem : MaterialParameterVecItem
     {
         private Vector3 m_InitialValue;
 

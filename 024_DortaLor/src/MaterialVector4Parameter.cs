@@ -21,6 +21,11 @@ namespace DortaLor
             m_Value = value;
         }
 
+        /// <summary>
+        /// Whether the value is a colour, edited with a colour picker.
+        /// </summary>
+        public bool IsColor { get; set; }
+
         public override bool Enabled
         {
             get { return m_Enabled; }

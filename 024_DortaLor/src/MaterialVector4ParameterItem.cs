@@ -5,7 +5,7 @@ using AlnoTix;
 
 namespace DortaLor
 {
-    public class MaterialVector4ParameterItem : MaterialParameterVecItem
+    public partial class MaterialVector4ParameterItem : MaterialParameterVecItem
     {
         private Vector4 m_InitialValue;
 

@@ -5,7 +5,7 @@ namespace DortaLor
     /// <summary>
     /// A module is a collection of attributes representing some piece of logic.
     /// </summary>
-    public class Module
+    public partial class Module
     {
         private readonly Component m_Parent;
         /// <summary>

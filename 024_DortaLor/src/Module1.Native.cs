@@ -168,5 +168,21 @@ namespace DortaLor
         {
             return ls.Globals.GetCameraManager();
         }
+
+        /// <summary>
+        /// The engine's global timer, which effects are played on.
+        /// </summary>
+        internal static ls.Timer* GlobalTimer
+        {
+            get { return ls.Globals.GetGlobalTimer(); }
+        }
+
+        /// <summary>
+        /// The client effect instances are created for.
+        /// </summary>
+        internal static ls.GameComponentClient* GameComponentClient
+        {
+            get { return ls.Globals.GetGameComponentClient(); }
+        }
     }
 }

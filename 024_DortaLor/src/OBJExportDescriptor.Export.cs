@@ -72,7 +72,6 @@ namespace DortaLor
         {
             using (StreamWriter writer = new StreamWriter(fileName, false))
             {
-                writer.WriteLine("# Exported selected objects");
                 int vertexOffset = 1;
                 for (int i = 0; i < ObjectCount; ++i)
                 {
@@ -83,7 +82,7 @@ namespace DortaLor
                     for (int v = 0; v < gameObject->mVertexCount; ++v)
                     {
                         float* p = gameObject->mVertices + v * 3;
-                        float z = m_FlipZ ? -p[2] : p[2];
+                        float z = m_FlipZ ? 0.0f - p[2] : p[2];
                         writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "v {0} {1} {2}", p[0], p[1], z));
                     }
 

@@ -36,7 +36,7 @@ namespace DortaLor
         /// <param name="e">Event parameters.</param>
         public override void MouseDown(object sender, MouseEventArgs e)
         {
-            ControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
+            IControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
             if (e.Button == scheme.SelectButton)
             {
                 // Select adds a point at the cursor and the erase button removes the point under

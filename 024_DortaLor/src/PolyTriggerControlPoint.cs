@@ -86,6 +86,21 @@ namespace DortaLor
             }
         }
 
+        /// <summary>
+        /// Marks the point as selected; selected points are drawn highlighted and move together.
+        /// </summary>
+        public void Select()
+        {
+            m_Selected = true;
+            Color = new Vector3(1.0f, 1.0f, 0.0f);
+        }
+
+        public void UnSelect()
+        {
+            m_Selected = false;
+            Color = new Vector3(1.0f, 1.0f, 1.0f);
+        }
+
         protected virtual void Dispose(bool b)
         {
             if (b)

@@ -67,7 +67,7 @@ namespace DortaLor
         /// <param name="e">Event parameters.</param>
         public override void MouseDown(object sender, MouseEventArgs e)
         {
-            ControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
+            IControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
             if (e.Button == scheme.SelectButton)
             {
                 // initialize member variables
@@ -92,7 +92,7 @@ namespace DortaLor
         /// <param name="e">Event parameters.</param>
         public override void MouseMove(object sender, MouseEventArgs e)
         {
-            ControlScheme currentControlScheme = ToolFramework.Instance.CurrentControlScheme;
+            IControlScheme currentControlScheme = ToolFramework.Instance.CurrentControlScheme;
             if (e.Button != currentControlScheme.PanButton)
             {
                 if (e.Button == currentControlScheme.SelectButton)
@@ -123,7 +123,7 @@ namespace DortaLor
             Vector2 dir;
             System.Drawing.Point dims;
             {
-                Camera cam;
+                AlnoTix.Camera cam;
                 cam = ToolFramework.Instance.CurrentCamera;
 
                 dims = ToolFramework.Instance.Game.WindowDimension;

@@ -47,7 +47,7 @@ namespace DortaLor
         /// <param name="e">Event parameters.</param>
         public override void MouseDown(object sender, MouseEventArgs e)
         {
-            ControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
+            IControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
             if (e.Button == scheme.SelectButton)
             {
                 // Inserts at the index chosen during the last mouse move, so a click without a

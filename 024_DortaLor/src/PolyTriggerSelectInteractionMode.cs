@@ -63,7 +63,7 @@ namespace DortaLor
         /// <param name="e">Event parameters.</param>
         public override void MouseDown(object sender, MouseEventArgs e)
         {
-            ControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
+            IControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
             if (e.Button == scheme.SelectButton)
             {
                 int index = GetControlPointAt(e.X, e.Y);
@@ -109,7 +109,7 @@ namespace DortaLor
         /// <param name="e">Event parameters.</param>
         public override void MouseUp(object sender, MouseEventArgs e)
         {
-            ControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
+            IControlScheme scheme = ToolFramework.Instance.CurrentControlScheme;
             if (e.Button == scheme.SelectButton)
             {
                 // Releasing select ends the drag; moves after this are ignored.

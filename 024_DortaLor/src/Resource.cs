@@ -262,6 +262,15 @@ namespace DortaLor
         }
 
         /// <summary>
+        /// Names the resource when it is made from the source file.
+        /// </summary>
+        public void FindSourceReferences(string sourcePath, List<string> out_Feedback)
+        {
+            if (string.Equals(SourceFile, sourcePath, StringComparison.OrdinalIgnoreCase))
+                out_Feedback.Add("The resource \"" + Name + "\" in package \"" + PackageName + "\" is made from \"" + sourcePath + "\"");
+        }
+
+        /// <summary>
         /// The id the resource's action map is stored under.
         /// </summary>
         /// <summary>

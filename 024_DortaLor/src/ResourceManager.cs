@@ -52,6 +52,21 @@ namespace DortaLor
         #endregion
                 
 
+        private ls.EResourceBankType m_BankType = ls.EResourceBankType.BankEditor;
+
+        /// <summary>
+        /// The bank the resources are read from: the editor's, or the module cache's.
+        /// </summary>
+        public ls.EResourceBankType GetResourceBankType()
+        {
+            return m_BankType;
+        }
+
+        public void SwitchResourceBank(ls.EResourceBankType bankType)
+        {
+            m_BankType = bankType;
+        }
+
         public bool CanEditPackage( string name )
         {
             return m_ResourceBank.CanEditPackage( name );

@@ -177,7 +177,7 @@ namespace DortaLor
             }
         }
 
-        public void CreatePanel(object sender, EventArgs e)
+        public void CreatePanel(object sender, EventArgs e = null)
         {
             // The dialog is reused while it is alive, so there is only one at a time. Once it is
             // disposed, a new one is created and initialised.

@@ -87,13 +87,12 @@ namespace DortaLor
 		{
 			foreach (EditableObjectFilter filter in m_Filters)
 			{
-				// The exact type is compared, so filters of types derived from TypeFilter are
-				// never unchecked here.
-				if (filter.GetType() == typeof(TypeFilter))
+				// Only type filters are unchecked; other filters in m_Filters are left as they are.
+				if (filter is TypeFilterBase)
 				{
 					if (filter != sender)
 					{
-						((TypeFilter)filter).Button.Checked = false;
+						((TypeFilterBase)filter).Button.Checked = false;
 					}
 				}
 			}			
@@ -127,7 +126,7 @@ namespace DortaLor
 		#endregion
 		
 		#region Protected access
-		public void AddFilter(TypeFilter filter)
+		public void AddFilter(TypeFilterBase filter)
 		{
 			filter.FilterClearAllButSender += new EventHandler(BtnTypeFilter_ClearAllButSender);
 			filter.FilterStateChanged += new EventHandler(BtnTypeFilter_CheckedChanged);
@@ -250,5 +249,32 @@ namespace DortaLor
         {
             ApplyFilters();
         }
+
+		/// <summary>
+		/// Asks every plugin for the objects made from the selected template and lists them in
+		/// the messages.
+		/// </summary>
+		protected void findReferences_Click(object sender, EventArgs e)
+		{
+			if (m_lstPalettes.SelectedIndices.Count == 0)
+				return;
+			ListViewItem selectedItem = m_lstPalettes.Items[m_lstPalettes.SelectedIndices[0]];
+			Entity template = Controller.Objects[(Guid)selectedItem.Tag];
+			if (template == null)
+				return;
+
+			List<TemplateReference> references = new List<TemplateReference>();
+			ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>().FindTemplateReferences(template, ref references);
+
+			MessageService message = ToolFramework.Instance.MessageService;
+			if (references.Count == 0)
+			{
+				message.PostWarningMessage("The template " + template.Name + " is not referenced.");
+				return;
+			}
+			message.PostWarningMessage("The template " + template.Name + " is referenced by:");
+			foreach (TemplateReference reference in references)
+				message.PostInfoMessage(reference.ToString(template));
+		}
     }
 }

@@ -105,7 +105,7 @@ namespace DortaLor
 
             if (panelService != null)
             {
-                DockContent _watchPanel = (RootTemplatePanel)panelService.GetPanel("RootTemplatePanel");
+                RootTemplatePanel _watchPanel = (RootTemplatePanel)panelService.GetPanel("RootTemplatePanel");
                 if (_watchPanel != null)
                 {
                     // Each click docks the existing panel on the left of the main dock panel, even

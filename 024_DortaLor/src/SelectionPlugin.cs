@@ -19,6 +19,7 @@ namespace DortaLor
 
             // The panel is created once at start and reused for every level after that.
             RegisterPanel();
+            RegisterInteractionModes();
 
             return true;
         }
@@ -141,6 +142,41 @@ namespace DortaLor
                     panel.AddFilter(filter);
                 }
             }
+        }
+
+        /// <summary>
+        /// The selection modes of the level view, each with its gizmo: select (the default),
+        /// translate, rotate, scale, and shape edit with its box, sphere and cylinder modes. They
+        /// listen to the render form and get buttons in the "General" tool bar group.
+        /// </summary>
+        public unsafe void RegisterInteractionModes()
+        {
+            InteractionModeService modes = ToolFramework.Instance.ServiceManagerInstance.GetService<InteractionModeService>();
+            ToolBarService toolBar = ToolFramework.Instance.ServiceManagerInstance.GetService<ToolBarService>();
+            if (modes == null || toolBar == null)
+                return;
+
+            object renderForm = ToolFramework.Instance.RenderForm;
+            modes.RegisterDefault(new SelectInteractionMode(new MSelectGizmo(), renderForm), toolBar);
+            modes.Register(new TranslateInteractionMode(new MTranslateGizmo(), renderForm), "General", toolBar);
+            modes.Register(new RotateInteractionMode(new MRotateGizmo(), renderForm), "General", toolBar);
+
+            ls.GameRenderView* renderView = Module1.GetGameRenderView();
+            modes.Register(new ScaleInteractionMode(new MScaleGizmo(renderView), renderForm), "General", toolBar);
+
+            ShapeEditInteractionMode shapeEdit = new ShapeEditInteractionMode(renderForm);
+            IShapeEditInteractionMode[] shapeModes =
+            {
+                new BoxEditInteractionMode(new MBoxGizmo(renderView), new MTranslateGizmo(), renderForm),
+                new SphereEditInteractionMode(new MSphereGizmo(renderView), new MTranslateGizmo(), renderForm),
+                new CylinderEditInteractionMode(new MCylinderGizmo(renderView), new MTranslateGizmo(), renderForm),
+            };
+            foreach (IShapeEditInteractionMode shapeMode in shapeModes)
+            {
+                shapeMode.SetParentMode(shapeEdit);
+                shapeEdit.RegisterShapeInteractionMode(shapeMode);
+            }
+            modes.Register(shapeEdit, "General", toolBar);
         }
     }
 }

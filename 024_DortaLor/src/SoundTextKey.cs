@@ -33,4 +33,11 @@ namespace DortaLor
             set { soundResource = value; }
         }
     }
+
+    /// <summary>
+    /// A text key with no event of its own: only the name and type the base reads.
+    /// </summary>
+    public class DefaultTextKey : TextKeyBase
+    {
+    }
 }

@@ -88,7 +88,7 @@ namespace DortaLor
 
         public override int ShapeInteractionModeType
         {
-            get { return (int)EShapeType.Sphere; }
+            get { return (int)EShapeType.eShapeType_Sphere; }
         }
 
         public override ShapeEditOptions ShapeOptions

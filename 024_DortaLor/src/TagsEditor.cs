@@ -82,5 +82,16 @@ namespace DortaLor
             //and dial back that we'd like to cancel
             return false;
         }
+
+        /// <summary>
+        /// The object's tags; the editor is not told of a root template, so there are no root tags.
+        /// </summary>
+        private static void GetEditorData(List<string> tags, ref List<Tag> currentTags, ref List<Tag> rootTags)
+        {
+            currentTags = new List<Tag>();
+            foreach (string tag in tags)
+                currentTags.Add(new Tag(tag, false));
+            rootTags = new List<Tag>();
+        }
     }
 }

@@ -382,5 +382,19 @@ namespace DortaLor
 			this.ResumeLayout(false);
 			#endregion
 		}
+
+		/// <summary>
+		/// Mirror of TrackBarValueChanged: the box's value (-1 to 1) moves its track bar (-100 to
+		/// 100), whose handler then passes the value on to the panel.
+		/// </summary>
+		private void NumericUpDownFloatValueChanged(object sender, System.EventArgs e)
+		{
+			NumericUpDown box = (NumericUpDown)sender;
+			TrackBar bar = box == ToneMapToeNumeric ? ToneMapToe : box == ToneMapSlopeNumeric ? ToneMapSlope : ToneMapShoulder;
+			int value = (int)Math.Round((float)box.Value * 100.0f);
+			value = Math.Max(bar.Minimum, Math.Min(bar.Maximum, value));
+			if (bar.Value != value)
+				bar.Value = value;
+		}
 	}
 }

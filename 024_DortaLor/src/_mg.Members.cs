@@ -34,5 +34,13 @@ namespace DortaLor
         {
             UpdateVisual();
         }
+
+        /// <summary>
+        /// Collects the references to the skill that the template holds; the base template holds
+        /// no skills.
+        /// </summary>
+        public virtual void FindSkillsReferences(string input, ref System.Collections.Generic.List<AlnoTix.SkillReference> references)
+        {
+        }
     }
 }

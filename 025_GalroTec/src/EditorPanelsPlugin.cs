@@ -72,7 +72,7 @@ namespace GalroTec
                     ctrl = new ResourceUsagePanelUserControl();
 
                     // A new panel is added floating and is only shown here, not activated.
-                    panelService.AddPanel(ctrl, "Resources Usage", EDockState.FLOAT);
+                    panelService.AddPanel(ctrl, "Resources Usage", EDockState.Float);
                     panelService.Show(ctrl);
                 }
             }

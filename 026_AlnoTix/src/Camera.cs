@@ -26,6 +26,11 @@ namespace AlnoTix
         }
 
         /// <summary>
+        /// Screen position (x, y in pixels of the render window, z the depth) of a world point.
+        /// </summary>
+        public abstract Vector3 Project(Vector3 worldPosition);
+
+        /// <summary>
         /// Moves the camera so that a sphere of the given radius around center fills the view.
         /// </summary>
         public abstract void ZoomExtents(Vector3 center, float radius);

@@ -22,6 +22,7 @@ namespace AlnoTix
         event EventHandler ClientGameResumed;
 
         event EventHandler SessionLoaded;
+        event EventHandler SessionUnloaded;
 
         event EventHandler LevelLoaded;
         event EventHandler LevelStarted;

@@ -850,26 +850,23 @@ namespace MaterialGenerator
             if ( IsMatrix( value1 ) && IsVector( value2 ) )
             {
                 // Matrix times column vector: the columns must equal the vector length, and the
-                // result has one component per row. For example, Float4x3 times Float3 gives
-                // Float4.
-                if ( GetMatrixColumns( value1 ) == GetVectorDimension( value2 ) )
+                // result has one component per row. For example, Float3x4 times Float4 gives
+                // Float3. The world matrix of row-major uniforms is a Float4x3 multiplied the same
+                // way; it takes the vector by its rows and gives one component per column.
+                int rows = GetMatrixRows( value1 );
+                int columns = GetMatrixColumns( value1 );
+                int size = columns == GetVectorDimension( value2 ) ? rows : ( rows == GetVectorDimension( value2 ) ? columns : 0 );
+                if ( size == 2 )
                 {
-                    if ( GetMatrixRows( value1 ) == 2 )
-                    {
-                        return Types.Float2;
-                    }
-                    else if ( GetMatrixRows( value1 ) == 3 )
-                    {
-                        return Types.Float3;
-                    }
-                    else if ( GetMatrixRows( value1 ) == 4 )
-                    {
-                        return Types.Float4;
-                    }
-                    else
-                    {
-                        return Types.None;
-                    }
+                    return Types.Float2;
+                }
+                else if ( size == 3 )
+                {
+                    return Types.Float3;
+                }
+                else if ( size == 4 )
+                {
+                    return Types.Float4;
                 }
                 else
                 {
@@ -1326,7 +1323,8 @@ namespace MaterialGenerator
 
         public ShaderVariable CreateMat3x3( ShaderVariable mat4x4 )
         {
-            if ( mat4x4.Type != Types.Float4x4 && mat4x4.Type != Types.Float4x4RowMajor )
+            // the affine world matrices (3x4 or 4x3) give their 3x3 part the same way
+            if ( GetMatrixRows( mat4x4 ) < 3 || GetMatrixColumns( mat4x4 ) < 3 || ( GetMatrixRows( mat4x4 ) == 3 && GetMatrixColumns( mat4x4 ) == 3 ) )
             {
                 throw new ShaderGenerateException( "CreateMat3x3(mat4x4) is called but mat4x4 is not a 4-by-4 matrix" );
             }

@@ -46,7 +46,7 @@ namespace MaterialGenerator
         /// A semanticIndex of -1 picks the lowest free index; any other value is used as given and
         /// throws if that semantic is already taken. Names must be unique within the struct.
         /// </summary>
-        public ShaderVariable AddVariable(Types type, string name, ESemantic semantic, int semanticIndex = 0, int arrLength = 1)
+        public ShaderVariable AddVariable(Types type, string name, ESemantic semantic, int semanticIndex = -1, int arrLength = 1)
         {
             if (m_Variables.Any(i => i.VariableName == name))
             {

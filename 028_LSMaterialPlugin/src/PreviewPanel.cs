@@ -1,6 +1,7 @@
 using System;
 using AlnoTix;
 using DortaLor;
+using BelraLor;
 
 namespace LSMaterialPlugin
 {

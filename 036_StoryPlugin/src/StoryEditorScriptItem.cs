@@ -1,6 +1,7 @@
 namespace StoryPlugin
 {
     using AlnoTix;
+    using FileAccess = AlnoTix.FileAccess;
     using ScintillaNET;
     using System;
     using System.ComponentModel;

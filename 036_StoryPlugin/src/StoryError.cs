@@ -1,6 +1,5 @@
 using System;
 using WeifenLuo.WinFormsUI.Docking;
-using LSEditorFramework;
 using System.Windows.Forms;
 
 namespace StoryPlugin

@@ -11,6 +11,7 @@ using DortaLor;
 using AlnoTix;
 using UiLibrary;
 using UiLibrary.Commands;
+using Command = UiLibrary.Commands.Command;
 using UiLibrary.Documents;
 using WeifenLuo.WinFormsUI.Docking;
 using WorldOutlinerPlugin.EoCPluginDataModel;

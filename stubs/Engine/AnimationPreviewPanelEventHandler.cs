@@ -1,5 +1,24 @@
-// Stand-in for the engine's native AnimationPreviewPanelEventHandler: a listener object used through a pointer.
-public struct AnimationPreviewPanelEventHandler
+using System.Runtime.InteropServices;
+
+// Stand-in for the engine's native AnimationPreviewPanelEventHandler: the listener that plays the
+// text key events (sounds, effects) of an entity's animations in a preview scene. Nothing is
+// played.
+public unsafe struct AnimationPreviewPanelEventHandler
 {
-    private int m_Id;
+    public ls.Scene* mScene;
+    public ecs.EntityHandle* mEntity;
+
+    public static AnimationPreviewPanelEventHandler* Create(ls.Scene* scene, ecs.EntityHandle* entity)
+    {
+        AnimationPreviewPanelEventHandler* handler = (AnimationPreviewPanelEventHandler*)Marshal.AllocHGlobal(sizeof(AnimationPreviewPanelEventHandler));
+        handler->mScene = scene;
+        handler->mEntity = entity;
+        return handler;
+    }
+
+    public static void Destroy(AnimationPreviewPanelEventHandler* handler)
+    {
+        if (handler != null)
+            Marshal.FreeHGlobal((System.IntPtr)handler);
+    }
 }

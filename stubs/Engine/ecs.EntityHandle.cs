@@ -1,9 +1,14 @@
-// Stand-in for the engine type ecs::EntityHandle: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine's entity handle (ecs::EntityHandle): alive until destroyed.
 namespace ecs
 {
     public unsafe struct EntityHandle
     {
-        private int m_Id;
+        public bool mAlive;
+
+        public static void Destroy(EntityHandle* entity, int flags)
+        {
+            if (entity != null)
+                entity->mAlive = false;
+        }
     }
 }

@@ -1,9 +1,25 @@
-// Stand-in for the engine type fx::Effect: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine type fx::Effect: an effect instance made from an effect resource. It
+// keeps its state flags, its components and its play clock; nothing is drawn.
 namespace fx
 {
     public unsafe struct Effect
     {
-        private int m_Id;
+        public InstanceComponentFlags mFlags;
+        public ls.EffectResource* mResource;
+        public float mDuration;
+        public float mCurrentTime;
+        public float mTimeScale;
+        public int mPhase;
+        public ls.Scene* mScene;
+
+        [System.Flags]
+        public enum InstanceComponentFlags
+        {
+            None = 0,
+            Unloaded = 1,
+            PlayingFxEffect = 2,
+            Paused = 4,
+            Ended = 8,
+        }
     }
 }

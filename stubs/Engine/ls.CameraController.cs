@@ -8,6 +8,10 @@ namespace ls
         public Vector3 mTarget;
         public float mSpeed;
         public float mAspect;
+        public bool mOrthographic;
+        public float mOrthographicSize;
+        public float mFieldOfView;
+        public float mFarPlane;
 
         public Vector3* GetWorldPosition()
         {
@@ -38,6 +42,26 @@ namespace ls
         public void SetAspect(float aspect)
         {
             mAspect = aspect;
+        }
+
+        /// <summary>
+        /// A perspective projection with the vertical field of view in degrees.
+        /// </summary>
+        public void SetPerspective(float fieldOfView, float farPlane)
+        {
+            mOrthographic = false;
+            mFieldOfView = fieldOfView;
+            mFarPlane = farPlane;
+        }
+
+        /// <summary>
+        /// An orthographic projection showing size units vertically.
+        /// </summary>
+        public void SetOrthographic(float size, float farPlane)
+        {
+            mOrthographic = true;
+            mOrthographicSize = size;
+            mFarPlane = farPlane;
         }
 
         public void LookAt(Vector3 position, Vector3 target)

@@ -5,5 +5,6 @@ namespace ls
     {
         BankShared,
         BankEditor,
+        eGlobalCache,
     }
 }

@@ -20,5 +20,20 @@ namespace ls
         {
             return mData;
         }
+
+        public sbyte* Str
+        {
+            get { return mData; }
+        }
+
+        public sbyte* Char
+        {
+            get { return mData; }
+        }
+
+        public void Set(string value)
+        {
+            mData = Globals.AllocAnsi(value);
+        }
     }
 }

@@ -18,6 +18,9 @@ namespace ls
         public bool mReceiveDecal;
         public bool mReflecting;
         public FixedString mTypeId;
+        public bool mGlobal;
+        public bool mShadowProxy;
+        public bool mAllowReceiveDecalWhenAnimated;
 
         public sbyte* Name
         {

@@ -12,6 +12,8 @@ namespace ls
     {
         public static List<string[]> ObjectVisitor_Read(ObjectVisitor* visitor, string path)
         {
+            // The engine takes '\\' as a folder separator on every system.
+            path = path.Replace('\\', System.IO.Path.DirectorySeparatorChar);
             string[] lines;
             try
             {
@@ -40,6 +42,7 @@ namespace ls
 
         public static bool ObjectVisitor_Write(ObjectVisitor* visitor, string path, List<string[]> rows)
         {
+            path = path.Replace('\\', System.IO.Path.DirectorySeparatorChar);
             StringBuilder text = new StringBuilder();
             foreach (string[] row in rows)
             {

@@ -430,8 +430,33 @@ namespace ls
         {
         }
 
+        private static int s_NextFrameId = 1;
+        private static readonly Dictionary<int, IntPtr[]> s_Frames = new Dictionary<int, IntPtr[]>();
+
+        /// <summary>
+        /// Creates a render frame: the main game scene when mainScene is true, otherwise an empty
+        /// scene of its own; each frame gets its own camera. Returns the frame's id.
+        /// </summary>
+        public static int Frame_Create(bool mainScene, string name, out Scene* scene, out CameraController* camera)
+        {
+            scene = (Scene*)Marshal.AllocHGlobal(sizeof(Scene));
+            *scene = new Scene();
+            camera = (CameraController*)Marshal.AllocHGlobal(sizeof(CameraController));
+            *camera = new CameraController();
+            int id = s_NextFrameId++;
+            s_Frames[id] = new IntPtr[] { (IntPtr)scene, (IntPtr)camera };
+            return id;
+        }
+
         public static void Frame_Release(int frameId)
         {
+            IntPtr[] frame;
+            if (s_Frames.TryGetValue(frameId, out frame))
+            {
+                s_Frames.Remove(frameId);
+                foreach (IntPtr pointer in frame)
+                    Marshal.FreeHGlobal(pointer);
+            }
         }
 
         #region Sound
@@ -475,6 +500,22 @@ namespace ls
 
         public static void Visual_SetTransitions(Visual* visual, int count)
         {
+        }
+
+        /// <summary>
+        /// The stand-in's skeletons have no bones.
+        /// </summary>
+        public static uint Skeleton_GetBoneCount(Skeleton* skeleton)
+        {
+            return 0;
+        }
+
+        /// <summary>
+        /// The bone at the index; the stand-in's skeletons have none.
+        /// </summary>
+        public static Skeleton.Bone* Skeleton_GetBone(Skeleton* skeleton, uint index)
+        {
+            throw new ArgumentOutOfRangeException("index");
         }
 
         public static Shape* Shape_Create(GameRenderView* view)

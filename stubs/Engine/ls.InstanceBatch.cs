@@ -1,9 +1,14 @@
-// Stand-in for the engine type ls::InstanceBatch: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine type ls::InstanceBatch: one batch of painted instances, the grid cell
+// it lies in, the file it is saved to, and whether that file is locked (not checked out).
 namespace ls
 {
     public unsafe struct InstanceBatch
     {
         private int m_Id;
+        public int mX;
+        public int mY;
+        public int mZ;
+        public System.Guid mGroupFileId;
+        public bool mLocked;
     }
 }

@@ -5,6 +5,18 @@ namespace ls
     {
         public SceneViewMode mViewMode;
         public Renderer mRenderer;
+        public fixed float mClearColor[4];
+
+        /// <summary>
+        /// The colour behind everything the scene draws (red, green, blue, alpha from 0 to 1).
+        /// </summary>
+        public void SetClearColor(float red, float green, float blue, float alpha)
+        {
+            mClearColor[0] = red;
+            mClearColor[1] = green;
+            mClearColor[2] = blue;
+            mClearColor[3] = alpha;
+        }
 
         public SceneViewMode* GetViewMode()
         {

@@ -1,9 +1,10 @@
-// Stand-in for the engine type ls::Shape: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine type ls::Shape: a shape drawn in the scene; it starts with its moveable
+// object (the position), as the editor reads it through a MoveableObject pointer.
 namespace ls
 {
     public unsafe struct Shape
     {
-        private int m_Id;
+        public MoveableObject mMoveable;
+        public bool mVisible;
     }
 }

@@ -1,14 +1,15 @@
-// Stand-in for the engine type ls::Skeleton: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine's skeleton (ls::Skeleton) and its bones: a bone starts with its name
+// (a NUL-terminated string, read by DortaLor.MBone) followed by its parent's index (-1 = root).
 namespace ls
 {
     public unsafe struct Skeleton
     {
         private int m_Id;
 
-        public struct Bone
+        public unsafe struct Bone
         {
-            private int m_Id;
+            public sbyte* mName;
+            public int mParent;
         }
     }
 }

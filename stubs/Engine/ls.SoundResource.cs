@@ -15,5 +15,13 @@ namespace ls
         public bool mPreload;
         [FieldOffset(16)]
         public char* mBankFilename;
+
+        /// <summary>
+        /// The length of the sound in seconds; the stand-in plays none, so it has no length.
+        /// </summary>
+        public float Length()
+        {
+            return 0.0f;
+        }
     }
 }

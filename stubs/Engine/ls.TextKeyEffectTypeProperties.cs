@@ -1,9 +1,11 @@
-// Stand-in for the engine type ls::TextKeyEffectTypeProperties: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine type ls::TextKeyEffectTypeProperties: the effect a text key plays, the
+// bone it is placed on and whether it follows the bone (HardAttach, non-zero = yes).
 namespace ls
 {
     public unsafe struct TextKeyEffectTypeProperties
     {
-        private int m_Id;
+        public STDString EffectResource;
+        public STDString Bone;
+        public byte HardAttach;
     }
 }

@@ -1,9 +1,13 @@
-// Stand-in for the engine type ls::TextKeyFootStepTypeProperties: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine type ls::TextKeyFootStepTypeProperties: the foot's bone, whether the
+// step is a major one (non-zero), its sound event and the effects seen and heard.
 namespace ls
 {
     public unsafe struct TextKeyFootStepTypeProperties
     {
-        private int m_Id;
+        public STDString Bone;
+        public byte MajorFootStep;
+        public STDString Event;
+        public FixedString EffectSpec;
+        public FixedString EffectSpecHeard;
     }
 }

@@ -1,9 +1,8 @@
-// Stand-in for the engine type ls::TextKeySoundTypeProperties: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine type ls::TextKeySoundTypeProperties: the sound event a text key plays.
 namespace ls
 {
     public unsafe struct TextKeySoundTypeProperties
     {
-        private int m_Id;
+        public STDString Event;
     }
 }

@@ -4,6 +4,6 @@ namespace lsfx
 {
     public unsafe struct Component
     {
-        private int m_Id;
+        public ls.FixedString* Name;
     }
 }

@@ -1,9 +1,15 @@
-// Stand-in for the engine type rf::CameraController: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the render framework's camera (rf::CameraController): keeps its projection and
+// where it looks from; nothing is rendered.
 namespace rf
 {
     public unsafe struct CameraController
     {
-        private int m_Id;
+        public float mFovy;
+        public float mAspectRatio;
+        public bool mOrthographic;
+        public float mOrthoLeft, mOrthoRight, mOrthoTop, mOrthoBottom;
+        public float mFar;
+        public ls.Vector3 mPosition;
+        public ls.Vector3 mTarget;
     }
 }

@@ -1,9 +1,13 @@
-// Stand-in for the engine type rf::RenderFrame: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the render framework's render frame (rf::RenderFrame): a window's view of a scene
+// through a camera; it keeps whether it draws. Nothing is drawn.
 namespace rf
 {
     public unsafe struct RenderFrame
     {
-        private int m_Id;
+        public bool mEnabled;
+        public int mFrameId;
+        public Window* mWindow;
+        public CameraController* mCamera;
+        public ls.Scene* mScene;
     }
 }

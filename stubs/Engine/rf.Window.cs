@@ -1,9 +1,11 @@
-// Stand-in for the engine type rf::Window: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the render framework's window (rf::Window): the native window a render frame draws
+// into, with its size.
 namespace rf
 {
     public unsafe struct Window
     {
-        private int m_Id;
+        public System.IntPtr mHandle;
+        public int mWidth;
+        public int mHeight;
     }
 }

@@ -14,6 +14,7 @@ using DortaLor;
 using AlnoTix;
 using UiLibrary;
 using UiLibrary.Commands;
+using Command = UiLibrary.Commands.Command;
 using UiLibrary.Documents;
 using UiLibrary.Views;
 

@@ -1,5 +1,4 @@
 using System;
-using EditorUI;
 using BelraLor;
 using AlnoTix;
 using System.Collections;
@@ -254,7 +253,7 @@ namespace AlreRio
             // even when the live uid does not match.
             if(dialogEditor.ActiveDialogPlayer.Instance != null)
             {
-               MDialogInstance boundInstance = dialogEditor.ActiveDialogPlayer.Instance;
+               MDialogInstance boundInstance = (MDialogInstance)dialogEditor.ActiveDialogPlayer.Instance;
                // The native pointer is checked for null before it is dereferenced for the uid.
                if(boundInstance.NativeInstance == null || boundInstance.NativeInstance->GetUid() != id)
                   continue;
@@ -264,7 +263,7 @@ namespace AlreRio
             
             if(dialogEditor.ActiveDialogPlayer.UnloadingInstance != null)
             {
-               MDialogInstance boundInstance = dialogEditor.ActiveDialogPlayer.UnloadingInstance;
+               MDialogInstance boundInstance = (MDialogInstance)dialogEditor.ActiveDialogPlayer.UnloadingInstance;
                if(boundInstance.NativeInstance != null && boundInstance.NativeInstance->GetUid() == id)
                   return dialogEditor.ActiveDialogPlayer;
             }

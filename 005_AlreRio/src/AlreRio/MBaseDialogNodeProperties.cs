@@ -10,7 +10,6 @@ using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
 
 using LSDialogs;
 using NodeGraph;
-using NodeEditor;
 using AlnoTix;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
@@ -258,7 +257,7 @@ namespace AlreRio
 
         /* Node Properties */
         [Browsable(false)]
-        public virtual IDialog ParentDialog { get { return m_ParentDialog; } }
+        public virtual IDialog ParentDialog { get { return m_ParentDialog; } set { m_ParentDialog = (MDialog)value; } }
 
         [Browsable(false)]
         public virtual MDialogNode ParentDialogNode 
@@ -485,7 +484,16 @@ namespace AlreRio
         #endregion
 
         [Browsable(false)]
-        public virtual LSDialogs.DialogNode* NativeNode { get { return m_DialogNode; } }
+        public virtual LSDialogs.DialogNode* NativeNode
+        {
+            get { return m_DialogNode; }
+            set
+            {
+                m_DialogNode = value;
+                if (m_GameDataObject != null)
+                    ((MGameDataObject)m_GameDataObject).ParentNode = value;
+            }
+        }
 
         [SortedCategory("Game Data", 80)]
         [TypeConverter(typeof(EmptyValueExpandableObjectConverter))]

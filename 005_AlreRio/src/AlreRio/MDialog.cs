@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using BelraLor;
-using AlreRio.UI;
 using DortaLor;
 using AlnoTix;
 using Path = BelraLor.Path;
@@ -204,6 +203,15 @@ namespace AlreRio
         public virtual unsafe String Category
         {
             get { return LSDialogs.Dialog.GetCategory(m_NativeDialog).GetswigCPtr().str(); }
+            set
+            {
+                if (m_NativeDialog != null)
+                {
+                    var oldCategory = Category;
+                    LSDialogs.Dialog.SetCategory(m_NativeDialog, value);
+                    raise_DialogPropertyChanged(this, new DialogPropertyChangedEventArgs("Category", (object)oldCategory, (object)value));
+                }
+            }
         }
 
         public virtual unsafe bool Automated
@@ -233,6 +241,7 @@ namespace AlreRio
                     return LSDialogs.Dialog.GetFilePath(m_NativeDialog).GetswigCPtr().str();
                 return "";
             }
+            set { SetFilePath(value); }
         }
 
         public virtual IDialogPluginInterface DialogPluginInterface
@@ -367,6 +376,7 @@ namespace AlreRio
 
         public virtual unsafe List<MSpeakerList> SpeakerList
         {
+            get { return m_SpeakerList; }
             set
             {
                 if (m_NativeDialog != null)

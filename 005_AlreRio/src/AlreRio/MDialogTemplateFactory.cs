@@ -1,24 +1,19 @@
 using System.Windows.Forms;
 using LSDialogs;
 using AlnoTix;
-using PropertyGrid;
 using System.Drawing.Design;
 using EditorFramework;
 using System.IO.Compression;
 using DortaLor;
 using NodeGraph;
 using System.Runtime.Serialization.Json;
-using DialogPluginUI.GraphControl;
-using DialogPluginUI.GraphControl.InstanceSelectionDialog;
-using DialogPlugin.Serialization;
-using DialogPluginUI.DialogBrewerControl;
 
 namespace AlreRio
 {
     /// <summary>
     /// Represents the dialog template factory.
     /// </summary>
-    public class MDialogTemplateFactory : IDialogTemplateFactory
+    public partial class MDialogTemplateFactory : IDialogTemplateFactory
     {
         /// <summary>
         /// Keeps the native template manager pointer as given; this constructor never allocates,

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.ComponentModel;
-using LSEditorFramework;
 using AlnoTix;
 using DortaLor;
 

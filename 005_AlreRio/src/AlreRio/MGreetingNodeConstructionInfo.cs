@@ -22,6 +22,11 @@ namespace AlreRio
             return true;
         }
 
+        public override MDialogNode CreateInstance(IDialog parentDialog, bool loadedFromSerializedState)
+        {
+            return DialogNodeBuilder.Build(new MDialogNode(GetName()), new MGreetingNodeProperties((MDialog)parentDialog, loadedFromSerializedState), this, loadedFromSerializedState);
+        }
+
         /// <summary>
         /// A null node is ignored rather than disposed.
         /// </summary>

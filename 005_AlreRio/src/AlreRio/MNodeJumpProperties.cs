@@ -72,7 +72,7 @@ namespace AlreRio
 			m_ID = "";
 			m_IgnoreInvalidFlagCombinations = new List<MInvalidFlagCombination>();
 
-			ParentDialog = dialog;
+			m_ParentDialog = dialog;
 			// When restoring from a serialized state, GetNextNodeID is not called, so the restored
 			// ID stays. Otherwise m_ParentDialog must be non-null here.
 			if (!loadedFromSerializedState)
@@ -130,6 +130,7 @@ namespace AlreRio
 		public virtual IDialog ParentDialog
 		{
 			get { return m_ParentDialog; }
+			set { m_ParentDialog = value; }
 		}
 
 		[Browsable(false)]

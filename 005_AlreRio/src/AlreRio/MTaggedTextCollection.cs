@@ -9,8 +9,6 @@ using System.Xml.Schema;
 using System.Windows.Forms;
 using System.Drawing.Design;
 using EditorFramework;
-using DrabeTia;
-using DrabeTia.Interfaces;
 
 namespace AlreRio
 {
@@ -302,7 +300,7 @@ namespace AlreRio
     /// The main dialog template class wraps the native dialog template and provides additional 
     /// methods that are necessary to create these templates by this editor.
     /// </summary>
-    public class MDialogTemplate : IDialogTemplate, IDisposable
+    public partial class MDialogTemplate : IDialogTemplate, IDisposable
     {
         unsafe protected TelnoDor.Template* m_Template;
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using LSDialogs;
 using AlnoTix;
-using PropertyGrid;
 using System.Drawing.Design;
 using System.Drawing;
 using System.ComponentModel;
@@ -12,10 +11,6 @@ using System.IO.Compression;
 using DortaLor;
 using NodeGraph;
 using System.Runtime.Serialization.Json;
-using DialogPluginUI.GraphControl;
-using DialogPluginUI.GraphControl.InstanceSelectionDialog;
-using DialogPlugin.Serialization;
-using DialogPluginUI.DialogBrewerControl;
 
 namespace AlreRio
 {

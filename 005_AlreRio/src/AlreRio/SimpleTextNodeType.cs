@@ -91,6 +91,18 @@ namespace AlreRio
                         return new String(node->m_Text.u.m_Small.m_raw);
                 }
             }
+            set
+            {
+                unsafe
+                {
+                    var node = (LSDialogs.SimpleTextNode*)NativeNode;
+                    if (node != null)
+                    {
+                        raise_DialogPropertyChanged(this, new DialogPropertyChangedEventArgs("Text", Text, value));
+                        node->m_Text.Assign(value);
+                    }
+                }
+            }
         }
     }
 
@@ -133,6 +145,11 @@ namespace AlreRio
         }
 
 
+        public MGreetingNodeProperties(MDialog parent, bool loadedFromSerializedState)
+            : base(parent, loadedFromSerializedState)
+        {
+        }
+
         protected MGreetingNodeProperties(MGreetingNodeProperties src)
             : base(src)
         {
@@ -161,6 +178,18 @@ namespace AlreRio
                     }
                     else
                         return "";
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    if (NativeNode != null)
+                    {
+                        raise_DialogPropertyChanged(this, new DialogPropertyChangedEventArgs("RevisitText", RevisitText, value));
+                        ((LSDialogs.GreetingNode*)NativeNode)->m_RevisitText.Assign(value);
+                        UpdateRevisitVisual();
+                    }
                 }
             }
         }

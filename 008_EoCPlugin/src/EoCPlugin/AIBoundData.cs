@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using AlnoTix;
+using BelraLor;
 
 namespace EoCPlugin
 {
@@ -36,6 +37,22 @@ namespace EoCPlugin
         /// old one.
         /// </summary>
         public event EventHandler DataModified;
+
+        /// <summary>
+        /// Reads the bound of the template; Apply writes the edited values back to it.
+        /// </summary>
+        public AIBoundData(MEoCGameObjectTemplate template, bool isCharacter)
+        {
+            m_Template = template;
+            m_Character = isCharacter;
+            m_Type = template.AIBoundType;
+            m_Min = template.AIBoundMin;
+            m_Max = template.AIBoundMax;
+            m_Radius = template.AIBoundRadius;
+            m_Height = template.AIBoundHeight;
+            // A template that has a bound keeps it: visual data no longer overwrites it.
+            m_ValidData = m_Radius != 0.0f || m_Height != 0.0f;
+        }
 
         public int Type
         {

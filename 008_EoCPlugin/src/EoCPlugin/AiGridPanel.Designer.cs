@@ -390,6 +390,8 @@ namespace EoCPlugin
         public virtual System.Drawing.Image ButtonImage => (System.Drawing.Image)null;
         public virtual System.EventHandler EditorStartedHandler => OnEditorModeActivated;
         public virtual System.EventHandler EditorStoppedHandler => OnEditorModeDeactivated;
+        public virtual System.EventHandler ClientEditorStartedHandler => null;
+        public virtual System.EventHandler ClientEditorStoppedHandler => null;
         public virtual void Save()
         {
         }

@@ -1,6 +1,7 @@
 using System;
 using EoCPlugin;
 using AlnoTix;
+using EditorFramework.Interfaces;
 
 namespace EoCPlugin
 {

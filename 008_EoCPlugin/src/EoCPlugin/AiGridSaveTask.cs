@@ -1,14 +1,9 @@
 using System.Xml.Serialization;
 using eoc;
 using l;
-using le;
-using le.hud;
-using le.rules;
-using le.state;
 using DortaLor;
 using AlnoTix;
 using GameObjects;
-using Newtonsoft.Json;
 
 namespace EoCPlugin
 {

@@ -33,6 +33,18 @@ namespace EoCPlugin
             }
         }
 
+        /// <summary>
+        /// Hands the control the model it shows; the view follows every change of the model.
+        /// </summary>
+        public void Initialize(AlignmentService service)
+        {
+            if (m_AlignmentService != null)
+                m_AlignmentService.ModelOnChanged -= m_ModelChanged;
+            m_AlignmentService = service;
+            m_AlignmentService.ModelOnChanged += m_ModelChanged;
+            UpdateView();
+        }
+
         public void Reset()
         {
             alignmentFilterBox.Text = string.Empty;

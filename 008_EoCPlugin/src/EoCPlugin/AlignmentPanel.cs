@@ -78,6 +78,13 @@ namespace EoCPlugin
         /// <summary>
         /// Brings the alignment view forward and then clears the filters of every child panel.
         /// </summary>
+        public void Initialize(AlignmentService service)
+        {
+            m_AlignmentControl.Initialize(service);
+            m_EntityControl.Initialize(service);
+            m_RelationControl.Initialize(service);
+        }
+
         public void Reset()
         {
             m_AlignmentControl.BringToFront();

@@ -9,9 +9,8 @@ namespace EoCPlugin
 
 	using DortaLor;
 	using AlnoTix;
-	using SmartPropertyGrid;
 
-	using VisualResource = LSFrameworkPlugin.VisualResource;
+	using VisualResource = DortaLor.VisualResource;
 
 	public partial class CharacterVisualSetDialog : Form, IUpdateable
 	{

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using BelraLor.Commands;
 
 using AlnoTix;
-using AlnoTix.MVVM;
 using EditorFramework.MVVM.ViewModels;
 using EoCPluginCSharp;
 using System.Resources;

@@ -18,6 +18,14 @@ namespace EoCPlugin
         private System.Windows.Forms.Label alignmentLabel;
         private System.ComponentModel.Container components;
 
+        public EditEntityForm(EntityData entityData, AlignmentService alignmentService)
+        {
+            this.m_EntityData = entityData;
+            this.m_AlignmentService = alignmentService;
+            this.InitializeComponent();
+            this.PopulateControls();
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)

@@ -9,6 +9,15 @@ namespace EoCPlugin
         private readonly int m_Hash;
         private readonly Guid m_ModuleId;
 
+        public EntityData(string alignmentName, string entityName, Guid moduleId)
+        {
+            m_AlignmentName = alignmentName;
+            m_EntityName = entityName;
+            m_ModuleId = moduleId;
+            // Equals compares names without case, so the hash must ignore case too.
+            m_Hash = (entityName ?? string.Empty).ToUpperInvariant().GetHashCode();
+        }
+
         public string AlignmentName
         {
             get { return m_AlignmentName; }

@@ -1,5 +1,4 @@
 using DortaLor;
-using EditorFramework.MVVM.DataModels;
 using AlnoTix;
 
 namespace EoCPlugin

@@ -5,9 +5,7 @@ using System.Windows.Forms;
 
 using AlnoTix;
 using BelraLor.Controls;
-using EditorFramework.IO;
 using DortaLor;
-using MaterialPlugin;
 using System.Drawing;
 using UiLibrary;
 

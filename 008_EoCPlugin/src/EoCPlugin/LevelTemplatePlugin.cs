@@ -12,7 +12,6 @@ using EditorFramework.MVVM.ViewModels;
 using BelraLor.Commands;
 using DortaLor;
 using BelraLor;
-using MaterialPlugin;
 
 
 namespace EoCPlugin

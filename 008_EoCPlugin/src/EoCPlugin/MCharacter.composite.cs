@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Windows.Forms.Design;
 
 using DortaLor;
-using AlnoTix.PropertyGrid;
 
 namespace EoCPlugin
 {

@@ -5,20 +5,17 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using EditorFramework.EditorWrappers;
 using EditorFramework.TypeConverters;
-using EditorFramework.Properties;
 using EoCPlugin;
 using BelraLor;
 using DortaLor;
 using LSFrameworkPluginCSharp;
 using AlnoTix;
-using ls;
 
 namespace EoCPlugin
 {
 	[DisplayName("Trigger")]
-	public class MEoCTrigger : MTrigger
+	public partial class MEoCTrigger : MTrigger
 	{
 		public void ReloadGizmo() 
 		{
@@ -491,97 +488,6 @@ namespace EoCPlugin
 			}
 		}
 
-		[return: MarshalAs(UnmanagedType.U1)]
-		protected override bool EditPropertyInfo(PropertyInfo info, List<Attribute> attributes)
-		{
-			if (!base.EditPropertyInfo(info, attributes))
-				return false;
-
-			// Scale is never shown, since the setters below always force it back to 1.
-			if (info.Name == "Scale")
-				return false;
-
-			if (info.Name == "Points")
-				return false;
-
-			// PhysicsType is hidden for these kinds because the shape cannot be chosen for them;
-			// StatsArea keeps the field, even though the marker and icon switches treat it like
-			// Area.
-			if (info.Name == "PhysicsType")
-			{
-				switch (TriggerType)
-				{
-					case ETriggerType.Point:
-					case ETriggerType.Teleport:
-					case ETriggerType.AiSeeder:
-					case ETriggerType.Area:
-					case ETriggerType.PointSoundDummy:
-					case ETriggerType.PointSound:
-					case ETriggerType.Spectator:
-					case ETriggerType.Start:
-						return false;
-				}
-			}
-
-			ArrayList possibleCategories = new ArrayList();
-			possibleCategories.Add("TriggerPhysics: Sphere");
-			possibleCategories.Add("TriggerPhysics: Box");
-			possibleCategories.Add("TriggerPhysics: Polygon");
-			possibleCategories.Add("TriggerType: Point");
-			possibleCategories.Add("TriggerType: Start");
-			possibleCategories.Add("TriggerType: Teleport");
-			possibleCategories.Add("TriggerType: Atmosphere");
-			possibleCategories.Add("TriggerType: PointSound");
-			possibleCategories.Add("TriggerType: PointSoundDummy");
-			possibleCategories.Add("TriggerType: SoundVolume");
-			possibleCategories.Add("TriggerType: MusicVolume");
-			possibleCategories.Add("TriggerType: Region");
-			possibleCategories.Add("TriggerType: SecretRegion");
-			possibleCategories.Add("TriggerType: Event");
-			possibleCategories.Add("TriggerType: Spectator");
-			possibleCategories.Add("TriggerType: CameraLocking");
-			possibleCategories.Add("TriggerType: CrimeArea");
-			possibleCategories.Add("TriggerType: CrimeRegion");
-			possibleCategories.Add("TriggerType: StatsArea");
-			possibleCategories.Add("TriggerType: AIHintArea");
-			possibleCategories.Add("TriggerType: Exploration");
-
-			string str;
-
-			// This trigger's own type and physics shape are taken out of the list, so groups
-			// tagged with them are the ones left showing.
-			string thisTriggerType = "TriggerType: " + ((ETriggerType)TriggerType).ToString();
-
-			possibleCategories.Remove(thisTriggerType);
-			possibleCategories.Remove("TriggerPhysics: " + ((ETriggerPhysicsType)PhysicsType).ToString());
-
-			foreach (var prop in attributes)
-			{
-				if (prop.GetType() == typeof(CategoryAttribute))
-				{
-					int num1 = 0;
-					string[] strArray = ((CategoryAttribute)prop).Category.Split('|');
-
-					foreach (string s in possibleCategories)
-					{
-						foreach (string str2 in strArray)
-						{
-							str = str2;
-							str = str.Trim();
-
-							if (str.Equals(s))
-								++num1;
-						}
-					}
-					// A category is hidden only when every '|'-separated entry names a type or
-					// physics kind other than this trigger's own; a category mixing in any
-					// unlisted name, or this trigger's own type, stays visible.
-					if (num1 == strArray.Length)
-						return false;
-				}
-			}
-			return true;
-		}
 
 		public void UpdateGizmoColor()
 		{

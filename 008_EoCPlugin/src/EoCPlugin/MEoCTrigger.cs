@@ -1,4 +1,5 @@
 using AlnoTix;
+using BelraLor;
 using DortaLor;
 using System;
 using System.Collections;
@@ -9,59 +10,9 @@ using VisualHint.SmartPropertyGrid;
 
 namespace EoCPlugin
 {
-  public unsafe class MEoCTrigger : MGameObjectTemplate
+  public unsafe partial class MEoCTrigger : MTrigger
   {
     #region GIZMOS
-
-    public void CreateGizmo()
-    {
-      // The marker is created and registered only once. Later calls just show it again and resync
-      // its position and rotation.
-      if (m_Gizmo == null)
-      {
-        // Get the type specifier GUID
-        string balloonguid;
-        // The marker's type specifier depends on the trigger type. Every type not listed shares
-        // the default identifier.
-        switch (TriggerType)
-        {
-          case ETriggerType.PointSound:
-            balloonguid = "140da1e5-1d62-49e8-97ff-99e908713c47";
-            break;
-          case ETriggerType.PointSoundDummy:
-            balloonguid = "1ba67723-310e-42a4-9a98-6722b4312506";
-            break;
-          case ETriggerType.Spectator:
-            balloonguid = "05771a6c-abfc-448c-91f7-1bccfe8a278a";
-            break;
-          default:
-            balloonguid = "24018844-d697-488d-bca0-20f64642b724";
-            break;
-        }
-
-        MTriggerGizmo gizmo = new MTriggerGizmo(this, balloonguid);
-        m_Gizmo = gizmo;
-        MGizmoManager.Instance.AddGizmo(gizmo, DortaLor.EGizmoType.TriggerGizmo);
-      }
-
-      m_Gizmo.Show();
-      m_Gizmo.Position = this.Position;
-      m_Gizmo.Rotation = this.TransformProp.Rotate;
-    }
-
-    public void DestroyGizmo()
-    {
-      // The marker is unregistered from the manager before it is hidden and destroyed. The field
-      // is cleared afterwards, so a repeated call does nothing.
-      MEntityGizmo gizmo = m_Gizmo;
-      if (null != gizmo)
-      {
-        MGizmoManager.Instance.RemoveGizmo(gizmo, DortaLor.EGizmoType.TriggerGizmo);
-        m_Gizmo.Hide();
-        m_Gizmo.Destroy();
-        m_Gizmo = null;
-      }
-    }
 
     #endregion
 
@@ -120,45 +71,11 @@ namespace EoCPlugin
 
     [PropertyLook(typeof(PropertyCheckboxLook))]
     [PropertyFeel("checkbox")]
-    [DefaultValue("")]
-    public override bool Global
-    {
-      get { return ((GameObjects.GameObjectTemplate*)this.GetTemplate())->Global != 0; }
-    }
-
-    [PropertyLook(typeof(PropertyCheckboxLook))]
-    [PropertyFeel("checkbox")]
     [Category("Trigger editing")]
     public override bool Pickable
     {
       get { return base.Pickable; }
       set { base.Pickable = value; }
-    }
-
-    [PropertyLook(typeof(PropertyCheckboxLook))]
-    [PropertyFeel("checkbox")]
-    [Category("Trigger editing")]
-    public bool Show
-    {
-      get { return m_Visible; }
-      set
-      {
-        GameObjects.IGameObject* gameobject = (GameObjects.IGameObject*)GetServerGameObject();
-        if (gameobject != null)
-        {
-          // Bind and unbind happen only on a real transition, so setting the same value twice
-          // never binds twice. The flag is stored even when there is no server object.
-          if (m_Visible == false && value == true)
-          {
-            NativeGlobals.TriggerVisualizer->BindAreaTrigger((GameObjects.Trigger*)(gameobject));
-          }
-          if (m_Visible == true && value == false)
-          {
-            NativeGlobals.TriggerVisualizer->UnbindAreaTrigger((GameObjects.Trigger*)(gameobject));
-          }
-        }
-        m_Visible = value;
-      }
     }
 
 
@@ -408,15 +325,6 @@ namespace EoCPlugin
     }
     #endregion
 
-    [Browsable(false)]
-    public override int ImageIndex
-    {
-      get
-      {
-        return 13;
-      }
-    }
-
     public override Vector3 Position
     {
       get
@@ -439,43 +347,6 @@ namespace EoCPlugin
     }
 
 
-
-    // Returns the initial game object this template represents
-    public GameObjects.IGameObject* GetGameObjectForEdit()
-    {
-      GameObjects.IGameObject* serverGameObject = (GameObjects.IGameObject*)GetServerGameObject();
-      if (serverGameObject != null)
-        return serverGameObject;
-      else
-        return (GameObjects.IGameObject*)GetClientGameObject();
-    }
-
-    // Create a copy of this object
-    public override ISelectable Clone(bool bUpdateView)
-    {
-      ISelectable clone = null;
-      // Global triggers are never cloned. A warning is posted and null is returned.
-      if (this.Global == false)
-      {
-        // Triggers that have a shape go through the trigger manager. Triggers without physics use
-        // the base clone.
-        if (GetTriggerTemplate()->PhysicsType != GameObjects.ETriggerPhysicsType.TPT_None)
-        {
-          // Policy: For trigger we do NOT replicate contents, just attributes
-          clone = MTriggerManager.Instance.CloneTrigger(this, bUpdateView);
-        }
-        else
-        {
-          clone = base.Clone(bUpdateView);
-        }
-      }
-      else
-      {
-        MessageService messageService = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));
-        messageService.PostWarningMessage("Unable to clone a global trigger! - Operation aborted");
-      }
-      return clone;
-    }
 
     // Returns the template this object represents
     public GameObjects.TriggerTemplate* GetTriggerTemplate()
@@ -706,81 +577,5 @@ namespace EoCPlugin
       }
     }
 
-    // Edits a managed property info
-    protected override bool EditPropertyInfo(PropertyInfo info, System.Attribute[] attributes)
-    {
-      if (base.EditPropertyInfo(info, attributes))
-      {
-        // Scale is driven by Radius in the sphere setter, so it is not offered for direct editing.
-        if (info.Name == "Scale")
-          return false;
-        if (info.Name == "Points")
-          return false;
-        // Start triggers never show the physics kind, so it cannot be changed from the grid.
-        if (TriggerType == ETriggerType.Start && info.Name == "PhysicsType")
-          return false;
-
-
-        // create a list of containing our categories we would show in the Editor without the ones we will filter now
-        ArrayList categories = new ArrayList(); 
-        categories.Add("TriggerPhysics: Sphere");
-        categories.Add("TriggerPhysics: Box");
-        categories.Add("TriggerPhysics: Polygon");
-        categories.Add("TriggerType: Kill");
-        categories.Add("TriggerType: Start");
-        categories.Add("TriggerType: Atmosphere");
-        categories.Add("TriggerType: PointSound");
-        categories.Add("TriggerType: PointSoundDummy");
-        categories.Add("TriggerType: SoundVolume");
-        categories.Add("TriggerType: Region");
-        categories.Add("TriggerType: Event");
-        categories.Add("TriggerType: Spectator");
-        // The category text is built from the enum name, so an enum value must match its category
-        // suffix exactly or its properties are hidden too.
-        string typeValue = "TriggerType: " + ((ETriggerType)this.TriggerType).ToString();
-        // Removing the current type and physics categories leaves only the ones to hide. A kind
-        // with no entry here, such as None, Event2 or PhantomCamera, removes nothing, so all
-        // type-specific categories stay hidden for it.
-        categories.Remove(typeValue);
-        categories.Remove("TriggerPhysics: " + ((ETriggerPhysicsType)this.PhysicsType).ToString());
-
-        // Hide properties of the categories that do not apply
-        foreach (string category in categories)
-        {
-          for (int i = 0; i < attributes.Length; ++i)
-          {
-            // A property is hidden when its category names any kind that does not apply, unless
-            // that category also names the current trigger type, so a category shared with the
-            // current type stays visible.
-            if (attributes[i].GetType() == typeof(CategoryAttribute) && ((CategoryAttribute)attributes[i]).Category.Contains(category) && ((!(((CategoryAttribute)attributes[i]).Category.Contains(typeValue)))))
-              return false;
-          }
-        }
-        
-        return true;
-      }
-      return false;
-    }
-
-    protected override void Dispose(bool disposing)
-    {
-      if (disposing)
-      {
-        // The finally block makes sure the base cleanup runs even if tearing down the marker
-        // throws.
-        try
-        {
-          Destruct();
-        }
-        finally
-        {
-          base.Dispose(true);
-        }
-      }
-      else
-      {
-        base.Dispose(false);
-      }
-    }
   }
 }

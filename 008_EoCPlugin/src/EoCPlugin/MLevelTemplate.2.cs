@@ -364,7 +364,7 @@ namespace EoCPlugin
             MLevelTemplateManager.Instance.InitLevelTemplate(this);
         }
 
-        protected override void UpdateTransform()
+        public override void UpdateTransform()
         {
             base.UpdateTransform();
             if (null != m_Gizmo)
@@ -404,6 +404,16 @@ namespace EoCPlugin
             {
                 base.Dispose(false);
             }
+        }
+
+        public override unsafe ls.IGameObject* GetClientGameObject()
+        {
+            return null;
+        }
+
+        public override unsafe ls.IGameObject* GetServerGameObject()
+        {
+            return null;
         }
 
         public virtual void SetProperty(string propertyName, object value)

@@ -10,16 +10,8 @@ using System.Security.AccessControl;
 
 namespace EoCPlugin
 {
-    public class MProjectile : MEoCGameObjectTemplate
+    public partial class MProjectile : MEoCGameObjectTemplate
     {
-        /// <summary>
-        /// Wraps a native projectile template. All properties read and write through this pointer,
-        /// so the native object must outlive this wrapper.
-        /// </summary>
-        public unsafe MProjectile(EntityController controller, eoc.ProjectileTemplate* _template)
-            : base(controller, (GameObjects.GameObjectTemplate*)(_template))
-        {
-        }
 
         [DefaultValue("")]
         [Category("Projectile")]
@@ -103,6 +95,12 @@ namespace EoCPlugin
             {
                 return new string((sbyte*)((GetProjectileTemplate())->ImpactFX.Str));
             }
+            set
+            {
+                string oldValue = ImpactFX;
+                (GetProjectileTemplate())->ImpactFX.Set(value);
+                NotifyPropertyChanged("ImpactFX", oldValue);
+            }
         }
 
         [DefaultValue("")]
@@ -112,6 +110,134 @@ namespace EoCPlugin
             get
             {
                 return new string((sbyte*)((GetProjectileTemplate())->TrailFX.Str));
+            }
+            set
+            {
+                string oldValue = TrailFX;
+                (GetProjectileTemplate())->TrailFX.Set(value);
+                NotifyPropertyChanged("TrailFX", oldValue);
+            }
+        }
+
+        [DefaultValue("")]
+        [Category("Projectile")]
+        public unsafe string BeamFX
+        {
+            get
+            {
+                return new string((sbyte*)((GetProjectileTemplate())->BeamFX.Str));
+            }
+            set
+            {
+                string oldValue = BeamFX;
+                (GetProjectileTemplate())->BeamFX.Set(value);
+                NotifyPropertyChanged("BeamFX", oldValue);
+            }
+        }
+
+        [DefaultValue("")]
+        [Category("Projectile Path Preview")]
+        public unsafe string PreviewPathMaterial
+        {
+            get
+            {
+                return new string((sbyte*)((GetProjectileTemplate())->PreviewPathMaterial.Str));
+            }
+            set
+            {
+                string oldValue = PreviewPathMaterial;
+                (GetProjectileTemplate())->PreviewPathMaterial.Set(value);
+                NotifyPropertyChanged("PreviewPathMaterial", oldValue);
+            }
+        }
+
+        [Category("Projectile")]
+        public unsafe bool RotateImpact
+        {
+            get
+            {
+                return GetProjectileTemplate()->RotateImpact;
+            }
+            set
+            {
+                bool oldValue = RotateImpact;
+                GetProjectileTemplate()->RotateImpact = value;
+                NotifyPropertyChanged("RotateImpact", oldValue);
+            }
+        }
+
+        [Category("Projectile")]
+        public unsafe bool IgnoreRoof
+        {
+            get
+            {
+                return GetProjectileTemplate()->IgnoreRoof;
+            }
+            set
+            {
+                bool oldValue = IgnoreRoof;
+                GetProjectileTemplate()->IgnoreRoof = value;
+                NotifyPropertyChanged("IgnoreRoof", oldValue);
+            }
+        }
+
+        [Category("Projectile")]
+        public unsafe bool DetachBeam
+        {
+            get
+            {
+                return GetProjectileTemplate()->DetachBeam;
+            }
+            set
+            {
+                bool oldValue = DetachBeam;
+                GetProjectileTemplate()->DetachBeam = value;
+                NotifyPropertyChanged("DetachBeam", oldValue);
+            }
+        }
+
+        [Category("Projectile")]
+        public unsafe bool PlayArrowImpactSFX
+        {
+            get
+            {
+                return GetProjectileTemplate()->PlayArrowImpactSFX;
+            }
+            set
+            {
+                bool oldValue = PlayArrowImpactSFX;
+                GetProjectileTemplate()->PlayArrowImpactSFX = value;
+                NotifyPropertyChanged("PlayArrowImpactSFX", oldValue);
+            }
+        }
+
+        [Category("Projectile")]
+        public unsafe float ImpactFXSize
+        {
+            get
+            {
+                return GetProjectileTemplate()->ImpactFXSize;
+            }
+            set
+            {
+                float oldValue = ImpactFXSize;
+                GetProjectileTemplate()->ImpactFXSize = value;
+                NotifyPropertyChanged("ImpactFXSize", oldValue);
+            }
+        }
+
+        [Category("Projectile Path Preview")]
+        public unsafe float PreviewPathLineRadius
+        {
+            get
+            {
+                return GetProjectileTemplate()->PreviewPathLineRadius;
+            }
+            set
+            {
+                float oldValue = PreviewPathLineRadius;
+                GetProjectileTemplate()->PreviewPathLineRadius = value;
+                NotifyPropertyChanged("PreviewPathLineRadius", oldValue);
             }
         }
 
@@ -192,124 +318,12 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// Hidden from the grid. The setter ignores assignments, so fade and opacity settings have
-        /// no effect on projectiles. The same applies to the overrides below.
-        /// </summary>
-        [Browsable(false)]
-        public override bool Fadeable
-        {
-            set
-            {
-
-            }
-        }
-
-        [Browsable(false)]
-        public override string FadeGroup
-        {
-            set
-            {
-
-            }
-        }
-
-        [Browsable(false)]
-        public override bool FadeIn
-        {
-            set
-            {
-
-            }
-        }
-
-        [Browsable(false)]
-        public override float Opacity
-        {
-            set
-            {
-
-            }
-        }
-
-        [Browsable(false)]
-        public override bool SeeThrough
-        {
-            set
-            {
-
-            }
-        }
-
-        /// <summary>
-        /// Fixed icon index for projectile templates in image lists.
-        /// </summary>
-        [Browsable(false)]
-        public override int ImageIndex
-        {
-            get { return 32; }
-        }
-
-        public override unsafe void CopyFrom(MGameObjectTemplate temp)
-        {
-            base.CopyFrom(temp);
-            // When temp is not a projectile, only the base template data is copied.
-            var t = temp as MProjectile;
-            if (t != null)
-            {
-                // Goes through the property setters, so each copied value also raises its change
-                // notice.
-                LifeTime = t.LifeTime;
-                Speed = t.Speed;
-                // The effect fields are copied as native values straight between templates, since
-                // ImpactFX and TrailFX have no setters here. Acceleration, CastBone and the path
-                // settings are not copied by this method.
-                GetProjectileTemplate()->ImpactFX = t.GetProjectileTemplate()->ImpactFX;
-                GetProjectileTemplate()->TrailFX = t.GetProjectileTemplate()->TrailFX;
-            }
-        }
-
-        public override void ListDependencies(List<String> dependencyList)
-        {
-            base.ListDependencies(dependencyList);
-            // Empty or null effect names are skipped, so a template with no effect adds no entry.
-            if (!string.IsNullOrEmpty(ImpactFX))
-            {
-                dependencyList.Add("The template \"" + Name + "\", has a dependency on the effect resource \"" + ImpactFX + "\"");
-            }
-            if (!string.IsNullOrEmpty(TrailFX))
-            {
-                dependencyList.Add("The template \"" + Name + "\", has a dependency on the effect resource \"" + TrailFX + "\"");
-            }
-        }
-
-        /// <summary>
         /// Reinterprets the base template pointer, which is valid because the constructor is always
         /// given a ProjectileTemplate pointer.
         /// </summary>
         public unsafe eoc.ProjectileTemplate* GetProjectileTemplate()
         {
             return (eoc.ProjectileTemplate*)GetTemplate();
-        }
-
-        /// <summary>
-        /// Both paths hand the disposing flag to the base class. The marshal attribute keeps the
-        /// flag as a one-byte bool.
-        /// </summary>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
-        {
-            if (disposing)
-            {
-                try
-                {
-
-                }
-                finally
-                {
-                    base.Dispose(true);
-                }
-            }
-            else
-                base.Dispose(false);
         }
     }
 }

@@ -43,6 +43,16 @@ namespace EoCPlugin
             }
         }
 
+        public override unsafe ls.IGameObject* GetClientGameObject()
+        {
+            return null;
+        }
+
+        public override unsafe ls.IGameObject* GetServerGameObject()
+        {
+            return null;
+        }
+
         private unsafe eoc.TerrainTemplate* GetClientTerrainTemplate()
         {
             return (eoc.TerrainTemplate*)GetClientTemplate();

@@ -11,25 +11,8 @@ namespace EoCPlugin
   /// Terrain template wrapper; rotation and scale are fixed, so terrain is only placed by position
   /// and edited through its layers and material.
   /// </summary>
-  public unsafe class MTerrainTemplate : MGameObjectTemplate
+  public unsafe partial class MTerrainTemplate : MGameObjectTemplate
   {
-    [System.ComponentModel.Browsable(false)]
-    public override Vector3 Rotation
-    {
-      // Always zero rotation; the setter discards values so property grids and copies cannot
-      // rotate terrain.
-      get { return Vector3.Zero; }
-      set { }
-    }
-
-    [System.ComponentModel.Browsable(false)]
-    public override float Scale
-    {
-      // Always unit scale; assignments are ignored for the same reason as Rotation.
-      get { return 1.0f; }
-      set { }
-    }
-
     [System.ComponentModel.Description("The material of the terrain.")]
     [System.ComponentModel.Editor(typeof(MaterialResourceTypeEditor), typeof(UITypeEditor))]
     [System.ComponentModel.Category("Terrain Material")]
@@ -38,39 +21,6 @@ namespace EoCPlugin
     {
       // Read-only here: the material name is copied out of the native template on every read.
       get { return new string(GetTerrainTemplate()->TerrainMaterial.Char); }
-    }
-
-    [System.ComponentModel.Browsable(false)]
-    public override ICollection<string> ExtraFileNames
-    {
-      get
-      {
-        ICollection<string> list = new List<string>();
-        // Root templates own no terrain data files, so they list none.
-        if (!IsRootTemplate())
-        {
-          string gameDataPath = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, MTerrainManager.Instance.DataRoot);
-          // The name is appended directly to the combined path, so DataRoot must end with a
-          // separator; with DataRoot "Terrain\\" and Name "Hill" this gives
-          // "...\\Terrain\\Hill.data".
-          list.Add(gameDataPath + Name + ".data");
-
-          string editorDataPath = System.IO.Path.Combine(ToolFramework.Instance.EditorDataPath, MTerrainManager.Instance.DataRoot);
-          list.Add(editorDataPath + Name + ".data");
-        }
-        return list; 
-      }
-    }
-
-    [System.ComponentModel.Browsable(false)]
-    public override int ImageIndex
-    {
-      get { return 14; }
-    }
-
-    public override string ToString()
-    {
-      return Name;
     }
 
     public List<LayerSetting> GetLayerSettings()
@@ -89,11 +39,6 @@ namespace EoCPlugin
       }
 
       return m_LayerSettings;
-    }
-
-    public override void SetSelected(bool selected)
-    {
-      base.SetSelected(selected);
     }
 
     public void SwapLayers(int index1, int index2)
@@ -118,14 +63,6 @@ namespace EoCPlugin
       GameObjects.Ext.RemoveLayerFromTemplate(GetTerrainTemplate(), index);
       GameObjects.Ext.RemoveLayerFromTerrainObject(GetTerrain(), (UInt32)index);
       NotifyPropertyChanged("TerrainLayers", null);
-    }
-
-    public void SetLayerVisible(int layerIndex, bool value)
-    {
-      // Layer visibility only applies to a loaded terrain object; with none, the call does
-      // nothing.
-      if (GetTerrain() != null)
-        GameObjects.Ext.SetLayerVisible(GetTerrain(), layerIndex, value);
     }
 
     public bool SaveData(string filename)
@@ -188,35 +125,6 @@ namespace EoCPlugin
       return true;
     }
 
-    public override void UpdateFromRootTemplate(bool forceReset)
-    {
-      base.UpdateFromRootTemplate(forceReset);
-    }
-
-    public override void CopyFrom(MGameObjectTemplate temp)
-    {
-      base.CopyFrom(temp);
-    }
-
-    public void HideSelectionOverlay()
-    {
-      m_ShowOverlay = false;
-      // With the overlay already applied, the visual is rebuilt so it redraws without the overlay.
-      if (m_OverlayMaterialApplied)
-      {
-        HideSelectionVisual();
-        ShowSelectionVisual();
-      }
-    }
-
-    public void ShowSelectionOverlay()
-    {
-      m_ShowOverlay = true;
-      // The overlay is applied only when the selection visual is already shown.
-      if (!m_OverlayMaterialApplied && m_ShowVisual)
-        ShowSelectionVisual();
-    }
-
     protected override bool DoRename(String name)
     {
       // Terrain templates cannot be renamed; false rejects every rename.
@@ -232,13 +140,6 @@ namespace EoCPlugin
       GameObjects.Ext.RemoveTerrainObject(GameObjects.Ext.GetLoadedTerrainManager(CoreLibPlugin.cdm), (GameObjects.TerrainObject*)pGameObject);
       GameObjects.Ext.RemoveGameObjectTemplateEntry((GameObjects.LocalTemplateManager*)FrameworkPlugin.TemplateManager.GetLocalTemplateManager(), GameObjects.Ext.ToGameObjectTemplate((GameObjects.GameObjectTemplate*)GetTemplate()));
       return true;
-    }
-
-    protected override void HideSelectionVisual()
-    {
-      base.HideSelectionVisual();
-      // Recorded so that ShowSelectionOverlay does not redisplay a hidden selection.
-      m_ShowVisual = false;
     }
 
     private eoc.TerrainTemplate* GetTerrainTemplate()

@@ -58,6 +58,18 @@ namespace EoCPlugin
         /// Each assignment can raise a TextChanged handler and rebuild the list, so one reset may
         /// refresh the view more than once.
         /// </summary>
+        /// <summary>
+        /// Hands the control the model it shows; the view follows every change of the model.
+        /// </summary>
+        public void Initialize(AlignmentService service)
+        {
+            if (m_AlignmentService != null)
+                m_AlignmentService.ModelOnChanged -= m_ModelChanged;
+            m_AlignmentService = service;
+            m_AlignmentService.ModelOnChanged += m_ModelChanged;
+            UpdateView();
+        }
+
         public void Reset()
         {
             sourceFilterBox.Text = string.Empty;

@@ -21,6 +21,12 @@ namespace EoCPlugin
 
         public static string GetDefaultKey() => Neutral;
 
+        public static int ConvertRelation(string relation)
+        {
+            int value;
+            return relation != null && m_Relations.TryGetValue(relation, out value) ? value : m_Relations[Neutral];
+        }
+
         /// <summary>
         /// Below 25 is Hostile, above 75 is Ally, and 25 to 75 inclusive is Neutral. For example,
         /// 25 gives Neutral and 76 gives Ally.

@@ -25,6 +25,26 @@ namespace EoCPlugin
         /// </summary>
         private readonly int m_hash;
 
+        public RelationData(string firstEntityName, string secondEntityName, int relation, Guid moduleId)
+        {
+            m_FirstEntityName = firstEntityName;
+            m_SecondEntityName = secondEntityName;
+            m_Relation = relation;
+            m_ModuleId = moduleId;
+            m_hash = ((firstEntityName ?? string.Empty) + "|" + (secondEntityName ?? string.Empty) + "|" + moduleId).GetHashCode();
+        }
+
+        public int CompareTo(object obj)
+        {
+            RelationData other = obj as RelationData;
+            if (other == null)
+            {
+                return 1;
+            }
+            int result = string.Compare(m_FirstEntityName, other.m_FirstEntityName, StringComparison.CurrentCultureIgnoreCase);
+            return result != 0 ? result : string.Compare(m_SecondEntityName, other.m_SecondEntityName, StringComparison.CurrentCultureIgnoreCase);
+        }
+
         public override int GetHashCode()
         {
             return m_hash;

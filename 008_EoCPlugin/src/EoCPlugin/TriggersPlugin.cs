@@ -2,12 +2,11 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using AlnoTix;
-using ChaliceMarch.Util;
 using ScintillaNET;
-using ChaliceMarch;
 using System.Reflection;
 using WeifenLuo.WinFormsUI.Docking;
 using DortaLor;
+using EoCPluginCSharp;
 using FreeImageAPI;
 using mon;
 

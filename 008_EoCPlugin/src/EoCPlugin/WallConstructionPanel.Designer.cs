@@ -9,7 +9,7 @@ namespace EoCPlugin
     using DortaLor;
 
 
-    public class WallConstructionPanel
+    public partial class WallConstructionPanel
         : EntityPanel
     {
         /// <summary>

@@ -3,6 +3,7 @@ using WeifenLuo.WinFormsUI.Docking;
 using System;
 using System.Collections.Generic;
 using DortaLor;
+using EoCPluginCSharp;
 using System.Resources;
 using System.Reflection;
 

@@ -1,4 +1,3 @@
-using ChaliceMarch.Util;
 
 using DortaLor;
 using AlnoTix;

@@ -16,6 +16,7 @@ using BelraLor.Graph;
 using DortaLor;
 using AlnoTix;
 using UiLibrary.Commands;
+using Command = UiLibrary.Commands.Command;
 using UiLibrary.Documents;
 
 namespace Genome.AnimEditor.Documents

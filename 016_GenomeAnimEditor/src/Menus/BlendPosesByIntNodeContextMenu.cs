@@ -10,6 +10,7 @@ using GraphLibrary.Commands;
 using BelraLor.Graph;
 using AlnoTix;
 using UiLibrary.Commands;
+using Command = UiLibrary.Commands.Command;
 using UiLibrary.Controls;
 
 #endregion

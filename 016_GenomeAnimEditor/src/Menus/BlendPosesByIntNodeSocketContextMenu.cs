@@ -7,6 +7,7 @@ using Genome.DataModel.AnimGraph.Nodes.Blends;
 using Genome.DataModel.AnimGraph.Sockets;
 using GraphLibrary.Commands;
 using UiLibrary.Commands;
+using Command = UiLibrary.Commands.Command;
 using BelraLor.Graph;
 using AlnoTix;
 using System.Windows.Forms;

@@ -52,7 +52,7 @@ namespace GoogleSitesPlugin
                 if (taskOuter != null)
                 {
                     taskItem = taskOuter.AddSubtask(htmlObject.PageName);
-                    if (taskItem != null) taskItem.Stage = EProgressStage.Pending;
+                    if (taskItem != null) taskItem.Stage = EProgressStage.Queued;
                 }
                 preparedData.Add
                 (
@@ -97,7 +97,7 @@ namespace GoogleSitesPlugin
                         // The token subtask is marked Success here even when sign-in threw, since
                         // finally runs either way.
                         if (taskItem != null)
-                            taskItem.Stage = EProgressStage.Success;
+                            taskItem.Stage = EProgressStage.Finished;
 
                         // Pages are published only with a token; otherwise the whole task is
                         // marked Error and no page thread starts.
@@ -143,7 +143,7 @@ namespace GoogleSitesPlugin
                                                 newName);
                                         }
                                         if (objectData.TaskItem != null)
-                                            objectData.TaskItem.Stage = EProgressStage.Success;
+                                            objectData.TaskItem.Stage = EProgressStage.Finished;
                                     }
                                 }
                                 ).Start();

@@ -22,6 +22,7 @@ using Stats.StatsEditor.Views.Documents;
 using Stats.StatsTranslatedStringsExporter;
 using UiLibrary;
 using UiLibrary.Commands;
+using Command = UiLibrary.Commands.Command;
 using UiLibrary.Documents;
 using UiLibrary.Views;
 

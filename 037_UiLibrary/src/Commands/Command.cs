@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -34,7 +33,7 @@ namespace UiLibrary.Commands
         /// </summary>
         public bool Significant { get; }
 
-        public List<Command> Commands { get; } = new List<Command>();
+        public List<Command> Commands { get; protected set; } = new List<Command>();
 
         public virtual void Do()
         {

@@ -31,6 +31,11 @@ namespace UiLibrary.Controls
         public event EventHandler DurationChanged;
 
         /// <summary>
+        /// Whether the user may move the current time with the mouse.
+        /// </summary>
+        public bool CanDragTimeIndicator { get; set; } = true;
+
+        /// <summary>
         /// The latest time the content reaches; 0 means no limit was set.
         /// </summary>
         public float TimeLimit { get; set; }
@@ -118,7 +123,7 @@ namespace UiLibrary.Controls
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            if (e.Button == MouseButtons.Left)
+            if (e.Button == MouseButtons.Left && CanDragTimeIndicator)
             {
                 Capture = true;
                 CurrentTime = Math.Max(0, PixelToTime(e.X));

@@ -40,6 +40,10 @@ namespace UiLibrary.Controls
 
         public event EventHandler<ItemClickedEventArgs> ItemClicked;
 
+        public event EventHandler<ItemClickedEventArgs> ItemDoubleClicked;
+
+        public event EventHandler<ItemClickedEventArgs> ItemRightClicked;
+
         public event EventHandler ContentHeightChanged;
 
         public List<VerticalCategoryListItem> Items { get; } = new List<VerticalCategoryListItem>();
@@ -47,6 +51,11 @@ namespace UiLibrary.Controls
         public Color HighlightedForeColor { get; set; }
 
         public Color DisabledColor { get; set; } = SystemColors.GrayText;
+
+        /// <summary>
+        /// Cursor shown over an enabled item that can be clicked.
+        /// </summary>
+        public Cursor ClickableItemCursor { get; set; } = Cursors.Hand;
 
         /// <summary>
         /// Tells whether an item matches the search text; the default matches the text, ignoring
@@ -218,6 +227,8 @@ namespace UiLibrary.Controls
                 HighlightedItemIndex = index;
                 Invalidate();
             }
+            var hoveredItem = index < 0 ? null : visibleItems[index];
+            Cursor = hoveredItem != null && !hoveredItem.IsCategory && hoveredItem.Enabled ? ClickableItemCursor : Cursors.Default;
             if (e.Button == MouseButtons.Left && pressedItem != null && pressedItem.IsDraggable && pressedItem.Enabled
                 && (Math.Abs(e.X - pressedLocation.X) > SystemInformation.DragSize.Width / 2 || Math.Abs(e.Y - pressedLocation.Y) > SystemInformation.DragSize.Height / 2))
             {
@@ -235,7 +246,21 @@ namespace UiLibrary.Controls
             {
                 ClickItem(item);
             }
+            else if (e.Button == MouseButtons.Right && item != null && !item.IsCategory && item.Enabled)
+            {
+                ItemRightClicked?.Invoke(this, new ItemClickedEventArgs(item));
+            }
             pressedItem = null;
+        }
+
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            var item = ItemAt(e.Location);
+            if (e.Button == MouseButtons.Left && item != null && !item.IsCategory && item.Enabled)
+            {
+                ItemDoubleClicked?.Invoke(this, new ItemClickedEventArgs(item));
+            }
         }
 
         protected override void OnMouseLeave(EventArgs e)

@@ -27,6 +27,16 @@ namespace UiLibrary.Views
 
         public List<DocumentView> Views { get; } = new List<DocumentView>();
 
+        /// <summary>
+        /// Saves the document of the active view; false when no document view is active or the
+        /// save did not happen.
+        /// </summary>
+        public bool SaveDocument()
+        {
+            var view = ActiveDocument as DocumentView;
+            return view != null && DocumentManager.SaveDocument(view.WorkingDocument);
+        }
+
         private void OnActiveDocumentChanged(object sender, EventArgs e)
         {
             var nextView = ActiveDocument as DocumentView;

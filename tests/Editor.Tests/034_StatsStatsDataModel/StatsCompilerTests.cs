@@ -4,12 +4,14 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using AlnoTix;
+using DortaLor;
 using Stats.Stats2ExcelCompiler;
 using Stats.StatsCompiler;
 using Stats.StatsCompiler.Definition;
 using Stats.StatsCompiler.Enumeration;
 using Stats.StatsDataModel.Project;
 using Stats.StatsDataModel.Stats.Definitions;
+using Stats.StatsDataModel.Stats.Definitions.Fields;
 using Stats.StatsDataModel.Stats.Types.Enumeration;
 using Xunit;
 using StatsTable = Stats.StatsDataModel.Stats.Stats;
@@ -95,6 +97,16 @@ namespace Editor.Tests
             "</fields></stat_object>" +
             "</stat_objects></stats>";
 
+        public static readonly string BladesXml =
+            "<stats stat_object_definition_id=\"" + WeaponId + "\"><stat_objects>" +
+            "<stat_object><fields>" +
+            "<field name=\"Name\" type=\"NameStatObjectFieldDefinition\" value=\"WPN_Blade\" />" +
+            "<field name=\"Description\" type=\"TranslatedStringStatObjectFieldDefinition\" key=\"hBlade\" value=\"Text kept in the stats file\" />" +
+            "</fields></stat_object>" +
+            "</stat_objects></stats>";
+
+        public const string ModName = "StatsTestMod";
+
         public string ModsPath { get; }
 
         public StatsProjectFixture()
@@ -106,7 +118,7 @@ namespace Editor.Tests
 
             var dataPath = Path.Combine(Path.GetTempPath(), "stats-tests-" + Guid.NewGuid().ToString("N"));
             ModsPath = Path.Combine(dataPath, "Mods");
-            var stats = Path.Combine(ModsPath, "TestMod", "Stats");
+            var stats = Path.Combine(ModsPath, ModName, "Stats");
             Directory.CreateDirectory(Path.Combine(stats, "Item"));
             Directory.CreateDirectory(Path.Combine(stats, "TreasureTable"));
             Directory.CreateDirectory(Path.Combine(stats, "Skill"));
@@ -115,7 +127,18 @@ namespace Editor.Tests
             File.WriteAllText(Path.Combine(stats, "SkillSet", "SkillSets.stats"), SkillSetsXml);
             File.WriteAllText(Path.Combine(stats, "Item", "Weapons.stats"), WeaponsXml);
             File.WriteAllText(Path.Combine(stats, "TreasureTable", "Treasure.stats"), TreasureXml);
+            File.WriteAllText(Path.Combine(stats, "Item", "Blades.stats"), BladesXml);
             ToolFramework.Instance.EditorDataPath = dataPath;
+            ToolFramework.Instance.GameDataPath = Path.Combine(dataPath, "Data");
+
+            // The mod of the project, as the engine lists it once the framework plug-in started.
+            Assert.True(new FrameworkPlugin().Init());
+            RegisterMod();
+        }
+
+        private static unsafe void RegisterMod()
+        {
+            ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, ModName, "Add-on", Guid.NewGuid().ToString());
         }
 
         public void Dispose()
@@ -124,13 +147,44 @@ namespace Editor.Tests
         }
     }
 
-    public sealed class StatsCompilerTests : IClassFixture<StatsProjectFixture>
+    [CollectionDefinition("Stats", DisableParallelization = true)]
+    public sealed class StatsCollection : ICollectionFixture<StatsProjectFixture>
     {
-        private readonly StatsProjectFixture fixture;
+    }
 
-        public StatsCompilerTests(StatsProjectFixture fixture)
+    /// <summary>
+    /// The stats singletons and the framework paths are process-wide, so these tests run alone.
+    /// </summary>
+    [Collection("Stats")]
+    public sealed class StatsCompilerTests
+    {
+        [Fact]
+        public void ExportsTranslatedStringsIntoTheProjectsTables()
         {
-            this.fixture = fixture;
+            var project = ProjectManager.Instance.Projects.Container.ProjectList.Single();
+            var table = new Stats.StatsDataModel.Localization.TranslatedStringTable(project.TranslatedStringTableContainer) { TableName = "Weapon", SubCategory = "Stats" };
+            // The mod's table already holds the blade's text and a string of another stat.
+            table.EditTranslatedString("hBlade", "Text of the table");
+            table.EditTranslatedString("hOther", "Other text");
+            BelraLor.IO.Directory.CreateDirectory((BelraLor.Path)BelraLor.Path.GetDirectoryName(table.TablePath));
+            var writer = new MObjectVisitor();
+            writer.SetIOType(EIOType.IO_WRITE);
+            table.Visit(writer);
+            Assert.True(writer.Save(table.TablePath));
+
+            // Opening the stats loads the table: its text wins over the copy in the stats file.
+            project.TranslatedStringTableContainer.Clear();
+            var stats = OpenFromProject("Item", "Blades");
+            var blade = (Stats.StatsDataModel.Stats.Fields.TranslatedStringStatObjectField)stats.Container.Items["WPN_Blade"].Container.Items["Description"];
+            Assert.Equal("Text of the table", blade.Value);
+
+            blade.Value = "Edited text";
+            new Stats.StatsTranslatedStringsExporter.StatsTranslatedStringsExporter(stats).Export(project.TranslatedStringTableContainer);
+
+            var saved = new MTranslatedStringTable();
+            Assert.True(saved.Load(table.TablePath));
+            Assert.Equal("Edited text", saved.InnerTable["hBlade"].Content);
+            Assert.Equal("Other text", saved.InnerTable["hOther"].Content);
         }
 
         /// <summary>
@@ -163,10 +217,10 @@ namespace Editor.Tests
         {
             var project = ProjectManager.Instance.Projects.Container.ProjectList.Single();
 
-            Assert.Equal("TestMod", project.Name);
+            Assert.Equal(StatsProjectFixture.ModName, project.Name);
             Assert.Equal(new[] { "Character", "Item", "Skill", "SkillSet", "TreasureTable" }, project.Container.Items.Select(c => c.Name).OrderBy(n => n));
             var item = project.Container.Categories["Item"];
-            Assert.Equal(new[] { "Weapons" }, item.Container.Items.Select(i => i.Name));
+            Assert.Equal(new[] { "Blades", "Weapons" }, item.Container.Items.Select(i => i.Name).OrderBy(n => n));
             Assert.Equal(new[] { "Weapon" }, item.CreatableStatObjectDefinitions.Select(d => d.Name));
             Assert.Same(project, ProjectManager.Instance.Projects.Container.GetProjectForPath(item.Container.Items[0].Path));
         }
@@ -209,6 +263,19 @@ namespace Editor.Tests
             Assert.Equal(saved.ToString(), reloaded.Save().ToString());
             Assert.Equal("#FF0000", reloaded.Container.Items["WPN_Sword"].Color);
             Assert.Equal(Compile(stats), Compile(reloaded));
+        }
+
+        [Fact]
+        public void SavedDefinitionsAndEnumerationsLoadBackTheSame()
+        {
+            var definitions = StatObjectDefinitionManager.Instance.Save();
+            var reloaded = new StatsDefinition().Load(XElement.Parse(definitions.Root.ToString()));
+            Assert.Equal(definitions.ToString(), reloaded.Save().ToString());
+            Assert.Equal("Damage Type", ((EnumerationStatObjectFieldDefinition)reloaded.Container.Items[Guid.Parse(StatsProjectFixture.WeaponId)].Container.Items["DamageType"]).Enumeration.Name);
+
+            var config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "Stats", "Enumerations.xml");
+            var enumerations = new EnumerationModel().Load(XDocument.Load(config).Root).Save();
+            Assert.Equal(enumerations.ToString(), new EnumerationModel().Load(XElement.Parse(enumerations.Root.ToString())).Save().ToString());
         }
 
         [Fact]

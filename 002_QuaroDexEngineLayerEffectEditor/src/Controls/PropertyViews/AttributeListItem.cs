@@ -8,6 +8,7 @@ using QuaroDex.DataLayer.Property.Types;
 
 using DortaLor;
 
+using JetBrains.Annotations;
 using UiLibrary.Styles;
 
 namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews

@@ -57,6 +57,8 @@ namespace RootTemplateSelectorPlugin.MVVM.Views
             set => SetValue(SelectedRootTemplateProperty, value);
         }
 
+        static RootTemplateQuickAccessPanel() => DefaultStyleKeyProperty.OverrideMetadata(typeof(RootTemplateQuickAccessPanel), new FrameworkPropertyMetadata(typeof(RootTemplateQuickAccessPanel)));
+
         // Default constructor: will create the viewmodel as soon as possible to alleviate binding issues.
         public RootTemplateQuickAccessPanel() => DataContext = new RootTemplateQuickAccessViewModel();
     }

@@ -6,7 +6,6 @@ namespace RootTemplateSelectorPlugin.MVVM.Views
     using System.Windows.Input;
     using BelraLor;
     using AlnoTix;
-    using Library;
     using UiLibrary;
     using ViewModels;
 
@@ -60,6 +59,8 @@ namespace RootTemplateSelectorPlugin.MVVM.Views
             get => (ICommand)GetValue(SelectedChangedCommandProperty);
             set => SetValue(SelectedChangedCommandProperty, value);
         }
+
+        static RootTemplateSelector() => DefaultStyleKeyProperty.OverrideMetadata(typeof(RootTemplateSelector), new FrameworkPropertyMetadata(typeof(RootTemplateSelector)));
 
         // Setup an event handler that will record every completed selection as a use.
         public RootTemplateSelector()

@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Security.Permissions;
+
+namespace AlreRio
+{
+    public partial class MNodeJumpProperties
+    {
+        protected unsafe MNodeJumpProperties(SerializationInfo info, StreamingContext context)
+        {
+            m_Parent = null;
+            m_ParentDialog = null;
+            m_ID = info.GetString("ID");
+            m_IgnoreInvalidFlagCombinations = (List<MInvalidFlagCombination>)info.GetValue("IgnoreInvalidFlagCombinations", typeof(List<MInvalidFlagCombination>));
+            m_DialogNode = (TelnoDor.DialogNode*)LSDialogs.DialogNode.Load((byte[])info.GetValue("NativeNode", typeof(byte[])));
+        }
+
+        [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
+        public virtual unsafe void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            info.AddValue("ID", m_ID);
+            info.AddValue("IgnoreInvalidFlagCombinations", m_IgnoreInvalidFlagCombinations);
+            info.AddValue("NativeNode", LSDialogs.DialogNode.Save(m_DialogNode != null ? (LSDialogs.DialogNode*)m_DialogNode : LSDialogs.DialogNode.Create("", "")));
+        }
+
+        /// <summary>Attaches the native jump node (made by the construction info or a load).</summary>
+        public unsafe void SetNativeNode(TelnoDor.DialogNode* node)
+        {
+            m_DialogNode = node;
+        }
+
+        unsafe LSDialogs.DialogNode* IBaseNodeProperties.NativeNode
+        {
+            get { return (LSDialogs.DialogNode*)m_DialogNode; }
+        }
+
+        /// <summary>Points the jump at another node (by UUID).</summary>
+        public unsafe void SetJumpTarget(string uuid)
+        {
+            if (m_DialogNode != null)
+            {
+                string old_value = JumpTargetUUID;
+                raise_DialogPropertyChanged(this, new DialogPropertyChangedEventArgs("JumpTargetUUID", old_value, uuid));
+                ((TelnoDor.JumpNode*)m_DialogNode)->m_JumpTarget.mData = LSDialogs.DialogNode.AllocString(uuid);
+            }
+        }
+
+        public virtual unsafe void RegenerateUUID()
+        {
+            if (m_DialogNode != null)
+                LSDialogs.DialogNode.SetUUID((LSDialogs.DialogNode*)m_DialogNode, Guid.NewGuid().ToString());
+        }
+
+        public virtual bool SetPropertyValue(string prop, object val)
+        {
+            if (prop == "JumpTargetUUID")
+            {
+                SetJumpTarget((string)val);
+                return true;
+            }
+            PropertyInfo info = GetType().GetProperty(prop, BindingFlags.Public | BindingFlags.Instance);
+            if (info == null || !info.CanWrite)
+                return false;
+            info.SetValue(this, val, null);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace EoCPlugin
+{
+    using System;
+
+    public partial class CreateWallConstructionWizard
+    {
+        private MWallConstruction m_Construction;
+
+        /// <summary>
+        /// The new root template is named after the construction it is made from.
+        /// </summary>
+        private void cbbType_SelectedWallConstructionChanged(object sender, EventArgs e)
+        {
+            if (m_Construction != null && string.IsNullOrEmpty(txtName.Text))
+                txtName.Text = m_Construction.Name;
+        }
+    }
+}

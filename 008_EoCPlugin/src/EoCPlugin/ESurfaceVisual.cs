@@ -1,0 +1,9 @@
+namespace EoCPlugin
+{
+    /// <summary>
+    /// The kind of visual a surface spawns (MSurfaceVisual.m_VisualType).
+    /// </summary>
+    public enum ESurfaceVisual
+    {
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using AlnoTix;
+
+namespace EoCPlugin
+{
+    /// <summary>
+    /// A wall construction placed in a level: its walls and the intersections that join them.
+    /// Deleting selected parts removes the selected pieces and intersections; a construction with
+    /// nothing left is empty and is deleted by the wall manager.
+    /// </summary>
+    public class MWallConstruction : Entity
+    {
+        private readonly List<MWall> m_Walls = new List<MWall>();
+        private readonly List<MWallIntersection> m_Intersections = new List<MWallIntersection>();
+
+        public MWallConstruction(EntityController controller, Guid guid)
+            : base(controller, guid)
+        {
+        }
+
+        public override string TypeId
+        {
+            get { return "wallconstruction"; }
+        }
+
+        public List<MWall> GetWalls()
+        {
+            return m_Walls;
+        }
+
+        public List<MWallIntersection> GetIntersections()
+        {
+            return m_Intersections;
+        }
+
+        public MWall AddWall()
+        {
+            MWall wall = new MWall(this);
+            m_Walls.Add(wall);
+            return wall;
+        }
+
+        public MWallIntersection AddIntersection(Guid guid)
+        {
+            MWallIntersection intersection = new MWallIntersection(this, guid);
+            m_Intersections.Add(intersection);
+            return intersection;
+        }
+
+        public MWallBaseComponent Lookup(Guid guid)
+        {
+            foreach (MWallIntersection intersection in m_Intersections)
+            {
+                if (intersection.GUID == guid)
+                    return intersection;
+            }
+            foreach (MWall wall in m_Walls)
+            {
+                foreach (MWallPiece piece in wall.GetPieces())
+                {
+                    if (piece.GUID == guid)
+                        return piece;
+                }
+            }
+            return null;
+        }
+
+        public void DeleteSelected()
+        {
+            m_Intersections.RemoveAll(i => i.IsSelected);
+            foreach (MWall wall in m_Walls)
+                wall.GetPieces().RemoveAll(p => p.IsSelected);
+            m_Walls.RemoveAll(w => w.GetPieces().Count == 0);
+        }
+
+        public bool IsEmpty()
+        {
+            return m_Walls.Count == 0 && m_Intersections.Count == 0;
+        }
+
+        public void DestroyGizmo()
+        {
+        }
+    }
+}

@@ -1,0 +1,4 @@
+using System.Windows;
+
+// The control templates of the selector and the quick-access panel are in Themes/Generic.xaml.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]

@@ -1,0 +1,230 @@
+using System;
+
+// Stand-in for the engine's GameObjects namespace (the game object, trigger and terrain types as
+// the editor's older code names them): plain data the editor reads and writes through pointers.
+// Terrain layers live in the template's buffer; terrain objects, debug and physics objects are
+// opaque and render nothing.
+namespace GameObjects
+{
+    public enum ETriggerPhysicsType
+    {
+        TPT_Sphere = 0,
+        TPT_Box = 1,
+        TPT_Polygon = 2,
+        ManualPolyhedron = 3,
+    }
+
+    public enum EScriptType
+    {
+        None = 0,
+    }
+
+    public unsafe struct IGameObject
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct GameObject
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct GameObjectTemplate
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct LocalTemplateManager
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct Trigger
+    {
+        public void* AreaTRG;
+    }
+
+    public unsafe struct TriggerTemplate
+    {
+        public ETriggerPhysicsType PhysicsType;
+        public void* PhysicsData;
+
+        public ETriggerPhysicsType GetPhysicsType()
+        {
+            return PhysicsType;
+        }
+    }
+
+    public unsafe struct SpherePhysicsData
+    {
+        public float Radius;
+    }
+
+    public unsafe struct BoxPhysicsData
+    {
+        public float BoundaryX;
+        public float BoundaryY;
+        public float BoundaryZ;
+    }
+
+    public unsafe struct PolyPhysicsData
+    {
+        public float Height;
+        public void* Points;
+        public int NumPoints;
+    }
+
+    public unsafe struct Bound
+    {
+        public ls.Vector3 Min;
+        public ls.Vector3 Max;
+        public float Radius;
+    }
+
+    public unsafe struct RenderableObject
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct RenderObject
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct PhysicsObject
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct PhysicsOverlay
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct DebugObject
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct Position2
+    {
+        public float X, Y, Z;
+    }
+
+    public unsafe struct Rotation
+    {
+        public float M00, M01, M02, M10, M11, M12, M20, M21, M22;
+    }
+
+    public unsafe struct Path
+    {
+        public sbyte* mData;
+    }
+
+    public unsafe struct TerrainObject
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct TerrainManager
+    {
+        private int m_Id;
+    }
+
+    public unsafe struct TerrainLayerSetting
+    {
+        public ls.FixedString DetailMapName;
+    }
+
+    /// <summary>
+    /// The layer settings of a terrain template: Count entries at Buf.
+    /// </summary>
+    public unsafe struct TerrainLayerSettingBuffer
+    {
+        public TerrainLayerSetting* Buf;
+        public uint Count;
+    }
+
+    /// <summary>
+    /// Free functions on terrain templates and objects. Template layers are edited in place;
+    /// terrain objects hold no data in the stand-in.
+    /// </summary>
+    public static unsafe class Ext
+    {
+        private static readonly System.Collections.Generic.Dictionary<System.IntPtr, System.IntPtr> s_Terrains = new System.Collections.Generic.Dictionary<System.IntPtr, System.IntPtr>();
+
+        /// <summary>
+        /// The terrain object made from a terrain template (one patch until it is resized).
+        /// </summary>
+        public static ls.Terrain* GetTerrain(eoc.TerrainTemplate* template)
+        {
+            System.IntPtr terrain;
+            if (!s_Terrains.TryGetValue((System.IntPtr)template, out terrain))
+            {
+                terrain = System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(ls.Terrain));
+                *(ls.Terrain*)terrain = new ls.Terrain { TerrainId = s_Terrains.Count + 1, PatchesX = 1, PatchesY = 1 };
+                s_Terrains.Add((System.IntPtr)template, terrain);
+            }
+            return (ls.Terrain*)terrain;
+        }
+
+        public static void SwapLayersInTemplate(eoc.TerrainTemplate* template, int index1, int index2)
+        {
+            if (index1 < template->LayerSettingCount && index2 < template->LayerSettingCount)
+            {
+                TerrainLayerSetting setting = template->LayerSettings.Buf[index1];
+                template->LayerSettings.Buf[index1] = template->LayerSettings.Buf[index2];
+                template->LayerSettings.Buf[index2] = setting;
+            }
+        }
+
+        public static void SwapLayersInTerrainObject(ls.Terrain* terrain, int index1, int index2)
+        {
+        }
+
+        public static void RemoveLayerFromTemplate(eoc.TerrainTemplate* template, int index)
+        {
+            if (index < 0 || index >= template->LayerSettingCount)
+                return;
+            for (uint i = (uint)index; i + 1 < template->LayerSettingCount; ++i)
+                template->LayerSettings.Buf[i] = template->LayerSettings.Buf[i + 1];
+            template->LayerSettingCount--;
+            template->LayerSettings.Count = template->LayerSettingCount;
+        }
+
+        public static void RemoveLayerFromTerrainObject(ls.Terrain* terrain, uint index)
+        {
+        }
+
+        public static void SetTemplateName(eoc.TerrainTemplate* template, sbyte* name)
+        {
+            template->Base.mName.mData = name;
+        }
+
+        public static void SaveData(ls.Terrain* terrain, char* fileName)
+        {
+        }
+
+        public static void SaveMetaData(ls.Terrain* terrain, char* fileName)
+        {
+        }
+
+        public static TerrainManager* GetLoadedTerrainManager(void* client)
+        {
+            return null;
+        }
+
+        public static void RemoveTerrainObject(TerrainManager* manager, TerrainObject* terrain)
+        {
+        }
+
+        public static GameObjectTemplate* ToGameObjectTemplate(GameObjectTemplate* template)
+        {
+            return template;
+        }
+
+        public static void RemoveGameObjectTemplateEntry(LocalTemplateManager* manager, GameObjectTemplate* template)
+        {
+        }
+    }
+}

@@ -1,0 +1,166 @@
+using System;
+using System.Runtime.InteropServices;
+
+// Stand-in for the effect framework's free functions (namespace-level functions of fx): effects
+// are made from effect resources and keep their play state and clock; nothing is drawn. The
+// stand-in's effect resources have no components and last one second.
+namespace fx
+{
+    public static unsafe class Globals
+    {
+        public const float DefaultDuration = 1.0f;
+
+        /// <summary>
+        /// A new effect of the resource, not loaded yet (flag Unloaded).
+        /// </summary>
+        public static Effect* Effect_Create(ls.EffectResource* resource)
+        {
+            Effect* effect = (Effect*)Marshal.AllocHGlobal(sizeof(Effect));
+            *effect = new Effect();
+            effect->mResource = resource;
+            effect->mFlags = Effect.InstanceComponentFlags.Unloaded;
+            effect->mTimeScale = 1.0f;
+            return effect;
+        }
+
+        public static void Effect_Destroy(Effect* effect)
+        {
+            if (effect != null)
+                Marshal.FreeHGlobal((IntPtr)effect);
+        }
+
+        public static bool Effect_Check(Effect* effect, Effect.InstanceComponentFlags flag)
+        {
+            return effect != null && (effect->mFlags & flag) == flag;
+        }
+
+        /// <summary>
+        /// Reads the effect's settings and components from the resource.
+        /// </summary>
+        public static void Effect_load(Effect* effect, ls.EffectResource* resource)
+        {
+            effect->mResource = resource;
+            effect->mDuration = DefaultDuration;
+            effect->mFlags &= ~Effect.InstanceComponentFlags.Unloaded;
+        }
+
+        /// <summary>
+        /// Reloads the settings from the resource while the effect keeps playing.
+        /// </summary>
+        public static void Effect_InternalLoading(Effect* effect, ls.EffectResource* resource)
+        {
+            if (effect != null)
+                Effect_load(effect, resource);
+        }
+
+        /// <summary>
+        /// Writes the effect's settings into the resource; the stand-in's resource has none.
+        /// </summary>
+        public static void Effect_save(Effect* effect, ls.EffectResource* resource)
+        {
+        }
+
+        public static int Effect_GetComponentCount(Effect* effect)
+        {
+            return 0;
+        }
+
+        public static lsfx.Component* Effect_GetComponent(Effect* effect, int index)
+        {
+            throw new ArgumentOutOfRangeException("index");
+        }
+
+        public static int Component_GetModuleCount(lsfx.Component* component)
+        {
+            return 0;
+        }
+
+        public static lsfx.Module* Component_GetModule(lsfx.Component* component, int index)
+        {
+            throw new ArgumentOutOfRangeException("index");
+        }
+
+        public static void Effect_clearComponents(Effect* effect)
+        {
+        }
+
+        public static void Effect_start(ls.Timer* timer, Effect* effect, ls.Scene* scene)
+        {
+            effect->mScene = scene;
+            effect->mFlags = (effect->mFlags | Effect.InstanceComponentFlags.PlayingFxEffect)
+                & ~(Effect.InstanceComponentFlags.Ended | Effect.InstanceComponentFlags.Paused);
+        }
+
+        public static void Effect_stop(ls.Timer* timer, Effect* effect)
+        {
+            effect->mFlags = (effect->mFlags | Effect.InstanceComponentFlags.Ended)
+                & ~(Effect.InstanceComponentFlags.PlayingFxEffect | Effect.InstanceComponentFlags.Paused);
+            effect->mCurrentTime = 0.0f;
+        }
+
+        public static void Effect_pause(ls.Timer* timer, Effect* effect)
+        {
+            effect->mFlags |= Effect.InstanceComponentFlags.Paused;
+        }
+
+        public static void Effect_Unpause(ls.Timer* timer, Effect* effect)
+        {
+            effect->mFlags &= ~Effect.InstanceComponentFlags.Paused;
+        }
+
+        public static bool Effect_IsPaused(Effect* effect)
+        {
+            return Effect_Check(effect, Effect.InstanceComponentFlags.Paused);
+        }
+
+        /// <summary>
+        /// Back to the start, not ended any more.
+        /// </summary>
+        public static void Effect_restart(Effect* effect)
+        {
+            effect->mCurrentTime = 0.0f;
+            effect->mPhase = 0;
+            effect->mFlags &= ~Effect.InstanceComponentFlags.Ended;
+        }
+
+        public static void Effect_AdvancePhase(Effect* effect, byte force)
+        {
+            effect->mPhase++;
+        }
+
+        public static float Effect_GetDuration(Effect* effect)
+        {
+            return effect->mDuration;
+        }
+
+        public static float Effect_GetCurrentPlayingTime(Effect* effect, byte includePhases)
+        {
+            return effect->mCurrentTime;
+        }
+
+        public static void Effect_SetCurrentPlayingTime(Effect* effect, float time)
+        {
+            effect->mCurrentTime = time;
+        }
+
+        public static void Effect_SetTimeScale(Effect* effect, float scale)
+        {
+            effect->mTimeScale = scale;
+        }
+
+        /// <summary>
+        /// Advances a playing, unpaused effect by the scaled time; at its duration it ends.
+        /// </summary>
+        public static void Effect_Update(Effect* effect, float deltaTime)
+        {
+            if (effect == null || !Effect_Check(effect, Effect.InstanceComponentFlags.PlayingFxEffect) || Effect_IsPaused(effect))
+                return;
+            effect->mCurrentTime += deltaTime * effect->mTimeScale;
+            if (effect->mDuration > 0.0f && effect->mCurrentTime >= effect->mDuration)
+            {
+                effect->mCurrentTime = effect->mDuration;
+                effect->mFlags = (effect->mFlags | Effect.InstanceComponentFlags.Ended) & ~Effect.InstanceComponentFlags.PlayingFxEffect;
+            }
+        }
+    }
+}
