@@ -19,6 +19,12 @@ namespace AlreRio
         IDialog m_DiffDialog = null;
         Color m_DiffColor = Color.Orange;
 
+        /// <summary>showMovedNodes: nodes whose position differs from the other version are marked too.</summary>
+        public MDialogDiffRenderer(bool showMovedNodes)
+        {
+            m_bShowMovedNodes = showMovedNodes;
+        }
+
         public void SetDiffDialog(IDialog diffDialog)
         {
             m_DiffDialog = diffDialog;

@@ -11,7 +11,7 @@ using NodeGraph;
 
 namespace AlreRio
 {
-    public class MDialogNodeGraph : NodeGraph.NodeGraph
+    public partial class MDialogNodeGraph : NodeGraph.NodeGraph
     {
         // --------------------------
         protected Size m_OldClientSize;

@@ -19,7 +19,7 @@ namespace AlreRio
 	/// <summary>
 	/// Look that displays a flag set grouped by category.
 	/// </summary>
-	public class MFlagCollectionLook : PropertyLook
+	public partial class MFlagCollectionLook : PropertyLook
 	{
 		private const int DT_CENTER = 0x00000001;
 		private const int DT_RIGHT = 0x00000002;

@@ -10,7 +10,7 @@ namespace AlreRio {
 	/// <summary>
 	/// Window for choosing the flags of a dialogue node.
 	/// </summary>
-	public class MFlagEditor : Form {
+	public partial class MFlagEditor : Form {
 
 		#region Fields
 		private System.Windows.Forms.Button m_Cancel;
@@ -319,23 +319,23 @@ namespace AlreRio {
 				{
 					m_FlagPanel.AllowCreation = info.CreationAllowed;
 				}
-				using (List<IFlag>.Enumerator e = list.GetEnumerator())
+				using (List<IFlag>.Enumerator en = list.GetEnumerator())
 				{
-					while (e.MoveNext()) 
+					while (en.MoveNext()) 
 					{
 						IFlag f;
-						f = e.Current;
+						f = en.Current;
 						m_FlagPanel.AddFlag(f);
 					}
 				}
 				// Active flags take the name of the defined flag with the same Id; one with no
 				// match keeps its own name and is still shown.
-				using (List<IFlag>.Enumerator e = m_ActiveGroupFlags[curCategory].GetEnumerator())
+				using (List<IFlag>.Enumerator en = m_ActiveGroupFlags[curCategory].GetEnumerator())
 				{
-					while (e.MoveNext())
+					while (en.MoveNext())
 					{
 						IFlag activeFlag;
-						activeFlag = e.Current;
+						activeFlag = en.Current;
 						{
 							using (List<IFlag>.Enumerator e2 = list.GetEnumerator())
 							{

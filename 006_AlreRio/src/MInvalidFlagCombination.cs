@@ -55,6 +55,27 @@ namespace AlreRio
 			}
 		}
 
+		/// <summary>What the combination is: the flags that siblings under the parent all check.</summary>
+		public string Description
+		{
+			get
+			{
+				System.Text.StringBuilder text = new System.Text.StringBuilder();
+				text.Append("More than one child of ").Append(ParentNodeUUIDDescription).Append(" checks the same flags, so the game can't tell them apart:");
+				if (m_Flags != null)
+				{
+					foreach (System.Collections.Generic.KeyValuePair<IFlagInfo, System.Collections.Generic.List<IFlag>> category in m_Flags)
+					{
+						foreach (IFlag flag in category.Value)
+						{
+							text.AppendLine().Append(category.Key.Name).Append(": ").Append(flag.Name).Append(flag.CheckValue ? " = true" : " = false");
+						}
+					}
+				}
+				return text.ToString();
+			}
+		}
+
 		public string ParentNodeUUID
 		{
 			get

@@ -129,7 +129,7 @@ namespace AlreRio
             {
                 if (confirm)
                 {
-                    if (rule.RuleType != ERuleType.RT_Dummy)
+                    if (rule.RuleType != MTagLogicRuleControl.ERuleType.eRuleType_Invalid)
                     {
                         if (DialogResult.Yes != MessageBox.Show("Are you sure you wish to remove this rule?", 
                                                                 "Confirm", MessageBoxButtons.YesNo))
@@ -150,7 +150,7 @@ namespace AlreRio
                 {
                     Invalidate();
                     ResumeLayout();
-                    if (rule.RuleType != ERuleType.RT_Dummy)
+                    if (rule.RuleType != MTagLogicRuleControl.ERuleType.eRuleType_Invalid)
                     {
                         RuleSetChanged?.Invoke(this, new EventArgs());
                     }

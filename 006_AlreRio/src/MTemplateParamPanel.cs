@@ -7,7 +7,7 @@ namespace AlreRio
   using System.Drawing;
 
   ////////////////////////////////////////////////////////////////////////////////
-  public class MTemplateParamPanel : UserControl
+  public partial class MTemplateParamPanel : UserControl
   {
     private TableLayoutPanel tableLayoutPanel1;
     private FlowLayoutPanel m_FlagPanelContainer;

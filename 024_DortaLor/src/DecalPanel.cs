@@ -16,7 +16,7 @@ namespace DortaLor
     /// Docked entity panel for decals whose only extra UI is a toolbar button that toggles decal
     /// gizmos.
     /// </summary>
-    public class DecalPanel : EntityPanel
+    public partial class DecalPanel : EntityPanel
     {
         public DecalPanel(EntityController controller,Image buttonImage)
             : base(controller, buttonImage)
@@ -49,6 +49,7 @@ namespace DortaLor
                 toggleGizmos.Click += new System.EventHandler(this.btn_ToggleGizmos_Click);
                 toolStripActions.Items.Add(toggleGizmos);
             }
+            AddDecalTypeFilter();
         }
         /// <summary>
         /// Each get returns a new delegate, but delegates compare equal by target and method, so

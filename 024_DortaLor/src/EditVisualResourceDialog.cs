@@ -1245,9 +1245,9 @@ namespace DortaLor
         /// </summary>
         private bool CanEditFile(string str)
         {
-            if (FileAccess.Instance.OpenFile(str, true) != EFileRights.eReadWrite)
+            if (FileAccess.Instance.OpenFile(str, true) != EFileRights.Write)
             {
-                ILSService service = ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(ErrorService));
+                IService service = ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(ErrorService));
                 if (service != null)
                     (service as ErrorService).Msg("Failed to open file " + str.Substring(ToolFramework.Instance.GameDataPath.Length) + "for edit. Check Message pane for details.");
                 return false;

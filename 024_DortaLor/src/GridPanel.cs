@@ -10,7 +10,7 @@ namespace DortaLor
     /// The grid and measuring panel: a button that switches the ruler mode on and off, and the
     /// distance the ruler measures.
     /// </summary>
-    public class GridPanel : System.Windows.Forms.UserControl
+    public class GridPanel : AlnoTix.DockContent
     {
         private readonly CheckBox m_RulerButton = new CheckBox();
         private readonly Label m_Distance = new Label();
@@ -18,6 +18,9 @@ namespace DortaLor
 
         public GridPanel()
         {
+            Name = "GridPanel";
+            Text = "Grid and ruler";
+            HideOnClose = true;
             m_Ruler = new RulerInteractionMode(this, ToolFramework.Instance.RenderForm);
             m_RulerButton.Text = "Ruler";
             m_RulerButton.Appearance = Appearance.Button;

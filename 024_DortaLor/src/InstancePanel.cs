@@ -18,14 +18,15 @@ namespace DortaLor
 
 			InitializeComponent();
 
-			// Both modes share the framework's render form and are registered and unregistered
-			// together as one list.
+			// The modes (paint, align and batch checkout) share the framework's render form and are
+			// registered and unregistered together as one list.
 			m_IModes = new List<AlnoTix.IInteractionMode>();
 			System.Windows.Forms.Form renderForm = ToolFramework.Instance.RenderForm;
 			m_PaintInteractionMode = new InstancePaintInteractionMode(renderForm);
 			m_AlignInteractionMode = new InstanceAlignInteractionMode(renderForm);
 			m_IModes.Add(m_PaintInteractionMode);
 			m_IModes.Add(m_AlignInteractionMode);
+			m_IModes.Add(new InstanceCheckoutInteractionMode(renderForm));
 
 			// Closing only hides the panel, so the interaction modes and manager reference persist
 			// until Destroy is called.

@@ -67,19 +67,28 @@ namespace DortaLor
             }
         }
 
-        protected virtual void ShowSelectionOverlay()
+        public virtual void ShowSelectionOverlay()
         {
             m_OverlayMaterialApplied = m_OverlayMaterial != null;
         }
 
-        protected virtual void HideSelectionOverlay()
+        public virtual void HideSelectionOverlay()
         {
             m_OverlayMaterialApplied = false;
         }
 
         protected virtual void ShowSelectionPhysics()
         {
-            m_PhysicsOverlayApplied = true;
+            ShowSelectionPhysics(false);
+        }
+
+        /// <summary>
+        /// Shows the physics shapes over the object: while it is selected, or always with force
+        /// (objects that show their physics in place of the overlay).
+        /// </summary>
+        public virtual void ShowSelectionPhysics(bool force)
+        {
+            m_PhysicsOverlayApplied = force || IsSelected;
         }
 
         protected virtual void HideSelectionPhysics()
@@ -108,6 +117,74 @@ namespace DortaLor
         protected void SetFileName(string fileName)
         {
             m_Template->mFileName.mData = (sbyte*)Marshal.StringToHGlobalAnsi(fileName ?? string.Empty);
+        }
+
+        /// <summary>
+        /// The id of the root template this template is made from; empty for a root template.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public virtual Guid RootTemplateId
+        {
+            get
+            {
+                Guid id;
+                return Guid.TryParse(ReadString(template_get_root_template_id(m_Template)), out id) ? id : Guid.Empty;
+            }
+            set
+            {
+                Guid old = RootTemplateId;
+                m_Template->mRootTemplate.mData = value == Guid.Empty ? null : (sbyte*)Marshal.StringToHGlobalAnsi(value.ToString());
+                NotifyPropertyChanged("RootTemplateId", old);
+            }
+        }
+
+        /// <summary>
+        /// Makes the template a copy of the root template of that name (registered so the name
+        /// resolves); an empty name makes it a root template.
+        /// </summary>
+        protected void SetRootTemplateByName(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                RootTemplateId = Guid.Empty;
+                return;
+            }
+            foreach (Entity entity in EntityRegistry.Instance.RegisteredObjects)
+            {
+                MGameObjectTemplate root = entity as MGameObjectTemplate;
+                if (root != null && root != this && root.IsRootTemplate() && root.Name == name)
+                {
+                    ls.GlobalTemplateManager.Register(LSFrameworkInstances.GetGlobalTemplateManager(), root.GUID.ToString(), root.GetTemplate());
+                    RootTemplateId = root.GUID;
+                    return;
+                }
+            }
+        }
+
+        [System.ComponentModel.Category("Rendering")]
+        public virtual bool ShadowProxy
+        {
+            get { return m_Template->mShadowProxy; }
+            set
+            {
+                bool old = m_Template->mShadowProxy;
+                m_Template->mShadowProxy = value;
+                UpdateVisual();
+                NotifyPropertyChanged("ShadowProxy", old);
+            }
+        }
+
+        [System.ComponentModel.Category("Rendering")]
+        public virtual bool AllowReceiveDecalWhenAnimated
+        {
+            get { return m_Template->mAllowReceiveDecalWhenAnimated; }
+            set
+            {
+                bool old = m_Template->mAllowReceiveDecalWhenAnimated;
+                m_Template->mAllowReceiveDecalWhenAnimated = value;
+                UpdateVisual();
+                NotifyPropertyChanged("AllowReceiveDecalWhenAnimated", old);
+            }
         }
 
         private static string ReadString(ls.FixedString* value)

@@ -112,6 +112,7 @@ namespace DortaLor
 					return "__invalid__";
 				}
 			}
+			set { SetRootTemplateByName(value); }
 		}
 
 		[Category("Base"), Description("The visual id"), DefaultValue(""), Editor(typeof(MGameObjectPropertyEditor), typeof(UITypeEditor)), EditableContext(EContext.Context_RootTemplate), TypeConverter(typeof(VisualResourceTypeConverter))]

@@ -11,7 +11,14 @@ namespace AlnoTix
     {
         None,
         Read,
-        Write
+        Write,
+        // The version-control states of an object's files, set by the version control plugin.
+        UnKnown,
+        Unavailable,
+        NotAvailable,
+        ReadOnly,
+        CheckedOutByYou,
+        CheckedOutBySomeoneElse
     }
 
     /// <summary>

@@ -8,5 +8,14 @@ namespace AlnoTix
     /// </summary>
     public class ViewportPanel : UserControl
     {
+        private ls.SceneView m_SceneView;
+
+        /// <summary>
+        /// The engine's view of the scene shown in the panel (its view mode).
+        /// </summary>
+        public ref ls.SceneView GetSceneView()
+        {
+            return ref m_SceneView;
+        }
     }
 }

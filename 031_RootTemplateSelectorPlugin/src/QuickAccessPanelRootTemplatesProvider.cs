@@ -175,11 +175,12 @@ namespace RootTemplateSelectorPlugin
                             var lastUsed = root.Element(lastUsedTag);
                             if (lastUsed != null)
                             {
-                                lastUsed.Elements(rootTemplateTag).ToList().ForEach(element =>
+                                lastUsed.Elements(rootTemplateTag).Reverse().ToList().ForEach(element =>
                                 {
                                     // Entries with a missing or malformed Id, or a GUID no longer
                                     // known to the template manager, are silently skipped. Valid
-                                    // entries are added in document order.
+                                    // entries are added last to first, since each Add puts its
+                                    // entry in front, so the saved order comes back.
                                     if (Guid.TryParse(element?.Attribute(idTag)?.Value.ToString(), out Guid id) && FrameworkPlugin.TemplateManager.Objects.ContainsKey(id))
                                     {
                                         LastUsedRootTemplated.Add(FrameworkPlugin.TemplateManager.Objects[id]);
@@ -190,7 +191,7 @@ namespace RootTemplateSelectorPlugin
                             var favourite = root.Element(favouriteTag);
                             if (favourite != null)
                             {
-                                favourite.Elements(rootTemplateTag).ToList().ForEach(element =>
+                                favourite.Elements(rootTemplateTag).Reverse().ToList().ForEach(element =>
                                 {
                                     // Same rules as for the last-used entries.
                                     if (Guid.TryParse(element?.Attribute(idTag)?.Value.ToString(), out Guid id) && FrameworkPlugin.TemplateManager.Objects.ContainsKey(id))

@@ -17,6 +17,8 @@ namespace GameObjects
     public enum EScriptType
     {
         None = 0,
+        Character = 1,
+        Items = 2,
     }
 
     public unsafe struct IGameObject

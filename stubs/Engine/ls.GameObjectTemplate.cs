@@ -17,10 +17,10 @@ namespace ls
         public bool mCastShadow;
         public bool mReceiveDecal;
         public bool mReflecting;
-        public FixedString mTypeId;
-        public bool mGlobal;
         public bool mShadowProxy;
         public bool mAllowReceiveDecalWhenAnimated;
+        public FixedString mTypeId;
+        public bool mGlobal;
 
         public sbyte* Name
         {

@@ -45,7 +45,8 @@ namespace AlreRio
         bool AddColorTags();
         bool IsStructureValid();
         bool GetDefinedFlagsForCategory(string category, List<IFlag> out_flags);
-        void RegenerateUUIDs();
+        void RegenerateUUIDs(ref Dictionary<string, string> out_mapping);
+        void Clone(IDialog source);
         MFlagSet Clone(MFlagSet set);
         void SetProperty(string name, object value);
         void AddFlagTo(string propertyName, INodeProperties node, string category, IFlag flag);

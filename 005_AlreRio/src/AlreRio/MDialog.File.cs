@@ -50,11 +50,21 @@ namespace AlreRio
             return success;
         }
 
-        /// <summary>New UUIDs for the dialog and every node; links and ignores follow.</summary>
-        public virtual void RegenerateUUIDs()
+        private void RegenerateUUIDs()
+        {
+            Dictionary<string, string> mapping = new Dictionary<string, string>();
+            RegenerateUUIDs(ref mapping);
+        }
+
+        /// <summary>
+        /// New UUIDs for the dialog and every node; links and ignores follow. The mapping gets
+        /// each old node UUID with its new one.
+        /// </summary>
+        public virtual void RegenerateUUIDs(ref Dictionary<string, string> mapping)
         {
             SetUUID(Guid.NewGuid().ToString());
-            Dictionary<string, string> mapping = new Dictionary<string, string>();
+            if (mapping == null)
+                mapping = new Dictionary<string, string>();
             foreach (IBaseNodeProperties properties in new List<IBaseNodeProperties>(m_DialogNodes.Values))
             {
                 string oldUUID = properties.UUID;
@@ -62,6 +72,15 @@ namespace AlreRio
                 mapping[oldUUID] = properties.UUID;
             }
             RemapUUIDs(mapping);
+        }
+
+        /// <summary>Makes this (empty) dialog a copy of another one, with the same UUIDs and file.</summary>
+        public virtual void Clone(IDialog source)
+        {
+            MDialog other = (MDialog)source;
+            FromJson((JObject)other.ToJson()["save"]["dialog"], false);
+            SetFilePath(other.FilePath);
+            m_ReadOnly = other.m_ReadOnly;
         }
 
         internal unsafe JObject ToJson()

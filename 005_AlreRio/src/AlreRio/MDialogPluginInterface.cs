@@ -278,7 +278,7 @@ namespace AlreRio
 
                     // The file is written in the lsj format even though it carries the .ev
                     // extension.
-                    success = visitor.Save(filepath, "lsj");
+                    success = visitor.Save(filepath);
                     visitor.Dispose();
                 }
                 else
@@ -756,12 +756,12 @@ namespace AlreRio
             // ReadOnly rights open the dialog without editing. CheckedOut allows editing. Any
             // other result aborts the open.
             EFileRights rights = FileAccess.Instance.OpenFile(path, true);
-            if (rights == EFileRights.ReadOnly)
+            if (rights == EFileRights.Read)
             {
                 // When the file is checked out to another user, open it as read-only
                 readOnly = true;
             }
-            else if (rights == EFileRights.CheckedOut)
+            else if (rights == EFileRights.Write)
             {
                 readOnly = false;
             }
@@ -801,7 +801,7 @@ namespace AlreRio
 
             // Unlike LoadFromFile, a read-only result aborts here, so only files that can be
             // checked out are converted.
-            if (path.EndsWith(".lsj") && FileAccess.Instance.OpenFile(path, true) != EFileRights.CheckedOut)
+            if (path.EndsWith(".lsj") && FileAccess.Instance.OpenFile(path, true) != EFileRights.Write)
             {
                 errorService.Msg("Can't check out file: " + path);
                 return null;

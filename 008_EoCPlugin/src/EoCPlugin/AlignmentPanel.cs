@@ -127,6 +127,7 @@ namespace EoCPlugin
         private void InitializeComponent()
         {
             this.SuspendLayout();
+            this.Theme = new VS2015LightTheme();
             // 
             // AlignmentPanel
             // 

@@ -86,12 +86,6 @@ namespace EoCPlugin
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool Start()
-        {
-            return true;
-        }
-
-        [return: MarshalAs(UnmanagedType.U1)]
         public override bool Stop()
         {
             return true;
@@ -123,13 +117,17 @@ namespace EoCPlugin
             return control != null ? new Point(control.ClientSize.Width, control.ClientSize.Height) : Point.Empty;
         }
 
+        /// <summary>
+        /// Starts the plugin and with it the game (IPlugin.Start and IGame.Start are one method).
+        /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        public bool Start()
+        public override bool Start()
         {
-            if (m_Running)
-                return false;
-            m_Running = true;
-            NotifyGameStarted();
+            if (!m_Running)
+            {
+                m_Running = true;
+                NotifyGameStarted();
+            }
             return true;
         }
 

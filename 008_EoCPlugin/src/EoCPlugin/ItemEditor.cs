@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace EoCPlugin
 {
-    public class MItemManager : MGameObjectController
+    public partial class MItemManager : MGameObjectController
     {
         private static MItemManager s_Instance;
         public static MItemManager Instance { get { if (s_Instance == null) s_Instance = new MItemManager(); return s_Instance; } }

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using BelraLor;
 using DortaLor;
 using AlnoTix;
 
@@ -21,6 +24,31 @@ namespace EoCPlugin
             // The static instance is created when the class is first used and replaces
             // MSplineTool.Instance; creating another instance later also replaces it.
             MSplineTool.Instance = this;
+        }
+
+        /// <summary>
+        /// Writes the level's splines (one row each: GUID, name, root template) through the
+        /// engine's object writer.
+        /// </summary>
+        public override unsafe bool DoSaveInternal(Path fileName)
+        {
+            List<string[]> rows = new List<string[]>();
+            foreach (Entity entity in Objects.Values)
+            {
+                MSpline spline = entity as MSpline;
+                if (spline != null)
+                    rows.Add(new[] { spline.GUID.ToString(), spline.Name, spline.RootTemplate ?? string.Empty });
+            }
+            return ls.Globals.ObjectVisitor_Write(null, fileName.ToString(), rows);
+        }
+
+        /// <summary>
+        /// Splines of a level template come with its level from the engine; the tool only forgets
+        /// its selection.
+        /// </summary>
+        protected override void InitLocals(ValueType levelTemplateId)
+        {
+            SetSelectedSpline(null);
         }
     }
 }

@@ -1,12 +1,80 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Xml;
 
 namespace EoCPlugin
 {
+    /// <summary>
+    /// Writes the voice recording sheet of the dialogs: an XML spreadsheet with one row per
+    /// spoken line (dialog, node, audio ID, voice, speakers, text, notes, status). When the sheet
+    /// already exists, each line's status tells what changed since that export: "New", "Text
+    /// changed" or "Speakers changed".
+    /// </summary>
     public class RecordingSheetGenerator : IDisposable
     {
+        private static readonly string[] s_Columns = { "Dialog", "Node", "Audio ID", "Voice", "Speakers", "Text", "Notes", "Status" };
+
+        private readonly List<string[]> m_Lines = new List<string[]>();
+
         public RecordingSheetGenerator()
         {
+        }
+
+        /// <summary>
+        /// Adds a spoken line. Lines whose audio ID is empty or starts with "*" are written but
+        /// never flagged.
+        /// </summary>
+        public void AddLine(string dialog, string node, string audioId, string voice, string speakers, string text, string notes)
+        {
+            m_Lines.Add(new string[] { dialog, node, audioId, voice, speakers, text, notes });
+        }
+
+        /// <summary>
+        /// Writes the sheet to path, comparing every line with the sheet already there.
+        /// </summary>
+        public void Generate(string path)
+        {
+            XmlDocument existingDoc = null;
+            if (File.Exists(path))
+            {
+                existingDoc = new XmlDocument();
+                existingDoc.Load(path);
+            }
+
+            XmlDocument doc = new XmlDocument();
+            doc.AppendChild(doc.CreateXmlDeclaration("1.0", null, null));
+            doc.AppendChild(doc.CreateProcessingInstruction("mso-application", "progid=\"Excel.Sheet\""));
+            XmlNode workbook = doc.CreateNode(XmlNodeType.Element, "Workbook", "");
+            AddAttribute(doc, workbook, "xmlns:ss", NameSpaceSS, "http://www.w3.org/2000/xmlns/");
+            AddAttribute(doc, workbook, "xmlns:x", NameSpaceX, "http://www.w3.org/2000/xmlns/");
+            doc.AppendChild(workbook);
+            XmlNode worksheet = doc.CreateNode(XmlNodeType.Element, "Worksheet", "");
+            AddAttribute(doc, worksheet, "Name", "Recording sheet");
+            workbook.AppendChild(worksheet);
+            XmlNode table = doc.CreateNode(XmlNodeType.Element, "Table", "");
+            worksheet.AppendChild(table);
+
+            XmlNode header = doc.CreateNode(XmlNodeType.Element, "Row", "");
+            foreach (string column in s_Columns)
+            {
+                header.AppendChild(CreateCell(doc, column));
+            }
+            table.AppendChild(header);
+
+            foreach (string[] line in m_Lines)
+            {
+                XmlNode row = doc.CreateNode(XmlNodeType.Element, "Row", "");
+                foreach (string value in line)
+                {
+                    row.AppendChild(CreateCell(doc, value ?? ""));
+                }
+                RowDiff diff = existingDoc != null ? DiffRow(row, existingDoc) : (string.IsNullOrEmpty(line[2]) || line[2].StartsWith("*") ? RowDiff.None : RowDiff.New);
+                row.AppendChild(CreateCell(doc, diff == RowDiff.New ? "New" : diff == RowDiff.TextChanged ? "Text changed" : diff == RowDiff.SpeakersChanged ? "Speakers changed" : ""));
+                table.AppendChild(row);
+            }
+
+            doc.Save(path);
         }
 
         private void jay()

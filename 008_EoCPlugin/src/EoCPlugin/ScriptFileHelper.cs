@@ -1,7 +1,7 @@
 namespace EoCPlugin
 {
 	/// <summary>
-	/// Has no state and no behaviour beyond an empty constructor.
+	/// Locates the script files of the active mod.
 	/// </summary>
 	public class ScriptFileHelper
 	{
@@ -10,6 +10,20 @@ namespace EoCPlugin
 		public ScriptFileHelper()
 		{
 			
+		}
+
+		/// <summary>
+		/// The Scripts folder of the active mod (empty while no mod is active).
+		/// </summary>
+		public static string ScriptsFolderPath
+		{
+			get
+			{
+				DortaLor.MModule mod = DortaLor.FrameworkPlugin.MModManager != null ? DortaLor.FrameworkPlugin.MModManager.ActiveMod : null;
+				if (mod == null)
+					return string.Empty;
+				return System.IO.Path.Combine(AlnoTix.ToolFramework.Instance.GameDataPath, LevelObject.s_ModIntermediatePath, mod.Folder, "Scripts");
+			}
 		}
 
 		#endregion

@@ -115,6 +115,7 @@ namespace EoCPlugin
 				Script = script;
 				ShowDebugInfo(false);
 
+				txtEdit.ContextMenuStrip = new ScriptPanelContextMenu(txtEdit, this);
 				m_IntelliSense = new ScriptIntelliSense();
 				if (Path.GetExtension(m_Script).Equals(".charScript"))
 				{
@@ -412,9 +413,38 @@ namespace EoCPlugin
 
 		public void HandleAllRegionsFold([MarshalAs(UnmanagedType.U1)] bool expand)
 		{
+			HandleRegionsFold(expand, null);
+		}
+
+		public void CollapseAll()
+		{
+			HandleAllRegionsFold(false);
+		}
+
+		public void ExpandAll()
+		{
+			HandleAllRegionsFold(true);
+		}
+
+		public void CollapseReactions()
+		{
+			HandleRegionsFold(false, "REACTION");
+		}
+
+		public void CollapseEvents()
+		{
+			HandleRegionsFold(false, "EVENT");
+		}
+
+		/// <summary>
+		/// Folds or unfolds the fold points whose line starts with the keyword (all of them when
+		/// it is null).
+		/// </summary>
+		private void HandleRegionsFold(bool expand, string keyword)
+		{
 			foreach (ScintillaNET.Line line in txtEdit.Lines)
 			{
-				if (line.IsFoldPoint)
+				if (line.IsFoldPoint && (keyword == null || line.Text.TrimStart().StartsWith(keyword)))
 				{
 					((INativeScintilla)txtEdit).SetFoldExpanded(line.Number, expand);
 

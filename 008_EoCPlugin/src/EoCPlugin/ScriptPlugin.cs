@@ -7,8 +7,8 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using WeifenLuo.WinFormsUI.Docking;
 using AlnoTix;
-using AlnoTix.Globalization;
 using DortaLor;
+using EoCPluginCSharp;
 
 namespace EoCPlugin
 {

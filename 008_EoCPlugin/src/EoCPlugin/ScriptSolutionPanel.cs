@@ -141,6 +141,20 @@ namespace EoCPlugin
 			RefreshTree();
 		}
 
+		/// <summary>
+		/// Rebuilds the tree from the scripts folder of the active mod.
+		/// </summary>
+		public void RefreshTree()
+		{
+			tree.Nodes.Clear();
+			string folder = ScriptFileHelper.ScriptsFolderPath;
+			if (Directory.Exists(folder))
+			{
+				AddToTreeView(tree.Nodes, folder.Replace("\\", "/").TrimEnd('/') + "/");
+				tree.Nodes[0].Expand();
+			}
+		}
+
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
 		private void AddToTreeView(TreeNodeCollection currentNode, string currentPath)
 		{

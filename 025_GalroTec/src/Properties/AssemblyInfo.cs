@@ -1,0 +1,2 @@
+// The resource usage tests reach the panel's tab view models.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Editor.Tests")]
