@@ -469,8 +469,6 @@ namespace DortaLor
             this.m_PreviewPanelPanel.Location = new System.Drawing.Point(0, 0);
             this.m_PreviewPanelPanel.Margin = new System.Windows.Forms.Padding(0);
             this.m_PreviewPanelPanel.Name = "m_PreviewPanelPanel";
-            this.m_PreviewPanelPanel.ShowSelectedDocumentInWindowList = false;
-            this.m_PreviewPanelPanel.ShowTooltipTextInWindowList = false;
             this.m_PreviewPanelPanel.Size = new System.Drawing.Size(523, 676);
             dpg.EndColor = System.Drawing.SystemColors.ControlLight;
             dpg.StartColor = System.Drawing.SystemColors.ControlLight;
@@ -481,7 +479,6 @@ namespace DortaLor
             ahss.TabGradient = tg;
             ahss.TextFont = new System.Drawing.Font("Segoe UI", 9F);
             dps.AutoHideStripSkin = ahss;
-            dpsg.ActiveTabBorderColor = System.Drawing.SystemColors.ControlDarkDark;
             tg2.EndColor = System.Drawing.SystemColors.ControlLightLight;
             tg2.StartColor = System.Drawing.SystemColors.ControlLightLight;
             tg2.TextColor = System.Drawing.SystemColors.ControlText;
@@ -489,7 +486,6 @@ namespace DortaLor
             dpg2.EndColor = System.Drawing.SystemColors.Control;
             dpg2.StartColor = System.Drawing.SystemColors.Control;
             dpsg.DockStripGradient = dpg2;
-            dpsg.InactiveTabBorderColor = System.Drawing.SystemColors.GrayText;
             tg3.EndColor = System.Drawing.SystemColors.ControlLight;
             tg3.StartColor = System.Drawing.SystemColors.ControlLight;
             tg3.TextColor = System.Drawing.SystemColors.ControlText;
@@ -501,7 +497,6 @@ namespace DortaLor
             tg4.StartColor = System.Drawing.SystemColors.GradientActiveCaption;
             tg4.TextColor = System.Drawing.SystemColors.ActiveCaptionText;
             dpstwg.ActiveCaptionGradient = tg4;
-            dpstwg.ActiveTabBorderColor = System.Drawing.SystemColors.ControlDarkDark;
             tg5.EndColor = System.Drawing.SystemColors.Control;
             tg5.StartColor = System.Drawing.SystemColors.Control;
             tg5.TextColor = System.Drawing.SystemColors.ControlText;
@@ -514,15 +509,14 @@ namespace DortaLor
             tg6.StartColor = System.Drawing.SystemColors.GradientInactiveCaption;
             tg6.TextColor = System.Drawing.SystemColors.InactiveCaptionText;
             dpstwg.InactiveCaptionGradient = tg6;
-            dpstwg.InactiveTabBorderColor = System.Drawing.SystemColors.GrayText;
             tg7.EndColor = System.Drawing.Color.Transparent;
             tg7.StartColor = System.Drawing.Color.Transparent;
             tg7.TextColor = System.Drawing.SystemColors.ControlDarkDark;
             dpstwg.InactiveTabGradient = tg7;
             dpss.ToolWindowGradient = dpstwg;
             dps.DockPaneStripSkin = dpss;
-            this.m_PreviewPanelPanel.Skin = dps;
-            this.m_PreviewPanelPanel.SplitterColor = System.Drawing.SystemColors.Control;
+            // DockPanelSuite 3 draws through themes; the skin built above only keeps its colours.
+            this.m_PreviewPanelPanel.Theme = new WeifenLuo.WinFormsUI.Docking.VS2015LightTheme();
             this.m_PreviewPanelPanel.TabIndex = 0;
             // 
             // tableLayoutPanel2

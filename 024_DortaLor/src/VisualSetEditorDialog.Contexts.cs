@@ -18,7 +18,7 @@ namespace DortaLor
             public Button m_PrevIndexButton;
             public Button m_RandIndexButton;
             public Button m_ClearRandomButton;
-            public Control m_RandomIndexText;
+            public TextBox m_RandomIndexText;
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace DortaLor
             public Button m_PrevIndexButton;
             public Button m_RandIndexButton;
             public Button m_ClearRandomButton;
-            public Control m_SelectedColorText;
+            public TextBox m_SelectedColorText;
         }
     }
 }

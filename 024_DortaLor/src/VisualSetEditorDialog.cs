@@ -350,13 +350,13 @@ namespace DortaLor
             // saved.
             if (data.VisualSet.CanEditResource)
             {
-                if (data.Resource.VersionControlStatus == FileStatus.Outdated)
+                if (data.Resource.VersionControlStatus == FileStatus.OutSync)
                 {
-                    MessageBox.Show("You do not have the latest version of this visual set! Changes will not apply.", "Read-only", MessageBoxButtons.OK);
+                    System.Windows.Forms.MessageBox.Show("You do not have the latest version of this visual set! Changes will not apply.", "Read-only", MessageBoxButtons.OK);
                 }
                 else if (!this.m_FileAccess.CanSave)
                 {
-                    MessageBox.Show("The resource set " + data.Resource.FileName + " is readonly! Changes will not apply.", "Read-only", MessageBoxButtons.OK);
+                    System.Windows.Forms.MessageBox.Show("The resource set " + data.Resource.FileName + " is readonly! Changes will not apply.", "Read-only", MessageBoxButtons.OK);
                 }
             }
             else
@@ -500,7 +500,7 @@ namespace DortaLor
                 // The same GUID is looked up in the editor bank so that an already loaded copy
                 // there gets the edited data as well; if that bank holds no such resource, the
                 // copy step is skipped.
-                ls.VisualSetResource* externalResource = (ls.VisualSetResource*)ls.ResourceManager_Old.GetResourceFromGUID(ResourceManager.Instance.GetManager(), ls.EResourceType.RES_VISUALSET, ((ls.Resource*)resource)->GUID);
+                ls.VisualSetResource* externalResource = (ls.VisualSetResource*)ls.ResourceManager_Old.GetResourceFromGUID(ResourceManager.Instance.GetManager(), ls.EResourceType.RES_VISUALSET, ls.Globals.Resource_GetGUID((ls.Resource*)resource));
 
                 if (externalResource != null)
                 {

@@ -28,6 +28,15 @@ namespace DortaLor
                 }
                 return null;
             }
+            set
+            {
+                // Without a native resource there is nowhere to keep it.
+                ls.VisualSetResource* resource = (ls.VisualSetResource*)GetResource();
+                if (resource != null)
+                {
+                    NativeMethods.GetLastUsedPreviewVisual(resource)->assign(value ?? string.Empty);
+                }
+            }
         }
 
         [Description("The resource source file path.")]

@@ -50,10 +50,62 @@ namespace GameObjects
     {
         public ETriggerPhysicsType PhysicsType;
         public void* PhysicsData;
+        public float* Color;
 
         public ETriggerPhysicsType GetPhysicsType()
         {
             return PhysicsType;
+        }
+
+        /// <summary>
+        /// Switches the trigger to another shape; the shape data starts at its defaults.
+        /// </summary>
+        public void ChangeTriggerPhysicsType(ETriggerPhysicsType type)
+        {
+            if (PhysicsData != null)
+                System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)PhysicsData);
+            int size = type == ETriggerPhysicsType.TPT_Sphere ? sizeof(SpherePhysicsData)
+                : (type == ETriggerPhysicsType.TPT_Box ? sizeof(BoxPhysicsData) : sizeof(PolyPhysicsData));
+            PhysicsData = (void*)System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
+            for (int i = 0; i < size; ++i)
+                ((byte*)PhysicsData)[i] = 0;
+            PhysicsType = type;
+        }
+    }
+
+    public unsafe struct SphereTriggerPhysics
+    {
+        public float Radius;
+
+        public void SetRadius(float radius)
+        {
+            Radius = radius;
+        }
+    }
+
+    public unsafe struct PolyTriggerPhysics
+    {
+        public float Height;
+
+        public void SetHeight(float height)
+        {
+            Height = height;
+        }
+    }
+
+    /// <summary>
+    /// Builds the physics of a trigger object from its template.
+    /// </summary>
+    public unsafe struct TriggerFactory
+    {
+        private int m_Id;
+
+        public void CreateTriggerPhysics(Trigger* trigger, TriggerTemplate* template)
+        {
+            if (trigger == null || template == null)
+                return;
+            int size = template->PhysicsType == ETriggerPhysicsType.TPT_Sphere ? sizeof(SphereTriggerPhysics) : sizeof(PolyTriggerPhysics);
+            trigger->AreaTRG = (void*)System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
         }
     }
 

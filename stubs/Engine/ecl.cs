@@ -50,3 +50,21 @@ namespace ecl
         }
     }
 }
+
+namespace ecl
+{
+    /// <summary>
+    /// Stand-in for the client's spectator trigger (a camera trigger): its camera settings.
+    /// </summary>
+    public unsafe struct SpectatorTrigger
+    {
+        public float FOV;
+        public bool CameraLock;
+        public bool Active;
+
+        public void Activate(bool active)
+        {
+            Active = active;
+        }
+    }
+}

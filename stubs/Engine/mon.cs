@@ -9,6 +9,22 @@ namespace mon
     public unsafe struct EoCTriggerVisualizer
     {
         private int m_Id;
+
+        public void BindDynamicAreaTrigger(GameObjects.Trigger* trigger)
+        {
+        }
+
+        public void BindAreaTrigger(GameObjects.Trigger* trigger)
+        {
+        }
+
+        public void UnbindAreaTrigger(GameObjects.Trigger* trigger)
+        {
+        }
+
+        public void UpdateBoundingBox(GameObjects.Trigger* trigger)
+        {
+        }
     }
 
     public static unsafe class UtilFunctions

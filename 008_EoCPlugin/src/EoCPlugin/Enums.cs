@@ -217,6 +217,16 @@ namespace EoCPlugin
     CameraLocking = 10,
     Event = 11,
     Spectator = 12,
+    Teleport = 13,
+    StatsArea = 14,
+    SecretRegion = 15,
+    MusicVolume = 16,
+    Cull = 17,
+    CrimeRegion = 18,
+    CrimeArea = 19,
+    AIHintArea = 20,
+    PhantomCamera = 21,
+    Event2 = 22,
   }
 
   public enum MProjectilePath

@@ -234,12 +234,12 @@ namespace EoCPlugin {
 
 		private unsafe void OnAllTriggersVisibilityToggleClick(object sender) {
 			// Invert the currently set variable value.
-			mon.EoCTriggerVisualizer* triggerVisualizer = NativeModule.TriggerVisualizer;
+			mon.EoCTriggerVisualizer* triggerVisualizer = NativeGlobals.TriggerVisualizer;
 			// The button state is set from the native state, not from the button, so a click
 			// always inverts whatever the visualizer currently reports.
-			if (!NativeModule.AreAllTriggersVisible(triggerVisualizer)) {
+			if (mon.UtilFunctions.HasHiddenTriggers(triggerVisualizer)) {
 				m_AllTriggersVisibilityToggle.Checked = true;
-				NativeModule.SetAllTriggersVisible(triggerVisualizer, true);
+				mon.UtilFunctions.HideAllTriggerVisuals(triggerVisualizer, false);
 
 				// Update gizmos visibility for the selected entity in the current shape edit interaction mode.
 				if (ToolFramework.Instance.ServiceManagerInstance.GetService<InteractionModeService>().CurrentInteractionMode.GetType() == typeof(ShapeEditInteractionMode)) {
@@ -255,7 +255,7 @@ namespace EoCPlugin {
 				}
 			} else {
 				m_AllTriggersVisibilityToggle.Checked = false;
-				NativeModule.SetAllTriggersVisible(triggerVisualizer, false);
+				mon.UtilFunctions.HideAllTriggerVisuals(triggerVisualizer, true);
 			}
 		}
 

@@ -432,16 +432,16 @@ namespace EoCPlugin
 
 		public override int GetShapeType()
 		{
-			EShapeType shapeType = EShapeType.NONE;
+			EShapeType shapeType = EShapeType.eShapeType_None;
 
 			switch (PhysicsType)
 			{
 				case ETriggerPhysicsType.Sphere:
-					shapeType = EShapeType.SPHERE;
+					shapeType = EShapeType.eShapeType_Sphere;
 					break;
 
 				case ETriggerPhysicsType.Box:
-					shapeType = EShapeType.BOX;
+					shapeType = EShapeType.eShapeType_Box;
 					break;
 
 				default:

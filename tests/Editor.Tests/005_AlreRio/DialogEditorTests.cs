@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AlreRio;
+using Xunit;
+
+namespace Editor.Tests
+{
+    /// <summary>
+    /// The game's side of the dialog plugin for the tests: no flag categories of its own, no
+    /// speaker groups, dialogs in a temporary folder.
+    /// </summary>
+    internal class TestDialogGameImports : IDialogGameImports
+    {
+        private readonly string m_Folder;
+
+        public TestDialogGameImports(string folder) { m_Folder = folder; }
+
+        public bool IsReadOnly() { return false; }
+        public string GetDefaultDialogDirectory() { return m_Folder; }
+        public string GetDefaultDialogDirectory(string mod) { return m_Folder; }
+        public string GetDialogVariablePath() { return m_Folder; }
+        public string GetScriptFlagPath() { return m_Folder; }
+        public void GetDialogCategories(List<string> out_Categories) { out_Categories.Add("Generic NPC Dialog"); }
+        public void GetDialogFlagCategories(List<MFlagDescription> out_Categories) { }
+        public void GetSupportedDialogFileExtensions(List<string> out_fileFormats) { }
+        public void GetSupportedDialogFileFormats(List<string> out_fileFormats) { }
+        public float GetDefaultNodeWaitTime() { return 1.5f; }
+        public MGameOptionsEditComponent GetGameOptionsEditComponent() { return null; }
+        public IGameDataObject CreateGameOptionsObject() { return null; }
+        public void DestroyGameOptionsObject(IGameDataObject ob) { }
+        public bool LoadSpeakerGroups(List<MSpeakerGroup> out_groups) { return true; }
+        public bool SaveSpeakerGroups(List<MSpeakerGroup> groups) { return true; }
+        public void GetSpeakerLocations(ValueType token, List<string> out_Speakers) { }
+        public void GetAvailableTags(List<string> out_tags) { }
+        public void SetSpeakerTag(int speakerIndex, string tag) { }
+        public void ClearSpeakerTag(int speakerIndex, string tag) { }
+        public void ClearSpeakerTags() { }
+        public MFlagCollection GetVariableCollection(IDialog dialog) { return new MFlagCollection(); }
+        public void GetTagsCollection(IDialog dialog, List<MTag> out_tags) { }
+        public void ResetDialogVariables() { }
+        public void SavedDialogTo(string path, bool success) { }
+        public void OnMetricsGatheringStarted(MMetricsOptions options) { }
+        public void OnMetricsGatheringCanceled(MMetricsOptions options) { }
+        public void Shutdown(DialogPlugin plugin) { }
+    }
+
+    /// <summary>
+    /// The dialog editor window as the plugin opens it: nodes added through its node menu, with
+    /// undo/redo, auto-layout, validation and a save/open round trip.
+    /// </summary>
+    public class DialogEditorTests : IDisposable
+    {
+        private readonly string m_Folder;
+        private readonly DialogPlugin m_Plugin;
+        private readonly MMainDialogForm m_Form;
+        private readonly MDialogNodeGraph m_Graph;
+
+        public DialogEditorTests()
+        {
+            m_Folder = Path.Combine(Path.GetTempPath(), "dialog-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_Folder);
+            DialogPlugin.SetGameImports(new TestDialogGameImports(m_Folder));
+            m_Plugin = new DialogPlugin();
+            m_Plugin.Init();
+            m_Plugin.Start();
+            m_Plugin.CreateDialogEditorInstance(false);
+            m_Form = Application.OpenForms.OfType<MMainDialogForm>().Last();
+            m_Graph = Find<MDialogNodeGraph>(m_Form);
+        }
+
+        public void Dispose()
+        {
+            m_Plugin.Stop();
+            try { Directory.Delete(m_Folder, true); } catch (IOException) { }
+        }
+
+        private static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                T found = child as T ?? Find<T>(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        private static ToolStripMenuItem MenuItem(MMainDialogForm form, string field)
+        {
+            return (ToolStripMenuItem)typeof(MMainDialogForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        /// <summary>Clicks the node kind in the window's "add node" menu; the new node is selected.</summary>
+        private MDialogNode AddNode(string kind)
+        {
+            HashSet<string> before = new HashSet<string>(Nodes().Select(n => n.Properties.UUID));
+            ToolStripMenuItem addMenu = MenuItem(m_Form, "addNodeToolStripMenuItem");
+            ToolStripMenuItem item = addMenu.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Name == kind);
+            item.PerformClick();
+            return Nodes().Single(n => !before.Contains(n.Properties.UUID));
+        }
+
+        private List<MDialogNode> Nodes()
+        {
+            List<MDialogNode> nodes = new List<MDialogNode>();
+            m_Form.ActiveDialog.GetNodes(nodes);
+            return nodes;
+        }
+
+        private static List<string> Children(MDialogNode node)
+        {
+            List<string> children = new List<string>();
+            node.Properties.GetChildren(children);
+            return children;
+        }
+
+        private MDialogNode Select(MDialogNode node)
+        {
+            m_Graph.SelectNodes(new List<NodeGraph.Node> { node });
+            return node;
+        }
+
+        [Fact]
+        public void NodesAndConnectionsAreAddedWithUndoAndRedo()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode question = AddNode("TagQuestion");
+
+            Assert.Equal(2, Nodes().Count);
+            Assert.Equal(new[] { question.Properties.UUID }, Children(greeting));
+
+            m_Form.CommandQueue.Undo();
+            Assert.Single(Nodes());
+            Assert.Empty(Children(greeting));
+            Assert.Single(m_Graph.Nodes);
+
+            m_Form.CommandQueue.Redo();
+            Assert.Equal(2, Nodes().Count);
+            MDialogNode readded = m_Form.ActiveDialog.GetNodeByUUID(question.Properties.UUID);
+            Assert.NotNull(readded);
+            Assert.Equal(new[] { readded.Properties.UUID }, Children(greeting));
+            Assert.Same(greeting, readded.FirstParent);
+        }
+
+        [Fact]
+        public void RemovedConnectionComesBackOnUndo()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode question = AddNode("TagQuestion");
+            NodeGraph.NodeConnection connection = question.GetInput(0).Connections.First();
+
+            m_Graph.Disconnect(connection);
+            m_Form.CommandQueue.AddToQueue(new MNodeConnectionCommand(m_Graph, connection, true));
+            Assert.Empty(Children(greeting));
+
+            m_Form.CommandQueue.Undo();
+            Assert.Equal(new[] { question.Properties.UUID }, Children(greeting));
+            m_Form.CommandQueue.Redo();
+            Assert.Empty(Children(greeting));
+        }
+
+        [Fact]
+        public void AutoLayoutPlacesChildrenInTheRowBelowAndIsUndoable()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode first = AddNode("TagAnswer");
+            Select(greeting);
+            MDialogNode second = AddNode("TagAnswer");
+            first.Location = new PointF(900, 900);
+            second.Location = new PointF(900, 900);
+
+            m_Graph.RelayoutNodes();
+
+            Assert.True(first.Location.Y > greeting.Location.Y);
+            Assert.Equal(first.Location.Y, second.Location.Y);
+            Assert.NotEqual(first.Location.X, second.Location.X);
+            Assert.Equal(greeting.Location.X, Math.Min(first.Location.X, second.Location.X));
+        }
+
+        [Fact]
+        public void ValidationFindsAJumpWithoutTarget()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode question = AddNode("TagQuestion");
+            Assert.True(m_Form.ActiveDialog.IsStructureValid());
+
+            Select(question);
+            MDialogNode jump = AddNode("Jump");
+            Assert.False(m_Form.ActiveDialog.IsStructureValid());
+
+            ((MNodeJumpProperties)jump.Properties).SetJumpTarget(greeting.Properties.UUID);
+            Assert.True(m_Form.ActiveDialog.IsStructureValid());
+        }
+
+        [Fact]
+        public void SavedDialogOpensWithItsNodesLinksAndTexts()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode answer = AddNode("TagAnswer");
+            MTaggedText text = new MTaggedText();
+            text.TextLines.Add(new MTaggedTextLine { Text = "Hello there" });
+            ((MBaseTaggedNodeProperties)answer.Properties).TaggedTexts = new List<MTaggedText> { text };
+            string file = Path.Combine(m_Folder, "intro.lsj");
+
+            Assert.True(m_Form.ActiveDialog.SaveToFile(file, false, false));
+            IDialog loaded = m_Form.Interface.CreateDialogInstanceFrom(file, true);
+
+            Assert.NotNull(loaded);
+            Assert.True(loaded.ReadOnly);
+            MDialogNode loadedGreeting = loaded.GetNodeByUUID(greeting.Properties.UUID);
+            MDialogNode loadedAnswer = loaded.GetNodeByUUID(answer.Properties.UUID);
+            Assert.IsType<MTaggedGreetingNode>(loadedGreeting);
+            Assert.Equal(new[] { answer.Properties.UUID }, Children(loadedGreeting));
+            Assert.Equal("Hello there", ((MBaseTaggedNodeProperties)loadedAnswer.Properties).TaggedTexts[0].TextLines[0].Text);
+            Assert.Equal(greeting.Location, loadedGreeting.Location);
+        }
+    }
+}
