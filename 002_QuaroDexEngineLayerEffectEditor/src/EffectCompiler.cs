@@ -6,6 +6,7 @@ using QuaroDex.ProcessingLayer.EffectCompiler;
 
 using AlnoTix;
 using DortaLor;
+using Effect = QuaroDex.DataLayer.Effect;
 
 using LSCore = BelraLor;
 

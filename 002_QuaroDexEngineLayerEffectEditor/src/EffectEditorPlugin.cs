@@ -200,7 +200,7 @@ namespace QuaroDex.EngineLayer.EffectEditor
                         EFileRights result = FileAccess.Instance.OpenFile(sourceFile);
                         // The document opens only with read-write rights; any other result shows
                         // an error and opens nothing else.
-                        if (result == EFileRights.ReadWrite)
+                        if (result == EFileRights.Write)
                         {
                             effectEditor.OpenEffectDocument(sourceFile);
                         }

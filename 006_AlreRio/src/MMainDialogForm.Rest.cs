@@ -20,6 +20,9 @@ namespace AlreRio
             m_DiffColor = Color.Orange;
             m_ReadOnlyWindow = false;
 
+            m_OpenFileDialog = new BelraLor.IO.OpenFileDialog();
+            m_SaveFileDialog = new BelraLor.IO.SaveFileDialog();
+
             InitializeComponent();
             SetupDialogNodeGraph();
             SetupSearchWindow();

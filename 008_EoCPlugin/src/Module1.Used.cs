@@ -136,12 +136,12 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static ls.LevelTemplate* GetLevelTemplate(ls.GameObjectTemplate* template)
 	{
-		return template->mTypeId.mData != null && new string(template->mTypeId.mData) == "LevelTemplate" ? (ls.LevelTemplate*)template : null;
+		return ls.GameObjectTemplate.GetLevelTemplate(template);
 	}
 
 	internal static bool IsLevelTemplatePersistent(ls.LevelTemplate* levelTemplate)
 	{
-		return levelTemplate->Persistent;
+		return ls.LevelTemplate.GetPersistent(levelTemplate);
 	}
 
 	#endregion

@@ -13,7 +13,7 @@ namespace Glasses
 
 	using EoCPlugin;
 
-	using FrameworkPlugin = LSFrameworkPlugin.FrameworkPlugin;
+	using FrameworkPlugin = DortaLor.FrameworkPlugin;
 	using DortaLor;
 
 	using VCPlugin;

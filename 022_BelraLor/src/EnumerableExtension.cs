@@ -13,5 +13,15 @@ namespace BelraLor
         {
             return source.OrderBy(item => item, Comparer<T>.Create(comparison));
         }
+
+        /// <summary>
+        /// Takes the item at oldIndex out and puts it back at newIndex; the items between shift.
+        /// </summary>
+        public static void Move<T>(this IList<T> list, int oldIndex, int newIndex)
+        {
+            T item = list[oldIndex];
+            list.RemoveAt(oldIndex);
+            list.Insert(newIndex, item);
+        }
     }
 }

@@ -14,7 +14,7 @@ using MessageBox = BelraLor.Controls.MessageBox;
 
 namespace DortaLor
 {
-	public partial class VisualSetEditorDialog : DockContentControl, IUpdateable
+	public unsafe partial class VisualSetEditorDialog : DockContentControl, IUpdateable
 	{
 		/// <summary>
 		/// With no preview, the animation drop-down and resource text box are never created and

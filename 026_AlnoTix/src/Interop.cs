@@ -13,6 +13,19 @@ namespace AlnoTix
     {
         private unsafe sbyte* m_UnmanagedString;
 
+        /// <summary>
+        /// Copies the string into a native ANSI buffer that lives until Dispose.
+        /// </summary>
+        public unsafe MStringConverter(string value)
+        {
+            m_UnmanagedString = (sbyte*)Marshal.StringToHGlobalAnsi(value ?? string.Empty);
+        }
+
+        public unsafe sbyte* GetChar()
+        {
+            return m_UnmanagedString;
+        }
+
         #region IDisposable Members
 
         private void __Dispose() => this.BitWiseDispose();
@@ -62,6 +75,28 @@ namespace AlnoTix
     public class MWStringConverter : IDisposable
     {
         private unsafe char* m_UnmanagedString;
+
+        /// <summary>
+        /// Copies the string into a native wide buffer that lives until Dispose.
+        /// </summary>
+        public unsafe MWStringConverter(string value)
+        {
+            m_UnmanagedString = (char*)Marshal.StringToHGlobalUni(value ?? string.Empty);
+        }
+
+        /// <summary>
+        /// With normalizePath the path separators are made backslashes, as the engine's file
+        /// functions expect.
+        /// </summary>
+        public MWStringConverter(string value, bool normalizePath)
+            : this(normalizePath && value != null ? value.Replace('/', '\\') : value)
+        {
+        }
+
+        public unsafe char* GetWChar()
+        {
+            return m_UnmanagedString;
+        }
         #region IDisposable Members
 
         private void __Dispose() => this.BitWiseDispose();

@@ -81,5 +81,16 @@ namespace AlnoTix
 
 			return obj;
 		}
+
+		/// <summary>
+		/// Whether a name passes the filter: it holds every word of the filter text, in any order.
+		/// </summary>
+		public bool Filter(string text)
+		{
+			if (!Enabled || string.IsNullOrEmpty(m_FilterText))
+				return true;
+			string words = m_FilterText.Replace(" ", ")(?=.*");
+			return new Regex(@"^(?=.*" + words + ").*$", RegexOptions.IgnoreCase).IsMatch(text ?? string.Empty);
+		}
 	}
 }

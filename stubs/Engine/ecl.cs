@@ -25,6 +25,8 @@ namespace ecl
     {
         public ItemManager* ItemManager;
         public GameObjects.Path DataRoot;
+        public bool ShowOffstageObjects;
+        public bool ShowInvisibleObjects;
     }
 
     public static unsafe class Globals

@@ -33,6 +33,17 @@ namespace ls
                 return name;
         }
 
+        /// <summary>
+        /// The template as a level template; null when it is none (its type id is not
+        /// "LevelTemplate").
+        /// </summary>
+        public static LevelTemplate* GetLevelTemplate(GameObjectTemplate* template)
+        {
+            if (template == null || template->mTypeId.mData == null)
+                return null;
+            return new string(template->mTypeId.mData) == "LevelTemplate" ? (LevelTemplate*)template : null;
+        }
+
         public static FixedString* GetTypeId(GameObjectTemplate* template)
         {
             return &template->mTypeId;

@@ -15,6 +15,11 @@ namespace ls
             return mData;
         }
 
+        public void Assign(sbyte* value)
+        {
+            mData = value != null ? Globals.AllocAnsi(new string(value)) : null;
+        }
+
         public void assign(string value)
         {
             mData = (sbyte*)Marshal.StringToHGlobalAnsi(value ?? string.Empty);

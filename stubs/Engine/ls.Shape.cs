@@ -6,5 +6,20 @@ namespace ls
     {
         public MoveableObject mMoveable;
         public bool mVisible;
+        public ShapeRenderer Renderer;
+        public int mShapeType;
+    }
+
+    /// <summary>
+    /// Draws shapes in a scene; a removed shape is no longer drawn.
+    /// </summary>
+    public unsafe struct ShapeRenderer
+    {
+        public Scene* mScene;
+
+        public void remove(Shape* shape)
+        {
+            shape->mVisible = false;
+        }
     }
 }

@@ -6,6 +6,8 @@ namespace ls
     {
         public GameObjectTemplate GameObjectTemplate;
         public PolyPhysicsData mPolyPhysics;
+        public int PhysicsType;
+        public FixedString GizmoVisual;
     }
 
     /// <summary>

@@ -36,7 +36,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
             this.keyFrame = keyFrame;
 
             // Init tangent control points
-            if (this.channel.Type == RampChannelType.LineTangent)
+            if (this.channel.Type == RampChannelType.FreeTangentSpline)
             {
                 nextKeyFrame = keyFrame.Clone();
                 prevKeyFrame = keyFrame.Clone();
@@ -93,7 +93,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
             // Recomputed on every Do and Redo, so insertion follows the channel's current
             // contents. If there is no later key frame, FindIndex returns -1.
             int index = channel.KeyFrames.FindIndex((k) => !k.IsControlPoint && k.Time > keyFrame.Time);
-            if (channel.Type == RampChannelType.LineTangent)
+            if (channel.Type == RampChannelType.FreeTangentSpline)
             {
                 // Steps back over the next key frame's leading control point so the new group is
                 // inserted before it.

@@ -78,7 +78,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
             KeyFrame nextKeyFrame = null;
             // On a free-tangent curve a non-control key frame is flanked by control points. These
             // are captured now so they can be shifted by the same offsets.
-            if (this.rampChannel.Type == RampChannelType.FreeTangent &&
+            if (this.rampChannel.Type == RampChannelType.FreeTangentSpline &&
                 !this.keyFrame.IsControlPoint)
             {
                 if (ktIndex > 0)
@@ -116,11 +116,11 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
                     // others use 1, which keeps the first key frame in place.
                     if (insertIndex == 0)
                     {
-                        insertIndex = this.rampChannel.Type == RampChannelType.FreeTangent ? 3 : 1;
+                        insertIndex = this.rampChannel.Type == RampChannelType.FreeTangentSpline ? 3 : 1;
                     }
                     // On a free-tangent curve the frame goes one slot earlier, before the
                     // following key frame's leading control point.
-                    int index = this.rampChannel.Type == RampChannelType.FreeTangent ? insertIndex - 1 : insertIndex;
+                    int index = this.rampChannel.Type == RampChannelType.FreeTangentSpline ? insertIndex - 1 : insertIndex;
                     this.rampChannel.KeyFrames.Insert(index, this.keyFrame);
 
                     if (prevKeyFrame != null)

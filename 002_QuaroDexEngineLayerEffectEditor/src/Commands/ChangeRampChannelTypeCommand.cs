@@ -55,7 +55,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
         {
             if (this.rampChannel.Type != this.type)
             {
-                if (this.rampChannel.Type == RampChannelType.FreeTangent)
+                if (this.rampChannel.Type == RampChannelType.FreeTangentSpline)
                 {
                     // The cache is filled only the first time. Later conversions away from free
                     // tangent reuse the same control point objects.
@@ -71,7 +71,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
                 this.rampChannel.Type = this.type;
                 this.type = temp;
 
-                if (this.rampChannel.Type == RampChannelType.FreeTangent)
+                if (this.rampChannel.Type == RampChannelType.FreeTangentSpline)
                 {
                     if (this.controlPoints.Count == 0)
                     {

@@ -51,12 +51,12 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
         {
             switch (muteStateOverride)
             {
-                case MuteStateOverride.None:
-                    return MuteStateOverride.Mute;
-                case MuteStateOverride.Mute:
-                    return MuteStateOverride.Solo;
-                case MuteStateOverride.Solo:
-                    return MuteStateOverride.None;
+                case MuteStateOverride.Normal:
+                    return MuteStateOverride.Muted;
+                case MuteStateOverride.Muted:
+                    return MuteStateOverride.Unmuted;
+                case MuteStateOverride.Unmuted:
+                    return MuteStateOverride.Normal;
                 default:
                     throw new Exception();
             }

@@ -53,18 +53,18 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
 
         private void AddNewPhase()
         {
-            // Phase types not listed below keep a play count of 5. Backward uses -1, and Forward
-            // and Static use 1.
+            // Phase types not listed below keep a play count of 5. Loop uses -1, and LeadIn
+            // and LeadOut use 1.
             int playCount = 5;
             switch (phaseType)
             {
-                case Phase.PhaseType.Forward:
+                case Phase.PhaseType.LeadIn:
                     playCount = 1;
                     break;
-                case Phase.PhaseType.Backward:
+                case Phase.PhaseType.Loop:
                     playCount = -1;
                     break;
-                case Phase.PhaseType.Static:
+                case Phase.PhaseType.LeadOut:
                     playCount = 1;
                     break;
             }

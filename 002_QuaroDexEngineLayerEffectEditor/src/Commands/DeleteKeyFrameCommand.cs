@@ -31,7 +31,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
 
             // Assumes the key frame has a neighbour on each side. The index lookup throws when it
             // sits at either end.
-            if (this.rampChannel.Type == RampChannelType.FreeTangent)
+            if (this.rampChannel.Type == RampChannelType.FreeTangentSpline)
             {
                 int ktIndex = rampChannel.KeyFrames.FindIndex(k => k == keyFrame);
                 this.prevKeyFrame = rampChannel.KeyFrames[ktIndex - 1];

@@ -190,6 +190,25 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls
 			ScrollToShowContent(TakeModuleAndChildsBounds(module));
 		}
 
+		/// <summary>
+		/// Scrolls just enough for the given bounds (client coordinates) to come into view.
+		/// </summary>
+		private void ScrollToShowContent(Rectangle bounds)
+		{
+			int offset = ScrollOffset;
+			if (bounds.Top < 0)
+			{
+				offset += bounds.Top;
+			}
+			else if (bounds.Bottom > ClientSize.Height)
+			{
+				offset += Math.Min(bounds.Top, bounds.Bottom - ClientSize.Height);
+			}
+			ScrollOffset = MathHelper.Clamp(offset, 0, Math.Max(0, ContentHeight - ClientSize.Height));
+			UpdateLayout();
+			Invalidate();
+		}
+
 		private void SelectModule(Module module)
 		{
 			EffectView.SelectModule(module, ModifierKeys.HasFlag(Keys.Control));

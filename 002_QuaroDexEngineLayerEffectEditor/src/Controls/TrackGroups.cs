@@ -253,15 +253,15 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls
                                     // forced non-muted, then unset, then back to muted.
                                     if (hit.HitElement.SourceTrackGroup.MutedForPreview)
                                     {
-                                        View.EffectDoc.Commands.Do(new ChangeTrackGroupMuteStateOverrideCommand(hit.HitElement.SourceTrackGroup.Tracks, MuteStateOverride.NonMutedForPreview));
+                                        View.EffectDoc.Commands.Do(new ChangeTrackGroupMuteStateOverrideCommand(hit.HitElement.SourceTrackGroup.Tracks, MuteStateOverride.Unmuted));
                                     }
                                     else if (hit.HitElement.SourceTrackGroup.ForceNonMutedForPreview)
                                     {
-                                        View.EffectDoc.Commands.Do(new ChangeTrackGroupMuteStateOverrideCommand(hit.HitElement.SourceTrackGroup.Tracks, MuteStateOverride.Unset));
+                                        View.EffectDoc.Commands.Do(new ChangeTrackGroupMuteStateOverrideCommand(hit.HitElement.SourceTrackGroup.Tracks, MuteStateOverride.Normal));
                                     }
                                     else
                                     {
-                                        View.EffectDoc.Commands.Do(new ChangeTrackGroupMuteStateOverrideCommand(hit.HitElement.SourceTrackGroup.Tracks, MuteStateOverride.MutedForPreview));
+                                        View.EffectDoc.Commands.Do(new ChangeTrackGroupMuteStateOverrideCommand(hit.HitElement.SourceTrackGroup.Tracks, MuteStateOverride.Muted));
                                     }
                                 }
                             }
@@ -984,11 +984,11 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls
                 {
                     if (!IsTrackGroup)
                     {
-                        if (SourceTrack.MuteStateOverride == MuteStateOverride.MutedForPreview)
+                        if (SourceTrack.MuteStateOverride == MuteStateOverride.Muted)
                         {
                             return Properties.Resources.MutedForPreview;
                         }
-                        else if (SourceTrack.MuteStateOverride == MuteStateOverride.NonMutedForPreview)
+                        else if (SourceTrack.MuteStateOverride == MuteStateOverride.Unmuted)
                         {
                             return Properties.Resources.ForceNonMutedForPreview;
                         }

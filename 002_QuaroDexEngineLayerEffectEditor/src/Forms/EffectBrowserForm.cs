@@ -15,7 +15,7 @@ using BelraLor.IO;
 
 namespace QuaroDex.EngineLayer.EffectEditor.Forms
 {
-	public class EffectBrowserForm : DockContent
+	public class EffectBrowserForm : WeifenLuo.WinFormsUI.Docking.DockContent
 	{
 		public class OpenDocumentRequestedEventArgs : EventArgs
 		{

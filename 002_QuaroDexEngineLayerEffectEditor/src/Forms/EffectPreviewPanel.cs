@@ -10,8 +10,6 @@ using UiLibrary.Controls;
 using UiLibrary.Views;
 using WeifenLuo.WinFormsUI.Docking;
 using AlnoTix;
-using QuaroDex.DataLayer.DataObject;
-using QuaroDex.ProcessingLayer.Effect;
 using DortaLor;
 
 using QuaroDex.EngineLayer.EffectEditor.Properties;
@@ -23,7 +21,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Forms
 	/// Dockable preview panel; every button and slider forwards to one EffectEditorPreviewer, which
 	/// InitializeComponent must create before the constructor wires its events.
 	/// </summary>
-	public class EffectPreviewPanel : DockContent
+	public class EffectPreviewPanel : WeifenLuo.WinFormsUI.Docking.DockContent
 	{
 		private const float defaultEmitterRotationRadus = 5f;
 		private const float defaultEmitterRotationVelocity = 0.1f;
@@ -563,27 +561,21 @@ namespace QuaroDex.EngineLayer.EffectEditor.Forms
 			effectPreviewDockPanel.Dock = DockStyle.Fill;
 			effectPreviewDockPanel.DockBackColor = StyleManager.CurrentStyle.EffectEditorBackColor;
 			effectPreviewDockPanel.DocumentStyle = DocumentStyle.DockingSdi;
-			effectPreviewDockPanel.Location = new Point(0, 0);
+			effectPreviewDockPanel.Location = new System.Drawing.Point(0, 0);
 			effectPreviewDockPanel.Margin = new Padding(5);
 			effectPreviewDockPanel.Name = "effectPreviewDockPanel";
-			effectPreviewDockPanel.ShowSelectedDocumentInWindowList = false;
-			effectPreviewDockPanel.ShowTooltipTextInWindowList = false;
 			effectPreviewDockPanel.TabIndex = 0;
 			// set theme customization
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.TextFont = new Font("Segoe UI", 9F);
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabGradient.StartColor = StyleManager.CurrentStyle.EffectTabBackColor;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabGradient.EndColor = StyleManager.CurrentStyle.EffectTabBackColor;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabGradient.TextColor = StyleManager.CurrentStyle.SelectedTextForeColor;
-			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabBorderColor = StyleManager.CurrentStyle.ActiveEffectBorderColor;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabGradient.StartColor = StyleManager.CurrentStyle.EffectTabBackColor;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabGradient.EndColor = StyleManager.CurrentStyle.EffectTabBackColor;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabGradient.TextColor = StyleManager.CurrentStyle.TextForeColor;
-			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabBorderColor = StyleManager.CurrentStyle.InactiveEffectBorderColor;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.DockStripGradient.LinearGradientMode = LinearGradientMode.Vertical;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.DockStripGradient.StartColor = StyleManager.CurrentStyle.EffectTabsPanelGradientBeginColor;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.DocumentGradient.DockStripGradient.EndColor = StyleManager.CurrentStyle.EffectTabsPanelGradientEndColor;
-			effectPreviewDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveTabBorderColor = System.Drawing.SystemColors.ControlDarkDark;
-			effectPreviewDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveTabBorderColor = System.Drawing.SystemColors.GrayText;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient.LinearGradientMode = LinearGradientMode.Vertical;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient.StartColor = StyleManager.CurrentStyle.ActiveSubWindowHeaderGradientBeginColor;
 			effectPreviewDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient.EndColor = StyleManager.CurrentStyle.SubWindowHeaderGradientEndColor;

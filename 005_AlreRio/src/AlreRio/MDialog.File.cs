@@ -208,7 +208,8 @@ namespace AlreRio
             JObject root;
             try
             {
-                root = JObject.Parse(File.ReadAllText(path));
+                // Editor paths use '\' (they are normalised that way); the file system may not.
+                root = JObject.Parse(File.ReadAllText(path.Replace('\\', System.IO.Path.DirectorySeparatorChar)));
             }
             catch (IOException e)
             {

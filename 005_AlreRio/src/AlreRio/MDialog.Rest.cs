@@ -60,7 +60,6 @@ namespace AlreRio
         {
             IBaseNodeProperties properties = (IBaseNodeProperties)node.Properties;
             m_DialogNodes[properties.UUID] = properties;
-            m_Changed = true;
         }
 
         public virtual unsafe void RemoveNode(MDialogNode node)
@@ -70,11 +69,8 @@ namespace AlreRio
             string uuid = node.Properties.UUID;
             if (!m_DialogNodes.Remove(uuid))
                 return;
-            foreach (IBaseNodeProperties other in m_DialogNodes.Values)
-                other.RemoveChild(uuid);
             if (m_NativeDialog != null)
                 LSDialogs.Dialog.RemoveNode(m_NativeDialog, ((IBaseNodeProperties)node.Properties).NativeNode);
-            m_Changed = true;
         }
 
         public virtual void GetRootNodes(List<MDialogNode> out_nodes)

@@ -29,7 +29,6 @@ namespace AlreRio
                 return;
             collection.AddFlagCategory(description);
             collection.AddFlag(description, flag, new MDialogConversionContext(this));
-            m_Changed = true;
         }
 
         public virtual void RemoveFlagFrom(string propertyName, INodeProperties node, string category, string flagId)
@@ -39,7 +38,6 @@ namespace AlreRio
             if (collection == null || description == null)
                 return;
             collection.RemoveFlag(description, flagId);
-            m_Changed = true;
         }
 
         private static unsafe MFlagCollection FlagCollectionOf(string propertyName, INodeProperties node)

@@ -124,17 +124,25 @@ namespace AlreRio
 
         public string GetSpeakerText()
         {
-            MSimpleTextNodeProperties props = m_CurrentNode != null ? m_CurrentNode.Properties as MSimpleTextNodeProperties : null;
-            return props != null ? props.Text : "";
+            return m_CurrentNode != null ? NodeText(m_CurrentNode) : "";
+        }
+
+        /// <summary>What a node says: its text, or the first line of its first tagged text.</summary>
+        private static string NodeText(MDialogNode node)
+        {
+            MSimpleTextNodeProperties simple = node.Properties as MSimpleTextNodeProperties;
+            if (simple != null)
+                return simple.Text;
+            MBaseTaggedNodeProperties tagged = node.Properties as MBaseTaggedNodeProperties;
+            if (tagged != null)
+                return tagged.TaggedTextCollection.GetFirstText();
+            return node.LogicalName;
         }
 
         public void GetQuestionList(List<string> out_questions)
         {
             foreach (MDialogNode answer in m_Answers)
-            {
-                MSimpleTextNodeProperties props = answer.Properties as MSimpleTextNodeProperties;
-                out_questions.Add(props != null ? props.Text : answer.LogicalName);
-            }
+                out_questions.Add(NodeText(answer));
         }
 
         public void GetConsideredNodes(List<string> out_uuids)

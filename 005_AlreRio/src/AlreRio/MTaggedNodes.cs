@@ -110,7 +110,7 @@ namespace AlreRio
         {
             bool found = false;
             foreach (MTaggedText text in m_TaggedTexts)
-                foreach (MTaggedTextLine line in text.TextLines)
+                foreach (MTaggedTextLine line in text.TextLines ?? new List<MTaggedTextLine>())
                     found |= MatchProperty(searchLocations, ESearchProperty.ESP_TEXT, "Text", line.Text, matchCase, searchString, out_results);
             if ((searchLocations & ESearchProperty.ESP_TAGS) != 0)
             {
@@ -133,8 +133,9 @@ namespace AlreRio
                 writer.Write(texts.Count);
                 foreach (MTaggedText text in texts)
                 {
-                    writer.Write(text.TextLines.Count);
-                    foreach (MTaggedTextLine line in text.TextLines)
+                    List<MTaggedTextLine> lines = text.TextLines ?? new List<MTaggedTextLine>();
+                    writer.Write(lines.Count);
+                    foreach (MTaggedTextLine line in lines)
                     {
                         writer.Write(line.Text ?? "");
                         writer.Write(line.Stub);
@@ -155,6 +156,7 @@ namespace AlreRio
                 for (int i = 0; i < count; ++i)
                 {
                     MTaggedText text = new MTaggedText();
+                    text.TextLines = new List<MTaggedTextLine>();
                     int lines = reader.ReadInt32();
                     for (int l = 0; l < lines; ++l)
                     {

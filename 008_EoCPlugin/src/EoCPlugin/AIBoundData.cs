@@ -8,7 +8,7 @@ namespace EoCPlugin
     /// <summary>
     /// Management class for AI bound data
     /// </summary>
-    public class AIBoundData : IDisposable
+    public partial class AIBoundData : IDisposable
     {
 
         // Index of AI bound type
@@ -67,7 +67,7 @@ namespace EoCPlugin
                 EventArgs e = new EventArgs();
                 // The handler is copied first so a subscriber removed between the null check and
                 // the call cannot cause a null invocation.
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -93,7 +93,7 @@ namespace EoCPlugin
                 this.m_Min = value;
                 // Call event manually (it's not possible with auto generated code :(
                 EventArgs e = new EventArgs();
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -108,7 +108,7 @@ namespace EoCPlugin
                 this.m_Min.X = value;
                 // Call event manually (it's not possible with auto generated code :(
                 EventArgs e = new EventArgs();
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -123,7 +123,7 @@ namespace EoCPlugin
                 this.m_Min.Y = value;
                 // Call event manually (it's not possible with auto generated code :(
                 EventArgs e = new EventArgs();
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -138,7 +138,7 @@ namespace EoCPlugin
                 this.m_Min.Z = value;
                 // Call event manually (it's not possible with auto generated code :(
                 EventArgs e = new EventArgs();
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -153,7 +153,7 @@ namespace EoCPlugin
                 this.m_Max = value;
                 // Call event manually (it's not possible with auto generated code :(
                 EventArgs e = new EventArgs();
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -168,7 +168,7 @@ namespace EoCPlugin
                 this.m_Max.X = value;
                 // Call event manually (it's not possible with auto generated code :(
                 EventArgs e = new EventArgs();
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -183,7 +183,7 @@ namespace EoCPlugin
                 this.m_Max.Y = value;
                 // Call event manually (it's not possible with auto generated code :(
                 EventArgs e = new EventArgs();
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -198,7 +198,7 @@ namespace EoCPlugin
                 this.m_Max.Z = value;
                 // Call event manually (it's not possible with auto generated code :(
                 EventArgs e = new EventArgs();
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -213,7 +213,7 @@ namespace EoCPlugin
                 this.m_Radius = value;
                 // Call event manually (it's not possible with auto generated code :(
                 EventArgs e = new EventArgs();
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -228,7 +228,7 @@ namespace EoCPlugin
                 this.m_Height = value;
                 // Call event manually (it's not possible with auto generated code :(
                 EventArgs e = new EventArgs();
-                EventHandler handler = DataModified;
+                EventHandler handler = CanRaiseEvents ? DataModified : null;
                 if (handler != null) handler(this, e);
             }
         }
@@ -294,7 +294,7 @@ namespace EoCPlugin
             }
             // Call event manually (it's not possible with auto generated code :(
             EventArgs e = new EventArgs();
-            EventHandler handler = DataModified;
+            EventHandler handler = CanRaiseEvents ? DataModified : null;
             if (handler != null) handler(this, e);
         }
 

@@ -374,7 +374,7 @@ namespace EoCPlugin
         public bool OpenForEdit()
         {
             string file = GetFileName();
-            return file != null && (!File.Exists(file) || FileAccess.Instance.OpenFile(file, true) == EFileRights.Write);
+            return file != null && (!File.Exists(file) || AlnoTix.FileAccess.Instance.OpenFile(file, true) == EFileRights.Write);
         }
 
         public void Load()

@@ -100,7 +100,7 @@ namespace EoCPlugin
             if (mod == null)
                 return false;
             string file = GetAlignmentFile(mod);
-            if (File.Exists(file) && FileAccess.Instance.OpenFile(file, true) != EFileRights.Write)
+            if (File.Exists(file) && AlnoTix.FileAccess.Instance.OpenFile(file, true) != EFileRights.Write)
                 return false;
             m_AlignmentService.Save(file, mod.GUID);
             return true;
@@ -119,7 +119,7 @@ namespace EoCPlugin
         public void RegisterPanel()
         {
             ToolStripButton button = new ToolStripButton();
-            ResourceManager resources = new ResourceManager("EoCPlugin.Icons", Assembly.GetExecutingAssembly());
+            System.Resources.ResourceManager resources = new System.Resources.ResourceManager("EoCPlugin.Icons", Assembly.GetExecutingAssembly());
             button.Image = (Image)resources.GetObject("Alignment");
             button.Click += ShowPanel;
             button.ToolTipText = "Alignments";
@@ -142,7 +142,7 @@ namespace EoCPlugin
         public void ShowPanel(object sender, EventArgs e)
         {
             PanelService panelService = ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>();
-            DockContent host = panelService != null ? panelService.GetPanel(PanelName) as DockContent : null;
+            WeifenLuo.WinFormsUI.Docking.DockContent host = panelService != null ? panelService.GetPanel(PanelName) : null;
             if (host != null)
             {
                 host.Show(ToolFramework.Instance.MainDockPanel, DockState.Document);

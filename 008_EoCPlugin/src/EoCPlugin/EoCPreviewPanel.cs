@@ -79,7 +79,7 @@ namespace EoCPlugin
 			base.InitializePanel();
 
 			Assembly thisAssem = Assembly.GetExecutingAssembly();
-			ResourceManager thisRsrcMn = new ResourceManager("EoCPlugin.Icons", thisAssem);
+			System.Resources.ResourceManager thisRsrcMn = new System.Resources.ResourceManager("EoCPlugin.Icons", thisAssem);
 
 			m_AIBoundToggleButton = new ToolStripButton();
 			m_AIBoundToggleButton.Image = (Image)thisRsrcMn.GetObject("bounding-box");

@@ -60,7 +60,7 @@ namespace EoCPlugin
 			// Create buttons.
 			{
 				Assembly thisAssem = Assembly.GetExecutingAssembly();
-				ResourceManager thisRsrcMn = new ResourceManager("EoCPlugin.Icons", thisAssem);
+				System.Resources.ResourceManager thisRsrcMn = new System.Resources.ResourceManager("EoCPlugin.Icons", thisAssem);
 
 				m_OffstageButton = new MenuItemViewModel();
 				m_OffstageButton.SetImageSource((Image)thisRsrcMn.GetObject("curtains"));

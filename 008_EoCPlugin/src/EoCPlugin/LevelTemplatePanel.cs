@@ -14,7 +14,7 @@ namespace EoCPlugin
     /// <summary>
     /// A docked panel which will display the level templates.
     /// </summary>
-    public class LevelTemplatePanel : EntityPanel
+    public partial class LevelTemplatePanel : EntityPanel
     {
         private System.ComponentModel.Container components = null;
         
@@ -47,7 +47,7 @@ namespace EoCPlugin
                 System.Windows.Forms.ToolStripButton btn_ToggleGizmos = new System.Windows.Forms.ToolStripButton();
 
                 Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
-                ResourceManager rm = new ResourceManager("EoCPlugin.Icons", thisExe);
+                System.Resources.ResourceManager rm = new System.Resources.ResourceManager("EoCPlugin.Icons", thisExe);
 
                 btn_ToggleGizmos.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
                 // "ToggleTriggers" must exist in the EoCPlugin.Icons resources, or the button has

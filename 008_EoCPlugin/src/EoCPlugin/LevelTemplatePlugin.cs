@@ -209,7 +209,7 @@ namespace EoCPlugin
             Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
             // The base name must match the embedded resource; a missing key yields null, and
             // casting null to Image gives null.
-            ResourceManager rm = new ResourceManager("EoCPlugin.Icons", thisExe);
+            System.Resources.ResourceManager rm = new System.Resources.ResourceManager("EoCPlugin.Icons", thisExe);
             viewModel.SetImageSource((Image)rm.GetObject("LevelTemplate_A"));
 
             // Set the command to be executed when the button is clicked.
@@ -316,7 +316,7 @@ namespace EoCPlugin
                 ToolStripMenuItem exportLevel = new ToolStripMenuItem();
 
                 Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
-                ResourceManager rm = new ResourceManager("EoCPlugin.Icons", thisExe);
+                System.Resources.ResourceManager rm = new System.Resources.ResourceManager("EoCPlugin.Icons", thisExe);
 
                 exportLevel.Size = new System.Drawing.Size(152, 22);
                 exportLevel.Text = "Export to a level template...";

@@ -13,7 +13,7 @@ namespace EoCPlugin
         /// <summary>
         /// Fits every column to the wider of its header and its content.
         /// </summary>
-        public static void AutoResizeColumns(ListView listView)
+        public static void AutoResizeColumns(this ListView listView)
         {
             listView.AutoResizeColumns(listView.Items.Count > 0 ? ColumnHeaderAutoResizeStyle.ColumnContent : ColumnHeaderAutoResizeStyle.HeaderSize);
             foreach (ColumnHeader column in listView.Columns)
@@ -28,7 +28,7 @@ namespace EoCPlugin
         /// <summary>
         /// Marks the sorted column's header with the sort direction and clears the other headers.
         /// </summary>
-        public static void SetSortIcon(ListView listView, int columnIndex, SortOrder order)
+        public static void SetSortIcon(this ListView listView, int columnIndex, SortOrder order)
         {
             for (int i = 0; i < listView.Columns.Count; ++i)
             {

@@ -36,7 +36,7 @@ namespace EoCPlugin
         private float m_FOV;
         private int m_Team;
 
-        public MEoCTrigger(EntityController controller, ls.TriggerTemplate* clientTemplate, ls.TriggerTemplate* serverTemplate)
+        public unsafe MEoCTrigger(EntityController controller, ls.TriggerTemplate* clientTemplate, ls.TriggerTemplate* serverTemplate)
             : base(controller, (ls.GameObjectTemplate*)clientTemplate, (ls.GameObjectTemplate*)serverTemplate)
         {
         }

@@ -163,6 +163,15 @@ namespace EoCPlugin
       // Color is read as three consecutive floats at byte offsets 0, 4 and 8 of the template
       // color.
       get { return new Vector3(*(float*)((IntPtr)this.GetTriggerTemplate()->Color + 0), *(float*)((IntPtr)this.GetTriggerTemplate()->Color + 4), *(float*)((IntPtr)this.GetTriggerTemplate()->Color + 8)); }
+      set
+      {
+        Vector3 old = Color;
+        float* color = GetTriggerTemplate()->Color;
+        color[0] = value.X;
+        color[1] = value.Y;
+        color[2] = value.Z;
+        NotifyPropertyChanged("Color", old);
+      }
     }
 
     [Category("TriggerPhysics: Sphere")]
@@ -229,6 +238,19 @@ namespace EoCPlugin
         }
         return Vector3.Zero;
       }
+      set
+      {
+        GameObjects.TriggerTemplate* templ = GetTriggerTemplate();
+        if (templ->PhysicsType == GameObjects.ETriggerPhysicsType.TPT_Box)
+        {
+          Vector3 old = Extents;
+          GameObjects.BoxPhysicsData* data = (GameObjects.BoxPhysicsData*)templ->PhysicsData;
+          data->BoundaryX = value.X;
+          data->BoundaryY = value.Y;
+          data->BoundaryZ = value.Z;
+          NotifyPropertyChanged("Extents", old);
+        }
+      }
     }
 
 
@@ -270,6 +292,26 @@ namespace EoCPlugin
           return pointsList;
         }
         return pointsList;
+      }
+      set
+      {
+        GameObjects.TriggerTemplate* templ = GetTriggerTemplate();
+        if (templ->PhysicsType == GameObjects.ETriggerPhysicsType.TPT_Polygon)
+        {
+          List<Vector2> old = Points;
+          GameObjects.PolyPhysicsData* data = (GameObjects.PolyPhysicsData*)templ->PhysicsData;
+          PointRecord* points = (PointRecord*)System.Runtime.InteropServices.Marshal.AllocHGlobal(8 * value.Count);
+          for (int i = 0; i < value.Count; ++i)
+          {
+            points[i].X = value[i].X;
+            points[i].Y = value[i].Y;
+          }
+          if (data->Points != null)
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)data->Points);
+          data->Points = points;
+          data->NumPoints = value.Count;
+          NotifyPropertyChanged("Points", old);
+        }
       }
     }
 

@@ -10,6 +10,9 @@ using VisualHint.SmartPropertyGrid;
 using WeifenLuo.WinFormsUI.Docking;
 using ls;
 using BelraLor;
+using Vector3 = BelraLor.Vector3;
+using Path = BelraLor.Path;
+using String = System.String;
 using DortaLor;
 using AlnoTix;
 

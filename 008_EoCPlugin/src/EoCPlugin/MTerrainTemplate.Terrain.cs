@@ -84,6 +84,34 @@ namespace EoCPlugin
         }
 
         /// <summary>
+        /// Adds a paint layer with the given material on top of the others.
+        /// </summary>
+        public void AddLayer(string materialGuid)
+        {
+            eoc.TerrainTemplate* template = GetTerrainTemplate();
+            uint count = template->LayerSettingCount;
+            GameObjects.TerrainLayerSetting* buffer = (GameObjects.TerrainLayerSetting*)System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(GameObjects.TerrainLayerSetting) * (int)(count + 1));
+            for (uint i = 0; i < count; ++i)
+                buffer[i] = template->LayerSettings.Buf[i];
+            buffer[count] = default(GameObjects.TerrainLayerSetting);
+            buffer[count].DetailMapName.Set(materialGuid);
+            if (template->LayerSettings.Buf != null)
+                System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)template->LayerSettings.Buf);
+            template->LayerSettings.Buf = buffer;
+            template->LayerSettingCount = count + 1;
+            template->LayerSettings.Count = count + 1;
+            NotifyPropertyChanged("TerrainLayers", null);
+        }
+
+        /// <summary>
+        /// The terrain size mode's result: patches added (or removed) on each side.
+        /// </summary>
+        public void UpdateBounds(int left, int right, int top, int bottom)
+        {
+            MTerrainManager.Instance.ResizeTerrain(this, left, right, bottom, top);
+        }
+
+        /// <summary>
         /// Adds (or with negative counts removes) patches on each side of the terrain.
         /// </summary>
         public bool Resize(int left, int right, int bottom, int top)

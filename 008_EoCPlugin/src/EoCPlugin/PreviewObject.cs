@@ -50,7 +50,7 @@ namespace EoCPlugin
         }
     }
 
-	public class PreviewObject : EditableObject
+	public partial class PreviewObject : EditableObject
 	{
 		public unsafe PreviewObject(Guid guid, ls.Scene* scene) : base( guid )
 		{

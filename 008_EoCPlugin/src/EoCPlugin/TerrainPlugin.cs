@@ -96,7 +96,7 @@ namespace EoCPlugin
         public void RegisterPanel()
         {
             ToolStripButton button = new ToolStripButton();
-            ResourceManager resources = new ResourceManager("EoCPlugin.Icons", Assembly.GetExecutingAssembly());
+            System.Resources.ResourceManager resources = new System.Resources.ResourceManager("EoCPlugin.Icons", Assembly.GetExecutingAssembly());
             button.Image = (Image)resources.GetObject("Terrain");
             button.Click += CreatePanel;
             button.ToolTipText = "Terrain";

@@ -31,7 +31,7 @@ namespace EoCPlugin
             SelectionManager.Instance.ObjectsSelected += new EventHandler<SelectionEventArgs>(OnSelectedWallConstructionChange);
 
             {
-                ResourceManager rm = new ResourceManager("EoCPlugin.Icons", Assembly.GetExecutingAssembly());
+                System.Resources.ResourceManager rm = new System.Resources.ResourceManager("EoCPlugin.Icons", Assembly.GetExecutingAssembly());
                 ToolStripButton btnToggleWallConstructionGizmo = new ToolStripButton();
                 btnToggleWallConstructionGizmo.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
                 btnToggleWallConstructionGizmo.Image = (Image)rm.GetObject("ToggleWallConstructionGizmo");

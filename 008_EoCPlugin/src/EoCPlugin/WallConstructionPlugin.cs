@@ -102,7 +102,7 @@ namespace EoCPlugin
         {
 			// Add entry to toolbar
 			System.Windows.Forms.ToolStripButton wallConstructionPanelButton = new System.Windows.Forms.ToolStripButton();
-            ResourceManager rm = new ResourceManager("EoCPlugin.Icons", Assembly.GetExecutingAssembly());
+            System.Resources.ResourceManager rm = new System.Resources.ResourceManager("EoCPlugin.Icons", Assembly.GetExecutingAssembly());
             wallConstructionPanelButton.Image = (System.Drawing.Bitmap)rm.GetObject("WallEditor");
             wallConstructionPanelButton.Click += new System.EventHandler(this.CreatePanel);
             wallConstructionPanelButton.ToolTipText = "WallConstruction";

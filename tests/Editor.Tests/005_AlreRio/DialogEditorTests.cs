@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using AlnoTix;
 using AlreRio;
 using Xunit;
 
@@ -53,9 +54,11 @@ namespace Editor.Tests
     /// The dialog editor window as the plugin opens it: nodes added through its node menu, with
     /// undo/redo, auto-layout, validation and a save/open round trip.
     /// </summary>
+    [Collection("AlnoTix framework")]
     public class DialogEditorTests : IDisposable
     {
         private readonly string m_Folder;
+        private readonly PluginService m_PluginService;
         private readonly DialogPlugin m_Plugin;
         private readonly MMainDialogForm m_Form;
         private readonly MDialogNodeGraph m_Graph;
@@ -64,10 +67,16 @@ namespace Editor.Tests
         {
             m_Folder = Path.Combine(Path.GetTempPath(), "dialog-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_Folder);
+            // As the editor's start does: game imports first, then the plugin into the plugin service.
+            ServiceManager serviceManager = new ServiceManager();
+            ToolFramework.Instance.ServiceManagerInstance = serviceManager;
+            serviceManager.AddService(ToolFramework.Instance.MessageService);
+            m_PluginService = new PluginService();
+            serviceManager.AddService(m_PluginService);
             DialogPlugin.SetGameImports(new TestDialogGameImports(m_Folder));
             m_Plugin = new DialogPlugin();
-            m_Plugin.Init();
-            m_Plugin.Start();
+            m_PluginService.AddPlugin(m_Plugin);
+            m_PluginService.Start();
             m_Plugin.CreateDialogEditorInstance(false);
             m_Form = Application.OpenForms.OfType<MMainDialogForm>().Last();
             m_Graph = Find<MDialogNodeGraph>(m_Form);
@@ -75,7 +84,7 @@ namespace Editor.Tests
 
         public void Dispose()
         {
-            m_Plugin.Stop();
+            m_PluginService.RemovePlugin(m_Plugin);
             try { Directory.Delete(m_Folder, true); } catch (IOException) { }
         }
 
@@ -177,12 +186,16 @@ namespace Editor.Tests
             first.Location = new PointF(900, 900);
             second.Location = new PointF(900, 900);
 
-            m_Graph.RelayoutNodes();
+            MenuItem(m_Form, "relayoutNodesToolStripMenuItem").PerformClick();
 
             Assert.True(first.Location.Y > greeting.Location.Y);
             Assert.Equal(first.Location.Y, second.Location.Y);
             Assert.NotEqual(first.Location.X, second.Location.X);
             Assert.Equal(greeting.Location.X, Math.Min(first.Location.X, second.Location.X));
+
+            m_Form.CommandQueue.Undo();
+            Assert.Equal(new PointF(900, 900), first.Location);
+            Assert.Equal(new PointF(900, 900), second.Location);
         }
 
         [Fact]
@@ -208,7 +221,7 @@ namespace Editor.Tests
             Select(greeting);
             MDialogNode answer = AddNode("TagAnswer");
             MTaggedText text = new MTaggedText();
-            text.TextLines.Add(new MTaggedTextLine { Text = "Hello there" });
+            text.TextLines = new List<MTaggedTextLine> { new MTaggedTextLine { Text = "Hello there" } };
             ((MBaseTaggedNodeProperties)answer.Properties).TaggedTexts = new List<MTaggedText> { text };
             string file = Path.Combine(m_Folder, "intro.lsj");
 
@@ -223,6 +236,32 @@ namespace Editor.Tests
             Assert.Equal(new[] { answer.Properties.UUID }, Children(loadedGreeting));
             Assert.Equal("Hello there", ((MBaseTaggedNodeProperties)loadedAnswer.Properties).TaggedTexts[0].TextLines[0].Text);
             Assert.Equal(greeting.Location, loadedGreeting.Location);
+        }
+
+        [Fact]
+        public void PlayingWalksFromTheGreetingThroughTheChosenAnswer()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode answer = AddNode("TagAnswer");
+            MTaggedText text = new MTaggedText();
+            text.TextLines = new List<MTaggedTextLine> { new MTaggedTextLine { Text = "Bye" } };
+            ((MBaseTaggedNodeProperties)answer.Properties).TaggedTexts = new List<MTaggedText> { text };
+            Select(answer);
+            MDialogNode question = AddNode("TagQuestion");
+
+            IDialogInstance instance = m_Form.Interface.RequestDialogLoad(m_Form.ActiveDialog);
+            m_Form.Interface.StartDialog(instance);
+            Assert.True(instance.IsPlaying);
+            Assert.Equal(greeting.Properties.UUID, instance.CurrentNode);
+            List<string> answers = new List<string>();
+            instance.GetQuestionList(answers);
+            Assert.Equal(new[] { "Bye" }, answers);
+
+            instance.SelectAnswer(0);
+            Assert.Equal(question.Properties.UUID, instance.CurrentNode);
+            m_Form.Interface.RequestDialogStop(instance);
+            Assert.True(instance.HasEnded);
         }
     }
 }

@@ -8,6 +8,7 @@ namespace Editor.Tests
     /// <summary>
     /// The "project" start argument opens a known project without showing the browser.
     /// </summary>
+    [Collection("AlnoTix framework")]
     public class ProjectPluginTests
     {
         [Fact]

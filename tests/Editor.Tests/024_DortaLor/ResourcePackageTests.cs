@@ -11,6 +11,7 @@ namespace Editor.Tests
     /// <summary>
     /// The resource bank finds the packages of a module folder made for the test.
     /// </summary>
+    [Collection("AlnoTix framework")]
     public class ResourcePackageTests : IDisposable
     {
         private readonly string m_DataPath;

@@ -7,6 +7,8 @@ using QuaroDex.DataLayer.Property.Data;
 using QuaroDex.DataLayer.Property.Types;
 
 using DortaLor;
+using Module = QuaroDex.DataLayer.Module.Module;
+using ModuleAttribute = QuaroDex.DataLayer.Module.ModuleAttribute;
 
 using JetBrains.Annotations;
 using UiLibrary.Styles;

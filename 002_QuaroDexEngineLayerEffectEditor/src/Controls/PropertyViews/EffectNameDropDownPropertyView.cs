@@ -13,6 +13,7 @@ using BelraLor;
 using BelraLor.Helpers;
 using BelraLor.IO;
 using DortaLor;
+using ModuleAttribute = QuaroDex.DataLayer.Module.ModuleAttribute;
 using UiLibrary.Controls;
 using UiLibrary.Properties;
 using UiLibrary.Styles;

@@ -3,12 +3,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using QuaroDex.DataLayer;
 using QuaroDex.DataLayer.Module;
-using QuaroDex.DataLayer.ParameterTypes;
 using QuaroDex.DataLayer.Platforms;
 using QuaroDex.DataLayer.Property.Data;
 using QuaroDex.EngineLayer.EffectEditor.Commands;
 using BelraLor.Helpers;
 using DortaLor;
+using ModuleAttribute = QuaroDex.DataLayer.Module.ModuleAttribute;
 using AlnoTix;
 using ResourceSelectorPlugin;
 using UiLibrary.Commands;
@@ -56,6 +56,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
             if (PropertyDataHelper.ParseResourceNameAndId(data.Value, out resourceName, out resourceId))
             {
                 ResourceId = resourceId;
+                ResourceName = resourceName;
             }
             else
             {
@@ -192,6 +193,22 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
         }
 
         /// <summary>
+        /// Opens the shared drop-down of this resource type at the mouse, showing the current
+        /// resource.
+        /// </summary>
+        public override void OnClick(Point location)
+        {
+            if (resourceDropDown == null)
+            {
+                resourceDropDown = new ResourceSelectorDropDown<TResource>();
+            }
+            resourceDropDown.ActiveResource = ResourceId != Guid.Empty ? ResourceManager.Instance.GetResource(ResourceId) as TResource : null;
+            resourceDropDown.Closed += DropDownOnClosed;
+            resourceDropDown.Show(container, System.Windows.Forms.Cursor.Position);
+            base.OnClick(location);
+        }
+
+        /// <summary>
         /// Detaches itself from the shared drop-down so a later open by another row does not fire
         /// this row's handler.
         /// </summary>
@@ -205,6 +222,8 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
             if (ResourceId != newResourceId)
             {
                 ResourceId = newResourceId;
+                ResourceName = resourceDropDown.ActiveResource?.Name ?? string.Empty;
+                useCachedNameLength = false;
                 var view = (DocumentView)container.View;
                 // The name and id are written back together as one string in the stored format.
                 view.WorkingDocument.Commands.Do(new ModifyModuleAttributeStringValueCommand(CurrentModuleAttribute, PropertyDataHelper.GetResourceString(ResourceName, ResourceId)));
@@ -225,6 +244,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
             if (PropertyDataHelper.ParseResourceNameAndId(data.Value, out resourceName, out resourceId))
             {
                 ResourceId = resourceId;
+                ResourceName = resourceName;
             }
             else
             {

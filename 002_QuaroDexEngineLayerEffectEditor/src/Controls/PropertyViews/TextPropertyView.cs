@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using QuaroDex.DataLayer;
 using QuaroDex.DataLayer.Module;
-using QuaroDex.DataLayer.Property.Attributes;
 using QuaroDex.DataLayer.Property.Data;
 using QuaroDex.DataLayer.Platforms;
 using QuaroDex.EngineLayer.EffectEditor.Commands;

@@ -151,7 +151,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                 {
                     // In a Bézier channel the neighbours of a key in the list are its handles.
                     // They move with the key so the tangent shape is kept.
-                    if (channel.Type == RampChannelType.Bezier)
+                    if (channel.Type == RampChannelType.FreeTangentSpline)
                     {
                         int index = channel.KeyFrames.FindIndex(keyFrame => keyFrame == DraggedPoint.KeyFrame);
                         if (index > 0)
@@ -180,7 +180,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                 // The channel is the first one holding any of the selected keys, so the handle
                 // lookup assumes that all selected keys share that channel.
                 RampChannel channel = Parent.Parent.Channels.First(rampChannel => keyFrames.Any(keyFrame => rampChannel.KeyFrames.Contains(keyFrame)));
-                if (channel.Type == RampChannelType.Bezier)
+                if (channel.Type == RampChannelType.FreeTangentSpline)
                 {
                     m_SelectedPoints.ForEach(point => point.InitControlPoints(parent, channel));
                 }
@@ -412,7 +412,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                 // Each end key's handles are collected, together with the key they belong to, so
                 // they can follow the segment as it moves.
                 RampChannel channel = Parent.Parent.Channels.First(rampChannel => rampChannel.KeyFrames.Any(keyFrame => keyFrame == startPoint.KeyFrame));
-                if (channel.Type == RampChannelType.Bezier)
+                if (channel.Type == RampChannelType.FreeTangentSpline)
                 {
                     int startIndex = channel.KeyFrames.FindIndex(keyFrame => keyFrame == startPoint.KeyFrame);
 
@@ -1100,7 +1100,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                     }
                 }
 
-                if (SelectedRampChannel.Type == RampChannelType.Bezier)
+                if (SelectedRampChannel.Type == RampChannelType.FreeTangentSpline)
                 {
                     BezierControlPoint cpHit = m_ControlPoints.Where(controlPoint => SelectedRampChannel.KeyFrames.Any(keyFrame => keyFrame == controlPoint.KeyFrame)).LastOrDefault(controlPoint => controlPoint.ViewBounds.Contains(location));
                     if (cpHit != null)
@@ -1126,7 +1126,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
 
                         float distanceToCurve;
                         if (SelectedRampChannel.Type == RampChannelType.Linear ||
-                            SelectedRampChannel.Type == RampChannelType.Bezier)
+                            SelectedRampChannel.Type == RampChannelType.FreeTangentSpline)
                         {
                             distanceToCurve = MathHelper.DistanceToCurve(previousPoint, nextPoint, mouseLocation);
                         }
@@ -1548,7 +1548,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             {
                 Rectangle colorScale = new Rectangle(new Vector2(ViewFrameRectangle.Location), new Vector2(ViewFrameRectangle.Size));
                 Rectangle colorScaleBounds = new Rectangle(colorScale.Location, new Vector2(colorScale.Size) + new Vector2(1, 1));
-                if (Parent.SelectedChannel.Type != RampChannelType.Constant)
+                if (Parent.SelectedChannel.Type != RampChannelType.Linear)
                 {
                     List<PlotPoint> channelPoints = SortPlotPoints(m_PlotPoints.Where(plotPoint => plotPoint.KeyFrame is ColorKeyFrame).ToList());
 
@@ -1671,7 +1671,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                         Pen line = new Pen(penColor, 2);
                         line.LineJoin = LineJoin.Round;
 
-                        if (channel.Type == RampChannelType.Constant)
+                        if (channel.Type == RampChannelType.Linear)
                         {
                             PointF[] points = channelPoints.Select(p => (PointF)p.ViewLocation).ToArray();
                             if (points.Length >= 2)
@@ -1710,7 +1710,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             var channel = SelectedRampChannel;
             // DrawControlPointsLines reads channel.Type directly, so a selected channel must exist
             // whenever the chart is drawn.
-            if (!FrameRectangle.IsEmpty && channel.Type == RampChannelType.Bezier)
+            if (!FrameRectangle.IsEmpty && channel.Type == RampChannelType.FreeTangentSpline)
             {
                 for (int i = 0; i < channel.KeyFrames.Count; i++)
                 {
@@ -1762,7 +1762,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
         private void DrawControlPoints(Graphics graphics)
         {
             var channel = SelectedRampChannel;
-            if (!FrameRectangle.IsEmpty && channel.Type == RampChannelType.Bezier)
+            if (!FrameRectangle.IsEmpty && channel.Type == RampChannelType.FreeTangentSpline)
             {
                 for (int i = 0; i < channel.KeyFrames.Count; i++)
                 {

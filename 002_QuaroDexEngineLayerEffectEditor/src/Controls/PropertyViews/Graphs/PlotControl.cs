@@ -12,13 +12,10 @@ using BelraLor.Controls;
 using BelraLor.Helpers;
 using QuaroDex.DataLayer;
 using QuaroDex.DataLayer.Module;
-using QuaroDex.DataLayer.Library;
-using QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs.Properties;
 using QuaroDex.DataLayer.Property.Constraints;
 using QuaroDex.DataLayer.Property.Data;
 using QuaroDex.DataLayer.Platforms;
 
-using ToolFramework;
 using UiLibrary;
 using UiLibrary.Styles;
 

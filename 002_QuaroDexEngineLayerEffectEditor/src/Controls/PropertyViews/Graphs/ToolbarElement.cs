@@ -390,7 +390,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             }
             AttributeList editor = (AttributeList)(object)Parent.Parent;
             editor.EffectView.EffectDoc.Commands.Do(
-                new ChangeRampChannelTypeCommand(Parent.SelectedChannel, RampChannelType.Line));
+                new ChangeRampChannelTypeCommand(Parent.SelectedChannel, RampChannelType.Linear));
         }
         private void OnSplineButtonClick(object sender, EventArgs e)
         {
@@ -410,7 +410,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             }
             AttributeList editor = (AttributeList)(object)Parent.Parent;
             editor.EffectView.EffectDoc.Commands.Do(
-                new ChangeRampChannelTypeCommand(Parent.SelectedChannel, RampChannelType.LineTangent));
+                new ChangeRampChannelTypeCommand(Parent.SelectedChannel, RampChannelType.FreeTangentSpline));
         }
 
         private void CreateShowLabelsToggle()
@@ -442,9 +442,9 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             toggleMoveVertically.Checked = !Parent.MoveHorizontally && Parent.MoveVertically;
             toggleMoveFree.Checked = Parent.MoveHorizontally && Parent.MoveVertically;
             toggleBreakTangent.Checked = Parent.IsTangentBroken;
-            lineButton.Checked = Parent.SelectedChannel.Type == RampChannelType.Line;
+            lineButton.Checked = Parent.SelectedChannel.Type == RampChannelType.Linear;
             splineButton.Checked = Parent.SelectedChannel.Type == RampChannelType.Spline;
-            freeTangentButton.Checked = Parent.SelectedChannel.Type == RampChannelType.LineTangent;
+            freeTangentButton.Checked = Parent.SelectedChannel.Type == RampChannelType.FreeTangentSpline;
             showLabelsButton.Checked = Parent.ShowLabels;
 
             if (Parent.SelectedKeyFrame == null)

@@ -1,0 +1,7 @@
+namespace EoCPlugin
+{
+    public partial class TerrainPropertyPanel
+    {
+        private MTerrainTemplate m_SelectedObject;
+    }
+}
