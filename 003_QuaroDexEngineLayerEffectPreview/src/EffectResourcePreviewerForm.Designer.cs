@@ -291,8 +291,6 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin
             this.mainDockPanel.Location = new Point(0, 0);
             this.mainDockPanel.Margin = new Padding(5);
             this.mainDockPanel.Name = "mainDockPanel";
-            this.mainDockPanel.ShowSelectedDocumentInWindowList = false;
-            this.mainDockPanel.ShowTooltipTextInWindowList = false;
             this.mainDockPanel.Size = new Size(694, 456);
             autoHideDockStripGradient.EndColor = SystemColors.ControlLight;
             autoHideDockStripGradient.StartColor = SystemColors.ControlLight;
@@ -303,7 +301,6 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin
             autoHideStripSkin.TabGradient = autoHideTabGradient;
             autoHideStripSkin.TextFont = new Font("Segoe UI", 9F);
             dockPanelSkin.AutoHideStripSkin = autoHideStripSkin;
-            documentGradient.ActiveTabBorderColor = SystemColors.ControlDarkDark;
             documentActiveTabGradient.EndColor = SystemColors.ControlLightLight;
             documentActiveTabGradient.StartColor = SystemColors.ControlLightLight;
             documentActiveTabGradient.TextColor = SystemColors.ControlText;
@@ -311,7 +308,6 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin
             documentDockStripGradient.EndColor = SystemColors.Control;
             documentDockStripGradient.StartColor = SystemColors.Control;
             documentGradient.DockStripGradient = documentDockStripGradient;
-            documentGradient.InactiveTabBorderColor = SystemColors.GrayText;
             documentInactiveTabGradient.EndColor = SystemColors.ControlLight;
             documentInactiveTabGradient.StartColor = SystemColors.ControlLight;
             documentInactiveTabGradient.TextColor = SystemColors.ControlText;
@@ -323,7 +319,6 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin
             toolWindowActiveCaptionGradient.StartColor = SystemColors.GradientActiveCaption;
             toolWindowActiveCaptionGradient.TextColor = SystemColors.ActiveCaptionText;
             toolWindowGradient.ActiveCaptionGradient = toolWindowActiveCaptionGradient;
-            toolWindowGradient.ActiveTabBorderColor = SystemColors.ControlDarkDark;
             toolWindowActiveTabGradient.EndColor = SystemColors.Control;
             toolWindowActiveTabGradient.StartColor = SystemColors.Control;
             toolWindowActiveTabGradient.TextColor = SystemColors.ControlText;
@@ -336,14 +331,12 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin
             toolWindowInactiveCaptionGradient.StartColor = SystemColors.GradientInactiveCaption;
             toolWindowInactiveCaptionGradient.TextColor = SystemColors.InactiveCaptionText;
             toolWindowGradient.InactiveCaptionGradient = toolWindowInactiveCaptionGradient;
-            toolWindowGradient.InactiveTabBorderColor = SystemColors.GrayText;
             toolWindowInactiveTabGradient.EndColor = Color.Transparent;
             toolWindowInactiveTabGradient.StartColor = Color.Transparent;
             toolWindowInactiveTabGradient.TextColor = SystemColors.ControlDarkDark;
             toolWindowGradient.InactiveTabGradient = toolWindowInactiveTabGradient;
             dockPaneStripSkin.ToolWindowGradient = toolWindowGradient;
             dockPanelSkin.DockPaneStripSkin = dockPaneStripSkin;
-            this.mainDockPanel.Skin = dockPanelSkin;
             this.mainDockPanel.TabIndex = 0;
 
             // EffectResourcePreviewerForm

@@ -168,71 +168,69 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin
             // dock panel gradients
             this.mainDockPanel.DockBackColor = StyleManager.CurrentStyle.EffectEditorBackColor;
 
-            this.mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabGradient.StartColor =
-                mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabGradient.EndColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabGradient.StartColor =
+                mainDockPanel.Theme.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabGradient.EndColor =
                 StyleManager.CurrentStyle.EffectTabBackColor;
 
-            this.mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabGradient.TextColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabGradient.TextColor =
                 StyleManager.CurrentStyle.SelectedTextForeColor;
 
-            this.mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabGradient.StartColor =
-                mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabGradient.EndColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabGradient.StartColor =
+                mainDockPanel.Theme.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabGradient.EndColor =
                 StyleManager.CurrentStyle.EffectTabBackColor;
 
-            this.mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabGradient.TextColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabGradient.TextColor =
                 StyleManager.CurrentStyle.TextForeColor;
             
-            this.mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.DockStripGradient.LinearGradientMode = LinearGradientMode.Vertical;
-            this.mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.DockStripGradient.StartColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.DocumentGradient.DockStripGradient.LinearGradientMode = LinearGradientMode.Vertical;
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.DocumentGradient.DockStripGradient.StartColor =
                 StyleManager.CurrentStyle.EffectTabsPanelGradientBeginColor;
-            this.mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.DockStripGradient.EndColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.DocumentGradient.DockStripGradient.EndColor =
                 StyleManager.CurrentStyle.EffectTabsPanelGradientEndColor;
 
-            this.mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.ActiveTabBorderColor = StyleManager.CurrentStyle.ActiveEffectBorderColor;
-            this.mainDockPanel.Skin.DockPaneStripSkin.DocumentGradient.InactiveTabBorderColor = StyleManager.CurrentStyle.InactiveEffectBorderColor;
 
             // tool window gradients
-            var toolWindowActiveCaptionGradient = this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient;
-            var toolWindowInactiveCaptionGradient = this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveCaptionGradient;
+            var toolWindowActiveCaptionGradient = this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient;
+            var toolWindowInactiveCaptionGradient = this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveCaptionGradient;
 
             toolWindowActiveCaptionGradient.LinearGradientMode = toolWindowInactiveCaptionGradient.LinearGradientMode = LinearGradientMode.Vertical;
 
-            this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveCaptionGradient.StartColor = 
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveCaptionGradient.StartColor = 
                 StyleManager.CurrentStyle.InactiveSubWindowHeaderGradientBeginColor;
-            this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient.StartColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient.StartColor =
                 StyleManager.CurrentStyle.ActiveSubWindowHeaderGradientBeginColor;
-            this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient.EndColor =
-                this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveCaptionGradient.EndColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient.EndColor =
+                this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveCaptionGradient.EndColor =
                 StyleManager.CurrentStyle.SubWindowHeaderGradientEndColor;
 
-            this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient.TextColor =
-                this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveCaptionGradient.TextColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveCaptionGradient.TextColor =
+                this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveCaptionGradient.TextColor =
                 StyleManager.CurrentStyle.SelectedTextForeColor;
 
-            this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.DockStripGradient.StartColor =
-                this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.DockStripGradient.EndColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.DockStripGradient.StartColor =
+                this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.DockStripGradient.EndColor =
                 StyleManager.CurrentStyle.SubWindowTabsPanelBackColor;
 
             // After this chain, the start and end of both tool window tab gradients hold
             // SubWindowTabBackColor.
-            var activeTabGradient = this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveTabGradient;
-            var inactiveTabGradient = this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveTabGradient;
+            var activeTabGradient = this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveTabGradient;
+            var inactiveTabGradient = this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveTabGradient;
             activeTabGradient.StartColor = inactiveTabGradient.EndColor =
-                this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveTabGradient.StartColor =
-                    this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveTabGradient.EndColor =
+                this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveTabGradient.StartColor =
+                    this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveTabGradient.EndColor =
                     StyleManager.CurrentStyle.SubWindowTabBackColor;
 
-            this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveTabGradient.TextColor =
-                this.mainDockPanel.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveTabGradient.TextColor =
+            this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.ActiveTabGradient.TextColor =
+                this.mainDockPanel.Theme.Skin.DockPaneStripSkin.ToolWindowGradient.InactiveTabGradient.TextColor =
                     StyleManager.CurrentStyle.TextForeColor;
 
-            this.mainDockPanel.Skin.AutoHideStripSkin.DockStripGradient.StartColor =
-                this.mainDockPanel.Skin.AutoHideStripSkin.DockStripGradient.EndColor =
+            this.mainDockPanel.Theme.Skin.AutoHideStripSkin.DockStripGradient.StartColor =
+                this.mainDockPanel.Theme.Skin.AutoHideStripSkin.DockStripGradient.EndColor =
                 StyleManager.CurrentStyle.SubWindowTabsPanelBackColor;
 
-            this.mainDockPanel.Skin.AutoHideStripSkin.TabGradient.StartColor = this.mainDockPanel.Skin.AutoHideStripSkin.TabGradient.EndColor =
+            this.mainDockPanel.Theme.Skin.AutoHideStripSkin.TabGradient.StartColor = this.mainDockPanel.Theme.Skin.AutoHideStripSkin.TabGradient.EndColor =
                 StyleManager.CurrentStyle.SubWindowTabBackColor;
-            this.mainDockPanel.Skin.AutoHideStripSkin.TabGradient.TextColor = StyleManager.CurrentStyle.TextForeColor;
+            this.mainDockPanel.Theme.Skin.AutoHideStripSkin.TabGradient.TextColor = StyleManager.CurrentStyle.TextForeColor;
         }
         
         /// <summary>

@@ -8,6 +8,7 @@ using System.Windows.Controls.Primitives;
 using AlnoTix;
 using ProtoTool;
 using LSStaticFlags;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 
 
 namespace EoCPluginCSharp

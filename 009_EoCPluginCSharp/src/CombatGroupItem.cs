@@ -1,6 +1,6 @@
 using System;
 using AlnoTix;
-using AlnoTix.Undoable;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 using System.ComponentModel;
 
 namespace EoCPluginCSharp

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Data;
 using System.Windows.Media;
 using DortaLor;
-using AlnoTix.UI;
 using VisualHint.SmartPropertyGrid;
 
 namespace EoCPluginCSharp

@@ -16,6 +16,7 @@ namespace EoCPluginCSharp
 	using System.Windows.Threading;
 	using BelraLor.UI;
 	using AlnoTix;
+	using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 
 	/// <summary>
 	/// Interaction logic for CombatGroupPanel.xaml
@@ -236,6 +237,20 @@ namespace EoCPluginCSharp
 		public void Reset()
 		{
 			CombatGroups.Clear();
+		}
+
+		/// <summary>
+		/// A level's groups start empty and are filled by the level's plugin; an unloaded level
+		/// leaves none.
+		/// </summary>
+		public void OnLevelStarted()
+		{
+			Reset();
+		}
+
+		public void OnLevelUnloaded()
+		{
+			Reset();
 		}
 
 		public bool TryGetGroup(string groupID, out CombatGroup outCombatGroup)

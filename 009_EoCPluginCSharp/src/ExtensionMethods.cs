@@ -48,7 +48,7 @@ namespace EoCPluginCSharp
         /// <summary>
         /// Treats null and empty as equal, so null and "" compare as the same value.
         /// </summary>
-        public static bool StringsAreNullOrEmptyOrEqual(String x, String y)
+        public static bool StringsAreNullOrEmptyOrEqual(this String x, String y)
         {
             if (String.IsNullOrEmpty(x))
             {

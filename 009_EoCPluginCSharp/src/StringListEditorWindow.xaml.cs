@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Collections.ObjectModel;
 using DortaLor;
 using AlnoTix;
-using AlnoTix.UI;
 using VisualHint.SmartPropertyGrid;
 
 namespace EoCPluginCSharp

@@ -709,7 +709,7 @@ namespace Genome.AnimEditor
         this.resourceSelector.ActiveResource = modelId != Guid.Empty
                                                  ? ResourceManager.Instance.GetResource(modelId) as VisualResource
                                                  : null;
-        this.resourceSelector.Show(this.toolStrip, Cursor.Position);
+        this.resourceSelector.Show(this.toolStrip, System.Windows.Forms.Cursor.Position);
       }
       catch (Exception e)
       {

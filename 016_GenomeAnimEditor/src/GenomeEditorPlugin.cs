@@ -9,7 +9,6 @@ using Microsoft.Win32;
 using Genome.AnimEditor.Controls.SkeletonBoneSelector;
 using Genome.AnimEditor.Documents;
 using Genome.AnimEditor.Forms;
-using Genome.AnimEditor.Helpers;
 using EditorFramework.MVVM.ViewModels;
 using BelraLor;
 using BelraLor.Commands;

@@ -59,7 +59,7 @@ namespace Genome.DataModel
         /// </summary>
         /// <param name="animationBlueprint">The blueprint you wan't to start from</param>
         /// <returns>A list of descriptors of GraphItems.</returns>
-        public static IEnumerable<GraphItemDescriptor> GetDescriptorsOfAvailableGraphItems(AnimationBlueprint animationBlueprint)
+        public static IEnumerable<GraphItemDescriptor> GetDescriptorsOfAvailableGraphItems(this AnimationBlueprint animationBlueprint)
         {
             // Returns an empty sequence rather than null, so callers can chain the filter
             // extensions without a null check.

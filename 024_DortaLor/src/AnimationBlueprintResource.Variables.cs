@@ -36,6 +36,7 @@ namespace DortaLor
                 case 2: return new AnimationBlueprintFloatVariable(variant, name, uuid);
                 case 3: return new AnimationBlueprintStringVariable(variant, name, uuid);
                 case 4: return new AnimationBlueprintVector3Variable(variant, name, uuid);
+                case 6: return new AnimationBlueprintFixedStringVariable(variant, name, uuid);
                 default: return new AnimationBlueprintAnimationSequenceVariable(variant, name, uuid);
             }
         }

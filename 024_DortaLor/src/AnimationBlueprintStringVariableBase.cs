@@ -59,4 +59,18 @@ namespace DortaLor
             return new string(GenomeVariantHelper.GetCString(GenomeVariantHelper.GetString(var)));
         }
     }
+
+    /// <summary>
+    /// A blueprint variable holding an engine fixed string (an interned name).
+    /// </summary>
+    public sealed partial class AnimationBlueprintFixedStringVariable : AnimationBlueprintStringVariableBase
+    {
+        public unsafe AnimationBlueprintFixedStringVariable(gn.GenomeVariant* var, string name, Guid uuid, [global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool autoApply) : base(var, name, uuid, autoApply) {}
+        public unsafe AnimationBlueprintFixedStringVariable(gn.GenomeVariant* var, string name, Guid uuid) : base(var, name, uuid, true) { }
+
+        protected sealed override unsafe string GetStringFromVariant(gn.GenomeVariant* var)
+        {
+            return new string(GenomeVariantHelper.GetCString(GenomeVariantHelper.GetString(var)));
+        }
+    }
 }

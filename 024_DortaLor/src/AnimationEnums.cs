@@ -127,6 +127,9 @@ namespace DortaLor
     {
         Context_LocalTemplate,
         Context_RootTemplate,
+        AGameContext,
+        AToolContext,
+        D3D,
     }
 
     /// <summary>

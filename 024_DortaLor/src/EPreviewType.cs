@@ -22,6 +22,7 @@ namespace DortaLor
 		ePreviewType_PhysicsResource,
 		ePreviewType_Entity,
 		ePreviewType_Prefab,
-		ePreviewType_MeshProxy
+		ePreviewType_MeshProxy,
+		AIBOUND
 	}
 }

@@ -81,15 +81,14 @@ namespace DortaLor
 
     public partial class Module
     {
-        /// <summary>
-        /// The module's attributes are not read yet (ModuleAttribute belongs to the effect editor
-        /// part of 024): the list starts empty.
-        /// </summary>
         internal unsafe Module(Component parent, lsfx.Module* module)
         {
             m_Parent = parent;
             m_EffectModule = module;
             m_Attributes = new List<ModuleAttribute>();
+            int count = fx.Globals.Module_GetAttributeCount(module);
+            for (int i = 0; i < count; ++i)
+                m_Attributes.Add(new ModuleAttribute(this, fx.Globals.Module_GetAttribute(module, i)));
         }
     }
 }

@@ -73,6 +73,11 @@ namespace DortaLor
             {
                 return m_Effect != null? fx.Globals.Effect_GetCurrentPlayingTime(m_Effect, ((byte)(Convert.ToByte(true)))) : 0.0f;
             }
+            set
+            {
+                if (m_Effect != null)
+                    fx.Globals.Effect_SetCurrentPlayingTime(m_Effect, value);
+            }
         }
 
         public EffectEditorPreviewer PreviewPanel

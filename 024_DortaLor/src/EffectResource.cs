@@ -35,6 +35,26 @@ namespace DortaLor
             }
         }
 
+        /// <summary>
+        /// The effect editor's source (.lsefx) of this effect: the first file named like the
+        /// resource in the effect source folders, in load order; null when there is none.
+        /// </summary>
+        [Browsable(false)]
+        public String EditorSourceFile
+        {
+            get
+            {
+                foreach (string folder in FrameworkPlugin.EffectEditorEffectsSourcePathsLoadOrdered)
+                {
+                    if (!System.IO.Directory.Exists(folder))
+                        continue;
+                    foreach (string file in System.IO.Directory.EnumerateFiles(folder, Name + ".lsefx", System.IO.SearchOption.AllDirectories))
+                        return file;
+                }
+                return null;
+            }
+        }
+
         public override String TypeId
         {
             get 

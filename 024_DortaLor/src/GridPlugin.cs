@@ -27,8 +27,34 @@ namespace DortaLor
                 item.CheckOnClick = true;
                 item.Click += (sender, e) => ShowGrid(item.Checked);
                 menuBarService.AddSubMenuItem("View", item);
+
+                ToolStripMenuItem ruler = new ToolStripMenuItem();
+                ruler.Name = "Ruler";
+                ruler.Text = "Ruler";
+                ruler.Click += (sender, e) => ShowGridPanel();
+                menuBarService.AddSubMenuItem("View", ruler);
+            }
+
+            // The grid panel holds the ruler; it is made once, hidden, and shown from the menu.
+            PanelService panelService = ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>();
+            if (panelService != null)
+            {
+                GridPanel gridPanel = new GridPanel();
+                gridPanel.Hide();
+                panelService.AddPanel(gridPanel);
             }
             return true;
+        }
+
+        public void ShowGridPanel()
+        {
+            PanelService panelService = ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>();
+            GridPanel gridPanel = panelService != null ? panelService.GetPanel("GridPanel") as GridPanel : null;
+            if (gridPanel != null)
+            {
+                gridPanel.Show(ToolFramework.Instance.MainDockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
+                gridPanel.BringToFront();
+            }
         }
 
         public override bool Stop()

@@ -57,5 +57,13 @@ namespace DortaLor
             foreach (Entity entity in Objects.Values)
                 entity.FindTemplateReferences(templateEntity, ref outReferences);
         }
+
+        /// <summary>
+        /// The file the kind's objects are saved to by default.
+        /// </summary>
+        public Path DefaultFileName
+        {
+            get { return new Path(System.IO.Path.Combine(DataRoot ?? string.Empty, DefaultXML + ".lsx")); }
+        }
     }
 }

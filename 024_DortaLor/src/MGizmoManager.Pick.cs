@@ -2,8 +2,21 @@ using AlnoTix;
 
 namespace DortaLor
 {
+    /// <summary>
+    /// Raised when the gizmos of one kind are shown or hidden.
+    /// </summary>
+    public delegate void GizmoVisibilityChangedHandler(EGizmoType gizmoType, bool visible);
+
     public partial class MGizmoManager
     {
+        public event GizmoVisibilityChangedHandler GizmoVisibilityChanged;
+
+        private void OnGizmoVisibilityChanged(EGizmoType gizmoType, bool visible)
+        {
+            if (GizmoVisibilityChanged != null)
+                GizmoVisibilityChanged(gizmoType, visible);
+        }
+
         /// <summary>
         /// Gizmos are picked by box only: a ray hits none of them.
         /// </summary>

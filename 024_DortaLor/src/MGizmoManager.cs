@@ -332,6 +332,7 @@ namespace DortaLor
                     }
                     break;
             }
+            OnGizmoVisibilityChanged(gizmoType, GizmosVisible(gizmoType));
         }
 
         /// <summary>
@@ -414,6 +415,7 @@ namespace DortaLor
                     }
                     break;
             }
+            OnGizmoVisibilityChanged(gizmoType, true);
         }
 
         /// <summary>
@@ -489,6 +491,7 @@ namespace DortaLor
                     }
                     break;
             }
+            OnGizmoVisibilityChanged(gizmoType, false);
         }
 
         /// <summary>

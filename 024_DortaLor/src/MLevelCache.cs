@@ -93,5 +93,18 @@ namespace DortaLor
             m_Folders.Clear();
             m_InstanceFolders.Clear();
         }
+
+        /// <summary>
+        /// Lists the cached entities that use the resource as their visual or physics.
+        /// </summary>
+        public void FindReferences(IResource resource, List<string> messages)
+        {
+            string id = resource.GUID.ToString();
+            foreach (Entity entity in m_Entities.Values)
+            {
+                if (string.Equals(entity.VisualResourceID, id, StringComparison.OrdinalIgnoreCase) || string.Equals(entity.PhysicsResourceID, id, StringComparison.OrdinalIgnoreCase))
+                    messages.Add(entity.Name + " (" + entity.LevelName + ")");
+            }
+        }
     }
 }

@@ -30,5 +30,25 @@ namespace DortaLor
             }
         }
 
+
+        private AlnoTix.Vector4 m_Color;
+
+        /// <summary>
+        /// The colour the trigger's visual is tinted with; null for the visual's own colour.
+        /// </summary>
+        public AlnoTix.Vector4 Color
+        {
+            get { return m_Color; }
+        }
+
+        public void SetColor(AlnoTix.Vector4 color)
+        {
+            m_Color = color;
+        }
+
+        public void SetDefaultColor()
+        {
+            m_Color = null;
+        }
     }
 }

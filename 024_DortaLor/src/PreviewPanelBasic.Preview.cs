@@ -14,6 +14,7 @@ namespace DortaLor
             m_ActiveVisuals = (ls.Visuals*)ls.Globals.Visual_Create(visualResource.GUID.ToString());
             m_LODDistances.Clear();
             m_LODDistances.Add(visualResource.LODDistances);
+            SetPreviewType(EPreviewType.ePreviewType_VisualResource);
             UpdateCamera();
         }
 
@@ -25,6 +26,7 @@ namespace DortaLor
             RemoveActiveVisual();
             m_ActiveTextureResource = textureResource;
             m_TextureVisual = ls.Globals.Visual_Create(textureResource.GUID.ToString());
+            SetPreviewType(EPreviewType.ePreviewType_TextureResource);
             UpdateCamera();
         }
 
@@ -35,6 +37,7 @@ namespace DortaLor
         {
             RemoveActiveVisual();
             m_MaterialVisual = ls.Globals.Visual_Create(materialResource.GUID.ToString());
+            SetPreviewType(EPreviewType.ePreviewType_MaterialResource);
             UpdateCamera();
         }
 
@@ -49,6 +52,8 @@ namespace DortaLor
                 RemoveActiveVisual();
             RemoveActivePhysics();
             m_PhysicsObjects = (ls.PhysicsObjects*)ls.Globals.Visual_Create(physicsResource.GUID.ToString());
+            if (alone)
+                SetPreviewType(EPreviewType.ePreviewType_PhysicsResource);
         }
 
         private void SwitchPrefabVisual(MPrefab prefab)
@@ -56,6 +61,7 @@ namespace DortaLor
             RemoveActiveVisual();
             if (prefab != null && !string.IsNullOrEmpty(prefab.VisualResourceID))
                 m_ActiveVisuals = (ls.Visuals*)ls.Globals.Visual_Create(prefab.VisualResourceID);
+            SetPreviewType(EPreviewType.ePreviewType_Prefab);
             UpdateCamera();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using AlnoTix;
 
@@ -185,6 +186,81 @@ namespace DortaLor
                 UpdateVisual();
                 NotifyPropertyChanged("AllowReceiveDecalWhenAnimated", old);
             }
+        }
+
+        /// <summary>
+        /// Whether the object's visual is shown; a hidden object is shown again only explicitly.
+        /// </summary>
+        protected bool m_ShowVisual = true;
+
+        private bool m_PropegateChangesToLevelCache = true;
+        private bool m_ShowInheritedOverlay;
+        private bool m_ShowOverriddenOverlay;
+
+        /// <summary>
+        /// Whether changes of a root template are passed on to the copies in the level cache;
+        /// switched off while a copy takes over many values at once.
+        /// </summary>
+        protected bool PropegateChangesToLevelCache
+        {
+            get { return m_PropegateChangesToLevelCache; }
+            set { m_PropegateChangesToLevelCache = value; }
+        }
+
+        /// <summary>
+        /// Adds this template to the references found for a resource search.
+        /// </summary>
+        protected void ReportResourceDependency(ref List<IReference> references)
+        {
+            ELocalityType locality = IsRootTemplate() ? ELocalityType.ELocalityType_ROOT : (Global ? ELocalityType.ELocalityType_GLOBAL : ELocalityType.ELocalityType_LOCAL);
+            MModule module = FrameworkPlugin.MModManager != null ? FrameworkPlugin.MModManager.ActiveMod : null;
+            references.Add(new TemplateReference(this, module != null ? module.Name : string.Empty, locality));
+        }
+
+        /// <summary>
+        /// The file the object is saved to: its id in its controller's object folder.
+        /// </summary>
+        protected string GetObjectFileName()
+        {
+            EntityController controller = Controller;
+            string folder = controller != null ? System.IO.Path.Combine(controller.DataRoot ?? string.Empty, controller.ObjectFolderName ?? string.Empty) : string.Empty;
+            return System.IO.Path.Combine(folder, GUID.ToString() + ".lsx");
+        }
+
+        /// <summary>
+        /// Snapping changed: the object is placed again with the new settings.
+        /// </summary>
+        protected void OnSnapChanged(object sender, EventArgs e)
+        {
+            UpdateTransform();
+        }
+
+        public bool ShowInheritedOverlay
+        {
+            get { return m_ShowInheritedOverlay; }
+        }
+
+        public bool ShowOverriddenOverlay
+        {
+            get { return m_ShowOverriddenOverlay; }
+        }
+
+        /// <summary>
+        /// Tints the object while it takes values from its root template.
+        /// </summary>
+        public void SetShowInheritedOverlay(bool show)
+        {
+            m_ShowInheritedOverlay = show;
+            UpdateVisual();
+        }
+
+        /// <summary>
+        /// Tints the object while it overrides values of its root template.
+        /// </summary>
+        public void SetShowOverriddenOverlay(bool show)
+        {
+            m_ShowOverriddenOverlay = show;
+            UpdateVisual();
         }
 
         private static string ReadString(ls.FixedString* value)

@@ -82,6 +82,7 @@ namespace DortaLor
 
 				return new string(template_get_filename(GetTemplate()));
 			}
+			set { SetFileName(value); }
 		}
 
 		[Category("Base"), Description("The root template id"), EditableContext(EContext.Context_LocalTemplate), Editor(typeof(MGameObjectPropertyEditor), typeof(UITypeEditor))]
@@ -334,7 +335,7 @@ namespace DortaLor
 			}
 			// Each rendering setter below calls UpdateVisual and NotifyPropertyChanged, so a copy
 			// refreshes the visual several times.
-			SetFileName(temp.FileName);
+			FileName = temp.FileName;
 			CastShadow = temp.CastShadow;
 			ReceiveDecal = temp.ReceiveDecal;
 			Reflecting = temp.Reflecting;

@@ -21,6 +21,16 @@ namespace AlnoTix
             public Vector3 Min = new Vector3();
             public Vector3 Max = new Vector3();
 
+            public Bound()
+            {
+            }
+
+            public Bound(Vector3 min, Vector3 max)
+            {
+                Min = min;
+                Max = max;
+            }
+
             public Vector3 Center
             {
                 get { return (Min + Max) * 0.5f; }
@@ -94,6 +104,8 @@ namespace AlnoTix
         public virtual string FileName
         {
             get { return string.Empty; }
+            // The base object keeps no file; objects saved to one of their own store it.
+            set { }
         }
 
         [Browsable(false)]

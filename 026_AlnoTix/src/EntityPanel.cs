@@ -17,6 +17,7 @@ namespace AlnoTix
         private EntityController m_Controller;
         private Image m_ButtonImage;
         private bool m_DisplayPalettes;
+        private bool m_DisplayLoad;
         private bool m_UpdatingSelection;
         private Control m_CustomControl;
         private EventHandler<SelectionEventArgs> m_SelectHandler;
@@ -107,6 +108,16 @@ namespace AlnoTix
         {
             get { return m_DisplayPalettes; }
             set { m_DisplayPalettes = value; }
+        }
+
+        /// <summary>
+        /// Whether the panel is meant to offer loading its objects; kept for the panels that turn
+        /// it off.
+        /// </summary>
+        public bool DisplayLoad
+        {
+            get { return m_DisplayLoad; }
+            set { m_DisplayLoad = value; }
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using ScintillaNET;
 using DortaLor;
+using EoCPlugin;
 
 namespace StoryPlugin
 {

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 // stand-in's effect resources have no components and last one second.
 namespace fx
 {
-    public static unsafe class Globals
+    public static unsafe partial class Globals
     {
         public const float DefaultDuration = 1.0f;
 

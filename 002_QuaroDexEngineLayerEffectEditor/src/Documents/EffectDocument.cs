@@ -14,6 +14,7 @@ using DortaLor;
 using Component = QuaroDex.DataLayer.Component;
 using Module = QuaroDex.DataLayer.Module.Module;
 using ModuleAttribute = QuaroDex.DataLayer.Module.ModuleAttribute;
+using ModuleAttributeParameter = QuaroDex.DataLayer.Module.ModuleAttributeParameter;
 using Effect = QuaroDex.DataLayer.Effect;
 using AlnoTix;
 using UiLibrary;

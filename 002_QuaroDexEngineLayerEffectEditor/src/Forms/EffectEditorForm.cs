@@ -83,6 +83,7 @@ namespace QuaroDex.EngineLayer.EffectEditor
             mainDockPanel.ActiveViewChanged += previewPanel.OnActiveViewChanged;
             mainDockPanel.ActiveViewChanged += OnActiveViewChanged;
 
+            MouseWheel += (s, a) => MouseWheelHandler(PointToScreen(a.Location), a.Delta);
             Resize += (s, a) => { if (WindowState != FormWindowState.Minimized) LastState = WindowState; };
             FormClosing += OnFormClosing;
         }
@@ -120,6 +121,18 @@ namespace QuaroDex.EngineLayer.EffectEditor
         public void UnloadPreviewEffect()
         {
             previewPanel.UnloadEffect();
+        }
+
+        public void MouseWheelHandler(System.Drawing.Point screenPoint, int delta)
+        {
+            if (effectBrowser.DisplayRectangle.Contains(effectBrowser.PointToClient(screenPoint)))
+            {
+                effectBrowser.OnMouseWheel(effectBrowser.PointToClient(screenPoint), delta);
+            }
+            else
+            {
+                ActiveView?.MouseWheelHandler(screenPoint, delta);
+            }
         }
 
         private void NewEffectDocument()

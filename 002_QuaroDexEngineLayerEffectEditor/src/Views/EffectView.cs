@@ -35,6 +35,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Views
         private readonly AttributeList attributeList = new AttributeList();
         private readonly FlowList componentPalette = new FlowList();
         private int tracksPanelScrollOffset;
+        private int expandableListScrollOffset;
 
         public EffectView(Document document)
             : base(document)
@@ -129,6 +130,24 @@ namespace QuaroDex.EngineLayer.EffectEditor.Views
         }
 
         /// <summary>
+        /// Shared scroll of the module stack and the attribute list beside it.
+        /// </summary>
+        public override int ExpandableListScrollOffset
+        {
+            get { return expandableListScrollOffset; }
+            set
+            {
+                if (value == expandableListScrollOffset)
+                    return;
+                expandableListScrollOffset = value;
+                moduleStack.UpdateControl();
+                attributeList.UpdateLayout();
+                moduleStack.Invalidate();
+                attributeList.Invalidate();
+            }
+        }
+
+        /// <summary>
         /// True when the module stack holds more than it can show.
         /// </summary>
         public bool CanScrollModulesPanel
@@ -187,6 +206,24 @@ namespace QuaroDex.EngineLayer.EffectEditor.Views
         }
 
         /// <summary>
+        /// Hands a wheel turn to the control under the pointer: the timeline zooms, the lists
+        /// scroll.
+        /// </summary>
+        public void MouseWheelHandler(Point screenPoint, int delta)
+        {
+            Point timelinePoint = timeline.PointToClient(screenPoint);
+            if (timeline.ClientRectangle.Contains(timelinePoint))
+            {
+                timeline.ScaleContent(timelinePoint, delta);
+                return;
+            }
+            trackGroups.ScrollContent(trackGroups.PointToClient(screenPoint), delta);
+            componentTracks.ScrollContent(componentTracks.PointToClient(screenPoint), delta);
+            moduleBookmarks.ScrollContent(moduleBookmarks.PointToClient(screenPoint), delta);
+            attributeList.ScrollContent(attributeList.PointToClient(screenPoint), delta);
+        }
+
+        /// <summary>
         /// Rebuilds every control from the document.
         /// </summary>
         public void UpdateControls()
@@ -202,7 +239,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Views
             moduleStack.UpdateControl();
             moduleBookmarks.UpdateControl();
             attributeList.UpdateItems();
-            componentPalette.IsEnabled = !EffectDoc.IsReadOnly;
+            componentPalette.IsEnabled = !EffectDoc.HasValidFileName || !EffectDoc.IsReadOnly;
 
             trackGroups.Invalidate();
             componentTracks.Invalidate();
@@ -229,6 +266,9 @@ namespace QuaroDex.EngineLayer.EffectEditor.Views
             if (disposing)
             {
                 WorkingDocument.ModifiedStatusChanged -= OnDocumentModifiedStatusChanged;
+                // The tracks unsubscribe from this view's timeline when disposed, so they go
+                // while they are still inside the view.
+                componentTracks.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -355,10 +355,8 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Views
                 Location = new System.Drawing.Point(0, 0),
                 Margin = new Padding(5),
                 Name = "mainDockPanel",
-                ShowSelectedDocumentInWindowList = false,
-                ShowTooltipTextInWindowList = false,
                 Size = new System.Drawing.Size(694, 456),
-                Skin =
+                Theme = new VS2015LightTheme { Skin =
                 {
                     AutoHideStripSkin =
                     {
@@ -396,8 +394,6 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Views
                                 StartColor = System.Drawing.SystemColors.ControlLight,
                                 TextColor = System.Drawing.SystemColors.ControlText
                             },
-                            ActiveTabBorderColor = System.Drawing.SystemColors.ControlDarkDark,
-                            InactiveTabBorderColor = System.Drawing.SystemColors.GrayText,
                         },
                         TextFont = new System.Drawing.Font("Segoe UI", 9),
                         ToolWindowGradient =
@@ -433,11 +429,9 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Views
                                 StartColor = System.Drawing.Color.Transparent,
                                 TextColor = System.Drawing.SystemColors.ControlDarkDark
                             },
-                            ActiveTabBorderColor = System.Drawing.SystemColors.ControlDarkDark,
-                            InactiveTabBorderColor = System.Drawing.SystemColors.GrayText
                         }
                     }
-                },
+                } },
                 TabIndex = 0
             };
 

@@ -22,7 +22,7 @@ namespace EoCPlugin
     /// Plug-in that adds a toolbar button for the combat group panel and forwards level start and
     /// unload to that panel.
     /// </summary>
-    public class CombatGroupPlugin : IEoCPlugin
+    public partial class CombatGroupPlugin : IEoCPlugin
     {
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Init()
@@ -92,6 +92,8 @@ namespace EoCPlugin
             if (panelService != null)
             {
                 var panel = new CombatGroupPanel();
+                panel.XMLExportGroups += ExportGroupsToExcel;
+                panel.WikiExportGroups += ExportGroupsToWiki;
                 // The panel is added docked as a document, then hidden at once, so it stays out of
                 // view until the button is pressed.
                 panelService.AddPanel(panel, "Combat Group Panel", EDockState.Document);

@@ -14,7 +14,7 @@ namespace EoCPlugin
     /// </summary>
     public class LevelPlugin : ILevelPlugin
     {
-        private LevelData m_LevelData;
+        private EoCPlugin.LevelData m_LevelData;
 
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Init()
@@ -34,20 +34,31 @@ namespace EoCPlugin
             return true;
         }
 
+        /// <summary>
+        /// The data of a level that loaded is read from the level folder of the active project.
+        /// </summary>
+        public override void OnLevelLoaded(object sender, EventArgs e)
+        {
+            string level = GetCurrentLevelName();
+            MModule mod = FrameworkPlugin.MModManager != null ? FrameworkPlugin.MModManager.ActiveMod : null;
+            if (!string.IsNullOrEmpty(level) && mod != null)
+                SetLevelData(new EoCPlugin.LevelData(new LevelObject(mod.Folder, level).ProjectPath + EoCPlugin.LevelData.FileName));
+        }
+
         public override void OnLevelUnloaded(object sender, EventArgs e)
         {
-            m_LevelData = null;
+            SetLevelData(null);
         }
 
         /// <summary>
         /// The data of the loaded level; null while none is loaded.
         /// </summary>
-        public LevelData GetLevelData()
+        public EoCPlugin.LevelData GetLevelData()
         {
             return m_LevelData;
         }
 
-        public void SetLevelData(LevelData levelData)
+        public void SetLevelData(EoCPlugin.LevelData levelData)
         {
             m_LevelData = levelData;
         }

@@ -162,6 +162,11 @@ namespace EoCPlugin
         public CharacterScriptStringListEditor()
             : base("CharacterScript Editor")
         { }
+
+        protected override void FillList()
+        {
+            ScriptResources.AddGuids(m_List, ".charScript");
+        }
         /// <summary>
         /// The text must be a GUID string, because new Guid throws on any other format. If the GUID
         /// does not resolve to a ScriptResource, the raw text is shown instead.
@@ -181,6 +186,11 @@ namespace EoCPlugin
         public ItemScriptStringListEditor()
             : base("ItemScript Editor")
         { }
+
+        protected override void FillList()
+        {
+            ScriptResources.AddGuids(m_List, ".itemScript");
+        }
         public override string GetDisplayText(string text)
         {
             ResourceManager manager = ResourceManager.Instance;
@@ -305,6 +315,11 @@ namespace EoCPlugin
         public CharacterScriptListEditor()
             : base()
         { }
+
+        protected override void FillList()
+        {
+            ScriptResources.AddGuids(m_List, ".charScript");
+        }
         /// <summary>
         /// The text must parse as a GUID. Unknown IDs are shown unchanged.
         /// </summary>
@@ -323,6 +338,11 @@ namespace EoCPlugin
         public ItemScriptListEditor()
             : base()
         { }
+
+        protected override void FillList()
+        {
+            ScriptResources.AddGuids(m_List, ".itemScript");
+        }
         public override string GetDisplayText(string text)
         {
             ResourceManager manager = ResourceManager.Instance;

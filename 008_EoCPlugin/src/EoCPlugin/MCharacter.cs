@@ -12,6 +12,10 @@ namespace EoCPlugin
     {
         private MCharacterVisualSet m_VisualSet;
         private MCharacterVisualSetRandom m_VisualSetRandom = new MCharacterVisualSetRandom();
+        private int m_Level = 1;
+        private string m_VisualSetResourceID = string.Empty;
+        private MVisualSetIndices m_VisualSetIndices = new MVisualSetIndices();
+        private MStringList m_PickingPhysicsResourcesIDs = new MStringList { string.Empty, string.Empty, string.Empty };
 
         public MCharacter(EntityController controller, eoc.CharacterTemplate* clientTemplate, eoc.CharacterTemplate* serverTemplate)
             : base(controller, (ls.GameObjectTemplate*)clientTemplate, (ls.GameObjectTemplate*)serverTemplate)
@@ -56,6 +60,89 @@ namespace EoCPlugin
                 MCharacterVisualSetRandom old = m_VisualSetRandom;
                 m_VisualSetRandom = value ?? new MCharacterVisualSetRandom();
                 NotifyPropertyChanged("VisualSetRandom", old);
+            }
+        }
+
+        /// <summary>
+        /// The visual set resource (a GUID string) a root template chooses its visuals from;
+        /// empty when it has none.
+        /// </summary>
+        [Category("Visual")]
+        public string VisualSetResourceID
+        {
+            get { return m_VisualSetResourceID; }
+            set
+            {
+                string old = m_VisualSetResourceID;
+                m_VisualSetResourceID = value ?? string.Empty;
+                NotifyPropertyChanged("VisualSetResourceID", old);
+            }
+        }
+
+        /// <summary>
+        /// Which visuals and colours of the visual set this character shows.
+        /// </summary>
+        [Category("Visual")]
+        [Editor(typeof(MEoCVisualSetIndicesEditor), typeof(UITypeEditor))]
+        public MVisualSetIndices VisualSetIndices
+        {
+            get { return m_VisualSetIndices; }
+            set
+            {
+                MVisualSetIndices old = m_VisualSetIndices;
+                m_VisualSetIndices = value ?? new MVisualSetIndices();
+                NotifyPropertyChanged("VisualSetIndices", old);
+            }
+        }
+
+        /// <summary>
+        /// The stats entry the character is made from.
+        /// </summary>
+        [Category("Stats")]
+        public string Stats
+        {
+            get
+            {
+                eoc.CharacterTemplate* template = GetCharacterTemplate();
+                return template != null && template->Stats.mData != null ? new string(template->Stats.mData) : string.Empty;
+            }
+            set
+            {
+                string old = Stats;
+                GetCharacterTemplate()->Stats.Set(value);
+                NotifyPropertyChanged("Stats", old);
+            }
+        }
+
+        /// <summary>
+        /// The level the character's stats are scaled to.
+        /// </summary>
+        [Category("Stats")]
+        public int Level
+        {
+            get { return m_Level; }
+            set
+            {
+                int old = m_Level;
+                m_Level = value;
+                NotifyPropertyChanged("Level", old);
+            }
+        }
+
+        /// <summary>
+        /// The physics resources used to pick the character while it lies, sits and is dead
+        /// (in that order).
+        /// </summary>
+        [Category("Physics")]
+        [Editor(typeof(PhysicsResourcesEditor), typeof(UITypeEditor))]
+        public MStringList PickingPhysicsResourcesIDs
+        {
+            get { return m_PickingPhysicsResourcesIDs; }
+            set
+            {
+                MStringList old = m_PickingPhysicsResourcesIDs;
+                m_PickingPhysicsResourcesIDs = value;
+                NotifyPropertyChanged("PickingPhysicsResourcesIDs", old);
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AlnoTix;
 using DortaLor;
 
@@ -38,6 +39,26 @@ namespace EoCPlugin
         public override bool HasGlobals
         {
             get { return true; }
+        }
+    
+
+        /// <summary>
+        /// Adds the references to the skills named in input made by the characters this
+        /// controller holds (level characters and its level template's).
+        /// </summary>
+        public void FindSkillsReferences(string input, ref List<SkillReference> references)
+        {
+            if (references == null)
+                references = new List<SkillReference>();
+            HashSet<Entity> seen = new HashSet<Entity>();
+            List<Entity> entities = new List<Entity>(Objects.Values);
+            entities.AddRange(LevelTemplateObjects.Values);
+            foreach (Entity entity in entities)
+            {
+                MGameObjectTemplate template = entity as MGameObjectTemplate;
+                if (template != null && seen.Add(entity))
+                    template.FindSkillsReferences(input, ref references);
+            }
         }
     }
 }

@@ -610,6 +610,31 @@ namespace EoCPlugin
 		{
 			return m_OldModSettings;
 		}
+
+		/// <summary>
+		/// Holds the settings and shows them in the controls.
+		/// </summary>
+		public void SetModSettings(ModSettings settings)
+		{
+			m_OldModSettings = settings;
+			Title = settings.Title;
+			Description = settings.Description;
+			Version = settings.Version;
+			Author = settings.Author;
+			StartupLevel = settings.StartupLevel;
+			MenuLevel = settings.MenuLevel;
+			NumPlayers = settings.NumPlayers;
+			lstModules.Items.Clear();
+			foreach (ModDependency dependency in settings.ModDependencies)
+			{
+				lstModules.Items.Add(dependency.Name);
+			}
+			lstDataPacks.Items.Clear();
+			foreach (ModDependency dependency in settings.DataDependencies)
+			{
+				lstDataPacks.Items.Add(dependency.Name);
+			}
+		}
 		
 		#region Public Properties
 		/// <summary>

@@ -3,6 +3,7 @@ using BelraLor;
 using BelraLor.IO;
 using AlnoTix;
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace EoCPlugin
@@ -112,6 +113,47 @@ namespace EoCPlugin
             Mods = 1,
             Projects = 2,
             Public = 3
+        }
+
+        /// <summary>
+        /// Shows the settings of the active mod, offering its levels as startup and menu level.
+        /// </summary>
+        private void OpenSettings(object sender, EventArgs e)
+        {
+            ModBackend backend = ModBackend.Instance;
+            if (!backend.LoadCurrentModSettings())
+            {
+                MessageBox.Show("No project is loaded.", "Project Settings");
+                return;
+            }
+            List<string> levels = new List<string>();
+            string levelFolder = System.IO.Path.Combine(backend.GetModFolder(), "Levels");
+            if (System.IO.Directory.Exists(levelFolder))
+            {
+                foreach (string level in System.IO.Directory.GetDirectories(levelFolder))
+                {
+                    levels.Add(System.IO.Path.GetFileName(level));
+                }
+            }
+            ModSettingsForm form = new ModSettingsForm();
+            form.SetModSettings(backend.ActiveSettings);
+            form.SetAvailableStartupLevels(new List<string>(levels));
+            form.SetAvailableMenuLevels(levels);
+            form.Show(ToolFramework.Instance.MainForm);
+        }
+
+        /// <summary>
+        /// Opens the chosen data folder (the menu item's Tag) in the file browser.
+        /// </summary>
+        private void OnOpenFolderClick(object sender, EventArgs e)
+        {
+            EProjectFolder folder = (EProjectFolder)((ToolStripItem)sender).Tag;
+            string subFolder = folder == EProjectFolder.Mods ? "Mods" : folder == EProjectFolder.Public ? "Public" : folder == EProjectFolder.Editor ? "Editor/Mods" : "Projects";
+            string path = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, subFolder);
+            if (System.IO.Directory.Exists(path))
+            {
+                System.Diagnostics.Process.Start(path);
+            }
         }
 
         /// <summary>

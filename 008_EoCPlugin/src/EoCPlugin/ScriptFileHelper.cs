@@ -13,7 +13,8 @@ namespace EoCPlugin
 		}
 
 		/// <summary>
-		/// The Scripts folder of the active mod (empty while no mod is active).
+		/// The Scripts folder of the active mod, with forward slashes like the script panel keys
+		/// (empty while no mod is active).
 		/// </summary>
 		public static string ScriptsFolderPath
 		{
@@ -22,7 +23,7 @@ namespace EoCPlugin
 				DortaLor.MModule mod = DortaLor.FrameworkPlugin.MModManager != null ? DortaLor.FrameworkPlugin.MModManager.ActiveMod : null;
 				if (mod == null)
 					return string.Empty;
-				return System.IO.Path.Combine(AlnoTix.ToolFramework.Instance.GameDataPath, LevelObject.s_ModIntermediatePath, mod.Folder, "Scripts");
+				return System.IO.Path.Combine(AlnoTix.ToolFramework.Instance.GameDataPath, LevelObject.s_ModIntermediatePath, mod.Folder, "Scripts").Replace("\\", "/");
 			}
 		}
 

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using BelraLor;
 using BelraLor.Commands;
 using AlnoTix;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 using DortaLor;
 using GalroTec.XceedTypeEditors;
 using UiLibrary;

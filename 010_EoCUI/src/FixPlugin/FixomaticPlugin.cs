@@ -2,7 +2,6 @@ using EoCPlugin;
 using EoCUI.FixPlugin.Forms;
 using EoCUI.FixPlugin.MVVM.ViewModels;
 using EoCUI.FixPlugin.Windows;
-using LSFrameworkPluginCSharp.CS;
 using AlnoTix;
 using System;
 using System.Linq;

@@ -546,7 +546,7 @@ namespace Genome.AnimEditor.Controls
             // The default drag cursor is replaced so that the hint window draws the feedback for
             // the current effect.
             giveFeedbackEventArgs.UseDefaultCursors = false;
-            Cursor.Current = Cursors.Default;
+            System.Windows.Forms.Cursor.Current = Cursors.Default;
             variableDragDropHint.UpdateHint(giveFeedbackEventArgs.Effect);
         }
 

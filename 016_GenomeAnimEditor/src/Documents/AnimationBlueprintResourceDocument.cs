@@ -6,8 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
 using Genome.AnimEditor.Commands;
-using Genome.AnimEditor.Core;
-using Genome.AnimEditor.Dialogs;
 using Genome.AnimEditor.Views;
 using Genome.DataModel.AnimationSequences;
 using BelraLor;
@@ -106,7 +104,7 @@ namespace Genome.AnimEditor.Documents
                 // The content is read from the resource's SourceFile, not from filePath, which is
                 // only recorded as the document's file name. The true argument lets the reader
                 // detect the encoding from a byte order mark.
-                using (var reader = new StreamReader(BelraLor.IO.File.Open(AnimationBlueprintResource.SourceFile, FileMode.Open, FileAccess.Read), true))
+                using (var reader = new StreamReader(BelraLor.IO.File.Open(AnimationBlueprintResource.SourceFile, FileMode.Open, System.IO.FileAccess.Read), true))
                 {
                     var doc = XDocument.Load(reader);
                     AnimationBlueprint.Load(doc.Root);

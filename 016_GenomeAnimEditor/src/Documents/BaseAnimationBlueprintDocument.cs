@@ -56,7 +56,7 @@ namespace Genome.AnimEditor.Documents
 		/// Pass true when graph contents changed, so that the used events, variables and cached
 		/// poses are rebuilt.
 		/// </summary>
-		public void Update(bool significantChange)
+		public void Update(bool significantChange = false)
 		{
 			NotifyModifiedStatusChanged(
 				new ModifiedStatusEventArgs

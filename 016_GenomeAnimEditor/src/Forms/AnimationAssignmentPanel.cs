@@ -45,7 +45,7 @@ namespace Genome.AnimEditor.Forms
 		private TableLayoutPanel searchPanel;
 		private TableLayoutPanel listsTablePanel;
 		private TextBox searchTextBox;
-		private Button clearSearchTextButton;
+		private System.Windows.Forms.Button clearSearchTextButton;
 		private UiLibrary.Controls.TabControl shortNamesFilterModesTabControl;
 		private TabPage blueprintShortNamesFilterModePage;
 		private TabPage allShortNamesFilterModePage;
@@ -456,7 +456,7 @@ namespace Genome.AnimEditor.Forms
 			tablePanel = new TableLayoutPanel();
 			searchPanel = new TableLayoutPanel();
 			searchTextBox = new TextBox();
-			clearSearchTextButton = new Button();
+			clearSearchTextButton = new System.Windows.Forms.Button();
 			listsTablePanel = new TableLayoutPanel();
 
 			shortNamesFilterModesTabControl = new UiLibrary.Controls.TabControl();

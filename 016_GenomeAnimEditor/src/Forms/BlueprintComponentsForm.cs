@@ -16,7 +16,7 @@ using AlnoTix;
 
 namespace Genome.AnimEditor.Forms
 {
-	public partial class BlueprintComponentsForm : DockContent
+	public partial class BlueprintComponentsForm : WeifenLuo.WinFormsUI.Docking.DockContent
 	{
 		private readonly TableLayoutPanel scrollBarTablePanel = new TableLayoutPanel();
 		private readonly UiLibrary.Controls.ScrollBar scrollBar = new UiLibrary.Controls.ScrollBar();

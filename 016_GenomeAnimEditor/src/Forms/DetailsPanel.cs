@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Genome.AnimEditor.Controls.DetailsPanel;
 using BelraLor.Property;
+using Entity = BelraLor.Property.Entity;
 using AlnoTix;
 using UiLibrary;
 using UiLibrary.Controls;
@@ -14,7 +15,6 @@ using UiLibrary.Styles;
 using UiLibrary.Views;
 using ScrollBar = UiLibrary.Controls.ScrollBar;
 using Genome.AnimEditor.Documents;
-using Genome.AnimEditor.EditorCore.Presentations;
 using Genome.DataModel.Variables;
 
 namespace Genome.AnimEditor.Forms

@@ -199,7 +199,7 @@ public abstract class BaseNodeContextMenu : BaseContextMenu
     }
 
     protected VerticalCategoryListItem CreateCategoryListItem(string text, VerticalCategoryListItem parentItem,
-                                                              bool enabled)
+                                                              bool enabled = true)
     {
         return new VerticalCategoryListItem(null, text, categoryList, enabled: enabled, parent: parentItem);
     }

@@ -85,7 +85,7 @@ namespace Genome.AnimEditor.Menus
 
                 // You cannot delete graph Root
                 if (graph?.IsRoot == true) return;
-                Show(Cursor.Position);
+                Show(System.Windows.Forms.Cursor.Position);
             }
         }
     }

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using Genome.AnimEditor.Documents;
 using Genome.AnimEditor.Forms;
-using Genome.AnimEditor.Helpers;
 using Genome.AnimEditor.MVVM.Views.StateMachine;
 using GraphLibrary.MVVM.Views;
 using UiLibrary;

@@ -282,7 +282,7 @@ namespace Genome.AnimEditor.Views
           if (variable != null)
           {
             //We have to manually find right variable node. We cannot bind variable to the node until drop ended.
-            if (WorkingDocument.AnimationBlueprint.CurrentContext.Type == GraphTypes.CommonGraph &&
+            if (WorkingDocument.AnimationBlueprint.CurrentContext.Type == GraphTypes.EventGraph &&
                 !variable.IsExternal)
             {
               // This path opens a menu and leaves the descriptor null, so nothing is added

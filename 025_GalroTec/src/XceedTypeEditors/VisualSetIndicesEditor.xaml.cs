@@ -81,7 +81,7 @@ namespace GalroTec.XceedTypeEditors
                     var dialog = new VisualSetEditorDialog(true, false, "VisualSetIndicesEditor");
                     dialog.SetData(data);
                     // A non-unique panel is added, so every click opens another dialog.
-                    service.AddNonUniquePanel(dialog, AlnoTix.EDockState.TOOLBOX_RIGHTM);
+                    service.AddNonUniquePanel(dialog, AlnoTix.EDockState.DockRight);
                     service.Show(dialog);
                 }
             }));

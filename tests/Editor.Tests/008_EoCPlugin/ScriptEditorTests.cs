@@ -69,9 +69,10 @@ namespace Editor.Tests
             // After the last hit the search starts over.
             Assert.Equal("Viewing: 1 of 3 results", Find(dialog, "DisplayText"));
 
+            // Changing an option starts over at the first hit.
             Field<CheckBox>(dialog, "chkMatchCase").Checked = true;
-            Assert.Equal("Viewing: 1 of 2 results", Find(dialog, "DisplayText"));
             Assert.Equal("Viewing: 0 of 0 results", Find(dialog, "NoSuchCall"));
+            Assert.Equal("Viewing: 1 of 2 results", Find(dialog, "DisplayText"));
 
             // Open scripts only: the panels opened above.
             Field<ComboBox>(dialog, "cbLookIn").SelectedIndex = 1;

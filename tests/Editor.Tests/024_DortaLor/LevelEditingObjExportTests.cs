@@ -10,6 +10,7 @@ namespace Editor.Tests
     /// Tools > Export selected objects (.obj): the export descriptor writes the meshes of the game
     /// objects it is given.
     /// </summary>
+    [Collection("AlnoTix framework")]
     public unsafe class LevelEditingObjExportTests : IDisposable
     {
         private readonly string m_File = Path.Combine(Path.GetTempPath(), "objexport-" + Guid.NewGuid().ToString("N") + ".obj");

@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace EoCUI.FixPlugin.Helpers
 {
-    public class UtilityHelper
+    public static class UtilityHelper
     {
         /// <summary>
         /// With searchWholeWord set, the strings must match exactly and not just contain one
@@ -56,19 +56,19 @@ namespace EoCUI.FixPlugin.Helpers
         /// Posts the line to the editor log and also appends it to the builder, so the two stay
         /// identical.
         /// </summary>
-        public static void WriteInfoLine(StringBuilder builder, string line)
+        public static void WriteInfoLine(this StringBuilder builder, string line)
         {
             ToolFramework.Instance.MessageService.PostInfoMessage(line);
             builder.AppendLine(line);
         }
 
-        public static void WriteWarningLine(StringBuilder builder, string line)
+        public static void WriteWarningLine(this StringBuilder builder, string line)
         {
             ToolFramework.Instance.MessageService.PostWarningMessage(line);
             builder.AppendLine(line);
         }
 
-        public static void WriteErrorLine(StringBuilder builder, string line)
+        public static void WriteErrorLine(this StringBuilder builder, string line)
         {
             ToolFramework.Instance.MessageService.PostErrorMessage(line);
             builder.AppendLine(line);

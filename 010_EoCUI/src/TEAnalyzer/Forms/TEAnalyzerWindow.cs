@@ -21,6 +21,8 @@ namespace EoCUI.TEAnalyzer.Forms
         public TEAnalyzerWindow()
         {
             InitializeComponent();
+            // The view model's data is read once the window is up.
+            Loaded += (sender, e) => (DataContext as EoCUI.TEAnalyzer.MVVM.ViewModels.TEAnalyzerViewModel)?.LoadedCommand.Execute(null);
             
             {
                 // Ctrl+A selects every trigger on the minimap and Escape clears the selection,

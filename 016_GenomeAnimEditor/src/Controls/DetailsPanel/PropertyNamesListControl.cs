@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Genome.AnimEditor.Commands;
 using Genome.AnimEditor.Forms;
 using BelraLor.Property;
+using Entity = BelraLor.Property.Entity;
 using AlnoTix;
 using UiLibrary.Commands;
 using Point = System.Drawing.Point;

@@ -9,6 +9,7 @@ using Genome.DataModel.Property;
 using DortaLor;
 using AlnoTix;
 using BelraLor.Property;
+using Entity = BelraLor.Property.Entity;
 using Genome.DataModel.Variables;
 using Rectangle = System.Drawing.Rectangle;
 using Linq = System.Linq.Enumerable;

@@ -3,8 +3,8 @@ using EoCUI.FixPlugin.Helpers;
 using BelraLor.Commands;
 using DortaLor;
 using LSFrameworkPluginCSharp;
-using LSFrameworkPluginCSharp.CS;
 using AlnoTix;
+using BelraLor;
 using System.Text;
 using System.Windows.Input;
 

@@ -4,6 +4,7 @@ using BelraLor.Commands;
 using DortaLor;
 using LSFrameworkPluginCSharp;
 using AlnoTix;
+using BelraLor;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Input;

@@ -4,6 +4,7 @@ using BelraLor.Commands;
 using DortaLor;
 using LSFrameworkPluginCSharp;
 using AlnoTix;
+using BelraLor;
 using System.Windows.Input;
 
 namespace EoCUI.FixPlugin.MVVM.ViewModels

@@ -62,8 +62,8 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 			{
 				this.comboBox = new UiLibrary.Controls.ComboBox()
 				{
-					HighlightBackColor = Styles.StyleManager.CurrentStyle.CheckBoxSelectedBackColor,
-					HighlightForeColor = Styles.StyleManager.CurrentStyle.SelectedTextForeColor
+					HighlightBackColor = UiLibrary.Styles.StyleManager.CurrentStyle.CheckBoxSelectedBackColor,
+					HighlightForeColor = UiLibrary.Styles.StyleManager.CurrentStyle.SelectedTextForeColor
 				};
 			}
 			else
@@ -74,8 +74,8 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 				};
 				this.comboBox.DrawItem += new DrawItemEventHandler(this.ComboBoxOnDrawItem);
 			}
-			this.comboBox.BackColor = Styles.StyleManager.CurrentStyle.AttributeBackColor;
-			this.comboBox.ForeColor = Styles.StyleManager.CurrentStyle.SelectedTextForeColor;
+			this.comboBox.BackColor = UiLibrary.Styles.StyleManager.CurrentStyle.AttributeBackColor;
+			this.comboBox.ForeColor = UiLibrary.Styles.StyleManager.CurrentStyle.SelectedTextForeColor;
 			this.comboBox.Font = new Font("Segoe UI", 8f);
 			// DropDownList allows only the listed items, never free text.
 			this.comboBox.DropDownStyle = ComboBoxStyle.DropDownList;

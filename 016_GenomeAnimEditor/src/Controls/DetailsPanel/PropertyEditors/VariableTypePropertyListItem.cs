@@ -98,7 +98,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
             }
         }
 
-        protected override void OnComboBoxDrawItem( ComboBox comboBox, DrawItemEventArgs drawItemEventArgs )
+        protected override void OnComboBoxDrawItem( System.Windows.Forms.ComboBox comboBox, DrawItemEventArgs drawItemEventArgs )
         {
             // A negative index occurs when there is no item to draw, so there is nothing to paint.
             if( drawItemEventArgs.Index < 0 )

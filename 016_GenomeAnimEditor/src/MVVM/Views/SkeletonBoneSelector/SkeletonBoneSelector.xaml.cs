@@ -1,6 +1,5 @@
 using Genome.AnimEditor.Controls.SkeletonBoneSelector;
 using Genome.AnimEditor.MVVM.ViewModels.SkeletonBoneSelector;
-using Genome.AnimEditor.MVVM.Views.SkeletonBoneSelector.EventArgs;
 using System;
 using System.Drawing;
 using System.Linq;

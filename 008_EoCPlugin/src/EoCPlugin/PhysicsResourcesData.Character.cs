@@ -1,0 +1,7 @@
+namespace EoCPlugin
+{
+    public partial class PhysicsResourcesData
+    {
+        private MCharacter m_CharacterTemplate;
+    }
+}

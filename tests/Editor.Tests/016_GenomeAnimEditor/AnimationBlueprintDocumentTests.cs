@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using BelraLor;
+using BelraLor.Graph;
+using Genome.AnimEditor.Documents;
+using Genome.DataModel;
+using Genome.DataModel.AnimGraph.Nodes;
+using Genome.DataModel.EventGraph.Nodes;
+using Genome.DataModel.Variables;
+using GraphLibrary.Commands;
+using UiLibrary.Documents;
+using Xunit;
+using Path = System.IO.Path;
+
+namespace Editor.Tests
+{
+    // The editor's blueprint document, opened from a file the way the editor's document manager
+    // opens it, and edited through the calls its panels and menus make.
+    [Collection("Genome short names")]
+    public class AnimationBlueprintDocumentTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "genome-doc-" + Guid.NewGuid().ToString("N"));
+
+        public AnimationBlueprintDocumentTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private AnimationBlueprintDocument Open(AnimationBlueprint blueprint, DocumentManager manager = null)
+        {
+            string path = Path.Combine(folder, "Locomotion.lsabp");
+            new XDocument(blueprint.Save()).Save(path);
+            return (AnimationBlueprintDocument)(manager ?? new DocumentManager()).OpenDocument(path);
+        }
+
+        // The library hands the document a position in the graph view, which is 10000 units wide
+        // with the graph's origin in its middle.
+        private static Vector2 InView(float x, float y) => new Vector2(5000 + x, 5000 + y);
+
+        [Fact]
+        public void OpeningABlueprintFileGivesOneCleanDocumentOverItsGraphs()
+        {
+            var blueprint = new AnimationBlueprint();
+            var machine = new StateMachineNode { Owner = blueprint.Graphs.First, X = 60, Y = 20 };
+            var manager = new DocumentManager();
+
+            var document = Open(blueprint, manager);
+
+            Assert.Equal(blueprint.Id, document.AnimationBlueprint.Id);
+            Assert.Same(document.AnimationBlueprint.Graphs.First, document.CurrentGraph);
+            var loaded = document.CurrentGraph.Items.OfType<StateMachineNode>().Single();
+            Assert.Equal(machine.Id, loaded.Id);
+            Assert.False(document.IsModified);
+            Assert.Equal("Locomotion.lsabp", document.Name);
+            // A blueprint is open once: opening its file again gives the same document.
+            Assert.Same(document, manager.OpenDocument(document.FileName));
+            Assert.Same(document, manager.Documents.Single());
+        }
+
+        [Fact]
+        public void LibraryNodesArePlacedOnTheGridAndConnectedWithUndo()
+        {
+            var document = Open(new AnimationBlueprint());
+            var graph = document.CurrentGraph;
+            var final = graph.Items.OfType<FinalAnimationPoseNode>().Single();
+            var descriptor = document.AnimationBlueprint.GetDescriptorsOfAvailableGraphItems()
+                .Single(item => item.GraphItemType == typeof(StateMachineNode));
+
+            document.AddNewNode(descriptor, InView(130, 72));
+
+            var machine = graph.Items.OfType<StateMachineNode>().Single();
+            Assert.Equal(120f, machine.X);
+            Assert.Equal(80f, machine.Y);
+            Assert.True(document.IsModified);
+
+            var link = final.Result.CreateConnection();
+            link.Begin = machine.Pose;
+            document.Commands.Do(new CreateConnectionCommand(graph, link));
+            Assert.Same(link, final.Result.Connections.Single());
+
+            // Event graph nodes don't belong in an animation graph: nothing is added.
+            document.AddNewNode(new GraphItemDescriptor("Branch", typeof(BranchNode), "Flow"), InView(0, 0));
+            Assert.DoesNotContain(graph.Items, item => item is BranchNode);
+
+            document.Commands.Undo();
+            Assert.Empty(graph.Connections.Connections);
+            document.Commands.Undo();
+            Assert.DoesNotContain(machine, graph.Items);
+            Assert.False(document.IsModified);
+        }
+
+        [Fact]
+        public void RenamingAVariableIsUndoableAndRefusesATakenName()
+        {
+            var document = Open(new AnimationBlueprint());
+            document.AddNewVariable(typeof(float));
+            document.AddNewVariable(typeof(bool));
+            var speed = document.AnimationBlueprint.Variables.Variables.OfType<FloatVariable>().Single();
+            var other = document.AnimationBlueprint.Variables.Variables.OfType<BooleanVariable>().Single();
+            string newName = speed.Name;
+
+            document.RenameVariable(speed, "Speed");
+            Assert.Equal("Speed", speed.Name);
+            Assert.Equal("Rename " + newName, document.Commands.UndoCommandName);
+
+            document.RenameVariable(other, "Speed");
+            Assert.NotEqual("Speed", other.Name);
+            Assert.Equal("Rename " + newName, document.Commands.UndoCommandName);
+
+            document.Commands.Undo();
+            Assert.Equal(newName, speed.Name);
+            document.Commands.Redo();
+            Assert.Equal("Speed", speed.Name);
+        }
+
+        [Fact]
+        public void SavingWritesTheEditedBlueprintAndMarksItClean()
+        {
+            var document = Open(new AnimationBlueprint());
+            document.AddNewVariable(typeof(float));
+            document.RenameVariable(document.AnimationBlueprint.Variables.Variables.Single(), "Speed");
+            var descriptor = document.AnimationBlueprint.GetDescriptorsOfAvailableGraphItems()
+                .Single(item => item.GraphItemType == typeof(StateMachineNode));
+            document.AddNewNode(descriptor, InView(200, 100));
+            var machine = document.CurrentGraph.Items.OfType<StateMachineNode>().Single();
+
+            Assert.True(document.Save());
+
+            Assert.False(document.IsModified);
+            var saved = XDocument.Load(document.FileName).Root;
+            var reloaded = new AnimationBlueprint().Load(saved);
+            Assert.Equal("Speed", reloaded.Variables.Variables.Single().Name);
+            Assert.Equal(machine.Id, reloaded.Graphs.First.Items.OfType<StateMachineNode>().Single().Id);
+        }
+    }
+}
