@@ -73,5 +73,16 @@ namespace ls
         {
             Entries(atlas).Remove(name);
         }
+
+        /// <summary>
+        /// The entry (icon) names of every atlas the engine holds.
+        /// </summary>
+        public static List<string> TextureAtlas_GetAllEntryNames()
+        {
+            List<string> names = new List<string>();
+            foreach (Dictionary<string, string> atlas in s_Atlases)
+                names.AddRange(atlas.Keys);
+            return names;
+        }
     }
 }

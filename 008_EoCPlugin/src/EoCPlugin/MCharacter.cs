@@ -68,6 +68,7 @@ namespace EoCPlugin
         /// empty when it has none.
         /// </summary>
         [Category("Visual")]
+        [TypeConverter(typeof(VisualSetResourceIDTypeConverter))]
         public string VisualSetResourceID
         {
             get { return m_VisualSetResourceID; }

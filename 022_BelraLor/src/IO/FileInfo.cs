@@ -62,5 +62,14 @@ namespace BelraLor.IO
         {
             return File.Open(FullPath, mode, access);
         }
+
+        /// <summary>
+        /// Copies the file to destination, replacing an existing file when overwrite is set.
+        /// </summary>
+        public FileInfo CopyTo(Path destination, bool overwrite)
+        {
+            System.IO.File.Copy(FullPath.ToString(), destination.ToString(), overwrite);
+            return new FileInfo(destination);
+        }
     }
 }

@@ -51,28 +51,26 @@ namespace EoCUI.FixPlugin
         }
 
         /// <summary>
-        /// Icon names of the templates' Icon property that no item template uses: reported per
-        /// template type. Progress goes from 0 to 200.
+        /// The atlas icons that no item template names as its Icon, one a line. Progress goes
+        /// from 0 to 200: first over the templates, then over the icons.
         /// </summary>
         public string ListOrphanedIcons(Action<int> progress)
         {
             List<Entity> templates = FrameworkPlugin.TemplateManager.Objects.Values.ToList();
-            HashSet<string> itemIcons = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            HashSet<string> otherIcons = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            HashSet<string> usedIcons = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             for (int i = 0; i < templates.Count; ++i)
             {
-                string icon = JoinValue(GetPropertyValue(templates[i], "Icon"));
-                if (!string.IsNullOrEmpty(icon))
-                    (templates[i] is MItem ? itemIcons : otherIcons).Add(icon);
+                if (templates[i] is MItem)
+                    usedIcons.Add(JoinValue(GetPropertyValue(templates[i], "Icon")));
                 progress((i + 1) * 100 / templates.Count);
             }
+            List<string> icons = ls.Globals.TextureAtlas_GetAllEntryNames().Distinct(StringComparer.OrdinalIgnoreCase).OrderBy(icon => icon).ToList();
             StringBuilder builder = new StringBuilder();
-            int done = 0;
-            foreach (string icon in otherIcons.OrderBy(icon => icon))
+            for (int i = 0; i < icons.Count; ++i)
             {
-                if (!itemIcons.Contains(icon))
-                    builder.AppendLine(icon);
-                progress(100 + (++done) * 100 / otherIcons.Count);
+                if (!usedIcons.Contains(icons[i]))
+                    builder.AppendLine(icons[i]);
+                progress(100 + (i + 1) * 100 / icons.Count);
             }
             return builder.ToString();
         }
