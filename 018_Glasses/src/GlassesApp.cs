@@ -52,6 +52,13 @@ namespace Glasses
             InitializeExceptionHandler();
             StartServices();
             InitPlugins();
+
+            // The game is registered by the EoC plugin when InitPlugins creates it.
+            IGame game = ToolFramework.Instance.Game;
+            game.AppStopped += OnAppStopped;
+            game.ModuleLoaded += OnModuleLoaded;
+            game.SessionLoaded += OnSessionLoaded;
+
             InitServices();
             InitBuildCmd();
             ShowWindow();
@@ -166,6 +173,11 @@ namespace Glasses
             Path configFolder = FileAccess.ConfigFileFolder;
             panelService.ConfigFolder = configFolder;
             panelService.SetDockingManager(m_Window.WpfContent.DockingManager);
+            // The message service shows its messages and background tasks in 029's panels.
+            panelService.AddPanel(new MessagePlugin.MessagePanel(ToolFramework.Instance.MessageService), EDockState.DockBottom);
+            MessagePlugin.AsyncTaskPanel.BackgroundTaskPanel taskPanel = new MessagePlugin.AsyncTaskPanel.BackgroundTaskPanel();
+            ToolFramework.Instance.MessageService.TaskHost = taskPanel;
+            panelService.AddPanel(taskPanel, "Background Tasks", EDockState.DockBottom);
 
             ToolFramework.Instance.ServiceManagerInstance.AddService(new InteractionModeService());
 
@@ -177,6 +189,7 @@ namespace Glasses
             MenuBarService menubar = new MenuBarService();
             ToolFramework.Instance.ServiceManagerInstance.AddService(menubar);
             menubar.SetMenuStrip(m_Window.WpfContent.MainMenu);
+            menubar.AddGenericMenuItems(new string[] { "File", "View", "Project", "Options", "Tools", "Level", "Modding" });
             ToolFramework.Instance.ServiceManagerInstance.AddService(new OptionService());
             ToolFramework.Instance.ServiceManagerInstance.AddService(new SideBarService());
             ToolFramework.Instance.ServiceManagerInstance.AddService(new TickService());
@@ -272,6 +285,7 @@ namespace Glasses
             }
 
             pluginService.AddPlugin(new EoCUI.TEAnalyzer.TEAnalyzerPlugin());
+            pluginService.AddPlugin(new AutoSavePlugin());
         }
 
         /// <summary>
@@ -345,6 +359,11 @@ namespace Glasses
         private void InitServices()
         {
             ToolFramework.Instance.ServiceManagerInstance.StartServices();
+
+            // Updateable objects tick whenever the dispatcher runs out of work.
+            TickService tickService = ToolFramework.Instance.ServiceManagerInstance.GetService<TickService>();
+            System.Windows.Interop.ComponentDispatcher.ThreadIdle += tickService.Update;
+            tickService.AddUpdateableObject(ToolFramework.Instance.ServiceManagerInstance.GetService<InteractionModeService>());
 
             MenuBarService menubar = ToolFramework.Instance.ServiceManagerInstance.GetService<MenuBarService>();
             if (menubar != null)

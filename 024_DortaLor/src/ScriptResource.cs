@@ -23,5 +23,15 @@ namespace DortaLor
         {
             get { return "ScriptResource"; }
         }
+
+        /// <summary>
+        /// Opens script resources in their editor while the game's script plugin runs.
+        /// </summary>
+        public static IScriptResourceEditorCreator EditorCreator { get; set; }
+
+        public override bool HasEditor
+        {
+            get { return EditorCreator != null; }
+        }
     }
 }

@@ -18,6 +18,8 @@ namespace AlnoTix
         private bool m_Global;
         private bool m_IsPickable;
         private bool m_IsAttachedToScene;
+        private int m_LayerOverlayColor;
+        private bool m_IsLayerOverlayEnabled;
         private float m_Height;
         private string m_VisualResourceID;
         private string m_PhysicsResourceID;
@@ -81,6 +83,31 @@ namespace AlnoTix
         {
             get { return m_IsAttachedToScene; }
             set { m_IsAttachedToScene = value; }
+        }
+
+        /// <summary>
+        /// The tint of the object's layer (ARGB), shown while the layer overlay is enabled.
+        /// </summary>
+        [Browsable(false)]
+        public int LayerOverlayColor
+        {
+            get { return m_LayerOverlayColor; }
+        }
+
+        [Browsable(false)]
+        public bool IsLayerOverlayEnabled
+        {
+            get { return m_IsLayerOverlayEnabled; }
+        }
+
+        public void SetLayerColor(System.Windows.Media.Color color)
+        {
+            m_LayerOverlayColor = (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
+        }
+
+        public void SetLayerOverlayEnabled(bool enabled)
+        {
+            m_IsLayerOverlayEnabled = enabled;
         }
 
         [Browsable(false)]

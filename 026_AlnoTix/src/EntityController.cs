@@ -203,6 +203,23 @@ namespace AlnoTix
         }
 
         /// <summary>
+        /// Creates the object again under the given id and name (e.g. to undo its deletion).
+        /// </summary>
+        public virtual Entity CreateObjectAt(Guid templateId, Vector3 pos, bool bUpdateView, Guid guid, string name, bool global)
+        {
+            Entity entity = CreateObjectAt(templateId, pos, bUpdateView, global);
+            if (entity != null && guid != Guid.Empty && entity.GUID != guid)
+            {
+                RemoveObject(entity);
+                entity.GUID = guid;
+                AddObject(entity, true);
+            }
+            if (entity != null)
+                entity.Name = name;
+            return entity;
+        }
+
+        /// <summary>
         /// Deselects, destroys and removes the object; false when it is unknown or refuses.
         /// </summary>
         public virtual bool Delete(Guid id)

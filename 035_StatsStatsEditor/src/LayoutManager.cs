@@ -5,7 +5,6 @@ namespace Stats.StatsEditor
     using AlnoTix;
     using StatsDataModel.Preset;
     using StatsDataModel.Stats.Definitions;
-    using StatsDataModel.Types;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -2,7 +2,6 @@ using DortaLor;
 using AlnoTix;
 
 using WorldOutlinerPlugin.AlnoTixDataModel;
-using WorldOutlinerPlugin.AlnoTixDataModel.Framework;
 
 
 namespace WorldOutlinerPlugin.LSFrameworkPluginDataModel

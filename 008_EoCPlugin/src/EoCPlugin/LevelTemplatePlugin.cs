@@ -30,6 +30,13 @@ namespace EoCPlugin
         {
             get { return _LevelTemplates; }
         }
+        /// <summary>
+        /// The GUID of the (first) level template exploding; empty when there is none.
+        /// </summary>
+        public Guid LevelTemplateGuid
+        {
+            get { return _LevelTemplates != null && _LevelTemplates.Count > 0 && _LevelTemplates[0] != null ? _LevelTemplates[0].GUID : Guid.Empty; }
+        }
         public LevelTemplateExplodedArgs( List<MLevelTemplate> levelTemplates )
         {
             _LevelTemplates = levelTemplates;

@@ -192,5 +192,32 @@ namespace EoCPlugin
       public List<Color> Color1List { get { return m_Color1List; } set { m_Color1List = value; } }
       public List<Color> Color2List { get { return m_Color2List; } set { m_Color2List = value; } }
       public List<Color> Color3List { get { return m_Color3List; } set { m_Color3List = value; } }
-  }
+  
+      /// <summary>
+      /// Writes the lists into an engine visual set: visual slots 1-4 get the GUIDs of the
+      /// resources, colour lists 1-3 the ARGB values. The other engine slots are left alone.
+      /// </summary>
+      public unsafe void FillInTo(ls.VisualSet* target)
+      {
+          if (target == null)
+              return;
+          List<VisualResource>[] visuals = { m_Visual1List, m_Visual2List, m_Visual3List, m_Visual4List };
+          for (int slot = 0; slot < visuals.Length; slot++)
+          {
+              List<string> ids = new List<string>();
+              foreach (VisualResource resource in visuals[slot])
+                  if (resource != null)
+                      ids.Add(resource.GUID.ToString());
+              ls.Globals.VisualSet_SetVisuals(target, slot, ids.ToArray());
+          }
+          List<Color>[] colors = { m_Color1List, m_Color2List, m_Color3List };
+          for (int list = 0; list < colors.Length; list++)
+          {
+              List<uint> argb = new List<uint>();
+              foreach (Color color in colors[list])
+                  argb.Add((uint)color.ToArgb());
+              ls.Globals.VisualSet_SetColors(target, list, argb.ToArray());
+          }
+      }
+}
 }

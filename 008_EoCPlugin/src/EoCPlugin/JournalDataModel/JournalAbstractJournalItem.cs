@@ -10,6 +10,11 @@ namespace EoCPlugin.JournalDataModel
 		/// </summary>
 		private uint m_Index;
 
+		protected JournalAbstractJournalItem(uint index)
+		{
+			m_Index = index;
+		}
+
 		/// <summary>
 		/// Gets the index.
 		/// </summary>

@@ -10,6 +10,11 @@ namespace EoCPlugin.JournalDataModel
         private JournalAbstractItem m_Owner;
         private bool m_Value;
 
+        public JournalBooleanField(JournalAbstractItem owner)
+        {
+            m_Owner = owner;
+        }
+
         /// <summary>
         /// Compiles to string.
         /// </summary>
@@ -17,6 +22,12 @@ namespace EoCPlugin.JournalDataModel
 		{
 			// Produces "True" or "False" via Convert.ToString.
 			return Convert.ToString(m_Value);
+		}
+
+		public sealed override void LoadFromString(string value)
+		{
+			bool result;
+			m_Value = bool.TryParse(value, out result) && result;
 		}
 
 		/// <summary>

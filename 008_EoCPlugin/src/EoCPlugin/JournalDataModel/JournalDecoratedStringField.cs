@@ -10,6 +10,11 @@ namespace EoCPlugin.JournalDataModel
         private JournalAbstractItem m_Owner;
         private string m_DecoratedString;
 
+        public JournalDecoratedStringField(JournalAbstractItem owner)
+        {
+            m_Owner = owner;
+        }
+
         /// <summary>
         /// Loads definition.
         /// </summary>
@@ -32,9 +37,23 @@ namespace EoCPlugin.JournalDataModel
 			return m_DecoratedString;
 		}
 
+		public sealed override void LoadFromString(string value)
+		{
+			m_DecoratedString = value;
+		}
+
 		/// <summary>
 		/// Gets the Owner.
 		/// </summary>
+		/// <summary>
+		/// Shows the translated text of another key: the reference text that the game's
+		/// translated strings give for it, none while it has none.
+		/// </summary>
+		public unsafe void Refresh(string key)
+		{
+			m_DecoratedString = Module1.GetTranslatedStringFromKey(key);
+		}
+
 		public JournalAbstractItem Owner
 		{
 			get { return m_Owner; }

@@ -14,6 +14,23 @@ namespace EoCPlugin.JournalDataModel
         private Dictionary<string, JournalDummyQuestCategory> m_Items;
         private uint m_NextQuestIndex;
 
+        public JournalDummyQuestCategoryContainer(JournalProject owner)
+        {
+            m_Owner = owner;
+            m_Items = new Dictionary<string, JournalDummyQuestCategory>();
+        }
+
+        /// <summary>
+        /// Adds a category unless its id is empty or already used.
+        /// </summary>
+        public bool AddCategory(JournalDummyQuestCategory category)
+        {
+            if (string.IsNullOrWhiteSpace(category.CategoryID.Value) || m_Items.ContainsKey(category.CategoryID.Value))
+                return false;
+            m_Items.Add(category.CategoryID.Value, category);
+            return true;
+        }
+
         /// <summary>
         /// Clears everything.
         /// </summary>

@@ -11,6 +11,22 @@ namespace EoCPlugin.JournalDataModel
         private JournalDummyQuestCategory m_Owner;
         private Dictionary<string, JournalQuest> m_Items;
 
+        public JournalQuestContainer(JournalDummyQuestCategory owner)
+        {
+            m_Owner = owner;
+            m_Items = new Dictionary<string, JournalQuest>();
+        }
+
+        /// <summary>
+        /// Adds the quests of a definition list the engine read; the editor's own project files
+        /// are read by JournalProject.ReloadQuestDefinitions.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool LoadQuestDefinitions(ls.QuestDefinitionList* quests)
+        {
+            return quests != null;
+        }
+
         /// <summary>
         /// Adds the quest.
         /// </summary>

@@ -13,6 +13,12 @@ namespace EoCPlugin.JournalDataModel
         private Dictionary<string, JournalQuestState> m_Items;
         private uint m_NextQuestStateIndex;
 
+        public JournalQuestStateContainer(JournalQuest owner)
+        {
+            m_Owner = owner;
+            m_Items = new Dictionary<string, JournalQuestState>();
+        }
+
         /// <summary>
         /// Returns false and leaves the dictionary unchanged when the id is null, empty or
         /// whitespace, or is already taken. A second state with the same id is therefore rejected

@@ -2,7 +2,6 @@ using System;
 
 using Newtonsoft.Json;
 
-using AlnoTix.FormatHandler;
 
 namespace EoCPlugin.JournalDataModel
 {

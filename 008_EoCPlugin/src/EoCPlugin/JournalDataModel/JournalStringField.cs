@@ -14,6 +14,11 @@ namespace EoCPlugin.JournalDataModel
         /// Loads definition.
         /// </summary>
         /// <param name="value"> The FixedString </param>
+        public JournalStringField(JournalAbstractItem owner)
+        {
+            m_Owner = owner;
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool LoadDefinition(ls.FixedString* value)
         {
@@ -29,6 +34,11 @@ namespace EoCPlugin.JournalDataModel
         public sealed override string CompileToString()
 		{
 			return m_Value;
+		}
+
+		public sealed override void LoadFromString(string value)
+		{
+			m_Value = value;
 		}
 
 		/// <summary>

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using BelraLor;
 using Xceed.Wpf.DataGrid;
-using StatsControls = Stats.StatsEditor.MVVM.Controls;
 
 namespace Stats.StatsEditor.MVVM.Controls
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using Xceed.Wpf.DataGrid;
 using Xceed.Wpf.DataGrid.Views;
-using StatsControls = Stats.StatsEditor.MVVM.Controls;
 
 namespace Stats.StatsEditor.MVVM.Controls
 {

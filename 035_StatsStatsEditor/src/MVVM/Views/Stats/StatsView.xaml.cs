@@ -11,8 +11,6 @@ using Stats.StatsEditor.MVVM.Controls;
 using Stats.StatsEditor.MVVM.ViewModels.Stats;
 using Stats.StatsEditor.MVVM.ViewModels.Stats.Definitions;
 using Stats.StatsEditor.MVVM.ViewModels.Stats.Object;
-using Stats.StatsEditor.MVVM.Views.Windows;
-using Stats.StatsEditor.Utils;
 using StatsControls;
 using UiLibrary;
 using Xceed.Wpf.DataGrid;

@@ -12,7 +12,7 @@ using AlnoTix;
 using BelraLor;
 using ToolWrapper = AlnoTix.ToolFramework;
 using File = BelraLor.IO.File;
-using FrameworkPlugin = LSFrameworkPlugin.FrameworkPlugin;
+using FrameworkPlugin = DortaLor.FrameworkPlugin;
 
 namespace Stats.StatsEditor.MVVM.ViewModels.StatsBrowser.Project
 {
@@ -43,7 +43,7 @@ namespace Stats.StatsEditor.MVVM.ViewModels.StatsBrowser.Project
             }
         }
 
-        public System.Collections.Generic.List<Stats.StatsDataModel.Stats.Definitions.StatObjectDefinition> CreatableStatObjectDefinitions
+        public System.Collections.Generic.List<global::Stats.StatsDataModel.Stats.Definitions.StatObjectDefinition> CreatableStatObjectDefinitions
         {
             get
             {

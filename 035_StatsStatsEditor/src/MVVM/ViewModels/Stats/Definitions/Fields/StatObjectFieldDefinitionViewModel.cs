@@ -314,7 +314,7 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats.Definitions.Fields
 		}
 
 		private StatObjectFieldDefinition.ESortOrder sortOrder;
-		public SortDirection SortOrder => sortOrder;
+		public SortDirection SortOrder => (SortDirection)sortOrder;
 
 		public bool IsSelected 
 		{ 

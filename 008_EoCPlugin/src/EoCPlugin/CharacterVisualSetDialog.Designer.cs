@@ -1,0 +1,9 @@
+namespace EoCPlugin
+{
+	public partial class CharacterVisualSetDialog
+	{
+		public void Update(double time, float deltaTime)
+		{
+		}
+	}
+}
