@@ -12,17 +12,33 @@ namespace WorldOutlinerPlugin.AlnoTixDataModel
         public bool CanSetActive => !IsActive && !IsGlobal;
         public virtual bool IsActive { get; set; } = false;
 
-        private System.Windows.Media.Color m_OverlayColor = System.Windows.Media.Color.FromArgb(0,0,0,0);
+        /// <summary>
+        /// Kept as the layer manager keeps it (0xAARRGGBB), so a layer holds no WPF value and
+        /// loads where WPF does not (Mono).
+        /// </summary>
+        private int m_OverlayArgb;
         public System.Windows.Media.Color OverlayColor
         {
-            get => m_OverlayColor;
+            get
+            {
+                byte[] bytes = System.BitConverter.GetBytes(m_OverlayArgb);
+                return System.Windows.Media.Color.FromArgb(bytes[3], bytes[2], bytes[1], bytes[0]);
+            }
             set
             {
-                m_OverlayColor = value;
                 // The bytes are packed low to high as B, G, R, A, giving a 0xAARRGGBB int on
                 // little-endian machines. For example, A=255, R=16, G=32, B=48 gives 0xFF102030.
-                int argb = System.BitConverter.ToInt32(new[] { m_OverlayColor.B, m_OverlayColor.G, m_OverlayColor.R, m_OverlayColor.A }, 0);
-                MLayerManager.Instance.SetLayerColor(Id, argb);
+                OverlayArgb = System.BitConverter.ToInt32(new[] { value.B, value.G, value.R, value.A }, 0);
+            }
+        }
+
+        public int OverlayArgb
+        {
+            get => m_OverlayArgb;
+            set
+            {
+                m_OverlayArgb = value;
+                MLayerManager.Instance.SetLayerColor(Id, m_OverlayArgb);
 
                 // A new colour is pushed to the objects at once only while the overlay is showing.
                 if (IsOverlayVisible)
@@ -44,7 +60,7 @@ namespace WorldOutlinerPlugin.AlnoTixDataModel
                     // their own tint. Objects under a non-layer parent use this layer's colour.
                     var color = entity.OwnerEntity is LayerEntity layerEntity
                         ? layerEntity.OverlayColor
-                        : m_OverlayColor;
+                        : OverlayColor;
 
                     objectEntity.ReferencedEntity.SetLayerColor(color);
                     objectEntity.ReferencedEntity.SetLayerOverlayEnabled(enabled);

@@ -455,7 +455,7 @@ namespace WorldOutlinerPlugin.EoCPluginDataModel
                     {
                         // For templates, the last layer listed by the layer manager wins, but only
                         // if that layer exists under the local level layer.
-                        List<Guid> layers = MLayerManager.Instance.GetLayersForTemplate(referencedEntity as MGameObjectTemplate, referencedEntity.LevelName);
+                        List<Guid> layers = MLayerManager.Instance.GetLayersForTemplate(referencedEntity as MGameObjectTemplate);
 
                         if (layers != null && layers.Count > 0)
                         {
@@ -563,17 +563,17 @@ namespace WorldOutlinerPlugin.EoCPluginDataModel
                             // filters and fall through to the text check.
                             if (decalEntity != null)
                             {
-                                if (!PaintedDecalsFilter && decalEntity.DecalType == EDecalType.PaintedDecal)
+                                if (!PaintedDecalsFilter && decalEntity.DecalType == EDecalType.EDecalType_DecalPainted)
                                 {
                                     gameEntity.IsVisible = false;
                                     continue;
                                 }
-                                else if(!StandardDecalsFilter && decalEntity.DecalType == EDecalType.StandardDecal)
+                                else if(!StandardDecalsFilter && decalEntity.DecalType == EDecalType.EDecalType_DecalStandard)
                                 {
                                     gameEntity.IsVisible = false;
                                     continue;
                                 }
-                                else if(!VolumetricDecalsFilter && decalEntity.DecalType == EDecalType.VolumetricDecal)
+                                else if(!VolumetricDecalsFilter && decalEntity.DecalType == EDecalType.EDecalType_DecalVolumetric)
                                 {
                                     gameEntity.IsVisible = false;
                                     continue;

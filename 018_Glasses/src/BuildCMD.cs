@@ -423,6 +423,56 @@ namespace Glasses
 			return false;
 		}
 
+		/// <summary>
+		/// Ticks while a job runs. The story job ends at its first tick and the next job starts. A
+		/// level job renders the level's light probes when they were asked for and waits for them,
+		/// then saves the level and goes on to the next level.
+		/// </summary>
+		public void Update(double currentTime, float deltaTime)
+		{
+			if (m_BuildStory)
+			{
+				UnRegisterToTick();
+				m_BuildStory = false;
+				Execute();
+				return;
+			}
+
+			if (m_Levels == null || m_Levels.Count == 0)
+			{
+				UnRegisterToTick();
+				return;
+			}
+
+			if (m_BuildProbes)
+			{
+				if (!m_LightProbesRendering)
+				{
+					m_LightProbesRendering = true;
+					MLightProbeManager.Instance.RenderAllLightProbes(true);
+					return;
+				}
+
+				if (MLightProbeManager.Instance.IsRendering())
+				{
+					return;
+				}
+
+				m_LightProbesRendering = false;
+			}
+
+			UnRegisterToTick();
+
+			string levelName = m_Levels[0];
+			if (!ToolFramework.Instance.ServiceManagerInstance.GetService<SaveService>().PerformSaveTasks())
+			{
+				m_ErrorMessage += "[BuildCMD] Failed to save level \"" + levelName + "\"!\n";
+				m_HadErrors = true;
+			}
+
+			StopBuildingLevel(levelName);
+		}
+
 		public void PortraitFinished(Object sender, EventArgs e)
 		{
 			MPortraitManager portraitManager = MPortraitManager.Instance;

@@ -33,7 +33,7 @@ namespace Glasses
         {
             WndProcDelegate wndProc = WndProc;
             m_WndProcCallbackHandle = GCHandle.Alloc(wndProc);
-            m_Handle = (IntPtr)Module1.CreateMainWindow(Marshal.GetFunctionPointerForDelegate(wndProc), "Glasses");
+            m_Handle = (IntPtr)Module1.CreateMainWindow(Marshal.GetFunctionPointerForDelegate(wndProc), m_Title);
 
             HwndSourceParameters parameters = new HwndSourceParameters("EditorWindowContent");
             parameters.ParentWindow = m_Handle;
@@ -90,6 +90,21 @@ namespace Glasses
             get
             {
                 return (EditorFramework.Windows.EditorWindowContent)m_WpfSource.RootVisual;
+            }
+        }
+
+        private string m_Title = "Glasses";
+
+        /// <summary>
+        /// The caption of the native window.
+        /// </summary>
+        public unsafe string Title
+        {
+            get { return m_Title; }
+            set
+            {
+                m_Title = value;
+                Module1.SetWindowTextW((HWND__*)m_Handle.ToPointer(), value);
             }
         }
 

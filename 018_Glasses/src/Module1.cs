@@ -56,6 +56,9 @@ internal static unsafe class Module1
     [DllImport("user32.dll")]
     internal static extern int DestroyWindow(HWND__* hWnd);
 
+    [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+    internal static extern int SetWindowTextW(HWND__* hWnd, string text);
+
     [DllImport("user32.dll")]
     internal static extern int MoveWindow(HWND__* hWnd, int x, int y, int width, int height, int repaint);
 

@@ -51,18 +51,71 @@ namespace DortaLor
     }
 
     /// <summary>
-    /// A blueprint variable naming the animation resource a sequence plays.
+    /// A blueprint variable naming the animation resource a sequence plays. The variant holds the
+    /// resource id as text; Guid.Empty means no animation is assigned.
     /// </summary>
-    public sealed class AnimationBlueprintAnimationSequenceVariable : AnimationBlueprintStringVariableBase
+    public sealed class AnimationBlueprintAnimationSequenceVariable : AnimationBlueprintVariable
     {
+        private Guid m_Value;
+
         public unsafe AnimationBlueprintAnimationSequenceVariable(gn.GenomeVariant* var, string name, Guid uuid)
             : base(var, name, uuid, true)
         {
+            InitializeValueFromVariant();
         }
 
-        protected sealed override unsafe string GetStringFromVariant(gn.GenomeVariant* var)
+        public Guid Value
         {
-            return new string(gn.GenomeVariantHelper.GetCString(gn.GenomeVariantHelper.GetString(var)));
+            get { return m_Value; }
+            set
+            {
+                m_Value = value;
+                if (m_AutoApply)
+                {
+                    ApplyChanges();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Name of the assigned animation resource; empty when none is assigned or it is unknown.
+        /// </summary>
+        public string FullAnimationName
+        {
+            get
+            {
+                Resource resource = m_Value != Guid.Empty ? ResourceManager.Instance.GetResource(m_Value) : null;
+                return resource != null ? resource.Name : string.Empty;
+            }
+        }
+
+        public override string Text
+        {
+            get { return FullAnimationName; }
+        }
+
+        public override unsafe void ApplyChanges()
+        {
+            if (m_Variant != null)
+                gn.GenomeVariantHelper.SetString(m_Variant, m_Value == Guid.Empty ? string.Empty : m_Value.ToString());
+        }
+
+        public override void RevertChanges()
+        {
+            InitializeValueFromVariant();
+        }
+
+        public override void RefreshValue()
+        {
+            InitializeValueFromVariant();
+        }
+
+        private unsafe void InitializeValueFromVariant()
+        {
+            Guid id;
+            m_Value = m_Variant != null && Guid.TryParse(new string(gn.GenomeVariantHelper.GetCString(gn.GenomeVariantHelper.GetString(m_Variant))), out id)
+                ? id
+                : Guid.Empty;
         }
     }
 }

@@ -4,7 +4,7 @@ using AlnoTix;
 
 namespace DortaLor
 {
-    public sealed class MSplinePointData : IDisposable
+    public sealed partial class MSplinePointData : IDisposable
     {
         #region Module Types
         Guid m_SplineGuid;

@@ -53,5 +53,19 @@ namespace AlnoTix
             Vector3 v = origin + direction * (float)s - center;
             return (float)Math.Atan2(v.Dot(bitangent), v.Dot(tangent));
         }
+
+        /// <summary>
+        /// Reports an error on the error output, which the unattended build logs; also in the
+        /// message panel when postMessage is set, and in a message box when showDialog is set and
+        /// no unattended build is running.
+        /// </summary>
+        public static void Error(string message, bool postMessage = false, bool showDialog = false)
+        {
+            Console.Error.WriteLine(message);
+            if (postMessage)
+                ToolFramework.Instance.MessageService.PostErrorMessage(message);
+            if (showDialog && !ToolFramework.Instance.BuildModeActive)
+                System.Windows.Forms.MessageBox.Show(message, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+        }
     }
 }

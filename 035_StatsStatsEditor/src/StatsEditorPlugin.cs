@@ -15,6 +15,7 @@ using File = BelraLor.IO.File;
 using Directory = BelraLor.IO.Directory;
 using FileAccess = System.IO.FileAccess;
 using MessageBox = System.Windows.Forms.MessageBox;
+using ProjectPlugin = DortaLor.ProjectPlugin;
 using Stats.StatsDataModel.Stats.Types.Enumeration;
 using Stats.StatsEditor.Forms;
 using Stats.StatsEditor.MVVM.ViewModels;

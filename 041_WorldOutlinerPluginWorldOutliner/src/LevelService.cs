@@ -3,7 +3,6 @@ namespace WorldOutlinerPlugin.WorldOutliner
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Windows.Media;
 
     using EoCPlugin;
 
@@ -449,11 +448,9 @@ namespace WorldOutlinerPlugin.WorldOutliner
                     newLayer.IsLocked = locked;
                     newLayer.IsExpanded = expanded;
 
-                    // The colour is packed with alpha in the highest byte. BitConverter returns
-                    // the bytes lowest first on little-endian Windows, so they are read back in
-                    // reverse order. For example, 0xFF336699 gives A=FF, R=33, G=66, B=99.
-                    var bytes = BitConverter.GetBytes(color);
-                    newLayer.OverlayColor = Color.FromArgb(bytes[3], bytes[2], bytes[1], bytes[0]);
+                    // The colour is packed with alpha in the highest byte, e.g. 0xFF336699 is
+                    // A=FF, R=33, G=66, B=99.
+                    newLayer.OverlayArgb = color;
                     // Only the first layer whose id equals the active layer is marked. Once
                     // activeSet is true, later layers keep their default IsActive.
                     if (!activeSet)
@@ -492,8 +489,7 @@ namespace WorldOutlinerPlugin.WorldOutliner
                 newLayer.IsLocked = locked;
                 newLayer.IsExpanded = expanded;
 
-                var bytes = BitConverter.GetBytes(color);
-                newLayer.OverlayColor = Color.FromArgb(bytes[3], bytes[2], bytes[1], bytes[0]);
+                newLayer.OverlayArgb = color;
                 if (!activeSet)
                 {
                     newLayer.IsActive = newLayer.Id == MLayerManager.Instance.GetActiveLayer();

@@ -230,7 +230,7 @@ namespace WorldOutlinerPlugin.WorldOutliner
             ToolStripButton levelOutlinePanelToolBarItem = new ToolStripButton();
 
             Assembly executingAssembly = Assembly.GetExecutingAssembly();
-            ResourceManager resourceManager = new ResourceManager("WorldOutlinerPlugin.WorldOutliner.Resources.Icons", executingAssembly);
+            System.Resources.ResourceManager resourceManager = new System.Resources.ResourceManager("WorldOutlinerPlugin.WorldOutliner.Resources.Icons", executingAssembly);
             levelOutlinePanelToolBarItem.Image = (global::System.Drawing.Bitmap)resourceManager.GetObject("WorldOutliner");
             levelOutlinePanelToolBarItem.Click += ShowLevelOutlinePanel;
             levelOutlinePanelToolBarItem.ToolTipText = "Shows or hides World Outliner";

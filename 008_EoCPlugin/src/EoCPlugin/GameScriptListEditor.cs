@@ -1,6 +1,7 @@
 using System.Windows;
 using EoCPluginCSharp;
 using EoCPlugin;
+using DortaLor;
 
 namespace EoCPlugin
 {
@@ -12,6 +13,22 @@ namespace EoCPlugin
         public GameScriptListEditor()
             : base(".gameScript")
         {
+        }
+
+        protected override void FillList()
+        {
+            ScriptResources.AddGuids(m_List, m_Extension);
+        }
+
+        /// <summary>
+        /// The text must parse as a GUID. Unknown IDs are shown unchanged.
+        /// </summary>
+        public override string GetDisplayText(string text)
+        {
+            ScriptResource res = ResourceManager.Instance.GetResource(new System.Guid(text)) as ScriptResource;
+            if (res != null)
+                return res.Name;
+            return text;
         }
     }
 }

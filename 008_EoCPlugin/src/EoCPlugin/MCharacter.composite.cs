@@ -259,6 +259,18 @@ namespace EoCPlugin
             FillList();
         }
 
+        /// <summary>
+        /// For editors that list the scripts of one file extension (e.g. ".gameScript"); the
+        /// extension is set before FillList runs.
+        /// </summary>
+        protected ScriptListEditor(string extension)
+        {
+            m_Extension = extension;
+            FillList();
+        }
+
+        protected string m_Extension;
+
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
             if ((context != null) &&

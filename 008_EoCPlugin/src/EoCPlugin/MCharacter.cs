@@ -13,6 +13,8 @@ namespace EoCPlugin
         private MCharacterVisualSet m_VisualSet;
         private MCharacterVisualSetRandom m_VisualSetRandom = new MCharacterVisualSetRandom();
         private int m_Level = 1;
+        private MStringList m_Treasure = new MStringList();
+        private MScriptList m_Scripts = new MScriptList();
         private string m_VisualSetResourceID = string.Empty;
         private MVisualSetIndices m_VisualSetIndices = new MVisualSetIndices();
         private MStringList m_PickingPhysicsResourcesIDs = new MStringList { string.Empty, string.Empty, string.Empty };
@@ -144,6 +146,39 @@ namespace EoCPlugin
                 MStringList old = m_PickingPhysicsResourcesIDs;
                 m_PickingPhysicsResourcesIDs = value;
                 NotifyPropertyChanged("PickingPhysicsResourcesIDs", old);
+            }
+        }
+
+        /// <summary>
+        /// The treasure tables this object drops loot from.
+        /// </summary>
+        [Category("Treasure")]
+        [TypeConverter(typeof(MStringListConverter))]
+        public MStringList Treasure
+        {
+            get { return m_Treasure; }
+            set
+            {
+                MStringList old = m_Treasure;
+                m_Treasure = value ?? new MStringList();
+                NotifyPropertyChanged("Treasure", old);
+            }
+        }
+
+        /// <summary>
+        /// The scripts the object runs, each with its parameters.
+        /// </summary>
+        [Category("Scripts")]
+        [Editor(typeof(CharacterScriptListEditor), typeof(UITypeEditor))]
+        [TypeConverter(typeof(ScriptListConverter))]
+        public MScriptList Scripts
+        {
+            get { return m_Scripts; }
+            set
+            {
+                MScriptList old = m_Scripts;
+                m_Scripts = value ?? new MScriptList();
+                NotifyPropertyChanged("Scripts", old);
             }
         }
 

@@ -19,6 +19,18 @@ namespace EoCPlugin
 		{
 		}
 
+		/// <summary>
+		/// A script entry for the script resource with its parameters as the script declares
+		/// them. The stand-in engine reads no script sources, so the parameters start empty.
+		/// </summary>
+		public static MScript Create(string resourceId)
+		{
+			MScript script = new MScript();
+			script.m_ResourceID = resourceId;
+			script.m_Parameters = new ScriptParameters();
+			return script;
+		}
+
 		public string ResourceID
 		{
 			get

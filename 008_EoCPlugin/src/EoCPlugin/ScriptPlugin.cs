@@ -48,7 +48,7 @@ namespace EoCPlugin
 			Assembly ass = Assembly.GetAssembly(typeof(ScriptPlugin));
 			// The base name must match the embedded resource. GetObject returns null when
 			// "ScriptIcon" is absent, which leaves the button without an image.
-			ResourceManager rm = new ResourceManager("EoCPlugin.Icons", ass);
+			System.Resources.ResourceManager rm = new System.Resources.ResourceManager("EoCPlugin.Icons", ass);
 
 			btn.Image = (System.Drawing.Bitmap) rm.GetObject("ScriptIcon");
 			btn.Click += new EventHandler(CreateScriptEditorPanel);

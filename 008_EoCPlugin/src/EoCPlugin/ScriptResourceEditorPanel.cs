@@ -75,6 +75,31 @@ namespace EoCPlugin
             }
         }
 
+        /// <summary>
+        /// Shows the parameters of the script in the grid.
+        /// </summary>
+        protected void FillPropertyGrid()
+        {
+            propParameters.SelectedObject = m_ScriptParameters;
+            Dirty = false;
+        }
+
+        /// <summary>
+        /// Renames the resource to the name in the text box and marks its package modified.
+        /// </summary>
+        protected void ApplyChanges()
+        {
+            if (m_ScriptResource != null && m_Dirty)
+            {
+                if (m_ScriptResource.Name != scriptNameTextBox.Text)
+                {
+                    m_ScriptResource.Name = scriptNameTextBox.Text;
+                }
+                m_ScriptResource.Dirty = true;
+            }
+            Dirty = false;
+        }
+
         protected bool Dirty
         {
             get

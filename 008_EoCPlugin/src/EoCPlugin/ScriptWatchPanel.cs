@@ -27,7 +27,7 @@ namespace EoCPlugin
         // Update Timer
         //
         private ulong m_CurrentObject = 0;
-        private Timer m_UpdateTimer = null;
+        private System.Windows.Forms.Timer m_UpdateTimer = null;
 
         private System.Windows.Forms.FlowLayoutPanel m_FlowLayoutPanel;
         private System.Windows.Forms.Label m_FileFiltersLabel;
@@ -53,7 +53,7 @@ namespace EoCPlugin
             m_FilterScopeRegex = null;
             m_FilterNameRegex = null;
             m_CurrentObject = 0;
-            m_UpdateTimer = new Timer();
+            m_UpdateTimer = new System.Windows.Forms.Timer();
 
             // Load content
             //

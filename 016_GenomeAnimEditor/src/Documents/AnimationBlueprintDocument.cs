@@ -287,15 +287,23 @@ namespace Genome.AnimEditor.Documents
 
 		#region Graphs
 
+		/// <summary>
+		/// A graph is named after the node that opens it, so the node is renamed, and its graph with
+		/// it. A name the node refuses is refused with a warning.
+		/// </summary>
 		public void RenameGraph(GenomeGraph graph, string newName)
 		{
-			if (!graph.CanBeRenamed || string.IsNullOrWhiteSpace(newName))
+			GraphItem owner = graph.Owner as GraphItem;
+			if (!graph.CanBeRenamed || owner == null || !owner.IsNameValid(newName))
 			{
 				ToolFramework.Instance.MessageService?.PostWarningMessage($"[Genome] Graph can't be renamed to \"{newName}\".");
 				return;
 			}
 
-			Commands.Do(new RenameGraphCommand(graph, newName));
+			if (owner.Name != newName)
+			{
+				Commands.Do(new RenameGraphItemCommand(owner, newName));
+			}
 		}
 
 		/// <summary>

@@ -56,6 +56,8 @@ namespace Genome.AnimEditor.Forms
         public AnimationPreviewPanel()
         {
             AutoScaleMode = AutoScaleMode.None;
+            // The render frame is a dock content, and it sits inside the previewer as a child.
+            TopLevel = false;
             SetAtmosphereClearColor(UiLibrary.Styles.StyleManager.CurrentStyle.PreviewerAtmosphereClearColor);
         }
 

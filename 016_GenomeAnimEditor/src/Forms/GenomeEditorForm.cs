@@ -39,11 +39,14 @@ namespace Genome.AnimEditor.Forms
 			BackColor = StyleManager.CurrentStyle.SubWindowSplitterColor;
 			KeyPreview = true;
 			HideOnClose = true;
+			// The documents are MDI children of this form, so a view finds the form two levels up
+			// (view, MDI client, form), as the blueprint resource view's "Open blueprint" does.
+			IsMdiContainer = true;
 
 			mainDockPanel = new DocumentViewManager(GenomeEditorDocumentManager.Instance)
 			{
 				Dock = DockStyle.Fill,
-				DocumentStyle = DocumentStyle.DockingWindow
+				DocumentStyle = DocumentStyle.SystemMdi
 			};
 			Controls.Add(mainDockPanel);
 

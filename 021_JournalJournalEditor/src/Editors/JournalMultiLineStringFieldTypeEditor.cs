@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Data;
 using Journal.JournalEditor.MVVM.ViewModels.Fields;
 using Journal.JournalEditor.MVVM.Controls;
-using Journal.JournalEditor.Converters;
+using Journal.JournalEditor.MVVM.ViewModels.Common;
 
 namespace Journal.JournalEditor.Editors
 {

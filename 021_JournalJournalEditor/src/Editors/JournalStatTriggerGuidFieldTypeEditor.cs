@@ -1,4 +1,4 @@
-using Journal.JournalEditor.Converters;
+using Journal.JournalEditor.MVVM.ViewModels.Common;
 using Journal.JournalEditor.MVVM.Controls;
 using Journal.JournalEditor.MVVM.ViewModels.Fields;
 using System.Windows;

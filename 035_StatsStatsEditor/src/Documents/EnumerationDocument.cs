@@ -1,6 +1,7 @@
 using AlnoTix;
 using System;
 using System.IO;
+using FileAccess = System.IO.FileAccess;
 using System.Xml.Linq;
 using BelraLor.IO;
 using Stats.StatsDataModel.Stats.Types.Enumeration;

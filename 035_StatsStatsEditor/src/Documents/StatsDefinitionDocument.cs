@@ -3,6 +3,7 @@ using Stats.StatsDataModel.Stats.Definitions;
 using Stats.StatsEditor.MVVM.ViewModels.Documents;
 using System;
 using System.IO;
+using FileAccess = System.IO.FileAccess;
 using System.Xml.Linq;
 using BelraLor.IO;
 using UiLibrary;

@@ -7,11 +7,9 @@ using Xunit;
 
 namespace Editor.Tests
 {
-    // The hub registers itself as the framework's one game, so these run one at a time on one hub.
-    [CollectionDefinition("EoC game", DisableParallelization = true)]
-    public class EoCGameCollection { }
-
-    [Collection("EoC game")]
+    // The hub registers itself as the framework's one game (the ToolFramework singleton), so these
+    // run with the other framework tests, one at a time, on one hub.
+    [Collection("AlnoTix framework")]
     public class EoCGameTests
     {
         private static EoCPluginClass s_Game;
@@ -38,8 +36,32 @@ namespace Editor.Tests
             }
         }
 
+        /// <summary>
+        /// The framework forwards the hub's module and level events to its services; whatever
+        /// services earlier tests left there (half set up) are swapped for an empty service
+        /// manager while the test runs, so only the hub and the test's own listeners react.
+        /// </summary>
+        private static void WithOwnServices(Action test)
+        {
+            ServiceManager saved = ToolFramework.Instance.ServiceManagerInstance;
+            ToolFramework.Instance.ServiceManagerInstance = new ServiceManager();
+            try
+            {
+                test();
+            }
+            finally
+            {
+                ToolFramework.Instance.ServiceManagerInstance = saved;
+            }
+        }
+
         [Fact]
         public void GamePlugins_GetSessionLoadAndUnloadOfEachModule()
+        {
+            WithOwnServices(SessionLoadAndUnload);
+        }
+
+        private static void SessionLoadAndUnload()
         {
             EoCPluginClass game = Game;
             Assert.Same(game, ToolFramework.Instance.Game);
@@ -55,7 +77,15 @@ namespace Editor.Tests
         [Fact]
         public void LevelLoading_IsBlockedForBuildsButChangeLevelStillLoads()
         {
+            WithOwnServices(LevelLoading);
+        }
+
+        private static void LevelLoading()
+        {
             EoCPluginClass game = Game;
+            // Starts from no level, whatever earlier tests loaded.
+            game.UnloadLevel();
+            game.CanLoadLevel = true;
             List<string> events = new List<string>();
             EventHandler loaded = (s, e) => events.Add("level " + game.CurrentLevel);
             EventHandler idle = (s, e) => events.Add("idle");

@@ -12,7 +12,7 @@ using Xunit;
 namespace Editor.Tests
 {
     // A placed container: the analyzer reads the treasure tables of any object's Treasure list.
-    public class TreasureChest : PlacedEntity
+    internal class TreasureChest : PlacedEntity
     {
         public TreasureChest(EntityController controller, string name, Vector3 position)
             : base(controller, name, position)

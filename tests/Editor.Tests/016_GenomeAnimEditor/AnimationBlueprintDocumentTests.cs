@@ -8,7 +8,6 @@ using Genome.AnimEditor.Documents;
 using Genome.DataModel;
 using Genome.DataModel.AnimGraph.Nodes;
 using Genome.DataModel.EventGraph.Nodes;
-using Genome.DataModel.Variables;
 using GraphLibrary.Commands;
 using UiLibrary.Documents;
 using Xunit;
@@ -96,48 +95,50 @@ namespace Editor.Tests
             Assert.False(document.IsModified);
         }
 
+        // The components panel renames variables and graphs alike through the document. Variables
+        // can't be made under Mono: every Variable looks up its factory in the types of all loaded
+        // assemblies, and those holding WPF types don't load there. Graphs take the same path.
         [Fact]
-        public void RenamingAVariableIsUndoableAndRefusesATakenName()
+        public void RenamingAGraphIsUndoableAndRefusesABlankName()
         {
             var document = Open(new AnimationBlueprint());
-            document.AddNewVariable(typeof(float));
-            document.AddNewVariable(typeof(bool));
-            var speed = document.AnimationBlueprint.Variables.Variables.OfType<FloatVariable>().Single();
-            var other = document.AnimationBlueprint.Variables.Variables.OfType<BooleanVariable>().Single();
-            string newName = speed.Name;
+            var machine = new StateMachineNode { Owner = document.CurrentGraph };
+            var graph = (GenomeGraph)machine.ChildGraph;
+            string oldName = graph.Name;
 
-            document.RenameVariable(speed, "Speed");
-            Assert.Equal("Speed", speed.Name);
-            Assert.Equal("Rename " + newName, document.Commands.UndoCommandName);
+            document.RenameGraph(graph, "Locomotion");
+            Assert.Equal("Locomotion", graph.Name);
+            Assert.Equal("Locomotion", machine.Name);
 
-            document.RenameVariable(other, "Speed");
-            Assert.NotEqual("Speed", other.Name);
-            Assert.Equal("Rename " + newName, document.Commands.UndoCommandName);
+            document.RenameGraph(graph, "  ");
+            Assert.Equal("Locomotion", graph.Name);
 
             document.Commands.Undo();
-            Assert.Equal(newName, speed.Name);
+            Assert.Equal(oldName, graph.Name);
+            Assert.False(document.Commands.CanUndo);
             document.Commands.Redo();
-            Assert.Equal("Speed", speed.Name);
+            Assert.Equal("Locomotion", graph.Name);
         }
 
         [Fact]
         public void SavingWritesTheEditedBlueprintAndMarksItClean()
         {
             var document = Open(new AnimationBlueprint());
-            document.AddNewVariable(typeof(float));
-            document.RenameVariable(document.AnimationBlueprint.Variables.Variables.Single(), "Speed");
             var descriptor = document.AnimationBlueprint.GetDescriptorsOfAvailableGraphItems()
                 .Single(item => item.GraphItemType == typeof(StateMachineNode));
             document.AddNewNode(descriptor, InView(200, 100));
             var machine = document.CurrentGraph.Items.OfType<StateMachineNode>().Single();
+            document.RenameGraph((GenomeGraph)machine.ChildGraph, "Locomotion");
+            Assert.True(document.IsModified);
 
             Assert.True(document.Save());
 
             Assert.False(document.IsModified);
-            var saved = XDocument.Load(document.FileName).Root;
-            var reloaded = new AnimationBlueprint().Load(saved);
-            Assert.Equal("Speed", reloaded.Variables.Variables.Single().Name);
-            Assert.Equal(machine.Id, reloaded.Graphs.First.Items.OfType<StateMachineNode>().Single().Id);
+            var reloaded = new AnimationBlueprint().Load(XDocument.Load(document.FileName).Root);
+            var saved = reloaded.Graphs.First.Items.OfType<StateMachineNode>().Single();
+            Assert.Equal(machine.Id, saved.Id);
+            Assert.Equal("Locomotion", saved.ChildGraph.Name);
+            Assert.Equal(200f, saved.X);
         }
     }
 }

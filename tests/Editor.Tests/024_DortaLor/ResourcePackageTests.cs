@@ -16,8 +16,13 @@ namespace Editor.Tests
     {
         private readonly string m_DataPath;
 
-        public ResourcePackageTests()
+        public unsafe ResourcePackageTests()
         {
+            // The main module is the one loaded, whatever an earlier test loaded.
+            Assert.True(new FrameworkPlugin().Init());
+            string guid = Guid.NewGuid().ToString();
+            ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, "Main", "Adventure", guid);
+            Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, guid));
             m_DataPath = Path.Combine(Path.GetTempPath(), "dortalor-" + Guid.NewGuid().ToString("N"));
             ToolFramework.Instance.GameDataPath = m_DataPath + Path.DirectorySeparatorChar;
         }

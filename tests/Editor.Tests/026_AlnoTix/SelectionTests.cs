@@ -6,7 +6,7 @@ using Xunit;
 namespace Editor.Tests
 {
     // A plain level object: the engine-side kinds add only rendering to what Entity does.
-    public class PlacedEntity : Entity
+    internal class PlacedEntity : Entity
     {
         public PlacedEntity(EntityController controller, string name, Vector3 position)
             : base(controller)

@@ -60,7 +60,10 @@ namespace Editor.Tests
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                NotifyMessagingAppForm form = Application.OpenForms.OfType<NotifyMessagingAppForm>().FirstOrDefault();
+                // An earlier dialog stays listed after it closed, and a click before the dialog
+                // shows is lost: only the showing one is answered.
+                NotifyMessagingAppForm form = Application.OpenForms.OfType<NotifyMessagingAppForm>()
+                    .LastOrDefault(f => f.Visible && ((Control)f.AcceptButton).CanSelect);
                 if (form == null)
                     return;
                 timer.Stop();
@@ -74,6 +77,24 @@ namespace Editor.Tests
             return timer;
         }
 
+        /// <summary>
+        /// Notifies on a thread of its own, whose message loop no other test has touched, and
+        /// answers the dialog there.
+        /// </summary>
+        static bool NotifyAnswered(MessagingAppNotifier notifier, MessageItem item, string room, bool send)
+        {
+            bool sent = false;
+            var thread = new System.Threading.Thread(() =>
+            {
+                using (AnswerDialog(room, send))
+                    sent = notifier.Notify(item);
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            return sent;
+        }
+
         [Fact]
         public void NotifyPostsTheMessageToTheChosenRoom()
         {
@@ -84,9 +105,7 @@ namespace Editor.Tests
             Task<HttpListenerContext> request = m_Listener.GetContextAsync();
             var item = new MessageItem { Type = EMessageType.Error, Category = EMessageCategory.Art, Message = "Texture \"rock\" missing", ExtraInfo = "a < b" };
 
-            bool sent;
-            using (AnswerDialog("Level design", true))
-                sent = notifier.Notify(item);
+            bool sent = NotifyAnswered(notifier, item, "Level design", true);
 
             Assert.True(sent);
             Assert.True(request.Wait(10000));
@@ -116,8 +135,7 @@ namespace Editor.Tests
             WriteSettings();
             Assert.True(notifier.Init());
             Task<HttpListenerContext> request = m_Listener.GetContextAsync();
-            using (AnswerDialog("Tools", false))
-                Assert.False(notifier.Notify(new MessageItem { Message = "x" }));
+            Assert.False(NotifyAnswered(notifier, new MessageItem { Message = "x" }, "Tools", false));
             Assert.False(request.Wait(300));
         }
     }

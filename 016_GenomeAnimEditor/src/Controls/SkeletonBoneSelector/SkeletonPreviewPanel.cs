@@ -10,7 +10,7 @@ namespace Genome.AnimEditor.Controls.SkeletonBoneSelector
 	{
 		public SkeletonPreviewPanel()
 		{
-			AnimationRenderFrame = new AnimationBlueprintRenderFrame { Dock = DockStyle.Fill };
+			AnimationRenderFrame = new AnimationBlueprintRenderFrame { TopLevel = false, Dock = DockStyle.Fill, Visible = true };
 			Controls.Add(AnimationRenderFrame);
 		}
 

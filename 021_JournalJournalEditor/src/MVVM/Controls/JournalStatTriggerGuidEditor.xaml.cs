@@ -140,7 +140,7 @@ namespace Journal.JournalEditor.MVVM.Controls
                 {
                     this.m_IsPopupOpen = value;
                     OnIsPopupOpenChanged();
-                    this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsPopupOpen)));
+                    this.PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(IsPopupOpen)));
                 }
             }
         }
@@ -196,7 +196,7 @@ namespace Journal.JournalEditor.MVVM.Controls
             {
                 var StatTrigger = registeredObject as MEoCTrigger;
 
-                if (StatTrigger != null && StatTrigger.TriggerType == ETriggerType.STATUS_TRIGGER)
+                if (StatTrigger != null && StatTrigger.TriggerType == ETriggerType.StatsArea)
                 {
                     // Every matching trigger is listed, even one whose name repeats. Each map
                     // keeps only the first entry seen, so a repeated name resolves to the earliest

@@ -2,7 +2,6 @@ using System.IO;
 
 using Journal.JournalEditor.MVVM.ViewModels;
 using Journal.JournalEditor.MVVM.ViewModels.Fields;
-using Journal.JournalEditor.MVVM.ViewModels.Records;
 using Journal.JournalEditor.MVVM.ViewModels.Journal;
 
 namespace Journal.JournalEditor.Compilers.JournalToExcelCompiler.Common

@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Linq;
 
 using AlnoTix;
-using AlnoTix.Common.Utils;
 using BelraLor.Attributes;
 using Journal.JournalEditor.MVVM.ViewModels;
 using Journal.JournalEditor.MVVM.ViewModels.Common;
@@ -23,7 +22,16 @@ namespace Journal.JournalEditor.Compilers.JournalToExcelCompiler.Common
     {
       PageTypes = new Dictionary<Type, Type>();
       Assembly currentAssembly = Assembly.GetExecutingAssembly();
-      Type[] types = currentAssembly.GetTypes();
+      Type[] types;
+      try
+      {
+        types = currentAssembly.GetTypes();
+      }
+      catch (ReflectionTypeLoadException e)
+      {
+        // Where WPF is missing (Mono) only the views fail to load; the compilers are all there.
+        types = e.Types.Where(type => type != null).ToArray();
+      }
       types
         .Where(type => type.IsSubclassOf(typeof(AbstractExcelCompiler)))
         .ToList()

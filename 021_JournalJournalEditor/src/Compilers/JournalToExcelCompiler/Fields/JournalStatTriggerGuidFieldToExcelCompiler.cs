@@ -44,7 +44,7 @@ namespace Journal.JournalEditor.Compilers.JournalToExcelCompiler.Fields
 
                     if (objectRef is MEoCTrigger triggerRef)
                     {
-                        if (triggerRef.TriggerType is EoCPlugin.ETriggerType.eStatTrigger) // Validate that the GUID is for an object with Stat Trigger type
+                        if (triggerRef.TriggerType is EoCPlugin.ETriggerType.StatsArea) // Validate that the GUID is for an object with Stat Trigger type
                         {
                             // The cell text is stored as given, so the GUID keeps the casing and
                             // format the user typed.

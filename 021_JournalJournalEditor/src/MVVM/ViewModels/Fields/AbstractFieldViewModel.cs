@@ -1,4 +1,4 @@
-using EoCPlugin.JournalDataModel;
+using JournalAbstractField = EoCPlugin.JournalDataModel.JournalAbstractField;
 using Journal.JournalEditor.MVVM.ViewModels.Editor.Pages;
 using Journal.JournalEditor.MVVM.ViewModels.Journal;
 using Journal.JournalEditor.MVVM.ViewModels.Project;

@@ -2,7 +2,7 @@ using Journal.JournalEditor.Attributes;
 using Journal.JournalEditor.Converters;
 using Journal.JournalEditor.MVVM.ViewModels.Journal;
 using Journal.JournalEditor.MVVM.ViewModels.Types;
-using Journal.JournalEditor.Suppliers;
+using Journal.JournalEditor.Suppliers.Fields;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

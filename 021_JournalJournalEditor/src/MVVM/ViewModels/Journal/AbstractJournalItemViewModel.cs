@@ -1,4 +1,4 @@
-using EoCPlugin.JournalDataModel;
+using JournalAbstractJournalItem = EoCPlugin.JournalDataModel.JournalAbstractJournalItem;
 using Journal.JournalEditor.Controls;
 using Journal.JournalEditor.MVVM.ViewModels.Editor.Pages;
 using Journal.JournalEditor.MVVM.ViewModels.Project;

@@ -126,7 +126,7 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Filter
         /// </summary>
         private void ApplyFilter(object obj)
         {
-            var filter = new Stats.StatsDataModel.Stats.Filter.Filter();
+            var filter = new global::Stats.StatsDataModel.Stats.Filter.Filter();
             filter.IncludeDependentStats = IncludeDependentStats;
 
             foreach (var conditionVm in Items)

@@ -121,7 +121,7 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats
             var added = false;
             foreach (var model in models.Where(model => !m_Rows.ContainsKey(model)).OrderBy(model => model.VisibleIndex))
             {
-                var row = new StatObjectViewModel(model, Definition);
+                var row = new StatObjectViewModel(model, Definition, Document);
                 m_Rows.Add(model, row);
                 Items.Add(row);
                 added = true;

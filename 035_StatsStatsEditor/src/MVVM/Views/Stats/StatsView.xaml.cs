@@ -17,6 +17,7 @@ using Xceed.Wpf.DataGrid;
 using Xceed.Wpf.DataGrid.Views;
 using Xceed.Wpf.Toolkit;
 using MessageBox = System.Windows.MessageBox;
+using ColorPicker = Xceed.Wpf.Toolkit.ColorPicker;
 
 namespace Stats.StatsEditor.MVVM.Views.Stats
 {

@@ -1,4 +1,4 @@
-using EoCPlugin.JournalDataModel;
+using JournalIntegerField = EoCPlugin.JournalDataModel.JournalIntegerField;
 using Journal.JournalEditor.MVVM.ViewModels.Fields;
 using Journal.JournalEditor.MVVM.ViewModels.Journal;
 using AlnoTix;

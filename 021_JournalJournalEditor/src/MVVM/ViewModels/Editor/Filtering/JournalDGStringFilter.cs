@@ -1,4 +1,4 @@
-using EoCPlugin.JournalDataModel;
+using JournalStringField = EoCPlugin.JournalDataModel.JournalStringField;
 using Journal.JournalEditor.MVVM.ViewModels.Fields;
 using Journal.JournalEditor.MVVM.ViewModels.Journal;
 using AlnoTix;

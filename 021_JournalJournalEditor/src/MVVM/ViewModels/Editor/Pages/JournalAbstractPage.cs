@@ -4,8 +4,8 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Editor.Pages
 
 	using System.Windows;
 	using BelraLor;
-	using Journal.JournalEditor.MVVM.ViewModels.Journal;
-	using Journal.JournalEditor.MVVM.ViewModels.Project;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Journal;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Project;
 	#endregion
 
 	/// <summary>

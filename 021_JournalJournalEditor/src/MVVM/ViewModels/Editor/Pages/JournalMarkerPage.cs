@@ -8,10 +8,9 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Editor.Pages
 	using AlnoTix;
 	using BelraLor.Attributes;
 	using BelraLor.Commands;
-	using EoCPlugin.JournalDataModel;
-	using Journal.JournalEditor.MVVM.ViewModels.Project;
-	using Journal.JournalEditor.MVVM.ViewModels.Editor.Filtering;
-	using Journal.JournalEditor.MVVM.ViewModels.Journal.Marker;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Project;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Editor.Filtering;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Journal.Marker;
 	#endregion
 
 	/// <summary>

@@ -5,7 +5,6 @@ using Journal.JournalEditor.MVVM.ViewModels.Types;
 using Journal.JournalEditor.MVVM.Views.Project;
 using BelraLor.Attributes;
 using BelraLor.Commands;
-using BelraLor.Data;
 using AlnoTix;
 using Microsoft.Win32;
 using System.Collections.Generic;

@@ -5,11 +5,11 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Editor.Pages
 	using System;
 	using System.Linq;
 	using BelraLor.Attributes;
-	using Journal.JournalEditor.MVVM.ViewModels.Editor.Filtering;
-	using Journal.JournalEditor.MVVM.ViewModels.Journal;
-	using Journal.JournalEditor.MVVM.ViewModels.Journal.Quest;
-	using Journal.JournalEditor.MVVM.ViewModels.Fields;
-	using Journal.JournalEditor.MVVM.ViewModels.Project;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Editor.Filtering;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Journal;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Journal.Quest;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Fields;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Project;
 
 	#endregion
 

@@ -10,7 +10,7 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Editor.Pages
 	using System.Collections.ObjectModel;
 	using BelraLor;
 	using BelraLor.Attributes;
-	using Journal.JournalEditor.MVVM.ViewModels.Journal;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Journal;
 	#endregion
 
 	/// <summary>
@@ -50,7 +50,18 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Editor.Pages
 
 			// Scans this assembly once for page types and maps each ModelType attribute's model
 			// type to its page; two pages naming the same model type make Add throw here.
-			Assembly.GetExecutingAssembly().GetTypes()
+			Type[] types;
+			try
+			{
+				types = Assembly.GetExecutingAssembly().GetTypes();
+			}
+			catch (ReflectionTypeLoadException e)
+			{
+				// Where WPF is missing (Mono) only the views fail to load; the pages are all there.
+				types = e.Types.Where(type => type != null).ToArray();
+			}
+
+			types
 				.Where(type =>
 				{
 					return type.IsSubclassOf(typeof(JournalAbstractPage));

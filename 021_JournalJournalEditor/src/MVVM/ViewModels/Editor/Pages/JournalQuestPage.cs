@@ -10,10 +10,9 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Editor.Pages
 	using AlnoTix;
 	using BelraLor.Attributes;
 	using BelraLor.Commands;
-	using EoCPlugin.JournalDataModel;
-	using Journal.JournalEditor.MVVM.ViewModels;
-	using Journal.JournalEditor.MVVM.ViewModels.Journal.Quest;
-	using Journal.JournalEditor.MVVM.ViewModels.Project;
+	using global::Journal.JournalEditor.MVVM.ViewModels;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Journal.Quest;
+	using global::Journal.JournalEditor.MVVM.ViewModels.Project;
 	#endregion
 
 	/// <summary>

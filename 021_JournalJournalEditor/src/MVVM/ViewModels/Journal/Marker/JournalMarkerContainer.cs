@@ -1,4 +1,3 @@
-using EoCPlugin.JournalDataModel;
 using Journal.JournalEditor.Comparers;
 using Journal.JournalEditor.MVVM.ViewModels.Editor.Pages;
 using Journal.JournalEditor.MVVM.ViewModels.Project;
@@ -38,7 +37,7 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Journal.Marker
             Model = model;
 
             // Markers are built and ordered by name, so the starting order matches the comparer.
-            IOrderedEnumerable<JournalMarker> markers = from dmMarker in model.Items.Values
+            var markers = from dmMarker in model.Items.Values
                                                         let vmMarker = new JournalMarker(this, dmMarker) as JournalMarker
                                                         orderby vmMarker.Name
                                                         select vmMarker;
@@ -112,7 +111,7 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Journal.Marker
         {
             Items.Clear();
             
-            IOrderedEnumerable<JournalMarker> markers = from dmMarker in Model.Items.Values
+            var markers = from dmMarker in Model.Items.Values
                                                             let vmMarker = new JournalMarker(this, dmMarker) as JournalMarker
                                                             orderby vmMarker.Name
                                                             select vmMarker;

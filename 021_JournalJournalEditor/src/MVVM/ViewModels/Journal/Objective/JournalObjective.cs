@@ -1,4 +1,3 @@
-using EoCPlugin.JournalDataModel;
 using Journal.JournalEditor.MVVM.ViewModels.Editor.Pages;
 using Journal.JournalEditor.MVVM.ViewModels.Fields;
 using Journal.JournalEditor.MVVM.ViewModels.Fields.Objective;

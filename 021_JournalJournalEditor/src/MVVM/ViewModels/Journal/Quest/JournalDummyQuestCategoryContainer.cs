@@ -1,6 +1,6 @@
-using EoCPlugin.JournalDataModel;
 using Journal.JournalEditor.MVVM.ViewModels.Editor.Pages;
 using Journal.JournalEditor.MVVM.ViewModels.Project;
+using Journal.JournalEditor.MVVM.ViewModels.Types;
 using AlnoTix;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using EoCPlugin.JournalDataModel;
 using Journal.JournalEditor.Attributes;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 using System.ComponentModel;

@@ -1,4 +1,3 @@
-using EoCPlugin.JournalDataModel;
 using Journal.JournalEditor.Attributes;
 using Journal.JournalEditor.Editors;
 using Journal.JournalEditor.MVVM.ViewModels.Editor.Pages;
@@ -138,7 +137,7 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Journal.Quest
                 return false;
             }
 
-            if (!(e is PropertyChangedEventArgs pceArgs))
+            if (!(e is System.ComponentModel.PropertyChangedEventArgs pceArgs))
             {
                 return false;
             }

@@ -1,4 +1,3 @@
-using EoCPlugin.JournalDataModel;
 using Journal.JournalEditor.Comparers;
 using Journal.JournalEditor.MVVM.ViewModels.Editor.Pages;
 using Journal.JournalEditor.MVVM.ViewModels.Project;
@@ -40,7 +39,7 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Journal.QuestCategory
 
             // Categories are built and sorted by name, so the initial list already matches the
             // order the comparer keeps.
-            IOrderedEnumerable<JournalQuestCategory> categories = from dmCategory in model.Items.Values
+            var categories = from dmCategory in model.Items.Values
                                                                   let vmCategory = new JournalQuestCategory(this, dmCategory) as JournalQuestCategory
                                                                   orderby vmCategory.Name
                                                                   select vmCategory;
@@ -117,7 +116,7 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Journal.QuestCategory
         {
             Items.Clear();
 
-            IOrderedEnumerable<JournalQuestCategory> categories = from dmCategory in Model.Items.Values
+            var categories = from dmCategory in Model.Items.Values
                                                                   let vmCategory = new JournalQuestCategory(this, dmCategory) as JournalQuestCategory
                                                                   orderby vmCategory.Name
                                                                   select vmCategory;

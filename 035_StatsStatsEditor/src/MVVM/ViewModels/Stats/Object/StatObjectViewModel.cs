@@ -2,24 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BelraLor;
-using Stats.StatsDataModel.Stats.Fields;
 using Stats.StatsDataModel.Stats.Object;
+using Stats.StatsEditor.Documents;
 using Stats.StatsEditor.MVVM.ViewModels.Stats.Definitions;
 
 namespace Stats.StatsEditor.MVVM.ViewModels.Stats.Object
 {
     /// <summary>
-    /// One row of the stats grid. Items[i] is the row's field for the i-th column of the
-    /// definition view model (null where the row has no value for it); the values are read from
-    /// the model again on each sync.
+    /// One row of the stats grid. Items[i] is the cell of the row's field for the i-th column of
+    /// the definition view model (null where the row has no such field); the cells are matched to
+    /// the model's fields again on each sync, since a command may put a new field in a place.
     /// </summary>
     public sealed class StatObjectViewModel : AbstractViewModel
     {
         private readonly StatObjectDefinitionViewModel m_Definition;
+        private readonly StatsDocument m_Document;
 
         public StatObject Model { get; }
 
-        public List<StatObjectField> Items { get; private set; }
+        public List<StatObjectFieldViewModel> Items { get; private set; }
 
         public string Name => Model.Name;
 
@@ -35,10 +36,12 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats.Object
 
         public bool IsEmpty => Model.IsEmpty;
 
-        public StatObjectViewModel(StatObject model, StatObjectDefinitionViewModel definition)
+        public StatObjectViewModel(StatObject model, StatObjectDefinitionViewModel definition, StatsDocument document)
         {
             Model = model ?? throw new ArgumentNullException(nameof(model));
             m_Definition = definition ?? throw new ArgumentNullException(nameof(definition));
+            m_Document = document ?? throw new ArgumentNullException(nameof(document));
+            Items = new List<StatObjectFieldViewModel>();
             Items = ReadItems();
         }
 
@@ -50,6 +53,7 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats.Object
                 Items = items;
                 OnPropertyChanged(nameof(Items));
             }
+            Items.ForEach(cell => cell?.SyncToModel());
 
             OnPropertyChanged(nameof(Name));
             OnPropertyChanged(nameof(IsVisible));
@@ -58,10 +62,12 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats.Object
             OnPropertyChanged(nameof(IsSelected));
         }
 
-        private List<StatObjectField> ReadItems()
+        private List<StatObjectFieldViewModel> ReadItems()
         {
             return m_Definition.Items
-                .Select(column => Model.Container.Items.TryGetValue(column.Model.Name, out var field) ? field : null)
+                .Select(column => Model.Container.Items.TryGetValue(column.Model.Name, out var field)
+                    ? Items.FirstOrDefault(cell => cell?.Model == field) ?? new StatObjectFieldViewModel(m_Document, field)
+                    : null)
                 .ToList();
         }
     }

@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Linq;
+using AlnoTix;
+using MacrosHelper = UiLibrary.MacrosHelper;
+using Stats.StatsDataModel.Project;
+using Stats.StatsDataModel.Stats.Fields;
+using Stats.StatsDataModel.Stats.Filter.Operator;
+using Stats.StatsEditor;
+using Stats.StatsEditor.Documents;
+using Stats.StatsEditor.MVVM.ViewModels.Filter;
+using Stats.StatsEditor.MVVM.ViewModels.Find;
+using Stats.StatsEditor.MVVM.ViewModels.Stats.Object;
+using Xunit;
+
+namespace Editor.Tests
+{
+    /// <summary>
+    /// The stats editor's jobs on a stats document opened by its document manager. The grid's
+    /// view models (StatsViewModel and the column definitions) hold WPF colours, so these tests
+    /// drive the document, its cells, the filter and the find panel instead. The tests share the
+    /// stats project of the data model tests (same collection: the stats singletons are
+    /// process-wide) and work on a copy of its weapons table, removed afterwards.
+    /// </summary>
+    [Collection("Stats")]
+    public sealed class StatsEditorTests : IDisposable
+    {
+        private readonly StatsProjectFixture m_Fixture;
+        private readonly string m_Path;
+        private readonly StatsDocument m_Document;
+
+        public StatsEditorTests(StatsProjectFixture fixture)
+        {
+            m_Fixture = fixture;
+            // The project tree is read before the copy exists, so the data model tests never see it.
+            Assert.NotNull(ProjectManager.Instance.Projects);
+            if (MacrosHelper.GetService<SaveService>() == null)
+            {
+                ToolFramework.Instance.ServiceManagerInstance.AddService(new SaveService());
+            }
+
+            m_Path = Path.Combine(fixture.ModsPath, StatsProjectFixture.ModName, "Stats", "Item", "EditorWeapons.stats");
+            File.WriteAllText(m_Path, StatsProjectFixture.WeaponsXml);
+            m_Document = (StatsDocument)StatsEditorDocumentManager.Instance.OpenDocument(m_Path);
+        }
+
+        public void Dispose()
+        {
+            m_Document.Commands.Clear();
+            StatsEditorDocumentManager.Instance.CloseDocument(m_Document);
+            File.Delete(m_Path);
+        }
+
+        private StatObjectFieldViewModel Cell(string stat, string field)
+        {
+            return new StatObjectFieldViewModel(m_Document, m_Document.Stats.Container.Items[stat].Container.Items[field]);
+        }
+
+        [Fact]
+        public void EditsRowsAndCellsWithUndoAndRedo()
+        {
+            var stats = m_Document.Stats;
+            var rows = stats.Container.Items.Count;
+
+            m_Document.AddNew();
+            var added = stats.Container.Items.Values.Single(stat => stat.Name.StartsWith("New_Stat_"));
+            Assert.Equal(rows + 1, stats.Container.Items.Count);
+            Assert.Same(added, stats.CurrentStatObject);
+            Assert.True(added.IsSelected);
+            Assert.True(m_Document.IsModified);
+
+            // A cell takes text; the integer command keeps the old value for undo.
+            var damage = (IntegerStatObjectField)stats.Container.Items["WPN_Sword"].Container.Items["Damage"];
+            Cell("WPN_Sword", "Damage").Value = "25";
+            Assert.Equal(25, damage.Value);
+            Cell("WPN_Sword", "Damage").Value = "many";
+            Assert.Equal(25, damage.Value);
+
+            // Renaming through the name cell re-keys the row.
+            Cell("WPN_Dagger", "Name").Value = "WPN_Knife";
+            Assert.True(stats.Container.Items.ContainsKey("WPN_Knife"));
+            Assert.False(stats.Container.Items.ContainsKey("WPN_Dagger"));
+
+            m_Document.Commands.Undo();
+            Assert.True(stats.Container.Items.ContainsKey("WPN_Dagger"));
+            m_Document.Commands.Undo();
+            Assert.Equal(10, damage.Value);
+            m_Document.Commands.Undo();
+            Assert.Equal(rows, stats.Container.Items.Count);
+            Assert.False(m_Document.IsModified);
+
+            m_Document.Commands.Redo();
+            m_Document.Commands.Redo();
+            Assert.Equal(rows + 1, stats.Container.Items.Count);
+            Assert.Equal(25, damage.Value);
+            Assert.Equal("Redo Change Name", "Redo " + m_Document.Commands.RedoCommandName);
+        }
+
+        [Fact]
+        public void RemovesSelectedStatsWithTheirSubstatsAndUndoes()
+        {
+            var stats = m_Document.Stats;
+            var names = stats.Container.Items.Keys.OrderBy(name => name).ToList();
+
+            m_Document.SetCurrentField(stats.Container.Items["WPN_Sword_Fire"], 0);
+            Assert.True(m_Document.CanRemove());
+            m_Document.RemoveSelectedStats();
+
+            Assert.False(stats.Container.Items.ContainsKey("WPN_Sword_Fire"));
+            // The row after the removed one becomes the current, selected row.
+            Assert.NotNull(stats.CurrentStatObject);
+            Assert.True(stats.CurrentStatObject.IsSelected);
+
+            m_Document.Commands.Undo();
+            Assert.Equal(names, stats.Container.Items.Keys.OrderBy(name => name).ToList());
+        }
+
+        [Fact]
+        public void FilterPanelAppliesAndClearsTheStatsFilterAsUndoableCommands()
+        {
+            var filterPanel = new FilterViewModel { ActiveDocument = m_Document };
+            filterPanel.AddNewFilterItemCommand.Execute(null);
+            var condition = filterPanel.Items.Single();
+            condition.SelectedCriteria = condition.Criterias.Single(criteria => criteria.FieldDefinition?.Name == "Name");
+            condition.SelectedOperator = condition.Operators.OfType<ContainsOperator>().Single();
+            condition.FilterText = "Sword";
+
+            filterPanel.ApplyCommand.Execute(null);
+
+            var accepts = m_Document.Stats.Filter.GetFilterFunc();
+            Assert.Equal(new[] { "WPN_Sword", "WPN_Sword_Fire" },
+                m_Document.Stats.Container.NonEmptyStatObjects.Where(accepts).Select(stat => stat.Name).OrderBy(name => name));
+            Assert.Equal("Undo Apply filter", "Undo " + m_Document.Commands.UndoCommandName);
+
+            filterPanel.ClearFilterCommand.Execute(null);
+            Assert.Null(m_Document.Stats.Filter);
+
+            m_Document.Commands.Undo();
+            Assert.Single(m_Document.Stats.Filter.Conditions);
+            m_Document.Commands.Undo();
+            Assert.True(m_Document.Stats.Filter.IsEmpty);
+        }
+
+        [Fact]
+        public void FindListsTheFieldsHoldingTheText()
+        {
+            var find = new FindViewModel { ActiveDocument = m_Document, FindText = "wpn_sword" };
+
+            var results = find.Find();
+
+            Assert.Equal(new[] { "WPN_Dagger", "WPN_Sword", "WPN_Sword_Fire" }, results.Select(result => result.StatObject.Name).Distinct().OrderBy(name => name));
+            Assert.Equal(results.Count, find.Results.Items.Count);
+            Assert.False(find.Results.NoResultsFound);
+
+            find.FindText = "no such text";
+            Assert.Empty(find.Find());
+            Assert.True(find.Results.NoResultsFound);
+        }
+
+        [Fact]
+        public void SaveAndExportWritesTheTableAndTheGameStats()
+        {
+            Cell("WPN_Sword", "Damage").Value = "25";
+
+            // What the toolbar's save runs for a modified stats document (its save task).
+            m_Document.SaveDocumentAndExportStats();
+
+            Assert.False(m_Document.IsModified);
+            Assert.Contains("value=\"25\"", File.ReadAllText(m_Path));
+            var exported = Path.Combine(ToolFramework.Instance.GameDataPath, "Public", StatsProjectFixture.ModName, "Stats", "Generated", "Data", "Weapon.txt");
+            var text = File.ReadAllText(exported);
+            Assert.Contains("new entry \"WPN_Sword\"", text);
+            Assert.Contains("data \"Damage\" \"25\"", text);
+        }
+    }
+}
