@@ -290,6 +290,12 @@ namespace AlreRio
             // -- Find node graph's parent.  Ensure that this grabs the MDI parent or if it doesn't exist
             // -- it just grabs the actual form that we're in...
             Form nodeGraphForm = this.FindForm();
+            // -- A graph in a dock window belongs to the form holding the dock panel.
+            WeifenLuo.WinFormsUI.Docking.DockContent dockContent = nodeGraphForm as WeifenLuo.WinFormsUI.Docking.DockContent;
+            if(dockContent != null && dockContent.DockPanel != null)
+            {
+                nodeGraphForm = dockContent.DockPanel.FindForm();
+            }
 
             // -- Just an assert, this will assert during editing in the designer but that's it....
             System.Diagnostics.Debug.Assert(nodeGraphForm != null, " Dialog graph without parent form?");

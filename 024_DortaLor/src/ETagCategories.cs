@@ -17,6 +17,7 @@ namespace DortaLor
 		Gender,
 		Profession,
 		Race,
-		Story
+		Story,
+		Char
 	}
 }

@@ -24,8 +24,9 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Reading takes each row (key, text) into the table; writing puts every key of the table
-        /// into the visitor, in key order.
+        /// A key file row holds the key, its handle, text, speakers, extra data and stub flag.
+        /// Reading takes each row's key, text and speakers into the table; writing puts every key
+        /// of the table into the visitor, in key order.
         /// </summary>
         public virtual bool Visit(MObjectVisitor visitor)
         {
@@ -33,8 +34,10 @@ namespace DortaLor
             {
                 foreach (string[] row in visitor.Rows)
                 {
-                    if (row.Length > 0)
-                        EditTranslatedString(row[0], row.Length > 1 ? row[1] : string.Empty);
+                    if (row.Length == 0 || string.IsNullOrEmpty(row[0]))
+                        continue;
+                    EditTranslatedString(row[0], row.Length > 2 ? row[2] : string.Empty);
+                    m_TranslatedStringTable[row[0]].Speaker = row.Length > 3 ? row[3] : string.Empty;
                 }
             }
             else
@@ -44,7 +47,8 @@ namespace DortaLor
                 visitor.Rows.Clear();
                 foreach (string key in keys)
                 {
-                    visitor.Rows.Add(new[] { key, m_TranslatedStringTable[key].Content });
+                    MTranslatedString ts = m_TranslatedStringTable[key];
+                    visitor.Rows.Add(new[] { key, string.Empty, ts.Content, ts.Speaker ?? string.Empty });
                 }
             }
             return true;

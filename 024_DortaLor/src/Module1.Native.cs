@@ -112,23 +112,34 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// The map of the localization roots: their base address at offset 4 and their count at
-        /// offset 12 (32-bit layout); the stand-in's holds none.
+        /// The map of the localization roots: their base at offset 4 and their count at offset 12,
+        /// entries 56 bytes apart. The stand-in's roots are the Localization folders of the loaded
+        /// modules; its base is 0, so an entry is its offset from the first.
         /// </summary>
         internal static ls.kr* ere(void* core)
         {
+            foreach (IntPtr root in s_LocalizationRoots)
+                Marshal.FreeHGlobal(root);
+            s_LocalizationRoots.Clear();
+            TranslatedStringKeyPlugin plugin = new TranslatedStringKeyPlugin();
+            foreach (string root in plugin.GetLocalizationRoots())
+                s_LocalizationRoots.Add(Marshal.StringToHGlobalUni(root));
+
             byte* map = (byte*)Marshal.AllocHGlobal(16);
             for (int i = 0; i < 16; ++i)
                 map[i] = 0;
+            *(int*)(map + 12) = s_LocalizationRoots.Count;
             return (ls.kr*)map;
         }
+
+        private static readonly System.Collections.Generic.List<IntPtr> s_LocalizationRoots = new System.Collections.Generic.List<IntPtr>();
 
         /// <summary>
         /// The path of a localization root entry.
         /// </summary>
         internal static char* dgm(int entry)
         {
-            return ((ls.STDWString*)entry)->mData;
+            return (char*)s_LocalizationRoots[entry / 56];
         }
 
         /// <summary>

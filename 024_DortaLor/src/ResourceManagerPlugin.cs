@@ -131,6 +131,7 @@ namespace DortaLor
             if (panelService != null)
             {
                 ContentBrowser browser = new ContentBrowser();
+                browser.OpenInEditorRequested += OnOpenInEditorRequested;
                 // The browser is registered hidden. The toolbar button opens the dialog, not this
                 // panel.
                 browser.Hide();

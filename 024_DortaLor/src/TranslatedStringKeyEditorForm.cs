@@ -30,6 +30,28 @@ namespace DortaLor
 
             m_SolutionPanel = new TranslatedStringKeySolutionPanel(this);
             m_SolutionPanel.Show(m_DockPanel, DockState.DockLeft);
+
+            // File: save, import rows from a CSV file and reload the current key file.
+            MenuStrip menu = new MenuStrip();
+            ToolStripMenuItem file = new ToolStripMenuItem("File");
+            file.DropDownItems.Add("Save", null, (sender, e) => { if (m_CurrentPanel != null) m_CurrentPanel.SaveFile(); });
+            file.DropDownItems.Add("Import CSV...", null, OnImportCSV);
+            file.DropDownItems.Add("Reload", null, (sender, e) => { if (m_CurrentPanel != null) m_CurrentPanel.ReloadFile(); });
+            menu.Items.Add(file);
+            MainMenuStrip = menu;
+            Controls.Add(menu);
+        }
+
+        private void OnImportCSV(object sender, EventArgs e)
+        {
+            if (m_CurrentPanel == null)
+                return;
+            using (OpenFileDialog dialog = new OpenFileDialog())
+            {
+                dialog.Filter = "CSV files (*.csv)|*.csv";
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    m_CurrentPanel.ImportFromCSV(dialog.FileName);
+            }
         }
 
         /// <summary>

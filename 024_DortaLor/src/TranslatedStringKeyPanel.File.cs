@@ -18,26 +18,41 @@ namespace DortaLor
             m_Main = main;
             m_Table = NewTable();
             m_Binding = new BindingSource();
+            // The grid is bound once the file's rows are in (OnVisit).
             m_Binding.DataSource = m_Table;
-            dataGridView1.DataSource = m_Binding;
             VisibleChanged += onVisibleChanged;
             Closing += OnClosing;
+            m_Table.RowChanged += OnTableChanged;
+            m_Table.RowDeleted += OnTableChanged;
+        }
+
+        /// <summary>
+        /// An edit of the rows (not their loading, nor the commit of the edits) makes the panel
+        /// dirty, so it is saved.
+        /// </summary>
+        private void OnTableChanged(object sender, DataRowChangeEventArgs e)
+        {
+            if (!m_Loading && e.Action != DataRowAction.Commit && e.Action != DataRowAction.Nothing)
+                Dirty = true;
         }
 
         private static DataTable NewTable()
         {
             DataTable table = new DataTable("TranslatedStringKeys");
+            // The grid's handlers read the text in column 2, the speakers in 3 and the stub flag in 5.
             DataColumn key = table.Columns.Add("Key", typeof(string));
+            table.Columns.Add("Handle", typeof(string));
             table.Columns.Add("Content", typeof(string));
             table.Columns.Add("Speaker", typeof(string));
             table.Columns.Add("ExtraData", typeof(string));
+            table.Columns.Add("Stub", typeof(bool)).DefaultValue = false;
             table.PrimaryKey = new[] { key };
             return table;
         }
 
         /// <summary>
-        /// Reading fills the grid with the file's rows (key, text, speaker, extra data); writing
-        /// puts the grid's rows into the visitor.
+        /// Reading fills the grid with the file's rows (key, handle, text, speakers, extra data,
+        /// stub flag); writing puts the grid's rows into the visitor.
         /// </summary>
         private void OnVisit(MObjectVisitor file)
         {
@@ -50,9 +65,16 @@ namespace DortaLor
                         continue;
                     DataRow row = m_Table.NewRow();
                     for (int i = 0; i < values.Length && i < m_Table.Columns.Count; ++i)
-                        row[i] = values[i];
+                    {
+                        if (m_Table.Columns[i].DataType == typeof(bool))
+                            row[i] = values[i] == bool.TrueString;
+                        else
+                            row[i] = values[i];
+                    }
                     m_Table.Rows.Add(row);
                 }
+                if (dataGridView1.DataSource == null)
+                    dataGridView1.DataSource = m_Binding;
                 m_OriginalTable = m_Table.Copy();
             }
             else
@@ -64,7 +86,7 @@ namespace DortaLor
                         continue;
                     string[] values = new string[m_Table.Columns.Count];
                     for (int i = 0; i < values.Length; ++i)
-                        values[i] = row[i] as string ?? string.Empty;
+                        values[i] = Convert.ToString(row[i]);
                     file.Rows.Add(values);
                 }
             }
@@ -85,8 +107,10 @@ namespace DortaLor
         {
             if (m_OriginalTable != null)
             {
+                m_Loading = true;
                 m_Table.Clear();
                 m_Table.Merge(m_OriginalTable);
+                m_Loading = false;
             }
         }
 

@@ -114,7 +114,7 @@ namespace DortaLor
             if (active != null)
             {
                 foreach (MModule module in active.GetLoadOrderedModules())
-                    roots.Add(Path.Combine(mods, module.Folder, "Localization") + "\\");
+                    roots.Add(Path.Combine(mods, module.Folder, "Localization"));
             }
             return roots;
         }

@@ -171,6 +171,30 @@ namespace DortaLor
 
             this.m_Toolbar.Invoke(new UpdateProgressbarHandler(UpdateProgressbar), 0, keySum);
 
+            // A key names no speaker, or a speaker that the editor does not know.
+            List<string> speakers = tsKeyPlugin.GetSpeakerList();
+            int progress = 0;
+            foreach(var collection in tLocaCollection)
+            {
+                this.m_Toolbar.Invoke(new UpdateInfoHandler(UpdateInfo), collection.Key);
+                foreach(MTranslatedString ts in collection.Value.Values)
+                {
+                    int problem = 0;
+                    MSpeakerList tsSpeakers = new MSpeakerList(ts.Speaker);
+                    if(tsSpeakers.Count == 0)
+                        problem |= s_SpeakerlessBit;
+                    foreach(string speaker in tsSpeakers)
+                    {
+                        if(!speakers.Contains(speaker))
+                            problem |= s_InvalidSpeakerBit;
+                    }
+
+                    if((problem & s_AllTheProblems) != 0)
+                        this.m_TSList.Invoke(new AddListItemHandler(AddListItem), new TSProblem(collection.Key, ts.Key, problem));
+
+                    this.m_Toolbar.Invoke(new UpdateProgressbarHandler(UpdateProgressbar), ++progress, keySum);
+                }
+            }
 
             this.m_Toolbar.Invoke(new UpdateInfoHandler(UpdateInfo), "Done!");
 

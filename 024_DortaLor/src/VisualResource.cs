@@ -13,8 +13,9 @@ namespace DortaLor
 {
     public partial class VisualResource : Resource
     {
-        AnimationBank m_AnimationBank = null;
-        TransitionGrid m_TransitionGrid = null;
+        // The visual's animations (of no animation type until one is chosen) and transitions.
+        AnimationBank m_AnimationBank = new AnimationBank { Type = "<none>" };
+        TransitionGrid m_TransitionGrid = new TransitionGrid();
 
         public VisualResource(VisualResource other)
             : base(other)

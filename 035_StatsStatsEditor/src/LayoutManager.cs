@@ -214,8 +214,8 @@ namespace Stats.StatsEditor
                     var preset = activePereset.Value.Container.Items[field.Name];
 
                     field.FieldLength = preset.Width;
-                    preset.VisibleIndex = preset.VisibleIndex;
-                    preset.IsVisible = preset.IsVisible;
+                    field.VisibleIndex = preset.VisibleIndex;
+                    field.IsVisible = preset.IsVisible;
                 }
             }
         }

@@ -47,8 +47,8 @@ namespace Stats.StatsEditor
 
                 // Strips the mods root and any leading backslashes, leaving a path that starts
                 // with the mod folder name.
-                var folderPath = statsFilePath.Remove(0, modPath.Length).TrimStart('\\');
-                var separatorIndex = folderPath.IndexOf("\\", StringComparison.Ordinal);
+                var folderPath = statsFilePath.Remove(0, modPath.Length).TrimStart('\\', '/');
+                var separatorIndex = folderPath.IndexOfAny(new[] { '\\', '/' });
 
                 // A file sitting directly in the mods folder has no further separator and so
                 // belongs to no mod.

@@ -118,6 +118,9 @@ namespace LSDialogs
                 writer.Write(children.Count);
                 foreach (string child in children)
                     writer.Write(child);
+                // the plain fields a game's own node kind keeps after the texts
+                for (int i = sizeof(GreetingNode); i < NodeSize; ++i)
+                    writer.Write(((byte*)node)[i]);
                 writer.Flush();
                 return stream.ToArray();
             }
@@ -147,6 +150,11 @@ namespace LSDialogs
                 int count = reader.ReadInt32();
                 for (int i = 0; i < count; ++i)
                     Children(node).Add(reader.ReadString());
+                if (reader.BaseStream.Position < reader.BaseStream.Length)
+                {
+                    for (int i = sizeof(GreetingNode); i < NodeSize; ++i)
+                        ((byte*)node)[i] = reader.ReadByte();
+                }
                 return node;
             }
         }
@@ -201,9 +209,23 @@ namespace LSDialogs
         private int m_Id;
     }
 
-    public struct DialogManager
+    public unsafe struct DialogManager
     {
         private int m_Id;
+
+        /// <summary>The dialog variables and script flags the game declares (none in the stand-in unless added).</summary>
+        public static readonly System.Collections.Generic.List<string> DialogVars = new System.Collections.Generic.List<string>();
+        public static readonly System.Collections.Generic.List<string> ScriptFlags = new System.Collections.Generic.List<string>();
+
+        public void GetDialogVars(ls.StringList* out_DialogVars)
+        {
+            ls.StringList.Items(out_DialogVars).AddRange(DialogVars);
+        }
+
+        public void GetScriptFlags(ls.StringList* out_Flags)
+        {
+            ls.StringList.Items(out_Flags).AddRange(ScriptFlags);
+        }
     }
 
     public unsafe struct TemplateManager
@@ -280,6 +302,17 @@ namespace LSDialogs
         public static void RemoveNode(Dialog* dialog, DialogNode* node)
         {
             Data(dialog).Nodes.Remove((IntPtr)node);
+        }
+
+        /// <summary>The dialog holding a node; null when no dialog holds it.</summary>
+        public static Dialog* FindDialogOf(DialogNode* node)
+        {
+            foreach (KeyValuePair<IntPtr, DialogData> pair in s_Data)
+            {
+                if (pair.Value.Nodes.Contains((IntPtr)node))
+                    return (Dialog*)pair.Key;
+            }
+            return null;
         }
 
         public static int GetNumNodes(Dialog* dialog)

@@ -134,6 +134,12 @@ namespace AlreRio
             {
                 m_ID = dialog.GetNextNodeID();
             }
+            // The game's own data for the node comes from the game imports; they destroy it again
+            // in CleanupResources.
+            if(DialogPlugin.GetGameImports() != null)
+            {
+                GameData = DialogPlugin.GetGameImports().CreateGameOptionsObject();
+            }
         }
 
         /// <summary>

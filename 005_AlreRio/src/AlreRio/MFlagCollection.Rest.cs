@@ -9,6 +9,27 @@ namespace AlreRio
 {
     public partial class MFlagCollection
     {
+        /// <summary>
+        /// The problems of the flags, joined with ';' ("" when there are none): a flag without a
+        /// name, or without the value its category asks for.
+        /// </summary>
+        public string EvaluateStructure(ITypeDescriptorContext context)
+        {
+            List<string> problems = new List<string>();
+            foreach (KeyValuePair<IFlagInfo, List<IFlag>> category in GetFlags())
+            {
+                MFlagDescription description = category.Key as MFlagDescription;
+                foreach (IFlag flag in category.Value)
+                {
+                    if (string.IsNullOrEmpty(flag.Name))
+                        problems.Add("Flag without a name in category " + category.Key.Name);
+                    else if (description != null && description.HasExtraParam && flag.ParamValue == null)
+                        problems.Add("Flag " + flag.Name + " of category " + category.Key.Name + " has no value");
+                }
+            }
+            return string.Join(";", problems);
+        }
+
         protected MFlagCollection(SerializationInfo info, StreamingContext context)
         {
             m_Flags = (MFlagSet)info.GetValue("Flags", typeof(MFlagSet));

@@ -38,6 +38,7 @@ namespace EoCPlugin
             // Registers this instance with the shared speaker group manager as soon as it is
             // constructed.
             MSpeakerGroupManager.Instance.SetDialogGameImports(this);           
+            RegisterNodeConstructionInfos();
         }
 
         private void ReleaseManagedResources()

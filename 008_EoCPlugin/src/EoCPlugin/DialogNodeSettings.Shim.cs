@@ -81,6 +81,10 @@ namespace EoCPlugin
 		[global::System.ComponentModel.Browsable(false)]
 		public unsafe MLookAtCollection LookAtCollection
 		{
+			get
+			{
+				return MLookAtCollection.Parse(GetText(3));
+			}
 			// The setter only writes when the node is attached, its game data and dialog exist,
 			// and the value differs, so an unchanged value raises no event.
 			set
@@ -99,6 +103,10 @@ namespace EoCPlugin
 		[global::System.ComponentModel.Browsable(false)]
 		public unsafe MDialogNodeAnimationCollection AnimationCollection
 		{
+			get
+			{
+				return MDialogNodeAnimationCollection.Parse(GetText(4));
+			}
 			set
 			{
 				// Same rules as LookAtCollection: attached node, game data and dialog present, and
@@ -145,6 +153,19 @@ namespace EoCPlugin
 					return mMusicInstrumentSoundCollection;
 				}
 				return mMusicInstrumentSoundCollection;
+			}
+			set
+			{
+				// Writes one sound per instrument; raises the change once when any differs.
+				if (!CanWrite || value.Equals(MusicInstrumentSounds))
+				{
+					return;
+				}
+				raise_DialogPropertyChanged(this, new AlreRio.DialogPropertyChangedEventArgs("MusicInstrumentSounds", MusicInstrumentSounds, value));
+				foreach (var pair in value.GetInstrumentSounds())
+				{
+					eoc.DialogGameData.Set(Module1.GetMusicInstrumentSound(NativeData, MusicInstrumentManager.GetNativeEnum(pair.Key)), pair.Value);
+				}
 			}
 		}
 
@@ -216,8 +237,9 @@ namespace EoCPlugin
 			// Works on a clone so the native data is only touched once, by SetNativeLookAts.
 			MLookAtCollection mLookAtCollection = LookAtCollection.Clone();
 			global::System.Collections.Generic.List<MLookAt> list = new global::System.Collections.Generic.List<MLookAt>();
-			foreach (MLookAt speaker in mLookAtCollection.Speakers)
+			foreach (MLookAt lookAt in mLookAtCollection.Speakers)
 			{
+				MLookAt speaker = lookAt;
 				speaker.m_Source = AlreRio.MSpeakerList.RemapSpeakerIndex(speaker.m_Source, newSpeakers, oldSpeakers, replaceBy);
 				speaker.m_Target = AlreRio.MSpeakerList.RemapSpeakerIndex(speaker.m_Target, newSpeakers, oldSpeakers, replaceBy);
 				list.Add(speaker);
@@ -229,8 +251,9 @@ namespace EoCPlugin
 			raise_DialogPropertyChanged(this, new AlreRio.DialogPropertyChangedEventArgs("LookAtCollection", LookAtCollection, LookAtCollection));
 			MDialogNodeAnimationCollection mDialogNodeAnimationCollection = AnimationCollection.Clone();
 			global::System.Collections.Generic.List<MDialogNodeAnimation> list2 = new global::System.Collections.Generic.List<MDialogNodeAnimation>();
-			foreach (MDialogNodeAnimation animation in mDialogNodeAnimationCollection.Animations)
+			foreach (MDialogNodeAnimation nodeAnimation in mDialogNodeAnimationCollection.Animations)
 			{
+				MDialogNodeAnimation animation = nodeAnimation;
 				animation.Speaker = AlreRio.MSpeakerList.RemapSpeakerIndex(animation.Speaker, newSpeakers, oldSpeakers, replaceBy);
 				list2.Add(animation);
 			}

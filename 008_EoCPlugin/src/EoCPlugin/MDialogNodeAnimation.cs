@@ -11,7 +11,7 @@ namespace EoCPlugin
     /// Serializable so the value can be stored with dialog node data.
     /// </summary>
     [Serializable]
-    public struct MDialogNodeAnimation
+    public partial struct MDialogNodeAnimation
     {
         public int Speaker;
         public string Animation;

@@ -231,8 +231,8 @@ namespace EoCPlugin
                 MDualDialogProperties dualDialogProperties = new MDualDialogProperties(diag, loadedFromSerializedState);
                 dualDialogProperties.ParentDialog = diag;
                 this.Properties = dualDialogProperties;
-                base.AddConnector(new NodeConnector("", ConnectorType.In));
-                base.AddConnector(new NodeConnector("", ConnectorType.Out));
+                base.AddConnector(new NodeConnector("", ConnectorType.Input));
+                base.AddConnector(new NodeConnector("", ConnectorType.Output));
                 System.Drawing.Color hotPinkMagentaColor = Color.HotPink;
                 this.Color = hotPinkMagentaColor;
                 dualDialogProperties.DialogPropertyChanged += OnDialogPropertyChanged;

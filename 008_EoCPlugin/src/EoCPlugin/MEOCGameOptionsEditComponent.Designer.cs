@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace EoCPlugin
 {
-	public class MEOCGameOptionsEditComponent : AlreRio.MGameOptionsEditComponent
+	public partial class MEOCGameOptionsEditComponent : AlreRio.MGameOptionsEditComponent
 	{
 
 #region Controls
@@ -398,7 +398,7 @@ namespace EoCPlugin
 		{
 			var node = m_SrcNode;
 			if (node != null) {
-				var data = node.Properties.GameData;
+				var data = node.Properties.GameData as MEoCGameData;
 				if (data != null) {
 					data.SoundEvent = m_SoundEvent.Text;
 				}
@@ -408,7 +408,7 @@ namespace EoCPlugin
 		void m_AddLookAtEntry_Click(object sender, EventArgs e)
 		{
 			var lookPanel = new MLookAtPanel();
-			var data = m_SrcNode.Properties.GameData;
+			var data = m_SrcNode.Properties.GameData as MEoCGameData;
 			if (data != null) {
 				var nodeProps = data.ManagedParentNode.Properties as AlreRio.MBaseDialogNodeProperties;
 				if (nodeProps != null) {
@@ -516,7 +516,7 @@ namespace EoCPlugin
 		
 		void SetLookAtEntries()
 		{
-			var data = m_SrcNode.Properties.GameData;
+			var data = m_SrcNode.Properties.GameData as MEoCGameData;
 			if (data != null) {
 				var speakers = new List<MLookAt>();
 				foreach (MLookAtPanel panel in m_LookAtEntries.Controls) {
@@ -531,7 +531,7 @@ namespace EoCPlugin
 
 		void SetMusicInstrumentSounds()
 		{
-			var data = m_SrcNode.Properties.GameData;
+			var data = m_SrcNode.Properties.GameData as MEoCGameData;
 			if (data != null) {
 				var sounds = new MMusicInstrumentSoundCollection();
 				foreach (MMusicInstrumentSoundPanel panel in m_MusicInstrumentSoundEntries.Controls) {
@@ -543,7 +543,7 @@ namespace EoCPlugin
 
 		void SetMusicOriginSounds()
 		{
-			var data = m_SrcNode.Properties.GameData;
+			var data = m_SrcNode.Properties.GameData as MEoCGameData;
 			if (data != null) {
 				Control panel = m_MusicOrigin.Controls[0];
 				data.MusicOriginSounds = ((MMusicOriginSoundPanel)panel).OriginSound;
@@ -554,7 +554,7 @@ namespace EoCPlugin
 		{
 			var lookStr = Clipboard.GetText();
 			var lookCol = MLookAtCollection.Parse(lookStr);
-			var data = m_SrcNode.Properties.GameData;
+			var data = m_SrcNode.Properties.GameData as MEoCGameData;
 			if (data != null) {
 				var nodeProps = data.ManagedParentNode.Properties as AlreRio.MBaseDialogNodeProperties;
 				if (nodeProps != null) {
@@ -572,7 +572,7 @@ namespace EoCPlugin
 
 		void OnCopyLookatCollectionClick(object sender, EventArgs e)
 		{
-			var data = m_SrcNode.Properties.GameData;
+			var data = m_SrcNode.Properties.GameData as MEoCGameData;
 			if (data != null) {
 				var lookStr = data.LookAtCollection.ToString();
 				if (!String.IsNullOrEmpty(lookStr)) {
@@ -593,7 +593,7 @@ namespace EoCPlugin
 		
 		void OnAnimationCopyClicked(object sender, EventArgs e)
 		{
-			var data = m_SrcNode.Properties.GameData;
+			var data = m_SrcNode.Properties.GameData as MEoCGameData;
 			if (data != null) {
 				var animStr = data.AnimationCollection.ToString();
 				if (!String.IsNullOrEmpty(animStr)) {
@@ -608,7 +608,7 @@ namespace EoCPlugin
 			var animCol = MDialogNodeAnimationCollection.Parse(animStr);
 			
 			if (animCol != null) {
-				var data = m_SrcNode.Properties.GameData;
+				var data = m_SrcNode.Properties.GameData as MEoCGameData;
 				if (data != null) {
 					var nodeProps = data.ManagedParentNode.Properties as AlreRio.MBaseDialogNodeProperties;
 					if (nodeProps != null) {
@@ -627,7 +627,7 @@ namespace EoCPlugin
 		void OnAddAnimationClicked(object sender, EventArgs e)
 		{
 			var animPanel = new MDialogNodeAnimationPanel();
-			var data = m_SrcNode.Properties.GameData;
+			var data = m_SrcNode.Properties.GameData as MEoCGameData;
 			if (data != null) {
 				var nodeProps = data.ManagedParentNode.Properties as AlreRio.MBaseDialogNodeProperties;
 				if (nodeProps != null) {
@@ -651,7 +651,7 @@ namespace EoCPlugin
 
 		void SetAnimationEntries()
 		{
-			var data = m_SrcNode.Properties.GameData;
+			var data = m_SrcNode.Properties.GameData as MEoCGameData;
 			if (data != null) {
 				var animations = new List<MDialogNodeAnimation>();
 				foreach (MDialogNodeAnimationPanel panel in m_AnimationEntries.Controls) {

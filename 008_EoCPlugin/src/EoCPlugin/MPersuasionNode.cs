@@ -59,6 +59,11 @@ namespace EoCPlugin
             return true;
         }
 
+        public override MDialogNode CreateInstance(IDialog parentDialog, bool loadedFromSerializedState)
+        {
+            return new MPersuasionNode((MDialog)parentDialog, "Persuasion", loadedFromSerializedState);
+        }
+
         /// <summary>
         /// A null node is ignored; otherwise the node is disposed here.
         /// </summary>

@@ -55,6 +55,7 @@ namespace EoCPlugin
         protected MPersuasionResultProperties(SerializationInfo info, StreamingContext context ) 
             : base( info, context )
         {
+            Success = info.GetBoolean( "Success" );
         }
 
         //Cloneable (some generics would be useful for this)

@@ -55,7 +55,7 @@ namespace EoCPlugin
                 MPopProperties popProperties = new MPopProperties(diag, loadedFromSerializedState);
                 popProperties.ParentDialog = diag;
                 this.Properties = popProperties;
-                base.AddConnector(new NodeGraph.NodeConnector("", NodeGraph.ConnectorType.Out));
+                base.AddConnector(new NodeGraph.NodeConnector("", NodeGraph.ConnectorType.Output));
                 System.Drawing.Color purpleColor = System.Drawing.Color.Purple;
                 this.Color = purpleColor;
                 // Subscribe after Properties is assigned, so forwarded changes always refer to

@@ -11,7 +11,6 @@ using Genome.DataModel.AnimGraph.Nodes.CachedPoses;
 using Genome.DataModel.CommonGraph.Nodes;
 using Genome.DataModel.CommonGraph.Nodes.Variables;
 using Genome.DataModel.EventGraph.Nodes.Variables;
-using Genome.DataModel.EventGraph.Nodes;
 using Genome.DataModel.TransitionControlGraph.Nodes.DependentBase;
 using Genome.DataModel.Variables;
 using GraphLibrary.Commands;

@@ -18,7 +18,7 @@ namespace Stats.StatsEditor.Properties
 
         internal static string DefaultConfigFileContent
         {
-            get { return "<root><window_state state=\"Maximized\" height=\"-1\" width=\"-1\" /></root>"; }
+            get { return "<root><window_state state=\"Normal\" height=\"-1\" width=\"-1\" /></root>"; }
         }
     }
 }

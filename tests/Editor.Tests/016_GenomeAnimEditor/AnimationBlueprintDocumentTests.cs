@@ -7,7 +7,9 @@ using BelraLor.Graph;
 using Genome.AnimEditor.Documents;
 using Genome.DataModel;
 using Genome.DataModel.AnimGraph.Nodes;
+using Genome.DataModel.AnimGraph.Nodes.Blends;
 using Genome.DataModel.EventGraph.Nodes;
+using GraphLibrary.Clipboard;
 using GraphLibrary.Commands;
 using UiLibrary.Documents;
 using Xunit;
@@ -17,6 +19,7 @@ namespace Editor.Tests
 {
     // The editor's blueprint document, opened from a file the way the editor's document manager
     // opens it, and edited through the calls its panels and menus make.
+    // Node descriptors read the short name list, a process-wide singleton.
     [Collection("Genome short names")]
     public class AnimationBlueprintDocumentTests : IDisposable
     {
@@ -93,6 +96,76 @@ namespace Editor.Tests
             document.Commands.Undo();
             Assert.DoesNotContain(machine, graph.Items);
             Assert.False(document.IsModified);
+        }
+
+        [Fact]
+        public void PastedNodesKeepTheirLinkAndAreSelectedAsOneUndoStep()
+        {
+            ClipboardManager.Instance.Clear();
+            var document = Open(new AnimationBlueprint());
+            var graph = document.CurrentGraph;
+            var machine = new StateMachineNode { Owner = graph, X = 40, Y = 40 };
+            var blend = new LayeredBlendPerBoneNode { Owner = graph, X = 240, Y = 40 };
+            var link = blend.BasePose.CreateConnection();
+            link.Begin = machine.Pose;
+            graph.Connections.Connections.Add(link);
+            document.Commands.Do(new SelectGraphItemCommand(machine), new SelectGraphItemCommand(blend));
+            document.Copy();
+
+            document.Paste(new Vector2(400, 300));
+
+            Assert.Equal("Paste Nodes", document.Commands.UndoCommandName);
+            var pasted = graph.Items.Where(item => item.Selected).ToList();
+            Assert.Equal(2, pasted.Count);
+            Assert.False(machine.Selected);
+            var pastedMachine = pasted.OfType<StateMachineNode>().Single();
+            Assert.Equal(400f, pastedMachine.X);
+            Assert.Equal(300f, pastedMachine.Y);
+            var pastedLink = graph.Connections.Connections.Single(connection => connection != link);
+            Assert.Same(pastedMachine, pastedLink.Begin.Owner);
+
+            document.Commands.Undo();
+            Assert.Equal(new GraphItem[] { machine, blend }, graph.Items.Where(item => !(item is FinalAnimationPoseNode)));
+            Assert.Same(link, graph.Connections.Connections.Single());
+        }
+
+        [Fact]
+        public void DeletingTheShownGraphDeletesItsNodeAndShowsTheGraphAbove()
+        {
+            var document = Open(new AnimationBlueprint());
+            var root = document.CurrentGraph;
+            var machine = new StateMachineNode { Owner = root };
+            document.ChangeCurrentGraph(machine.ChildGraph);
+
+            document.DeleteGraph((GenomeGraph)machine.ChildGraph);
+
+            Assert.Same(root, document.CurrentGraph);
+            Assert.DoesNotContain(machine, root.Items);
+            document.Commands.Undo();
+            Assert.Contains(machine, root.Items);
+
+            // The root animation graph has no node above it and stays.
+            document.DeleteGraph((GenomeGraph)root);
+            Assert.Same(root, document.AnimationBlueprint.Graphs.First);
+        }
+
+        // Compiling an unsaved blueprint reads a copy in the temp folder, so the user's file and
+        // the modified state stay as they were.
+        [Fact]
+        public void TheCompileCopyLeavesTheFileAndTheModifiedStateAlone()
+        {
+            var document = Open(new AnimationBlueprint());
+            string saved = File.ReadAllText(document.FileName);
+            var machine = new StateMachineNode();
+            document.Commands.Do(new CreateGraphItemCommand(document.CurrentGraph, machine));
+
+            document.SaveBlueprintToTempFile();
+
+            var copy = new AnimationBlueprint().Load(XDocument.Load(document.TempFileName).Root);
+            Assert.Equal(machine.Id, copy.Graphs.First.Items.OfType<StateMachineNode>().Single().Id);
+            Assert.Equal(saved, File.ReadAllText(document.FileName));
+            Assert.True(document.IsModified);
+            File.Delete(document.TempFileName);
         }
 
         // The components panel renames variables and graphs alike through the document. Variables

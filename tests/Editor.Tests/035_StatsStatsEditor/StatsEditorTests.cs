@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using AlnoTix;
 using MacrosHelper = UiLibrary.MacrosHelper;
+using Stats.StatsDataModel.Preset;
 using Stats.StatsDataModel.Project;
 using Stats.StatsDataModel.Stats.Fields;
 using Stats.StatsDataModel.Stats.Filter.Operator;
@@ -47,6 +48,8 @@ namespace Editor.Tests
         public void Dispose()
         {
             m_Document.Commands.Clear();
+            // The game's stats reload task is shared by all stats documents; none stays queued.
+            m_Document.RemoveExportSaveTask();
             StatsEditorDocumentManager.Instance.CloseDocument(m_Document);
             File.Delete(m_Path);
         }
@@ -97,7 +100,7 @@ namespace Editor.Tests
         }
 
         [Fact]
-        public void RemovesSelectedStatsWithTheirSubstatsAndUndoes()
+        public void RemovesTheSelectedStatAndUndoes()
         {
             var stats = m_Document.Stats;
             var names = stats.Container.Items.Keys.OrderBy(name => name).ToList();
@@ -142,6 +145,45 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ActivePresetIsSavedAndAppliedToItsDefinitionOnTheNextStart()
+        {
+            var layouts = LayoutManager.Instance;
+            var weapon = m_Document.Stats.StatObjectDefinition;
+            var damage = weapon.Container.Items["Damage"];
+            var before = Tuple.Create(damage.FieldLength, damage.VisibleIndex, damage.IsVisible);
+            layouts.PresetsPath = Path.Combine(Path.GetDirectoryName(m_Fixture.ModsPath), "LayoutPresets");
+            try
+            {
+                var narrow = new StatObjectDefinitionPreset(weapon) { Name = "Narrow" }.GetDefault(weapon);
+                narrow.Container.Items["Damage"].Width = 42;
+                narrow.Container.Items["Damage"].VisibleIndex = 1;
+                narrow.Container.Items["Damage"].IsVisible = false;
+                layouts.SavePreset(narrow);
+                layouts.SetActivePreset(weapon, narrow);
+                layouts.Save();
+
+                // The next start reads the presets and ActivePresets.xml back and applies them.
+                layouts.ActivePresets.Clear();
+                layouts.Presets.Remove(weapon);
+                layouts.Load();
+                layouts.ApplyActivePresets();
+
+                Assert.Equal("Narrow", layouts.ActivePresets[weapon].Name);
+                Assert.Equal(42, damage.FieldLength);
+                Assert.Equal(1, damage.VisibleIndex);
+                Assert.False(damage.IsVisible);
+            }
+            finally
+            {
+                layouts.ActivePresets.Clear();
+                layouts.Presets.Clear();
+                damage.FieldLength = before.Item1;
+                damage.VisibleIndex = before.Item2;
+                damage.IsVisible = before.Item3;
+            }
+        }
+
+        [Fact]
         public void FindListsTheFieldsHoldingTheText()
         {
             var find = new FindViewModel { ActiveDocument = m_Document, FindText = "wpn_sword" };
@@ -157,20 +199,24 @@ namespace Editor.Tests
             Assert.True(find.Results.NoResultsFound);
         }
 
+        /// <summary>
+        /// Save and export saves the document, then exports it as here. The save itself
+        /// (StatsDocument.Save) reads the editor settings, whose window state and docking manager
+        /// are WPF types that do not load under Mono, so only the export half runs here.
+        /// </summary>
         [Fact]
-        public void SaveAndExportWritesTheTableAndTheGameStats()
+        public void ExportCompilesTheEditedTableIntoTheModsGameStats()
         {
             Cell("WPN_Sword", "Damage").Value = "25";
 
-            // What the toolbar's save runs for a modified stats document (its save task).
-            m_Document.SaveDocumentAndExportStats();
+            new StatsExporter(m_Document.Stats).Export(m_Document.FileName);
 
-            Assert.False(m_Document.IsModified);
-            Assert.Contains("value=\"25\"", File.ReadAllText(m_Path));
             var exported = Path.Combine(ToolFramework.Instance.GameDataPath, "Public", StatsProjectFixture.ModName, "Stats", "Generated", "Data", "Weapon.txt");
             var text = File.ReadAllText(exported);
+            File.Delete(exported);
             Assert.Contains("new entry \"WPN_Sword\"", text);
             Assert.Contains("data \"Damage\" \"25\"", text);
+            Assert.Contains("new entry \"WPN_Dagger\"", text);
         }
     }
 }

@@ -12,6 +12,7 @@ using WorldOutlinerPlugin.WorldOutliner;
 using WorldOutlinerPlugin.WorldOutliner.Commands;
 using WorldOutlinerPlugin.WorldOutliner.Documents;
 using Xunit;
+using Entity = WorldOutlinerPlugin.AlnoTixDataModel.Entity;
 
 namespace Editor.Tests
 {
@@ -34,7 +35,10 @@ namespace Editor.Tests
             ServiceManager serviceManager = new ServiceManager();
             ToolFramework.Instance.ServiceManagerInstance = serviceManager;
             serviceManager.AddService(ToolFramework.Instance.MessageService);
+            serviceManager.AddService(new ErrorService { Enabled = false });
 
+            // The spline plugin's Init makes the spline manager that the outliner reads.
+            new EoCPlugin.SplinePlugin().Init();
             MLayerManager.Instance.SetLayerActive(MLayerManager.Instance.GetRootLayerId());
             m_Loose = AddProbe("Probe_Loose");
             MLayerManager.Instance.AddTemplate(m_Loose);

@@ -51,13 +51,14 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats
                 }
 
                 m_CurrentStatObject = value;
-                if (value != null && value.Model != Document.Stats.CurrentStatObject)
-                {
-                    Document.SetCurrentField(value.Model, Document.Stats.CurrentFieldIndex);
-                }
                 OnPropertyChanged(nameof(CurrentStatObject));
             }
         }
+
+        /// <summary>
+        /// The grid's current column: an index into Definition.Items.
+        /// </summary>
+        public int CurrentColumnIndex { get; set; } = -1;
 
         public bool IsSorted => Document.Stats.SortingFieldDefinition != null;
 
@@ -68,6 +69,12 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats
         public event EventHandler FilterChanged;
         public event EventHandler StatsAdded;
         public event EventHandler SortingChanged;
+
+        /// <summary>
+        /// The grid ran a selection: its current row and column become the document's current
+        /// cell, the only selected row (an undoable step, as the document does it).
+        /// </summary>
+        public ICommand SelectionChangedCommand => new DelegateCommand(obj => SelectCurrentCell(), obj => m_CurrentStatObject != null);
 
         public ICommand DropItemCommand => new DelegateCommand(DropItem, obj => !Document.IsReadOnly && obj is int[]);
 
@@ -84,8 +91,6 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats
         public ICommand ChangeSelectedCellBackgroundCommand => new DelegateCommand(ChangeSelectedCellBackground, obj => !Document.IsReadOnly && CurrentField != null);
 
         public ICommand RemoveSelectedRowsCommand => new DelegateCommand(obj => Document.RemoveSelectedStats(), obj => Document.CanRemove());
-
-        public ICommand AddSubStatCommand => new DelegateCommand(Document.AddSubStat, Document.CanAddSubStat);
 
         private StatObjectField CurrentField
         {
@@ -212,6 +217,20 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats
             if (commands.Any())
             {
                 Document.Commands.Do(new Command($"Move {moved.Name}", true, commands.ToArray()));
+            }
+        }
+
+        private void SelectCurrentCell()
+        {
+            var stats = Document.Stats;
+            var fieldIndex = CurrentColumnIndex >= 0 && CurrentColumnIndex < Definition.Items.Count
+                ? Convert.ToInt32(Definition.Items[CurrentColumnIndex].Model.Index)
+                : stats.CurrentFieldIndex;
+            var model = m_CurrentStatObject.Model;
+            if (model != stats.CurrentStatObject || fieldIndex != stats.CurrentFieldIndex
+                || stats.Container.Items.Values.Any(stat => stat.IsSelected != (stat == model)))
+            {
+                Document.SetCurrentField(model, fieldIndex);
             }
         }
 

@@ -1,0 +1,72 @@
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// The native dialog node helpers that the game's dialog nodes and their game data call.
+/// </summary>
+internal unsafe partial class Module1
+{
+	/// <summary>A copy of a native dialog node.</summary>
+	internal static LSDialogs.DialogNode* aikq(LSDialogs.DialogNode* node)
+	{
+		return LSDialogs.DialogNode.Clone(node);
+	}
+
+	internal static ls.FixedString* ahjr(LSDialogs.DialogNode* node)
+	{
+		return &node->m_UUID;
+	}
+
+	internal static ls.FixedString* aikm(LSDialogs.DialogNode* node)
+	{
+		return &node->m_ConstructionInfo;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool aikl(LSDialogs.DialogNode* node)
+	{
+		return node->m_Exclusive != 0;
+	}
+
+	internal static void aiko(LSDialogs.DialogNode* node, [MarshalAs(UnmanagedType.U1)] bool exclusive)
+	{
+		node->m_Exclusive = (byte)(exclusive ? 1 : 0);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool aikk(LSDialogs.DialogNode* node)
+	{
+		return node->m_Optional != 0;
+	}
+
+	internal static void aikn(LSDialogs.DialogNode* node, [MarshalAs(UnmanagedType.U1)] bool optional)
+	{
+		node->m_Optional = (byte)(optional ? 1 : 0);
+	}
+
+	/// <summary>The game data block of a node (made on first use).</summary>
+	internal static void* GetNodeGameData(LSDialogs.DialogNode* node)
+	{
+		return eoc.DialogGameData.Get(node);
+	}
+
+	/// <summary>The dialog that holds a node; null while the node is in no dialog.</summary>
+	internal static LSDialogs.Dialog* GetNodeDialog(LSDialogs.DialogNode* node)
+	{
+		return node != null ? LSDialogs.Dialog.FindDialogOf(node) : null;
+	}
+
+	/// <summary>Lets the engine see the node changes of a dialog; the stand-in keeps nothing to refresh.</summary>
+	internal static void UpdateDialog(LSDialogs.Dialog* dialog)
+	{
+	}
+
+	internal static ls.FixedString* GetMusicInstrumentSound(eoc.DialogGameData* gameData, eoc.EMusicInstrument instrument)
+	{
+		return eoc.DialogGameData.GetInstrumentSound(gameData, instrument);
+	}
+
+	internal static sbyte* GetStringData(ls.FixedString* value)
+	{
+		return agij(value);
+	}
+}
