@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using BelraLor.Graph;
 using Genome.DataModel;
@@ -33,8 +34,21 @@ namespace Editor.Tests
     }
 
     [Collection("Genome short names")]
-    public class GraphDocumentCommandTests
+    public class GraphDocumentCommandTests : IDisposable
     {
+        // The document is no editor's: without services no save task is made for it.
+        private readonly AlnoTix.ServiceManager m_SavedServices = AlnoTix.ToolFramework.Instance.ServiceManagerInstance;
+
+        public GraphDocumentCommandTests()
+        {
+            AlnoTix.ToolFramework.Instance.ServiceManagerInstance = new AlnoTix.ServiceManager();
+        }
+
+        public void Dispose()
+        {
+            AlnoTix.ToolFramework.Instance.ServiceManagerInstance = m_SavedServices;
+        }
+
         private static Connection Connect(GraphDocument document, OutputSocket from, InputSocket to)
         {
             var connection = to.CreateConnection();
