@@ -21,6 +21,13 @@ namespace EoCPlugin
         Any
     }
 
+    /// <summary>When a music volume event fires: as the character enters or leaves the volume.</summary>
+    public enum EMusicEventTrigger
+    {
+        OnEnter,
+        OnExit
+    }
+
     internal partial class MusicInstrumentManager
     {
         public static EMusicInstrument GetManagedEnum(eoc.EMusicInstrument instrument)

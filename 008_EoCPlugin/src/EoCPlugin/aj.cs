@@ -1,5 +1,5 @@
 using EoCPlugin;
-using AK.Wwise.XML;
+using wxml;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -40,7 +40,7 @@ namespace EoCPlugin
         public string m_BankWorkUnitName;
         public string m_BankWorkUnitID;
         public string[] m_BankDoNotRemoveWU;
-        public AK.Wwise.XML.ESoundPriority m_DefaultPriority;
+        public wxml.ESoundPriority m_DefaultPriority;
 
         public WwiseProjectStateConstants()
         {
@@ -111,20 +111,20 @@ namespace EoCPlugin
             m_BankDoNotRemoveWU = new string[1];
             m_BankDoNotRemoveWU[0] = m_BankWorkUnitName;
 
-            m_DefaultPriority = AK.Wwise.XML.ESoundPriority.DialogImportant;
+            m_DefaultPriority = wxml.ESoundPriority.DialogImportant;
         }
     }
 }
 
 namespace EoCPlugin.WwiseGeneration
 {
-    public partial class WwiseThreadLocalGenerateWwiseData : AK.Wwise.Input.WwiseThreadLocalInputData
+    public partial class WwiseThreadLocalGenerateWwiseData : wxml.WwiseThreadLocalInputData
     {
         public WwiseThreadSharedGenerateWwiseData m_Data;
-        public readonly List<AK.Wwise.XML.WwiseDocument> m_AudioOutput;
-        public readonly List<AK.Wwise.XML.WwiseDocument> m_SyncOutput;
-        public readonly List<AK.Wwise.XML.WwiseDocument> m_EventOutput;
-        public readonly List<AK.Wwise.XML.WwiseDocument> m_BankOutput;
+        public readonly List<wxml.WwiseDocument> m_AudioOutput;
+        public readonly List<wxml.WwiseDocument> m_SyncOutput;
+        public readonly List<wxml.WwiseDocument> m_EventOutput;
+        public readonly List<wxml.WwiseDocument> m_BankOutput;
 
         public override void Execute(int threadid, int listIndex)
         {
@@ -170,7 +170,7 @@ namespace EoCPlugin.WwiseGeneration
     }
 
 
-    public class WwiseThreadSharedGenerateWwiseData : AK.Wwise.Input.WwiseThreadSharedInputData
+    public partial class WwiseThreadSharedGenerateWwiseData : wxml.WwiseThreadSharedInputData
     {
         public EoCPlugin.WwiseProjectStateConstants m_Constants;
         public EoCPlugin.DialogWwiseFileGeneratorDesc m_Desc;
@@ -178,10 +178,10 @@ namespace EoCPlugin.WwiseGeneration
 
         public List<string> m_SpeakerList;
 
-        public readonly List<AK.Wwise.XML.WwiseDocument> m_AudioOutput;
-        public readonly List<AK.Wwise.XML.WwiseDocument> m_SyncOutput;
-        public readonly List<AK.Wwise.XML.WwiseDocument> m_EventOutput;
-        public readonly List<AK.Wwise.XML.WwiseDocument> m_BankOutput;
+        public readonly List<wxml.WwiseDocument> m_AudioOutput;
+        public readonly List<wxml.WwiseDocument> m_SyncOutput;
+        public readonly List<wxml.WwiseDocument> m_EventOutput;
+        public readonly List<wxml.WwiseDocument> m_BankOutput;
 
         /// <summary>
         /// One work item per speaker. Execute uses its listIndex to pick the speaker from this
@@ -189,7 +189,7 @@ namespace EoCPlugin.WwiseGeneration
         /// </summary>
         public override int Count { get { return m_SpeakerList.Count; } }
 
-        public override AK.Wwise.Input.WwiseThreadLocalInputData CreateThreadLocalData()
+        public override wxml.WwiseThreadLocalInputData CreateThreadLocalData()
         {
             return new WwiseThreadLocalGenerateWwiseData(this);
         }
@@ -198,7 +198,7 @@ namespace EoCPlugin.WwiseGeneration
         /// Thread results arrive in completion order, so the merged lists have no fixed order until
         /// OnComplete.
         /// </summary>
-        public override void OnThreadFinished(AK.Wwise.Input.WwiseThreadLocalInputData data)
+        public override void OnThreadFinished(wxml.WwiseThreadLocalInputData data)
         {
             var localData = (WwiseThreadLocalGenerateWwiseData)data;
             m_AudioOutput.AddRange(localData.m_AudioOutput);
@@ -213,29 +213,29 @@ namespace EoCPlugin.WwiseGeneration
         /// </summary>
         public override void OnComplete()
         {
-            m_AudioOutput.Sort((AK.Wwise.XML.WwiseDocument x, AK.Wwise.XML.WwiseDocument y) =>
+            m_AudioOutput.Sort((wxml.WwiseDocument x, wxml.WwiseDocument y) =>
             {
-                return x.m_Source.m_Path.CompareTo(y.m_Source.m_Path);
+                return x.m_FilePath.CompareTo(y.m_FilePath);
             });
 
-            m_SyncOutput.Sort((AK.Wwise.XML.WwiseDocument x, AK.Wwise.XML.WwiseDocument y) =>
+            m_SyncOutput.Sort((wxml.WwiseDocument x, wxml.WwiseDocument y) =>
             {
-                return x.m_Source.m_Path.CompareTo(y.m_Source.m_Path);
+                return x.m_FilePath.CompareTo(y.m_FilePath);
             });
 
-            m_EventOutput.Sort((AK.Wwise.XML.WwiseDocument x, AK.Wwise.XML.WwiseDocument y) =>
+            m_EventOutput.Sort((wxml.WwiseDocument x, wxml.WwiseDocument y) =>
             {
-                return x.m_Source.m_Path.CompareTo(y.m_Source.m_Path);
+                return x.m_FilePath.CompareTo(y.m_FilePath);
             });
 
-            m_BankOutput.Sort((AK.Wwise.XML.WwiseDocument x, AK.Wwise.XML.WwiseDocument y) =>
+            m_BankOutput.Sort((wxml.WwiseDocument x, wxml.WwiseDocument y) =>
             {
-                return x.m_Source.m_Path.CompareTo(y.m_Source.m_Path);
+                return x.m_FilePath.CompareTo(y.m_FilePath);
             });
         }
     }
 
-    internal partial class WwiseParseInputThreadLocalData : AK.Wwise.Input.WwiseThreadLocalInputData
+    internal partial class WwiseParseInputThreadLocalData : wxml.WwiseThreadLocalInputData
     {
         public readonly Dictionary<string, List<DialogWwiseLine>> m_Output;
         public WwiseParseInputThreadSharedData m_Data;
@@ -261,7 +261,7 @@ namespace EoCPlugin.WwiseGeneration
         }
     }
 
-    internal class WwiseParseInputThreadSharedData : AK.Wwise.Input.WwiseThreadSharedInputData
+    internal partial class WwiseParseInputThreadSharedData : wxml.WwiseThreadSharedInputData
     {
         public DialogWwiseFileGeneratorDesc m_Desc;
         public readonly Dictionary<string, List<DialogWwiseLine>> m_Output;
@@ -269,7 +269,7 @@ namespace EoCPlugin.WwiseGeneration
         
 
 
-        public override AK.Wwise.Input.WwiseThreadLocalInputData CreateThreadLocalData()
+        public override wxml.WwiseThreadLocalInputData CreateThreadLocalData()
         {
             return new WwiseParseInputThreadLocalData(this);
         }
@@ -279,7 +279,7 @@ namespace EoCPlugin.WwiseGeneration
         /// threads append to that same list. Duplicates across threads are kept here and removed
         /// during generation.
         /// </summary>
-        public override void OnThreadFinished(AK.Wwise.Input.WwiseThreadLocalInputData data)
+        public override void OnThreadFinished(wxml.WwiseThreadLocalInputData data)
         {
             List<DialogWwiseLine> existingLines = null;
 

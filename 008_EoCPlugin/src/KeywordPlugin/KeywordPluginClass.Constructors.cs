@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using AlnoTix;
 using DortaLor;
 using EoCPlugin;
+using EoCPluginCSharp;
 
 namespace KeywordPlugin
 {

@@ -1,5 +1,4 @@
 using System;
-using LSPlugin;
 using wxml;
 using System.Runtime.CompilerServices;
 
