@@ -300,10 +300,11 @@ namespace Glasses
 												List<Path> revertPaths = new List<Path>();
 												foreach (FileInfo fileInfo in paths)
 												{
-													// Files added or deleted are left alone; every other
-													// file is passed to RevertFiles, and any file it
-													// actually reverts is reported as out of sync.
-													if (fileInfo.Action != FileAction.Delete &&
+													// Out-of-sync files are passed to RevertFiles, and any
+													// file it actually reverts is reported; files added or
+													// deleted are left alone.
+													if (fileInfo.Status == FileStatus.OutSync &&
+														fileInfo.Action != FileAction.Delete &&
 														fileInfo.Action != FileAction.Add) // Skip empty files and delete files
 													{
 														Path anonymousPath = fileInfo.ClientPath;

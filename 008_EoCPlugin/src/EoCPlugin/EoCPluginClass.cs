@@ -51,8 +51,8 @@ namespace EoCPlugin
         public event EventHandler EndFrame;
 
         /// <summary>
-        /// Raised when the game server has no work left (after a module or a level finished
-        /// loading); unattended builds start their work here.
+        /// Raised when the game server has no work left after a module finished loading;
+        /// unattended builds start their work here.
         /// </summary>
         public event EventHandler ServerIdle;
 
@@ -225,7 +225,6 @@ namespace EoCPlugin
             NotifyLevelLoaded();
             StopLoading(false);
             Raise(LevelStarted);
-            Raise(ServerIdle);
             return true;
         }
 

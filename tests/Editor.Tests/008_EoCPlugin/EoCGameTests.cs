@@ -105,7 +105,7 @@ namespace Editor.Tests
                 game.CanLoadLevel = true;
                 Assert.True(game.LoadLevel("Town"));
 
-                Assert.Equal(new[] { "level Arena", "idle", "unload Arena", "level Town", "idle" }, events);
+                Assert.Equal(new[] { "level Arena", "unload Arena", "level Town" }, events);
                 Assert.False(game.IsLoading());
             }
             finally

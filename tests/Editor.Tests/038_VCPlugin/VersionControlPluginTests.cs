@@ -19,6 +19,7 @@ namespace Editor.Tests
     /// driven through Update as the tick service does. With UseP4 the backend is the Perforce one
     /// over the stand-in's depot folder in a temporary directory.
     /// </summary>
+    [Collection("AlnoTix framework")]
     public class VersionControlPluginTests : IDisposable
     {
         readonly string m_Root;
