@@ -145,7 +145,9 @@ namespace EoCPlugin
                 m_Running = false;
                 Raise(GameExits);
             }
-            Raise(AppStopped);
+            // The app reports that it stopped on a later turn of the main loop, after the caller
+            // (the window's close handshake) has returned.
+            ToolFramework.Instance.InvokeMainThread((Action)(() => Raise(AppStopped)));
         }
 
         public void StartLoading([MarshalAs(UnmanagedType.U1)] bool claimWorkerTicket)
