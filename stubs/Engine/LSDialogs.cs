@@ -65,10 +65,18 @@ namespace LSDialogs
         public static DialogNode* Clone(DialogNode* src)
         {
             DialogNode* node = Create("", "");
-            for (int i = 0; i < NodeSize; ++i)
-                ((byte*)node)[i] = ((byte*)src)[i];
-            Children(node).AddRange(Children(src));
+            CopyTo(src, node);
             return node;
+        }
+
+        /// <summary>Copies a node's fields, child links and game data onto another node.</summary>
+        public static void CopyTo(DialogNode* src, DialogNode* dst)
+        {
+            for (int i = 0; i < NodeSize; ++i)
+                ((byte*)dst)[i] = ((byte*)src)[i];
+            Children(dst).Clear();
+            Children(dst).AddRange(Children(src));
+            eoc.DialogGameData.Copy(src, dst);
         }
 
         public static void SetUUID(DialogNode* node, string uuid)
@@ -121,6 +129,7 @@ namespace LSDialogs
                 // the plain fields a game's own node kind keeps after the texts
                 for (int i = sizeof(GreetingNode); i < NodeSize; ++i)
                     writer.Write(((byte*)node)[i]);
+                eoc.DialogGameData.Write(writer, node);
                 writer.Flush();
                 return stream.ToArray();
             }
@@ -154,6 +163,7 @@ namespace LSDialogs
                 {
                     for (int i = sizeof(GreetingNode); i < NodeSize; ++i)
                         ((byte*)node)[i] = reader.ReadByte();
+                    eoc.DialogGameData.Read(reader, node);
                 }
                 return node;
             }

@@ -50,6 +50,52 @@ namespace eoc
             return (DialogGameData*)data;
         }
 
+        /// <summary>Gives dst a copy of src's game data (none when src has none).</summary>
+        public static void Copy(LSDialogs.DialogNode* src, LSDialogs.DialogNode* dst)
+        {
+            if (s_Data.ContainsKey((System.IntPtr)src))
+                *Get(dst) = *Get(src);
+        }
+
+        /// <summary>Writes the node's game data, saved with the node (a flag, then the fields).</summary>
+        public static void Write(System.IO.BinaryWriter writer, LSDialogs.DialogNode* node)
+        {
+            bool has = s_Data.ContainsKey((System.IntPtr)node);
+            writer.Write(has);
+            if (!has)
+                return;
+            DialogGameData* data = Get(node);
+            foreach (ls.FixedString* text in Texts(data))
+                writer.Write(Get(text));
+            writer.Write(data->m_Emotion);
+            writer.Write(data->m_ExtraWaitTime);
+            writer.Write(data->m_CameraTarget);
+            writer.Write(data->m_OriginTheme);
+            writer.Write(data->m_Origin);
+            writer.Write(data->m_AddInstrument);
+        }
+
+        public static void Read(System.IO.BinaryReader reader, LSDialogs.DialogNode* node)
+        {
+            if (reader.BaseStream.Position >= reader.BaseStream.Length || !reader.ReadBoolean())
+                return;
+            DialogGameData* data = Get(node);
+            foreach (ls.FixedString* text in Texts(data))
+                Set(text, reader.ReadString());
+            data->m_Emotion = reader.ReadInt32();
+            data->m_ExtraWaitTime = reader.ReadSingle();
+            data->m_CameraTarget = reader.ReadInt32();
+            data->m_OriginTheme = reader.ReadInt32();
+            data->m_Origin = reader.ReadInt32();
+            data->m_AddInstrument = reader.ReadByte();
+        }
+
+        private static ls.FixedString*[] Texts(DialogGameData* data)
+        {
+            return new ls.FixedString*[] { &data->m_SoundEvent, &data->m_CustomMovie, &data->m_AIPersonas, &data->m_LookAts, &data->m_Animations,
+                &data->m_Instrument0, &data->m_Instrument1, &data->m_Instrument2, &data->m_Instrument3 };
+        }
+
         public static ls.FixedString* GetInstrumentSound(DialogGameData* data, EMusicInstrument instrument)
         {
             switch (instrument)

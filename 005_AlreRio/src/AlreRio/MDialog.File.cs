@@ -270,12 +270,7 @@ namespace AlreRio
                     LSDialogs.DialogNode* native = LSDialogs.DialogNode.Load(Convert.FromBase64String((string)json["native"]));
                     LSDialogs.DialogNode* target = ((IBaseNodeProperties)properties).NativeNode;
                     if (target != null)
-                    {
-                        for (int i = 0; i < LSDialogs.DialogNode.NodeSize; ++i)
-                            ((byte*)target)[i] = ((byte*)native)[i];
-                        LSDialogs.DialogNode.Children(target).Clear();
-                        LSDialogs.DialogNode.Children(target).AddRange(LSDialogs.DialogNode.Children(native));
-                    }
+                        LSDialogs.DialogNode.CopyTo(native, target);
                 }
                 properties.ID = (string)json["ID"];
                 MDefaultDialogNodeProperties defaults = properties as MDefaultDialogNodeProperties;

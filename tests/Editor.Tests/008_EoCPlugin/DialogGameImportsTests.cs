@@ -142,13 +142,16 @@ namespace Editor.Tests
         }
 
         [Fact]
-        public void SavedDialogKeepsTheGameNodes()
+        public void SavedDialogKeepsTheGameNodesAndTheirGameData()
         {
             MDialogNode greeting = AddNode("TagGreeting");
             MDialogNode dual = AddNodeBelow(greeting, "DualDialog");
             ((MDualDialogProperties)dual.Properties).DualDialog = "Other";
             MDialogNode pop = AddNodeBelow(dual, "Pop");
             ((MPopProperties)pop.Properties).PopCount = 3;
+            MEoCGameData data = (MEoCGameData)greeting.Properties.GameData;
+            data.SoundEvent = "VO_Greeting";
+            data.Emotion = 2;
             string file = Path.Combine(m_Folder, "dual.lsj");
 
             Assert.True(m_Form.ActiveDialog.SaveToFile(file, false, false));
@@ -156,6 +159,9 @@ namespace Editor.Tests
 
             Assert.Equal("Other", ((MDualDialogProperties)loaded.GetNodeByUUID(dual.Properties.UUID).Properties).DualDialog);
             Assert.Equal(3, ((MPopProperties)loaded.GetNodeByUUID(pop.Properties.UUID).Properties).PopCount);
+            MEoCGameData reopened = (MEoCGameData)loaded.GetNodeByUUID(greeting.Properties.UUID).Properties.GameData;
+            Assert.Equal("VO_Greeting", reopened.SoundEvent);
+            Assert.Equal(2, reopened.Emotion);
         }
     }
 }
