@@ -120,8 +120,9 @@ namespace MaterialGenerator
             }
         }
         /// <summary>
-        /// Vertex input locations are fixed per semantic. Location 8 is never assigned, and
-        /// TEXCOORD4 and above have no input slot, so looking those up throws KeyNotFoundException.
+        /// Vertex input locations are fixed per semantic; location 8 takes NORMAL1, the tangent
+        /// frame (LocalQTangent). TEXCOORD4 and above have no input slot, so looking those up
+        /// throws KeyNotFoundException.
         /// </summary>
         public static Dictionary<string, int> SemanticToLocationVsIn
         {
@@ -138,6 +139,7 @@ namespace MaterialGenerator
                     m_SemanticToLocationVsIn.Add("TEXCOORD1", 5);
                     m_SemanticToLocationVsIn.Add("TEXCOORD2", 6);
                     m_SemanticToLocationVsIn.Add("TEXCOORD3", 7);
+                    m_SemanticToLocationVsIn.Add("NORMAL1", 8);
                     m_SemanticToLocationVsIn.Add("COLOR0", 9);
                     m_SemanticToLocationVsIn.Add("COLOR1", 10);
                     m_SemanticToLocationVsIn.Add("COLOR2", 11);

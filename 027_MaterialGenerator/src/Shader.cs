@@ -81,10 +81,10 @@ namespace MaterialGenerator
 
 			// Targets with no main function make GenerateShaderCode return null, so a stage meant
 			// to produce output must end up with one here.
-			if ((codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_GLSL_OGL) > 0) {
-				// OpenGL shaders need this special function
+			if ((codeGenerator.GetGeneratorType () & (EMaterialGeneratorType.eMatGenType_GLSL_OGL | EMaterialGeneratorType.eMatGenType_GLSL_NX)) > 0) {
+				// OpenGL and NX shaders need this special function (their stages use loose in/out globals)
 				m_MainFunction = new ShaderFunction (codeGenerator, "main", Types.Void);
-			} else if (((codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_GLSL_NX) > 0 && IsVS) || (codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_PSSL) > 0) {
+			} else if ((codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_PSSL) > 0) {
 				// No main function is created for these targets
 			} else if ((codeGenerator.GetGeneratorType () & EMaterialGeneratorType.eMatGenType_MSL_MAC) > 0) {
 				// Main function needs to return nothing

@@ -32,6 +32,10 @@ namespace RootTemplateSelectorPlugin
             // Initialize the Previewer's static fields.
             RootTemplateSelectorPreviewer.Start();
 
+            // Template properties open the selector in a dialog; the picked template's name is the
+            // property value, and a cancelled dialog returns null.
+            ITemplateManager.TemplateIDHandler = context => ShowSelectorDialog()?.Name;
+
             return true;
         }
 
@@ -103,5 +107,18 @@ namespace RootTemplateSelectorPlugin
         }
 
         //~END of public methods declared from IPlugin interface
+
+        /// <summary>
+        /// Shows the selector modally; Return, double click or a quick-access pick confirm, Escape
+        /// cancels.
+        /// </summary>
+        private static Entity ShowSelectorDialog()
+        {
+            var selector = new MVVM.Views.RootTemplateSelector();
+            var window = new System.Windows.Window { Title = "Select Root Template", Content = selector, Width = 640, Height = 560 };
+            selector.SelectionCompleted += (sender, args) => window.DialogResult = true;
+            selector.SelectionCanceled += (sender, args) => window.DialogResult = false;
+            return window.ShowDialog() == true ? selector.SelectedRootTemplate : null;
+        }
     }
 }

@@ -34,7 +34,9 @@ namespace StoryPlugin
         }
 
         // handles initializing the parameter types from file in memory: a line "type <NAME>"
-        // declares the next type id, in the order of the lines
+        // declares the next type id, in the order of the lines; STRING, which the game registers
+        // its custom completion actions under, is known even when the header (or the header
+        // file itself) is missing
         private void GetTypes(List<string> lines)
         {
             foreach (string line in lines)
@@ -43,6 +45,8 @@ namespace StoryPlugin
                 if (words.Length >= 2 && words[0] == "type" && !m_ParamTypes.ContainsKey(words[1]))
                     m_ParamTypes.Add(words[1], m_ParamTypes.Count);
             }
+            if (!m_ParamTypes.ContainsKey("STRING"))
+                m_ParamTypes.Add("STRING", m_ParamTypes.Count);
         }
 
         // handles initializing the game objects from file in memory: a line "<TYPE> <name>" lists

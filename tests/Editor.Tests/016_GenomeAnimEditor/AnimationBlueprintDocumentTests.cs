@@ -8,6 +8,7 @@ using Genome.AnimEditor.Documents;
 using Genome.DataModel;
 using Genome.DataModel.AnimGraph.Nodes;
 using Genome.DataModel.AnimGraph.Nodes.Blends;
+using Genome.DataModel.CommonGraph.Nodes.Variables;
 using Genome.DataModel.EventGraph.Nodes;
 using GraphLibrary.Clipboard;
 using GraphLibrary.Commands;
@@ -168,9 +169,68 @@ namespace Editor.Tests
             File.Delete(document.TempFileName);
         }
 
-        // The components panel renames variables and graphs alike through the document. Variables
-        // can't be made under Mono: every Variable looks up its factory in the types of all loaded
-        // assemblies, and those holding WPF types don't load there. Graphs take the same path.
+        // The components panel adds, renames, moves and deletes variables through the document.
+        [Fact]
+        public void AnAddedVariableIsRenamedWithUndoAndRefusesATakenName()
+        {
+            var document = Open(new AnimationBlueprint());
+            document.AddNewVariable(typeof(bool));
+            document.AddNewVariable(typeof(bool));
+            var variables = document.AnimationBlueprint.Variables.Variables;
+            Assert.Equal(2, variables.Count);
+            var speed = variables[0];
+            string oldName = speed.Name;
+
+            document.RenameVariable(speed, "Speed");
+            Assert.Equal("Speed", speed.Name);
+
+            document.RenameVariable(variables[1], "Speed");
+            document.RenameVariable(variables[1], " ");
+            Assert.NotEqual("Speed", variables[1].Name);
+            Assert.False(string.IsNullOrWhiteSpace(variables[1].Name));
+
+            document.Commands.Undo();
+            Assert.Equal(oldName, speed.Name);
+            document.Commands.Redo();
+            Assert.Equal("Speed", speed.Name);
+            document.Commands.Undo();
+            document.Commands.Undo();
+            document.Commands.Undo();
+            Assert.Empty(variables);
+            Assert.False(document.IsModified);
+        }
+
+        // Deleting a variable deletes the nodes that read it, as one step.
+        [Fact]
+        public void DeletingAMovedVariableTakesItsNodesAlongWithUndo()
+        {
+            var document = Open(new AnimationBlueprint());
+            document.AddNewVariable(typeof(bool));
+            document.AddNewVariable(typeof(bool));
+            var variables = document.AnimationBlueprint.Variables.Variables;
+            var speed = variables[0];
+            var other = variables[1];
+            var descriptor = document.AnimationBlueprint.GetDescriptorsOfAvailableGraphItems()
+                .Single(item => item.UnderlyingVariableId == speed.Id);
+            document.AddNewNode(descriptor, InView(0, 0));
+            var node = document.CurrentGraph.Items.OfType<IVariableNode>().Single();
+            Assert.Same(speed, node.Variable);
+
+            document.MoveVariable(speed, 1);
+            Assert.Equal(new[] { other, speed }, variables);
+
+            document.DeleteVariable(speed);
+            Assert.Equal(new[] { other }, variables);
+            Assert.DoesNotContain(node, document.CurrentGraph.Items.OfType<IVariableNode>());
+
+            document.Commands.Undo();
+            Assert.Equal(new[] { other, speed }, variables);
+            Assert.Same(node, document.CurrentGraph.Items.OfType<IVariableNode>().Single());
+            document.Commands.Undo();
+            Assert.Equal(new[] { speed, other }, variables);
+        }
+
+        // Graphs are renamed by the components panel through the document, as variables are.
         [Fact]
         public void RenamingAGraphIsUndoableAndRefusesABlankName()
         {

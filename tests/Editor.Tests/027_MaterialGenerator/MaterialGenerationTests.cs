@@ -63,6 +63,26 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void GeneratesVertexAndPixelShadersForNx()
+        {
+            using (NodeGraph.NodeGraph graph = new NodeGraph.NodeGraph())
+            {
+                MaterialNode root = BuildGraph(graph);
+
+                MaterialBuildResult result = MaterialBuilder.Build(root, "test", new ShaderCodeGenerator[] { new GLSLNXCodeGenerator() });
+
+                Assert.Empty(result.Errors.Select(e => e.ErrorMessage));
+                string nx = result.GetCode(EMaterialGeneratorType.eMatGenType_GLSL_NX, EShaderType.eShaderType_StaticForward);
+                Assert.Contains("[Vertex shader]", nx);
+                Assert.Contains("[Fragment shader]", nx);
+                Assert.Contains("#version 450", nx);
+                Assert.Contains("out gl_PerVertex", nx);
+                Assert.Contains("void main()", nx);
+                Assert.Contains("(vec3(1.0f, 0.5f, 0.25f) * 2.0f)", nx);
+            }
+        }
+
+        [Fact]
         public void SavedGraphLoadsAndGeneratesTheSameShaders()
         {
             string file = Path.Combine(Path.GetTempPath(), "material-graph-test.lsmg");

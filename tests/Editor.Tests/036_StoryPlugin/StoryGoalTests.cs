@@ -63,5 +63,15 @@ namespace Editor.Tests
             Assert.Equal(new[] { "KBSECTION", "PROC Go()", "THEN", "Print(\"b\");", "EXITSECTION" }, written.SkipWhile(line => line != "KBSECTION").Take(5).ToArray());
             Assert.Equal("ParentTargetEdge \"Start\"", written.Last());
         }
+
+        [Fact]
+        public void StringTypeIsKnownWithoutAHeader()
+        {
+            StoryEditorPlugin.SetComponents(new Story { Folder = m_Directory }, new Story { Folder = m_Directory });
+
+            int type = StoryEditorPlugin.GetTypeID("STRING");
+            Assert.Equal(0, type);
+            StoryPanel.RegisterCustomAutoCompleteMenuAction(type, "Insert", (sender, args) => { });
+        }
     }
 }

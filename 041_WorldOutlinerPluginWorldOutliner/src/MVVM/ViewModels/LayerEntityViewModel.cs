@@ -23,6 +23,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.ViewModels
 		public ICommand SelectChildrenCommand { get; }
 		public ICommand SelectDescendantsCommand { get; }
 		public ICommand AddNewLayerCommand { get; }
+		public ICommand ChangeColorCommand { get; }
 
 		// -------------------------------------------------------------
 		protected LayerEntityViewModel(EntityViewModel parent, Entity item)
@@ -32,6 +33,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.ViewModels
 			SelectChildrenCommand = new DelegateCommand(SelectChildren);
 			SelectDescendantsCommand = new DelegateCommand(SelectDescendants);
 			AddNewLayerCommand = new DelegateCommand(AddNewLayer);
+			ChangeColorCommand = new DelegateCommand(ChangeColor);
 		}
 		
 		// -------------------------------------------------------------
@@ -147,6 +149,17 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.ViewModels
 		private void SetActiveLayer(object obj)
 		{
 			IsActive = true;
+		}
+
+		// -------------------------------------------------------------
+		private void ChangeColor(object obj)
+		{
+			var color = ((LayerEntity)Item).OverlayColor;
+			using (var dialog = new System.Windows.Forms.ColorDialog { Color = System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B), FullOpen = true })
+			{
+				if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+					Level?.LevelDoc.Commands.Do(new ChangeLayerColorCommand((LayerEntity)Item, System.Windows.Media.Color.FromArgb(dialog.Color.A, dialog.Color.R, dialog.Color.G, dialog.Color.B)));
+			}
 		}
 
 		// -------------------------------------------------------------

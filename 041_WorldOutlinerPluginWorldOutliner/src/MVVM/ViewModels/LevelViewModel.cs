@@ -35,6 +35,14 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.ViewModels
 		/// </summary>
 		public ICommand SelectionChangedCommand { get; }
 
+		/// <summary>Switches the filter named by the parameter (e.g. "ItemsFilter").</summary>
+		public ICommand ToggleFilterCommand { get; }
+
+		/// <summary>Shows only the entity type given as parameter.</summary>
+		public ICommand SetFilterExclusivelyCommand { get; }
+
+		public ICommand OpenCloseAllCommand { get; }
+
 		public LevelEntity LevelEntity => (LevelEntity)Item;
 
 		/// <summary>
@@ -90,6 +98,9 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.ViewModels
 		{
 			LevelDoc = doc;
 			SelectionChangedCommand = new DelegateCommand(OnTreeSelectionChanged);
+			ToggleFilterCommand = new DelegateCommand(p => SetFilter((string)p, !(bool)typeof(LevelEntity).GetProperty((string)p).GetValue(LevelEntity)));
+			SetFilterExclusivelyCommand = new DelegateCommand(p => SetFilterExclusively((Type)p));
+			OpenCloseAllCommand = new DelegateCommand(OpenCloseAll);
 			LevelDoc.Commands.ModifiedStatusChanged += OnModifiedStatusChanged;
 		}
 
@@ -116,6 +127,8 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.ViewModels
 				textFilter = LevelEntity.TextFilter;
 				OnPropertyChanged(nameof(TextFilter));
 			}
+			// The filter toggles are bound to the level's own properties.
+			OnPropertyChanged(nameof(LevelEntity));
 		}
 
 		//-------------------------------------------------------------
@@ -158,6 +171,18 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.ViewModels
 			var owner = entities.Any(target.CanContain) ? target : target.Parent;
 			if (owner != null)
 				LevelDoc.MoveEntities(entities.Select(e => e.Item).ToList(), owner.Item);
+		}
+
+		//-------------------------------------------------------------
+		/// <summary>
+		/// Closes every entity below the level when one is open, else opens them all, as one step.
+		/// </summary>
+		private void OpenCloseAll(object parameter)
+		{
+			var open = !Descendants.Any(e => e.Item.IsExpanded);
+			var commands = Descendants.Where(e => e.Item.IsExpanded != open).Select(e => (Command)new ChangeEntityExpandedFlagCommand(e.Item, open)).ToArray();
+			if (commands.Length > 0)
+				LevelDoc.Commands.Do(new Command(open ? "Open All" : "Close All", false, commands));
 		}
 
 		//-------------------------------------------------------------
