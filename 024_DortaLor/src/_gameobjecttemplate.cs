@@ -18,6 +18,17 @@ namespace DortaLor
 		private TextBox txtSearchBox;
 		private System.ComponentModel.Container components;
 
+		/// <summary>
+		/// Lists the given events; the search box narrows them and OK stays disabled until one
+		/// is selected.
+		/// </summary>
+		public SoundResourceEditorPanel(List<SoundEvent> soundEvents)
+		{
+			m_SoundEvents = soundEvents;
+			InitializeComponent();
+			Filter(this, EventArgs.Empty);
+		}
+
 		public void GetSoundEvents(List<SoundEvent> outList)
 		{
 			// Items come back in the list's sorted order, and only those still visible after
