@@ -33,8 +33,8 @@ namespace RootTemplateSelectorPlugin
             RootTemplateSelectorPreviewer.Start();
 
             // Template properties open the selector in a dialog; the picked template's name is the
-            // property value, and a cancelled dialog returns null.
-            ITemplateManager.TemplateIDHandler = context => ShowSelectorDialog()?.Name;
+            // property value; a cancelled dialog keeps the edited template's current root template.
+            ITemplateManager.TemplateIDHandler = context => ShowSelectorDialog()?.Name ?? (context as MGameObjectTemplate)?.RootTemplate;
 
             return true;
         }
