@@ -92,6 +92,12 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats
 
         public ICommand RemoveSelectedRowsCommand => new DelegateCommand(obj => Document.RemoveSelectedStats(), obj => Document.CanRemove());
 
+        public ICommand SortByColumnNameAscendingCommand => new DelegateCommand(obj => SortByColumnName(obj, StatObjectFieldDefinition.ESortOrder.Ascending), obj => FieldByColumnName(obj) != null);
+
+        public ICommand SortByColumnNameDescendingCommand => new DelegateCommand(obj => SortByColumnName(obj, StatObjectFieldDefinition.ESortOrder.Descending), obj => FieldByColumnName(obj) != null);
+
+        public ICommand ClearColumnSortCommand => new DelegateCommand(obj => SortByColumnName(obj, StatObjectFieldDefinition.ESortOrder.None), obj => FieldByColumnName(obj) != null);
+
         private StatObjectField CurrentField
         {
             get
@@ -257,6 +263,19 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats
             {
                 Document.SetCurrentField(ordered[position].Model, Document.Stats.CurrentFieldIndex);
             }
+        }
+
+        /// <summary>
+        /// The column name is the column's title, the field definition's display name.
+        /// </summary>
+        private StatObjectFieldDefinition FieldByColumnName(object columnName)
+        {
+            return Definition.Items.FirstOrDefault(item => item.DisplayName == columnName as string)?.Model;
+        }
+
+        private void SortByColumnName(object columnName, StatObjectFieldDefinition.ESortOrder order)
+        {
+            Document.Commands.Do(new ChangeSortFieldNameCommand(Document.Stats, FieldByColumnName(columnName), order));
         }
 
         private void ChangeSelectedRowsBackground(object obj)
