@@ -6,6 +6,7 @@ namespace ls
     {
         EGENDER_MASCULINE = 0,
         EGENDER_FEMININE = 1,
+        Both = 2,
     }
 
     public unsafe struct TranslatedString

@@ -485,6 +485,48 @@ namespace EoCPlugin
             PerformLayout();
         }
 
+        /// <summary>
+        /// Shows the hit after the current one, counting hits over every node's text forms in
+        /// order; past the last hit it starts again from the first.
+        /// </summary>
+        private unsafe void OnBtnFindNextClick(object sender, EventArgs e)
+        {
+            string textToFind = cbbSearchText.Text;
+            if (m_TextForms == null || string.IsNullOrEmpty(textToFind))
+            {
+                return;
+            }
+            if (!cbbSearchText.Items.Contains(textToFind))
+            {
+                cbbSearchText.Items.Insert(0, textToFind);
+            }
+            bool found = false;
+            int totalResults = 0;
+            for (int pass = 0; pass < 2 && !found; pass++)
+            {
+                if (pass == 1)
+                {
+                    if (totalResults == 0)
+                    {
+                        break;
+                    }
+                    m_CurrentSearchIndex = -1;
+                    totalResults = 0;
+                }
+                for (int node = 0; node < m_TextForms.Count; node++)
+                {
+                    if ((m_SearchType & 4) == 4)
+                    {
+                        for (int form = 0; form < m_TextForms[node].Count; form++)
+                        {
+                            FindInForm(m_TextForms[node][form], textToFind, &found, &totalResults, node, form);
+                        }
+                    }
+                }
+            }
+            lblResults.Text = found ? string.Format("{0} of {1}", m_CurrentSearchIndex + 1, totalResults) : "No results";
+        }
+
         private void OnKeywordTextSearchBoxFormClosing(object sender, FormClosingEventArgs e)
         {
             // A user close only hides the dialog so it can be reopened with its history and

@@ -29,7 +29,7 @@ namespace KeywordPlugin
                 // The name is read once from the FixedString at byte offset 0x50 of the native
                 // node and cached. Later changes to the native name do not show in ToString. A
                 // null node gives an empty name.
-                m_Name = new string(NativeStrings.GetChars((GameObjects.FixedString*)((long)node + 0x50)));
+                m_Name = new string(((ls.FixedString*)((long)node + 0x50))->Data);
             }
         }
 
@@ -621,6 +621,32 @@ namespace KeywordPlugin
             Text = "KeywordSettingsDialog";
             ResumeLayout(false);
             PerformLayout();
+        }
+
+        /// <summary>A path from the config (relative to the program folder) as a full path.</summary>
+        public static string GetManagedPath(string path)
+        {
+            return System.IO.Path.GetFullPath(System.IO.Path.Combine(Application.StartupPath, path ?? ""));
+        }
+
+        /// <summary>
+        /// A picked path as the config keeps it: relative to the program folder where it lies
+        /// below it, with '/' separators and, for folders, a trailing '/'.
+        /// </summary>
+        public static string EnsurePath(string path, bool isDirectory)
+        {
+            string root = System.IO.Path.GetFullPath(Application.StartupPath).TrimEnd('/', '\\') + System.IO.Path.DirectorySeparatorChar;
+            string full = System.IO.Path.GetFullPath(path);
+            if (full.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+            {
+                full = full.Substring(root.Length);
+            }
+            full = full.Replace('\\', '/');
+            if (isDirectory && !full.EndsWith("/"))
+            {
+                full += "/";
+            }
+            return full;
         }
 
         private void datapathBut_Click(object sender, EventArgs e)

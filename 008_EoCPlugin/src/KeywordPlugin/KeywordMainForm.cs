@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System;
 using System.Runtime.CompilerServices;
 using System.IO;
+using Path = System.IO.Path;
+using EGender = ls.EGender;
 using ScintillaNET;
 using GameObjects;
 using eoc;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Reflection;
 using System.Resources;
+using ResourceManager = System.Resources.ResourceManager;
 using System.Windows.Forms;
 using AlnoTix;
 using DortaLor;
