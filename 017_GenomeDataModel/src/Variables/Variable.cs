@@ -107,24 +107,8 @@ namespace Genome.DataModel.Variables
         {
             get
             {
-                Type factoryType = (from t in AppDomain.CurrentDomain.GetAssemblies().SelectMany<Assembly, Type>(LoadableTypes) where t.BaseType == typeof(Factory) && t.DeclaringType == base.GetType() select t).First<Type>();
+                Type factoryType = (from t in AppDomain.CurrentDomain.GetAssemblies().SelectMany<Assembly, Type>(BelraLor.AssemblyExtension.GetLoadableTypes) where t.BaseType == typeof(Factory) && t.DeclaringType == base.GetType() select t).First<Type>();
                 return (factoryType.Assembly.CreateInstance(factoryType.FullName) as Factory);
-            }
-        }
-
-        /// <summary>
-        /// The types of an assembly that can be loaded; an assembly with some types whose
-        /// dependencies are missing still offers the others.
-        /// </summary>
-        internal static Type[] LoadableTypes(Assembly assembly)
-        {
-            try
-            {
-                return assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException ex)
-            {
-                return ex.Types.Where(t => t != null).ToArray();
             }
         }
 

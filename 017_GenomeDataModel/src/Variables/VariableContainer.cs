@@ -36,7 +36,7 @@ namespace Genome.DataModel.Variables
         /// </summary>
         public static Variable.Factory FindFactory(Type type)
         {
-            Type factoryType = (from t in AppDomain.CurrentDomain.GetAssemblies().SelectMany<Assembly, Type>(Variable.LoadableTypes) where t.BaseType == typeof(Variable.Factory) select t).First<Type>(t => (((Variable.Factory) t.Assembly.CreateInstance(t.FullName)).Type == type));
+            Type factoryType = (from t in AppDomain.CurrentDomain.GetAssemblies().SelectMany<Assembly, Type>(BelraLor.AssemblyExtension.GetLoadableTypes) where t.BaseType == typeof(Variable.Factory) select t).First<Type>(t => (((Variable.Factory) t.Assembly.CreateInstance(t.FullName)).Type == type));
             return (factoryType.Assembly.CreateInstance(factoryType.FullName) as Variable.Factory);
         }
 

@@ -32,7 +32,7 @@ namespace UiLibrary.Documents
                 var extensionsCount = 0;
                 var localOpenFileDialogFilters = new System.Text.StringBuilder();
                 AppDomain.CurrentDomain.GetAssemblies()
-                    .SelectMany(LoadableTypes)
+                    .SelectMany(AssemblyExtension.GetLoadableTypes)
                     .Where(t => t.BaseType == typeof(Document.Factory))
                     .ToList()
                     .ForEach(type =>
@@ -64,7 +64,7 @@ namespace UiLibrary.Documents
             // Only direct subclasses count because BaseType is compared exactly; a factory
             // deriving from another factory never appears.
             var allDocFactories = AppDomain.CurrentDomain.GetAssemblies()
-                .SelectMany(LoadableTypes)
+                .SelectMany(AssemblyExtension.GetLoadableTypes)
                 .Where(t => t.BaseType == typeof(Document.Factory))
                 .Select(type => (Document.Factory) type.Assembly.CreateInstance(type.FullName))
                 .Where(factory => extArray.Contains(factory.Extension.ToLower()))
@@ -94,27 +94,11 @@ namespace UiLibrary.Documents
                 throw new ArgumentNullException("extension");
             }
             var factoryType = AppDomain.CurrentDomain.GetAssemblies()
-                .SelectMany(LoadableTypes)
+                .SelectMany(AssemblyExtension.GetLoadableTypes)
                 .Where(t => t.BaseType == typeof(Document.Factory))
                 .First(type => ((Document.Factory) type.Assembly.CreateInstance(type.FullName))
                     .Extension.ToLower() == extension.ToLower());
             return factoryType.Assembly.CreateInstance(factoryType.FullName) as Document.Factory;
-        }
-
-        /// <summary>
-        /// The types of an assembly that can be loaded; an assembly with some types whose
-        /// dependencies are missing still offers the others.
-        /// </summary>
-        private static IEnumerable<Type> LoadableTypes(System.Reflection.Assembly assembly)
-        {
-            try
-            {
-                return assembly.GetTypes();
-            }
-            catch (System.Reflection.ReflectionTypeLoadException ex)
-            {
-                return ex.Types.Where(t => t != null);
-            }
         }
 
         public Document FindDocument(Path fileName)

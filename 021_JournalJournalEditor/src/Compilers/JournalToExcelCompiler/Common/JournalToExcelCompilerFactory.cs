@@ -21,18 +21,7 @@ namespace Journal.JournalEditor.Compilers.JournalToExcelCompiler.Common
     public JournalToExcelCompilerFactory()
     {
       PageTypes = new Dictionary<Type, Type>();
-      Assembly currentAssembly = Assembly.GetExecutingAssembly();
-      Type[] types;
-      try
-      {
-        types = currentAssembly.GetTypes();
-      }
-      catch (ReflectionTypeLoadException e)
-      {
-        // Where WPF is missing (Mono) only the views fail to load; the compilers are all there.
-        types = e.Types.Where(type => type != null).ToArray();
-      }
-      types
+      BelraLor.AssemblyExtension.GetLoadableTypes(Assembly.GetExecutingAssembly())
         .Where(type => type.IsSubclassOf(typeof(AbstractExcelCompiler)))
         .ToList()
         .ForEach(item =>

@@ -50,18 +50,7 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Editor.Pages
 
 			// Scans this assembly once for page types and maps each ModelType attribute's model
 			// type to its page; two pages naming the same model type make Add throw here.
-			Type[] types;
-			try
-			{
-				types = Assembly.GetExecutingAssembly().GetTypes();
-			}
-			catch (ReflectionTypeLoadException e)
-			{
-				// Where WPF is missing (Mono) only the views fail to load; the pages are all there.
-				types = e.Types.Where(type => type != null).ToArray();
-			}
-
-			types
+			BelraLor.AssemblyExtension.GetLoadableTypes(Assembly.GetExecutingAssembly())
 				.Where(type =>
 				{
 					return type.IsSubclassOf(typeof(JournalAbstractPage));
