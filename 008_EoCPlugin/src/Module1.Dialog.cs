@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using EoCPlugin;
 
 /// <summary>
 /// The native dialog node helpers that the game's dialog nodes and their game data call.
@@ -68,5 +71,50 @@ internal unsafe partial class Module1
 	internal static sbyte* GetStringData(ls.FixedString* value)
 	{
 		return agij(value);
+	}
+
+	/// <summary>
+	/// Resolves a split speaker string into distinct voice names in first-seen order. Empty
+	/// entries, unknown groups and speakers with no voice are skipped, and outList is cleared first
+	/// so earlier contents never survive.
+	/// </summary>
+	internal static void GetVoices(string speakers, List<string> outList)
+	{
+		outList.Clear();
+
+		var speakersArray = speakers.Split(';');
+		for (int i = 0; i < speakersArray.Length; i++)
+		{
+			var item = speakersArray[i];
+			if (!String.IsNullOrEmpty(item))
+			{
+				// Entries starting with "GROUP_" are expanded through their group's speakers. For
+				// example, a group containing A and B plus a separate speaker A gives at most two
+				// names.
+				if (item.StartsWith("GROUP_"))
+				{
+					SpeakerGroup group = MSpeakerManager.Instance.GetSpeakerGroup(item);
+					if (group != null)
+					{
+						foreach (var speaker in group.Speakers)
+						{
+							var voice2 = MSpeakerManager.Instance.GetVoiceForSpeaker(speaker);
+							if (voice2 != null && !outList.Contains(voice2.Name))
+							{
+								outList.Add(voice2.Name);
+							}
+						}
+					}
+				}
+				else
+				{
+					Voice voice = MSpeakerManager.Instance.GetVoiceForSpeaker(item);
+					if (voice != null && !outList.Contains(voice.Name))
+					{
+						outList.Add(voice.Name);
+					}
+				}
+			}
+		}
 	}
 }

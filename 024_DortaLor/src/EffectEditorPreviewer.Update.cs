@@ -11,7 +11,7 @@ namespace DortaLor
         /// </summary>
         public unsafe void Update(double currentTime, float deltaTime)
         {
-            if (m_Effect != null && m_OwnsEffect)
+            if (m_Effect != null)
             {
                 fx.Globals.Effect_Update(m_Effect, deltaTime);
                 if (IsPlaying && ls.Globals.Effect_Check(m_Effect, fx.Effect.InstanceComponentFlags.Ended))

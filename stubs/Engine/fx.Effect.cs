@@ -1,5 +1,6 @@
 // Stand-in for the engine type fx::Effect: an effect instance made from an effect resource. It
-// keeps its state flags, its components and its play clock; nothing is drawn.
+// keeps its state flags, its components (loaded by fx.Globals.Effect_load) and its play clock;
+// nothing is drawn.
 namespace fx
 {
     public unsafe struct Effect
@@ -11,6 +12,8 @@ namespace fx
         public float mTimeScale;
         public int mPhase;
         public ls.Scene* mScene;
+        public int mComponentCount;
+        public lsfx.Component* mComponents;
 
         [System.Flags]
         public enum InstanceComponentFlags

@@ -2,8 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 
 // Stand-in for the effect framework's free functions (namespace-level functions of fx): effects
-// are made from effect resources and keep their play state and clock; nothing is drawn. The
-// stand-in's effect resources have no components and last one second.
+// are made from effect resources and keep their play state and clock; nothing is drawn. Their
+// components, modules and exposed attributes are read from the compiled effect file (see
+// fx.Globals.EffectFile.cs); an effect without a duration lasts one second.
 namespace fx
 {
     public static unsafe partial class Globals
@@ -26,7 +27,10 @@ namespace fx
         public static void Effect_Destroy(Effect* effect)
         {
             if (effect != null)
+            {
+                FreeEffectMemory(effect);
                 Marshal.FreeHGlobal((IntPtr)effect);
+            }
         }
 
         public static bool Effect_Check(Effect* effect, Effect.InstanceComponentFlags flag)
@@ -39,9 +43,11 @@ namespace fx
         /// </summary>
         public static void Effect_load(Effect* effect, ls.EffectResource* resource)
         {
+            Effect_clearComponents(effect);
             effect->mResource = resource;
             effect->mDuration = DefaultDuration;
             effect->mFlags &= ~Effect.InstanceComponentFlags.Unloaded;
+            LoadEffectFile(effect, resource);
         }
 
         /// <summary>
@@ -54,34 +60,47 @@ namespace fx
         }
 
         /// <summary>
-        /// Writes the effect's settings into the resource; the stand-in's resource has none.
+        /// Writes the values of the effect's exposed attributes into the resource's file.
         /// </summary>
         public static void Effect_save(Effect* effect, ls.EffectResource* resource)
         {
+            SaveEffectFile(effect, resource);
         }
 
         public static int Effect_GetComponentCount(Effect* effect)
         {
-            return 0;
+            return effect->mComponentCount;
         }
 
         public static lsfx.Component* Effect_GetComponent(Effect* effect, int index)
         {
-            throw new ArgumentOutOfRangeException("index");
+            if (index < 0 || index >= effect->mComponentCount)
+                throw new ArgumentOutOfRangeException("index");
+            return effect->mComponents + index;
         }
 
         public static int Component_GetModuleCount(lsfx.Component* component)
         {
-            return 0;
+            return component->ModuleCount;
         }
 
         public static lsfx.Module* Component_GetModule(lsfx.Component* component, int index)
         {
-            throw new ArgumentOutOfRangeException("index");
+            if (index < 0 || index >= component->ModuleCount)
+                throw new ArgumentOutOfRangeException("index");
+            return component->Modules + index;
         }
 
+        /// <summary>
+        /// Frees the effect's components, their modules and attributes.
+        /// </summary>
         public static void Effect_clearComponents(Effect* effect)
         {
+            if (effect == null)
+                return;
+            FreeEffectMemory(effect);
+            effect->mComponentCount = 0;
+            effect->mComponents = null;
         }
 
         public static void Effect_start(ls.Timer* timer, Effect* effect, ls.Scene* scene)

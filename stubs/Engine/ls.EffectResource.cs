@@ -1,9 +1,10 @@
-// Stand-in for the engine type ls::EffectResource: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine type ls::EffectResource: an effect resource of the resource manager (see
+// ls.Globals.ResourceManager_AddResource); its source file is the compiled effect it plays (read by
+// fx.Globals.Effect_load).
 namespace ls
 {
     public unsafe struct EffectResource
     {
-        private int m_Id;
+        public Resource Resource;
     }
 }

@@ -39,15 +39,18 @@ namespace ls
         {
             if (string.IsNullOrEmpty(file) || !System.IO.File.Exists(file))
                 return null;
-            EffectResource* resource = (EffectResource*)Marshal.AllocHGlobal(sizeof(EffectResource));
-            *resource = default(EffectResource);
-            return resource;
+            return (EffectResource*)ResourceManager_AddResource(GetResourceManager(), EResourceType.EFFECT, file, string.Empty,
+                System.IO.Path.GetFileNameWithoutExtension(file), false);
         }
 
         public static void EffectResource_Destroy(EffectResource* resource)
         {
             if (resource != null)
-                Marshal.FreeHGlobal((System.IntPtr)resource);
+            {
+                ResourceManager_releaseResource(GetResourceManager(), &resource->Resource);
+                // Typed resources lie 4 bytes into their memory (see ResourceManager_AddResource).
+                Marshal.FreeHGlobal((System.IntPtr)((byte*)resource - 4));
+            }
         }
 
         public static bool Effect_Check(fx.Effect* effect, fx.Effect.InstanceComponentFlags flag)

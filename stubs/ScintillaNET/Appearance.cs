@@ -1,6 +1,7 @@
 // Stand-in for ScintillaNET's appearance settings: styles, margins, markers, indicators,
 // indentation, lexer and folding settings. Settings are kept; the margin area draws line
-// numbers, marker colours and fold points, and raises MarginClick.
+// numbers, marker colours and fold points, raises MarginClick on a left click and passes its
+// mouse-ups on to the control.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -204,9 +205,17 @@ namespace ScintillaNET
             }
         }
 
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            m_Scintilla.RaiseMarginMouseUp(e);
+        }
+
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
+            if (e.Button != MouseButtons.Left)
+                return;
             int x = 0;
             Margin clicked = null;
             foreach (Margin margin in m_Scintilla.Margins)

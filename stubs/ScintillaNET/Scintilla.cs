@@ -146,6 +146,12 @@ namespace ScintillaNET
             AutoCompleteAccepted?.Invoke(this, e);
         }
 
+        /// <summary>The margins are part of the control: their mouse-ups are the control's.</summary>
+        internal void RaiseMarginMouseUp(MouseEventArgs e)
+        {
+            OnMouseUp(e);
+        }
+
         internal void RaiseMarginClick(MarginClickEventArgs e)
         {
             MarginClick?.Invoke(this, e);
@@ -240,6 +246,12 @@ namespace ScintillaNET
             for (int i = line.StartPosition; i < position && i < text.Length; i++)
                 column = text[i] == '\t' ? (column / tabWidth + 1) * tabWidth : column + 1;
             return column;
+        }
+
+        /// <summary>The position of the character nearest to a point of the control.</summary>
+        public int PositionFromPoint(int x, int y)
+        {
+            return m_Edit.GetCharIndexFromPosition(new Point(Math.Max(0, x - m_Edit.Left), y - m_Edit.Top));
         }
 
         public string GetWordFromPosition(int position)

@@ -139,6 +139,7 @@ namespace AlreRio
                     {
                         writer.Write(line.Text ?? "");
                         writer.Write(line.Stub);
+                        writer.Write(line.StringHandle ?? "");
                     }
                     WriteRule(writer, text.Rule);
                 }
@@ -163,6 +164,7 @@ namespace AlreRio
                         MTaggedTextLine line = new MTaggedTextLine();
                         line.Text = reader.ReadString();
                         line.Stub = reader.ReadBoolean();
+                        line.StringHandle = reader.ReadString();
                         text.TextLines.Add(line);
                     }
                     text.Rule = ReadRule(reader);

@@ -126,6 +126,7 @@ namespace EoCPlugin
             if (!m_Running)
             {
                 m_Running = true;
+                AddSpeakerManagerMenu();
                 NotifyGameStarted();
             }
             return true;

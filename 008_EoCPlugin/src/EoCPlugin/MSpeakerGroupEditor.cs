@@ -44,7 +44,7 @@ namespace EoCPlugin
         /// The preset group is the one that all collected templates share. If any template has no
         /// group or a different one, the preset is empty.
         /// </summary>
-        protected override bool EditValue(MSpeakerGroupCollection currentValue, ref MSpeakerGroupCollection newValue)
+        protected override bool EditValue(MSpeakerGroupCollection currentValue, out MSpeakerGroupCollection newValue)
         {
             string speakerGroup = String.Empty;
             string objectSpeakerGroup = null;
@@ -100,6 +100,21 @@ namespace EoCPlugin
             // Cancelling clears newValue and reports that nothing changed.
             newValue = null;
 
+            return false;
+        }
+
+        /// <summary>The group of the speaker that is this template (by its GUID); false when it is in none.</summary>
+        private static bool TryGetSpeakerGroupFromTemplate(MGameObjectTemplate template, ref string group)
+        {
+            string id = template.GUID.ToString();
+            foreach (MSpeakerGroup speakerGroup in MSpeakerGroupManager.Instance.GetAvailableSpeakerGroups() ?? new List<MSpeakerGroup>())
+            {
+                if (speakerGroup.GetSpeakers().Exists(s => string.Equals(s.UUID, id, StringComparison.OrdinalIgnoreCase)))
+                {
+                    group = speakerGroup.DisplayName;
+                    return true;
+                }
+            }
             return false;
         }
     }

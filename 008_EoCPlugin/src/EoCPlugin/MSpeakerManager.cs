@@ -27,6 +27,9 @@ namespace EoCPlugin
     /// </summary>
     public class MSpeakerManager
     {
+        /// <summary>The group that holds every speaker; the speaker form lists it as "&lt;ALL&gt;".</summary>
+        public const string GroupAll = "GROUP_ALL";
+
         private static readonly MSpeakerManager s_Instance = new MSpeakerManager();
         private readonly List<string> m_Speakers = new List<string>();
         private readonly List<SpeakerGroup> m_SpeakerGroups = new List<SpeakerGroup>();

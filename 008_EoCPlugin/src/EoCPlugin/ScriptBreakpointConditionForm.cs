@@ -94,6 +94,83 @@ namespace EoCPlugin
 			}
 		}
 
+		private unsafe bool ValidateBreakpoint()
+		{
+			return MScriptManager.ScriptDebugger.GetBreakpoint(m_ObjectHandle, m_ScriptSource, m_Line) != null;
+		}
+
+		/// <summary>
+		/// One row per condition of the breakpoint, then the empty row.
+		/// </summary>
+		private unsafe void LoadBreakpoint()
+		{
+			ls.ScriptBreakpoint* breakpoint = MScriptManager.ScriptDebugger.GetBreakpoint(m_ObjectHandle, m_ScriptSource, m_Line);
+			AddEmptyCondition();
+			for (int i = 0; i < breakpoint->ConditionCount; ++i)
+			{
+				ls.ScriptBreakpointCondition* condition = &breakpoint->Conditions[i];
+				Control.ControlCollection fields = m_ConditionPanels[i].Controls;
+				// Choosing the type fills the row with its fields and appends the next empty row.
+				((ComboBox)fields["ConditionTypeComboBox"]).SelectedIndex = (int)condition->Type;
+				if (condition->Type == ls.EScriptBreakpointConditionType.HitCount)
+				{
+					((ComboBox)fields["HitCountTypeComboBox"]).SelectedIndex = condition->CompareType;
+					fields["HitCountTextBox"].Text = condition->HitCount.ToString();
+				}
+				else
+				{
+					fields["ScopeNameTextBox"].Text = new string(condition->ScopeName.mData);
+					fields["ScriptParameterNameTextBox"].Text = new string(condition->ParameterName.mData);
+					((ComboBox)fields["ExpressionTypeComboBox"]).SelectedIndex = condition->CompareType;
+					fields["ValueTextBox"].Text = new string(condition->Value.mData);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Writes the rows that have a type back as the breakpoint's conditions. A hit count that is
+		/// not a whole number is reported and nothing is saved.
+		/// </summary>
+		private unsafe bool SaveBreakpoint()
+		{
+			ls.ScriptBreakpoint* breakpoint = MScriptManager.ScriptDebugger.GetBreakpoint(m_ObjectHandle, m_ScriptSource, m_Line);
+			if (breakpoint == null)
+			{
+				return true;
+			}
+
+			List<ls.ScriptBreakpointCondition> conditions = new List<ls.ScriptBreakpointCondition>();
+			foreach (Panel conditionPanel in m_ConditionPanels)
+			{
+				Control.ControlCollection fields = conditionPanel.Controls;
+				ls.ScriptBreakpointCondition condition = new ls.ScriptBreakpointCondition();
+				condition.Type = (ls.EScriptBreakpointConditionType)((ComboBox)fields["ConditionTypeComboBox"]).SelectedIndex;
+				if (condition.Type == ls.EScriptBreakpointConditionType.HitCount)
+				{
+					condition.CompareType = ((ComboBox)fields["HitCountTypeComboBox"]).SelectedIndex;
+					if (!int.TryParse(fields["HitCountTextBox"].Text, out condition.HitCount))
+					{
+						AlnoTix.ToolFramework.Instance.MessageService.PostErrorMessage(fields["ConditionLabel"].Text + ": the hit count \"" + fields["HitCountTextBox"].Text + "\" is not a whole number");
+						return false;
+					}
+				}
+				else if (condition.Type == ls.EScriptBreakpointConditionType.Expression)
+				{
+					condition.ScopeName.Set(fields["ScopeNameTextBox"].Text);
+					condition.ParameterName.Set(fields["ScriptParameterNameTextBox"].Text);
+					condition.CompareType = ((ComboBox)fields["ExpressionTypeComboBox"]).SelectedIndex;
+					condition.Value.Set(fields["ValueTextBox"].Text);
+				}
+				else
+				{
+					continue;
+				}
+				conditions.Add(condition);
+			}
+			MScriptManager.ScriptDebugger.SetBreakpointConditions(breakpoint, conditions);
+			return true;
+		}
+
 		/// <summary>
 		/// An empty row is a standard panel with no condition type chosen; it is the slot for
 		/// adding the next condition.

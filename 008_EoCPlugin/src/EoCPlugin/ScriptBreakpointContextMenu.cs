@@ -20,6 +20,17 @@ namespace EoCPlugin
 			Initialize();
 		}
 		
+		/// <summary>
+		/// Offers to disable the breakpoint (or enable it when disabled) and to edit its conditions.
+		/// </summary>
+		private unsafe void Initialize()
+		{
+			ls.ScriptBreakpoint *breakpoint = MScriptManager.ScriptDebugger.GetBreakpoint(m_ObjectHandle, m_ScriptSource, m_Line);
+			Items.Add(breakpoint != null && breakpoint->IsEnabled == 0 ? "Enable breakpoint" : "Disable breakpoint", null, new EventHandler(OnDisableClick));
+			Items.Add("Conditions...", null, new EventHandler(OnConditionsClick));
+			VisibleChanged += new EventHandler(OnVisibleChanged);
+		}
+
 		private void OnVisibleChanged(object sender, EventArgs e)
 		{
 			if (!Visible) 

@@ -7,7 +7,9 @@ namespace EoCPlugin
 {
 	/// <summary>
 	/// The script editor: a dock area holding one ScriptPanel per open script file (keyed by its
-	/// slash-normalized path), the solution tree of the mod's scripts, the error list and the find dialog.
+	/// slash-normalized path), the solution tree of the mod's scripts, the error list and the find dialog;
+	/// while debugging, one ScriptObjectPanel per debugged game object (keyed by its name) and the
+	/// debug area with the output and watch panels.
 	/// </summary>
 	public class ScriptEditorPanel : AlnoTix.DockContent
 	{
@@ -18,6 +20,9 @@ namespace EoCPlugin
 		private ScriptSearchDialog m_SearchDialog;
 		private readonly Dictionary<string, ScriptPanel> m_ScriptPanels = new Dictionary<string, ScriptPanel>();
 		private ScriptPanel m_CurrentPanel;
+		private ScriptDebugPanel m_DebugPanel;
+		private readonly Dictionary<string, ScriptObjectPanel> m_ObjectPanels = new Dictionary<string, ScriptObjectPanel>();
+		private ScriptObjectPanel m_CurrentObjectPanel;
 		private bool m_IsDebugging;
 		private bool m_IsInGame;
 
@@ -36,6 +41,11 @@ namespace EoCPlugin
 			m_ToolStrip.Items.Add("Find", null, (s, e) => ShowSearchDialog());
 			m_ToolStrip.Items.Add("Solution", null, (s, e) => ShowSolutionView());
 			m_ToolStrip.Items.Add("Errors", null, (s, e) => ShowErrorView());
+			m_ToolStrip.Items.Add("Debug", null, (s, e) => ShowDebugView());
+			m_ToolStrip.Items.Add(new ToolStripButton("Debugging", null, (s, e) => MScriptManager.ScriptDebugger.DebuggingEnabled = ((ToolStripButton)s).Checked) { CheckOnClick = true });
+			m_ToolStrip.Items.Add("Break", null, (s, e) => MScriptManager.ScriptDebugger.RequestBreak());
+			m_ToolStrip.Items.Add("Continue", null, (s, e) => MScriptManager.ScriptDebugger.Continue());
+			m_ToolStrip.Items.Add("Step", null, (s, e) => MScriptManager.ScriptDebugger.Step());
 
 			Controls.Add(m_DockPanel);
 			Controls.Add(m_ToolStrip);
@@ -195,6 +205,81 @@ namespace EoCPlugin
 		/// <summary>
 		/// Refreshes the error list and the error markers of every open script.
 		/// </summary>
+		public void ShowDebugView()
+		{
+			if (m_DebugPanel == null || m_DebugPanel.IsDisposed)
+			{
+				m_DebugPanel = new ScriptDebugPanel();
+			}
+			else
+			{
+				m_DebugPanel.ShowPanels();
+			}
+			m_DebugPanel.Show(m_DockPanel, DockState.DockBottom);
+		}
+
+		/// <summary>
+		/// Writes a line of the game's script output to the output panel, opening the debug area.
+		/// </summary>
+		public void AddDebugOutput(string message)
+		{
+			ShowDebugView();
+			m_DebugPanel.AddMessage(message);
+		}
+
+		/// <summary>
+		/// Returns the panel of the debugged object, opening it when none is open. An object that
+		/// the game recreated under the same name keeps its panel, whose breakpoints move to the
+		/// new handle.
+		/// </summary>
+		public ScriptObjectPanel CreateScriptObjectPanel(string objectName, ulong objectHandle)
+		{
+			ScriptObjectPanel panel;
+			if (!m_ObjectPanels.TryGetValue(objectName, out panel))
+			{
+				panel = new ScriptObjectPanel(objectName, objectHandle);
+				m_ObjectPanels[objectName] = panel;
+			}
+			panel.ObjectHandle = objectHandle;
+			panel.Show(m_DockPanel, DockState.Document);
+			return panel;
+		}
+
+		public void RemoveScriptObjectPanel(string objectName)
+		{
+			ScriptObjectPanel panel;
+			if (m_ObjectPanels.TryGetValue(objectName, out panel))
+			{
+				m_ObjectPanels.Remove(objectName);
+				if (m_CurrentObjectPanel == panel)
+				{
+					m_CurrentObjectPanel = null;
+				}
+			}
+		}
+
+		public ScriptObjectPanel GetCurrentScriptObjectPanel()
+		{
+			return m_CurrentObjectPanel;
+		}
+
+		public void SetCurrentScriptObjectPanel(ScriptObjectPanel panel)
+		{
+			m_CurrentObjectPanel = panel;
+		}
+
+		/// <summary>
+		/// Shows where the game stopped: the object's panel with the script at the line, and the
+		/// object's parameter values in the watch panel.
+		/// </summary>
+		public unsafe void OnScriptBreak(string objectName, ulong objectHandle, string scriptSource, int line, ls.ScriptDebugData* debugData)
+		{
+			ScriptObjectPanel objectPanel = CreateScriptObjectPanel(objectName, objectHandle);
+			objectPanel.CreateScriptPanel(scriptSource, false).ShowBreakLine(line);
+			ShowDebugView();
+			m_DebugPanel.OnScriptBreak(debugData);
+		}
+
 		public void RefreshErrors()
 		{
 			if (m_ErrorPanel != null)

@@ -54,8 +54,6 @@ namespace EoCPlugin
             m_DockPanel.DocumentStyle = DocumentStyle.DockingWindow;
             m_DockPanel.Location = new Point(0, 22);
             m_DockPanel.Name = "m_DockPanel";
-            m_DockPanel.ShowSelectedDocumentInWindowList = false;
-            m_DockPanel.ShowTooltipTextInWindowList = false;
             m_DockPanel.Size = new Size(750, 688);
             dockPanelGradient1.EndColor = SystemColors.ControlLight;
             dockPanelGradient1.StartColor = SystemColors.ControlLight;
@@ -66,7 +64,6 @@ namespace EoCPlugin
             autoHideStripSkin1.TabGradient = tabGradient1;
             autoHideStripSkin1.TextFont = new Font("Segoe UI", 9F);
             dockPanelSkin1.AutoHideStripSkin = autoHideStripSkin1;
-            dockPaneStripGradient1.ActiveTabBorderColor = SystemColors.ControlDarkDark;
             tabGradient2.EndColor = SystemColors.ControlLightLight;
             tabGradient2.StartColor = SystemColors.ControlLightLight;
             tabGradient2.TextColor = SystemColors.ControlText;
@@ -74,7 +71,6 @@ namespace EoCPlugin
             dockPanelGradient2.EndColor = SystemColors.Control;
             dockPanelGradient2.StartColor = SystemColors.Control;
             dockPaneStripGradient1.DockStripGradient = dockPanelGradient2;
-            dockPaneStripGradient1.InactiveTabBorderColor = SystemColors.GrayText;
             tabGradient3.EndColor = SystemColors.ControlLight;
             tabGradient3.StartColor = SystemColors.ControlLight;
             tabGradient3.TextColor = SystemColors.ControlText;
@@ -86,7 +82,6 @@ namespace EoCPlugin
             tabGradient4.StartColor = SystemColors.GradientActiveCaption;
             tabGradient4.TextColor = SystemColors.ActiveCaptionText;
             dockPaneStripToolWindowGradient1.ActiveCaptionGradient = tabGradient4;
-            dockPaneStripToolWindowGradient1.ActiveTabBorderColor = SystemColors.ControlDarkDark;
             tabGradient5.EndColor = SystemColors.Control;
             tabGradient5.StartColor = SystemColors.Control;
             tabGradient5.TextColor = SystemColors.ControlText;
@@ -99,15 +94,12 @@ namespace EoCPlugin
             tabGradient6.StartColor = SystemColors.GradientInactiveCaption;
             tabGradient6.TextColor = SystemColors.InactiveCaptionText;
             dockPaneStripToolWindowGradient1.InactiveCaptionGradient = tabGradient6;
-            dockPaneStripToolWindowGradient1.InactiveTabBorderColor = SystemColors.GrayText;
             tabGradient7.EndColor = System.Drawing.Color.Transparent;
             tabGradient7.StartColor = System.Drawing.Color.Transparent;
             tabGradient7.TextColor = SystemColors.ControlDarkDark;
             dockPaneStripToolWindowGradient1.InactiveTabGradient = tabGradient7;
             dockPaneStripSkin1.ToolWindowGradient = dockPaneStripToolWindowGradient1;
             dockPanelSkin1.DockPaneStripSkin = dockPaneStripSkin1;
-            m_DockPanel.Skin = dockPanelSkin1;
-            m_DockPanel.SplitterColor = SystemColors.Control;
             m_DockPanel.TabIndex = 5;
 
             // 

@@ -88,6 +88,14 @@ namespace EoCPlugin
 			return scriptPanel;
 		}
 		
+		/// <summary>
+		/// The breakpoints set on the object follow it to its new handle.
+		/// </summary>
+		private void UpdateBreakpoints(ulong newObjectHandle)
+		{
+			MScriptManager.ScriptDebugger.MoveBreakpoints(m_ObjectHandle, newObjectHandle);
+		}
+
 		public void RemoveScriptPanel(string scriptSource)
 		{
 			// Unknown sources are ignored; breakpoints are cleared only for a panel that was

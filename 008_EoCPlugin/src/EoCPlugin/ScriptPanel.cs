@@ -13,7 +13,9 @@ namespace EoCPlugin
 {		 
 	/// <summary>
 	/// Dockable editor for one character or item script file; registers itself with the main panel
-	/// under its normalized path so the same file maps to one panel.
+	/// under its normalized path so the same file maps to one panel. A panel of a ScriptObjectPanel
+	/// shows the script of a debugged object instead: its symbol margin sets the object's
+	/// breakpoints, and a right click on a breakpoint opens its menu.
 	/// </summary>
 	public class ScriptPanel : DockContent
 	{
@@ -32,6 +34,9 @@ namespace EoCPlugin
 		private System.Windows.Forms.CheckBox chkDebug;
 		private System.ComponentModel.IContainer components;
 		private ScriptIntelliSense m_IntelliSense;
+		private ScriptObjectPanel m_ObjectPanel;
+		private int m_BreakLine;
+		private ScriptBreakpointContextMenu m_BreakpointContextMenu;
 
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
 		public bool Dirty
@@ -72,7 +77,7 @@ namespace EoCPlugin
 				// the main panel's registry.
 				if (!String.IsNullOrEmpty(m_Script))
 				{
-					m_Main.RemoveScriptPanel(m_Script);
+					m_Main?.RemoveScriptPanel(m_Script);
 				}
 
 				// Backslashes become forward slashes so "a\\b.charScript" and "a/b.charScript"
@@ -81,10 +86,18 @@ namespace EoCPlugin
 
 				m_Script = script;
 				m_ScriptFilename = System.IO.Path.GetFileName(script);
-				m_Main.RegisterScriptPanel(m_Script, this);
+				m_Main?.RegisterScriptPanel(m_Script, this);
 
 				this.Text = m_ScriptFilename;
 				this.ToolTipText = m_Script;
+			}
+		}
+
+		public string ScriptSource
+		{
+			get
+			{
+				return m_Script;
 			}
 		}
 
@@ -143,6 +156,66 @@ namespace EoCPlugin
 			}
 		}
 
+		/// <summary>
+		/// Opens the script of a debugged object in the object's panel.
+		/// </summary>
+		public ScriptPanel(string scriptSource, ScriptObjectPanel objectPanel) : this(null, scriptSource)
+		{
+			m_ObjectPanel = objectPanel;
+			txtEdit.MouseUp += new MouseEventHandler(this.txtEdit_MouseUp);
+			RefreshMarkers();
+		}
+
+		public void SetReadOnly(bool isReadOnly)
+		{
+			txtEdit.IsReadOnly = isReadOnly;
+			((ScriptPanelContextMenu)txtEdit.ContextMenuStrip).SetReadOnly(isReadOnly);
+		}
+
+		public void SetIsIncludedFile(bool isIncludedFile)
+		{
+			lblTitle.Text = m_ObjectPanel.ObjectName + ": " + m_Script + (isIncludedFile ? " (included file)" : "");
+		}
+
+		/// <summary>
+		/// Marks the 1-based line where the game stopped and scrolls to it.
+		/// </summary>
+		public void ShowBreakLine(int line)
+		{
+			m_BreakLine = line;
+			RefreshMarkers();
+			txtEdit.Lines[line - 1].Goto();
+		}
+
+		/// <summary>
+		/// Sets a breakpoint of the object at the 1-based line, or removes the one there.
+		/// </summary>
+		public void ToggleBreakpoint(int line)
+		{
+			MScriptManager.ScriptDebugger.ToggleBreakpoint(m_ObjectPanel.ObjectHandle, m_Script, line);
+			RefreshMarkers();
+		}
+
+		/// <summary>
+		/// Opens the menu of the breakpoint at the 1-based line; one menu at a time, and none where
+		/// no breakpoint is set.
+		/// </summary>
+		public unsafe ScriptBreakpointContextMenu ShowBreakpointContextMenu(int line, Point location)
+		{
+			if (m_BreakpointContextMenu == null && MScriptManager.ScriptDebugger.GetBreakpoint(m_ObjectPanel.ObjectHandle, m_Script, line) != null)
+			{
+				m_BreakpointContextMenu = new ScriptBreakpointContextMenu(this, m_ObjectPanel.ObjectHandle, m_Script, line);
+				m_BreakpointContextMenu.Show(txtEdit, location);
+				return m_BreakpointContextMenu;
+			}
+			return null;
+		}
+
+		public void OnScriptBreakpointContextMenuClose()
+		{
+			m_BreakpointContextMenu = null;
+		}
+
 		public void RefreshMarkers()
 		{
 			// Deleting and adding markers can fire text-change handling; restoring the saved flag
@@ -162,6 +235,24 @@ namespace EoCPlugin
 					// Error keys are 1-based line numbers while Scintilla lines are 0-based, so an
 					// error on line 5 marks Lines[4].
 					txtEdit.Lines[error - 1].AddMarker(marker);
+				}
+			}
+
+			if (m_ObjectPanel != null)
+			{
+				// Enabled breakpoints are red, disabled ones grey, and the line where the game
+				// stopped yellow.
+				txtEdit.Markers[1].BackColor = Color.Red;
+				txtEdit.Markers[2].BackColor = Color.Gray;
+				txtEdit.Markers[3].BackColor = Color.Yellow;
+				txtEdit.Markers[3].Symbol = MarkerSymbol.Background;
+				foreach (KeyValuePair<int, bool> breakpoint in MScriptManager.ScriptDebugger.GetBreakpoints(m_ObjectPanel.ObjectHandle, m_Script))
+				{
+					txtEdit.Lines[breakpoint.Key - 1].AddMarker(breakpoint.Value ? 1 : 2);
+				}
+				if (m_BreakLine > 0)
+				{
+					txtEdit.Lines[m_BreakLine - 1].AddMarker(3);
 				}
 			}
 
@@ -291,7 +382,8 @@ namespace EoCPlugin
 		{
 			// Drops this panel from the main panel's registry so the path can be opened again in a
 			// new panel.
-			m_Main.RemoveScriptPanel(Script);
+			m_Main?.RemoveScriptPanel(Script);
+			m_ObjectPanel?.RemoveScriptPanel(Script);
 
 			if (components != null)
 			{
@@ -487,6 +579,11 @@ namespace EoCPlugin
 
 		private void scintilla_MarginClick(object sender, MarginClickEventArgs e)
 		{
+			if (m_ObjectPanel != null && e.Margin == txtEdit.Margins.Margin1)
+			{
+				ToggleBreakpoint(e.Line.Number + 1);
+			}
+
 			if (e.Line.IsFoldPoint)
 			{
 				ScintillaNET.Line nextLine = e.Line;
@@ -503,11 +600,20 @@ namespace EoCPlugin
 			}
 		}
 
+		private void txtEdit_MouseUp(object sender, MouseEventArgs e)
+		{
+			// A right click on the margins opens the menu of the breakpoint on that line.
+			if (e.Button == MouseButtons.Right && e.X < txtEdit.Margins.Margin0.Width + txtEdit.Margins.Margin1.Width)
+			{
+				ShowBreakpointContextMenu(txtEdit.Lines.FromPosition(txtEdit.PositionFromPoint(e.X, e.Y)).Number + 1, e.Location);
+			}
+		}
+
 		void ScriptPanel_VisibleChanged (object sender, EventArgs e)
 		{
 			if (this.Visible)
 			{
-				m_Main.SetCurrentPanel (this);
+				m_Main?.SetCurrentPanel (this);
 			}
 		}
 

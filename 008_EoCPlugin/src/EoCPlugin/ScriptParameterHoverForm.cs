@@ -76,6 +76,28 @@ namespace EoCPlugin
             return shouldClose;
         }
 
+        /// <summary>
+        /// Shows the parameter's scope, name, value and type as the game last reported them for
+        /// the object; false when it has no such parameter.
+        /// </summary>
+        private unsafe bool UpdateData()
+        {
+            ls.ScriptDebugData* debugData = MScriptManager.ScriptDebugger.GetDebugData(m_ObjectHandle);
+            for (int i = 0; debugData != null && i < debugData->ParamCount; ++i)
+            {
+                ls.ScriptDebugParam* param = &debugData->Params[i];
+                if (new string(param->Name.mData) == m_ParameterName && new string(param->Scope.mData) == m_ParameterScope)
+                {
+                    m_ScopeTextBox.Text = m_ParameterScope;
+                    m_NameTextBox.Text = m_ParameterName;
+                    m_ValueTextBox.Text = new string(param->Value.mData);
+                    m_TypeTextBox.Text = new string(param->Type.mData);
+                    return true;
+                }
+            }
+            return false;
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)

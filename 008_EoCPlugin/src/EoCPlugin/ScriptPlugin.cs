@@ -109,8 +109,14 @@ namespace EoCPlugin
 
 		public override void OnLevelUnloaded(object sender, EventArgs e) { }
 
+		public override void OnGameStarted(object sender, EventArgs e)
+		{
+			MScriptManager.ScriptDebugger.IsInGame = true;
+		}
+
 		public override void OnGameExits(object sender, EventArgs e)
 		{
+			MScriptManager.ScriptDebugger.IsInGame = false;
 			if (m_Dialog != null && !m_Dialog.IsDisposed)
 			{
 				m_Dialog.Close();
@@ -151,7 +157,8 @@ namespace EoCPlugin
 			PanelService service2 = (PanelService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(PanelService));
 			if ((service2 != null) && (m_ScriptEditorForm == null))
 			{
-				ScriptEditorPanel form1 = new ScriptEditorPanel();
+				// The editor that the script debugger shows its stops in.
+				ScriptEditorPanel form1 = MScriptManager.ScriptEditor;
 				m_ScriptEditorForm = form1;
 				m_ScriptEditorForm.DockPanel = m_Dialog.MainPanel;
 				m_ScriptEditorForm.Hide();

@@ -86,12 +86,57 @@ namespace EoCPlugin
         }
 
 
+        public bool PersistsInGame { get; set; }
+
         public unsafe void OnScriptBreak(ScriptDebugData* debugData)
         {
             // The false flag is the same one the timer passes; the filter handlers pass true.
             RefreshGrid(debugData, false);
         }
 
+
+        /// <summary>
+        /// Shows the parameters of the object that pass the filters. The grid is rebuilt when
+        /// forced, when another object is shown or when the rows differ; otherwise only the values
+        /// are updated, so the selection and scroll position stay.
+        /// </summary>
+        private unsafe void RefreshGrid(ScriptDebugData* debugData, bool force)
+        {
+            List<string[]> rows = new List<string[]>();
+            for (int i = 0; i < debugData->ParamCount; ++i)
+            {
+                ScriptDebugParam* param = &debugData->Params[i];
+                string[] row = { new string(param->File.mData), new string(param->Scope.mData), new string(param->Name.mData), new string(param->Value.mData), new string(param->Type.mData) };
+                if (!FilterScriptParam(row[0], row[1], row[2]))
+                {
+                    rows.Add(row);
+                }
+            }
+
+            // The grid's last row is the empty new row.
+            bool rebuild = force || m_CurrentObject != debugData->ObjectHandle || rows.Count != m_GridWatch.Rows.Count - 1;
+            for (int i = 0; !rebuild && i < rows.Count; ++i)
+            {
+                rebuild = (string)m_GridWatch.Rows[i].Cells[2].Value != rows[i][2] || (string)m_GridWatch.Rows[i].Cells[1].Value != rows[i][1];
+            }
+
+            m_CurrentObject = debugData->ObjectHandle;
+            if (rebuild)
+            {
+                m_GridWatch.Rows.Clear();
+                foreach (string[] row in rows)
+                {
+                    m_GridWatch.Rows.Add(row);
+                }
+            }
+            else
+            {
+                for (int i = 0; i < rows.Count; ++i)
+                {
+                    m_GridWatch.Rows[i].Cells[3].Value = rows[i][3];
+                }
+            }
+        }
 
         private void InitializeComponent()
         {

@@ -16,7 +16,7 @@ namespace KeywordPlugin
     {
         private const string RecentFilesName = "KeywordEditorRecent.cfg";
 
-        public KeywordMainForm(IKeywordManager manager)
+        public unsafe KeywordMainForm(IKeywordManager manager)
         {
             m_KeywordManger = manager;
             m_TextForms = new List<KeywordTextForm>();
@@ -34,6 +34,8 @@ namespace KeywordPlugin
             m_DialogTextEditor.RootNodeRightClick = RootNodeRightClick;
             m_DialogTextEditor.NodeStopDrag = NodeStopDrag;
             m_DialogTextEditor.NodeDelete = NodeDelete;
+            m_DialogTextEditor.AfterSelect += OnNodeViewAfterSelect;
+            m_DialogTextEditor.AfterLabelEdit += OnNodeViewAfterLabelEdit;
             Controls.Add(m_DialogTextEditor);
             if (m_KeywordManger != null)
             {
@@ -44,18 +46,23 @@ namespace KeywordPlugin
             ConfigureScintillaConditions(scGlobalConditions);
             LoadConfig();
             LoadRecentFiles();
+            m_Dialog = CreateDialog();
+            DisplayDialog(0);
         }
 
         /// <summary>
         /// Paths in the config are kept relative to the program folder; the full forms are
-        /// what the file dialogs and the export use.
+        /// what the file dialogs and the export use. The global and story nodes are read from
+        /// the configured files.
         /// </summary>
-        private void UpdateConfig()
+        private unsafe void UpdateConfig()
         {
             m_Config.m_FullDatapath = KeywordSettingsDialog.GetManagedPath(m_Config.m_Datapath);
             m_Config.m_FullGlobalDialog = KeywordSettingsDialog.GetManagedPath(m_Config.m_GlobalDialog);
             m_Config.m_FullStoryDialog = KeywordSettingsDialog.GetManagedPath(m_Config.m_StoryDialog);
             m_Config.m_FullSourcePath = KeywordSettingsDialog.GetManagedPath(m_Config.m_SourcePath);
+            m_GlobalDialog = ReloadDialog(m_GlobalDialog, m_Config.m_FullGlobalDialog);
+            m_StoryDialog = ReloadDialog(m_StoryDialog, m_Config.m_FullStoryDialog);
         }
 
         private void LoadRecentFiles()
@@ -101,36 +108,44 @@ namespace KeywordPlugin
         public void TextChanged(KeywordTextForm form)
         {
             ContentChanged();
+            if (m_CurrentTVNode != null)
+            {
+                UpdateTreeTexts(m_CurrentTVNode, m_TextForms);
+            }
         }
 
-        public void AIPersonasChanged()
+        public unsafe void AIPersonasChanged()
         {
-            if (!m_Updating)
+            if (!m_Updating && m_CurrentNode != null)
             {
+                eoc.KeywordNode.SetAiPersonas(m_CurrentNode, txtAiPersonas.Personas.ToString());
                 ContentChanged();
             }
         }
 
-        private void OnTxtDisplayedKeywordTextChanged(object sender, EventArgs e)
+        private unsafe void OnTxtDisplayedKeywordTextChanged(object sender, EventArgs e)
         {
-            if (!m_Updating)
+            if (!m_Updating && m_CurrentNode != null)
             {
+                eoc.KeywordNode.SetDisplayedText(m_CurrentNode, txtDisplayedKeyword.Text);
                 ContentChanged();
             }
         }
 
-        private void OnScGlobalActionsTextChanged(object sender, EventArgs e)
+        private unsafe void OnScGlobalActionsTextChanged(object sender, EventArgs e)
         {
-            if (!m_Updating)
+            if (!m_Updating && m_CurrentNode != null)
             {
+                eoc.KeywordNode.SetActions(m_CurrentNode, scGlobalActions.Text);
                 ContentChanged();
             }
         }
 
-        private void OnScGlobalConditionsTextChanged(object sender, EventArgs e)
+        private unsafe void OnScGlobalConditionsTextChanged(object sender, EventArgs e)
         {
-            if (!m_Updating)
+            if (!m_Updating && m_CurrentNode != null)
             {
+                eoc.KeywordNode.SetConditions(m_CurrentNode, scGlobalConditions.Text);
                 ContentChanged();
             }
         }

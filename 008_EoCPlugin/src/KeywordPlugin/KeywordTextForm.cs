@@ -20,7 +20,12 @@ namespace KeywordPlugin
             dgvTexts = new DataGridView { Dock = DockStyle.Fill, AllowUserToResizeRows = false, RowHeadersVisible = false };
             dgvTexts.Columns.Add("Text", "Text");
             dgvTexts.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-            dgvTexts.CellEndEdit += (s, e) => m_Listener?.TextChanged(this);
+            foreach (string line in eoc.KeywordText.GetLines(text))
+            {
+                dgvTexts.Rows.Add(line);
+            }
+            dgvTexts.CellEndEdit += (s, e) => { StoreLines(); m_Listener?.TextChanged(this); };
+            dgvTexts.UserDeletedRow += (s, e) => { StoreLines(); m_Listener?.TextChanged(this); };
             pnlOptions = new Panel { Dock = DockStyle.Right, Width = 120 };
             var btnUp = new Button { Text = "Up", Dock = DockStyle.Top };
             var btnDown = new Button { Text = "Down", Dock = DockStyle.Top };
@@ -41,11 +46,26 @@ namespace KeywordPlugin
 
         public bool IsCurrentCellInEditMode => dgvTexts.IsCurrentCellInEditMode;
 
-        /// <summary>Writes a cell still being edited back into the grid and tells the owner.</summary>
+        /// <summary>Writes a cell still being edited back into the text and tells the owner.</summary>
         public void SaveTexts()
         {
             dgvTexts.EndEdit();
+            StoreLines();
             m_Listener?.ContentChanged();
+        }
+
+        /// <summary>The grid's rows (without the empty row for adding) become the text's lines.</summary>
+        private void StoreLines()
+        {
+            var lines = eoc.KeywordText.GetLines(m_Text);
+            lines.Clear();
+            foreach (DataGridViewRow row in dgvTexts.Rows)
+            {
+                if (!row.IsNewRow)
+                {
+                    lines.Add(row.Cells[0].Value as string ?? "");
+                }
+            }
         }
 
         public void HideOptions() => pnlOptions.Visible = false;

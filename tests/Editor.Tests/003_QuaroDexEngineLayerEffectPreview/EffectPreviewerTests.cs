@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using AlnoTix;
+using DortaLor;
+using QuaroDex.EngineLayer.EffectEditor;
+using QuaroDex.EngineLayer.EffectEditor.Documents;
+using QuaroDex.EngineLayer.EffectPreviewerPlugin.Commands;
+using QuaroDex.EngineLayer.EffectPreviewerPlugin.Documents;
+using QuaroDex.EngineLayer.EffectPreviewerPlugin.Views;
+using Xunit;
+
+namespace Editor.Tests
+{
+    /// <summary>
+    /// The effect previewer (003): an effect made and compiled by the effect editor, imported as an
+    /// effect resource, is opened in an instance document as the previewer's form does, played by
+    /// its view, and its exposed parameter is edited with undo and saved into the compiled effect.
+    /// </summary>
+    [Collection("AlnoTix framework")]
+    public class EffectPreviewerTests : IDisposable
+    {
+        private readonly string root;
+
+        public unsafe EffectPreviewerTests()
+        {
+            root = Path.Combine(Path.GetTempPath(), "fx003-" + Guid.NewGuid().ToString("N"));
+            ToolFramework.Instance.EditorDataPath = ToolFramework.Instance.GameDataPath = root + "/";
+            string definitions = Path.GetDirectoryName(FrameworkPlugin.EffectEditorModuleDefinitionPath.Replace('\\', '/'));
+            Directory.CreateDirectory(definitions);
+            foreach (var name in new[] { "ModuleDefinitions.xml", "ComponentDefinitions.xml" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "Effects", name), Path.Combine(definitions, name), true);
+            Assert.True(new EffectEditorPlugin().InitializeEffectEditorParameters());
+
+            // The main module with an effects package; the resource manager listens to its files.
+            var services = ToolFramework.Instance.ServiceManagerInstance ?? (ToolFramework.Instance.ServiceManagerInstance = new ServiceManager());
+            if (services.GetService<FileEventService>() == null)
+                services.AddService(new FileEventService());
+            Assert.True(new FrameworkPlugin().Init());
+            string guid = Guid.NewGuid().ToString();
+            ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, "Main", "Adventure", guid);
+            Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, guid));
+            string package = Path.Combine(root, "Public", "Main", "Content", "[PAK]_Effects");
+            Directory.CreateDirectory(package);
+            File.WriteAllBytes(Path.Combine(package, "Effects.lsb"), new byte[0]);
+        }
+
+        public void Dispose()
+        {
+            EffectPreviewerDocumentManager.Instance.Documents.ToList().ForEach(d => EffectPreviewerDocumentManager.Instance.CloseDocument(d));
+            Directory.Delete(root, true);
+            ResourceManager.Instance.Load();
+        }
+
+        [Fact]
+        public void An_effect_resource_plays_and_its_exposed_parameter_is_edited_with_undo()
+        {
+            // A light whose radius is exposed, saved and compiled by the effect editor.
+            var source = (EffectDocument)EffectEditorDocumentManager.Instance.NewDocument("lsefx");
+            var visualEffect = source.VisualEffect;
+            source.AddComponent(visualEffect.PropertyDefinitionContainer.ComponentDefinition.ComponentFactories["light"], visualEffect.TrackGroups[0].Tracks[0], 0f);
+            visualEffect.Components.Single().Modules.Modules.SelectMany(m => m.ModuleAttributes.Values).Single(a => a.Name == "Radius").IsExposed = true;
+            source.FileName = Path.Combine(root, "Glow.lsefx");
+            Assert.True(source.Save());
+            EffectEditorDocumentManager.Instance.CloseDocument(source);
+            string compiled = Path.Combine(root, "Glow.lsfx");
+            EffectCompiler.Instance.Compile(Path.Combine(root, "Glow.lsefx"), compiled);
+
+            ResourceManager.Instance.AddEffect(compiled, "Effects", false);
+            ResourceManager.Instance.Load();
+            var resource = ResourceManager.Instance.GetResources().Values.OfType<EffectResource>().Single(r => r.Name == "Glow");
+
+            var document = (EffectInstanceDocument)EffectPreviewerDocumentManager.Instance.NewDocument("fxi");
+            document.EffectResourceInstance = resource;
+            var effect = document.Effect;
+            var parameter = effect.Components.Single().Modules.Single().Attributes.Single(a => a.Name == "Radius").Parameters.Single();
+            Assert.Equal(0f, parameter.Value);
+
+            using (var form = new Form())
+            {
+                var view = (EffectInstanceView)document.CreateView();
+                view.TopLevel = false;
+                // Its render frame, made once the view is placed, plays the effect, round again
+                // after its end.
+                form.Controls.Add(view);
+                view.Update(0, effect.EffectDuration);
+                view.Update(0, 0.25f);
+                Assert.True(view.IsPlaying);
+                Assert.Equal(0.25f, effect.CurrentPlayingTime);
+
+                document.Commands.Do(new ModifyModuleAttributeParameterValueCommand(parameter, 2f));
+                Assert.Equal(2f, parameter.Value);
+                Assert.True(document.Save());
+                document.Commands.Undo();
+                Assert.Equal(0f, parameter.Value);
+            }
+
+            // The saved value is the one the effect resource gives now.
+            using (var reopened = new DortaLor.Effect(resource))
+                Assert.Equal(2f, reopened.Components.Single().Modules.Single().Attributes.Single().Parameters.Single().Value);
+        }
+    }
+}
