@@ -25,11 +25,13 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// A copy shares the other resource's native object.
+        /// A copy is a new native resource of the other's package, copied from the other's under its
+        /// own GUID.
         /// </summary>
         protected unsafe Resource(Resource other)
-            : this(other.m_Resource)
+            : this(ls.Globals.ResourceManager_CopyResource(ResourceManager.Instance.GetManager(), other.m_Resource))
         {
+            Dirty = true;
         }
 
         /// <summary>

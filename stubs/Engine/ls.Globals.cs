@@ -243,6 +243,31 @@ namespace ls
                 Record(resource).Active = false;
         }
 
+        /// <summary>
+        /// A copy of the resource under a new id, in the same package. An effect's copy gets its own
+        /// compiled effect file (a copy of the other's, named by the new id), which Effect_save writes.
+        /// </summary>
+        public static Resource* ResourceManager_CopyResource(ResourceManager* manager, Resource* resource)
+        {
+            if (resource == null)
+                return null;
+            ResourceRecord record = Record(resource);
+            string source = new string(record.Source);
+            Resource* copy = ResourceManager_AddResource(manager, record.Type, source, new string(record.Package), new string(record.Name), false);
+            int handle = copy->mHandle;
+            Buffer.MemoryCopy((byte*)resource - 4, (byte*)copy - 4, 64, 64);
+            copy->mHandle = handle;
+            List<string[]> effect = record.Type == EResourceType.EFFECT ? ObjectVisitor_Read(null, source) : null;
+            if (effect != null)
+            {
+                source = source.Replace('\\', System.IO.Path.DirectorySeparatorChar);
+                source = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(source), Record(copy).Id + System.IO.Path.GetExtension(source));
+                Resource_SetSource(copy, source);
+                ObjectVisitor_Write(null, source, effect);
+            }
+            return copy;
+        }
+
         public static Guid Resource_GetGUID(Resource* resource)
         {
             return resource != null ? Record(resource).Id : Guid.Empty;

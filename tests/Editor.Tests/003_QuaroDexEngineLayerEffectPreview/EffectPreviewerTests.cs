@@ -16,7 +16,8 @@ namespace Editor.Tests
     /// <summary>
     /// The effect previewer (003): an effect made and compiled by the effect editor, imported as an
     /// effect resource, is opened in an instance document as the previewer's form does, played by
-    /// its view, and its exposed parameter is edited with undo and saved into the compiled effect.
+    /// its view, and its exposed parameter is edited with undo and saved into the compiled effect, or
+    /// saved as a new effect resource.
     /// </summary>
     [Collection("AlnoTix framework")]
     public class EffectPreviewerTests : IDisposable
@@ -97,8 +98,22 @@ namespace Editor.Tests
             }
 
             // The saved value is the one the effect resource gives now.
-            using (var reopened = new DortaLor.Effect(resource))
-                Assert.Equal(2f, reopened.Components.Single().Modules.Single().Attributes.Single().Parameters.Single().Value);
+            Func<EffectResource, float> saved = r =>
+            {
+                using (var reopened = new DortaLor.Effect(r))
+                    return reopened.Components.Single().Modules.Single().Attributes.Single().Parameters.Single().Value;
+            };
+            Assert.Equal(2f, saved(resource));
+
+            // Save As after an edit makes a new resource that holds the edit; the original keeps its
+            // name and value.
+            document.Commands.Do(new ModifyModuleAttributeParameterValueCommand(parameter, 3f));
+            Assert.True(document.SaveAs("Glow_000"));
+            var copy = ResourceManager.Instance.GetResources().Values.OfType<EffectResource>().Single(r => r.Name == "Glow_000");
+            Assert.Equal("Glow", resource.Name);
+            Assert.NotEqual(resource.GUID, copy.GUID);
+            Assert.Equal(2f, saved(resource));
+            Assert.Equal(3f, saved(copy));
         }
     }
 }
