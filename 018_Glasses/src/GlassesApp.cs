@@ -360,9 +360,18 @@ namespace Glasses
         {
             ToolFramework.Instance.ServiceManagerInstance.StartServices();
 
-            // Updateable objects tick whenever the dispatcher runs out of work.
+            // Updateable objects tick whenever the dispatcher runs out of work, with the time since
+            // the start and since the last tick.
             TickService tickService = ToolFramework.Instance.ServiceManagerInstance.GetService<TickService>();
-            System.Windows.Interop.ComponentDispatcher.ThreadIdle += tickService.Update;
+            Stopwatch clock = Stopwatch.StartNew();
+            double lastTime = 0.0;
+            System.Windows.Interop.ComponentDispatcher.ThreadIdle += (sender, e) =>
+            {
+                double now = clock.Elapsed.TotalSeconds;
+                tickService.UpdateTime(now, (float)(now - lastTime));
+                lastTime = now;
+                tickService.Update(sender, e);
+            };
             tickService.AddUpdateableObject(ToolFramework.Instance.ServiceManagerInstance.GetService<InteractionModeService>());
 
             MenuBarService menubar = ToolFramework.Instance.ServiceManagerInstance.GetService<MenuBarService>();

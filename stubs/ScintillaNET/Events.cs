@@ -68,4 +68,18 @@ namespace ScintillaNET
         public Margin Margin { get; private set; }
         public bool ToggleFold { get; set; }
     }
+
+    public class ScintillaMouseEventArgs : EventArgs
+    {
+        public ScintillaMouseEventArgs(int x, int y, int position)
+        {
+            X = x;
+            Y = y;
+            Position = position;
+        }
+
+        public int X { get; private set; }
+        public int Y { get; private set; }
+        public int Position { get; private set; }
+    }
 }

@@ -85,6 +85,7 @@ namespace ScintillaNET
             m_Edit.GotFocus += (s, e) => OnGotFocus(e);
             m_Edit.LostFocus += (s, e) => OnLostFocus(e);
             m_Edit.MouseWheel += (s, e) => m_MarginArea.Invalidate();
+            m_Edit.MouseHover += (s, e) => OnEditMouseHover();
             m_Edit.Resize += (s, e) => m_MarginArea.Invalidate();
         }
 
@@ -140,6 +141,19 @@ namespace ScintillaNET
         public event EventHandler<AutoCompleteAcceptedEventArgs> AutoCompleteAccepted;
         public event EventHandler<StyleNeededEventArgs> StyleNeeded;
         public event EventHandler<MarginClickEventArgs> MarginClick;
+        public event EventHandler<ScintillaMouseEventArgs> DwellStart;
+
+        /// <summary>The pointer rested over the text: the position under it.</summary>
+        protected virtual void OnDwellStart(ScintillaMouseEventArgs e)
+        {
+            DwellStart?.Invoke(this, e);
+        }
+
+        void OnEditMouseHover()
+        {
+            Point point = PointToClient(MousePosition);
+            OnDwellStart(new ScintillaMouseEventArgs(point.X, point.Y, PositionFromPoint(point.X, point.Y)));
+        }
 
         internal void RaiseAutoCompleteAccepted(AutoCompleteAcceptedEventArgs e)
         {

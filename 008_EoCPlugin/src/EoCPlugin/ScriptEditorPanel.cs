@@ -25,6 +25,7 @@ namespace EoCPlugin
 		private ScriptObjectPanel m_CurrentObjectPanel;
 		private bool m_IsDebugging;
 		private bool m_IsInGame;
+		private ScriptParameterHoverForm m_HoverForm;
 
 		public ScriptEditorPanel()
 		{
@@ -278,6 +279,31 @@ namespace EoCPlugin
 			objectPanel.CreateScriptPanel(scriptSource, false).ShowBreakLine(line);
 			ShowDebugView();
 			m_DebugPanel.OnScriptBreak(debugData);
+		}
+
+		/// <summary>
+		/// Shows a parameter's hover form in place of the one open; it stays a second, or while
+		/// the pointer is on it.
+		/// </summary>
+		public void ShowParameterHoverForm(ScriptParameterHoverForm form)
+		{
+			m_HoverForm?.Close();
+			m_HoverForm = form;
+			form.TimeTillClose = 1.0f;
+			form.Show(TopLevelControl);
+		}
+
+		/// <summary>
+		/// Refreshes the open hover form every frame and closes it once its time is up or the game
+		/// no longer reports its parameter.
+		/// </summary>
+		public void UpdateHoverForm(float elapsedTime)
+		{
+			if (m_HoverForm != null && m_HoverForm.UpdateAndCheckClose(elapsedTime))
+			{
+				m_HoverForm.Close();
+				m_HoverForm = null;
+			}
 		}
 
 		public void RefreshErrors()

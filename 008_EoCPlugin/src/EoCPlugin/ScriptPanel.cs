@@ -163,6 +163,7 @@ namespace EoCPlugin
 		{
 			m_ObjectPanel = objectPanel;
 			txtEdit.MouseUp += new MouseEventHandler(this.txtEdit_MouseUp);
+			txtEdit.DwellStart += new EventHandler<ScintillaMouseEventArgs>(this.txtEdit_DwellStart);
 			RefreshMarkers();
 		}
 
@@ -606,6 +607,29 @@ namespace EoCPlugin
 			if (e.Button == MouseButtons.Right && e.X < txtEdit.Margins.Margin0.Width + txtEdit.Margins.Margin1.Width)
 			{
 				ShowBreakpointContextMenu(txtEdit.Lines.FromPosition(txtEdit.PositionFromPoint(e.X, e.Y)).Number + 1, e.Location);
+			}
+		}
+
+		/// <summary>
+		/// While debugging, resting the pointer on a parameter of the object opens the parameter's
+		/// hover form, with the scope that the game reports it in. '%' is not a word character, so
+		/// a global's name is matched without it.
+		/// </summary>
+		private unsafe void txtEdit_DwellStart(object sender, ScintillaMouseEventArgs e)
+		{
+			string word = txtEdit.GetWordFromPosition(e.Position);
+			ls.ScriptDebugData* debugData = MScriptManager.ScriptDebugger.GetDebugData(m_ObjectPanel.ObjectHandle);
+			for (int i = 0; MScriptManager.ScriptDebugger.IsDebugging && debugData != null && i < debugData->ParamCount; ++i)
+			{
+				string name = new string(debugData->Params[i].Name.mData);
+				if (name.TrimStart('%') == word.TrimStart('%'))
+				{
+					ScriptParameterHoverForm form = new ScriptParameterHoverForm(m_ObjectPanel.ObjectHandle, name, new string(debugData->Params[i].Scope.mData));
+					form.StartPosition = FormStartPosition.Manual;
+					form.Location = txtEdit.PointToScreen(new Point(e.X, e.Y));
+					MScriptManager.ScriptEditor.ShowParameterHoverForm(form);
+					return;
+				}
 			}
 		}
 

@@ -130,7 +130,10 @@ namespace EoCPlugin
 
 		#endregion
 
-		public virtual void Update(double currentTime, float deltaTime) { }
+		public virtual void Update(double currentTime, float deltaTime)
+		{
+			MScriptManager.ScriptEditor.UpdateHoverForm(deltaTime);
+		}
 
 		#region Event Handling
 

@@ -213,5 +213,45 @@ namespace Editor.Tests
             MScriptManager.ScriptDebugger.ClearDebugMessages();
             Marshal.FreeHGlobal((IntPtr)param);
         }
+
+        [Fact]
+        public unsafe void HoveringAParameterOfTheStoppedObjectShowsItsValueUntilItsTimeIsUp()
+        {
+            ls.ScriptDebugParam* param = (ls.ScriptDebugParam*)Marshal.AllocHGlobal(sizeof(ls.ScriptDebugParam));
+            param->File.Set("guard.charScript");
+            param->Scope.Set("INIT");
+            param->Name.Set("%Gold");
+            param->Value.Set("12");
+            param->Type.Set("INT");
+            ls.ScriptDebugData data = new ls.ScriptDebugData { ObjectHandle = 9, ParamCount = 1, Params = param };
+            if (ToolFramework.Instance.Game == null)
+            {
+                new EoCPluginClass();
+            }
+            ScriptPlugin plugin = new ScriptPlugin();
+
+            MScriptManager.ScriptDebugger.IsInGame = true;
+            Click("Debugging");
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) => { timer.Stop(); MScriptManager.ScriptDebugger.Continue(); };
+            timer.Start();
+            MScriptManager.ScriptDebugger.OnScriptBreak(9, "Guard", m_File, 2, &data);
+
+            // The pointer rests on "Gold" of "INT:%Gold" in the object's script.
+            ScintillaNET.Scintilla editor = m_Editor.GetCurrentScriptObjectPanel().GetScriptPanel(m_File).Editor;
+            typeof(ScintillaNET.Scintilla).GetMethod("OnDwellStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { new ScintillaNET.ScintillaMouseEventArgs(0, 0, editor.Text.IndexOf("Gold") + 1) });
+            ScriptParameterHoverForm form = null;
+            foreach (Form open in Application.OpenForms)
+            {
+                form = open as ScriptParameterHoverForm ?? form;
+            }
+
+            plugin.Update(0, 0.5f);
+            Assert.Equal("12", Field<TextBox>(form, "m_ValueTextBox").Text);
+            Assert.Equal("INIT", Field<TextBox>(form, "m_ScopeTextBox").Text);
+            plugin.Update(0, 0.6f);
+            Assert.True(form.IsDisposed);
+            Marshal.FreeHGlobal((IntPtr)param);
+        }
     }
 }
