@@ -1,80 +1,18 @@
-using System;
-using System.Drawing;
-using System.Reflection;
-using System.Resources;
-using System.Runtime.InteropServices;
-using System.Windows.Forms;
-using AlnoTix;
-using WeifenLuo.WinFormsUI.Docking;
-
 namespace EoCPlugin
 {
     /// <summary>
-    /// The items of the level: a toolbar button shows the items panel (the list of the
-    /// controller's objects and their palettes).
+    /// The items of the level: a toolbar button shows the items panel.
     /// </summary>
-    public class ItemsPlugin : IPlugin
+    public class ItemsPlugin : GameObjectListPlugin
     {
-        private const string PanelName = "ItemsPanel";
-
-        [return: MarshalAs(UnmanagedType.U1)]
-        public override bool Init()
+        protected override DortaLor.MGameObjectController Controller
         {
-            return true;
+            get { return MItemManager.Instance; }
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
-        public override bool Start()
+        protected override string Title
         {
-            RegisterPanel();
-            return true;
-        }
-
-        [return: MarshalAs(UnmanagedType.U1)]
-        public override bool Stop()
-        {
-            return true;
-        }
-
-        public override void OnGameExits(object sender, EventArgs e)
-        {
-            MItemManager.Instance.Clear();
-        }
-
-        public override void OnLevelUnloaded(object sender, EventArgs e)
-        {
-            MItemManager.Instance.Clear();
-        }
-
-        public void RegisterPanel()
-        {
-            ToolStripButton button = new ToolStripButton();
-            System.Resources.ResourceManager resources = new System.Resources.ResourceManager("EoCPlugin.Icons", Assembly.GetExecutingAssembly());
-            button.Image = (Image)resources.GetObject("Items");
-            button.Click += CreatePanel;
-            button.ToolTipText = "Items";
-            ToolFramework.Instance.ServiceManagerInstance.GetService<ToolBarService>().AddItem(button, "Lists");
-
-            PanelService panelService = ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>();
-            if (panelService != null)
-            {
-                EntityPanel panel = new EntityPanel(MItemManager.Instance, null);
-                panel.Name = PanelName;
-                panel.Text = "Items";
-                panel.Hide();
-                panelService.AddPanel(panel);
-            }
-        }
-
-        public void CreatePanel(object sender, EventArgs e)
-        {
-            PanelService panelService = ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>();
-            EntityPanel panel = panelService != null ? panelService.GetPanel(PanelName) as EntityPanel : null;
-            if (panel != null)
-            {
-                panel.Show(ToolFramework.Instance.MainDockPanel, DockState.DockLeft);
-                panel.BringToFront();
-            }
+            get { return "Items"; }
         }
     }
 }
