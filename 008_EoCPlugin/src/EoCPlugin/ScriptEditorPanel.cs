@@ -204,7 +204,7 @@ namespace EoCPlugin
 		}
 
 		/// <summary>
-		/// Refreshes the error list and the error markers of every open script.
+		/// Opens the debug area with the output and watch panels.
 		/// </summary>
 		public void ShowDebugView()
 		{
@@ -306,6 +306,9 @@ namespace EoCPlugin
 			}
 		}
 
+		/// <summary>
+		/// Refreshes the error list and the error markers of every open script.
+		/// </summary>
 		public void RefreshErrors()
 		{
 			if (m_ErrorPanel != null)
