@@ -516,15 +516,7 @@ namespace KeywordPlugin
             SaveEditingTexts();
             foreach (string name in names)
             {
-                KeywordNode* node = KeywordDialog.FindNode(source, name);
-                KeywordNode* old = KeywordDialog.FindNode(m_Dialog, name);
-                int index = old != null ? KeywordDialog.IndexOfNode(m_Dialog, old) : -1;
-                KeywordDialog.RemoveNode(m_Dialog, old);
-                KeywordDialog.AddCopy(m_Dialog, node);
-                if (index >= 0)
-                {
-                    KeywordDialog.MoveNode(m_Dialog, KeywordDialog.GetNodeCount(m_Dialog) - 1, index);
-                }
+                KeywordDialogExtension.ReplaceNode(m_Dialog, KeywordDialog.FindNode(source, name));
             }
             DisplayDialog(m_CurrentTVNode != null ? m_CurrentTVNode.Index : 0);
             ContentChanged();
@@ -558,14 +550,7 @@ namespace KeywordPlugin
                 return;
             }
             SaveEditingTexts();
-            KeywordNode* old = KeywordDialog.FindNode(target, KeywordNode.GetName(m_CurrentNode));
-            int index = old != null ? KeywordDialog.IndexOfNode(target, old) : -1;
-            KeywordDialog.RemoveNode(target, old);
-            KeywordDialog.AddCopy(target, m_CurrentNode);
-            if (index >= 0)
-            {
-                KeywordDialog.MoveNode(target, KeywordDialog.GetNodeCount(target) - 1, index);
-            }
+            KeywordDialogExtension.ReplaceNode(target, m_CurrentNode);
             if ((File.Exists(fileName) && !AlnoTix.FileAccess.Instance.PrepareForSave(fileName, true)) || !KeywordDialog.Save(target, fileName))
             {
                 MessageBox.Show(this, "Can't save file:\n" + fileName, "Error saving file!");
