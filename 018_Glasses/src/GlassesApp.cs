@@ -44,12 +44,14 @@ namespace Glasses
         }
 
         /// <summary>
-        /// Brings the editor up: the native exception filter, the services, the plugins, their
-        /// start, the unattended build switches, then the window.
+        /// Brings the editor up: the native exception filter, the framework's paths, the services
+        /// with the main dock panel and level view, the plugins, their start, the unattended build
+        /// switches, the project, then the window.
         /// </summary>
         public void Start()
         {
             InitializeExceptionHandler();
+            GlassesStart.SetFrameworkParts();
             StartServices();
             InitPlugins();
 
@@ -61,6 +63,7 @@ namespace Glasses
 
             InitServices();
             InitBuildCmd();
+            GlassesStart.OpenProject(ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>());
             ShowWindow();
         }
 
@@ -173,6 +176,7 @@ namespace Glasses
             Path configFolder = FileAccess.ConfigFileFolder;
             panelService.ConfigFolder = configFolder;
             panelService.SetDockingManager(m_Window.WpfContent.DockingManager);
+            m_Window.SetMainDockPanel(GlassesStart.CreateMainDockPanel());
             // The message service shows its messages and background tasks in 029's panels.
             panelService.AddPanel(new MessagePlugin.MessagePanel(ToolFramework.Instance.MessageService), EDockState.DockBottom);
             MessagePlugin.AsyncTaskPanel.BackgroundTaskPanel taskPanel = new MessagePlugin.AsyncTaskPanel.BackgroundTaskPanel();
@@ -190,6 +194,8 @@ namespace Glasses
             ToolFramework.Instance.ServiceManagerInstance.AddService(menubar);
             menubar.SetMenuStrip(m_Window.WpfContent.MainMenu);
             menubar.AddGenericMenuItems(new string[] { "File", "View", "Project", "Options", "Tools", "Level", "Modding" });
+            foreach (System.Windows.Forms.ToolStripMenuItem layoutItem in GlassesStart.CreateLayoutMenuItems())
+                menubar.AddSubMenuItem("Options", layoutItem);
             ToolFramework.Instance.ServiceManagerInstance.AddService(new OptionService());
             ToolFramework.Instance.ServiceManagerInstance.AddService(new SideBarService());
             ToolFramework.Instance.ServiceManagerInstance.AddService(new TickService());

@@ -40,6 +40,28 @@ namespace Glasses
             parameters.WindowStyle = WS_CHILD | WS_VISIBLE;
             m_WpfSource = new HwndSource(parameters);
             m_WpfSource.RootVisual = new EditorFramework.Windows.EditorWindowContent();
+            WpfContent.KeyDown += OnContentKeyDown;
+        }
+
+        /// <summary>
+        /// A key pressed in the window goes to the services (the shortcuts, the interaction
+        /// modes), as one pressed in the level view does; the level view hands on its own keys.
+        /// </summary>
+        private void OnContentKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            System.Windows.Forms.Form levelView = AlnoTix.ToolFramework.Instance.RenderForm;
+            if (levelView != null && levelView.ContainsFocus)
+                return;
+            System.Windows.Input.Key key = e.Key == System.Windows.Input.Key.System ? e.SystemKey : e.Key;
+            System.Windows.Forms.Keys keys = (System.Windows.Forms.Keys)System.Windows.Input.KeyInterop.VirtualKeyFromKey(key);
+            System.Windows.Input.ModifierKeys modifiers = System.Windows.Input.Keyboard.Modifiers;
+            if ((modifiers & System.Windows.Input.ModifierKeys.Control) != 0)
+                keys |= System.Windows.Forms.Keys.Control;
+            if ((modifiers & System.Windows.Input.ModifierKeys.Shift) != 0)
+                keys |= System.Windows.Forms.Keys.Shift;
+            if ((modifiers & System.Windows.Input.ModifierKeys.Alt) != 0)
+                keys |= System.Windows.Forms.Keys.Alt;
+            AlnoTix.ToolFramework.Instance.ServiceManagerInstance.KeyDown(this, new System.Windows.Forms.KeyEventArgs(keys));
         }
 
         /// <summary>
@@ -91,6 +113,20 @@ namespace Glasses
             {
                 return (EditorFramework.Windows.EditorWindowContent)m_WpfSource.RootVisual;
             }
+        }
+
+        /// <summary>
+        /// Shows the WinForms main dock panel as the document of the window's docking manager; the
+        /// WPF panels dock around it.
+        /// </summary>
+        public void SetMainDockPanel(System.Windows.Forms.Control dockPanel)
+        {
+            Xceed.Wpf.AvalonDock.Layout.LayoutDocument document = new Xceed.Wpf.AvalonDock.Layout.LayoutDocument();
+            document.Title = "Level";
+            document.CanClose = false;
+            document.CanFloat = false;
+            document.Content = new System.Windows.Forms.Integration.WindowsFormsHost { Child = dockPanel };
+            WpfContent.DockingManager.Layout.RootPanel.Children.Add(new Xceed.Wpf.AvalonDock.Layout.LayoutDocumentPane(document));
         }
 
         private string m_Title = "Glasses";

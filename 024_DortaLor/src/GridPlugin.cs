@@ -74,8 +74,8 @@ namespace DortaLor
             {
                 if (m_GridOverlay == null || m_GridOverlay.IsDisposed)
                 {
-                    Form mainForm = ToolFramework.Instance.MainForm;
-                    m_GridOverlay = new GridOverlay(mainForm, mainForm, Module1.GetGameRenderView());
+                    Form renderForm = ToolFramework.Instance.RenderForm;
+                    m_GridOverlay = new GridOverlay(renderForm, renderForm, Module1.GetGameRenderView());
                 }
                 m_GridOverlay.Show();
             }

@@ -4,9 +4,10 @@ using BelraLor;
 namespace AlnoTix
 {
     /// <summary>
-    /// Process-wide registry of entities keyed by GUID; a GUID maps to at most one entity.
+    /// Process-wide registry of entities keyed by GUID; a GUID maps to at most one entity. It hands
+    /// out the group ids (ToolFramework.GroupIDGetter).
     /// </summary>
-    public class EntityRegistry
+    public class EntityRegistry : IGroupIDGetter
     {
         /// <summary>
         /// Created eagerly when the class is first used, so Instance is never null.
@@ -14,6 +15,8 @@ namespace AlnoTix
         private static readonly EntityRegistry instance = new EntityRegistry();
 
         private IDictionary<Guid, Entity> m_Entitys;
+        private uint m_LastGroupID;
+        private uint m_LastCombatGroupID;
 
         private EntityRegistry()
         {
@@ -107,6 +110,23 @@ namespace AlnoTix
         public int GetEntityCount()
         {
             return m_Entitys.Count;
+        }
+
+        /// <summary>
+        /// An id above every group id given out and every group id of the registered objects.
+        /// </summary>
+        public uint GetNextGroupID()
+        {
+            foreach (Entity entity in m_Entitys.Values)
+            {
+                m_LastGroupID = Math.Max(m_LastGroupID, entity.GroupID);
+            }
+            return ++m_LastGroupID;
+        }
+
+        public uint GetNextCombatGroupID()
+        {
+            return ++m_LastCombatGroupID;
         }
 
         internal string GetName(Guid id)

@@ -160,7 +160,7 @@ namespace AlnoTix
         public Int32 MemoryTiming { get { return m_MemoryTiming; } set { m_MemoryTiming = value; } }
         public Boolean AutoSaveEditorToGame { get { return m_AutoSaveEditorToGame; } set { m_AutoSaveEditorToGame = value; } }
         public Double AutoSaveInterval { get { return m_AutoSaveInterval; } set { m_AutoSaveInterval = value; } }
-        public String AutoSaveDataPath { get { return m_AutoSaveDataPath; } }
+        public String AutoSaveDataPath { get { return m_AutoSaveDataPath; } set { m_AutoSaveDataPath = value; } }
         public String LevelPathToSaveTo { get { return m_LevelDataPath; } }
 
         public String LevelDataPath
@@ -266,14 +266,14 @@ namespace AlnoTix
         /// </summary>
         public BelraLor.IVersionControl BuildVersionControl()
         {
-            if (m_configuration != null && m_configuration.UseP4)
+            if (Configuration != null && Configuration.UseP4)
             {
                 return new PerforcePlugin.PerforceVersionControl(new PerforcePlugin.PerforceConfiguration
                 {
-                    m_Uri = m_configuration.Server,
-                    m_User = m_configuration.User,
-                    m_Password = m_configuration.Password,
-                    m_WorkSpace = m_configuration.Workspace
+                    m_Uri = Configuration.Server,
+                    m_User = Configuration.User,
+                    m_Password = Configuration.Password,
+                    m_WorkSpace = Configuration.Workspace
                 });
             }
             return new BelraLor.NullVersionControl();
