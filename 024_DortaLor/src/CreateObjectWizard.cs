@@ -63,13 +63,17 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Makes the object under the typed name; a wizard without a source has nothing to copy.
+        /// Makes the object under the typed name: a root template as source gives a new root
+        /// template of the loaded module; a wizard without a source has nothing to copy.
         /// </summary>
         protected virtual bool CreateObject(string type, string name)
         {
             Entity source = SourceEntity;
             if (source == null)
                 return false;
+            MGameObjectTemplate template = source as MGameObjectTemplate;
+            if (template != null && template.IsRootTemplate())
+                return FrameworkPlugin.TemplateManager.CreateRootTemplate(type, template, name) != null;
             Entity copy = source.Clone(true) as Entity;
             if (copy == null)
                 return false;

@@ -82,6 +82,24 @@ namespace DortaLor
             s_TemplateManager.Clear();
         }
 
+        /// <summary>
+        /// The root templates of the module that loaded come into the template manager.
+        /// </summary>
+        public override unsafe void OnModuleLoaded(object sender, EventArgs e)
+        {
+            Module1.dqc(s_ModManager);
+        }
+
+        /// <summary>
+        /// A level that loaded brings back the root templates (cleared when the level before it
+        /// unloaded) and its own objects.
+        /// </summary>
+        public override unsafe void OnLevelLoaded(object sender, EventArgs e)
+        {
+            Module1.dqc(s_ModManager);
+            MGameObjectController.LoadLevel(ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null);
+        }
+
         #region Paths of the active module
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using AlnoTix;
+using BelraLor;
 
 namespace DortaLor
 {
@@ -63,7 +64,9 @@ namespace DortaLor
             List<Guid> ids = new List<Guid>();
             foreach (KeyValuePair<Guid, Entity> pair in Objects)
             {
-                if (pair.Value.Name == templateName)
+                // Placed objects take their root template's name; the root template stays.
+                MGameObjectTemplate template = pair.Value as MGameObjectTemplate;
+                if (pair.Value.Name == templateName && (template == null || !template.IsRootTemplate()))
                     ids.Add(pair.Key);
             }
             foreach (Guid id in ids)
@@ -90,6 +93,84 @@ namespace DortaLor
 
         public virtual void FindReferences(IResource resource, List<string> references)
         {
+        }
+
+        /// <summary>
+        /// The bank of a module's root templates, in its resource folder.
+        /// </summary>
+        public static string GetRootTemplateBank(MModule module)
+        {
+            return System.IO.Path.Combine(ToolFramework.Instance.GameDataPath ?? string.Empty, "Public", module.Folder, "RootTemplates", "RootTemplates.lsx");
+        }
+
+        /// <summary>
+        /// The root templates of the loaded module and of the modules it depends on, as the engine
+        /// keeps them from their banks; a later module's template replaces one with its id.
+        /// </summary>
+        public unsafe void LoadRootTemplates()
+        {
+            Clear();
+            MModule mod = FrameworkPlugin.MModManager != null ? FrameworkPlugin.MModManager.ActiveMod : null;
+            if (mod == null)
+                return;
+            foreach (MModule module in mod.GetLoadOrderedModules())
+            {
+                foreach (IntPtr pointer in ls.Globals.TemplateBank_Get(GetRootTemplateBank(module)))
+                {
+                    MGameObjectController kind;
+                    Entity template = MGameObjectController.Wrap(this, (ls.GameObjectTemplate*)pointer, out kind);
+                    if (template == null)
+                        continue;
+                    Entity replaced = RetrieveObject(template.GUID);
+                    if (replaced != null)
+                        RemoveObject(replaced);
+                    AddObject(template, false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Places an object made from the root template in the loaded level.
+        /// </summary>
+        public override Entity CreateObjectAt(Guid templateId, Vector3 pos, bool bUpdateView, bool global)
+        {
+            return MGameObjectController.CreateLevelObject(RetrieveObject(templateId), pos, global);
+        }
+
+        /// <summary>
+        /// A new root template of the loaded module, named as given: a copy of the source's
+        /// values, or an empty template of the type when there is no source. It is kept in the
+        /// module's bank and saved with it. Null while no module is loaded, without a name, or
+        /// when no controller makes objects of the type.
+        /// </summary>
+        public unsafe Entity CreateRootTemplate(string type, Entity source, string name)
+        {
+            MModule mod = FrameworkPlugin.MModManager != null ? FrameworkPlugin.MModManager.ActiveMod : null;
+            ls.GameObjectTemplate* sourceTemplate = source != null ? MGameObjectController.GetNativeTemplate(source) : null;
+            if (mod == null || string.IsNullOrEmpty(name) || (source != null && sourceTemplate == null))
+                return null;
+            Guid id = Guid.NewGuid();
+            ls.GameObjectTemplate* template = sourceTemplate != null ? ls.Globals.Template_Copy(sourceTemplate, id) : ls.Globals.Template_Create(type, id, name);
+            template->mName.Set(name);
+            template->mLevelName.Set(string.Empty);
+            template->mRootTemplate.mData = null;
+            template->mGlobal = false;
+            template->mTranslate = new ls.Vector3();
+            string bank = GetRootTemplateBank(mod);
+            template->mFileName.Set(bank);
+            MGameObjectController kind;
+            Entity root = MGameObjectController.Wrap(this, template, out kind);
+            if (root == null)
+                return null;
+            ls.GlobalTemplateManager.Register(LSFrameworkInstances.GetGlobalTemplateManager(), id.ToString(), template);
+            AddObject(root, false);
+            AddModifiedFile(bank);
+            return root;
+        }
+
+        public override bool DoSave(BelraLor.Path fileName)
+        {
+            return MGameObjectController.SaveTemplateBank(fileName);
         }
     }
 }

@@ -9,14 +9,27 @@ namespace DortaLor
     /// <summary>
     /// A decal of the level.
     /// </summary>
-    public abstract class MDecal : MGameObjectTemplate
+    public class MDecal : MGameObjectTemplate
     {
         private EDecalType m_DecalType;
         private string m_DecalUUID = string.Empty;
 
-        protected unsafe MDecal(EntityController controller, ls.GameObjectTemplate* clientTemplate, ls.GameObjectTemplate* serverTemplate)
+        public unsafe MDecal(EntityController controller, ls.GameObjectTemplate* clientTemplate, ls.GameObjectTemplate* serverTemplate)
             : base(controller, clientTemplate, serverTemplate)
         {
+        }
+
+        /// <summary>
+        /// The engine places no game object for it; the editor shows it through its template.
+        /// </summary>
+        public override unsafe ls.IGameObject* GetClientGameObject()
+        {
+            return null;
+        }
+
+        public override unsafe ls.IGameObject* GetServerGameObject()
+        {
+            return null;
         }
 
         /// <summary>

@@ -31,6 +31,12 @@ namespace DortaLor
         {
             ObjectAdded += OnDecalAdded;
             ObjectRemoved += OnDecalRemoved;
+            AddTemplateType("decal");
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MDecal(owner, template, null);
         }
 
         private void OnDecalAdded(object sender, AddObjectEventArgs e)

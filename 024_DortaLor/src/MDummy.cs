@@ -3,11 +3,24 @@ namespace DortaLor
     /// <summary>
     /// A dummy (named point) of the level.
     /// </summary>
-    public abstract class MDummy : MGameObjectTemplate
+    public class MDummy : MGameObjectTemplate
     {
-        protected unsafe MDummy(AlnoTix.EntityController controller, ls.GameObjectTemplate* clientTemplate, ls.GameObjectTemplate* serverTemplate)
+        public unsafe MDummy(AlnoTix.EntityController controller, ls.GameObjectTemplate* clientTemplate, ls.GameObjectTemplate* serverTemplate)
             : base(controller, clientTemplate, serverTemplate)
         {
+        }
+
+        /// <summary>
+        /// The engine places no game object for it; the editor shows it through its template.
+        /// </summary>
+        public override unsafe ls.IGameObject* GetClientGameObject()
+        {
+            return null;
+        }
+
+        public override unsafe ls.IGameObject* GetServerGameObject()
+        {
+            return null;
         }
     }
 }

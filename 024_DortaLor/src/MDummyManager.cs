@@ -24,6 +24,16 @@ namespace DortaLor
             }
         }
 
+        public MDummyManager()
+        {
+            AddTemplateType("dummy");
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MDummy(owner, template, null);
+        }
+
         public bool DummiesVisible
         {
             get { return m_ShowDummies; }

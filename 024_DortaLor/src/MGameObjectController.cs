@@ -65,5 +65,181 @@ namespace DortaLor
         {
             get { return new Path(System.IO.Path.Combine(DataRoot ?? string.Empty, DefaultXML + ".lsx")); }
         }
+
+        #region The engine's templates of the level's objects
+
+        private static readonly Dictionary<string, MGameObjectController> s_TemplateTypes = new Dictionary<string, MGameObjectController>();
+        private static List<IntPtr> s_LevelTemplates = new List<IntPtr>();
+
+        /// <summary>
+        /// Makes this controller the one that keeps the level's objects made from templates of
+        /// the engine's type.
+        /// </summary>
+        protected void AddTemplateType(string type)
+        {
+            s_TemplateTypes[type] = this;
+        }
+
+        /// <summary>
+        /// The object of this controller's kind over the engine's template, kept by owner (this
+        /// controller for an object of the level, the template manager for a root template).
+        /// </summary>
+        protected virtual unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The object of the template's type over the engine's template, under the template's id
+        /// and placed where the template is; null when no controller makes objects of its type.
+        /// </summary>
+        internal static unsafe Entity Wrap(EntityController owner, ls.GameObjectTemplate* template, out MGameObjectController kind)
+        {
+            string type = template->mTypeId.mData != null ? new string(template->mTypeId.mData) : string.Empty;
+            if (!s_TemplateTypes.TryGetValue(type, out kind))
+                return null;
+            Entity entity = kind.CreateObject(owner ?? kind, template);
+            if (entity == null)
+                return null;
+            entity.GUID = ls.Globals.Template_GetId(template);
+            entity.Global = template->mGlobal;
+            entity.Position = new Vector3(template->mTranslate.x, template->mTranslate.y, template->mTranslate.z);
+            entity.Rotation = new Vector3(template->mRotate.x, template->mRotate.y, template->mRotate.z);
+            entity.Scale = template->mScale;
+            return entity;
+        }
+
+        /// <summary>
+        /// The engine's template of an object: its own, or the one the engine keeps under its id.
+        /// </summary>
+        internal static unsafe ls.GameObjectTemplate* GetNativeTemplate(Entity entity)
+        {
+            MGameObjectTemplate template = entity as MGameObjectTemplate;
+            return template != null ? template.GetTemplate() : ls.Globals.Template_Find(entity.GUID);
+        }
+
+        /// <summary>
+        /// The bank of the level's objects, in the level's folder of the active module; null while
+        /// no module or no level is loaded.
+        /// </summary>
+        public static string GetLevelTemplateBank(string levelName)
+        {
+            MModule mod = FrameworkPlugin.MModManager != null ? FrameworkPlugin.MModManager.ActiveMod : null;
+            if (mod == null || string.IsNullOrEmpty(levelName))
+                return null;
+            return System.IO.Path.Combine(ToolFramework.Instance.GameDataPath ?? string.Empty, "Mods", mod.Folder, "Levels", levelName, "Templates.lsx");
+        }
+
+        /// <summary>
+        /// Has the engine read the objects of the level that loaded; each controller of a kind then
+        /// takes the objects of its kinds (DoInit).
+        /// </summary>
+        public static void LoadLevel(string levelName)
+        {
+            string bank = GetLevelTemplateBank(levelName);
+            s_LevelTemplates = bank != null ? ls.Globals.TemplateBank_Load(bank) : new List<IntPtr>();
+            foreach (MGameObjectController controller in new HashSet<MGameObjectController>(s_TemplateTypes.Values))
+                controller.DoInit();
+        }
+
+        public override void DoInit()
+        {
+            LoadLocals();
+        }
+
+        /// <summary>
+        /// Takes the objects of this controller's kinds that the engine read with the level.
+        /// </summary>
+        protected unsafe void LoadLocals()
+        {
+            foreach (IntPtr pointer in s_LevelTemplates)
+            {
+                ls.GameObjectTemplate* template = (ls.GameObjectTemplate*)pointer;
+                MGameObjectController kind;
+                if (Objects.ContainsKey(ls.Globals.Template_GetId(template)))
+                    continue;
+                string type = template->mTypeId.mData != null ? new string(template->mTypeId.mData) : string.Empty;
+                if (!s_TemplateTypes.TryGetValue(type, out kind) || kind != this)
+                    continue;
+                Entity entity = Wrap(this, template, out kind);
+                if (entity != null)
+                    AddObject(entity, false);
+            }
+        }
+
+        /// <summary>
+        /// Makes an object of the loaded level from the template (a root template, or an object
+        /// of the level to copy) at the position: the engine makes its template in the level's
+        /// bank and the controller of its kind keeps it. Null while no level is loaded or when
+        /// no controller makes objects of the template's type.
+        /// </summary>
+        internal static unsafe Entity CreateLevelObject(Entity source, Vector3 pos, bool global)
+        {
+            string level = ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null;
+            string bank = GetLevelTemplateBank(level);
+            ls.GameObjectTemplate* sourceTemplate = source != null ? GetNativeTemplate(source) : null;
+            if (bank == null || sourceTemplate == null || sourceTemplate->mTypeId.mData == null || !s_TemplateTypes.ContainsKey(new string(sourceTemplate->mTypeId.mData)))
+                return null;
+            ls.GameObjectTemplate* template = ls.Globals.Template_Copy(sourceTemplate, Guid.NewGuid());
+            template->mLevelName.Set(level);
+            template->mFileName.Set(bank);
+            template->mGlobal = global;
+            MGameObjectTemplate sourceObject = source as MGameObjectTemplate;
+            if (sourceObject == null || sourceObject.IsRootTemplate())
+                template->mRootTemplate.Set(source.GUID.ToString());
+            template->mTranslate = new ls.Vector3 { x = pos.X, y = pos.Y, z = pos.Z };
+            template->mRotate = new ls.Vector3 { x = source.Rotation.X, y = source.Rotation.Y, z = source.Rotation.Z };
+            template->mScale = source.Scale;
+            MGameObjectController kind;
+            Entity entity = Wrap(null, template, out kind);
+            if (entity == null)
+                return null;
+            kind.AddObject(entity, false);
+            kind.AddModifiedFile(bank);
+            return entity;
+        }
+
+        /// <summary>
+        /// Copies the object (its id names an object or a root template) at the position.
+        /// </summary>
+        public override Entity CreateObjectAt(Guid templateId, Vector3 pos, bool bUpdateView, bool global)
+        {
+            return CreateLevelObject(EntityRegistry.Instance.GetObject(templateId), pos, global);
+        }
+
+        /// <summary>
+        /// A bank of the engine's templates is written by the engine; other files are the
+        /// controller's own.
+        /// </summary>
+        public override bool DoSave(Path fileName)
+        {
+            return ls.Globals.TemplateBank_Holds(fileName) ? SaveTemplateBank(fileName) : base.DoSave(fileName);
+        }
+
+        /// <summary>
+        /// Has the engine write the bank: every object of the engine's that a controller keeps in
+        /// that file, placed as the editor shows it.
+        /// </summary>
+        internal static unsafe bool SaveTemplateBank(Path fileName)
+        {
+            List<IntPtr> templates = new List<IntPtr>();
+            foreach (EntityController controller in EntityController.AllControllers)
+            {
+                foreach (Entity entity in controller.Objects.Values)
+                {
+                    ls.GameObjectTemplate* template = GetNativeTemplate(entity);
+                    if (template == null || ls.Globals.Template_GetId(template) == Guid.Empty || template->mFileName.mData == null || new Path(new string(template->mFileName.mData)) != fileName)
+                        continue;
+                    template->mTranslate = new ls.Vector3 { x = entity.Position.X, y = entity.Position.Y, z = entity.Position.Z };
+                    template->mRotate = new ls.Vector3 { x = entity.Rotation.X, y = entity.Rotation.Y, z = entity.Rotation.Z };
+                    template->mScale = entity.Scale;
+                    template->mGroupID = entity.GroupID;
+                    templates.Add((IntPtr)template);
+                }
+            }
+            return ls.Globals.TemplateBank_Save(fileName, templates);
+        }
+
+        #endregion
     }
 }

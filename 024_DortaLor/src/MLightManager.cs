@@ -73,6 +73,12 @@ namespace DortaLor
             : base()
         {
             DefaultXML = "lights-";
+            AddTemplateType("light");
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MPointLight(owner, template, null);
         }
 
         protected virtual void Dispose(bool b)

@@ -19,15 +19,22 @@ namespace DortaLor
             Name = "LightProbes";
             ObjectFolderName = "LightProbes";
             m_DirtyLightprobes = new List<MLightProbe>();
+            AddTemplateType("lightProbe");
+        }
+
+        protected override Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MLightProbe(owner, template);
         }
 
         /// <summary>
-        /// The light probes of the level (or of the merged level template) are loaded by the
-        /// engine with the level; the list of probes waiting for a render starts empty.
+        /// Takes the light probes that the engine read with the level; the list of probes waiting
+        /// for a render starts empty.
         /// </summary>
         protected void InitLocals(ValueType levelTemplateId)
         {
             m_DirtyLightprobes.Clear();
+            LoadLocals();
         }
 
         private void ReleaseResources()

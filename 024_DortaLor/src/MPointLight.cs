@@ -3,11 +3,24 @@ namespace DortaLor
     /// <summary>
     /// A point light of the level, with its gizmo and the visual shown while it is selected.
     /// </summary>
-    public abstract class MPointLight : MGameObjectTemplate
+    public class MPointLight : MGameObjectTemplate
     {
-        protected unsafe MPointLight(AlnoTix.EntityController controller, ls.GameObjectTemplate* clientTemplate, ls.GameObjectTemplate* serverTemplate)
+        public unsafe MPointLight(AlnoTix.EntityController controller, ls.GameObjectTemplate* clientTemplate, ls.GameObjectTemplate* serverTemplate)
             : base(controller, clientTemplate, serverTemplate)
         {
+        }
+
+        /// <summary>
+        /// The engine places no game object for it; the editor shows it through its template.
+        /// </summary>
+        public override unsafe ls.IGameObject* GetClientGameObject()
+        {
+            return null;
+        }
+
+        public override unsafe ls.IGameObject* GetServerGameObject()
+        {
+            return null;
         }
 
         private MEntityGizmo m_Gizmo;

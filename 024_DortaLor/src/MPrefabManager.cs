@@ -12,8 +12,6 @@ namespace DortaLor
     {
         private static MPrefabManager s_Instance;
 
-        private readonly Dictionary<string, List<Guid>> m_Prefabs = new Dictionary<string, List<Guid>>();
-
         public static MPrefabManager Instance
         {
             get
@@ -28,34 +26,64 @@ namespace DortaLor
             : base("Prefabs")
         {
             ObjectFolderName = "Prefabs";
+            AddTemplateType("prefab");
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MPrefab(owner, template, null);
+        }
+
+        private MPrefab GetPrefab(string name)
+        {
+            foreach (Entity entity in Objects.Values)
+            {
+                MPrefab prefab = entity as MPrefab;
+                if (prefab != null && prefab.Name == name)
+                    return prefab;
+            }
+            return null;
         }
 
         /// <summary>
-        /// The names of the prefabs made in this session.
+        /// The names of the level's prefabs.
         /// </summary>
         public ICollection<string> PrefabNames
         {
-            get { return m_Prefabs.Keys; }
+            get
+            {
+                List<string> names = new List<string>();
+                foreach (Entity entity in Objects.Values)
+                {
+                    if (entity is MPrefab)
+                        names.Add(entity.Name);
+                }
+                return names;
+            }
         }
 
         public IList<Guid> GetPrefabObjects(string name)
         {
-            List<Guid> objects;
-            return m_Prefabs.TryGetValue(name, out objects) ? objects : null;
+            MPrefab prefab = GetPrefab(name);
+            return prefab != null ? prefab.GetObjects() : null;
         }
 
         /// <summary>
         /// Makes a prefab of the selected objects that are open for edit: they join one new group,
-        /// kept under the prefab's name. Returns the objects, or null when none could join or the
-        /// name is taken.
+        /// and the prefab, a template of the loaded level in the middle of them, keeps them.
+        /// Returns the objects, or null when none could join, the name is taken or no level is
+        /// loaded.
         /// </summary>
-        public IList<Guid> CreatePrefab(string name, SelectionSet selection)
+        public unsafe IList<Guid> CreatePrefab(string name, SelectionSet selection)
         {
-            if (string.IsNullOrEmpty(name) || m_Prefabs.ContainsKey(name))
+            string level = ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null;
+            string bank = GetLevelTemplateBank(level);
+            if (string.IsNullOrEmpty(name) || GetPrefab(name) != null || bank == null)
                 return null;
 
             uint groupID = ToolFramework.Instance.GroupIDGetter.GetNextGroupID();
             List<Guid> objects = new List<Guid>();
+            Vector3 center = Vector3.Zero;
             foreach (ISelectable selectable in selection)
             {
                 Entity entity = selectable as Entity;
@@ -63,18 +91,22 @@ namespace DortaLor
                 {
                     entity.GroupID = groupID;
                     objects.Add(entity.GUID);
+                    center = center + entity.Position;
                 }
             }
             if (objects.Count == 0)
                 return null;
-            m_Prefabs.Add(name, objects);
-            return objects;
-        }
 
-        public override void Clear(bool andLevelTemplateObjects)
-        {
-            m_Prefabs.Clear();
-            base.Clear(andLevelTemplateObjects);
+            ls.GameObjectTemplate* template = ls.Globals.Template_Create("prefab", Guid.NewGuid(), name);
+            template->mLevelName.Set(level);
+            template->mFileName.Set(bank);
+            template->mGroupID = groupID;
+            ls.Globals.Template_SetChildren(template, objects.ToArray());
+            MGameObjectController kind;
+            Entity prefab = Wrap(this, template, out kind);
+            prefab.Position = center * (1.0f / objects.Count);
+            AddObject(prefab, true);
+            return objects;
         }
     }
 }

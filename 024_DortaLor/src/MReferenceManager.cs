@@ -29,6 +29,12 @@ namespace DortaLor
             : base("References")
         {
             ObjectFolderName = "References";
+            AddTemplateType("reference");
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MReference(owner, template, null);
         }
 
         private bool m_ShowReferences = true;

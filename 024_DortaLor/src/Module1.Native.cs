@@ -27,29 +27,58 @@ namespace DortaLor
             return ls.Globals.GetGameRenderView(app);
         }
 
+        /// <summary>
+        /// The modules of the engine's module map, in its order.
+        /// </summary>
+        private static readonly System.Collections.Generic.List<IntPtr> s_ModMap = new System.Collections.Generic.List<IntPtr>();
+
+        /// <summary>
+        /// Takes the engine's modules into the module map again.
+        /// </summary>
         internal static void ModuleManager_UpdateModMap(ls.ModManager* manager)
         {
+            s_ModMap.Clear();
+            int count = ls.Globals.GetModuleCount(manager);
+            for (int i = 0; i < count; ++i)
+                s_ModMap.Add((IntPtr)ls.Globals.GetAvailableModule(manager, i));
         }
 
         /// <summary>
-        /// The engine's module map; the stand-in's holds no entries.
+        /// The engine's module map: its entries' base at offset 4 and their count at offset 12,
+        /// entries 256 bytes apart. The stand-in's base is 0, so an entry is its offset from the
+        /// first, which the ModuleSettings helpers take back to its module.
         /// </summary>
         internal static ls.ModuleManager* ModuleManager_ModMap(ls.ModManager* manager)
         {
             ls.ModuleManager* map = (ls.ModuleManager*)Marshal.AllocHGlobal(sizeof(ls.ModuleManager));
             map->mEntries = 0;
-            map->mCount = 0;
+            map->mCount = s_ModMap.Count;
             return map;
+        }
+
+        /// <summary>
+        /// The module of a module map entry (an offset from the first entry), else the module
+        /// itself.
+        /// </summary>
+        private static ls.Module* ModMapModule(ls.Module* module)
+        {
+            long entry = (long)module;
+            return entry >= 0 && entry < s_ModMap.Count * 256L && entry % 256 == 0 ? (ls.Module*)s_ModMap[(int)(entry / 256)] : module;
         }
 
         internal static ls.STDWString* ModuleSettings_Directory(ls.Module* module)
         {
-            return &module->mFolder;
+            return &ModMapModule(module)->mFolder;
         }
 
         internal static ls.STDWString* ModuleSettings_Name(ls.Module* module)
         {
-            return &module->mName;
+            return &ModMapModule(module)->mName;
+        }
+
+        internal static ls.FixedString* ModuleSettings_Guid(ls.Module* module)
+        {
+            return &ModMapModule(module)->mGUID;
         }
 
         /// <summary>
@@ -95,7 +124,7 @@ namespace DortaLor
 
         internal static ls.STDWString* dhd(ls.Module* settings)
         {
-            return ModuleSettings_Directory(settings);
+            return &settings->mFolder;
         }
 
         internal static char* dhe(ls.STDWString* str)
@@ -158,10 +187,11 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Reloads the templates of the loaded module; the stand-in keeps none.
+        /// Reloads the root templates of the loaded module into the framework's template manager.
         /// </summary>
         internal static void dqc(ls.ModManager* manager)
         {
+            FrameworkPlugin.TemplateManager.LoadRootTemplates();
         }
     }
 

@@ -74,6 +74,8 @@ namespace DortaLor
 					// entry i starts at i * 256 bytes.
 					ls.Module* pModule = (ls.Module*)(i + *(int*)((byte*)manager + 4));
 					name += new String(Module1.String_CStr(Module1.ModuleSettings_Name(pModule)));
+					// The identifier closes the entry, where the selection is read back from.
+					name += " " + new String(Module1.String_CStr(Module1.ModuleSettings_Guid(pModule)));
 					name += ")";
 					moduleNames.Add(name);
 
@@ -107,8 +109,8 @@ namespace DortaLor
 					if (welcomeScreen.GetSelected().Length > 36)
 					{
 						// Takes the 36 characters just before the closing parenthesis; for "Dir
-						// (Name)" ending in a 36-character identifier plus ")", that is Length -
-						// 37 for 36 characters.
+						// (Name Identifier)" ending in a 36-character identifier plus ")", that is
+						// Length - 37 for 36 characters.
 						moduleGuid = welcomeScreen.GetSelected().Substring(welcomeScreen.GetSelected().Length - 37, 36);
 					}
 

@@ -45,6 +45,14 @@ namespace DortaLor
             return false;
         }
 
+        /// <summary>
+        /// The prefabs are templates of the level, so they go with it.
+        /// </summary>
+        public override void OnLevelUnloaded(object sender, EventArgs e)
+        {
+            m_PrefabManager.Clear();
+        }
+
         public override bool MouseUp(object b, System.Windows.Forms.MouseEventArgs c)
         {
             return false;

@@ -490,19 +490,15 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Shows the editor's preferences.
+        /// Shows the editor's preferences, through the option service that owns them, until they
+        /// are closed.
         /// </summary>
         private void OpenSettings()
         {
-            // The preferences open through the menu item that the option service adds.
-            Form mainForm = ToolFramework.Instance.MainForm;
-            if (mainForm != null && mainForm.MainMenuStrip != null)
+            OptionService options = ToolFramework.Instance.ServiceManagerInstance.GetService<OptionService>();
+            if (options != null)
             {
-                ToolStripItem[] items = mainForm.MainMenuStrip.Items.Find("Preferences", true);
-                if (items.Length > 0)
-                {
-                    items[0].PerformClick();
-                }
+                options.OpenPreferences(true);
             }
         }
 

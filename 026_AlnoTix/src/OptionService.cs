@@ -225,12 +225,23 @@ namespace AlnoTix
         #region EventHandler
         private void OnMenuItemClicked(object sender, EventArgs e)
         {
+            OpenPreferences(false);
+        }
+
+        /// <summary>
+        /// Opens the preferences dialog over the settings objects; modal holds the caller until it
+        /// is closed.
+        /// </summary>
+        public void OpenPreferences(bool modal)
+        {
             OptionForm l_settingForm = null;
-            // Each click creates a new dialog, which is shown modeless. The dialog is given the
-            // live list, not a copy of it.
+            // Each call creates a new dialog. The dialog is given the live list, not a copy of it.
             l_settingForm = new OptionForm(this);
             l_settingForm.UpdateProperties(m_PropertyGridObjects);
-            l_settingForm.Show();
+            if (modal)
+                l_settingForm.ShowDialog();
+            else
+                l_settingForm.Show();
         }
         #endregion
 

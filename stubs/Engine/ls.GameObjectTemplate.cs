@@ -1,5 +1,6 @@
 // Stand-in for the engine type ls::GameObjectTemplate: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// what the editor reads and writes, and the place of a level's template (position, rotation in
+// degrees, scale).
 namespace ls
 {
     public unsafe struct GameObjectTemplate
@@ -21,6 +22,9 @@ namespace ls
         public bool mAllowReceiveDecalWhenAnimated;
         public FixedString mTypeId;
         public bool mGlobal;
+        public Vector3 mTranslate;
+        public Vector3 mRotate;
+        public float mScale;
 
         public sbyte* Name
         {

@@ -31,8 +31,13 @@ namespace EoCPlugin
             }
         }
 
+        /// <summary>
+        /// The browser names a save game by its folder's name, which is found in the save game
+        /// folder.
+        /// </summary>
         public override void DeleteSaveGame(string saveGame)
         {
+            saveGame = Path.Combine(SaveGameRoot, saveGame);
             if (Directory.Exists(saveGame))
                 Directory.Delete(saveGame, true);
         }
@@ -41,7 +46,7 @@ namespace EoCPlugin
         {
             EoCPluginClass game = ToolFramework.Instance.Game as EoCPluginClass;
             if (game != null)
-                game.LoadSaveGame(saveGame);
+                game.LoadSaveGame(Path.Combine(SaveGameRoot, saveGame));
         }
     }
 }

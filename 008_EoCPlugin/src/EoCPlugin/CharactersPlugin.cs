@@ -14,5 +14,21 @@ namespace EoCPlugin
         {
             get { return "Characters"; }
         }
+
+        protected override AlnoTix.EntityPanel CreateListPanel()
+        {
+            return new CharactersPanel(Controller);
+        }
+    }
+
+    /// <summary>
+    /// The list of the level's characters.
+    /// </summary>
+    public class CharactersPanel : AlnoTix.EntityPanel
+    {
+        public CharactersPanel(AlnoTix.EntityController controller)
+            : base(controller, null)
+        {
+        }
     }
 }

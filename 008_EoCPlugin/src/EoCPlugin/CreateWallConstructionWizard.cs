@@ -14,5 +14,13 @@ namespace EoCPlugin
             if (m_Construction != null && string.IsNullOrEmpty(txtName.Text))
                 txtName.Text = m_Construction.Name;
         }
+
+        /// <summary>
+        /// The construction becomes a root template of the loaded module under the typed name.
+        /// </summary>
+        protected override bool CreateObject(string type, string name)
+        {
+            return m_Construction != null && DortaLor.FrameworkPlugin.TemplateManager.CreateRootTemplate(MWallManager.TemplateType, null, name) != null;
+        }
     }
 }

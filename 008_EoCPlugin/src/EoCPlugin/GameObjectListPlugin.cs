@@ -19,6 +19,12 @@ namespace EoCPlugin
 
         protected abstract string Title { get; }
 
+        /// <summary>
+        /// The panel of the controller's objects, of a type of its own (the panel service keeps
+        /// one panel a type).
+        /// </summary>
+        protected abstract EntityPanel CreateListPanel();
+
         private string PanelName
         {
             get { return Title + "Panel"; }
@@ -65,7 +71,7 @@ namespace EoCPlugin
             PanelService panelService = ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>();
             if (panelService != null)
             {
-                EntityPanel panel = new EntityPanel(Controller, null);
+                EntityPanel panel = CreateListPanel();
                 panel.Name = PanelName;
                 panel.Text = Title;
                 panel.Hide();

@@ -43,6 +43,15 @@ namespace EoCPlugin
         private MItemManager()
         {
             DefaultXML = "items-";
+            AddTemplateType("item");
+            AddTemplateType("scenery");
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            if (new string(template->mTypeId.mData) == "scenery")
+                return new MScenery(owner, (eoc.ItemTemplate*)template, null);
+            return new MItem(owner, (eoc.ItemTemplate*)template, null);
         }
 
 		private unsafe ecl.ItemManager* GetManager()

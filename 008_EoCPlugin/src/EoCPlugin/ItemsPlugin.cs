@@ -14,5 +14,21 @@ namespace EoCPlugin
         {
             get { return "Items"; }
         }
+
+        protected override AlnoTix.EntityPanel CreateListPanel()
+        {
+            return new ItemsPanel(Controller);
+        }
+    }
+
+    /// <summary>
+    /// The list of the level's items.
+    /// </summary>
+    public class ItemsPanel : AlnoTix.EntityPanel
+    {
+        public ItemsPanel(AlnoTix.EntityController controller)
+            : base(controller, null)
+        {
+        }
     }
 }

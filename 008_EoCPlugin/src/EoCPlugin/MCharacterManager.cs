@@ -24,6 +24,12 @@ namespace EoCPlugin
         private MCharacterManager()
         {
             DefaultXML = "characters-";
+            AddTemplateType("character");
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MCharacter(owner, (eoc.CharacterTemplate*)template, null);
         }
 
         public override string Name

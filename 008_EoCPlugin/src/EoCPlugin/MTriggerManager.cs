@@ -39,6 +39,12 @@ namespace EoCPlugin
         private MTriggerManager()
         {
             DefaultXML = "triggers-";
+            AddTemplateType("trigger");
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MEoCTrigger(owner, (ls.TriggerTemplate*)template, null);
         }
 
         /// <summary>

@@ -211,6 +211,19 @@ namespace EoCPlugin
             m_SelectedWallPieces = [];
             // Default XML name prefix for saved wall constructions.
             DefaultXML = "WallConstructions-";
+            AddTemplateType(TemplateType);
+        }
+
+        /// <summary>
+        /// The engine's type of wall construction templates.
+        /// </summary>
+        public const string TemplateType = "wallconstruction";
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            MWallConstruction construction = new MWallConstruction(owner, System.Guid.Empty);
+            construction.Rename(new string(template->mName.mData));
+            return construction;
         }
 
         private static MWallManager s_Instance;

@@ -100,6 +100,7 @@ namespace LSFrameworkPluginCSharp
 
             m_Projects = new ListBox { Dock = DockStyle.Fill };
             m_Projects.DoubleClick += (s, e) => RequestOpen();
+            m_Projects.KeyDown += OnProjectsKeyDown;
             m_SaveGames = new ListBox { Dock = DockStyle.Fill };
             m_SaveGames.DoubleClick += (s, e) => RequestOpenSaveGame();
             m_SaveGames.KeyDown += OnSaveGamesKeyDown;
@@ -124,7 +125,9 @@ namespace LSFrameworkPluginCSharp
             ok.Click += (s, e) => RequestSelectedTab();
             m_BtnSettings = new Button { Text = "Settings...", Visible = showSettings };
             m_BtnSettings.Click += (s, e) => { SettingsRequested = true; DialogResult = DialogResult.OK; };
-            buttons.Controls.AddRange(new Control[] { cancel, ok, m_BtnSettings });
+            Button import = new Button { Text = "Import..." };
+            import.Click += OnImportClick;
+            buttons.Controls.AddRange(new Control[] { cancel, ok, m_BtnSettings, import });
             CancelButton = cancel;
 
             Controls.Add(m_Tabs);
@@ -238,6 +241,46 @@ namespace LSFrameworkPluginCSharp
             CreateTemplate = m_CreateTemplate.SelectedItem as string;
             CreateRequested = true;
             DialogResult = DialogResult.OK;
+        }
+
+        /// <summary>
+        /// Asks for the folder of the project to import (its folder in the Mods folder of another
+        /// data folder).
+        /// </summary>
+        private void OnImportClick(object sender, EventArgs e)
+        {
+            using (FolderBrowserDialog dialog = new FolderBrowserDialog { Description = "The project's folder in the Mods folder of its data folder" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    ImportProject(dialog.SelectedPath);
+            }
+        }
+
+        /// <summary>
+        /// Has the interaction interface import the project of the folder (Mods\Name in its data
+        /// folder); false when there is no interface or the import did not happen.
+        /// </summary>
+        public bool ImportProject(string projectFolder)
+        {
+            if (InteractionInterface == null || string.IsNullOrEmpty(projectFolder))
+                return false;
+            projectFolder = projectFolder.TrimEnd('\\', '/');
+            string dataFolder = System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(projectFolder));
+            return InteractionInterface.ImportProject(System.IO.Path.GetFileName(projectFolder), dataFolder);
+        }
+
+        /// <summary>
+        /// Delete removes a project that may be deleted once the interaction interface has
+        /// deleted it.
+        /// </summary>
+        private void OnProjectsKeyDown(object sender, KeyEventArgs e)
+        {
+            EditorBrowserContentItem item = SelectedContentItem;
+            if (e.KeyCode == Keys.Delete && item != null && item.CanDelete && !item.IsStandardProject && InteractionInterface != null && InteractionInterface.DeleteLevel(item.ItemName))
+            {
+                m_RootFolder.Items.Remove(item);
+                m_Projects.Items.Remove(item);
+            }
         }
 
         private void OnSaveGamesKeyDown(object sender, KeyEventArgs e)

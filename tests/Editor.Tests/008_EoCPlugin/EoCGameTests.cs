@@ -26,6 +26,17 @@ namespace Editor.Tests
             public override void OnSessionUnloaded(object sender, EventArgs e) { Log.Add("unloaded"); }
         }
 
+        /// <summary>
+        /// A module of the engine's, by its identifier.
+        /// </summary>
+        private static unsafe string NewModule()
+        {
+            Assert.True(new DortaLor.FrameworkPlugin().Init());
+            string guid = Guid.NewGuid().ToString();
+            ls.Globals.ModuleManager_CreateModule(DortaLor.FrameworkPlugin.ModManager, "Mod" + Guid.NewGuid().ToString("N"), "Adventure", guid);
+            return guid;
+        }
+
         private static EoCPluginClass Game
         {
             get
@@ -65,13 +76,15 @@ namespace Editor.Tests
         {
             EoCPluginClass game = Game;
             Assert.Same(game, ToolFramework.Instance.Game);
+            string modA = NewModule(), modB = NewModule();
+            game.LoadModule(modA);
             SessionPlugin plugin = new SessionPlugin();
+            game.LoadModule(modB);
+            // A module the engine doesn't have is refused.
+            game.LoadModule("ModC");
 
-            game.LoadModule("ModA");
-            game.LoadModule("ModB");
-
-            Assert.Equal(new[] { "loaded", "unloaded", "loaded" }, plugin.Log);
-            Assert.Equal("ModB", game.CurrentModule);
+            Assert.Equal(new[] { "unloaded", "loaded" }, plugin.Log);
+            Assert.Equal(modB, game.CurrentModule);
         }
 
         [Fact]
@@ -95,7 +108,7 @@ namespace Editor.Tests
             game.LevelUnloaded += unloaded;
             try
             {
-                game.LoadModule("ModA");
+                game.LoadModule(NewModule());
                 events.Clear();
                 game.CanLoadLevel = false;
                 Assert.False(game.LoadLevel("Arena"));

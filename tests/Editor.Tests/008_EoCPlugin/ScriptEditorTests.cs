@@ -24,7 +24,8 @@ namespace Editor.Tests
             string name = "Scripts" + Guid.NewGuid().ToString("N");
             string guid = Guid.NewGuid().ToString();
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, name, "Adventure", guid);
-            Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, guid));
+            ((ToolFramework.Instance.Game as EoCPlugin.EoCPluginClass) ?? new EoCPlugin.EoCPluginClass()).LoadModule(guid);
+            Assert.Equal(guid, FrameworkPlugin.MModManager.ActiveMod.GUID.ToString());
 
             m_Root = Path.Combine(Path.GetTempPath(), "eoc-scripts-" + Guid.NewGuid().ToString("N")) + "/";
             ToolFramework.Instance.GameDataPath = m_Root;

@@ -30,7 +30,8 @@ namespace Editor.Tests
             Assert.True(framework.Init());
             string guid = Guid.NewGuid().ToString();
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, "Speakers" + Guid.NewGuid().ToString("N"), "Adventure", guid);
-            Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, guid));
+            ((ToolFramework.Instance.Game as EoCPlugin.EoCPluginClass) ?? new EoCPlugin.EoCPluginClass()).LoadModule(guid);
+            Assert.Equal(guid, FrameworkPlugin.MModManager.ActiveMod.GUID.ToString());
             m_Root = Path.Combine(Path.GetTempPath(), "eoc-speakers-" + Guid.NewGuid().ToString("N"));
             ToolFramework.Instance.GameDataPath = m_Root + Path.DirectorySeparatorChar;
 

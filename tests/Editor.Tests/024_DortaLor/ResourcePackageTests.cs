@@ -22,7 +22,8 @@ namespace Editor.Tests
             Assert.True(new FrameworkPlugin().Init());
             string guid = Guid.NewGuid().ToString();
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, "Main", "Adventure", guid);
-            Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, guid));
+            ((ToolFramework.Instance.Game as EoCPlugin.EoCPluginClass) ?? new EoCPlugin.EoCPluginClass()).LoadModule(guid);
+            Assert.Equal(guid, FrameworkPlugin.MModManager.ActiveMod.GUID.ToString());
             m_DataPath = Path.Combine(Path.GetTempPath(), "dortalor-" + Guid.NewGuid().ToString("N"));
             ToolFramework.Instance.GameDataPath = m_DataPath + Path.DirectorySeparatorChar;
         }
