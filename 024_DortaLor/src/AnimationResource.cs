@@ -67,6 +67,11 @@ namespace DortaLor
         {
         }
 
+        public unsafe AnimationResource(ResourceManager resourceManager, ls.AnimationResource* resource)
+            : base(resource != null ? &resource->Resource : null)
+        {
+        }
+
         /// <summary>
         /// Only drops the reference. The key objects themselves hold no native data here.
         /// </summary>

@@ -204,6 +204,10 @@ namespace DortaLor
                 selected.Add((Resource)item.Tag);
             }
             ResourceManager.Instance.SelectedResources = selected;
+            // The chosen resources become the editor's selection, which the sound control, the
+            // preview and the property panels follow; emptying the list leaves it as it is.
+            if (selected.Count > 0)
+                SelectionManager.Instance.Select(this, selected.ConvertAll(resource => (ISelectable)resource), false);
         }
 
         /// <summary>

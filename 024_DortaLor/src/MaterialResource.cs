@@ -13,17 +13,19 @@ namespace DortaLor
         private readonly List<MaterialScalarParameter> m_ScalarParameters = new List<MaterialScalarParameter>();
         private readonly List<MaterialTexture2DParameter> m_Texture2DParameters = new List<MaterialTexture2DParameter>();
         private readonly List<MaterialVectorParameter> m_VectorParameters = new List<MaterialVectorParameter>();
-        private string m_MaterialName = string.Empty;
 
         public unsafe MaterialResource(ResourceManager resourceManager, ls.MaterialResource* resource)
             : base((ls.Resource*)resource)
         {
         }
 
-        public string MaterialName
+        /// <summary>
+        /// Kept by the engine resource, so the name outlives the wrapper when the bank reloads.
+        /// </summary>
+        public unsafe string MaterialName
         {
-            get { return m_MaterialName; }
-            set { m_MaterialName = value; }
+            get { return ls.Globals.Material_GetName(m_Resource); }
+            set { ls.Globals.Material_SetName(m_Resource, value); }
         }
 
         public List<MaterialScalarParameter> ScalarParameters

@@ -55,6 +55,11 @@ namespace DortaLor
 
         }
 
+        public unsafe PhysicsResource(ResourceManager resourceManager, ls.PhysicsResource* resource)
+            : base(resource != null ? &resource->Resource : null)
+        {
+        }
+
         public bool CreatedFromFile
         {
             get

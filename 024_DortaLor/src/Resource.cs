@@ -53,7 +53,19 @@ namespace DortaLor
                 case ls.EResourceType.AnimationSet:
                     return new AnimationSetResource(manager, (ls.AnimationSetResource*)resource);
                 case ls.EResourceType.MATERIAL:
+                    return new MaterialResource(manager, (ls.MaterialResource*)resource);
+                case ls.EResourceType.MATERIALSET:
                     return new MaterialSetResource(manager, (ls.MaterialSetResource*)resource);
+                case ls.EResourceType.TEXTURE:
+                    return new TextureResource(manager, (ls.TextureResource*)((byte*)resource - 4));
+                case ls.EResourceType.SOUND:
+                    return new SoundResource(manager, (ls.SoundResource*)((byte*)resource - 4));
+                case ls.EResourceType.PHYSICS:
+                    return new PhysicsResource(manager, (ls.PhysicsResource*)((byte*)resource - 4));
+                case ls.EResourceType.ANIMATION:
+                    return new AnimationResource(manager, (ls.AnimationResource*)((byte*)resource - 4));
+                case ls.EResourceType.SCRIPT:
+                    return new ScriptResource(manager, resource);
                 default:
                     return null;
             }

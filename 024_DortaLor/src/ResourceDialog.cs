@@ -6,8 +6,8 @@ using AlnoTix;
 namespace DortaLor
 {
     /// <summary>
-    /// The resource manager window that the toolbar opens: a content browser of its own, kept above
-    /// the main window.
+    /// The resource manager window that the toolbar opens: it shows the registered content browser
+    /// ("ContentBrowserPanel"), which the editors listen to, kept above the main window.
     /// </summary>
     public class ResourceDialog : Form
     {
@@ -32,13 +32,13 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Shows the resource bank in the dialog's browser.
+        /// Shows the resource bank in the registered browser, which the dialog hosts while open.
         /// </summary>
         public void Init()
         {
             ResourceManager.Instance.Init();
 
-            m_Browser = new ContentBrowser();
+            m_Browser = (ContentBrowser)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("ContentBrowserPanel");
             m_Browser.TopLevel = false;
             m_Browser.FormBorderStyle = FormBorderStyle.None;
             m_Browser.Dock = DockStyle.Fill;
@@ -62,6 +62,20 @@ namespace DortaLor
             {
                 previewService.DockPanel(ToolFramework.Instance.MainDockPanel, WeifenLuo.WinFormsUI.Docking.DockState.DockRight);
             }
+        }
+
+        /// <summary>
+        /// The registered browser outlives the dialog: it is handed back before the dialog's
+        /// controls are disposed.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_Browser != null)
+            {
+                m_Browser.Hide();
+                Controls.Remove(m_Browser);
+            }
+            base.Dispose(disposing);
         }
 
         public WindowStateSettings SaveWindowState()

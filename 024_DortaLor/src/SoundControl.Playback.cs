@@ -116,6 +116,7 @@ namespace DortaLor
 
             public static void UnloadSoundEvent(ls.SoundManager* soundManager, ls.SoundEvent* soundEvent, int flags)
             {
+                ls.Globals.Sound_UnloadEvent(soundManager, soundEvent);
             }
 
             public static ls.SoundObject* PlaySoundEvent(ls.SoundEvent* soundEvent, SoundPlayDelegate played)
@@ -127,6 +128,7 @@ namespace DortaLor
 
             public static void StopSoundObject(ls.SoundObject* soundObject)
             {
+                ls.Globals.Sound_Stop(soundObject);
             }
         }
     }

@@ -31,6 +31,11 @@ namespace DortaLor
             }
         }
 
+        public unsafe SoundResource(ResourceManager resourceManager, ls.SoundResource* resource)
+            : base(resource != null ? &resource->Resource : null)
+        {
+        }
+
         [VisualHint.SmartPropertyGrid.PropertyHideAttribute]
         public string TabId
         {

@@ -15,6 +15,11 @@ namespace DortaLor
         {
         }
 
+        public unsafe TextureResource(ResourceManager resourceManager, ls.TextureResource* resource)
+            : base(resource != null ? &resource->Resource : null)
+        {
+        }
+
         public string TextureName
         {
             get

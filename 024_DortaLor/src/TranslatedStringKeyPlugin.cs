@@ -104,17 +104,18 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// The localization folders of the loaded module and of the modules it depends on.
+        /// The localization folders of the loaded module and of the modules it depends on: each
+        /// module's Public folder's Localization, whose sub folders hold the string tables.
         /// </summary>
         public List<string> GetLocalizationRoots()
         {
             List<string> roots = new List<string>();
-            string mods = Path.Combine(ToolFramework.Instance.GameDataPath, "Mods");
+            string publicPath = Path.Combine(ToolFramework.Instance.GameDataPath, "Public");
             MModule active = FrameworkPlugin.MModManager != null ? FrameworkPlugin.MModManager.ActiveMod : null;
             if (active != null)
             {
                 foreach (MModule module in active.GetLoadOrderedModules())
-                    roots.Add(Path.Combine(mods, module.Folder, "Localization"));
+                    roots.Add(Path.Combine(publicPath, module.Folder, "Localization"));
             }
             return roots;
         }

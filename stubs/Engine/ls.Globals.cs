@@ -150,6 +150,7 @@ namespace ls
             public char* Package;
             public char* Source;
             public bool Active = true;
+            public string MaterialName = string.Empty;
         }
 
         private static ResourceManager* s_ResourceManager;
@@ -496,17 +497,39 @@ namespace ls
         }
 
         /// <summary>
-        /// The sound event of the resource hash; the stand-in plays no sound, so each is an empty
-        /// handle.
+        /// The sound event of the resource hash, with its data loaded.
         /// </summary>
         public static SoundEvent* Sound_FindEvent(uint hash)
         {
-            return (SoundEvent*)Marshal.AllocHGlobal(sizeof(SoundEvent));
+            SoundEvent* soundEvent = (SoundEvent*)Marshal.AllocHGlobal(sizeof(SoundEvent));
+            soundEvent->mLoaded = true;
+            return soundEvent;
         }
 
+        /// <summary>
+        /// Lets go of the event's data; a later play loads it again.
+        /// </summary>
+        public static void Sound_UnloadEvent(SoundManager* soundManager, SoundEvent* soundEvent)
+        {
+            soundEvent->mLoaded = false;
+        }
+
+        /// <summary>
+        /// Starts a playing of the event (loading its data when it was let go), which lasts until
+        /// it is stopped.
+        /// </summary>
         public static SoundObject* Sound_Play(SoundEvent* soundEvent)
         {
-            return (SoundObject*)Marshal.AllocHGlobal(sizeof(SoundObject));
+            soundEvent->mLoaded = true;
+            SoundObject* soundObject = (SoundObject*)Marshal.AllocHGlobal(sizeof(SoundObject));
+            soundObject->mEvent = soundEvent;
+            soundObject->mPlaying = true;
+            return soundObject;
+        }
+
+        public static void Sound_Stop(SoundObject* soundObject)
+        {
+            soundObject->mPlaying = false;
         }
 
         #endregion
@@ -521,6 +544,19 @@ namespace ls
 
         public static void Material_Refresh(Resource* material)
         {
+        }
+
+        /// <summary>
+        /// The name of the material that a material resource instances.
+        /// </summary>
+        public static string Material_GetName(Resource* material)
+        {
+            return Record(material).MaterialName;
+        }
+
+        public static void Material_SetName(Resource* material, string name)
+        {
+            Record(material).MaterialName = name;
         }
 
         public static void Visual_SetTransitions(Visual* visual, int count)

@@ -1,9 +1,9 @@
-// Stand-in for the engine type ls::SoundEvent: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine type ls::SoundEvent: the sound event of a resource, and whether its data
+// is loaded.
 namespace ls
 {
     public unsafe struct SoundEvent
     {
-        private int m_Id;
+        public bool mLoaded;
     }
 }

@@ -1,9 +1,10 @@
-// Stand-in for the engine type ls::SoundObject: used by the editor through pointers; it holds only
-// what the editor reads and writes.
+// Stand-in for the engine type ls::SoundObject: one playing of a sound event; it plays until it is
+// stopped.
 namespace ls
 {
     public unsafe struct SoundObject
     {
-        private int m_Id;
+        public SoundEvent* mEvent;
+        public bool mPlaying;
     }
 }

@@ -17,7 +17,8 @@ namespace ls
         public char* mBankFilename;
 
         /// <summary>
-        /// The length of the sound in seconds; the stand-in plays none, so it has no length.
+        /// The length of the sound in seconds; the stand-in's sounds play until stopped, so they
+        /// have no length.
         /// </summary>
         public float Length()
         {

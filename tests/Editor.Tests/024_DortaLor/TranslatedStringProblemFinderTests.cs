@@ -37,9 +37,10 @@ namespace Editor.Tests
             string name = "Loca" + Guid.NewGuid().ToString("N");
             string guid = Guid.NewGuid().ToString();
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, name, "Adventure", guid);
-            Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, guid));
+            ((ToolFramework.Instance.Game as EoCPlugin.EoCPluginClass) ?? new EoCPlugin.EoCPluginClass()).LoadModule(guid);
+            Assert.Equal(guid, FrameworkPlugin.MModManager.ActiveMod.GUID.ToString());
             ToolFramework.Instance.GameDataPath = m_DataPath + Path.DirectorySeparatorChar;
-            m_Localization = Path.Combine(m_DataPath, "Mods", name, "Localization");
+            m_Localization = Path.Combine(m_DataPath, "Public", name, "Localization");
             Directory.CreateDirectory(m_Localization);
 
             m_Plugin = new TranslatedStringKeyPlugin();
@@ -145,6 +146,33 @@ namespace Editor.Tests
             Assert.Equal("Goodbye, then", bye["Content"]);
             Assert.True(panel.Dirty);
             Assert.Equal("Dialogs.lsb*", panel.Text);
+            finder.Dispose();
+        }
+
+        [Fact]
+        public void ExportedStatsStringsShowInTheKeyEditorAndTheProblemFinder()
+        {
+            // Written as the stats exporter writes a table: into its sub category's folder.
+            string weapons = Path.Combine(m_Localization, "Stats", "Weapon.lsb");
+            Directory.CreateDirectory(Path.GetDirectoryName(weapons));
+            MTranslatedStringTable table = new MTranslatedStringTable();
+            table.EditTranslatedString("hBlade", "A sharp blade");
+            MObjectVisitor writer = new MObjectVisitor();
+            writer.SetIOType(EIOType.IO_WRITE);
+            table.Visit(writer);
+            Assert.True(writer.Save(weapons));
+
+            m_Plugin.CreatePanel(this);
+            TranslatedStringKeyEditorForm editor = m_Plugin.GetTranslatedStringKeyEditorForm();
+            TreeNode stats = Find<TreeView>(editor).Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Stats");
+            TreeNode file = stats.Nodes.Cast<TreeNode>().Single(n => n.Text == "Weapon.lsb");
+            editor.CreateTranslatedStringKeyPanel((string)file.Tag);
+            Assert.Equal("A sharp blade", editor.CurrentPanel.GetTable().Rows.Find("hBlade")["Content"]);
+
+            // A stats string names no speaker.
+            TranslatedStringKeyProblemFinder finder = new TranslatedStringKeyProblemFinder(editor);
+            finder.Show();
+            Assert.Equal(new[] { weapons + "(hBlade)" }, Refresh(finder).ToArray());
             finder.Dispose();
         }
     }

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Windows.Forms;
+using AlnoTix;
+using DortaLor;
+using EoCPlugin;
+using GalroTec.ResourceUsagePanel.MVVM.ViewModels;
+using Xunit;
+
+namespace Editor.Tests
+{
+    /// <summary>
+    /// A package holding one resource of each kind, imported through the resource manager: the
+    /// toolbar's Resources dialog shows the registered content browser, where each kind opens in
+    /// its editor, a sound plays and stops, and resource usage finds a material.
+    /// </summary>
+    [Collection("AlnoTix framework")]
+    public unsafe class ResourceKindsTests : IDisposable
+    {
+        private readonly string m_DataPath = Path.Combine(Path.GetTempPath(), "kinds-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Package = "Kinds" + Guid.NewGuid().ToString("N");
+        private readonly ServiceManager m_OldServices = ToolFramework.Instance.ServiceManagerInstance;
+        private readonly PluginService m_Plugins = new PluginService();
+        private readonly ToolBarService m_ToolBar = new ToolBarService();
+        private readonly ResourceManagerPlugin m_Resources = new ResourceManagerPlugin();
+        private readonly ScriptPlugin m_Scripts;
+        private readonly string m_Script;
+
+        public ResourceKindsTests()
+        {
+            // The services and plug-ins the resource jobs go through, in the start's order.
+            ServiceManager services = new ServiceManager();
+            ToolFramework.Instance.ServiceManagerInstance = services;
+            services.AddService(ToolFramework.Instance.MessageService);
+            services.AddService(m_Plugins);
+            services.AddService(new PanelService());
+            m_ToolBar.Initialize();
+            services.AddService(m_ToolBar);
+            services.AddService(new SideBarService());
+            services.AddService(new TickService());
+            services.AddService(new FileEventService());
+            if (ToolFramework.Instance.Game == null)
+                new EoCPluginClass();
+
+            Directory.CreateDirectory(m_DataPath);
+            ToolFramework.Instance.GameDataPath = m_DataPath + Path.DirectorySeparatorChar;
+            m_Plugins.AddPlugin(new FrameworkPlugin());
+            string guid = Guid.NewGuid().ToString();
+            ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, "Main", "Adventure", guid);
+            Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, guid));
+
+            m_Plugins.AddPlugin(m_Resources);
+            Assert.True(m_Resources.Start());
+            m_Scripts = new ScriptPlugin();
+            m_Plugins.AddPlugin(m_Scripts);
+            Assert.True(m_Scripts.Start());
+
+            string folder = Path.Combine(m_DataPath, "Public", "Main", "Content", "Assets", "[PAK]_" + m_Package);
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(Path.Combine(folder, m_Package + ".lsb"), new byte[0]);
+            m_Script = Path.Combine(m_DataPath, "Guard.charScript");
+            File.WriteAllText(m_Script, "INIT\nEVENTS\n");
+
+            // Imported as the import wizard does, one of each kind.
+            ResourceManager manager = ResourceManager.Instance;
+            manager.Init();
+            manager.FlagResourcesUpdated();
+            manager.AddVisual(Path.Combine(m_DataPath, "Rock.gr2"), m_Package, "Rock", false);
+            manager.AddMaterial(Path.Combine(m_DataPath, "Rock.lsm"), m_Package, "RockMaterial", false);
+            manager.AddTexture(Path.Combine(m_DataPath, "Rock.dds"), m_Package, "RockTexture", new ImportResourceExtraData(), false);
+            manager.AddAnimation(Path.Combine(m_DataPath, "Walk.gr2"), m_Package, "Walk", false);
+            manager.AddPhysics(Path.Combine(m_DataPath, "Rock.bullet"), m_Package, "RockPhysics", new ImportResourceExtraData(), false);
+            manager.AddScript(m_Script, m_Package, "Guard", false);
+            manager.AddSound(Path.Combine(m_DataPath, "Footstep.wem"), m_Package, false);
+        }
+
+        public void Dispose()
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (form is ResourceDialog || form is SoundControl || form is EditVisualResourceDialog || form is MaterialResourceEditorPanel || form is ScriptDialog)
+                    form.Close();
+            }
+            m_Plugins.RemovePlugin(m_Resources);
+            m_Plugins.RemovePlugin(m_Scripts);
+            SelectionManager.Instance.DeselectAll(null, false);
+            Browser.Dispose();
+            ToolFramework.Instance.ServiceManagerInstance = m_OldServices;
+            try { Directory.Delete(m_DataPath, true); } catch (IOException) { }
+            ResourceManager.Instance.ResourceBank.Load();
+        }
+
+        private static ContentBrowser Browser
+        {
+            get { return (ContentBrowser)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("ContentBrowserPanel"); }
+        }
+
+        private static ListView List(ContentBrowser browser)
+        {
+            return browser.Controls.OfType<SplitContainer>().Single().Panel2.Controls.OfType<ListView>().Single();
+        }
+
+        /// <summary>
+        /// The toolbar's Resources button.
+        /// </summary>
+        private ResourceDialog OpenResourcesDialog()
+        {
+            Dictionary<string, ToolStrip> bars = (Dictionary<string, ToolStrip>)typeof(ToolBarService).GetField("m_ToolStrips", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_ToolBar);
+            bars["Tools"].Items.Cast<ToolStripItem>().Single(item => item.ToolTipText == "Create and view resources").PerformClick();
+            return Application.OpenForms.OfType<ResourceDialog>().Single();
+        }
+
+        /// <summary>
+        /// Double-clicks the resource of that name in the shown package.
+        /// </summary>
+        private void Open(ContentBrowser browser, string name)
+        {
+            ListView list = List(browser);
+            list.SelectedItems.Clear();
+            list.Items.Cast<ListViewItem>().Single(item => item.Text == name).Selected = true;
+            typeof(ContentBrowser).GetMethod("OnResourceDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(browser, new object[] { list, EventArgs.Empty });
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Mono's reflection misreads pointer fields, so the field is read by a small method of its
+        /// own.
+        /// </summary>
+        private static IntPtr PointerField(object owner, string name)
+        {
+            FieldInfo field = owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+            DynamicMethod read = new DynamicMethod("Read", typeof(IntPtr), new[] { typeof(object) }, owner.GetType(), true);
+            ILGenerator il = read.GetILGenerator();
+            il.Emit(OpCodes.Ldarg_0);
+            il.Emit(OpCodes.Castclass, owner.GetType());
+            il.Emit(OpCodes.Ldfld, field);
+            il.Emit(OpCodes.Ret);
+            return (IntPtr)read.Invoke(null, new[] { owner });
+        }
+
+        [Fact]
+        public void EachKindOpensInItsEditorFromTheResourcesDialog()
+        {
+            ResourceDialog dialog = OpenResourcesDialog();
+            ContentBrowser browser = Browser;
+            Assert.Same(browser, dialog.Browser);
+            Assert.True(browser.Visible);
+
+            browser.SelectPackage(m_Package);
+            Assert.Equal(
+                new[] { "AnimationResource Walk", "MaterialResource RockMaterial", "PhysicsResource RockPhysics", "ScriptResource Guard", "SoundResource Footstep", "TextureResource RockTexture", "VisualResource Rock" },
+                List(browser).Items.Cast<ListViewItem>().Select(item => item.SubItems[1].Text + " " + item.Text).OrderBy(s => s).ToArray());
+
+            Open(browser, "Rock");
+            Assert.Contains(Application.OpenForms.OfType<EditVisualResourceDialog>(), form => form.Visible);
+            // The material editor closes once the material is named; the name stays with the
+            // resource when the bank reloads.
+            Open(browser, "RockMaterial");
+            MaterialResourceEditorPanel material = Application.OpenForms.OfType<MaterialResourceEditorPanel>().Single();
+            material.Controls.Find("materialNameTextBox", true).Single().Text = "Stone";
+            ((Button)material.Controls.Find("okButton", true).Single()).PerformClick();
+            Assert.True(material.IsDisposed);
+            ResourceManager.Instance.FlagResourcesUpdated();
+            Open(browser, "RockMaterial");
+            material = Application.OpenForms.OfType<MaterialResourceEditorPanel>().Single();
+            Assert.Equal("Stone", material.Controls.Find("materialNameTextBox", true).Single().Text);
+            Open(browser, "Guard");
+            Assert.Equal(new[] { m_Script }, MScriptManager.ScriptEditor.GetScriptPanels().Keys.ToArray());
+
+            // A chosen animation or texture is the editor's selection, which the visual's and the
+            // material's editors assign from.
+            Open(browser, "Walk");
+            Assert.IsType<AnimationResource>(SelectionManager.Instance.CurrentSelection.Single());
+            Open(browser, "RockTexture");
+            Assert.IsType<TextureResource>(ResourceManager.Instance.SelectedResources.Single());
+
+            // Closing the dialog leaves the registered browser to the next one.
+            dialog.Close();
+            Application.DoEvents();
+            Assert.False(browser.IsDisposed);
+            ResourceDialog reopened = OpenResourcesDialog();
+            Assert.NotSame(dialog, reopened);
+            Assert.Same(browser, reopened.Browser);
+            Assert.Equal(m_Package, browser.FirstActivePackage);
+        }
+
+        [Fact]
+        public void SoundPlaysAndStops()
+        {
+            OpenResourcesDialog();
+            ContentBrowser browser = Browser;
+            browser.SelectPackage(m_Package);
+            Open(browser, "Footstep");
+
+            SoundControl control = Application.OpenForms.OfType<SoundControl>().Single();
+            Assert.Equal("Footstep", control.Controls.Find("txt_SoundEvents", true).Single().Text);
+            ((Button)control.Controls.Find("btn_Play", true).Single()).PerformClick();
+            ls.SoundObject* sound = (ls.SoundObject*)PointerField(control, "m_SoundObject");
+            Assert.True(sound->mPlaying);
+            Assert.True(sound->mEvent->mLoaded);
+
+            ((Button)control.Controls.Find("btn_Stop", true).Single()).PerformClick();
+            Assert.False(sound->mPlaying);
+
+            // A sound no longer chosen lets go of its event, which is not preloaded.
+            Open(browser, "Rock");
+            Assert.False(sound->mEvent->mLoaded);
+        }
+
+        [Fact]
+        public void MaterialUsageSelectsTheMaterialInTheResourcesDialog()
+        {
+            Resource material = ResourceManager.Instance.ResourceBank.GetPackage(m_Package).GetResources().Single(resource => resource.Name == "RockMaterial");
+            MaterialsUsageViewModel materials = new MaterialsUsageViewModel();
+            materials.RefreshData(null);
+            materials.SelectedItem = materials.Items.Single(item => item.Id == material.GUID.ToString());
+
+            materials.SelectRelatedVisualsInResMan(null);
+
+            ResourceDialog dialog = Application.OpenForms.OfType<ResourceDialog>().Single();
+            Assert.True(dialog.Visible);
+            Assert.Equal(m_Package, dialog.Browser.FirstActivePackage);
+            Assert.Equal(new[] { material.GUID }, dialog.Browser.SelectedObjects.Cast<Resource>().Select(resource => resource.GUID).ToArray());
+        }
+    }
+}
