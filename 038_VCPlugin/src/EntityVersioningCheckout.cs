@@ -194,7 +194,7 @@ namespace VCPlugin
 						{
 							reason = "out of sync: " + file;
 						}
-						else if (info.Status == FileStatus.Open && !string.IsNullOrEmpty(info.CurrentUser))
+						else if (!string.IsNullOrEmpty(info.CurrentUser))
 						{
 							reason = "Checked out by " + info.CurrentUser + ": " + file;
 						}

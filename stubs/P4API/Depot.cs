@@ -510,11 +510,18 @@ namespace Perforce.P4
             return rec;
         }
 
-        void CheckExclusive(string depot, string type)
+        /// <summary>The other workspace's open that keeps this one from opening the file, or null.</summary>
+        OpenRec ExclusiveHolder(string depot, string type)
         {
             // An exclusive (+l) file is open in one workspace at a time, whichever side asked for it.
             OpenRec other = OtherOpens(depot).FirstOrDefault();
-            if (other != null && (Exclusive(type) || OtherOpens(depot).Any(o => Exclusive(o.Type))))
+            return other != null && (Exclusive(type) || OtherOpens(depot).Any(o => Exclusive(o.Type))) ? other : null;
+        }
+
+        void CheckExclusive(string depot, string type)
+        {
+            OpenRec other = ExclusiveHolder(depot, type);
+            if (other != null)
                 throw new DepotException(depot + " - can't open exclusive file already opened by " + other.User + "@" + other.Client + ".");
         }
 
@@ -730,7 +737,13 @@ namespace Perforce.P4
                 else
                 {
                     string type = ApplyType(head.Type, Flag("-t"));
-                    CheckExclusive(depot, type);
+                    OpenRec other = ExclusiveHolder(depot, type);
+                    if (other != null)
+                    {
+                        // Edit skips a file held in another workspace with a warning; the others still open.
+                        result.Warn(depot + " - can't edit exclusive file already opened by " + other.User + "@" + other.Client + ".");
+                        continue;
+                    }
                     open = new OpenRec { Depot = depot, Client = m_ClientName, User = m_User, Action = "edit", Change = change, Type = type };
                     m_Opens.Add(open);
                     SetWritable(LocalOf(depot), true);

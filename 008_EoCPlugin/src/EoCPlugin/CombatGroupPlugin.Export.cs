@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using AlnoTix;
 using BelraLor;
+using DortaLor;
 using EoCPluginCSharp;
 using GoogleSitesPlugin;
 using GoogleSitesPlugin.GSites;
@@ -53,8 +54,9 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// The export data of the groups (keyed by group ID): each member character's name, stats
-        /// and level; the group sits at the middle of its members.
+        /// The export data of the groups (keyed by group ID): each member character's name, stats,
+        /// level, skills, items, scripts (by resource name) and treasure; the group sits at the
+        /// middle of its members.
         /// </summary>
         public static Dictionary<Guid, CombatGroupExportData> BuildExportData(List<CombatGroup> groups)
         {
@@ -75,14 +77,26 @@ namespace EoCPlugin
                     Entity entity;
                     MCharacterManager.Instance.Objects.TryGetValue(item.GUID, out entity);
                     MCharacter character = entity as MCharacter;
-                    groupData.Entities[item.GUID] = new CombatGroupEntityExportData
+                    CombatGroupEntityExportData entityData = new CombatGroupEntityExportData
                     {
                         EntityNameAndID = item.NameAndID,
                         EntityStats = character != null ? character.Stats : string.Empty,
                         EntityLevel = character != null ? character.Level : 0,
                     };
+                    groupData.Entities[item.GUID] = entityData;
                     if (character != null)
+                    {
                         groupData.Position.Add(character.Position);
+                        entityData.Skills.AddRange(character.Skills);
+                        entityData.Items.AddRange(character.Items);
+                        foreach (MScript script in character.Scripts)
+                        {
+                            // A script is named by its resource, as the property grid shows it.
+                            ScriptResource resource = DortaLor.ResourceManager.Instance.GetResource(new Guid(script.ResourceID)) as ScriptResource;
+                            entityData.Scripts.Add(resource != null ? resource.Name : script.ResourceID);
+                        }
+                        entityData.Treasure = string.Join(", ", character.Treasure);
+                    }
                 }
                 if (groupData.Entities.Count > 0)
                     groupData.Position.Scale(1.0f / groupData.Entities.Count);

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using AlnoTix;
 using DortaLor;
+using EoCPluginCSharp;
 
 namespace EoCPlugin
 {
@@ -15,6 +16,8 @@ namespace EoCPlugin
         private int m_Level = 1;
         private MStringList m_Treasure = new MStringList();
         private MScriptList m_Scripts = new MScriptList();
+        private SkillList m_Skills = new SkillList();
+        private ItemList m_Items = new ItemList();
         private string m_VisualSetResourceID = string.Empty;
         private MVisualSetIndices m_VisualSetIndices = new MVisualSetIndices();
         private MStringList m_PickingPhysicsResourcesIDs = new MStringList { string.Empty, string.Empty, string.Empty };
@@ -179,6 +182,36 @@ namespace EoCPlugin
                 MScriptList old = m_Scripts;
                 m_Scripts = value ?? new MScriptList();
                 NotifyPropertyChanged("Scripts", old);
+            }
+        }
+
+        /// <summary>
+        /// The skills the character has.
+        /// </summary>
+        [Category("Skills")]
+        public SkillList Skills
+        {
+            get { return m_Skills; }
+            set
+            {
+                SkillList old = m_Skills;
+                m_Skills = value ?? new SkillList();
+                NotifyPropertyChanged("Skills", old);
+            }
+        }
+
+        /// <summary>
+        /// The items the character carries (root templates, stats entries or items of the level).
+        /// </summary>
+        [Category("Items")]
+        public ItemList Items
+        {
+            get { return m_Items; }
+            set
+            {
+                ItemList old = m_Items;
+                m_Items = value ?? new ItemList();
+                NotifyPropertyChanged("Items", old);
             }
         }
 

@@ -64,8 +64,8 @@ namespace Stats.StatsEditor.Commands
 
             var oldName = m_StatObjectField.StatObjectName;
             m_StatObjectField.StatObjectName = m_NewValue;
-            // The stat is re-keyed under the new name; a taken name makes Add throw after
-            // StatObjectName has changed.
+            // The stat is re-keyed under the new name; the grid's cell refuses an empty or taken
+            // name before this command is made.
             m_StatObjectField.Owner.Owner.Owner.Items.Remove(oldName);
             m_StatObjectField.Owner.Owner.Owner.Items.Add(m_NewValue, m_StatObjectField.Owner.Owner);
             

@@ -90,6 +90,38 @@ namespace Editor.Tests
             return form.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<Button>().Single(b => b.Text == text);
         }
 
+        /// <summary>
+        /// As at start: the game hub, added to the plugins, joins the keyword editor with the
+        /// game's keyword sources; started with the services, it puts its button on the tools bar.
+        /// </summary>
+        [Fact]
+        public void TheHubJoinsTheKeywordEditorWhoseButtonOpensAWindowThatSaves()
+        {
+            // The services of the start that the keyword editor uses, without the one made by hand above.
+            ServiceManager serviceManager = new ServiceManager();
+            ToolFramework.Instance.ServiceManagerInstance = serviceManager;
+            serviceManager.AddService(ToolFramework.Instance.MessageService);
+            serviceManager.AddService(new ToolBarService());
+            serviceManager.AddService(new SaveService());
+            PluginService pluginService = new PluginService();
+            serviceManager.AddService(pluginService);
+            pluginService.AddPlugin((EoCPlugin.EoCPluginClass)ToolFramework.Instance.Game);
+            KeywordPluginClass joined = pluginService.GetPlugin<KeywordPluginClass>();
+            Assert.NotNull(joined);
+            serviceManager.StartServices();
+
+            ToolStrip tools = Field<Dictionary<string, ToolStrip>>(serviceManager.GetService<ToolBarService>(), "m_ToolStrips")["Tools"];
+            tools.Items.Cast<ToolStripItem>().Single(item => item.ToolTipText == "Keyword editor").PerformClick();
+            KeywordMainForm form = (KeywordMainForm)Field<ArrayList>(joined, "m_Dialogs").Cast<object>().Single();
+            m_Forms.Add(form);
+            Assert.NotNull(Field<EoCPlugin.IKeywordManager>(form, "m_KeywordManger"));
+
+            Call(form, "DoOpenFile", m_File);
+            Field<TextBox>(form, "txtDisplayedKeyword").Text = "Good day";
+            Call(form, "OnTsmiSaveClick", null, EventArgs.Empty);
+            Assert.Contains("value=\"Good day\"", File.ReadAllText(m_File));
+        }
+
         [Fact]
         public void EditedTextsAndNodeAreSavedToTheFileAndReadBack()
         {

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using AlnoTix;
+using DortaLor;
 using Journal.JournalEditor.Compilers.JournalToExcelCompiler;
 using Journal.JournalEditor.MVVM.ViewModels.Editor;
 using Journal.JournalEditor.MVVM.ViewModels.Editor.Pages;
@@ -129,6 +131,48 @@ namespace Editor.Tests
             // The saved file holds the edit: a fresh read of the folder finds it.
             var reread = new Model.JournalProjectContainer().AddProject("Reread", m_Folder, false);
             Assert.Equal(7, reread.ObjectiveContainer.Items["NewObjective_000"].Priority.Value);
+        }
+
+        /// <summary>
+        /// The editor as its toolbar button builds it, on the loaded mod and the mod it depends on:
+        /// the active mod's journal saves, its dependency's stays read-only.
+        /// </summary>
+        [Fact]
+        public unsafe void SavesTheActiveModsJournalAndNotItsDependencys()
+        {
+            string oldGameDataPath = ToolFramework.Instance.GameDataPath;
+            ToolFramework.Instance.GameDataPath = m_Folder + "/";
+            try
+            {
+                Assert.True(new FrameworkPlugin().Init());
+                string baseName = "JournalBase" + Guid.NewGuid().ToString("N");
+                string activeName = "JournalMod" + Guid.NewGuid().ToString("N");
+                string activeGuid = Guid.NewGuid().ToString();
+                ls.Module* dependency = ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, baseName, "Adventure", Guid.NewGuid().ToString());
+                ls.Module* active = ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, activeName, "Add-on", activeGuid);
+                ls.Globals.Module_AddDependency(active, dependency);
+                Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, activeGuid));
+
+                var editor = new JournalEditor(new Model.JournalProjectContainer());
+                editor.Projects.Initialize();
+                Assert.Equal(new[] { baseName, activeName }, editor.Projects.Items.Select(item => item.Model.Name));
+                Assert.False(editor.Projects.Items[0].Model.CanSave);
+                JournalProject project = editor.Projects.Items[1];
+
+                Assert.True(project.ObjectiveContainer.OpenEditor());
+                var page = (JournalObjectivePage)editor.Pages.CurrentPage;
+                page.AddRowCommand.Execute(null);
+                ((JournalObjective)page.SelectedItem).Priority.Value = 4;
+                editor.SavePagesCommand.Execute(true);
+                Assert.False(page.HasChanges);
+
+                var reread = new Model.JournalProjectContainer().AddProject("Reread", Model.JournalProjectContainer.GetJournalFolder(activeName), false);
+                Assert.Equal(4, reread.ObjectiveContainer.Items["NewObjective_000"].Priority.Value);
+            }
+            finally
+            {
+                ToolFramework.Instance.GameDataPath = oldGameDataPath;
+            }
         }
 
         [Fact]

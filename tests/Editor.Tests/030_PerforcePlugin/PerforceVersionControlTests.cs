@@ -151,7 +151,7 @@ namespace Editor.Tests
                 other.SyncFiles(new[] { file });
 
                 mine.EditFiles(Changelist.s_ChangelistIdDefault, new[] { file }, true);
-                Assert.Throws<VersionControlException>(() => other.EditFiles(Changelist.s_ChangelistIdDefault, new[] { file }, false));
+                Assert.Empty(other.EditFiles(Changelist.s_ChangelistIdDefault, new[] { file }, false));
                 Assert.Equal("tester@ws", other.GetFilesStats(new[] { file }).Single().CurrentUser);
             }
         }

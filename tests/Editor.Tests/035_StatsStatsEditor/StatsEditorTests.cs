@@ -100,6 +100,22 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void RenamingAStatToATakenOrEmptyNameIsRefusedAndKeepsTheRow()
+        {
+            var stats = m_Document.Stats;
+            var names = stats.Container.Items.Keys.OrderBy(name => name).ToList();
+
+            var dagger = Cell("WPN_Dagger", "Name");
+            dagger.Value = "WPN_Sword";
+            dagger.Value = "";
+
+            Assert.Equal(names, stats.Container.Items.Keys.OrderBy(name => name).ToList());
+            Assert.Equal("WPN_Dagger", stats.Container.Items["WPN_Dagger"].Name);
+            Assert.Equal("WPN_Dagger", dagger.Value);
+            Assert.False(m_Document.Commands.CanUndo);
+        }
+
+        [Fact]
         public void RemovesTheSelectedStatAndUndoes()
         {
             var stats = m_Document.Stats;

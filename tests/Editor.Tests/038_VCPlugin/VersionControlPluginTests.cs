@@ -13,6 +13,18 @@ using Path = BelraLor.Path;
 
 namespace Editor.Tests
 {
+    internal class FileEntity : Entity
+    {
+        readonly string m_FileName;
+
+        public FileEntity(EntityController controller, string fileName) : base(controller)
+        {
+            m_FileName = fileName;
+        }
+
+        public override string FileName { get { return m_FileName; } }
+    }
+
     /// <summary>
     /// Runs VersionControlPlugin as the program joins it: registered with the plugin service, the
     /// backend built by ToolFramework.BuildVersionControl from the configuration, its queued work
@@ -149,6 +161,19 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ConfigFileWithUseP4ChoosesPerforceAtStart()
+        {
+            // As at start: nothing has read the configuration yet; Config.xml is in the config folder.
+            new Configuration { UseP4 = true, Server = m_Depot, User = "tester", Password = "pw", Workspace = "ws",
+                                FileName = System.IO.Path.Combine(AlnoTix.FileAccess.ConfigFileFolder, "Config.xml") }.Save();
+            ToolFramework.Instance.Configuration = null;
+            m_Plugin = new VersionControlPlugin();
+            Assert.True(m_PluginService.AddPlugin(m_Plugin));
+
+            Pump(() => m_Plugin.HasEstablishedConnection());
+        }
+
+        [Fact]
         public void WithoutPerforceEveryWritableFileIsCheckedOut()
         {
             StartPlugin(false);
@@ -161,6 +186,62 @@ namespace Editor.Tests
 
             Assert.Equal(FileStatus.Open, checkedOut.RefreshedFiles[level].Status);
             Assert.Equal(FileStatus.Open, m_Plugin.GetFileStatusFromCache(level));
+        }
+
+        /// <summary>
+        /// The selection panel's check out of an entity whose file another user's workspace holds:
+        /// the failure names that user and the entity is marked as checked out by someone else.
+        /// </summary>
+        [Fact]
+        public void CheckingOutAnEntityWhoseFileAnotherWorkspaceHasOpenNamesThatUser()
+        {
+            // The checkout's completion refreshes the selection panel and the side bar, which the
+            // start registers.
+            ServiceManager oldServices = ToolFramework.Instance.ServiceManagerInstance;
+            ServiceManager services = new ServiceManager();
+            services.AddService(ToolFramework.Instance.MessageService);
+            services.AddService(m_PluginService);
+            services.AddService(new PanelService());
+            services.AddService(new SideBarService());
+            ToolFramework.Instance.ServiceManagerInstance = services;
+            var controller = new EntityController("Checkout test objects");
+            var errors = new List<string>();
+            EventHandler<MessageEventArgs> handler = (sender, e) => { if (e.MessageInstance.messageType == EMessageType.Error) errors.Add(e.MessageInstance.text); };
+            PerforcePlugin.PerforceVersionControl other = null;
+            Path level;
+            FileEntity entity;
+            try
+            {
+                StartPlugin(true);
+                Pump(() => m_Plugin.CLManager.GetActiveChangelistId() > 0);
+                level = WriteFile("shared.lsx", "v1");
+                m_Plugin.AddFiles(new[] { level }, false);
+                Changelist commit = m_Plugin.CreatePendingChangelistSync("Add level");
+                m_Plugin.MoveFilesToChangelistSync(new List<Path> { level }, commit.ChangelistId);
+                Assert.Single(m_Plugin.SubmitPendingChangelistSync(commit.ChangelistId, null));
+
+                // Another user's workspace of the same depot has the file open.
+                other = new PerforcePlugin.PerforceVersionControl(new PerforcePlugin.PerforceConfiguration { m_Uri = m_Depot, m_User = "other", m_Password = "pw", m_WorkSpace = "ws2" });
+                Assert.True(other.Initialize());
+                other.SyncFiles(new[] { level });
+                Assert.Single(other.EditFiles(Changelist.s_ChangelistIdDefault, new[] { level }, false));
+
+                entity = new FileEntity(controller, level.StringPath);
+                controller.AddObject(entity, false);
+                ToolFramework.Instance.MessageService.MessageAdded += handler;
+                StatusRefreshedEventArgs done = null;
+                m_Plugin.CheckOutEntitiesAndCallback(new[] { entity }, args => done = args);
+                Pump(() => done != null);
+            }
+            finally
+            {
+                ToolFramework.Instance.MessageService.MessageAdded -= handler;
+                controller.Clear();
+                other?.Dispose();
+                ToolFramework.Instance.ServiceManagerInstance = oldServices;
+            }
+            Assert.Equal(new[] { "checkout failed: Checked out by other@ws2: " + level }, errors);
+            Assert.Equal(EFileRights.CheckedOutBySomeoneElse, entity.FileRights);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace EoCPlugin.JournalDataModel
             MModule active = manager != null ? manager.ActiveMod : null;
             if (active == null)
                 return;
-            foreach (MModule mod in active.GetLoadOrderedModules())
+            foreach (MModule mod in active.GetDependentModules())
             {
                 AddProject(mod.Name, GetJournalFolder(mod.Folder), false);
             }

@@ -11,7 +11,8 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats.Object
     /// <summary>
     /// One cell of the stats grid: the field's text as Value. Writing Value changes the field
     /// through the document's undoable commands (the field type's own command, or a parsed copy of
-    /// the field for the types parsed from text); text that does not parse changes nothing.
+    /// the field for the types parsed from text); text that does not parse, and an empty
+    /// or taken stat name, changes nothing.
     /// </summary>
     public sealed class StatObjectFieldViewModel : AbstractViewModel
     {
@@ -54,7 +55,9 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats.Object
             switch (Model)
             {
                 case NameStatObjectField name:
-                    return new ChangeNameStatObjectFieldValueCommand(name, value);
+                    // As when a stat is added, an empty or taken name is never keyed.
+                    return string.IsNullOrEmpty(value) || name.Owner.Owner.Owner.Items.ContainsKey(value)
+                        ? null : new ChangeNameStatObjectFieldValueCommand(name, value);
                 case StringStatObjectField text:
                     return new ChangeStringStatObjectFieldValueCommand(text, value);
                 case CommentStatObjectField comment:
