@@ -53,8 +53,10 @@ public unsafe struct AnimationBlueprintManagerListener
         }
         if (!temporary)
         {
+            // A pointer made from a managed delegate gives back that delegate, of the type it was
+            // registered as; a native function comes back as a Callback.
             foreach (IntPtr callback in new List<IntPtr>(s_Callbacks.Values))
-                ((Callback)Marshal.GetDelegateForFunctionPointer(callback, typeof(Callback)))();
+                Marshal.GetDelegateForFunctionPointer(callback, typeof(Callback)).DynamicInvoke();
         }
         return true;
     }

@@ -116,12 +116,19 @@ namespace LSDialogs
                 writer.Write(node->m_TransitionMode);
                 writer.Write(node->m_WaitTime);
                 writer.Write(node->m_Owner);
-                GreetingNode* texts = (GreetingNode*)node;
-                writer.Write(texts->m_Text.ToString());
-                writer.Write(texts->m_RevisitText.ToString());
-                TelnoDor.JumpNode* jump = (TelnoDor.JumpNode*)node;
-                writer.Write(Str(jump->m_JumpTarget.mData));
-                writer.Write((int)jump->m_JumpTargetPoint);
+                // a jump node keeps its target where the other kinds keep their texts
+                if (IsJump(node))
+                {
+                    TelnoDor.JumpNode* jump = (TelnoDor.JumpNode*)node;
+                    writer.Write(Str(jump->m_JumpTarget.mData));
+                    writer.Write((int)jump->m_JumpTargetPoint);
+                }
+                else
+                {
+                    GreetingNode* texts = (GreetingNode*)node;
+                    writer.Write(texts->m_Text.ToString());
+                    writer.Write(texts->m_RevisitText.ToString());
+                }
                 List<string> children = Children(node);
                 writer.Write(children.Count);
                 foreach (string child in children)
@@ -150,12 +157,18 @@ namespace LSDialogs
                 node->m_TransitionMode = reader.ReadInt32();
                 node->m_WaitTime = reader.ReadSingle();
                 node->m_Owner = reader.ReadInt32();
-                GreetingNode* texts = (GreetingNode*)node;
-                texts->m_Text.Assign(reader.ReadString());
-                texts->m_RevisitText.Assign(reader.ReadString());
-                TelnoDor.JumpNode* jump = (TelnoDor.JumpNode*)node;
-                jump->m_JumpTarget.mData = AllocString(reader.ReadString());
-                jump->m_JumpTargetPoint = (TelnoDor.EJumpDestination)reader.ReadInt32();
+                if (IsJump(node))
+                {
+                    TelnoDor.JumpNode* jump = (TelnoDor.JumpNode*)node;
+                    jump->m_JumpTarget.mData = AllocString(reader.ReadString());
+                    jump->m_JumpTargetPoint = (TelnoDor.EJumpDestination)reader.ReadInt32();
+                }
+                else
+                {
+                    GreetingNode* texts = (GreetingNode*)node;
+                    texts->m_Text.Assign(reader.ReadString());
+                    texts->m_RevisitText.Assign(reader.ReadString());
+                }
                 int count = reader.ReadInt32();
                 for (int i = 0; i < count; ++i)
                     Children(node).Add(reader.ReadString());
@@ -167,6 +180,14 @@ namespace LSDialogs
                 }
                 return node;
             }
+        }
+
+        /// <summary>The construction info of the jump node kind (TelnoDor.JumpNode).</summary>
+        public const string JumpKind = "Jump";
+
+        private static bool IsJump(DialogNode* node)
+        {
+            return Str(node->m_ConstructionInfo.mData) == JumpKind;
         }
 
         private static string Str(sbyte* value)
@@ -353,6 +374,8 @@ namespace LSDialogs
             *inst = default(DialogInstance);
             inst->Id = s_NextId++;
             inst->m_Dialog = dialog;
+            // a new instance waits, paused, until it is started
+            inst->m_Paused = 1;
             return inst;
         }
 

@@ -12,7 +12,8 @@ using System.Xml.Linq;
 // (ls.Globals.ObjectVisitor_Read/Write, one row a line). Loading makes the effect's components, the
 // modules that expose attributes (node "Module" with one "FullName" node per attribute) and these
 // attributes: named by their property's AttributeName, with one value per "Parameter" node of the
-// property, or the property's own Value. Saving writes the values back into the file.
+// property, or the property's own Value (a fixed function's offset). Saving writes the values back
+// into the file.
 namespace fx
 {
     public static unsafe partial class Globals
@@ -68,7 +69,7 @@ namespace fx
                 attribute->ParameterValues[p] = ParseFloat(Value(parameters[p], "Value"));
             }
             // The parameters of an attribute share their default value.
-            attribute->DefaultValue = parameters.Count > 0 ? attribute->ParameterValues[0] : ParseFloat(property != null ? Value(property, "Value") : null);
+            attribute->DefaultValue = parameters.Count > 0 ? attribute->ParameterValues[0] : ParseFloat(property != null ? ValueOf(property) : null);
             attribute->Value = attribute->DefaultValue;
         }
 
@@ -98,7 +99,7 @@ namespace fx
                             continue;
                         List<XElement> parameters = Nodes(property, "Parameter").ToList();
                         if (parameters.Count == 0)
-                            SetFloat(Value(property, "Value"), attribute->Value);
+                            SetFloat(ValueOf(property), attribute->Value);
                         for (int p = 0; p < parameters.Count && p < attribute->ParameterCount; ++p)
                             SetFloat(Value(parameters[p], "Value"), attribute->ParameterValues[p]);
                     }
@@ -166,6 +167,26 @@ namespace fx
         {
             XElement attribute = node.Elements("attribute").FirstOrDefault(a => (string)a.Attribute("id") == id);
             return attribute != null ? attribute.Attribute("value") : null;
+        }
+
+        /// <summary>
+        /// Where a property without parameters keeps its value: its Value, or for a fixed function
+        /// (a FunctionType with coefficients) the offset the function starts from or swings
+        /// around: B of a linear A*t+B, C of a quadratic A*t*t+B*t+C, D of a periodic
+        /// A*sin(B*t+C)+D.
+        /// </summary>
+        private static XAttribute ValueOf(XElement property)
+        {
+            XAttribute functionType = Value(property, "FunctionType");
+            if (functionType == null)
+                return Value(property, "Value");
+            switch (functionType.Value)
+            {
+                case "0": return Value(property, "B");
+                case "1": return Value(property, "C");
+                case "2": return Value(property, "D");
+                default: return null;
+            }
         }
 
         private static float ParseFloat(XAttribute value)

@@ -13,7 +13,7 @@ namespace rf
         public static void RequestScreenshot(int frameId, string fileName, int size, IntPtr callback)
         {
             if (callback != IntPtr.Zero)
-                Marshal.GetDelegateForFunctionPointer<ScreenshotCallback>(callback)();
+                Marshal.GetDelegateForFunctionPointer(callback, typeof(ScreenshotCallback)).DynamicInvoke();
         }
     }
 }

@@ -41,7 +41,8 @@ namespace Editor.Tests
             Assert.True(new FrameworkPlugin().Init());
             string guid = Guid.NewGuid().ToString();
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, "Main", "Adventure", guid);
-            Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, guid));
+            ((ToolFramework.Instance.Game as EoCPlugin.EoCPluginClass) ?? new EoCPlugin.EoCPluginClass()).LoadModule(guid);
+            Assert.Equal(guid, FrameworkPlugin.MModManager.ActiveMod.GUID.ToString());
             string package = Path.Combine(root, "Public", "Main", "Content", "[PAK]_Effects");
             Directory.CreateDirectory(package);
             File.WriteAllBytes(Path.Combine(package, "Effects.lsb"), new byte[0]);
@@ -114,6 +115,37 @@ namespace Editor.Tests
             Assert.NotEqual(resource.GUID, copy.GUID);
             Assert.Equal(2f, saved(resource));
             Assert.Equal(3f, saved(copy));
+        }
+
+        [Fact]
+        public void An_edited_fixed_function_attribute_is_saved_into_the_effect()
+        {
+            // A light whose intensity, a fixed function of time (a ramp from 1 to 1), is exposed.
+            var source = (EffectDocument)EffectEditorDocumentManager.Instance.NewDocument("lsefx");
+            var visualEffect = source.VisualEffect;
+            source.AddComponent(visualEffect.PropertyDefinitionContainer.ComponentDefinition.ComponentFactories["light"], visualEffect.TrackGroups[0].Tracks[0], 0f);
+            visualEffect.Components.Single().Modules.Modules.SelectMany(m => m.ModuleAttributes.Values).Single(a => a.Name == "Intensity").IsExposed = true;
+            source.FileName = Path.Combine(root, "Flicker.lsefx");
+            Assert.True(source.Save());
+            EffectEditorDocumentManager.Instance.CloseDocument(source);
+            string compiled = Path.Combine(root, "Flicker.lsfx");
+            EffectCompiler.Instance.Compile(Path.Combine(root, "Flicker.lsefx"), compiled);
+            ResourceManager.Instance.AddEffect(compiled, "Effects", false);
+            ResourceManager.Instance.Load();
+            var resource = ResourceManager.Instance.GetResources().Values.OfType<EffectResource>().Single(r => r.Name == "Flicker");
+
+            var document = (EffectInstanceDocument)EffectPreviewerDocumentManager.Instance.NewDocument("fxi");
+            document.EffectResourceInstance = resource;
+            var attribute = document.Effect.Components.Single().Modules.Single().Attributes.Single(a => a.Name == "Intensity");
+            Assert.False(attribute.HasParameters);
+            // Its value is where the ramp starts.
+            Assert.Equal(1f, attribute.Value);
+
+            document.Commands.Do(new ModifyModuleAttributeValueCommand(attribute, 0.5f));
+            Assert.True(document.Save());
+
+            using (var reopened = new DortaLor.Effect(resource))
+                Assert.Equal(0.5f, reopened.Components.Single().Modules.Single().Attributes.Single().Value);
         }
     }
 }

@@ -263,5 +263,63 @@ namespace Editor.Tests
             m_Form.Interface.RequestDialogStop(instance);
             Assert.True(instance.HasEnded);
         }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        [Fact]
+        public void ADialogWithAJumpIsSavedReopenedSavedAgainAndPlayedToAChoice()
+        {
+            // The version control plugin of the start (here without Perforce): the editor asks it
+            // about a saved dialog's file before playing it.
+            Configuration oldConfiguration = ToolFramework.Instance.Configuration;
+            ToolFramework.Instance.Configuration = new Configuration { UseP4 = false };
+            VCPlugin.VersionControlPlugin versionControl = new VCPlugin.VersionControlPlugin();
+            Assert.True(m_PluginService.AddPlugin(versionControl));
+            try
+            {
+                MDialogNode greeting = AddNode("TagGreeting");
+                Select(greeting);
+                MDialogNode answer = AddNode("TagAnswer");
+                MTaggedText text = new MTaggedText();
+                text.TextLines = new List<MTaggedTextLine> { new MTaggedTextLine { Text = "Again" } };
+                ((MBaseTaggedNodeProperties)answer.Properties).TaggedTexts = new List<MTaggedText> { text };
+                Select(answer);
+                MNodeJumpProperties jump = (MNodeJumpProperties)AddNode("Jump").Properties;
+                jump.SetJumpTarget(greeting.Properties.UUID);
+                jump.TargetPoint = EJumpPoint.NODE_END;
+                string file = Path.Combine(m_Folder, "loop.lsj");
+                Assert.True(m_Form.ActiveDialog.SaveToFile(file, false, false));
+
+                // Reopened as the content browser opens it, and saved again from its File menu.
+                m_Plugin.CreateOrSwitchToDialogEditor(file);
+                MMainDialogForm reopened = Application.OpenForms.OfType<MMainDialogForm>().Last();
+                Assert.NotSame(m_Form, reopened);
+                MenuItem(reopened, "saveToolStripMenuItem1").PerformClick();
+                IDialog saved = m_Form.Interface.CreateDialogInstanceFrom(file, true);
+                MNodeJumpProperties savedJump = (MNodeJumpProperties)saved.GetNodeByUUID(jump.UUID).Properties;
+                Assert.Equal(greeting.Properties.UUID, savedJump.JumpTargetUUID);
+                Assert.Equal(EJumpPoint.NODE_END, savedJump.TargetPoint);
+                Assert.Equal("Again", ((MBaseTaggedNodeProperties)saved.GetNodeByUUID(answer.Properties.UUID).Properties).TaggedTexts[0].TextLines[0].Text);
+
+                // The editor's Play opens the play window; its Play starts the dialog at the
+                // greeting, whose answer is the choice.
+                Field<Button>(reopened, "m_PlayButton").PerformClick();
+                MDialogPlayWindow player = reopened.ActiveDialogPlayer;
+                Field<ToolStripButton>(player, "m_PlayButton").PerformClick();
+                Button choice = Assert.Single(Field<Panel>(player, "m_PlayerChoicePanel").Controls.OfType<Button>());
+                Assert.Equal("1.Again", choice.Text);
+                Assert.True(choice.Enabled);
+                player.Close();
+            }
+            finally
+            {
+                m_PluginService.RemovePlugin(versionControl);
+                versionControl.Dispose();
+                ToolFramework.Instance.Configuration = oldConfiguration;
+            }
+        }
     }
 }

@@ -274,4 +274,43 @@ namespace Editor.Tests
             Assert.Equal(200f, saved.X);
         }
     }
+
+    // The blueprint view's Compile of a saved blueprint: the engine compiles the file and calls
+    // the blueprint manager back once it has reloaded the compiled blueprints; the resource
+    // manager it asks for the file's resources listens to the start's file event service.
+    [Collection("AlnoTix framework")]
+    public class AnimationBlueprintCompileTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "genome-compile-" + Guid.NewGuid().ToString("N"));
+        private readonly string oldGameDataPath = AlnoTix.ToolFramework.Instance.GameDataPath;
+
+        public AnimationBlueprintCompileTests()
+        {
+            Directory.CreateDirectory(folder);
+            AlnoTix.ToolFramework.Instance.GameDataPath = folder + "/";
+            var services = AlnoTix.ToolFramework.Instance.ServiceManagerInstance;
+            if (services.GetService<AlnoTix.FileEventService>() == null)
+                services.AddService(new AlnoTix.FileEventService());
+        }
+
+        public void Dispose()
+        {
+            AlnoTix.ToolFramework.Instance.GameDataPath = oldGameDataPath;
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void ASavedBlueprintCompilesAndTheEngineReloadsIt()
+        {
+            string path = Path.Combine(folder, "Locomotion.lsabp");
+            new XDocument(new AnimationBlueprint().Save()).Save(path);
+            var errors = new System.Collections.Generic.List<string>();
+            var warnings = new System.Collections.Generic.List<string>();
+
+            Assert.True(DortaLor.AnimationBlueprintManager.Instance.Compile(path, false, errors, warnings));
+
+            Assert.Empty(errors);
+            Assert.Empty(warnings);
+        }
+    }
 }

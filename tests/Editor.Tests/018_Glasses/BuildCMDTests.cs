@@ -66,7 +66,8 @@ namespace Editor.Tests
             m_Plugins.AddPlugin(new LevelPlugin());
             string guid = Guid.NewGuid().ToString();
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, "Main", "Adventure", guid);
-            Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, guid));
+            m_Game.LoadModule(guid);
+            Assert.Equal(guid, FrameworkPlugin.MModManager.ActiveMod.GUID.ToString());
             m_Game.UnloadLevel();
         }
 
@@ -111,6 +112,24 @@ namespace Editor.Tests
             Exception exc = Record.Exception(step);
             Assert.NotNull(exc);
             Assert.True(exc.ToString().Contains("PresentationFramework"), exc.ToString());
+        }
+
+        /// <summary>
+        /// One turn of the tick service as its Update runs it while the editor is idle (without
+        /// Windows' idle check): the objects added and removed since the last turn take effect,
+        /// then each object ticks.
+        /// </summary>
+        void Tick()
+        {
+            TickService ticks = ToolFramework.Instance.ServiceManagerInstance.GetService<TickService>();
+            Func<string, List<IUpdateable>> list = name => (List<IUpdateable>)typeof(TickService).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ticks);
+            List<IUpdateable> objects = list("m_MyObjects");
+            objects.AddRange(list("m_ObjectsToAdd"));
+            list("m_ObjectsToAdd").Clear();
+            list("m_ObjectsToRemove").ForEach(o => objects.Remove(o));
+            list("m_ObjectsToRemove").Clear();
+            foreach (IUpdateable updateable in objects.ToList())
+                updateable.Update(0, 0);
         }
 
         class RecordingSaveTask : SaveTask
@@ -167,16 +186,16 @@ namespace Editor.Tests
 
                 for (int i = 0; i < 2; i++)
                 {
-                    // The loaded level pauses the client: the build starts ticking. The first tick
-                    // starts the probes' render, the next one saves the level and goes on.
-                    m_Game.PauseGame();
-                    m_Game.ResumeGame();
-                    m_Cmd.Update(0, 0);
+                    // At its next frame the game pauses the loaded level's client: the build
+                    // joins the tick. Its first tick starts the probes' render, the next one saves
+                    // the level and loads the next one, or ends the run.
+                    Tick();
+                    Tick();
                     Assert.Equal(i, saved.Count);
                     if (i == 0)
-                        m_Cmd.Update(0, 0);
+                        Tick();
                     else
-                        AssertTerminates(() => m_Cmd.Update(0, 0));
+                        AssertTerminates(Tick);
                 }
 
                 Assert.Equal(new[] { "Act1_Town", "Act2_Camp" }, loaded.OrderBy(l => l));
