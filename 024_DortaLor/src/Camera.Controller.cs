@@ -12,18 +12,21 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// The ray from the camera towards its target; the window point only matters to the
-        /// engine's renderer, which draws the picture.
+        /// The ray from the camera through a client point of the level view, whose size the game
+        /// keeps (Game.WindowDimension); the inverse of Project. Without a size, the ray runs to
+        /// the camera's target.
         /// </summary>
         public override Ray WindowPointToRay(int x, int y)
         {
-            ls.Vector3* position = GetCameraController()->GetWorldPosition();
-            ls.Vector3* target = GetCameraController()->GetTarget();
-            Vector3 direction = new Vector3(target->x - position->x, target->y - position->y, target->z - position->z);
-            float length = (float)Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y + direction.Z * direction.Z);
-            if (length > 0)
-                direction = new Vector3(direction.X / length, direction.Y / length, direction.Z / length);
-            return new Ray(direction, new Vector3(position->x, position->y, position->z), 10000.0f);
+            Vector3 eye, forward, right, up;
+            float tanHalfFov, aspect;
+            GetView(out eye, out forward, out right, out up, out tanHalfFov, out aspect);
+
+            System.Drawing.Point size = ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.WindowDimension : System.Drawing.Point.Empty;
+            float screenX = size.X > 0 ? x * 2.0f / size.X - 1.0f : 0.0f;
+            float screenY = size.Y > 0 ? 1.0f - y * 2.0f / size.Y : 0.0f;
+            Vector3 direction = forward + right * (screenX * tanHalfFov * aspect) + up * (screenY * tanHalfFov);
+            return new Ray(direction * (1.0f / direction.Length), eye, 10000.0f);
         }
 
         /// <summary>
@@ -31,13 +34,15 @@ namespace DortaLor
         /// </summary>
         public override void ZoomExtents(Vector3 center, float radius)
         {
-            Ray view = WindowPointToRay(0, 0);
+            Vector3 eye, forward, right, up;
+            float tanHalfFov, aspect;
+            GetView(out eye, out forward, out right, out up, out tanHalfFov, out aspect);
             ls.Vector3 target = new ls.Vector3 { x = center.X, y = center.Y, z = center.Z };
             ls.Vector3 position = new ls.Vector3
             {
-                x = center.X - view.Direction.X * radius * 2,
-                y = center.Y - view.Direction.Y * radius * 2,
-                z = center.Z - view.Direction.Z * radius * 2,
+                x = center.X - forward.X * radius * 2,
+                y = center.Y - forward.Y * radius * 2,
+                z = center.Z - forward.Z * radius * 2,
             };
             GetCameraController()->LookAt(position, target);
         }

@@ -70,7 +70,11 @@ namespace DortaLor
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.RenderFrame_Paint);
             this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.RenderFrame_MouseMove);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.RenderFrameMouseDown);          
+            this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.RenderFrameMouseUp);
             this.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.RenderFrameMouseWheel);
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.RenderFrame_KeyDown);
+            this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.RenderFrame_KeyUp);
+            this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.RenderFrame_KeyPress);
             this.Resize += new System.EventHandler(RenderFrameResize);
        
             this.ResumeLayout(false);
@@ -152,11 +156,13 @@ namespace DortaLor
             RenderScene();
         }
 
+        /// <summary>
+        /// A key press goes to every service: the interaction mode service passes it to the active
+        /// mode, and the shortcut service runs the shortcut bound to it (undo, redo, ...).
+        /// </summary>
         protected virtual void RenderFrame_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-            InteractionModeService pIMS = (InteractionModeService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(InteractionModeService));
-            if (pIMS != null)
-                pIMS.KeyDown(sender, e);
+            ToolFramework.Instance.ServiceManagerInstance.KeyDown(sender, e);
         }
 
         protected virtual void RenderFrame_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)

@@ -18,8 +18,8 @@ namespace AlnoTix
             Left = Keys.A;
             Right = Keys.D;
             Delete = Keys.Delete;
-            Undo = Keys.Z;
-            Redo = Keys.Y;
+            Undo = Keys.Control | Keys.Z;
+            Redo = Keys.Control | Keys.Y;
             LookButton = MouseButtons.Right;
             PanButton = MouseButtons.Middle;
             SelectButton = MouseButtons.Left;

@@ -8,8 +8,8 @@ namespace AlnoTix
 {
     /// <summary>
     /// An object of a level, owned by its entity controller and registered in the EntityRegistry
-    /// under its GUID. Property changes announced through NotifyPropertyChanged with an old value
-    /// are recorded as undoable steps in the command service.
+    /// under its GUID. Property changes announced through NotifyPropertyChanged go to the command
+    /// service's undo history.
     /// </summary>
     public abstract class Entity : EditableObject
     {
@@ -207,31 +207,16 @@ namespace AlnoTix
         }
 
         /// <summary>
-        /// Raises PropertyChanged and records the change as an undoable property step: in the
-        /// command that is open, or else in a command of its own.
+        /// Raises PropertyChanged and hands the change to the command service, which records it as
+        /// an undoable step once a level has loaded, for objects of a level with an old value.
         /// </summary>
         public override void NotifyPropertyChanged(string info, object oldValue)
         {
             base.NotifyPropertyChanged(info, oldValue);
 
-            if (ToolFramework.Instance == null || ToolFramework.Instance.ServiceManagerInstance == null)
-                return;
-            CommandService commandService = ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(CommandService)) as CommandService;
-            PropertyInfo property = GetType().GetProperty(info);
-            if (commandService == null || property == null || !property.CanRead || !property.CanWrite)
-                return;
-
-            EntityPropertyOperation operation = new EntityPropertyOperation(this, info, property.GetValue(this, null), oldValue);
-            if (commandService.GetCurrentActiveCommand() != null)
-            {
-                commandService.AddOperationToCurrentCommand(operation);
-            }
-            else
-            {
-                commandService.StartCommand(new EntityPropertyCommand(info, Name));
-                commandService.AddOperationToCurrentCommand(operation);
-                commandService.StopCommand();
-            }
+            CommandService commandService = ToolFramework.Instance.ServiceManagerInstance?.GetService<CommandService>();
+            if (commandService != null)
+                commandService.HandleEntityPropertyChanged(this, new PropertyChangedEventArgs(this, info, oldValue));
         }
 
         public override string ToString()

@@ -183,20 +183,23 @@ namespace AlnoTix
         {
         }
 
+        /// <summary>
+        /// Saves both layouts: the docking manager's WPF panels, and the main dock panel's WinForms
+        /// panels, which it holds as a document.
+        /// </summary>
         public virtual void SaveLayout(object sender, EventArgs e)
         {
             if (m_Docking != null)
             {
                 SaveDockingLayout();
-                return;
             }
             ToolFramework.Instance.MainDockPanel.SaveAsXml(LayoutConfigFileName);
         }
 
         /// <summary>
-        /// Restores the saved layout from DockPanel.config in the current directory. Panels docked
-        /// to the main panel before loading but not named in the file end up hidden at DockRight
-        /// instead of detached.
+        /// Restores the docking manager's layout, then the main dock panel's saved layout from
+        /// DockPanel.config in the current directory. Panels docked to the main panel before
+        /// loading but not named in the file end up hidden at DockRight instead of detached.
         /// </summary>
         public virtual void LoadLayout(object sender, EventArgs e)
         {
@@ -210,7 +213,6 @@ namespace AlnoTix
             if (m_Docking != null)
             {
                 LoadDockingLayout();
-                return;
             }
 
 

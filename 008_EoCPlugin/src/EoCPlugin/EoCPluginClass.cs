@@ -24,6 +24,7 @@ namespace EoCPlugin
         private string m_CurrentModule;
         private string m_CurrentLevel;
         private string m_LoadedSaveGame;
+        private Camera m_MainCamera;
 
         public EoCPluginClass()
         {
@@ -79,9 +80,15 @@ namespace EoCPlugin
 
         #region IPlugin
 
+        /// <summary>
+        /// Joins the hub's keyword editor, with the game's keyword sources, to the plugins.
+        /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Init()
         {
+            KeywordPlugin.KeywordPluginClass keywordPlugin = new KeywordPlugin.KeywordPluginClass();
+            keywordPlugin.SetKeywordManager(new MKeywordManager());
+            ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>()?.AddPlugin(keywordPlugin);
             return true;
         }
 
@@ -187,11 +194,16 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// Loads a module (a mod, by its GUID or name) and starts its session; the level loaded
-        /// before is unloaded first.
+        /// Has the engine load a module (a mod, by its GUID) and starts its session; the level
+        /// loaded before is unloaded first. A module the engine does not have is refused.
         /// </summary>
-        public void LoadModule(string module)
+        public unsafe void LoadModule(string module)
         {
+            if (DortaLor.FrameworkPlugin.MModManager == null || DortaLor.FrameworkPlugin.MModManager.GetAvailableModWithGUID(module) == null)
+            {
+                ToolFramework.Instance.MessageService.PostErrorMessage("The module " + module + " could not be found.");
+                return;
+            }
             if (m_CurrentLevel != null)
                 NotifyLevelUnload();
             if (m_CurrentModule != null)
@@ -199,6 +211,7 @@ namespace EoCPlugin
                 NotifySessionUnloaded();
                 NotifyModuleUnloaded();
             }
+            ls.Globals.LoadModule(DortaLor.FrameworkPlugin.ModManager, module);
             m_CurrentModule = module;
             NotifyModuleLoaded();
             NotifySessionLoaded();
@@ -228,6 +241,7 @@ namespace EoCPlugin
             NotifyLevelLoaded();
             StopLoading(false);
             Raise(LevelStarted);
+            PauseClientAtNextFrame();
             return true;
         }
 
@@ -278,14 +292,29 @@ namespace EoCPlugin
             return true;
         }
 
+        /// <summary>
+        /// The camera the level is edited through: the main camera.
+        /// </summary>
         public Camera CurrentCamera
         {
-            get { return null; }
+            get { return MainCamera; }
         }
 
-        public Camera MainCamera
+        /// <summary>
+        /// The engine's main camera (its camera controller "MainCamera"), made on first use.
+        /// </summary>
+        public unsafe Camera MainCamera
         {
-            get { return null; }
+            get
+            {
+                if (m_MainCamera == null)
+                {
+                    ls.FixedString id = new ls.FixedString();
+                    id.Set("MainCamera");
+                    m_MainCamera = new DortaLor.Camera(&id);
+                }
+                return m_MainCamera;
+            }
         }
 
         public string CurrentLevel

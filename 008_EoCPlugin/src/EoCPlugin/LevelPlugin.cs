@@ -35,19 +35,32 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// The data of a level that loaded is read from the level folder of the active project.
+        /// The data of a level that loaded is read from the level folder of the active project;
+        /// the auto-save copies that folder's files from now on.
         /// </summary>
         public override void OnLevelLoaded(object sender, EventArgs e)
         {
             string level = GetCurrentLevelName();
             MModule mod = FrameworkPlugin.MModManager != null ? FrameworkPlugin.MModManager.ActiveMod : null;
             if (!string.IsNullOrEmpty(level) && mod != null)
-                SetLevelData(new EoCPlugin.LevelData(new LevelObject(mod.Folder, level).ProjectPath + EoCPlugin.LevelData.FileName));
+            {
+                string levelPath = new LevelObject(mod.Folder, level).ProjectPath;
+                SetLevelData(new EoCPlugin.LevelData(levelPath + EoCPlugin.LevelData.FileName));
+                SetAutoSaveLevelPath(levelPath.TrimEnd('\\'));
+            }
         }
 
         public override void OnLevelUnloaded(object sender, EventArgs e)
         {
             SetLevelData(null);
+            SetAutoSaveLevelPath(string.Empty);
+        }
+
+        private static void SetAutoSaveLevelPath(string levelPath)
+        {
+            AutoSavePlugin autoSave = ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>().GetPlugin<AutoSavePlugin>();
+            if (autoSave != null)
+                autoSave.SetLevelPath(levelPath);
         }
 
         /// <summary>
