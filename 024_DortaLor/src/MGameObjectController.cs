@@ -90,13 +90,23 @@ namespace DortaLor
         }
 
         /// <summary>
+        /// The controller that makes objects of the template's type; null when there is none.
+        /// </summary>
+        private static unsafe MGameObjectController GetKind(ls.GameObjectTemplate* template)
+        {
+            MGameObjectController kind;
+            string type = template->mTypeId.mData != null ? new string(template->mTypeId.mData) : string.Empty;
+            return s_TemplateTypes.TryGetValue(type, out kind) ? kind : null;
+        }
+
+        /// <summary>
         /// The object of the template's type over the engine's template, under the template's id
         /// and placed where the template is; null when no controller makes objects of its type.
         /// </summary>
         internal static unsafe Entity Wrap(EntityController owner, ls.GameObjectTemplate* template, out MGameObjectController kind)
         {
-            string type = template->mTypeId.mData != null ? new string(template->mTypeId.mData) : string.Empty;
-            if (!s_TemplateTypes.TryGetValue(type, out kind))
+            kind = GetKind(template);
+            if (kind == null)
                 return null;
             Entity entity = kind.CreateObject(owner ?? kind, template);
             if (entity == null)
@@ -156,10 +166,7 @@ namespace DortaLor
             {
                 ls.GameObjectTemplate* template = (ls.GameObjectTemplate*)pointer;
                 MGameObjectController kind;
-                if (Objects.ContainsKey(ls.Globals.Template_GetId(template)))
-                    continue;
-                string type = template->mTypeId.mData != null ? new string(template->mTypeId.mData) : string.Empty;
-                if (!s_TemplateTypes.TryGetValue(type, out kind) || kind != this)
+                if (Objects.ContainsKey(ls.Globals.Template_GetId(template)) || GetKind(template) != this)
                     continue;
                 Entity entity = Wrap(this, template, out kind);
                 if (entity != null)
@@ -178,7 +185,7 @@ namespace DortaLor
             string level = ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null;
             string bank = GetLevelTemplateBank(level);
             ls.GameObjectTemplate* sourceTemplate = source != null ? GetNativeTemplate(source) : null;
-            if (bank == null || sourceTemplate == null || sourceTemplate->mTypeId.mData == null || !s_TemplateTypes.ContainsKey(new string(sourceTemplate->mTypeId.mData)))
+            if (bank == null || sourceTemplate == null || GetKind(sourceTemplate) == null)
                 return null;
             ls.GameObjectTemplate* template = ls.Globals.Template_Copy(sourceTemplate, Guid.NewGuid());
             template->mLevelName.Set(level);
