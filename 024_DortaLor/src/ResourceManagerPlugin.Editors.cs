@@ -8,14 +8,14 @@ namespace DortaLor
         /// A resource opened in the content browser goes to the editor of its type: visuals (with
         /// their LODs, cloth and animations), materials, animation sets and visual sets; sounds
         /// to the sound control that plays them. Other types are left to the plugins that edit
-        /// them.
+        /// them; an effect, a visual too, to its previewer.
         /// </summary>
         private void OnOpenInEditorRequested(object sender, OpenInEditorRequestedEventArgs e)
         {
             PanelService panelService = ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>();
 
             VisualResource visual = e.Resource as VisualResource;
-            if (visual != null)
+            if (visual != null && !(visual is EffectResource))
             {
                 new EditVisualResourceDialog(visual).Show();
                 return;

@@ -76,6 +76,7 @@ namespace Editor.Tests
             manager.AddPhysics(Path.Combine(m_DataPath, "Rock.bullet"), m_Package, "RockPhysics", new ImportResourceExtraData(), false);
             manager.AddScript(m_Script, m_Package, "Guard", false);
             manager.AddSound(Path.Combine(m_DataPath, "Footstep.wem"), m_Package, false);
+            manager.AddEffect(Path.Combine(m_DataPath, "Glow.lsfx"), m_Package, false);
         }
 
         public void Dispose()
@@ -152,9 +153,12 @@ namespace Editor.Tests
 
             browser.SelectPackage(m_Package);
             Assert.Equal(
-                new[] { "AnimationResource Walk", "MaterialResource RockMaterial", "PhysicsResource RockPhysics", "ScriptResource Guard", "SoundResource Footstep", "TextureResource RockTexture", "VisualResource Rock" },
+                new[] { "AnimationResource Walk", "EffectResource Glow", "MaterialResource RockMaterial", "PhysicsResource RockPhysics", "ScriptResource Guard", "SoundResource Footstep", "TextureResource RockTexture", "VisualResource Rock" },
                 List(browser).Items.Cast<ListViewItem>().Select(item => item.SubItems[1].Text + " " + item.Text).OrderBy(s => s).ToArray());
 
+            // An effect, a visual too, is left to its previewer.
+            Open(browser, "Glow");
+            Assert.Empty(Application.OpenForms.OfType<EditVisualResourceDialog>());
             Open(browser, "Rock");
             Assert.Contains(Application.OpenForms.OfType<EditVisualResourceDialog>(), form => form.Visible);
             // The material editor closes once the material is named; the name stays with the
