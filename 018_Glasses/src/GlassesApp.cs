@@ -204,6 +204,7 @@ namespace Glasses
             ToolFramework.Instance.ServiceManagerInstance.AddService(new RightClickService());
             ToolFramework.Instance.ServiceManagerInstance.AddService(new FileEventService());
             ToolFramework.Instance.ServiceManagerInstance.AddService(new ShortcutService());
+            ToolFramework.Instance.ServiceManagerInstance.AddService(GlassesStart.CreatePreviewService());
         }
 
         /// <summary>

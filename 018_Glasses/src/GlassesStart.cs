@@ -8,7 +8,8 @@ namespace Glasses
 {
     /// <summary>
     /// The steps of GlassesApp.Start that need no WPF: the framework's data paths, group ids and
-    /// help map, the main dock panel with the level view, and the project to open.
+    /// help map, the main dock panel with the level view, the resource preview, and the project to
+    /// open.
     /// </summary>
     public static class GlassesStart
     {
@@ -67,6 +68,18 @@ namespace Glasses
             ToolFramework.Instance.Viewport = levelView.Viewport;
             levelView.Show(dockPanel, DockState.Document);
             return dockPanel;
+        }
+
+        /// <summary>
+        /// The resource preview: one panel, following the editor's selection, that the dock
+        /// buttons of the Resources dialog and the root template panel dock in the main dock
+        /// panel.
+        /// </summary>
+        public static DortaLor.PreviewService CreatePreviewService()
+        {
+            DortaLor.PreviewService previewService = new DortaLor.PreviewService();
+            previewService.PreviewPanel = new DortaLor.PreviewPanelBasic();
+            return previewService;
         }
 
         /// <summary>

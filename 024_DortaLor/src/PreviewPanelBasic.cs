@@ -585,7 +585,7 @@ namespace DortaLor
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void SelectManager_ObjectsDeselected(object sender, SelectionEventArgs e)
+        internal void SelectManager_ObjectsDeselected(object sender, SelectionEventArgs e)
         {
             // The camera is updated after clearing so the next preview starts from the current
             // camera settings.
@@ -598,7 +598,7 @@ namespace DortaLor
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        unsafe private void SelectManager_ObjectsSelected(object sender, SelectionEventArgs e)
+        unsafe internal void SelectManager_ObjectsSelected(object sender, SelectionEventArgs e)
         {
             // Only update while the preview panel is visible
             if (Visible && !IsDisposed)

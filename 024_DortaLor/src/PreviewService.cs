@@ -7,7 +7,7 @@ namespace DortaLor
 {
     /// <summary>
     /// Holds the editor's resource preview panel, so the resource tools can show, dock and render
-    /// into the same one.
+    /// into the same one. The held panel follows the editor's selection.
     /// </summary>
     public class PreviewService : IService
     {
@@ -21,7 +21,21 @@ namespace DortaLor
         public PreviewPanelBasic PreviewPanel
         {
             get { return m_PreviewPanel; }
-            set { m_PreviewPanel = value; }
+            set
+            {
+                SelectionManager selection = SelectionManager.Instance;
+                if (m_PreviewPanel != null)
+                {
+                    selection.ObjectsSelected -= m_PreviewPanel.SelectManager_ObjectsSelected;
+                    selection.ObjectsDeselected -= m_PreviewPanel.SelectManager_ObjectsDeselected;
+                }
+                m_PreviewPanel = value;
+                if (m_PreviewPanel != null)
+                {
+                    selection.ObjectsSelected += m_PreviewPanel.SelectManager_ObjectsSelected;
+                    selection.ObjectsDeselected += m_PreviewPanel.SelectManager_ObjectsDeselected;
+                }
+            }
         }
 
         /// <summary>
@@ -40,7 +54,7 @@ namespace DortaLor
         {
             if (m_PreviewPanel != null && !m_PreviewPanel.IsDisposed)
                 m_PreviewPanel.Close();
-            m_PreviewPanel = null;
+            PreviewPanel = null;
             return true;
         }
 

@@ -45,6 +45,15 @@ namespace DortaLor
             Controls.Add(m_Browser);
             m_Browser.Show();
             m_Browser.RefreshTreeView();
+
+            // Above the browser, the button that docks the preview of the chosen resource.
+            ToolStrip toolStrip = new ToolStrip();
+            System.Resources.ResourceManager icons = new System.Resources.ResourceManager("DortaLor.Icons", typeof(ResourceDialog).Assembly);
+            ToolStripButton dockPreview = new ToolStripButton("Dock preview", (Image)icons.GetObject("DockPreview"), (sender, e) => DockPreviewWindow());
+            dockPreview.DisplayStyle = ToolStripItemDisplayStyle.Image;
+            dockPreview.ImageTransparentColor = Color.Magenta;
+            toolStrip.Items.Add(dockPreview);
+            Controls.Add(toolStrip);
         }
 
         public ContentBrowser Browser

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Windows.Forms;
 using AlnoTix;
+using WeifenLuo.WinFormsUI.Docking;
 using DortaLor;
 using EoCPlugin;
 using GalroTec.ResourceUsagePanel.MVVM.ViewModels;
@@ -16,7 +17,8 @@ namespace Editor.Tests
     /// <summary>
     /// A package holding one resource of each kind, imported through the resource manager: the
     /// toolbar's Resources dialog shows the registered content browser, where each kind opens in
-    /// its editor, a sound plays and stops, and resource usage finds a material.
+    /// its editor, a sound plays and stops, the chosen resource shows in the docked preview, and
+    /// resource usage finds a material.
     /// </summary>
     [Collection("AlnoTix framework")]
     public unsafe class ResourceKindsTests : IDisposable
@@ -24,8 +26,13 @@ namespace Editor.Tests
         private readonly string m_DataPath = Path.Combine(Path.GetTempPath(), "kinds-" + Guid.NewGuid().ToString("N"));
         private readonly string m_Package = "Kinds" + Guid.NewGuid().ToString("N");
         private readonly ServiceManager m_OldServices = ToolFramework.Instance.ServiceManagerInstance;
+        private readonly DockPanel m_OldDockPanel = ToolFramework.Instance.MainDockPanel;
+        private readonly Form m_OldRenderForm = ToolFramework.Instance.RenderForm;
+        private readonly ViewportPanel m_OldViewport = ToolFramework.Instance.Viewport;
+        private readonly Form m_Window = new Form();
         private readonly PluginService m_Plugins = new PluginService();
         private readonly ToolBarService m_ToolBar = new ToolBarService();
+        private readonly RootTemplatePlugin m_Templates = new RootTemplatePlugin();
         private readonly ResourceManagerPlugin m_Resources = new ResourceManagerPlugin();
         private readonly ScriptPlugin m_Scripts;
         private readonly string m_Script;
@@ -38,11 +45,13 @@ namespace Editor.Tests
             services.AddService(ToolFramework.Instance.MessageService);
             services.AddService(m_Plugins);
             services.AddService(new PanelService());
+            m_Window.Controls.Add(Glasses.GlassesStart.CreateMainDockPanel());
             m_ToolBar.Initialize();
             services.AddService(m_ToolBar);
             services.AddService(new SideBarService());
             services.AddService(new TickService());
             services.AddService(new FileEventService());
+            services.AddService(Glasses.GlassesStart.CreatePreviewService());
             if (ToolFramework.Instance.Game == null)
                 new EoCPluginClass();
 
@@ -53,6 +62,8 @@ namespace Editor.Tests
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, "Main", "Adventure", guid);
             Assert.True(ls.Globals.LoadModule(FrameworkPlugin.ModManager, guid));
 
+            m_Plugins.AddPlugin(m_Templates);
+            Assert.True(m_Templates.Start());
             m_Plugins.AddPlugin(m_Resources);
             Assert.True(m_Resources.Start());
             m_Scripts = new ScriptPlugin();
@@ -77,6 +88,7 @@ namespace Editor.Tests
             manager.AddScript(m_Script, m_Package, "Guard", false);
             manager.AddSound(Path.Combine(m_DataPath, "Footstep.wem"), m_Package, false);
             manager.AddEffect(Path.Combine(m_DataPath, "Glow.lsfx"), m_Package, false);
+            m_Window.Show();
         }
 
         public void Dispose()
@@ -86,11 +98,17 @@ namespace Editor.Tests
                 if (form is ResourceDialog || form is SoundControl || form is EditVisualResourceDialog || form is MaterialResourceEditorPanel || form is ScriptDialog)
                     form.Close();
             }
+            m_Plugins.RemovePlugin(m_Templates);
             m_Plugins.RemovePlugin(m_Resources);
             m_Plugins.RemovePlugin(m_Scripts);
             SelectionManager.Instance.DeselectAll(null, false);
+            ToolFramework.Instance.ServiceManagerInstance.GetService<PreviewService>().Stop();
             Browser.Dispose();
+            m_Window.Dispose();
             ToolFramework.Instance.ServiceManagerInstance = m_OldServices;
+            ToolFramework.Instance.MainDockPanel = m_OldDockPanel;
+            ToolFramework.Instance.RenderForm = m_OldRenderForm;
+            ToolFramework.Instance.Viewport = m_OldViewport;
             try { Directory.Delete(m_DataPath, true); } catch (IOException) { }
             ResourceManager.Instance.ResourceBank.Load();
         }
@@ -213,6 +231,87 @@ namespace Editor.Tests
             // A sound no longer chosen lets go of its event, which is not preloaded.
             Open(browser, "Rock");
             Assert.False(sound->mEvent->mLoaded);
+        }
+
+        /// <summary>
+        /// Chooses the resource of that name in the shown package, alone or beside those chosen, as
+        /// a click or a control-click in the list does.
+        /// </summary>
+        private static void Choose(ContentBrowser browser, string name, bool alone = true)
+        {
+            ListView list = List(browser);
+            if (alone)
+                list.SelectedItems.Clear();
+            list.Items.Cast<ListViewItem>().Single(item => item.Text == name).Selected = true;
+            Application.DoEvents();
+        }
+
+        private static EPreviewType Shown(PreviewPanelBasic preview)
+        {
+            return (EPreviewType)typeof(PreviewPanelBasic).GetField("m_PreviewType", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preview);
+        }
+
+        [Fact]
+        public void TheDockButtonsDockTheOnePreviewPanel()
+        {
+            PreviewPanelBasic preview = ToolFramework.Instance.ServiceManagerInstance.GetService<PreviewService>().PreviewPanel;
+            Assert.False(preview.Visible);
+            ResourceDialog dialog = OpenResourcesDialog();
+            dialog.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(item => item.Text == "Dock preview").PerformClick();
+            Assert.Same(ToolFramework.Instance.MainDockPanel, preview.DockPanel);
+            Assert.Equal(DockState.DockRight, preview.DockHandler.DockState);
+            Assert.True(preview.Visible);
+
+            // Closed by its pane's close button, it hides; the root template panel's button docks
+            // it again, with the side bar (whose form SideBarService.Start makes; the service's
+            // other panel hosts WPF, which Mono can't load).
+            preview.DockHandler.Pane.CloseActiveContent();
+            Assert.False(preview.Visible);
+            SideBarForm sideBar = new SideBarForm();
+            typeof(SideBarService).GetField("m_SideBarForm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ToolFramework.Instance.ServiceManagerInstance.GetService<SideBarService>(), sideBar);
+            RootTemplatePanel templates = (RootTemplatePanel)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("RootTemplatePanel");
+            templates.btn_DockPreviewClicked(null, EventArgs.Empty);
+            Assert.False(preview.IsDisposed);
+            Assert.Same(ToolFramework.Instance.MainDockPanel, preview.DockPanel);
+            Assert.True(preview.Visible);
+            Assert.True(sideBar.Visible);
+            sideBar.Dispose();
+        }
+
+        [Fact]
+        public void TheDockedPreviewShowsTheOneChosenResource()
+        {
+            ResourceDialog dialog = OpenResourcesDialog();
+            dialog.Browser.SelectPackage(m_Package);
+            PreviewPanelBasic preview = ToolFramework.Instance.ServiceManagerInstance.GetService<PreviewService>().PreviewPanel;
+            dialog.DockPreviewWindow();
+
+            Choose(dialog.Browser, "RockMaterial");
+            Assert.Equal(EPreviewType.ePreviewType_MaterialResource, Shown(preview));
+            Choose(dialog.Browser, "RockPhysics");
+            Assert.Equal(EPreviewType.ePreviewType_PhysicsResource, Shown(preview));
+            Choose(dialog.Browser, "Rock");
+            Assert.Equal(EPreviewType.ePreviewType_VisualResource, Shown(preview));
+            Assert.NotEqual(IntPtr.Zero, PointerField(preview, "m_ActiveVisuals"));
+
+            // An animation is loaded for the preview to play.
+            Resource walk = ResourceManager.Instance.ResourceBank.GetPackage(m_Package).GetResources().Single(resource => resource.Name == "Walk");
+            ls.DeferredLoadableResource* loadable = (ls.DeferredLoadableResource*)((byte*)PointerField(walk, "m_Resource") - 4);
+            Assert.False(loadable->mLoaded);
+            Choose(dialog.Browser, "Walk");
+            Assert.True(loadable->mLoaded);
+
+            // A second resource chosen beside the texture changes nothing; deselecting clears it.
+            Choose(dialog.Browser, "RockTexture");
+            Assert.Equal(EPreviewType.ePreviewType_TextureResource, Shown(preview));
+            IntPtr texture = PointerField(preview, "m_TextureVisual");
+            Assert.NotEqual(IntPtr.Zero, texture);
+            Choose(dialog.Browser, "RockMaterial", false);
+            Assert.Equal(2, SelectionManager.Instance.CurrentSelection.Count);
+            Assert.Equal(texture, PointerField(preview, "m_TextureVisual"));
+            Assert.Equal(IntPtr.Zero, PointerField(preview, "m_MaterialVisual"));
+            SelectionManager.Instance.DeselectAll(null, true);
+            Assert.Equal(IntPtr.Zero, PointerField(preview, "m_TextureVisual"));
         }
 
         [Fact]
