@@ -6,13 +6,15 @@ namespace AlreRio
 {
     /// <summary>
     /// Managed side of a running dialog: wraps the engine's DialogInstance and walks the dialog's
-    /// nodes as the player answers (start at the first root node, an answer moves to that child).
+    /// nodes as the player answers (start at the first root node, an answer moves to its first
+    /// child), following jumps.
     /// </summary>
     public unsafe class MDialogInstance : IDialogInstance, IDisposable
     {
         private DialogInstance* m_NativeInstance;
         private readonly IDialog m_Dialog;
         private MDialogNode m_CurrentNode;
+        private bool m_DisplayText;
         private readonly List<MDialogNode> m_Answers = new List<MDialogNode>();
         private readonly List<string> m_ConsideredNodes = new List<string>();
 
@@ -61,10 +63,10 @@ namespace AlreRio
 
         public bool DisplayText
         {
-            get { return m_CurrentNode != null; }
+            get { return m_DisplayText; }
         }
 
-        /// <summary>Starts (or resumes) the instance; a fresh start begins at the first root node.</summary>
+        /// <summary>Starts (or resumes) the instance; a fresh start begins at the root nodes.</summary>
         internal void Start()
         {
             if (m_NativeInstance == null)
@@ -75,7 +77,7 @@ namespace AlreRio
                 List<MDialogNode> roots = new List<MDialogNode>();
                 m_Dialog.GetRootNodes(roots);
                 roots.Sort(DialogPluginHelpers.DialogNodeChildSorter);
-                MoveTo(roots.Count > 0 ? roots[0] : null);
+                GoOnAt(roots);
             }
             m_NativeInstance->m_Paused = 0;
             RaiseStateChanged();
@@ -98,22 +100,67 @@ namespace AlreRio
             RaiseStateChanged();
         }
 
-        private void MoveTo(MDialogNode node)
+        /// <summary>
+        /// Goes on at these nodes, jumps followed: the player's nodes become the choices, after the
+        /// line said last; else the first node is said and its children are the choices. With
+        /// nowhere to go the dialog ends.
+        /// </summary>
+        private void GoOnAt(List<MDialogNode> nodes)
         {
-            m_CurrentNode = node;
+            List<MDialogNode> next = FollowJumps(nodes, new HashSet<MDialogNode>());
             m_Answers.Clear();
             m_ConsideredNodes.Clear();
-            if (node == null)
+            m_DisplayText = next.Count > 0 && !IsPlayerNode(next[0]);
+            if (next.Count == 0)
             {
+                m_CurrentNode = null;
                 m_NativeInstance->m_Ended = 1;
                 m_NativeInstance->m_Playing = 0;
                 return;
             }
-            m_ConsideredNodes.Add(node.Properties.UUID);
-            node.GetChildNodes(m_Answers);
-            m_Answers.Sort(DialogPluginHelpers.DialogNodeChildSorter);
+            if (m_DisplayText)
+            {
+                m_CurrentNode = next[0];
+                next = FollowJumps(ChildrenOf(m_CurrentNode), new HashSet<MDialogNode>());
+            }
+            m_Answers.AddRange(next);
+            if (m_CurrentNode != null)
+                m_ConsideredNodes.Add(m_CurrentNode.Properties.UUID);
             foreach (MDialogNode answer in m_Answers)
                 m_ConsideredNodes.Add(answer.Properties.UUID);
+        }
+
+        /// <summary>
+        /// Where the dialog goes on from these nodes: a jump goes on at its target or, jumping to
+        /// the target's end, at every child of the target. A jump met again leads nowhere.
+        /// </summary>
+        private static List<MDialogNode> FollowJumps(List<MDialogNode> nodes, HashSet<MDialogNode> followed)
+        {
+            List<MDialogNode> result = new List<MDialogNode>();
+            foreach (MDialogNode node in nodes)
+            {
+                MNodeJumpProperties jump = node.Properties as MNodeJumpProperties;
+                if (jump == null)
+                    result.Add(node);
+                else if (jump.JumpTarget != null && followed.Add(node))
+                    result.AddRange(FollowJumps(jump.TargetPoint == EJumpPoint.NODE_END ? ChildrenOf(jump.JumpTarget) : new List<MDialogNode> { jump.JumpTarget }, followed));
+            }
+            return result;
+        }
+
+        private static List<MDialogNode> ChildrenOf(MDialogNode node)
+        {
+            List<MDialogNode> children = new List<MDialogNode>();
+            node.GetChildNodes(children);
+            children.Sort(DialogPluginHelpers.DialogNodeChildSorter);
+            return children;
+        }
+
+        /// <summary>A node the player says: it hands over on the player's input.</summary>
+        private static bool IsPlayerNode(MDialogNode node)
+        {
+            MDefaultDialogNodeProperties properties = node.Properties as MDefaultDialogNodeProperties;
+            return properties != null && properties.TransitionMode == ETransitionMode.MODE_INPUT;
         }
 
         public int GetCurrentSpeaker()
@@ -159,11 +206,7 @@ namespace AlreRio
         {
             if (!IsPlaying || index < 0 || index >= m_Answers.Count)
                 return;
-            MDialogNode answer = m_Answers[index];
-            List<MDialogNode> next = new List<MDialogNode>();
-            answer.GetChildNodes(next);
-            next.Sort(DialogPluginHelpers.DialogNodeChildSorter);
-            MoveTo(next.Count > 0 ? next[0] : null);
+            GoOnAt(ChildrenOf(m_Answers[index]));
             RaiseStateChanged();
         }
 

@@ -62,6 +62,8 @@ namespace Editor.Tests
         private readonly DialogPlugin m_Plugin;
         private readonly MMainDialogForm m_Form;
         private readonly MDialogNodeGraph m_Graph;
+        private VCPlugin.VersionControlPlugin m_VersionControl;
+        private Configuration m_OldConfiguration;
 
         public DialogEditorTests()
         {
@@ -84,6 +86,12 @@ namespace Editor.Tests
 
         public void Dispose()
         {
+            if (m_VersionControl != null)
+            {
+                m_PluginService.RemovePlugin(m_VersionControl);
+                m_VersionControl.Dispose();
+                ToolFramework.Instance.Configuration = m_OldConfiguration;
+            }
             m_PluginService.RemovePlugin(m_Plugin);
             try { Directory.Delete(m_Folder, true); } catch (IOException) { }
         }
@@ -269,57 +277,131 @@ namespace Editor.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
+        private static void Say(MDialogNode node, string line)
+        {
+            MTaggedText text = new MTaggedText();
+            text.TextLines = new List<MTaggedTextLine> { new MTaggedTextLine { Text = line } };
+            ((MBaseTaggedNodeProperties)node.Properties).TaggedTexts = new List<MTaggedText> { text };
+        }
+
+        /// <summary>
+        /// Saves the editor's dialog and reopens it as the content browser opens it. The version
+        /// control plugin of the start (here without Perforce) is asked about the saved file
+        /// before the dialog plays.
+        /// </summary>
+        private MMainDialogForm SaveAndReopen(string file)
+        {
+            m_OldConfiguration = ToolFramework.Instance.Configuration;
+            ToolFramework.Instance.Configuration = new Configuration { UseP4 = false };
+            m_VersionControl = new VCPlugin.VersionControlPlugin();
+            Assert.True(m_PluginService.AddPlugin(m_VersionControl));
+            Assert.True(m_Form.ActiveDialog.SaveToFile(file, false, false));
+            m_Plugin.CreateOrSwitchToDialogEditor(file);
+            MMainDialogForm reopened = Application.OpenForms.OfType<MMainDialogForm>().Last();
+            Assert.NotSame(m_Form, reopened);
+            return reopened;
+        }
+
+        /// <summary>The editor's Play opens the play window; the window's Play starts the dialog.</summary>
+        private static MDialogPlayWindow Play(MMainDialogForm editor)
+        {
+            Field<Button>(editor, "m_PlayButton").PerformClick();
+            MDialogPlayWindow player = editor.ActiveDialogPlayer;
+            Field<ToolStripButton>(player, "m_PlayButton").PerformClick();
+            return player;
+        }
+
+        private static List<Button> Choices(MDialogPlayWindow player)
+        {
+            return Field<Panel>(player, "m_PlayerChoicePanel").Controls.OfType<Button>().ToList();
+        }
+
+        private static void Choose(MDialogPlayWindow player, string answer)
+        {
+            Choices(player).Single(choice => choice.Text.EndsWith("." + answer)).PerformClick();
+        }
+
+        private static string SaidLine(MDialogPlayWindow player)
+        {
+            return Field<Label>(player, "m_CurrentSayText").Text;
+        }
+
         [Fact]
         public void ADialogWithAJumpIsSavedReopenedSavedAgainAndPlayedToAChoice()
         {
-            // The version control plugin of the start (here without Perforce): the editor asks it
-            // about a saved dialog's file before playing it.
-            Configuration oldConfiguration = ToolFramework.Instance.Configuration;
-            ToolFramework.Instance.Configuration = new Configuration { UseP4 = false };
-            VCPlugin.VersionControlPlugin versionControl = new VCPlugin.VersionControlPlugin();
-            Assert.True(m_PluginService.AddPlugin(versionControl));
-            try
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode answer = AddNode("TagAnswer");
+            Say(answer, "Again");
+            Select(answer);
+            MNodeJumpProperties jump = (MNodeJumpProperties)AddNode("Jump").Properties;
+            jump.SetJumpTarget(greeting.Properties.UUID);
+            jump.TargetPoint = EJumpPoint.NODE_END;
+            string file = Path.Combine(m_Folder, "loop.lsj");
+
+            // Reopened, and saved again from its File menu.
+            MMainDialogForm reopened = SaveAndReopen(file);
+            MenuItem(reopened, "saveToolStripMenuItem1").PerformClick();
+            IDialog saved = m_Form.Interface.CreateDialogInstanceFrom(file, true);
+            MNodeJumpProperties savedJump = (MNodeJumpProperties)saved.GetNodeByUUID(jump.UUID).Properties;
+            Assert.Equal(greeting.Properties.UUID, savedJump.JumpTargetUUID);
+            Assert.Equal(EJumpPoint.NODE_END, savedJump.TargetPoint);
+            Assert.Equal("Again", ((MBaseTaggedNodeProperties)saved.GetNodeByUUID(answer.Properties.UUID).Properties).TaggedTexts[0].TextLines[0].Text);
+
+            // Played, it starts at the greeting, whose answer is the choice.
+            MDialogPlayWindow player = Play(reopened);
+            Button choice = Assert.Single(Choices(player));
+            Assert.Equal("1.Again", choice.Text);
+            Assert.True(choice.Enabled);
+            player.Close();
+        }
+
+        /// <summary>
+        /// "Hello" is answered by "Ask" (to the question "Bye then", answered by "Ok"), "Skip" (a
+        /// jump to the question's start) or "Again" (a jump to the greeting's end); saved, reopened
+        /// and played.
+        /// </summary>
+        private MDialogPlayWindow PlayDialogWithJumps()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Say(greeting, "Hello");
+            Dictionary<string, MDialogNode> answers = new Dictionary<string, MDialogNode>();
+            foreach (string line in new[] { "Ask", "Skip", "Again" })
             {
-                MDialogNode greeting = AddNode("TagGreeting");
                 Select(greeting);
-                MDialogNode answer = AddNode("TagAnswer");
-                MTaggedText text = new MTaggedText();
-                text.TextLines = new List<MTaggedTextLine> { new MTaggedTextLine { Text = "Again" } };
-                ((MBaseTaggedNodeProperties)answer.Properties).TaggedTexts = new List<MTaggedText> { text };
-                Select(answer);
-                MNodeJumpProperties jump = (MNodeJumpProperties)AddNode("Jump").Properties;
-                jump.SetJumpTarget(greeting.Properties.UUID);
-                jump.TargetPoint = EJumpPoint.NODE_END;
-                string file = Path.Combine(m_Folder, "loop.lsj");
-                Assert.True(m_Form.ActiveDialog.SaveToFile(file, false, false));
-
-                // Reopened as the content browser opens it, and saved again from its File menu.
-                m_Plugin.CreateOrSwitchToDialogEditor(file);
-                MMainDialogForm reopened = Application.OpenForms.OfType<MMainDialogForm>().Last();
-                Assert.NotSame(m_Form, reopened);
-                MenuItem(reopened, "saveToolStripMenuItem1").PerformClick();
-                IDialog saved = m_Form.Interface.CreateDialogInstanceFrom(file, true);
-                MNodeJumpProperties savedJump = (MNodeJumpProperties)saved.GetNodeByUUID(jump.UUID).Properties;
-                Assert.Equal(greeting.Properties.UUID, savedJump.JumpTargetUUID);
-                Assert.Equal(EJumpPoint.NODE_END, savedJump.TargetPoint);
-                Assert.Equal("Again", ((MBaseTaggedNodeProperties)saved.GetNodeByUUID(answer.Properties.UUID).Properties).TaggedTexts[0].TextLines[0].Text);
-
-                // The editor's Play opens the play window; its Play starts the dialog at the
-                // greeting, whose answer is the choice.
-                Field<Button>(reopened, "m_PlayButton").PerformClick();
-                MDialogPlayWindow player = reopened.ActiveDialogPlayer;
-                Field<ToolStripButton>(player, "m_PlayButton").PerformClick();
-                Button choice = Assert.Single(Field<Panel>(player, "m_PlayerChoicePanel").Controls.OfType<Button>());
-                Assert.Equal("1.Again", choice.Text);
-                Assert.True(choice.Enabled);
-                player.Close();
+                answers[line] = AddNode("TagAnswer");
+                Say(answers[line], line);
             }
-            finally
-            {
-                m_PluginService.RemovePlugin(versionControl);
-                versionControl.Dispose();
-                ToolFramework.Instance.Configuration = oldConfiguration;
-            }
+            Select(answers["Ask"]);
+            MDialogNode question = AddNode("TagQuestion");
+            Say(question, "Bye then");
+            Select(question);
+            Say(AddNode("TagAnswer"), "Ok");
+            Select(answers["Skip"]);
+            ((MNodeJumpProperties)AddNode("Jump").Properties).SetJumpTarget(question.Properties.UUID);
+            Select(answers["Again"]);
+            MNodeJumpProperties toEnd = (MNodeJumpProperties)AddNode("Jump").Properties;
+            toEnd.SetJumpTarget(greeting.Properties.UUID);
+            toEnd.TargetPoint = EJumpPoint.NODE_END;
+            return Play(SaveAndReopen(Path.Combine(m_Folder, "jumps.lsj")));
+        }
+
+        [Fact]
+        public void PlayingFollowsAJumpToANodesStartAndToTheChildrenOfANodesEnd()
+        {
+            MDialogPlayWindow player = PlayDialogWithJumps();
+            Assert.Equal("Hello", SaidLine(player));
+
+            // At the greeting's end its answers are offered again; the greeting is not said again.
+            Choose(player, "Again");
+            Assert.Equal("Hello", SaidLine(player));
+            Assert.Equal(3, Choices(player).Count);
+            Assert.Single(Field<TextBox>(player, "m_HistoryBox").Lines.Where(line => line.EndsWith("Hello")));
+
+            Choose(player, "Skip");
+            Assert.Equal("Bye then", SaidLine(player));
+            Assert.Equal(new[] { "1.Ok" }, Choices(player).Select(choice => choice.Text));
+            player.Close();
         }
     }
 }
