@@ -37,11 +37,15 @@ namespace AlreRio
             return true;
         }
 
-        /// <summary>Per tick: forgets editor windows that were closed by the game.</summary>
+        /// <summary>
+        /// Per tick: forgets editor windows that were closed by the game; the engine's dialog
+        /// instances take their frame.
+        /// </summary>
         public void Update(double currentTime, float deltaTime)
         {
-            if (m_DialogInstances == null)
+            if (m_DialogInstances == null || m_DialogPluginInterface == null)
                 return;
+            m_DialogPluginInterface.Update();
             for (int i = m_DialogInstances.Count - 1; i >= 0; --i)
             {
                 if (((MMainDialogForm)m_DialogInstances[i]).IsDisposed)

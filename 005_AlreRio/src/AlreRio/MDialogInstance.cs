@@ -101,6 +101,18 @@ namespace AlreRio
         }
 
         /// <summary>
+        /// The engine's frame: an instance unpaused before it was started waits, paused, until it
+        /// is started, and reports that it is ready.
+        /// </summary>
+        internal void Update()
+        {
+            if (Paused || IsPlaying || HasEnded)
+                return;
+            m_NativeInstance->m_Paused = 1;
+            RaiseStateChanged();
+        }
+
+        /// <summary>
         /// Goes on at these nodes, jumps followed: the player's nodes become the choices, after the
         /// line said last; else the first node is said and its children are the choices. With
         /// nowhere to go the dialog ends.

@@ -99,6 +99,13 @@ namespace AlreRio
             return AllocateDialogInstance(DialogInstance.Create(mdialog.NativeDialog), dialog);
         }
 
+        /// <summary>The engine's frame, on the editor's tick: each dialog instance takes its turn.</summary>
+        internal void Update()
+        {
+            foreach (MDialogInstance instance in new List<MDialogInstance>(m_ManagedInstances.Values))
+                instance.Update();
+        }
+
         private unsafe void StartDialog(DialogInstance* instance)
         {
             MDialogInstance managed = instance != null ? GetAllocatedInstance(instance->Id) : null;

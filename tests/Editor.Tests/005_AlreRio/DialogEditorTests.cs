@@ -75,6 +75,7 @@ namespace Editor.Tests
             serviceManager.AddService(ToolFramework.Instance.MessageService);
             m_PluginService = new PluginService();
             serviceManager.AddService(m_PluginService);
+            serviceManager.AddService(new TickService());
             DialogPlugin.SetGameImports(new TestDialogGameImports(m_Folder));
             m_Plugin = new DialogPlugin();
             m_PluginService.AddPlugin(m_Plugin);
@@ -326,6 +327,14 @@ namespace Editor.Tests
             return Field<Label>(player, "m_CurrentSayText").Text;
         }
 
+        /// <summary>One turn of the editor's tick: the tick service's objects update.</summary>
+        private static void Tick()
+        {
+            TickService ticks = ToolFramework.Instance.ServiceManagerInstance.GetService<TickService>();
+            foreach (IUpdateable updateable in Field<List<IUpdateable>>(ticks, "m_ObjectsToAdd").Concat(Field<List<IUpdateable>>(ticks, "m_MyObjects")).ToList())
+                updateable.Update(0, 0);
+        }
+
         [Fact]
         public void ADialogWithAJumpIsSavedReopenedSavedAgainAndPlayedToAChoice()
         {
@@ -401,6 +410,27 @@ namespace Editor.Tests
             Choose(player, "Skip");
             Assert.Equal("Bye then", SaidLine(player));
             Assert.Equal(new[] { "1.Ok" }, Choices(player).Select(choice => choice.Text));
+            player.Close();
+        }
+
+        [Fact]
+        public void PlayAfterStopPlaysTheDialogAgainFromItsStart()
+        {
+            MDialogPlayWindow player = PlayDialogWithJumps();
+            Choose(player, "Skip");
+            Field<ToolStripButton>(player, "m_StopButton").PerformClick();
+            Assert.Equal("", SaidLine(player));
+            Assert.Empty(Choices(player));
+
+            // The new instance is started once it is ready, at the editor's next tick.
+            Field<ToolStripButton>(player, "m_PlayButton").PerformClick();
+            Tick();
+            Assert.Equal("Hello", SaidLine(player));
+            Assert.Equal(3, Choices(player).Count(choice => choice.Enabled));
+
+            // Started once only: Pause then holds.
+            Field<ToolStripButton>(player, "m_PauseButton").PerformClick();
+            Assert.True(player.Instance.Paused);
             player.Close();
         }
     }
