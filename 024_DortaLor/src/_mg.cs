@@ -65,7 +65,12 @@ namespace DortaLor
 		public override string LevelName { get { return new string(template_get_levelname(GetTemplate())); } }
 
 		[Browsable(false)]
-		public override string Name { get { return new string(template_get_name(GetTemplate())); } }
+		public override string Name
+		{
+			get { return new string(template_get_name(GetTemplate())); }
+			// Undo and redo set the property: it renames, so the engine's template takes the name.
+			set { Rename(value); }
+		}
 
 		[Category("Base"), Description("The filename of the object - if any."), Editor(typeof(FileNameEditor), typeof(System.Drawing.Design.UITypeEditor)), FileDialogFilterAttribute("lsb files (*.lsb)|*.lsb")]
 		public override string FileName

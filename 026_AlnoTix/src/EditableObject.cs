@@ -120,9 +120,10 @@ namespace AlnoTix
         /// </summary>
         public bool Rename(string name)
         {
+            // Read before DoRename, which may keep the name elsewhere (an engine template).
+            string oldName = Name;
             if (Locked || !DoRename(name))
                 return false;
-            string oldName = m_Name;
             m_Name = name;
             NotifyPropertyChanged("Name", oldName);
             return true;

@@ -211,6 +211,25 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ALevelObjectsRename_IsUndoneAndRedoneInItsEngineTemplate_AndLaterEditsAreRecorded()
+        {
+            MLightProbe probe = AddProbe(new Vector3(0, 0, 0));
+            probe.GetTemplate()->mName.Set("Probe");
+            // The world outliner's rename.
+            Assert.True(probe.Rename("Lamp"));
+
+            Press(Keys.Control | Keys.Z);
+            Assert.Equal("Probe", new string(probe.GetTemplate()->mName.mData));
+            Press(Keys.Control | Keys.Y);
+            Assert.Equal("Lamp", probe.Name);
+
+            probe.Intensity = 4;
+            Press(Keys.Control | Keys.Z);
+            Assert.Equal(0, probe.Intensity);
+            Assert.Equal("Lamp", probe.Name);
+        }
+
+        [Fact]
         public void EachAutoSaveTick_CopiesTheLevelIntoTheNextOfThreeSlots()
         {
             AutoSavePlugin autoSave = m_Plugins.GetPlugin<AutoSavePlugin>();
