@@ -101,11 +101,12 @@ namespace DortaLor
 
         /// <summary>
         /// The object of the template's type over the engine's template, under the template's id
-        /// and placed where the template is; null when no controller makes objects of its type.
+        /// and placed where the template is; null when no controller makes objects of its type,
+        /// unless the invalid objects' manager is to keep it.
         /// </summary>
         internal static unsafe Entity Wrap(EntityController owner, ls.GameObjectTemplate* template, out MGameObjectController kind)
         {
-            kind = GetKind(template);
+            kind = GetKind(template) ?? owner as MInvalidObjectManager;
             if (kind == null)
                 return null;
             Entity entity = kind.CreateObject(owner ?? kind, template);
@@ -142,7 +143,7 @@ namespace DortaLor
 
         /// <summary>
         /// Has the engine read the objects of the level that loaded; each controller of a kind then
-        /// takes the objects of its kinds (DoInit).
+        /// takes the objects of its kinds (DoInit), and the invalid objects' manager the others.
         /// </summary>
         public static void LoadLevel(string levelName)
         {
@@ -150,6 +151,7 @@ namespace DortaLor
             s_LevelTemplates = bank != null ? ls.Globals.TemplateBank_Load(bank) : new List<IntPtr>();
             foreach (MGameObjectController controller in new HashSet<MGameObjectController>(s_TemplateTypes.Values))
                 controller.DoInit();
+            MInvalidObjectManager.Instance.DoInit();
         }
 
         public override void DoInit()
@@ -166,7 +168,7 @@ namespace DortaLor
             {
                 ls.GameObjectTemplate* template = (ls.GameObjectTemplate*)pointer;
                 MGameObjectController kind;
-                if (Objects.ContainsKey(ls.Globals.Template_GetId(template)) || GetKind(template) != this)
+                if (Objects.ContainsKey(ls.Globals.Template_GetId(template)) || (GetKind(template) ?? MInvalidObjectManager.Instance) != this)
                     continue;
                 Entity entity = Wrap(this, template, out kind);
                 if (entity != null)

@@ -19,12 +19,19 @@ namespace DortaLor
         public override string Name => "Invalid Object Manager";
         public override bool HasGlobals => false;
         public override bool HasLocals => false;
-        public override void Clear() { return; }
 
         /// <summary>
         /// The constructor is protected, so outside code obtains the manager through Instance.
         /// </summary>
         protected MInvalidObjectManager() { }
+
+        /// <summary>
+        /// Keeps the level's objects of the types that no controller makes (LoadLocals).
+        /// </summary>
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MInvalidObject(owner, template);
+        }
         public override void DoLoad()
         {
             // CommandService must be registered here, since its result is used without a null

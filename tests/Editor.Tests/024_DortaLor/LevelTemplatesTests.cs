@@ -28,7 +28,7 @@ namespace Editor.Tests
         private readonly IPlugin[] m_PluginList =
         {
             new FrameworkPlugin(), new RootTemplatePlugin(), new CharactersPlugin(), new ItemsPlugin(),
-            new LightProbePlugin(), new DecalPlugin(), new PrefabPlugin(),
+            new LightProbePlugin(), new InvalidObjectPlugin(), new DecalPlugin(), new PrefabPlugin(),
         };
         private readonly EoCPluginClass m_Game = (ToolFramework.Instance.Game as EoCPluginClass) ?? new EoCPluginClass();
         private readonly string m_Module = Guid.NewGuid().ToString();
@@ -61,9 +61,16 @@ namespace Editor.Tests
 
             foreach (IPlugin plugin in m_PluginList)
                 m_Plugins.AddPlugin(plugin);
-            // The light probe plugin's start puts a WPF tool button up, which Mono can't load.
+            // The light probe plugin's start puts a WPF tool button up, which Mono can't load. The
+            // invalid objects' start registers its panel, then binds its menu item's shortcut to
+            // the WPF window.
             foreach (IPlugin plugin in m_PluginList)
-                Assert.True(plugin is LightProbePlugin || plugin.Start());
+            {
+                if (plugin is InvalidObjectPlugin)
+                    Assert.Throws<FileNotFoundException>(() => plugin.Start());
+                else
+                    Assert.True(plugin is LightProbePlugin || plugin.Start());
+            }
 
             // The project, with three root templates in its files.
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, "Templates" + Guid.NewGuid().ToString("N"), "Adventure", m_Module);
@@ -167,6 +174,31 @@ namespace Editor.Tests
             Assert.True(m_Game.LoadLevel("Town"));
 
             Assert.Equal(kept.GUID, Only<MLightProbe>(MLightProbeManager.Instance).GUID);
+        }
+
+        [Fact]
+        public void AnObjectOfAKindNoControllerMakes_IsListedAsInvalid_KeptOnSave_AndLetGoOnUnload()
+        {
+            m_Game.LoadModule(m_Module);
+            Guid fog = Guid.NewGuid();
+            string bank = MGameObjectController.GetLevelTemplateBank("Town");
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
+            File.WriteAllLines(bank, new[] { "Template\tfogVolume\t" + fog, "Name\tMist", "LevelName\tTown" });
+            Assert.True(m_Game.LoadLevel("Town"));
+
+            MInvalidObject mist = Only<MInvalidObject>(MInvalidObjectManager.Instance);
+            Assert.Equal(fog, mist.GUID);
+            Assert.Equal("Mist", Assert.Single(PanelList("InvalidObjectPanel").Items.Cast<ListViewItem>()).Text);
+
+            // Saving the level with a new object keeps the invalid one in its file.
+            EntityRegistry.Instance.CreateObjectAt(m_ProbeRoot, new Vector3(1, 0, 0), true, false);
+            Assert.True(m_Save.PerformSaveTasks());
+            m_Game.UnloadLevel();
+            Assert.Empty(MInvalidObjectManager.Instance.Objects);
+            Assert.Empty(PanelList("InvalidObjectPanel").Items);
+            Assert.True(m_Game.LoadLevel("Town"));
+            Assert.Equal(fog, Only<MInvalidObject>(MInvalidObjectManager.Instance).GUID);
+            Assert.Single(MLightProbeManager.Instance.Objects);
         }
 
         [Fact]
