@@ -58,11 +58,15 @@ namespace StoryPlugin
             PanelService panelService = ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>();
             if (panelService == null)
                 return;
-            foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in new WeifenLuo.WinFormsUI.Docking.DockContent[] { backend.FileExplorer, backend.TextEditor, backend.ErrorWindow })
+            WeifenLuo.WinFormsUI.Docking.DockContent[] panels = { backend.FileExplorer, backend.TextEditor, backend.ErrorWindow };
+            // In the main dock panel: the goals on the left, the goal editor among the documents,
+            // the errors at the bottom.
+            WeifenLuo.WinFormsUI.Docking.DockState[] states = { WeifenLuo.WinFormsUI.Docking.DockState.DockLeft, WeifenLuo.WinFormsUI.Docking.DockState.Document, WeifenLuo.WinFormsUI.Docking.DockState.DockBottom };
+            for (int i = 0; i < panels.Length; ++i)
             {
-                if (panelService.GetPanel(panel.Name) == null)
-                    panelService.AddPanel(panel);
-                panel.Show();
+                if (panelService.GetPanel(panels[i].Name) == null)
+                    panelService.AddPanel(panels[i]);
+                panels[i].Show(ToolFramework.Instance.MainDockPanel, states[i]);
             }
             backend.FillFileExplorer(backend.FileExplorer.FilterText);
         }

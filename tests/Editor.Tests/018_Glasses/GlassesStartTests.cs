@@ -159,6 +159,22 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void TheStoryEditorsPanels_DockInTheMainDockPanel()
+        {
+            // Its Start puts the View menu's item up, which the menu bar service binds to the WPF
+            // window: Mono can't load that, so the item's handler is called as its click calls it.
+            StoryPlugin.StoryEditorPlugin plugin = new StoryPlugin.StoryEditorPlugin();
+            m_Plugins.AddPlugin(plugin);
+            typeof(StoryPlugin.StoryEditorPlugin).GetMethod("ShowEditor", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, null);
+
+            StoryPlugin.StoryEditorBackend story = StoryPlugin.StoryEditorBackend.Instance;
+            var panels = new WeifenLuo.WinFormsUI.Docking.DockContent[] { story.FileExplorer, story.TextEditor, story.ErrorWindow };
+            Assert.All(panels, panel => Assert.Same(ToolFramework.Instance.MainDockPanel, panel.DockPanel));
+            Assert.Equal(new[] { DockState.DockLeft, DockState.Document, DockState.DockBottom }, panels.Select(panel => panel.DockHandler.DockState).ToArray());
+            Assert.All(panels, panel => Assert.Same(panel, m_Services.GetService<PanelService>().GetPanel(panel.Name)));
+        }
+
+        [Fact]
         public unsafe void ThePickerShowsUnlessTheProjectArgumentNamesAProject()
         {
             string name = "Start" + Guid.NewGuid().ToString("N");
