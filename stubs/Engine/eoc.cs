@@ -39,6 +39,7 @@ namespace eoc
     {
         public ls.GameObjectTemplate Base;
         public ls.FixedString Stats;
+        public ls.FixedString Equipment;
     }
 
     public unsafe struct ProjectileTemplate

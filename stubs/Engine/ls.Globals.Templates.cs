@@ -243,7 +243,7 @@ namespace ls
             }
             else if (type == "character")
             {
-                rows.Add(new[] { "Stats", Text(((eoc.CharacterTemplate*)template)->Stats) });
+                rows.Add(new[] { "Stats", Text(((eoc.CharacterTemplate*)template)->Stats), Text(((eoc.CharacterTemplate*)template)->Equipment) });
             }
             else if (type == "item" || type == "scenery")
             {
@@ -292,7 +292,8 @@ namespace ls
                     probe->Size = new Vector3 { x = Float(row[9]), y = Float(row[10]), z = Float(row[11]) };
                     break;
                 case "Stats":
-                    // Characters and items keep their stats entry right after the game object template.
+                    // Characters and items keep their stats entry right after the game object template,
+                    // then a character's equipment or an item's equipment stats.
                     ((eoc.ItemTemplate*)template)->Stats.Set(row[1]);
                     if (row.Length > 2)
                         ((eoc.ItemTemplate*)template)->EquipmentStats.Set(row[2]);

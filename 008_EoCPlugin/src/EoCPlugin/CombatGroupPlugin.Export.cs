@@ -55,8 +55,8 @@ namespace EoCPlugin
 
         /// <summary>
         /// The export data of the groups (keyed by group ID): each member character's name, stats,
-        /// level, skills, items, scripts (by resource name) and treasure; the group sits at the
-        /// middle of its members.
+        /// level, skills, items, scripts (by resource name), treasure and equipment; the group sits
+        /// at the middle of its members.
         /// </summary>
         public static Dictionary<Guid, CombatGroupExportData> BuildExportData(List<CombatGroup> groups)
         {
@@ -96,6 +96,7 @@ namespace EoCPlugin
                             entityData.Scripts.Add(resource != null ? resource.Name : script.ResourceID);
                         }
                         entityData.Treasure = string.Join(", ", character.Treasure);
+                        entityData.Equipment = character.Equipment;
                     }
                 }
                 if (groupData.Entities.Count > 0)

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using EditorFramework.XceedTypeEditors;
 
 namespace EoCPlugin
@@ -10,6 +12,14 @@ namespace EoCPlugin
         protected override void PostInitialize()
         {
             Control.Header = "Equipment";
+        }
+
+        /// <summary>
+        /// The equipment entries of the stats of the loaded mod and the mods it builds on.
+        /// </summary>
+        public override IEnumerable<string> EnumerateAvailableItems()
+        {
+            return MStatsManager.Instance.GetStatObjectsIncludingBase(new[] { "Equipment" }).Select(stats => stats.Name);
         }
 
     }

@@ -121,6 +121,26 @@ namespace EoCPlugin
         }
 
         /// <summary>
+        /// The equipment entry of the stats the character is equipped from.
+        /// </summary>
+        [Category("Stats")]
+        [Editor(typeof(EquipmentEditor), typeof(EquipmentEditor))]
+        public string Equipment
+        {
+            get
+            {
+                eoc.CharacterTemplate* template = GetCharacterTemplate();
+                return template != null && template->Equipment.mData != null ? new string(template->Equipment.mData) : string.Empty;
+            }
+            set
+            {
+                string old = Equipment;
+                GetCharacterTemplate()->Equipment.Set(value);
+                NotifyPropertyChanged("Equipment", old);
+            }
+        }
+
+        /// <summary>
         /// The level the character's stats are scaled to.
         /// </summary>
         [Category("Stats")]

@@ -92,8 +92,8 @@ namespace Editor.Tests
 
         /// <summary>
         /// The panel's two exports of a group whose members have skills, items, scripts (a script
-        /// resource of the loaded mod) and treasure: the workbook lists skills and scripts, the
-        /// wiki page all of them.
+        /// resource of the loaded mod), treasure and equipment: the workbook lists skills and
+        /// scripts, the wiki page all of them.
         /// </summary>
         [Fact]
         public unsafe void BuildExportData_TakesTheMembersSkillsItemsAndScriptsIntoBothExports()
@@ -123,6 +123,7 @@ namespace Editor.Tests
                 orc.Items.Add(new EoCPluginCSharp.Item { Name = "POTION_Healing" });
                 orc.Scripts.Add(MScript.Create(script.GUID.ToString()));
                 orc.Treasure.Add("OrcLoot");
+                orc.Equipment = "EQ_Orc_Warrior";
                 MCharacter shaman = AddCharacter("Shaman", "Orc_Shaman", 5);
                 members.Add(orc);
                 members.Add(shaman);
@@ -145,6 +146,7 @@ namespace Editor.Tests
                 Assert.Contains("Skills: Shout_Rage, Target_Cleave", page);
                 Assert.Contains("Items: POTION_Healing", page);
                 Assert.Contains("Treasure: OrcLoot", page);
+                Assert.Contains("Equipment: EQ_Orc_Warrior", page);
             }
             finally
             {

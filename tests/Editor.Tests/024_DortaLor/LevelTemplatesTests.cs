@@ -124,6 +124,7 @@ namespace Editor.Tests
             Assert.Equal(6.0f, probe.Radius);
             Assert.Same(probe, Only<MLightProbe>(MLightProbeManager.Instance));
             Assert.Same(hero, Only<MCharacter>(MCharacterManager.Instance));
+            hero.Equipment = "EQ_Hero";
             Assert.Single(PanelList("CharactersPanel").Items);
 
             // The prefab wizard over the selection of the decal and the character.
@@ -153,6 +154,7 @@ namespace Editor.Tests
             Assert.Equal(new Vector3(4, 0, 4), Only<MDecal>(MDecalManager.Instance).Position);
             hero = Only<MCharacter>(MCharacterManager.Instance);
             Assert.Equal("Hero", hero.RootTemplate);
+            Assert.Equal("EQ_Hero", hero.Equipment);
             prefab = Only<MPrefab>(MPrefabManager.Instance);
             Assert.Equal(new[] { decal.GUID, hero.GUID }.OrderBy(g => g), prefab.GetObjects().OrderBy(g => g));
             Assert.Equal(3, PanelList("RootTemplatePanel").Items.Count);
