@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 // Stand-in for the engine's template banks: the root templates of the modules and the templates
 // (placed objects) of the levels. A template is a GameObjectTemplate (the typed templates keep it
-// first) with its type name, id and the ids of the templates it groups (a prefab's objects). A
-// bank is a file of the object visitor's rows: a "Template" row (type, id) and the rows of its
-// values after it. A root template (one without a root template of its own) is known to the
+// first) with its type name, id, the ids of the templates it groups (a prefab's objects) and, for
+// a wall construction, its walls (the ids of each wall's pieces) and the intersections joining
+// them. A bank is a file of the object visitor's rows: a "Template" row (type, id) and the rows of
+// its values after it. A root template (one without a root template of its own) is known to the
 // global template manager by its id.
 namespace ls
 {
@@ -17,6 +19,8 @@ namespace ls
         {
             public Guid Id;
             public List<Guid> Children = new List<Guid>();
+            public List<Guid[]> Walls = new List<Guid[]>();
+            public List<Guid> Intersections = new List<Guid>();
         }
 
         private static readonly Dictionary<IntPtr, TemplateRecord> s_TemplateRecords = new Dictionary<IntPtr, TemplateRecord>();
@@ -63,6 +67,8 @@ namespace ls
             GameObjectTemplate* copy = Template_Create(new string(source->mTypeId.mData), id, string.Empty);
             Buffer.MemoryCopy(source, copy, TemplateSize, TemplateSize);
             s_TemplateRecords[(IntPtr)copy].Children = new List<Guid>(Template_GetChildren(source));
+            s_TemplateRecords[(IntPtr)copy].Walls = Template_GetWalls(source);
+            s_TemplateRecords[(IntPtr)copy].Intersections = new List<Guid>(Template_GetIntersections(source));
             return copy;
         }
 
@@ -93,6 +99,21 @@ namespace ls
         }
 
         /// <summary>
+        /// The walls of a wall construction template: the ids of each wall's pieces.
+        /// </summary>
+        public static List<Guid[]> Template_GetWalls(GameObjectTemplate* template)
+        {
+            TemplateRecord record;
+            return s_TemplateRecords.TryGetValue((IntPtr)template, out record) ? new List<Guid[]>(record.Walls) : new List<Guid[]>();
+        }
+
+        public static Guid[] Template_GetIntersections(GameObjectTemplate* template)
+        {
+            TemplateRecord record;
+            return s_TemplateRecords.TryGetValue((IntPtr)template, out record) ? record.Intersections.ToArray() : new Guid[0];
+        }
+
+        /// <summary>
         /// Reads the bank: each template in it takes the file's values (a template the engine
         /// already has keeps its place). An absent or unreadable bank holds no templates.
         /// </summary>
@@ -111,6 +132,8 @@ namespace ls
                     template = Template_Create(row[1], new Guid(row[2]), string.Empty);
                     template->mFileName.Set(file);
                     s_TemplateRecords[(IntPtr)template].Children.Clear();
+                    s_TemplateRecords[(IntPtr)template].Walls.Clear();
+                    s_TemplateRecords[(IntPtr)template].Intersections.Clear();
                     templates.Add((IntPtr)template);
                 }
                 else if (template != null)
@@ -234,6 +257,10 @@ namespace ls
                 Text(template->mRotate.x), Text(template->mRotate.y), Text(template->mRotate.z), Text(template->mScale) });
             foreach (Guid child in record.Children)
                 rows.Add(new[] { "Child", child.ToString() });
+            foreach (Guid[] wall in record.Walls)
+                rows.Add(new[] { "Wall" }.Concat(wall.Select(piece => piece.ToString())).ToArray());
+            foreach (Guid intersection in record.Intersections)
+                rows.Add(new[] { "Intersection", intersection.ToString() });
             if (type == "lightProbe")
             {
                 LightProbeTemplate* probe = (LightProbeTemplate*)template;
@@ -278,6 +305,12 @@ namespace ls
                     break;
                 case "Child":
                     s_TemplateRecords[(IntPtr)template].Children.Add(new Guid(row[1]));
+                    break;
+                case "Wall":
+                    s_TemplateRecords[(IntPtr)template].Walls.Add(row.Skip(1).Select(piece => new Guid(piece)).ToArray());
+                    break;
+                case "Intersection":
+                    s_TemplateRecords[(IntPtr)template].Intersections.Add(new Guid(row[1]));
                     break;
                 case "LightProbe":
                     LightProbeTemplate* probe = (LightProbeTemplate*)template;

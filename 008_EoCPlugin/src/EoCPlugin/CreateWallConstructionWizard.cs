@@ -16,11 +16,12 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// The construction becomes a root template of the loaded module under the typed name.
+        /// The construction becomes a root template of the loaded module under the typed name,
+        /// with its walls.
         /// </summary>
         protected override bool CreateObject(string type, string name)
         {
-            return m_Construction != null && DortaLor.FrameworkPlugin.TemplateManager.CreateRootTemplate(MWallManager.TemplateType, null, name) != null;
+            return m_Construction != null && DortaLor.FrameworkPlugin.TemplateManager.CreateRootTemplate(MWallManager.TemplateType, m_Construction, name) != null;
         }
     }
 }

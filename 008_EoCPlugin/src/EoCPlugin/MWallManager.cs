@@ -223,6 +223,16 @@ namespace EoCPlugin
         {
             MWallConstruction construction = new MWallConstruction(owner, System.Guid.Empty);
             construction.Rename(new string(template->mName.mData));
+            // The engine's template holds the construction's walls and the intersections joining
+            // them.
+            foreach (System.Guid[] pieces in ls.Globals.Template_GetWalls(template))
+            {
+                MWall wall = construction.AddWall();
+                foreach (System.Guid piece in pieces)
+                    wall.AddPiece(piece);
+            }
+            foreach (System.Guid intersection in ls.Globals.Template_GetIntersections(template))
+                construction.AddIntersection(intersection);
             return construction;
         }
 

@@ -25,12 +25,13 @@ namespace Editor.Tests
         private readonly string m_OldGameDataPath = ToolFramework.Instance.GameDataPath;
         private readonly PluginService m_Plugins = new PluginService();
         private readonly SaveService m_Save = new SaveService();
+        // The game first, as InitPlugins creates it: the game's plugins listen to it.
+        private readonly EoCPluginClass m_Game = (ToolFramework.Instance.Game as EoCPluginClass) ?? new EoCPluginClass();
         private readonly IPlugin[] m_PluginList =
         {
             new FrameworkPlugin(), new RootTemplatePlugin(), new CharactersPlugin(), new ItemsPlugin(),
-            new LightProbePlugin(), new InvalidObjectPlugin(), new DecalPlugin(), new PrefabPlugin(),
+            new LightProbePlugin(), new InvalidObjectPlugin(), new DecalPlugin(), new WallConstructionPlugin(), new PrefabPlugin(),
         };
-        private readonly EoCPluginClass m_Game = (ToolFramework.Instance.Game as EoCPluginClass) ?? new EoCPluginClass();
         private readonly string m_Module = Guid.NewGuid().ToString();
         private readonly Guid m_ProbeRoot = Guid.NewGuid(), m_DecalRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid();
 
@@ -61,7 +62,8 @@ namespace Editor.Tests
 
             foreach (IPlugin plugin in m_PluginList)
                 m_Plugins.AddPlugin(plugin);
-            // The light probe plugin's start puts a WPF tool button up, which Mono can't load. The
+            // The light probe plugin's start puts a WPF tool button up, the wall construction
+            // plugin's makes its panel's select mode (WPF tool buttons), which Mono can't load. The
             // invalid objects' start registers its panel, then binds its menu item's shortcut to
             // the WPF window.
             foreach (IPlugin plugin in m_PluginList)
@@ -69,7 +71,7 @@ namespace Editor.Tests
                 if (plugin is InvalidObjectPlugin)
                     Assert.Throws<FileNotFoundException>(() => plugin.Start());
                 else
-                    Assert.True(plugin is LightProbePlugin || plugin.Start());
+                    Assert.True(plugin is LightProbePlugin || plugin is WallConstructionPlugin || plugin.Start());
             }
 
             // The project, with three root templates in its files.
@@ -201,6 +203,38 @@ namespace Editor.Tests
             Assert.True(m_Game.LoadLevel("Town"));
             Assert.Equal(fog, Only<MInvalidObject>(MInvalidObjectManager.Instance).GUID);
             Assert.Single(MLightProbeManager.Instance.Objects);
+        }
+
+        [Fact]
+        public void ARootTemplateMadeFromAWallConstructionOfTheLevel_CarriesItsWalls()
+        {
+            m_Game.LoadModule(m_Module);
+            Guid[] pieces = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() };
+            Guid corner = Guid.NewGuid();
+            string bank = MGameObjectController.GetLevelTemplateBank("Town");
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
+            File.WriteAllLines(bank, new[]
+            {
+                "Template\twallconstruction\t" + Guid.NewGuid(), "Name\tRampart", "LevelName\tTown",
+                "Wall\t" + pieces[0] + "\t" + pieces[1], "Wall\t" + pieces[2], "Intersection\t" + corner,
+            });
+            Assert.True(m_Game.LoadLevel("Town"));
+
+            // What the wall construction panel's Create Root Template does for the construction.
+            using (CreateWallConstructionWizard wizard = new CreateWallConstructionWizard(Only<MWallConstruction>(MWallManager.Instance)))
+            {
+                wizard.Show();
+                Assert.Equal("Rampart", wizard.Controls.OfType<TextBox>().Single().Text);
+                wizard.Controls.OfType<TextBox>().Single().Text = "Gate";
+                wizard.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            }
+
+            MWallConstruction root = FrameworkPlugin.TemplateManager.Objects.Values.OfType<MWallConstruction>().Single(t => t.Name == "Gate");
+            Assert.Equal(new[] { new[] { pieces[0], pieces[1] }, new[] { pieces[2] } }, root.GetWalls().Select(wall => wall.GetPieces().Select(piece => piece.GUID).ToArray()));
+            Assert.Equal(corner, Assert.Single(root.GetIntersections()).GUID);
+            // Kept in the project's files.
+            Assert.True(m_Save.PerformSaveTasks());
+            Assert.Contains(pieces[2].ToString(), File.ReadAllText(ITemplateManager.GetRootTemplateBank(FrameworkPlugin.MModManager.ActiveMod)));
         }
 
         [Fact]
