@@ -25,12 +25,13 @@ namespace Editor.Tests
         private readonly string m_OldGameDataPath = ToolFramework.Instance.GameDataPath;
         private readonly PluginService m_Plugins = new PluginService();
         private readonly SaveService m_Save = new SaveService();
+        // The game first, as InitPlugins creates it: the game's plugins listen to it.
+        private readonly EoCPluginClass m_Game = (ToolFramework.Instance.Game as EoCPluginClass) ?? new EoCPluginClass();
         private readonly IPlugin[] m_PluginList =
         {
             new FrameworkPlugin(), new RootTemplatePlugin(), new CharactersPlugin(), new ItemsPlugin(),
-            new LightProbePlugin(), new DecalPlugin(), new PrefabPlugin(),
+            new LightProbePlugin(), new InvalidObjectPlugin(), new DecalPlugin(), new WallConstructionPlugin(), new PrefabPlugin(),
         };
-        private readonly EoCPluginClass m_Game = (ToolFramework.Instance.Game as EoCPluginClass) ?? new EoCPluginClass();
         private readonly string m_Module = Guid.NewGuid().ToString();
         private readonly Guid m_ProbeRoot = Guid.NewGuid(), m_DecalRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid();
 
@@ -61,9 +62,17 @@ namespace Editor.Tests
 
             foreach (IPlugin plugin in m_PluginList)
                 m_Plugins.AddPlugin(plugin);
-            // The light probe plugin's start puts a WPF tool button up, which Mono can't load.
+            // The light probe plugin's start puts a WPF tool button up, the wall construction
+            // plugin's makes its panel's select mode (WPF tool buttons), which Mono can't load. The
+            // invalid objects' start registers its panel, then binds its menu item's shortcut to
+            // the WPF window.
             foreach (IPlugin plugin in m_PluginList)
-                Assert.True(plugin is LightProbePlugin || plugin.Start());
+            {
+                if (plugin is InvalidObjectPlugin)
+                    Assert.Throws<FileNotFoundException>(() => plugin.Start());
+                else
+                    Assert.True(plugin is LightProbePlugin || plugin is WallConstructionPlugin || plugin.Start());
+            }
 
             // The project, with three root templates in its files.
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, "Templates" + Guid.NewGuid().ToString("N"), "Adventure", m_Module);
@@ -117,6 +126,7 @@ namespace Editor.Tests
             Assert.Equal(6.0f, probe.Radius);
             Assert.Same(probe, Only<MLightProbe>(MLightProbeManager.Instance));
             Assert.Same(hero, Only<MCharacter>(MCharacterManager.Instance));
+            hero.Equipment = "EQ_Hero";
             Assert.Single(PanelList("CharactersPanel").Items);
 
             // The prefab wizard over the selection of the decal and the character.
@@ -146,6 +156,7 @@ namespace Editor.Tests
             Assert.Equal(new Vector3(4, 0, 4), Only<MDecal>(MDecalManager.Instance).Position);
             hero = Only<MCharacter>(MCharacterManager.Instance);
             Assert.Equal("Hero", hero.RootTemplate);
+            Assert.Equal("EQ_Hero", hero.Equipment);
             prefab = Only<MPrefab>(MPrefabManager.Instance);
             Assert.Equal(new[] { decal.GUID, hero.GUID }.OrderBy(g => g), prefab.GetObjects().OrderBy(g => g));
             Assert.Equal(3, PanelList("RootTemplatePanel").Items.Count);
@@ -167,6 +178,63 @@ namespace Editor.Tests
             Assert.True(m_Game.LoadLevel("Town"));
 
             Assert.Equal(kept.GUID, Only<MLightProbe>(MLightProbeManager.Instance).GUID);
+        }
+
+        [Fact]
+        public void AnObjectOfAKindNoControllerMakes_IsListedAsInvalid_KeptOnSave_AndLetGoOnUnload()
+        {
+            m_Game.LoadModule(m_Module);
+            Guid fog = Guid.NewGuid();
+            string bank = MGameObjectController.GetLevelTemplateBank("Town");
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
+            File.WriteAllLines(bank, new[] { "Template\tfogVolume\t" + fog, "Name\tMist", "LevelName\tTown" });
+            Assert.True(m_Game.LoadLevel("Town"));
+
+            MInvalidObject mist = Only<MInvalidObject>(MInvalidObjectManager.Instance);
+            Assert.Equal(fog, mist.GUID);
+            Assert.Equal("Mist", Assert.Single(PanelList("InvalidObjectPanel").Items.Cast<ListViewItem>()).Text);
+
+            // Saving the level with a new object keeps the invalid one in its file.
+            EntityRegistry.Instance.CreateObjectAt(m_ProbeRoot, new Vector3(1, 0, 0), true, false);
+            Assert.True(m_Save.PerformSaveTasks());
+            m_Game.UnloadLevel();
+            Assert.Empty(MInvalidObjectManager.Instance.Objects);
+            Assert.Empty(PanelList("InvalidObjectPanel").Items);
+            Assert.True(m_Game.LoadLevel("Town"));
+            Assert.Equal(fog, Only<MInvalidObject>(MInvalidObjectManager.Instance).GUID);
+            Assert.Single(MLightProbeManager.Instance.Objects);
+        }
+
+        [Fact]
+        public void ARootTemplateMadeFromAWallConstructionOfTheLevel_CarriesItsWalls()
+        {
+            m_Game.LoadModule(m_Module);
+            Guid[] pieces = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() };
+            Guid corner = Guid.NewGuid();
+            string bank = MGameObjectController.GetLevelTemplateBank("Town");
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
+            File.WriteAllLines(bank, new[]
+            {
+                "Template\twallconstruction\t" + Guid.NewGuid(), "Name\tRampart", "LevelName\tTown",
+                "Wall\t" + pieces[0] + "\t" + pieces[1], "Wall\t" + pieces[2], "Intersection\t" + corner,
+            });
+            Assert.True(m_Game.LoadLevel("Town"));
+
+            // What the wall construction panel's Create Root Template does for the construction.
+            using (CreateWallConstructionWizard wizard = new CreateWallConstructionWizard(Only<MWallConstruction>(MWallManager.Instance)))
+            {
+                wizard.Show();
+                Assert.Equal("Rampart", wizard.Controls.OfType<TextBox>().Single().Text);
+                wizard.Controls.OfType<TextBox>().Single().Text = "Gate";
+                wizard.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            }
+
+            MWallConstruction root = FrameworkPlugin.TemplateManager.Objects.Values.OfType<MWallConstruction>().Single(t => t.Name == "Gate");
+            Assert.Equal(new[] { new[] { pieces[0], pieces[1] }, new[] { pieces[2] } }, root.GetWalls().Select(wall => wall.GetPieces().Select(piece => piece.GUID).ToArray()));
+            Assert.Equal(corner, Assert.Single(root.GetIntersections()).GUID);
+            // Kept in the project's files.
+            Assert.True(m_Save.PerformSaveTasks());
+            Assert.Contains(pieces[2].ToString(), File.ReadAllText(ITemplateManager.GetRootTemplateBank(FrameworkPlugin.MModManager.ActiveMod)));
         }
 
         [Fact]
