@@ -41,13 +41,21 @@ namespace GameObjects
         private int m_Id;
     }
 
+    /// <summary>
+    /// The engine's trigger (ls.Trigger first) with the physics of its shape.
+    /// </summary>
     public unsafe struct Trigger
     {
+        public ls.Trigger mTrigger;
         public void* AreaTRG;
     }
 
+    /// <summary>
+    /// The engine's trigger template (ls.TriggerTemplate first) with its shape and colour.
+    /// </summary>
     public unsafe struct TriggerTemplate
     {
+        public ls.TriggerTemplate mTemplate;
         public ETriggerPhysicsType PhysicsType;
         public void* PhysicsData;
         public float* Color;
@@ -94,7 +102,8 @@ namespace GameObjects
     }
 
     /// <summary>
-    /// Builds the physics of a trigger object from its template.
+    /// Builds the physics of a trigger object from its template (in place of the physics it had):
+    /// a sphere's radius, a polygon's height.
     /// </summary>
     public unsafe struct TriggerFactory
     {
@@ -104,8 +113,19 @@ namespace GameObjects
         {
             if (trigger == null || template == null)
                 return;
-            int size = template->PhysicsType == ETriggerPhysicsType.TPT_Sphere ? sizeof(SphereTriggerPhysics) : sizeof(PolyTriggerPhysics);
-            trigger->AreaTRG = (void*)System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)trigger->AreaTRG);
+            if (template->PhysicsType == ETriggerPhysicsType.TPT_Sphere)
+            {
+                SphereTriggerPhysics* sphere = (SphereTriggerPhysics*)System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(SphereTriggerPhysics));
+                sphere->Radius = template->PhysicsData != null ? ((SpherePhysicsData*)template->PhysicsData)->Radius : 0.0f;
+                trigger->AreaTRG = sphere;
+            }
+            else
+            {
+                PolyTriggerPhysics* poly = (PolyTriggerPhysics*)System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(PolyTriggerPhysics));
+                poly->Height = template->PhysicsType == ETriggerPhysicsType.TPT_Polygon && template->PhysicsData != null ? ((PolyPhysicsData*)template->PhysicsData)->Height : 0.0f;
+                trigger->AreaTRG = poly;
+            }
         }
     }
 

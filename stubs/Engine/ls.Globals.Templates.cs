@@ -29,7 +29,7 @@ namespace ls
         {
             get
             {
-                return Math.Max(Math.Max(sizeof(LightProbeTemplate), sizeof(TriggerTemplate)), Math.Max(sizeof(eoc.CharacterTemplate), sizeof(eoc.ItemTemplate)));
+                return Math.Max(Math.Max(sizeof(LightProbeTemplate), sizeof(GameObjects.TriggerTemplate)), Math.Max(sizeof(eoc.CharacterTemplate), sizeof(eoc.ItemTemplate)));
             }
         }
 
