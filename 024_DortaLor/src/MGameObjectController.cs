@@ -14,11 +14,34 @@ namespace DortaLor
 
         public MGameObjectController()
         {
+            JoinGameObjects();
         }
 
         public MGameObjectController(string name)
             : base(name)
         {
+            JoinGameObjects();
+        }
+
+        /// <summary>
+        /// An object that comes into the level has the engine place its game objects where it
+        /// stands; one that leaves it has the engine let them go.
+        /// </summary>
+        private unsafe void JoinGameObjects()
+        {
+            ObjectAdded += (sender, e) =>
+            {
+                Entity entity = RetrieveObject(e.AddedObjectUUID);
+                ls.GameObjectTemplate* template = entity != null ? GetNativeTemplate(entity) : null;
+                if (template != null)
+                    ls.Globals.GameObject_Place(template, new ls.Vector3 { x = entity.Position.X, y = entity.Position.Y, z = entity.Position.Z }, entity.Scale);
+            };
+            ObjectRemoved += (sender, e) =>
+            {
+                Entity entity = e.RemovedObject as Entity;
+                if (entity != null)
+                    ls.Globals.GameObject_Remove(GetNativeTemplate(entity));
+            };
         }
 
         private string m_DefaultXML = string.Empty;

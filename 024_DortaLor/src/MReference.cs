@@ -11,16 +11,16 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// The engine places no game object for it; the editor shows it through its template.
+        /// The engine's game objects of the placed object.
         /// </summary>
         public override unsafe ls.IGameObject* GetClientGameObject()
         {
-            return null;
+            return ls.Globals.GameObject_Get(GetTemplate(), false);
         }
 
         public override unsafe ls.IGameObject* GetServerGameObject()
         {
-            return null;
+            return ls.Globals.GameObject_Get(GetTemplate(), true);
         }
     }
 }

@@ -40,11 +40,12 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Adds a game object whose mesh is to be written; null objects are skipped.
+        /// Adds a game object whose mesh is to be written; null objects and objects without a mesh
+        /// are skipped.
         /// </summary>
         public unsafe void AddGameObject(ls.IGameObject* gameObject)
         {
-            if (gameObject == null)
+            if (gameObject == null || gameObject->mVertexCount == 0)
                 return;
             if (m_GameObjectList == null)
             {

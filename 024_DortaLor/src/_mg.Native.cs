@@ -58,6 +58,17 @@ namespace DortaLor
             UpdateVisual();
         }
 
+        /// <summary>
+        /// Hands the object's place to its game objects in the engine.
+        /// </summary>
+        public override void UpdateTransform()
+        {
+            base.UpdateTransform();
+            ls.Vector3 translate = new ls.Vector3 { x = Position.X, y = Position.Y, z = Position.Z };
+            ls.Globals.GameObject_SetTransform(GetClientGameObject(), translate, Scale);
+            ls.Globals.GameObject_SetTransform(GetServerGameObject(), translate, Scale);
+        }
+
         protected virtual void ShowSelectionBounds()
         {
             if (m_BoundLines == null)

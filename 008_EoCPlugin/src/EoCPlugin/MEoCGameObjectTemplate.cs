@@ -43,12 +43,12 @@ namespace EoCPlugin
 
         public override ls.IGameObject* GetClientGameObject()
         {
-            return null;
+            return ls.Globals.GameObject_Get(GetTemplate(), false);
         }
 
         public override ls.IGameObject* GetServerGameObject()
         {
-            return null;
+            return ls.Globals.GameObject_Get(GetTemplate(), true);
         }
 
         /// <summary>

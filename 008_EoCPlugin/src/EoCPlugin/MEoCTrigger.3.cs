@@ -53,12 +53,12 @@ namespace EoCPlugin
 		#region Helper methods
 		public override unsafe ls.IGameObject* GetClientGameObject()
 		{
-			return null;
+			return ls.Globals.GameObject_Get(GetTemplate(), false);
 		}
 
 		public override unsafe ls.IGameObject* GetServerGameObject()
 		{
-			return null;
+			return ls.Globals.GameObject_Get(GetTemplate(), true);
 		}
 
 		public override unsafe void UpdateTriggerVisuals(bool forceShow)
