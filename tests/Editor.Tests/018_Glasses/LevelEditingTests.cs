@@ -19,7 +19,8 @@ namespace Editor.Tests
     /// <summary>
     /// Editing a loaded level as the start joins it: GlassesStart's framework parts (the level's
     /// picker, the auto-save settings), the services of StartServices with the main dock panel and
-    /// its layout menu items, the game, project, level and auto-save plugins, a project opened as
+    /// its layout menu items, the game, project, characters, items, triggers, level, OBJ exporter
+    /// and auto-save plugins, a project (with root templates in its files) opened as
     /// the start opens it and a level of it loaded. The select mode's toolbar button is a WPF view
     /// model, so Mono loads no interaction mode: a click is followed through what the select mode
     /// calls. The tick service's idle check calls user32, so the auto-save is ticked as it ticks it.
@@ -52,6 +53,7 @@ namespace Editor.Tests
         readonly EntityController m_Objects = new EntityController("Level editing test objects");
         readonly List<MLightProbe> m_Probes = new List<MLightProbe>();
         readonly string m_LevelFile;
+        readonly Guid m_SwordRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid(), m_RockRoot = Guid.NewGuid(), m_AreaRoot = Guid.NewGuid();
 
         public LevelEditingTests()
         {
@@ -78,14 +80,31 @@ namespace Editor.Tests
             m_Plugins.AddPlugin(new FrameworkPlugin());
             m_Plugins.AddPlugin(m_Game);
             m_Plugins.AddPlugin(new DortaLor.ProjectPlugin(new BrowserPluginHelper()));
-            m_Plugins.AddPlugin(new LevelPlugin());
-            m_Plugins.AddPlugin(new AutoSavePlugin());
+            foreach (IPlugin plugin in new IPlugin[] { new CharactersPlugin(), new ItemsPlugin(), new TriggersPlugin(), new LevelPlugin(), new OBJExporterPlugin(), new AutoSavePlugin() })
+                m_Plugins.AddPlugin(plugin);
             Assert.True(m_Services.GetService<CommandService>().Start());
             Assert.True(m_Plugins.GetPlugin<AutoSavePlugin>().Start());
+            // Their starts make the controllers of characters and items (the triggers plugin's
+            // Init makes the triggers'); the triggers plugin's and the OBJ exporter's starts put WPF
+            // tool modes and menu shortcuts up, which Mono can't load.
+            Assert.True(m_Plugins.GetPlugin<CharactersPlugin>().Start());
+            Assert.True(m_Plugins.GetPlugin<ItemsPlugin>().Start());
             m_Window.Show();
 
-            // The project, opened as the start opens it, and its level Town with a file of its own.
-            ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, m_Project, "Adventure", Guid.NewGuid().ToString());
+            // The project, with root templates in its files (a sword and a hero with visuals, a rock
+            // without, an area trigger), opened as the start opens it, and its level Town with a
+            // file of its own.
+            string module = Guid.NewGuid().ToString();
+            ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, m_Project, "Adventure", module);
+            string bank = ITemplateManager.GetRootTemplateBank(FrameworkPlugin.MModManager.GetAvailableModWithGUID(module));
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
+            File.WriteAllLines(bank, new[]
+            {
+                "Template\titem\t" + m_SwordRoot, "Name\tSword", "VisualID\t" + Guid.NewGuid(),
+                "Template\tcharacter\t" + m_HeroRoot, "Name\tHero", "VisualID\t" + Guid.NewGuid(),
+                "Template\titem\t" + m_RockRoot, "Name\tRock",
+                "Template\ttrigger\t" + m_AreaRoot, "Name\tArea",
+            });
             ToolFramework.Instance.Arguments["project"] = m_Project;
             GlassesStart.OpenProject(m_Plugins);
             string levelFolder = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project, "Levels", "Town");
@@ -97,15 +116,18 @@ namespace Editor.Tests
 
         public void Dispose()
         {
+            SelectionManager.Instance.DeselectAll(null, true);
             m_Game.UnloadLevel();
             foreach (MLightProbe probe in m_Probes)
                 MLightProbeManager.Instance.RemoveObject(probe);
             m_Objects.Clear();
             m_Objects.Dispose();
+            FrameworkPlugin.TemplateManager.Clear();
             m_Game.SetWindowHandle(IntPtr.Zero);
             m_Window.Dispose();
             DeleteAutoSaves();
             Directory.Delete(System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project), true);
+            Directory.Delete(System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public", m_Project), true);
             ToolFramework.Instance.Arguments.Remove("project");
             ToolFramework.Instance.ServiceManagerInstance = m_OldServices;
             ToolFramework.Instance.GameDataPath = m_OldGameDataPath;
@@ -243,6 +265,93 @@ namespace Editor.Tests
             Assert.Equal(DockState.DockRight, commandStack.DockHandler.DockState);
             Assert.Same(ToolFramework.Instance.MainDockPanel, View.DockPanel);
             Assert.Equal(DockState.Document, View.DockHandler.DockState);
+        }
+
+        // The object placed from the root template at the position, as the creation mode places it.
+        T Place<T>(Guid root, Vector3 position) where T : Entity
+        {
+            return (T)EntityRegistry.Instance.CreateObjectAt(root, position, true, false);
+        }
+
+        // The eight corners of the one-metre box around the position, as OBJ vertex lines.
+        static HashSet<string> BoxVertices(float x, float y, float z)
+        {
+            HashSet<string> corners = new HashSet<string>();
+            foreach (float dx in new[] { -0.5f, 0.5f })
+                foreach (float dy in new[] { -0.5f, 0.5f })
+                    foreach (float dz in new[] { -0.5f, 0.5f })
+                        corners.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "v {0} {1} {2}", x + dx, y + dy, z + dz));
+            return corners;
+        }
+
+        [Fact]
+        public void ExportSelectedObjects_WritesTheBoxOfEachSelectedObjectWithAVisual_WhereItStands()
+        {
+            MItem sword = Place<MItem>(m_SwordRoot, new Vector3(1, 0, 2));
+            MCharacter hero = Place<MCharacter>(m_HeroRoot, new Vector3(4, 0, 0));
+            MItem rock = Place<MItem>(m_RockRoot, new Vector3(0, 0, 0));
+            hero.Position = new Vector3(6, 1, 0);
+            string file = System.IO.Path.Combine(m_Root, "export.obj");
+
+            // What Tools > Export selected objects(.obj)... does (the plugin's Start adds it to the
+            // menu, which binds menu shortcuts to the WPF window).
+            typeof(OBJExporterPlugin).GetMethod("CreateExportDialog", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_Plugins.GetPlugin<OBJExporterPlugin>(), new object[] { null, EventArgs.Empty });
+            OBJExportDialog dialog = Application.OpenForms.OfType<OBJExportDialog>().Single();
+            try
+            {
+                dialog.Controls.Find("txtExportPath", true)[0].Text = file;
+                ((CheckBox)dialog.Controls.Find("cbFlipZ", true)[0]).Checked = false;
+                Button export = (Button)dialog.Controls.Find("btnExport", true)[0];
+                // A click on Export, with the message it reports (null when none).
+                Func<string> exportClick = () =>
+                {
+                    string message = null;
+                    ProjectPluginTests.Answering(box => { message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box); box.Close(); }, export.PerformClick);
+                    return message;
+                };
+
+                // Nothing selected: reported, and nothing written.
+                Assert.Equal("None of the selected objects has a mesh to export.", exportClick());
+                Assert.False(File.Exists(file));
+
+                SelectionManager.Instance.Select(null, new List<ISelectable> { sword, rock, hero }, true);
+                Assert.Equal("Object count: 3", dialog.Controls.Find("lblObjCount", true)[0].Text);
+                Assert.Null(exportClick());
+            }
+            finally
+            {
+                dialog.Close();
+            }
+
+            // Each under its name, its box's corners, then its twelve triangles, numbered across
+            // the file; the rock has no visual, so no mesh: left out.
+            string[] lines = File.ReadAllLines(file);
+            Assert.Equal(42, lines.Length);
+            Assert.Equal("g Sword", lines[0]);
+            Assert.True(BoxVertices(1, 0, 2).SetEquals(lines.Skip(1).Take(8)));
+            Assert.Equal("g Hero", lines[21]);
+            Assert.True(BoxVertices(6, 1, 0).SetEquals(lines.Skip(22).Take(8)));
+            List<string> faces = lines.Skip(9).Take(12).Concat(lines.Skip(30)).ToList();
+            Assert.All(faces, line => Assert.StartsWith("f ", line));
+            Assert.Equal(Enumerable.Range(1, 16), faces.SelectMany(line => line.Split(' ').Skip(1)).Select(int.Parse).Distinct().OrderBy(n => n));
+        }
+
+        [Fact]
+        public void ATriggersShapeChangedThroughIt_IsInItsGameObjects_UntilItIsDeleted()
+        {
+            MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(3, 0, 3));
+
+            area.PhysicsType = ETriggerPhysicsType.Sphere;
+            area.Radius = 2.5f;
+            Assert.Equal(2.5f, ((GameObjects.SphereTriggerPhysics*)((GameObjects.Trigger*)area.GetClientGameObject())->AreaTRG)->Radius);
+
+            area.PhysicsType = ETriggerPhysicsType.Polygon;
+            area.TriggerHeight = 4.0f;
+            foreach (ls.IGameObject* gameObject in new[] { area.GetClientGameObject(), area.GetServerGameObject() })
+                Assert.Equal(4.0f, ((GameObjects.PolyTriggerPhysics*)((GameObjects.Trigger*)gameObject)->AreaTRG)->Height);
+
+            Assert.True(MTriggerManager.Instance.Delete(area.GUID));
+            Assert.True(area.GetClientGameObject() == null && area.GetServerGameObject() == null);
         }
     }
 }

@@ -62,7 +62,7 @@ namespace Editor.Tests
         /// <summary>
         /// Shows a dialog through show while each tick answers the modal form that it opened.
         /// </summary>
-        private static void Answering(Action<Form> answer, Action show)
+        internal static void Answering(Action<Form> answer, Action show)
         {
             ModalLoops.UseUpEnded();
             List<Form> before = Application.OpenForms.Cast<Form>().ToList();
