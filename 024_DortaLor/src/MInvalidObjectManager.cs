@@ -19,6 +19,7 @@ namespace DortaLor
         public override string Name => "Invalid Object Manager";
         public override bool HasGlobals => false;
         public override bool HasLocals => false;
+        public override void Clear() { base.Clear(); }
 
         /// <summary>
         /// The constructor is protected, so outside code obtains the manager through Instance.
