@@ -20,14 +20,16 @@ namespace Glasses
         /// <summary>
         /// Runs first, before FileAccess is touched: the game data is the Data folder beside the
         /// program and the editor data its Editor folder (both end with a separator, as the code
-        /// joins them to file names). Group ids come from the level's objects. The wiki help map
-        /// loads from the config folder when it is there.
+        /// joins them to file names); the engine keeps its modules in the same game data. Group
+        /// ids come from the level's objects. The wiki help map loads from the config folder when
+        /// it is there.
         /// </summary>
         public static void SetFrameworkParts()
         {
             string programFolder = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             ToolFramework.Instance.GameDataPath = System.IO.Path.Combine(programFolder, "Data") + System.IO.Path.DirectorySeparatorChar;
             ToolFramework.Instance.EditorDataPath = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Editor") + System.IO.Path.DirectorySeparatorChar;
+            ls.Globals.GameDataPath = ToolFramework.Instance.GameDataPath;
 
             ToolFramework.Instance.GroupIDGetter = EntityRegistry.Instance;
 

@@ -33,10 +33,12 @@ namespace DortaLor
         private static readonly System.Collections.Generic.List<IntPtr> s_ModMap = new System.Collections.Generic.List<IntPtr>();
 
         /// <summary>
-        /// Takes the engine's modules into the module map again.
+        /// Has the engine take in the modules kept in the game data, then takes the engine's
+        /// modules into the module map again.
         /// </summary>
         internal static void ModuleManager_UpdateModMap(ls.ModManager* manager)
         {
+            ls.Globals.ModuleManager_UpdateModMap(manager);
             s_ModMap.Clear();
             int count = ls.Globals.GetModuleCount(manager);
             for (int i = 0; i < count; ++i)

@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 // Stand-in for the engine's free functions (namespace-level functions of ls, and the module and
-// resource managers the editor reaches through them). Modules and resources live in memory:
-// a module or resource the editor adds is kept for the rest of the process; bank files are not
-// parsed or written beyond touching them.
+// resource managers the editor reaches through them). A module is kept in the game data
+// (Mods\<folder>\Module.lsx) and found there again by a later process; resources live in memory:
+// a resource the editor adds is kept for the rest of the process; bank files are not parsed or
+// written beyond touching them.
 namespace ls
 {
     public static unsafe partial class Globals
@@ -36,6 +37,17 @@ namespace ls
         private static ModManager* s_EditorModManager;
         private static readonly List<ModuleRecord> s_Modules = new List<ModuleRecord>();
         private static Module* s_CurrentModule;
+
+        /// <summary>
+        /// The file a module is kept in, in its folder under the game data's Mods.
+        /// </summary>
+        private const string ModuleFileName = "Module.lsx";
+
+        /// <summary>
+        /// The game data folder the engine keeps its modules in, given by the editor's start; while
+        /// it is null the modules are kept in memory only.
+        /// </summary>
+        public static string GameDataPath { get; set; }
 
         /// <summary>
         /// The editor's module manager, made on first use.
@@ -78,15 +90,11 @@ namespace ls
         /// </summary>
         public static bool LoadModule(ModManager* manager, string guid)
         {
-            foreach (ModuleRecord record in s_Modules)
-            {
-                if (new string(record.Module->mGUID.mData) == guid)
-                {
-                    s_CurrentModule = record.Module;
-                    return true;
-                }
-            }
-            return false;
+            ModuleRecord record = FindModule(guid);
+            if (record == null)
+                return false;
+            s_CurrentModule = record.Module;
+            return true;
         }
 
         /// <summary>
@@ -94,16 +102,23 @@ namespace ls
         /// </summary>
         public static Module* ModuleManager_CreateModule(ModManager* manager, string name, string type, string guid)
         {
+            ModuleRecord record = AddModule(name, name, type, guid);
+            WriteModule(record);
+            return record.Module;
+        }
+
+        private static ModuleRecord AddModule(string name, string folder, string type, string guid)
+        {
             Module* module = (Module*)Marshal.AllocHGlobal(sizeof(Module));
             module->mName.mData = AllocWide(name);
-            module->mFolder.mData = AllocWide(name);
+            module->mFolder.mData = AllocWide(folder);
             module->mType.mData = AllocWide(type);
             module->mGUID.mData = AllocAnsi(guid);
             module->mIsStandard = 0;
             ModuleRecord record = new ModuleRecord();
             record.Module = module;
             s_Modules.Add(record);
-            return module;
+            return record;
         }
 
         private static ModuleRecord FindModule(Module* module)
@@ -116,14 +131,80 @@ namespace ls
             return null;
         }
 
+        private static ModuleRecord FindModule(string guid)
+        {
+            foreach (ModuleRecord record in s_Modules)
+            {
+                if (new string(record.Module->mGUID.mData) == guid)
+                    return record;
+            }
+            return null;
+        }
+
         public static void Module_AddDependency(Module* module, Module* dependency)
         {
-            FindModule(module).Dependencies.Add((IntPtr)dependency);
+            ModuleRecord record = FindModule(module);
+            record.Dependencies.Add((IntPtr)dependency);
+            WriteModule(record);
         }
 
         public static void Module_AddDataPack(Module* module, string dataPack)
         {
-            FindModule(module).DataPacks.Add(dataPack);
+            ModuleRecord record = FindModule(module);
+            record.DataPacks.Add(dataPack);
+            WriteModule(record);
+        }
+
+        /// <summary>
+        /// Writes what the engine keeps of the module into its folder under the game data's Mods:
+        /// a "Module" row (name, folder, type, identifier), a "Dependency" row for each module it
+        /// depends on (by identifier) and a "DataPack" row for each data pack.
+        /// </summary>
+        private static void WriteModule(ModuleRecord record)
+        {
+            if (GameDataPath == null)
+                return;
+            Module* module = record.Module;
+            string folder = System.IO.Path.Combine(GameDataPath, "Mods", new string(module->mFolder.mData));
+            List<string[]> rows = new List<string[]>();
+            rows.Add(new string[] { "Module", new string(module->mName.mData), new string(module->mFolder.mData), new string(module->mType.mData), new string(module->mGUID.mData) });
+            foreach (IntPtr dependency in record.Dependencies)
+                rows.Add(new string[] { "Dependency", new string(((Module*)dependency)->mGUID.mData) });
+            foreach (string dataPack in record.DataPacks)
+                rows.Add(new string[] { "DataPack", dataPack });
+            System.IO.Directory.CreateDirectory(folder);
+            ObjectVisitor_Write(null, System.IO.Path.Combine(folder, ModuleFileName), rows);
+        }
+
+        /// <summary>
+        /// Takes in the modules kept in the game data's Mods that the engine does not have yet (a
+        /// module made by an earlier process, or copied in), with their dependencies on the modules
+        /// it has.
+        /// </summary>
+        public static void ModuleManager_UpdateModMap(ModManager* manager)
+        {
+            string mods = GameDataPath != null ? System.IO.Path.Combine(GameDataPath, "Mods") : null;
+            if (mods == null || !System.IO.Directory.Exists(mods))
+                return;
+            Dictionary<ModuleRecord, List<string[]>> found = new Dictionary<ModuleRecord, List<string[]>>();
+            foreach (string folder in System.IO.Directory.GetDirectories(mods))
+            {
+                List<string[]> rows = ObjectVisitor_Read(null, System.IO.Path.Combine(folder, ModuleFileName));
+                if (rows == null || rows.Count == 0 || rows[0][0] != "Module" || rows[0].Length < 5 || FindModule(rows[0][4]) != null)
+                    continue;
+                found[AddModule(rows[0][1], rows[0][2], rows[0][3], rows[0][4])] = rows;
+            }
+            foreach (KeyValuePair<ModuleRecord, List<string[]>> module in found)
+            {
+                foreach (string[] row in module.Value)
+                {
+                    ModuleRecord dependency = row[0] == "Dependency" ? FindModule(row[1]) : null;
+                    if (dependency != null)
+                        module.Key.Dependencies.Add((IntPtr)dependency.Module);
+                    else if (row[0] == "DataPack")
+                        module.Key.DataPacks.Add(row[1]);
+                }
+            }
         }
 
         public static int GetDependencyCount(Module* module)

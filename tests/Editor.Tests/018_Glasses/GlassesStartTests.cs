@@ -28,6 +28,8 @@ namespace Editor.Tests
         readonly ServiceManager m_OldServices = ToolFramework.Instance.ServiceManagerInstance;
         readonly string m_OldGameDataPath = ToolFramework.Instance.GameDataPath;
         readonly string m_OldEditorDataPath = ToolFramework.Instance.EditorDataPath;
+        readonly string m_OldEngineDataPath = ls.Globals.GameDataPath;
+        readonly string m_Project = "Start" + Guid.NewGuid().ToString("N");
         readonly IGroupIDGetter m_OldGroupIDGetter = ToolFramework.Instance.GroupIDGetter;
         readonly DockPanel m_OldDockPanel = ToolFramework.Instance.MainDockPanel;
         readonly Form m_OldRenderForm = ToolFramework.Instance.RenderForm;
@@ -76,9 +78,13 @@ namespace Editor.Tests
             m_Objects.Dispose();
             m_Window.Dispose();
             ToolFramework.Instance.Arguments.Remove("project");
+            string project = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project);
+            if (Directory.Exists(project))
+                Directory.Delete(project, true);
             ToolFramework.Instance.ServiceManagerInstance = m_OldServices;
             ToolFramework.Instance.GameDataPath = m_OldGameDataPath;
             ToolFramework.Instance.EditorDataPath = m_OldEditorDataPath;
+            ls.Globals.GameDataPath = m_OldEngineDataPath;
             ToolFramework.Instance.GroupIDGetter = m_OldGroupIDGetter;
             ToolFramework.Instance.MainDockPanel = m_OldDockPanel;
             ToolFramework.Instance.RenderForm = m_OldRenderForm;
@@ -161,7 +167,7 @@ namespace Editor.Tests
         [Fact]
         public unsafe void ThePickerShowsUnlessTheProjectArgumentNamesAProject()
         {
-            string name = "Start" + Guid.NewGuid().ToString("N");
+            string name = m_Project;
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, name, "Adventure", Guid.NewGuid().ToString());
             DortaLor.ProjectPlugin projects = m_Plugins.GetPlugin<DortaLor.ProjectPlugin>();
 

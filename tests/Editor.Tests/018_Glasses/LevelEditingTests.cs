@@ -32,6 +32,7 @@ namespace Editor.Tests
         readonly ServiceManager m_OldServices = ToolFramework.Instance.ServiceManagerInstance;
         readonly string m_OldGameDataPath = ToolFramework.Instance.GameDataPath;
         readonly string m_OldEditorDataPath = ToolFramework.Instance.EditorDataPath;
+        readonly string m_OldEngineDataPath = ls.Globals.GameDataPath;
         readonly IGroupIDGetter m_OldGroupIDGetter = ToolFramework.Instance.GroupIDGetter;
         readonly DockPanel m_OldDockPanel = ToolFramework.Instance.MainDockPanel;
         readonly Form m_OldRenderForm = ToolFramework.Instance.RenderForm;
@@ -110,6 +111,7 @@ namespace Editor.Tests
             ToolFramework.Instance.ServiceManagerInstance = m_OldServices;
             ToolFramework.Instance.GameDataPath = m_OldGameDataPath;
             ToolFramework.Instance.EditorDataPath = m_OldEditorDataPath;
+            ls.Globals.GameDataPath = m_OldEngineDataPath;
             ToolFramework.Instance.GroupIDGetter = m_OldGroupIDGetter;
             ToolFramework.Instance.MainDockPanel = m_OldDockPanel;
             ToolFramework.Instance.RenderForm = m_OldRenderForm;

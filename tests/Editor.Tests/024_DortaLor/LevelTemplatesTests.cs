@@ -23,6 +23,7 @@ namespace Editor.Tests
         private readonly string m_Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "level-templates-" + Guid.NewGuid().ToString("N"));
         private readonly ServiceManager m_OldServices = ToolFramework.Instance.ServiceManagerInstance;
         private readonly string m_OldGameDataPath = ToolFramework.Instance.GameDataPath;
+        private readonly string m_OldEngineDataPath = ls.Globals.GameDataPath;
         private readonly PluginService m_Plugins = new PluginService();
         private readonly SaveService m_Save = new SaveService();
         private readonly IPlugin[] m_PluginList =
@@ -38,6 +39,7 @@ namespace Editor.Tests
         {
             Glasses.GlassesStart.SetFrameworkParts();
             ToolFramework.Instance.GameDataPath = m_Root + System.IO.Path.DirectorySeparatorChar;
+            ls.Globals.GameDataPath = ToolFramework.Instance.GameDataPath;
             ServiceManager services = new ServiceManager();
             ToolFramework.Instance.ServiceManagerInstance = services;
             services.AddService(m_Plugins);
@@ -88,6 +90,7 @@ namespace Editor.Tests
                 m_Plugins.RemovePlugin(plugin);
             ToolFramework.Instance.ServiceManagerInstance = m_OldServices;
             ToolFramework.Instance.GameDataPath = m_OldGameDataPath;
+            ls.Globals.GameDataPath = m_OldEngineDataPath;
             try { Directory.Delete(m_Root, true); } catch (IOException) { }
         }
 
