@@ -194,8 +194,9 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// Has the engine load a module (a mod, by its GUID) and starts its session; the level
-        /// loaded before is unloaded first. A module the engine does not have is refused.
+        /// Has the engine load a module (a mod, by its GUID) and starts its session at the startup
+        /// level of its settings, if it has one; the level loaded before is unloaded first. A
+        /// module the engine does not have is refused.
         /// </summary>
         public unsafe void LoadModule(string module)
         {
@@ -215,6 +216,8 @@ namespace EoCPlugin
             m_CurrentModule = module;
             NotifyModuleLoaded();
             NotifySessionLoaded();
+            if (ModBackend.Instance.LoadCurrentModSettings())
+                LoadLevel(ModBackend.Instance.ActiveSettings.StartupLevel);
             Raise(ServerIdle);
         }
 

@@ -172,7 +172,7 @@ namespace EoCPlugin
             MModule mod = FrameworkPlugin.MModManager != null ? FrameworkPlugin.MModManager.ActiveMod : null;
             if (mod == null)
                 return string.Empty;
-            return Path.Combine(ToolFramework.Instance.GameDataPath, LevelObject.s_ModIntermediatePath, mod.Folder).Replace("\\", "/");
+            return Path.Combine(ToolFramework.Instance.GameDataPath ?? string.Empty, LevelObject.s_ModIntermediatePath, mod.Folder).Replace("\\", "/");
         }
 
         public bool LoadCurrentModSettings()

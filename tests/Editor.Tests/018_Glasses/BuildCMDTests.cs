@@ -107,7 +107,7 @@ namespace Editor.Tests
         /// Runs a step that should end the run: it reaches FrameworkPlugin.Terminate, whose WPF
         /// application cannot load here.
         /// </summary>
-        static void AssertTerminates(Action step)
+        internal static void AssertTerminates(Action step)
         {
             Exception exc = Record.Exception(step);
             Assert.NotNull(exc);
@@ -119,7 +119,7 @@ namespace Editor.Tests
         /// Windows' idle check): the objects added and removed since the last turn take effect,
         /// then each object ticks.
         /// </summary>
-        void Tick()
+        internal static void Tick()
         {
             TickService ticks = ToolFramework.Instance.ServiceManagerInstance.GetService<TickService>();
             Func<string, List<IUpdateable>> list = name => (List<IUpdateable>)typeof(TickService).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ticks);
