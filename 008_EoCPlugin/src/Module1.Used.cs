@@ -114,11 +114,13 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// The trigger's physics shape type; 0 when it has no shape.
+	/// The trigger's physics shape type (as ETriggerPhysicsType: 1 sphere, 2 box, 3 polygon); 0
+	/// when it has no shape.
 	/// </summary>
 	internal static int aibd(ls.TriggerTemplate* template)
 	{
-		return template->PhysicsType;
+		GameObjects.TriggerTemplate* trigger = (GameObjects.TriggerTemplate*)template;
+		return trigger->PhysicsData != null ? (int)trigger->PhysicsType + 1 : 0;
 	}
 
 	internal static ls.FixedString* aibg(ls.TriggerTemplate* template)

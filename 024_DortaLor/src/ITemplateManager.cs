@@ -150,6 +150,8 @@ namespace DortaLor
             if (mod == null || string.IsNullOrEmpty(name) || (source != null && sourceTemplate == null))
                 return null;
             Guid id = Guid.NewGuid();
+            if (source is MGameObjectTemplate)
+                ((MGameObjectTemplate)source).StoreValues();
             ls.GameObjectTemplate* template = sourceTemplate != null ? ls.Globals.Template_Copy(sourceTemplate, id) : ls.Globals.Template_Create(type, id, name);
             template->mName.Set(name);
             template->mLevelName.Set(string.Empty);

@@ -212,11 +212,13 @@ namespace DortaLor
             ls.GameObjectTemplate* sourceTemplate = source != null ? GetNativeTemplate(source) : null;
             if (bank == null || sourceTemplate == null || GetKind(sourceTemplate) == null)
                 return null;
+            MGameObjectTemplate sourceObject = source as MGameObjectTemplate;
+            if (sourceObject != null)
+                sourceObject.StoreValues();
             ls.GameObjectTemplate* template = ls.Globals.Template_Copy(sourceTemplate, Guid.NewGuid());
             template->mLevelName.Set(level);
             template->mFileName.Set(bank);
             template->mGlobal = global;
-            MGameObjectTemplate sourceObject = source as MGameObjectTemplate;
             if (sourceObject == null || sourceObject.IsRootTemplate())
                 template->mRootTemplate.Set(source.GUID.ToString());
             template->mTranslate = new ls.Vector3 { x = pos.X, y = pos.Y, z = pos.Z };
@@ -266,6 +268,8 @@ namespace DortaLor
                     template->mRotate = new ls.Vector3 { x = entity.Rotation.X, y = entity.Rotation.Y, z = entity.Rotation.Z };
                     template->mScale = entity.Scale;
                     template->mGroupID = entity.GroupID;
+                    if (entity is MGameObjectTemplate)
+                        ((MGameObjectTemplate)entity).StoreValues();
                     templates.Add((IntPtr)template);
                 }
             }

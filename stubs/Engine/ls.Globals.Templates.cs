@@ -56,6 +56,8 @@ namespace ls
             template->mTypeId.Set(type);
             template->mName.Set(name);
             template->mScale = 1.0f;
+            if (IsTrigger(template) && ((GameObjects.TriggerTemplate*)template)->Color == null)
+                OwnTriggerColor(template, null);
             return template;
         }
 
@@ -69,6 +71,7 @@ namespace ls
             s_TemplateRecords[(IntPtr)copy].Children = new List<Guid>(Template_GetChildren(source));
             s_TemplateRecords[(IntPtr)copy].Walls = Template_GetWalls(source);
             s_TemplateRecords[(IntPtr)copy].Intersections = new List<Guid>(Template_GetIntersections(source));
+            CopyTemplateValues(source, copy);
             return copy;
         }
 
@@ -134,6 +137,7 @@ namespace ls
                     s_TemplateRecords[(IntPtr)template].Children.Clear();
                     s_TemplateRecords[(IntPtr)template].Walls.Clear();
                     s_TemplateRecords[(IntPtr)template].Intersections.Clear();
+                    ClearTemplateValues(template);
                     templates.Add((IntPtr)template);
                 }
                 else if (template != null)
@@ -276,6 +280,7 @@ namespace ls
             {
                 rows.Add(new[] { "Stats", Text(((eoc.ItemTemplate*)template)->Stats), Text(((eoc.ItemTemplate*)template)->EquipmentStats) });
             }
+            WriteTemplateValueRows(template, rows);
         }
 
         private static void ReadTemplateRow(GameObjectTemplate* template, string[] row)
@@ -330,6 +335,9 @@ namespace ls
                     ((eoc.ItemTemplate*)template)->Stats.Set(row[1]);
                     if (row.Length > 2)
                         ((eoc.ItemTemplate*)template)->EquipmentStats.Set(row[2]);
+                    break;
+                default:
+                    ReadTemplateValueRow(template, row);
                     break;
             }
         }

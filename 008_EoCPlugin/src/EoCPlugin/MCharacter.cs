@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
 using System.Drawing.Design;
 using AlnoTix;
 using DortaLor;
@@ -13,14 +17,12 @@ namespace EoCPlugin
     {
         private MCharacterVisualSet m_VisualSet;
         private MCharacterVisualSetRandom m_VisualSetRandom = new MCharacterVisualSetRandom();
-        private int m_Level = 1;
-        private MStringList m_Treasure = new MStringList();
-        private MScriptList m_Scripts = new MScriptList();
-        private SkillList m_Skills = new SkillList();
-        private ItemList m_Items = new ItemList();
-        private string m_VisualSetResourceID = string.Empty;
-        private MVisualSetIndices m_VisualSetIndices = new MVisualSetIndices();
-        private MStringList m_PickingPhysicsResourcesIDs = new MStringList { string.Empty, string.Empty, string.Empty };
+        private MStringList m_Treasure;
+        private MScriptList m_Scripts;
+        private SkillList m_Skills;
+        private ItemList m_Items;
+        private MVisualSetIndices m_VisualSetIndices;
+        private MStringList m_PickingPhysicsResourcesIDs;
 
         public MCharacter(EntityController controller, eoc.CharacterTemplate* clientTemplate, eoc.CharacterTemplate* serverTemplate)
             : base(controller, (ls.GameObjectTemplate*)clientTemplate, (ls.GameObjectTemplate*)serverTemplate)
@@ -76,11 +78,11 @@ namespace EoCPlugin
         [TypeConverter(typeof(VisualSetResourceIDTypeConverter))]
         public string VisualSetResourceID
         {
-            get { return m_VisualSetResourceID; }
+            get { return GetString("VisualSetResourceID"); }
             set
             {
-                string old = m_VisualSetResourceID;
-                m_VisualSetResourceID = value ?? string.Empty;
+                string old = VisualSetResourceID;
+                SetGameValue("VisualSetResourceID", value ?? string.Empty);
                 NotifyPropertyChanged("VisualSetResourceID", old);
             }
         }
@@ -92,11 +94,12 @@ namespace EoCPlugin
         [Editor(typeof(MEoCVisualSetIndicesEditor), typeof(UITypeEditor))]
         public MVisualSetIndices VisualSetIndices
         {
-            get { return m_VisualSetIndices; }
+            get { return GetList(ref m_VisualSetIndices, "VisualSetIndices", ReadVisualSetIndices); }
             set
             {
-                MVisualSetIndices old = m_VisualSetIndices;
+                MVisualSetIndices old = VisualSetIndices;
                 m_VisualSetIndices = value ?? new MVisualSetIndices();
+                SetGameValue("VisualSetIndices", VisualSetIndicesTexts(m_VisualSetIndices));
                 NotifyPropertyChanged("VisualSetIndices", old);
             }
         }
@@ -146,11 +149,11 @@ namespace EoCPlugin
         [Category("Stats")]
         public int Level
         {
-            get { return m_Level; }
+            get { return GetInt("Level", 1); }
             set
             {
-                int old = m_Level;
-                m_Level = value;
+                int old = Level;
+                SetGameValue("Level", value);
                 NotifyPropertyChanged("Level", old);
             }
         }
@@ -163,11 +166,13 @@ namespace EoCPlugin
         [Editor(typeof(PhysicsResourcesEditor), typeof(UITypeEditor))]
         public MStringList PickingPhysicsResourcesIDs
         {
-            get { return m_PickingPhysicsResourcesIDs; }
+            get { return GetList(ref m_PickingPhysicsResourcesIDs, "PickingPhysicsResourcesIDs", ReadStrings, () => new MStringList { string.Empty, string.Empty, string.Empty }); }
             set
             {
-                MStringList old = m_PickingPhysicsResourcesIDs;
+                MStringList old = PickingPhysicsResourcesIDs;
                 m_PickingPhysicsResourcesIDs = value;
+                if (value != null)
+                    SetGameValue("PickingPhysicsResourcesIDs", value);
                 NotifyPropertyChanged("PickingPhysicsResourcesIDs", old);
             }
         }
@@ -179,11 +184,12 @@ namespace EoCPlugin
         [TypeConverter(typeof(MStringListConverter))]
         public MStringList Treasure
         {
-            get { return m_Treasure; }
+            get { return GetList(ref m_Treasure, "Treasure", ReadStrings); }
             set
             {
-                MStringList old = m_Treasure;
+                MStringList old = Treasure;
                 m_Treasure = value ?? new MStringList();
+                SetGameValue("Treasure", m_Treasure);
                 NotifyPropertyChanged("Treasure", old);
             }
         }
@@ -196,11 +202,12 @@ namespace EoCPlugin
         [TypeConverter(typeof(ScriptListConverter))]
         public MScriptList Scripts
         {
-            get { return m_Scripts; }
+            get { return GetList(ref m_Scripts, "Scripts", ReadScripts); }
             set
             {
-                MScriptList old = m_Scripts;
+                MScriptList old = Scripts;
                 m_Scripts = value ?? new MScriptList();
+                SetGameValue("Scripts", ScriptTexts(m_Scripts));
                 NotifyPropertyChanged("Scripts", old);
             }
         }
@@ -211,11 +218,12 @@ namespace EoCPlugin
         [Category("Skills")]
         public SkillList Skills
         {
-            get { return m_Skills; }
+            get { return GetList(ref m_Skills, "Skills", ReadSkills); }
             set
             {
-                SkillList old = m_Skills;
+                SkillList old = Skills;
                 m_Skills = value ?? new SkillList();
+                SetGameValue("Skills", m_Skills.Select(skill => skill.SkillName));
                 NotifyPropertyChanged("Skills", old);
             }
         }
@@ -226,13 +234,79 @@ namespace EoCPlugin
         [Category("Items")]
         public ItemList Items
         {
-            get { return m_Items; }
+            get { return GetList(ref m_Items, "Items", ReadItems); }
             set
             {
-                ItemList old = m_Items;
+                ItemList old = Items;
                 m_Items = value ?? new ItemList();
+                SetGameValue("Items", ItemTexts(m_Items));
                 NotifyPropertyChanged("Items", old);
             }
+        }
+
+        private static SkillList ReadSkills(string[] value)
+        {
+            SkillList skills = new SkillList();
+            skills.AddRange(value.Select(name => new SkillItem { SkillName = name }));
+            return skills;
+        }
+
+        // Each item as its name, display name, source and amount.
+        private static IEnumerable<string> ItemTexts(ItemList items)
+        {
+            return items.SelectMany(item => new[] { item.Name, item.DisplayName, item.ItemType.ToString(), item.Amount.ToString(CultureInfo.InvariantCulture) });
+        }
+
+        private static ItemList ReadItems(string[] value)
+        {
+            ItemList items = new ItemList();
+            for (int i = 0; i + 3 < value.Length; i += 4)
+                items.Add(new Item { Name = value[i], DisplayName = value[i + 1], ItemType = (EItemType)Enum.Parse(typeof(EItemType), value[i + 2]), Amount = int.Parse(value[i + 3], CultureInfo.InvariantCulture) });
+            return items;
+        }
+
+        // The visual slots' indices and whether each is unassigned, then the colour slots'.
+        private static IEnumerable<string> VisualSetIndicesTexts(MVisualSetIndices indices)
+        {
+            return indices.VisualSetIndexList.Select(index => index.ToString(CultureInfo.InvariantCulture)).Concat(indices.VisualSetUnassignedList.Select(unassigned => unassigned.ToString()))
+                .Concat(indices.ColorIndexList.Select(index => index.ToString(CultureInfo.InvariantCulture))).Concat(indices.ColorUnassignedList.Select(unassigned => unassigned.ToString()));
+        }
+
+        private static MVisualSetIndices ReadVisualSetIndices(string[] value)
+        {
+            MVisualSetIndices indices = new MVisualSetIndices();
+            int visuals = MVisualSetIndices.VisualSlotCount, colors = MVisualSetIndices.ColorSlotCount;
+            for (int i = 0; i < visuals; ++i)
+            {
+                indices.VisualSetIndexList[i] = ulong.Parse(value[i], CultureInfo.InvariantCulture);
+                indices.VisualSetUnassignedList[i] = bool.Parse(value[visuals + i]);
+            }
+            for (int i = 0; i < colors; ++i)
+            {
+                indices.ColorIndexList[i] = ulong.Parse(value[2 * visuals + i], CultureInfo.InvariantCulture);
+                indices.ColorUnassignedList[i] = bool.Parse(value[2 * visuals + colors + i]);
+            }
+            return indices;
+        }
+
+        /// <summary>
+        /// Writes the lists (as changed in place) into the template.
+        /// </summary>
+        public override void StoreValues()
+        {
+            base.StoreValues();
+            if (m_Treasure != null)
+                SetGameValue("Treasure", m_Treasure);
+            if (m_Scripts != null)
+                SetGameValue("Scripts", ScriptTexts(m_Scripts));
+            if (m_Skills != null)
+                SetGameValue("Skills", m_Skills.Select(skill => skill.SkillName));
+            if (m_Items != null)
+                SetGameValue("Items", ItemTexts(m_Items));
+            if (m_VisualSetIndices != null)
+                SetGameValue("VisualSetIndices", VisualSetIndicesTexts(m_VisualSetIndices));
+            if (m_PickingPhysicsResourcesIDs != null)
+                SetGameValue("PickingPhysicsResourcesIDs", m_PickingPhysicsResourcesIDs);
         }
 
         public eoc.CharacterTemplate* GetCharacterTemplate()

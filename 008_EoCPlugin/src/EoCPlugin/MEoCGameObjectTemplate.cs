@@ -11,24 +11,8 @@ namespace EoCPlugin
     /// The game's placeable templates (scenery, items, characters, projectiles): the game object
     /// template with the game's fade, passability, sound, blocker and AI bound settings.
     /// </summary>
-    public abstract unsafe class MEoCGameObjectTemplate : MGameObjectTemplate
+    public abstract unsafe partial class MEoCGameObjectTemplate : MGameObjectTemplate
     {
-        private bool m_Fadeable;
-        private string m_FadeGroup = string.Empty;
-        private bool m_FadeIn;
-        private float m_Opacity = 1.0f;
-        private bool m_SeeThrough;
-        private bool m_CanSeeThrough;
-        private bool m_CanShootThrough;
-        private bool m_CanClickThrough;
-        private bool m_CanWalkThrough;
-        private bool m_WalkOn;
-        private bool m_Wadable;
-        private short m_SoundAttenuation;
-        private string m_LoopSound = string.Empty;
-        private string m_SoundInitEvent = string.Empty;
-        private bool m_IsBlocker;
-        private bool m_IsPointerBlocker;
         private AIBoundData m_Bounds;
 
         protected MEoCGameObjectTemplate(EntityController controller, ls.GameObjectTemplate* clientTemplate, ls.GameObjectTemplate* serverTemplate)
@@ -65,36 +49,36 @@ namespace EoCPlugin
         [Category("Fade")]
         public virtual bool Fadeable
         {
-            get { return m_Fadeable; }
-            set { bool old = m_Fadeable; m_Fadeable = value; NotifyPropertyChanged("Fadeable", old); }
+            get { return GetBool("Fadeable", false); }
+            set { bool old = Fadeable; SetGameValue("Fadeable", value); NotifyPropertyChanged("Fadeable", old); }
         }
 
         [Category("Fade")]
         public virtual string FadeGroup
         {
-            get { return m_FadeGroup; }
-            set { string old = m_FadeGroup; m_FadeGroup = value ?? string.Empty; NotifyPropertyChanged("FadeGroup", old); }
+            get { return GetString("FadeGroup"); }
+            set { string old = FadeGroup; SetGameValue("FadeGroup", value ?? string.Empty); NotifyPropertyChanged("FadeGroup", old); }
         }
 
         [Category("Fade")]
         public virtual bool FadeIn
         {
-            get { return m_FadeIn; }
-            set { bool old = m_FadeIn; m_FadeIn = value; NotifyPropertyChanged("FadeIn", old); }
+            get { return GetBool("FadeIn", false); }
+            set { bool old = FadeIn; SetGameValue("FadeIn", value); NotifyPropertyChanged("FadeIn", old); }
         }
 
         [Category("Fade")]
         public virtual float Opacity
         {
-            get { return m_Opacity; }
-            set { float old = m_Opacity; m_Opacity = value; NotifyPropertyChanged("Opacity", old); }
+            get { return GetFloat("Opacity", 1.0f); }
+            set { float old = Opacity; SetGameValue("Opacity", value); NotifyPropertyChanged("Opacity", old); }
         }
 
         [Category("Fade")]
         public virtual bool SeeThrough
         {
-            get { return m_SeeThrough; }
-            set { bool old = m_SeeThrough; m_SeeThrough = value; NotifyPropertyChanged("SeeThrough", old); }
+            get { return GetBool("SeeThrough", false); }
+            set { bool old = SeeThrough; SetGameValue("SeeThrough", value); NotifyPropertyChanged("SeeThrough", old); }
         }
 
         #endregion
@@ -104,78 +88,78 @@ namespace EoCPlugin
         [Category("Physics")]
         public virtual bool CanSeeThrough
         {
-            get { return m_CanSeeThrough; }
-            set { bool old = m_CanSeeThrough; m_CanSeeThrough = value; NotifyPropertyChanged("CanSeeThrough", old); }
+            get { return GetBool("CanSeeThrough", false); }
+            set { bool old = CanSeeThrough; SetGameValue("CanSeeThrough", value); NotifyPropertyChanged("CanSeeThrough", old); }
         }
 
         [Category("Physics")]
         public virtual bool CanShootThrough
         {
-            get { return m_CanShootThrough; }
-            set { bool old = m_CanShootThrough; m_CanShootThrough = value; NotifyPropertyChanged("CanShootThrough", old); }
+            get { return GetBool("CanShootThrough", false); }
+            set { bool old = CanShootThrough; SetGameValue("CanShootThrough", value); NotifyPropertyChanged("CanShootThrough", old); }
         }
 
         [Category("Physics")]
         public virtual bool CanClickThrough
         {
-            get { return m_CanClickThrough; }
-            set { bool old = m_CanClickThrough; m_CanClickThrough = value; NotifyPropertyChanged("CanClickThrough", old); }
+            get { return GetBool("CanClickThrough", false); }
+            set { bool old = CanClickThrough; SetGameValue("CanClickThrough", value); NotifyPropertyChanged("CanClickThrough", old); }
         }
 
         [Category("Physics")]
         public virtual bool CanWalkThrough
         {
-            get { return m_CanWalkThrough; }
-            set { bool old = m_CanWalkThrough; m_CanWalkThrough = value; NotifyPropertyChanged("CanWalkThrough", old); }
+            get { return GetBool("CanWalkThrough", false); }
+            set { bool old = CanWalkThrough; SetGameValue("CanWalkThrough", value); NotifyPropertyChanged("CanWalkThrough", old); }
         }
 
         [Category("Physics")]
         public virtual bool WalkOn
         {
-            get { return m_WalkOn; }
-            set { bool old = m_WalkOn; m_WalkOn = value; NotifyPropertyChanged("WalkOn", old); }
+            get { return GetBool("WalkOn", false); }
+            set { bool old = WalkOn; SetGameValue("WalkOn", value); NotifyPropertyChanged("WalkOn", old); }
         }
 
         [Category("Physics")]
         public virtual bool Wadable
         {
-            get { return m_Wadable; }
-            set { bool old = m_Wadable; m_Wadable = value; NotifyPropertyChanged("Wadable", old); }
+            get { return GetBool("Wadable", false); }
+            set { bool old = Wadable; SetGameValue("Wadable", value); NotifyPropertyChanged("Wadable", old); }
         }
 
         [Category("Sound")]
         public virtual short SoundAttenuation
         {
-            get { return m_SoundAttenuation; }
-            set { short old = m_SoundAttenuation; m_SoundAttenuation = value; NotifyPropertyChanged("SoundAttenuation", old); }
+            get { return (short)GetInt("SoundAttenuation", 0); }
+            set { short old = SoundAttenuation; SetGameValue("SoundAttenuation", value); NotifyPropertyChanged("SoundAttenuation", old); }
         }
 
         [Category("Sound")]
         public virtual string LoopSound
         {
-            get { return m_LoopSound; }
-            set { string old = m_LoopSound; m_LoopSound = value ?? string.Empty; NotifyPropertyChanged("LoopSound", old); }
+            get { return GetString("LoopSound"); }
+            set { string old = LoopSound; SetGameValue("LoopSound", value ?? string.Empty); NotifyPropertyChanged("LoopSound", old); }
         }
 
         [Category("Sound")]
         public virtual string SoundInitEvent
         {
-            get { return m_SoundInitEvent; }
-            set { string old = m_SoundInitEvent; m_SoundInitEvent = value ?? string.Empty; NotifyPropertyChanged("SoundInitEvent", old); }
+            get { return GetString("SoundInitEvent"); }
+            set { string old = SoundInitEvent; SetGameValue("SoundInitEvent", value ?? string.Empty); NotifyPropertyChanged("SoundInitEvent", old); }
         }
 
         [Category("Physics")]
         public virtual bool IsBlocker
         {
-            get { return m_IsBlocker; }
-            set { bool old = m_IsBlocker; m_IsBlocker = value; NotifyPropertyChanged("IsBlocker", old); }
+            get { return GetBool("IsBlocker", false); }
+            set { bool old = IsBlocker; SetGameValue("IsBlocker", value); NotifyPropertyChanged("IsBlocker", old); }
         }
 
         [Category("Physics")]
         public virtual bool IsPointerBlocker
         {
-            get { return m_IsPointerBlocker; }
-            set { bool old = m_IsPointerBlocker; m_IsPointerBlocker = value; NotifyPropertyChanged("IsPointerBlocker", old); }
+            get { return GetBool("IsPointerBlocker", false); }
+            set { bool old = IsPointerBlocker; SetGameValue("IsPointerBlocker", value); NotifyPropertyChanged("IsPointerBlocker", old); }
         }
 
         #endregion
@@ -183,19 +167,39 @@ namespace EoCPlugin
         #region AI bound
 
         [Browsable(false)]
-        public byte AIBoundType { get; set; }
+        public byte AIBoundType
+        {
+            get { return (byte)GetInt("AIBoundType", 0); }
+            set { SetGameValue("AIBoundType", value); }
+        }
 
         [Browsable(false)]
-        public Vector3 AIBoundMin { get; set; }
+        public Vector3 AIBoundMin
+        {
+            get { return GetVector("AIBoundMin"); }
+            set { SetGameValue("AIBoundMin", value); }
+        }
 
         [Browsable(false)]
-        public Vector3 AIBoundMax { get; set; }
+        public Vector3 AIBoundMax
+        {
+            get { return GetVector("AIBoundMax"); }
+            set { SetGameValue("AIBoundMax", value); }
+        }
 
         [Browsable(false)]
-        public float AIBoundRadius { get; set; }
+        public float AIBoundRadius
+        {
+            get { return GetFloat("AIBoundRadius", 0.0f); }
+            set { SetGameValue("AIBoundRadius", value); }
+        }
 
         [Browsable(false)]
-        public float AIBoundHeight { get; set; }
+        public float AIBoundHeight
+        {
+            get { return GetFloat("AIBoundHeight", 0.0f); }
+            set { SetGameValue("AIBoundHeight", value); }
+        }
 
         [Category("AI")]
         [TypeConverter(typeof(AIBoundDataConverter))]

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Linq;
 using System.Drawing.Design;
 using AlnoTix;
 using DortaLor;
@@ -10,10 +11,9 @@ namespace EoCPlugin
     /// </summary>
     public unsafe class MItem : MEoCGameObjectTemplate
     {
-        private MItemEquipmentData m_EquipmentData = new MItemEquipmentData();
-        private MStringList m_Treasure = new MStringList();
-        private string m_Icon = string.Empty;
-        private MScriptList m_Scripts = new MScriptList();
+        private MItemEquipmentData m_EquipmentData;
+        private MStringList m_Treasure;
+        private MScriptList m_Scripts;
 
         public MItem(EntityController controller, eoc.ItemTemplate* clientTemplate, eoc.ItemTemplate* serverTemplate)
             : base(controller, (ls.GameObjectTemplate*)clientTemplate, (ls.GameObjectTemplate*)serverTemplate)
@@ -36,7 +36,7 @@ namespace EoCPlugin
         [TypeConverter(typeof(MItemEquipmentDataConverter))]
         public MItemEquipmentData EquipmentData
         {
-            get { return m_EquipmentData; }
+            get { return GetList(ref m_EquipmentData, "EquipmentData", ReadEquipmentData); }
         }
 
         /// <summary>
@@ -46,11 +46,12 @@ namespace EoCPlugin
         [TypeConverter(typeof(MStringListConverter))]
         public MStringList Treasure
         {
-            get { return m_Treasure; }
+            get { return GetList(ref m_Treasure, "Treasure", ReadStrings); }
             set
             {
-                MStringList old = m_Treasure;
+                MStringList old = Treasure;
                 m_Treasure = value ?? new MStringList();
+                SetGameValue("Treasure", m_Treasure);
                 NotifyPropertyChanged("Treasure", old);
             }
         }
@@ -61,11 +62,11 @@ namespace EoCPlugin
         [Category("Item")]
         public string Icon
         {
-            get { return m_Icon; }
+            get { return GetString("Icon"); }
             set
             {
-                string old = m_Icon;
-                m_Icon = value ?? string.Empty;
+                string old = Icon;
+                SetGameValue("Icon", value ?? string.Empty);
                 NotifyPropertyChanged("Icon", old);
             }
         }
@@ -78,13 +79,36 @@ namespace EoCPlugin
         [TypeConverter(typeof(ScriptListConverter))]
         public MScriptList Scripts
         {
-            get { return m_Scripts; }
+            get { return GetList(ref m_Scripts, "Scripts", ReadScripts); }
             set
             {
-                MScriptList old = m_Scripts;
+                MScriptList old = Scripts;
                 m_Scripts = value ?? new MScriptList();
+                SetGameValue("Scripts", ScriptTexts(m_Scripts));
                 NotifyPropertyChanged("Scripts", old);
             }
+        }
+
+        private static MItemEquipmentData ReadEquipmentData(string[] value)
+        {
+            MItemEquipmentData data = new MItemEquipmentData();
+            for (int i = 0; i + 1 < value.Length; i += 2)
+                data.Slots[value[i]] = value[i + 1];
+            return data;
+        }
+
+        /// <summary>
+        /// Writes the equipment, treasure and scripts (as changed in place) into the template.
+        /// </summary>
+        public override void StoreValues()
+        {
+            base.StoreValues();
+            if (m_EquipmentData != null)
+                SetGameValue("EquipmentData", m_EquipmentData.Slots.SelectMany(slot => new[] { slot.Key, slot.Value }));
+            if (m_Treasure != null)
+                SetGameValue("Treasure", m_Treasure);
+            if (m_Scripts != null)
+                SetGameValue("Scripts", ScriptTexts(m_Scripts));
         }
 
         public eoc.ItemTemplate* GetItemTemplate()

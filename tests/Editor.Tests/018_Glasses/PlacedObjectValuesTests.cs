@@ -1,0 +1,321 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AlnoTix;
+using DortaLor;
+using EoCPlugin;
+using EoCPluginCSharp;
+using Glasses;
+using WeifenLuo.WinFormsUI.Docking;
+using Xunit;
+using MStringList = EoCPlugin.MStringList;
+using Vector2 = BelraLor.Vector2;
+using Vector3 = BelraLor.Vector3;
+
+namespace Editor.Tests
+{
+    /// <summary>
+    /// The game's values of placed objects and the shapes of triggers through a save of their
+    /// level and the next run, as LevelEditingTests brings the editor up: GlassesStart's framework
+    /// parts, the services of StartServices, the game, project, characters, items, triggers and
+    /// level plugins, a project with root templates in its files opened as the start opens it, and
+    /// its level Town loaded. The next run is what a new process starts from: the engine has no
+    /// module and no template in memory, and reads them from the files.
+    /// </summary>
+    [Collection("AlnoTix framework")]
+    public unsafe class PlacedObjectValuesTests : IDisposable
+    {
+        readonly string m_Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "values-" + Guid.NewGuid().ToString("N"));
+        readonly string m_Project = "Values" + Guid.NewGuid().ToString("N");
+        readonly ServiceManager m_OldServices = ToolFramework.Instance.ServiceManagerInstance;
+        readonly string m_OldGameDataPath = ToolFramework.Instance.GameDataPath;
+        readonly string m_OldEditorDataPath = ToolFramework.Instance.EditorDataPath;
+        readonly string m_OldEngineDataPath = ls.Globals.GameDataPath;
+        readonly IGroupIDGetter m_OldGroupIDGetter = ToolFramework.Instance.GroupIDGetter;
+        readonly DockPanel m_OldDockPanel = ToolFramework.Instance.MainDockPanel;
+        readonly Form m_OldRenderForm = ToolFramework.Instance.RenderForm;
+        readonly ViewportPanel m_OldViewport = ToolFramework.Instance.Viewport;
+        readonly IRayCaster m_OldRayCaster = ToolFramework.Instance.RayCaster;
+        readonly IBoxPicker m_OldBoxPicker = ToolFramework.Instance.BoxPicker;
+        readonly string m_OldAutoSaveDataPath = ToolFramework.Instance.AutoSaveDataPath;
+        readonly double m_OldAutoSaveInterval = ToolFramework.Instance.AutoSaveInterval;
+        readonly int m_OldAutoSaveCount = ToolFramework.Instance.AutoSaveCount;
+        readonly string m_OldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        readonly Form m_Window = new Form { ClientSize = new Size(900, 600) };
+        readonly EoCPluginClass m_Game = (ToolFramework.Instance.Game as EoCPluginClass) ?? new EoCPluginClass();
+        readonly Guid m_SwordRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid(), m_RockRoot = Guid.NewGuid(), m_AreaRoot = Guid.NewGuid();
+        PluginService m_Plugins;
+        SaveService m_Save;
+
+        public PlacedObjectValuesTests()
+        {
+            Directory.CreateDirectory(m_Root);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", m_Root);
+            m_Window.Show();
+            // The save tasks that earlier runs left open are let go: a new process has none.
+            foreach (EntityController controller in EntityController.AllControllers)
+                controller.CleanSave();
+            StartRun();
+            // The project, with root templates in its files: an item, a character, scenery and a
+            // trigger.
+            string module = Guid.NewGuid().ToString();
+            ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, m_Project, "Adventure", module);
+            string bank = ITemplateManager.GetRootTemplateBank(FrameworkPlugin.MModManager.GetAvailableModWithGUID(module));
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
+            File.WriteAllLines(bank, new[]
+            {
+                "Template\titem\t" + m_SwordRoot, "Name\tSword",
+                "Template\tcharacter\t" + m_HeroRoot, "Name\tHero",
+                "Template\tscenery\t" + m_RockRoot, "Name\tRock",
+                "Template\ttrigger\t" + m_AreaRoot, "Name\tArea",
+            });
+            Directory.CreateDirectory(System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project, "Levels", "Town"));
+            OpenTown();
+        }
+
+        public void Dispose()
+        {
+            m_Save.CancelSaveTasks();
+            SelectionManager.Instance.DeselectAll(null, true);
+            m_Game.UnloadLevel();
+            FrameworkPlugin.TemplateManager.Clear();
+            m_Game.SetWindowHandle(IntPtr.Zero);
+            m_Window.Dispose();
+            Directory.Delete(System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project), true);
+            Directory.Delete(System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public", m_Project), true);
+            ToolFramework.Instance.Arguments.Remove("project");
+            ToolFramework.Instance.ServiceManagerInstance = m_OldServices;
+            ToolFramework.Instance.GameDataPath = m_OldGameDataPath;
+            ToolFramework.Instance.EditorDataPath = m_OldEditorDataPath;
+            ls.Globals.GameDataPath = m_OldEngineDataPath;
+            ToolFramework.Instance.GroupIDGetter = m_OldGroupIDGetter;
+            ToolFramework.Instance.MainDockPanel = m_OldDockPanel;
+            ToolFramework.Instance.RenderForm = m_OldRenderForm;
+            ToolFramework.Instance.Viewport = m_OldViewport;
+            ToolFramework.Instance.RayCaster = m_OldRayCaster;
+            ToolFramework.Instance.BoxPicker = m_OldBoxPicker;
+            ToolFramework.Instance.AutoSaveDataPath = m_OldAutoSaveDataPath;
+            ToolFramework.Instance.AutoSaveInterval = m_OldAutoSaveInterval;
+            ToolFramework.Instance.AutoSaveCount = m_OldAutoSaveCount;
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", m_OldDataHome);
+            Directory.Delete(m_Root, true);
+        }
+
+        /// <summary>
+        /// A run of the editor up to its plugins.
+        /// </summary>
+        void StartRun()
+        {
+            GlassesStart.SetFrameworkParts();
+            ServiceManager services = new ServiceManager();
+            ToolFramework.Instance.ServiceManagerInstance = services;
+            m_Plugins = new PluginService();
+            services.AddService(new CommandService());
+            services.AddService(m_Plugins);
+            services.AddService(new PanelService());
+            m_Window.Controls.Clear();
+            m_Window.Controls.Add(GlassesStart.CreateMainDockPanel());
+            services.AddService(new InteractionModeService());
+            services.AddService(new ToolBarService());
+            MenuBarService menuBar = new MenuBarService();
+            services.AddService(menuBar);
+            menuBar.SetMenuStrip(new MenuStrip());
+            m_Save = new SaveService();
+            foreach (IService service in new IService[] { new OptionService(), new SideBarService(), new TickService(), new ErrorService(), m_Save, new RightClickService(), new FileEventService(), new ShortcutService() })
+                services.AddService(service);
+            foreach (IPlugin plugin in new IPlugin[] { new FrameworkPlugin(), m_Game, new DortaLor.ProjectPlugin(new BrowserPluginHelper()), new CharactersPlugin(), new ItemsPlugin(), new TriggersPlugin(), new LevelPlugin() })
+                m_Plugins.AddPlugin(plugin);
+            Assert.True(services.GetService<CommandService>().Start());
+            // Their starts make the controllers of characters and items (the triggers plugin's
+            // Init makes the triggers'); the triggers plugin's start puts WPF tool modes up,
+            // which Mono can't load.
+            Assert.True(m_Plugins.GetPlugin<CharactersPlugin>().Start());
+            Assert.True(m_Plugins.GetPlugin<ItemsPlugin>().Start());
+        }
+
+        void OpenTown()
+        {
+            ToolFramework.Instance.Arguments["project"] = m_Project;
+            GlassesStart.OpenProject(m_Plugins);
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+        }
+
+        /// <summary>
+        /// Saves, ends the run (the engine keeps nothing of it: what a new process starts from),
+        /// then starts the next run, which opens the project at Town.
+        /// </summary>
+        void SaveAndOpenInTheNextRun()
+        {
+            Assert.True(m_Save.PerformSaveTasks());
+            SelectionManager.Instance.DeselectAll(null, true);
+            m_Game.UnloadLevel();
+            FrameworkPlugin.TemplateManager.Clear();
+            foreach (string field in new[] { "s_Modules", "s_TemplateRecords", "s_TemplatesById", "s_ReadBanks", "s_TemplateValues" })
+                Clear(typeof(ls.Globals), field);
+            Clear(typeof(ls.GlobalTemplateManager), "s_Templates");
+            typeof(ls.Globals).GetField("s_CurrentModule", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, IntPtr.Zero);
+            StartRun();
+            OpenTown();
+        }
+
+        static void Clear(Type type, string field)
+        {
+            object value = type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            value.GetType().GetMethod("Clear").Invoke(value, null);
+        }
+
+        // The object placed from the root template at the position, as the creation mode places it.
+        static T Place<T>(Guid root, Vector3 position) where T : Entity
+        {
+            return (T)EntityRegistry.Instance.CreateObjectAt(root, position, true, false);
+        }
+
+        static T Only<T>(EntityController controller, Func<T, bool> which) where T : Entity
+        {
+            return Assert.Single(controller.Objects.Values.OfType<T>().Where(which));
+        }
+
+        static T Root<T>(Guid id) where T : Entity
+        {
+            return (T)FrameworkPlugin.TemplateManager.Objects[id];
+        }
+
+        [Fact]
+        public void TheGameValuesOfPlacedObjects_AndTheShapesOfTriggers_ComeBackInTheNextRun()
+        {
+            MItem sword = Place<MItem>(m_SwordRoot, new Vector3(1, 0, 0));
+            sword.FadeGroup = "Roof";
+            sword.Opacity = 0.25f;
+            sword.CanWalkThrough = true;
+            sword.SoundAttenuation = 7;
+            sword.IsPointerBlocker = true;
+            // What the AI bound's Apply writes.
+            sword.AIBoundRadius = 1.5f;
+            sword.AIBoundMax = new Vector3(1, 2, 3);
+            sword.Icon = "Sword_Icon";
+            sword.Treasure = new MStringList { "Chest", "Boss" };
+            sword.Scripts = new MScriptList { MScript.Create(Guid.NewGuid().ToString()) };
+            // The equipment dialog edits the slots in place.
+            sword.EquipmentData.Slots["Weapon"] = "WPN_Sword";
+
+            MCharacter hero = Place<MCharacter>(m_HeroRoot, new Vector3(2, 0, 0));
+            hero.Fadeable = true;
+            hero.WalkOn = true;
+            hero.LoopSound = "Breath";
+            hero.IsBlocker = true;
+            hero.AIBoundType = 2;
+            hero.Level = 7;
+            hero.Treasure = new MStringList { "HeroLoot" };
+            hero.Scripts = new MScriptList { MScript.Create(Guid.NewGuid().ToString()) };
+            // The collection editor adds to the list itself.
+            hero.Skills.Add(new SkillItem { SkillName = "Shout_Rage" });
+            hero.Items = new ItemList { new Item { Name = "POTION_Healing", DisplayName = "Potion", ItemType = EItemType.StatsItem, Amount = 3 } };
+            hero.VisualSetResourceID = Guid.NewGuid().ToString();
+            MVisualSetIndices picks = new MVisualSetIndices();
+            picks.VisualSetIndexList[1] = 4;
+            picks.VisualSetUnassignedList[1] = false;
+            picks.ColorIndexList[0] = 2;
+            picks.ColorUnassignedList[0] = false;
+            hero.VisualSetIndices = picks;
+            hero.PickingPhysicsResourcesIDs = new MStringList { "Lying", "Sitting", "Dead" };
+
+            MScenery rock = Place<MScenery>(m_RockRoot, new Vector3(3, 0, 0));
+            rock.SeeThrough = true;
+            rock.FadeIn = true;
+            rock.CanSeeThrough = true;
+            rock.Wadable = true;
+            rock.SoundInitEvent = "Rumble";
+            rock.AIBoundHeight = 4.0f;
+
+            MEoCTrigger sphere = Place<MEoCTrigger>(m_AreaRoot, new Vector3(4, 0, 0));
+            sphere.PhysicsType = ETriggerPhysicsType.Sphere;
+            sphere.Radius = 2.5f;
+            MEoCTrigger box = Place<MEoCTrigger>(m_AreaRoot, new Vector3(5, 0, 0));
+            box.PhysicsType = ETriggerPhysicsType.Box;
+            box.Extents = new Vector3(1, 2, 3);
+            MEoCTrigger polygon = Place<MEoCTrigger>(m_AreaRoot, new Vector3(6, 0, 0));
+            polygon.PhysicsType = ETriggerPhysicsType.Polygon;
+            polygon.Points = new List<Vector2> { new Vector2(0, 0), new Vector2(4, 0), new Vector2(0, 3) };
+            polygon.TriggerHeight = 2.0f;
+            Guid[] ids = { sword.GUID, hero.GUID, rock.GUID, sphere.GUID, box.GUID, polygon.GUID };
+
+            SaveAndOpenInTheNextRun();
+
+            sword = Only<MItem>(MItemManager.Instance, o => o.GUID == ids[0]);
+            Assert.Equal(new object[] { "Roof", 0.25f, true, (short)7, true, 1.5f, new Vector3(1, 2, 3) },
+                new object[] { sword.FadeGroup, sword.Opacity, sword.CanWalkThrough, sword.SoundAttenuation, sword.IsPointerBlocker, sword.AIBoundRadius, sword.AIBoundMax });
+            Assert.Equal(1.5f, sword.Bounds.Radius);
+            Assert.Equal("Sword_Icon", sword.Icon);
+            Assert.Equal(new[] { "Chest", "Boss" }, sword.Treasure);
+            Assert.Equal(new[] { new KeyValuePair<string, string>("Weapon", "WPN_Sword") }, sword.EquipmentData.Slots);
+
+            hero = Only<MCharacter>(MCharacterManager.Instance, o => o.GUID == ids[1]);
+            Assert.Equal(new object[] { true, true, "Breath", true, (byte)2, 7 }, new object[] { hero.Fadeable, hero.WalkOn, hero.LoopSound, hero.IsBlocker, hero.AIBoundType, hero.Level });
+            Assert.Equal(new[] { "HeroLoot" }, hero.Treasure);
+            Assert.Equal(new[] { "Shout_Rage" }, hero.Skills.Select(s => s.SkillName));
+            Item potion = Assert.Single(hero.Items);
+            Assert.Equal(new object[] { "POTION_Healing", "Potion", EItemType.StatsItem, 3 }, new object[] { potion.Name, potion.DisplayName, potion.ItemType, potion.Amount });
+            Assert.Equal(new[] { "Lying", "Sitting", "Dead" }, hero.PickingPhysicsResourcesIDs);
+            Assert.Equal(picks.VisualSetIndexList.Concat(picks.ColorIndexList), hero.VisualSetIndices.VisualSetIndexList.Concat(hero.VisualSetIndices.ColorIndexList));
+            Assert.Equal(picks.VisualSetUnassignedList.Concat(picks.ColorUnassignedList), hero.VisualSetIndices.VisualSetUnassignedList.Concat(hero.VisualSetIndices.ColorUnassignedList));
+
+            rock = Only<MScenery>(MItemManager.Instance, o => o.GUID == ids[2]);
+            Assert.Equal(new object[] { true, true, true, true, "Rumble", 4.0f, false }, new object[] { rock.SeeThrough, rock.FadeIn, rock.CanSeeThrough, rock.Wadable, rock.SoundInitEvent, rock.AIBoundHeight, rock.CanShootThrough });
+
+            sphere = Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == ids[3]);
+            Assert.Equal(ETriggerPhysicsType.Sphere, sphere.PhysicsType);
+            Assert.Equal(2.5f, sphere.Radius);
+            // Its game objects are made with that shape.
+            Assert.Equal(2.5f, ((GameObjects.SphereTriggerPhysics*)((GameObjects.Trigger*)sphere.GetClientGameObject())->AreaTRG)->Radius);
+            box = Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == ids[4]);
+            Assert.Equal(ETriggerPhysicsType.Box, box.PhysicsType);
+            Assert.Equal(new Vector3(1, 2, 3), box.Extents);
+            polygon = Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == ids[5]);
+            Assert.Equal(ETriggerPhysicsType.Polygon, polygon.PhysicsType);
+            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(4, 0), new Vector2(0, 3) }, polygon.Points);
+            Assert.Equal(2.0f, polygon.TriggerHeight);
+        }
+
+        [Fact]
+        public void AnObjectPlacedFromARootTemplate_CarriesItsGameValues()
+        {
+            MCharacter heroRoot = Root<MCharacter>(m_HeroRoot);
+            heroRoot.Level = 12;
+            heroRoot.CanShootThrough = true;
+            // Added to the root template's list itself, as the collection editor does.
+            heroRoot.Treasure.Add("Gold");
+
+            MCharacter hero = Place<MCharacter>(m_HeroRoot, new Vector3(0, 0, 0));
+            Assert.Equal(12, hero.Level);
+            Assert.True(hero.CanShootThrough);
+            Assert.Equal(new[] { "Gold" }, hero.Treasure);
+
+            // The placed object's values are its own.
+            hero.Treasure = new MStringList { "Silver" };
+            hero.Level = 3;
+            Assert.Equal(new[] { "Gold" }, heroRoot.Treasure);
+            Assert.Equal(12, heroRoot.Level);
+        }
+
+        [Fact]
+        public void ACopiedTriggersNewRadius_ChangesTheCopyOnly()
+        {
+            MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(3, 0, 3));
+            area.PhysicsType = ETriggerPhysicsType.Sphere;
+            area.Radius = 2.0f;
+
+            // What a paste or a drag with Shift does for each selected object.
+            MEoCTrigger copy = (MEoCTrigger)area.Clone(true);
+            Assert.Equal(2.0f, copy.Radius);
+            copy.Radius = 5.0f;
+
+            Assert.Equal(2.0f, area.Radius);
+            Assert.Equal(2.0f, ((GameObjects.SphereTriggerPhysics*)((GameObjects.Trigger*)area.GetClientGameObject())->AreaTRG)->Radius);
+            Assert.Equal(5.0f, ((GameObjects.SphereTriggerPhysics*)((GameObjects.Trigger*)copy.GetClientGameObject())->AreaTRG)->Radius);
+        }
+    }
+}
