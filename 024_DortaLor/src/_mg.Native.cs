@@ -69,6 +69,18 @@ namespace DortaLor
             ls.Globals.GameObject_SetTransform(GetServerGameObject(), translate, Scale);
         }
 
+        /// <summary>
+        /// The size of the bounds of the object's game object; an object without one has none.
+        /// </summary>
+        public override BelraLor.Vector3 GetSize()
+        {
+            ls.IGameObject* gameObject = GetClientGameObject();
+            if (gameObject == null)
+                return base.GetSize();
+            GameObjects.Bound bound = ls.Globals.GameObject_GetBound(gameObject);
+            return new BelraLor.Vector3(bound.Max.x - bound.Min.x, bound.Max.y - bound.Min.y, bound.Max.z - bound.Min.z);
+        }
+
         protected virtual void ShowSelectionBounds()
         {
             if (m_BoundLines == null)

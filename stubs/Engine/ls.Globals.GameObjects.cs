@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 // and let go with it. A game object is named by its template. Nothing is rendered and no visual
 // file is read: the mesh of an object with a visual is a blank placeholder, the box of its bounds
 // (one metre a side at scale 1) where the object stands; an object without a visual has no mesh.
+// A game object's bounds are those of its mesh.
 // A trigger's game objects get their trigger physics from the template's shape.
 namespace ls
 {
@@ -81,6 +82,25 @@ namespace ls
                 vertex[1] = translate.y + ((corner & 2) != 0 ? half : -half);
                 vertex[2] = translate.z + ((corner & 4) != 0 ? half : -half);
             }
+        }
+
+        /// <summary>
+        /// The box around the game object's mesh; one without a mesh has empty bounds.
+        /// </summary>
+        public static GameObjects.Bound GameObject_GetBound(IGameObject* gameObject)
+        {
+            GameObjects.Bound bound = new GameObjects.Bound();
+            if (gameObject == null || gameObject->mVertexCount == 0)
+                return bound;
+            float* first = gameObject->mVertices;
+            bound.Min = bound.Max = new Vector3 { x = first[0], y = first[1], z = first[2] };
+            for (int corner = 1; corner < gameObject->mVertexCount; ++corner)
+            {
+                float* vertex = gameObject->mVertices + corner * 3;
+                bound.Min = new Vector3 { x = Math.Min(bound.Min.x, vertex[0]), y = Math.Min(bound.Min.y, vertex[1]), z = Math.Min(bound.Min.z, vertex[2]) };
+                bound.Max = new Vector3 { x = Math.Max(bound.Max.x, vertex[0]), y = Math.Max(bound.Max.y, vertex[1]), z = Math.Max(bound.Max.z, vertex[2]) };
+            }
+            return bound;
         }
 
         /// <summary>
