@@ -41,12 +41,6 @@ namespace AlnoTix
             get { return s_AllControllers; }
         }
 
-        public new virtual string Name
-        {
-            get { return base.Name; }
-            set { base.Name = value; }
-        }
-
         public Dictionary<Guid, Entity> Objects
         {
             get { return m_Objects; }

@@ -68,7 +68,7 @@ namespace AlnoTix
 			return result;
 		}
 
-		public string Name
+		public virtual string Name
 		{
 			get
 			{
@@ -103,7 +103,7 @@ namespace AlnoTix
 				if (m_SaveTask != null)
 				{
 					ErrorService errorService = ((ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null) ? ((ErrorService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(ErrorService))) : null);
-					string text = m_Name;
+					string text = Name;
 					errorService.Msg("Setting IgnoreModifications while there's still an open SaveTask for " + text + "!");
 				}
 				m_IgnoreModifications = value;
@@ -134,7 +134,7 @@ namespace AlnoTix
 				// The field is set before registration, so HasSaveTask is true even when no save
 				// service is available.
 				HandlerSaveTask handlerSaveTask = (m_SaveTask = new HandlerSaveTask(this));
-				handlerSaveTask.Info = m_Name;
+				handlerSaveTask.Info = Name;
 				SaveService saveService = ((ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null) ? ((SaveService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(SaveService))) : null);
 				if (saveService != null)
 				{
