@@ -138,6 +138,24 @@ namespace UiLibrary.Commands
             NotifyModifiedStatusChanged(signifiant);
         }
 
+        /// <summary>
+        /// Goes back to the state of the last MarkAsClean: undoes the commands done since then, or
+        /// redoes the ones undone since then.
+        /// </summary>
+        public void RevertToClean()
+        {
+            bool significant = Modified;
+            while (stackMarker > modifiedAnchor)
+            {
+                commands[stackMarker--].Undo();
+            }
+            while (stackMarker < modifiedAnchor)
+            {
+                commands[++stackMarker].Redo();
+            }
+            NotifyModifiedStatusChanged(significant);
+        }
+
         public void Redo()
         {
             if (CanRedo)

@@ -142,11 +142,11 @@ namespace UiLibrary.Documents
         public abstract DocumentView CreateView();
 
         /// <summary>
-        /// Drops the changes by undoing every command on the stack.
+        /// Drops the changes made since the last save.
         /// </summary>
         public void Revert()
         {
-            Commands.UndoAll();
+            Commands.RevertToClean();
         }
 
         public virtual void Dispose()
