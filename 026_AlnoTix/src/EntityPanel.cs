@@ -229,6 +229,8 @@ namespace AlnoTix
             {
                 foreach (Entity entity in m_Controller.Objects.Values)
                 {
+                    entity.PropertyChanged -= OnEntityPropertyChanged;
+                    entity.PropertyChanged += OnEntityPropertyChanged;
                     if (IsFiltered(entity))
                         continue;
                     ListViewItem item = new ListViewItem(entity.Name);
@@ -246,6 +248,19 @@ namespace AlnoTix
         private void OnControllerChanged(object sender, EventArgs e)
         {
             ApplyFilters();
+        }
+
+        /// <summary>
+        /// A row follows its object's name.
+        /// </summary>
+        private void OnEntityPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            Entity entity = sender as Entity;
+            int index = entity != null && e.m_PropertyName == "Name" ? m_lstPalettes.Items.IndexOfKey(entity.GUID.ToString()) : -1;
+            if (index == -1)
+                return;
+            m_lstPalettes.Items[index].Text = entity.Name;
+            m_lstPalettes.Sort();
         }
 
         #endregion
@@ -360,6 +375,8 @@ namespace AlnoTix
                     m_Controller.ObjectAdded -= OnControllerChanged;
                     m_Controller.ObjectRemoved -= OnControllerChanged;
                     m_Controller.ObjectsRefreshed -= OnControllerChanged;
+                    foreach (Entity entity in m_Controller.Objects.Values)
+                        entity.PropertyChanged -= OnEntityPropertyChanged;
                 }
             }
             base.Dispose(disposing);
