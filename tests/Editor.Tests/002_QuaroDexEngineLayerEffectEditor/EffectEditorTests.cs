@@ -184,6 +184,25 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void Answering_no_to_the_save_prompt_reverts_to_the_saved_effect()
+        {
+            var document = NewDocument();
+            var effect = document.VisualEffect;
+            document.AddComponent(Factory(effect, "particlesystem"), effect.TrackGroups[0].Tracks[0], 0f);
+            document.FileName = FrameworkPlugin.EffectEditorEffectsSourcePath + "Smoke.lsefx";
+            Directory.CreateDirectory(Path.GetDirectoryName(document.FileName.Replace('\\', '/')));
+            Assert.True(document.Save());
+            document.AddComponent(Factory(effect, "light"), effect.TrackGroups[0].Tracks[1], 0f);
+            document.AddComponent(Factory(effect, "light"), effect.TrackGroups[0].Tracks[1], 1f);
+
+            ProjectPluginTests.Answering(box => box.DialogResult = DialogResult.No,
+                () => Assert.True(EffectEditorDocumentManager.Instance.SuggestToSave(document, true)));
+
+            Assert.Equal(new[] { "ParticleSystem" }, effect.Components.Select(c => c.Name));
+            Assert.False(document.IsModified);
+        }
+
+        [Fact]
         public void The_view_follows_the_commands_of_its_document()
         {
             var document = NewDocument();

@@ -19,8 +19,8 @@ namespace Editor.Tests
     /// <summary>
     /// Editing a loaded level as the start joins it: GlassesStart's framework parts (the level's
     /// picker, the auto-save settings), the services of StartServices with the main dock panel and
-    /// its layout menu items, the game, project, characters, items, triggers, level, OBJ exporter
-    /// and auto-save plugins, a project (with root templates in its files) opened as
+    /// its layout menu items, the game, project, characters, items, lights, triggers, level, OBJ
+    /// exporter and auto-save plugins, a project (with root templates in its files) opened as
     /// the start opens it and a level of it loaded. The select mode's toolbar button is a WPF view
     /// model, so Mono loads no interaction mode: a click is followed through what the select mode
     /// calls. The tick service's idle check calls user32, so the auto-save is ticked as it ticks it.
@@ -54,7 +54,7 @@ namespace Editor.Tests
         readonly EntityController m_Objects = new EntityController("Level editing test objects");
         readonly List<MLightProbe> m_Probes = new List<MLightProbe>();
         readonly string m_LevelFile;
-        readonly Guid m_SwordRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid(), m_RockRoot = Guid.NewGuid(), m_AreaRoot = Guid.NewGuid();
+        readonly Guid m_SwordRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid(), m_RockRoot = Guid.NewGuid(), m_AreaRoot = Guid.NewGuid(), m_LampRoot = Guid.NewGuid();
 
         public LevelEditingTests()
         {
@@ -81,19 +81,20 @@ namespace Editor.Tests
             m_Plugins.AddPlugin(new FrameworkPlugin());
             m_Plugins.AddPlugin(m_Game);
             m_Plugins.AddPlugin(new DortaLor.ProjectPlugin(new BrowserPluginHelper()));
-            foreach (IPlugin plugin in new IPlugin[] { new CharactersPlugin(), new ItemsPlugin(), new TriggersPlugin(), new LevelPlugin(), new OBJExporterPlugin(), new AutoSavePlugin() })
+            foreach (IPlugin plugin in new IPlugin[] { new CharactersPlugin(), new ItemsPlugin(), new LightPlugin(), new TriggersPlugin(), new LevelPlugin(), new OBJExporterPlugin(), new AutoSavePlugin() })
                 m_Plugins.AddPlugin(plugin);
             Assert.True(m_Services.GetService<CommandService>().Start());
             Assert.True(m_Plugins.GetPlugin<AutoSavePlugin>().Start());
-            // Their starts make the controllers of characters and items (the triggers plugin's
-            // Init makes the triggers'); the triggers plugin's and the OBJ exporter's starts put WPF
-            // tool modes and menu shortcuts up, which Mono can't load.
+            // Their starts make the controllers of characters and items and the lights panel (the
+            // triggers plugin's Init makes the triggers'); the triggers plugin's and the OBJ
+            // exporter's starts put WPF tool modes and menu shortcuts up, which Mono can't load.
             Assert.True(m_Plugins.GetPlugin<CharactersPlugin>().Start());
             Assert.True(m_Plugins.GetPlugin<ItemsPlugin>().Start());
+            Assert.True(m_Plugins.GetPlugin<LightPlugin>().Start());
             m_Window.Show();
 
             // The project, with root templates in its files (a sword and a hero with visuals, a rock
-            // without, an area trigger), opened as the start opens it, and its level Town with a
+            // without, an area trigger, a lamp), opened as the start opens it, and its level Town with a
             // file of its own.
             string module = Guid.NewGuid().ToString();
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, m_Project, "Adventure", module);
@@ -105,6 +106,7 @@ namespace Editor.Tests
                 "Template\tcharacter\t" + m_HeroRoot, "Name\tHero", "VisualID\t" + Guid.NewGuid(),
                 "Template\titem\t" + m_RockRoot, "Name\tRock",
                 "Template\ttrigger\t" + m_AreaRoot, "Name\tArea",
+                "Template\tlight\t" + m_LampRoot, "Name\tLamp",
             });
             ToolFramework.Instance.Arguments["project"] = m_Project;
             GlassesStart.OpenProject(m_Plugins);
@@ -212,6 +214,56 @@ namespace Editor.Tests
             List<Entity> left = ToolFramework.Instance.BoxPicker.BoxPick(0, 0, size.Width / 2 + 5, size.Height, selections).Select(r => r.TargetObject).ToList();
             Assert.Contains(crate, left);
             Assert.DoesNotContain(barrel, left);
+        }
+
+        [Fact]
+        public void AClickOnAPlacedItemAndOnAPlacedCharacter_PicksEach_AndABoxOverBoth_TakesBoth()
+        {
+            MItem sword = Place<MItem>(m_SwordRoot, new Vector3(-1, 0, 8));
+            MCharacter hero = Place<MCharacter>(m_HeroRoot, new Vector3(1, 0, 8));
+            ((DortaLor.Camera)ToolFramework.Instance.CurrentCamera).GetCameraController()->LookAt(new ls.Vector3(), new ls.Vector3 { z = 1 });
+            Size size = View.ClientSize;
+            int selections = new SelectOptions().GetSelections();
+
+            // What the select mode's MouseUp does for a click on each where the view shows it.
+            foreach (Entity placed in new Entity[] { sword, hero })
+            {
+                Vector3 screen = ToolFramework.Instance.CurrentCamera.Project(placed.Position);
+                Ray ray = ToolFramework.Instance.CurrentCamera.WindowPointToRay((int)((screen.X + 1) * 0.5f * size.Width), (int)((1 - screen.Y) * 0.5f * size.Height));
+                Assert.Same(placed, ToolFramework.Instance.RayCaster.Pick(ray, true, selections).TargetObject);
+            }
+            List<Entity> boxed = ToolFramework.Instance.BoxPicker.BoxPick(0, 0, size.Width, size.Height, selections).Select(r => r.TargetObject).ToList();
+            Assert.Contains(sword, boxed);
+            Assert.Contains(hero, boxed);
+        }
+
+        [Fact]
+        public void TheSavePromptAtExit_NamesTheItemsAndTheCharactersTasks()
+        {
+            Place<MItem>(m_SwordRoot, new Vector3(1, 0, 2));
+            Place<MCharacter>(m_HeroRoot, new Vector3(4, 0, 0));
+
+            // What the save service's Stop asks as the editor closes; cancelled, so it stays open.
+            string message = null;
+            ProjectPluginTests.Answering(box => { message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box); box.Close(); },
+                () => Assert.False(m_Services.GetService<SaveService>().Stop()));
+            Assert.Contains("  - Items\n", message);
+            Assert.Contains("  - Characters\n", message);
+            Assert.DoesNotContain("  - \n", message);
+        }
+
+        [Fact]
+        public void ALightRenamed_ShowsItsNewNameInTheLightsPanel()
+        {
+            MPointLight lamp = Place<MPointLight>(m_LampRoot, new Vector3(0, 0, 0));
+            ListView rows = (ListView)m_Services.GetService<PanelService>().GetPanel("LightPanel").Controls.Find("m_lstPalettes", true)[0];
+            string placedName = lamp.Name;
+
+            // The world outliner's rename, then its undo.
+            Assert.True(lamp.Rename("Lantern"));
+            Assert.Equal(new[] { "Lantern" }, rows.Items.Cast<ListViewItem>().Select(row => row.Text));
+            Press(Keys.Control | Keys.Z);
+            Assert.Equal(new[] { placedName }, rows.Items.Cast<ListViewItem>().Select(row => row.Text));
         }
 
         [Fact]

@@ -210,5 +210,20 @@ namespace Editor.Tests
             Assert.False(note.IsModified);
             Assert.Equal("keep", File.ReadAllText(path));
         }
+
+        [Fact]
+        public void RevertingANoteUndoneBeforeItsSave_RedoesItBackToTheSave()
+        {
+            var manager = new DocumentManager();
+            var note = (NoteDocument)manager.OpenDocument(WriteNote("s.uinote", "a"));
+            note.Commands.Do(new AppendNoteCommand(note, "b"));
+            Assert.True(manager.SaveDocument(note));
+            note.Commands.Undo();
+
+            manager.RevertDocument(note);
+
+            Assert.Equal("ab", note.Text);
+            Assert.False(note.IsModified);
+        }
     }
 }
