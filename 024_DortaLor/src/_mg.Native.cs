@@ -132,6 +132,35 @@ namespace DortaLor
         }
 
         /// <summary>
+        /// Moves the object into the named level of the active module: its engine templates take
+        /// that level and its bank, so that saving the controller writes the object there and no
+        /// longer into the file it was in. False while no module is loaded or without a name.
+        /// </summary>
+        public override bool ChangeLevel(string levelName)
+        {
+            string bank = MGameObjectController.GetLevelTemplateBank(levelName);
+            if (bank == null || m_Template == null)
+                return false;
+            string oldFile = FileName;
+            foreach (IntPtr pointer in new[] { (IntPtr)m_ClientTemplate, (IntPtr)m_ServerTemplate })
+            {
+                ls.GameObjectTemplate* template = (ls.GameObjectTemplate*)pointer;
+                if (template == null)
+                    continue;
+                template->mLevelName.Set(levelName);
+                template->mFileName.Set(bank);
+            }
+            base.ChangeLevel(levelName);
+            if (Controller != null)
+            {
+                if (!string.IsNullOrEmpty(oldFile))
+                    Controller.AddModifiedFile(oldFile);
+                Controller.AddModifiedFile(bank);
+            }
+            return true;
+        }
+
+        /// <summary>
         /// The id of the root template this template is made from; empty for a root template.
         /// </summary>
         [System.ComponentModel.Browsable(false)]

@@ -1,6 +1,6 @@
 // Stand-in for the engine type ls::GameObjectTemplate: used by the editor through pointers; it holds only
 // what the editor reads and writes, and the place of a level's template (position, rotation in
-// degrees, scale).
+// degrees, scale). An object knows the level template it came in with by its level.
 namespace ls
 {
     public unsafe struct GameObjectTemplate
@@ -38,14 +38,14 @@ namespace ls
         }
 
         /// <summary>
-        /// The template as a level template; null when it is none (its type id is not
-        /// "LevelTemplate").
+        /// The level template that the template's object came in with: the one placed in a level
+        /// whose sub-level is the object's level; null when there is none.
         /// </summary>
         public static LevelTemplate* GetLevelTemplate(GameObjectTemplate* template)
         {
-            if (template == null || template->mTypeId.mData == null)
+            if (template == null || template->mLevelName.mData == null)
                 return null;
-            return new string(template->mTypeId.mData) == "LevelTemplate" ? (LevelTemplate*)template : null;
+            return Globals.LevelTemplate_FindBySubLevel(new string(template->mLevelName.mData));
         }
 
         public static FixedString* GetTypeId(GameObjectTemplate* template)

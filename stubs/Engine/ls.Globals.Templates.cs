@@ -188,10 +188,12 @@ namespace ls
         }
 
         /// <summary>
-        /// Writes the templates into the bank (the folder is made when missing).
+        /// Writes the templates into the bank (the folder is made when missing); the bank is the
+        /// engine's from then on, also once none of its templates is left in it.
         /// </summary>
         public static bool TemplateBank_Save(string file, List<IntPtr> templates)
         {
+            s_ReadBanks.Add(BankKey(file));
             List<string[]> rows = new List<string[]>();
             foreach (IntPtr pointer in templates)
             {

@@ -30,6 +30,12 @@ namespace EoCPlugin
         private MLevelTemplateManager()
         {
             DefaultXML = "leveltemplates-";
+            AddTemplateType(MLevelTemplateType.s_Name);
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MLevelTemplate(owner, (ls.LevelTemplate*)template, null);
         }
 
         public override string Name

@@ -26,7 +26,7 @@ namespace Editor.Tests
     /// memory and none loaded.
     /// </summary>
     [Collection("AlnoTix framework")]
-    public class ProjectRunsTests : IDisposable
+    public partial class ProjectRunsTests : IDisposable
     {
         readonly string m_Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "runs-" + Guid.NewGuid().ToString("N"));
         readonly string m_Keep = "Keep" + Guid.NewGuid().ToString("N");
@@ -126,7 +126,7 @@ namespace Editor.Tests
             foreach (IService service in new IService[] { new OptionService(), new SideBarService(), new TickService(), new ErrorService(), m_Save, new RightClickService(), new FileEventService(), new ShortcutService() })
                 services.AddService(service);
             Assert.True(services.GetService<CommandService>().Start());
-            foreach (IPlugin plugin in new IPlugin[] { new FrameworkPlugin(), m_Game, new DortaLor.ProjectPlugin(new BrowserPluginHelper()), new ModulePlugin(), new LightProbePlugin(), new LevelPlugin(), new EoCPlugin.ProjectPlugin() })
+            foreach (IPlugin plugin in new IPlugin[] { new FrameworkPlugin(), m_Game, new DortaLor.ProjectPlugin(new BrowserPluginHelper()), new ModulePlugin(), new LightProbePlugin(), new LevelPlugin(), new EoCPlugin.ProjectPlugin(), new LevelTemplatePlugin() })
                 m_Plugins.AddPlugin(plugin);
             // The game's keyword editor, which it joins to the plugins.
             Assert.True(m_Plugins.GetPlugin<KeywordPlugin.KeywordPluginClass>().Start());
