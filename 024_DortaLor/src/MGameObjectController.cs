@@ -166,7 +166,8 @@ namespace DortaLor
 
         /// <summary>
         /// Has the engine read the objects of the level that loaded; each controller of a kind then
-        /// takes the objects of its kinds (DoInit), and the invalid objects' manager the others.
+        /// takes the objects of its kinds (DoInit), and the invalid objects' manager the others;
+        /// then the layer manager takes the level's layers.
         /// </summary>
         public static void LoadLevel(string levelName)
         {
@@ -175,6 +176,7 @@ namespace DortaLor
             foreach (MGameObjectController controller in new HashSet<MGameObjectController>(s_TemplateTypes.Values))
                 controller.DoInit();
             MInvalidObjectManager.Instance.DoInit();
+            MLayerManager.Instance.LoadLevel(levelName);
         }
 
         public override void DoInit()

@@ -1,30 +1,21 @@
 using System;
 using System.Collections.Generic;
 using AlnoTix;
+using Layer = ls.Layer;
 
 namespace DortaLor
 {
     /// <summary>
-    /// The layers of the level: a tree under the root layer, each with its name, colour and
-    /// hidden, locked and expanded flags; and the layers each template of the level is in.
-    /// New templates go into the active layer.
+    /// The layers of the level, which the engine keeps with the level's data: a tree under the
+    /// root layer, each with its name, colour and hidden, locked and expanded flags; and the
+    /// layers each template of the level is in. New templates go into the active layer.
     /// </summary>
     public partial class MLayerManager
     {
-        private class Layer
-        {
-            public Guid Parent;
-            public string Name = string.Empty;
-            public int Color;
-            public bool Hidden;
-            public bool Locked;
-            public bool Expanded = true;
-        }
-
         private static readonly Guid s_RootLayerId = Guid.Empty;
 
-        private readonly Dictionary<Guid, Layer> m_Layers = new Dictionary<Guid, Layer>();
-        private readonly Dictionary<Guid, List<Guid>> m_TemplateLayers = new Dictionary<Guid, List<Guid>>();
+        private readonly Dictionary<Guid, Layer> m_Layers = ls.Globals.LayerManager_GetLayers();
+        private readonly Dictionary<Guid, List<Guid>> m_TemplateLayers = ls.Globals.LayerManager_GetTemplateLayers();
         private Guid m_ActiveLayer = s_RootLayerId;
 
         /// <summary>
@@ -35,10 +26,14 @@ namespace DortaLor
             return s_RootLayerId;
         }
 
-        private Layer GetLayer(Guid id)
+        /// <summary>
+        /// The layer, or null when the level has none of that id; the root layer, or any layer
+        /// when make is set, is made when missing.
+        /// </summary>
+        private Layer GetLayer(Guid id, bool make = false)
         {
             Layer layer;
-            if (!m_Layers.TryGetValue(id, out layer))
+            if (!m_Layers.TryGetValue(id, out layer) && (make || id == s_RootLayerId))
             {
                 layer = new Layer();
                 m_Layers.Add(id, layer);
@@ -61,7 +56,7 @@ namespace DortaLor
         /// </summary>
         public void EnsureLayerExists(Guid parent, Guid id, string name)
         {
-            Layer layer = GetLayer(id);
+            Layer layer = GetLayer(id, true);
             layer.Parent = parent;
             layer.Name = name ?? string.Empty;
             AddDirtyLayer(id);
@@ -91,7 +86,10 @@ namespace DortaLor
 
         public void RenameLayer(Guid id, string name)
         {
-            GetLayer(id).Name = name ?? string.Empty;
+            Layer layer = GetLayer(id);
+            if (layer == null)
+                return;
+            layer.Name = name ?? string.Empty;
             AddDirtyLayer(id);
         }
 
@@ -109,7 +107,10 @@ namespace DortaLor
 
         public void SetLayerColor(Guid id, int argb)
         {
-            GetLayer(id).Color = argb;
+            Layer layer = GetLayer(id);
+            if (layer == null)
+                return;
+            layer.Color = argb;
             AddDirtyLayer(id);
         }
 
@@ -121,7 +122,10 @@ namespace DortaLor
 
         public void SetLayerHidden(Guid id, bool hidden)
         {
-            GetLayer(id).Hidden = hidden;
+            Layer layer = GetLayer(id);
+            if (layer == null)
+                return;
+            layer.Hidden = hidden;
             AddDirtyLayer(id);
         }
 
@@ -133,7 +137,10 @@ namespace DortaLor
 
         public void SetLayerLocked(Guid id, bool locked)
         {
-            GetLayer(id).Locked = locked;
+            Layer layer = GetLayer(id);
+            if (layer == null)
+                return;
+            layer.Locked = locked;
             AddDirtyLayer(id);
         }
 
@@ -145,7 +152,10 @@ namespace DortaLor
 
         public void SetLayerExpanded(Guid id, bool expanded)
         {
-            GetLayer(id).Expanded = expanded;
+            Layer layer = GetLayer(id);
+            if (layer == null)
+                return;
+            layer.Expanded = expanded;
             AddDirtyLayer(id);
         }
 
@@ -180,12 +190,12 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// The layers the template is in, outermost first; null when it is in none.
+        /// The layers the template is in, outermost first; empty when it is in none.
         /// </summary>
         public List<Guid> GetLayersForTemplate(MGameObjectTemplate template)
         {
             List<Guid> layers;
-            return template != null && m_TemplateLayers.TryGetValue(template.GUID, out layers) ? layers : null;
+            return template != null && m_TemplateLayers.TryGetValue(template.GUID, out layers) ? layers : new List<Guid>();
         }
 
         /// <summary>
@@ -254,8 +264,22 @@ namespace DortaLor
             foreach (List<Guid> layers in m_TemplateLayers.Values)
             {
                 foreach (Guid id in layers)
-                    GetLayer(id);
+                    GetLayer(id, true);
             }
+        }
+
+        /// <summary>
+        /// The level that loaded: the engine reads its layers with its data, nothing of them is
+        /// left to save, and the level's objects in none of them are in no layer.
+        /// </summary>
+        public void LoadLevel(string levelName)
+        {
+            ls.Globals.LayerManager_Load(MGameObjectController.GetLevelTemplateBank(levelName));
+            ClearDirtyLayers();
+            SetLocalDataDirty(false);
+            CleanSave();
+            LoadFromLocalTemplates(levelName);
+            LoadMetaData(levelName);
         }
     }
 }

@@ -473,15 +473,6 @@ namespace ls
         {
         }
 
-        /// <summary>
-        /// Writes the level's layers; the stand-in keeps no level data, so there is nothing to
-        /// write.
-        /// </summary>
-        public static bool LayerManager_Save(Guid[] layers, bool localData)
-        {
-            return true;
-        }
-
         #region Action maps
 
         private static readonly Dictionary<string, string> s_ActionMapFiles = new Dictionary<string, string>();

@@ -4,6 +4,8 @@ namespace WorldOutlinerPlugin.WorldOutliner.Commands
 
     using System;
 
+    using DortaLor;
+
     using UiLibrary.Commands;
 
     using WorldOutlinerPlugin.EoCPluginDataModel;
@@ -13,7 +15,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.Commands
 
     /// <summary>
     /// Undoable command that attaches a sub-layer under a layer, inheriting its hidden and locked
-    /// flags.
+    /// flags; the layer manager keeps the layer until the command is undone.
     /// </summary>
     public sealed class AddNewLayerCommand : Command
     {
@@ -37,6 +39,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.Commands
             base.Do();
 
             createdLayer.Owner = ownerLayer.Container;
+            MLayerManager.Instance.EnsureLayerExists((ownerLayer is LocalLevelLayerEntity) ? MLayerManager.Instance.GetRootLayerId() : ownerLayer.Id, createdLayer.Id, createdLayer.Name);
             createdLayer.IsHiddenInScene = ownerLayer.IsHiddenInScene;
             createdLayer.IsLocked = ownerLayer.IsLocked;
         }
@@ -50,6 +53,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.Commands
             createdLayer.Owner = null;
             createdLayer.IsHiddenInScene = false;
             createdLayer.IsLocked = false;
+            MLayerManager.Instance.RemoveLayer(createdLayer.Id);
             
             base.Undo();
         }
@@ -61,6 +65,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.Commands
             base.Redo();
 
             createdLayer.Owner = ownerLayer.Container;
+            MLayerManager.Instance.EnsureLayerExists((ownerLayer is LocalLevelLayerEntity) ? MLayerManager.Instance.GetRootLayerId() : ownerLayer.Id, createdLayer.Id, createdLayer.Name);
             createdLayer.IsHiddenInScene = ownerLayer.IsHiddenInScene;
             createdLayer.IsLocked = ownerLayer.IsLocked;
         }

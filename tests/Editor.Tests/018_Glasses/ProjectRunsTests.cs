@@ -26,7 +26,7 @@ namespace Editor.Tests
     /// memory and none loaded.
     /// </summary>
     [Collection("AlnoTix framework")]
-    public class ProjectRunsTests : IDisposable
+    public partial class ProjectRunsTests : IDisposable
     {
         readonly string m_Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "runs-" + Guid.NewGuid().ToString("N"));
         readonly string m_Keep = "Keep" + Guid.NewGuid().ToString("N");
@@ -140,6 +140,8 @@ namespace Editor.Tests
             m_Game.UnloadLevel();
             ((IList)typeof(ls.Globals).GetField("s_Modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             typeof(ls.Globals).GetField("s_CurrentModule", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, IntPtr.Zero);
+            foreach (string layers in new[] { "s_Layers", "s_TemplateLayers" })
+                ((IDictionary)typeof(ls.Globals).GetField(layers, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             m_Loaded.Clear();
         }
 
