@@ -140,6 +140,8 @@ namespace Editor.Tests
             m_Game.UnloadLevel();
             ((IList)typeof(ls.Globals).GetField("s_Modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             typeof(ls.Globals).GetField("s_CurrentModule", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, IntPtr.Zero);
+            foreach (string layers in new[] { "s_Layers", "s_TemplateLayers" })
+                ((IDictionary)typeof(ls.Globals).GetField(layers, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             m_Loaded.Clear();
         }
 
