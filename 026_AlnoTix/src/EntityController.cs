@@ -166,6 +166,8 @@ namespace AlnoTix
             entity.IsEditableObjectDestroyed = false;
             if (!EntityRegistry.Instance.HasObject(entity.GUID))
                 EntityRegistry.Instance.RegisterObject(entity);
+            entity.PropertyChanged -= OnObjectPropertyChanged;
+            entity.PropertyChanged += OnObjectPropertyChanged;
             if (bModified && !string.IsNullOrEmpty(entity.FileName))
                 AddModifiedFile(entity.FileName);
             if (ObjectAdded != null)
@@ -179,11 +181,22 @@ namespace AlnoTix
         {
             if (m_Objects.Remove(entity.GUID))
             {
+                entity.PropertyChanged -= OnObjectPropertyChanged;
                 if (EntityRegistry.Instance.GetObject(entity.GUID) == entity)
                     EntityRegistry.Instance.UnregisterObject(entity);
                 if (ObjectRemoved != null)
                     ObjectRemoved(this, new RemovedObjectEventArgs(entity.GUID, entity));
             }
+        }
+
+        /// <summary>
+        /// An edit of a held object (a property set, a move, their undo or redo) marks its file.
+        /// </summary>
+        private void OnObjectPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            Entity entity = (Entity)sender;
+            if (!string.IsNullOrEmpty(entity.FileName))
+                AddModifiedFile(entity.FileName);
         }
 
         public virtual Entity RetrieveObject(Guid id)

@@ -281,6 +281,34 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void EditsToTheObjectsOfAReopenedLevel_AndToARootTemplate_ComeBackInTheNextRun()
+        {
+            Guid[] ids = { Place<MItem>(m_SwordRoot, new Vector3(1, 0, 0)).GUID, Place<MCharacter>(m_HeroRoot, new Vector3(2, 0, 0)).GUID, Place<MScenery>(m_RockRoot, new Vector3(3, 0, 0)).GUID };
+            SaveAndOpenInTheNextRun();
+
+            // The translate mode moves the selection; the property grid sets the properties.
+            MScenery rock = Only<MScenery>(MItemManager.Instance, o => o.GUID == ids[2]);
+            SelectionManager.Instance.Select(rock, false);
+            SelectionManager.Instance.CurrentSelection.Position = new Vector3(8, 0, 1);
+            Root<MCharacter>(m_HeroRoot).LoopSound = "Hum";
+            Only<MItem>(MItemManager.Instance, o => o.GUID == ids[0]).Icon = "Axe_Icon";
+            Only<MCharacter>(MCharacterManager.Instance, o => o.GUID == ids[1]).Level = 9;
+            rock.SoundInitEvent = "Quake";
+            Assert.True(m_Save.PerformSaveTasks());
+            // Undone after that save, the last edit is saved again.
+            ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>().Undo();
+
+            SaveAndOpenInTheNextRun();
+
+            Assert.Equal("Axe_Icon", Only<MItem>(MItemManager.Instance, o => o.GUID == ids[0]).Icon);
+            Assert.Equal(9, Only<MCharacter>(MCharacterManager.Instance, o => o.GUID == ids[1]).Level);
+            rock = Only<MScenery>(MItemManager.Instance, o => o.GUID == ids[2]);
+            Assert.Equal(new Vector3(8, 0, 1), rock.Position);
+            Assert.Equal("", rock.SoundInitEvent);
+            Assert.Equal("Hum", Root<MCharacter>(m_HeroRoot).LoopSound);
+        }
+
+        [Fact]
         public void AnObjectPlacedFromARootTemplate_CarriesItsGameValues()
         {
             MCharacter heroRoot = Root<MCharacter>(m_HeroRoot);
