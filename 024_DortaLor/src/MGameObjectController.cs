@@ -200,6 +200,28 @@ namespace DortaLor
         }
 
         /// <summary>
+        /// Brings the objects of the level that a level template shows into the loaded level: each
+        /// template the engine keeps in that level's bank (read from it on first use) that no
+        /// object stands for yet is taken by the controller of its kind.
+        /// </summary>
+        protected static unsafe void LoadSubLevel(string levelName)
+        {
+            string bank = GetLevelTemplateBank(levelName);
+            if (bank == null)
+                return;
+            foreach (IntPtr pointer in ls.Globals.TemplateBank_Get(bank))
+            {
+                ls.GameObjectTemplate* template = (ls.GameObjectTemplate*)pointer;
+                MGameObjectController kind;
+                if (EntityRegistry.Instance.HasObject(ls.Globals.Template_GetId(template)))
+                    continue;
+                Entity entity = Wrap(null, template, out kind);
+                if (entity != null)
+                    kind.AddObject(entity, false);
+            }
+        }
+
+        /// <summary>
         /// Makes an object of the loaded level from the template (a root template, or an object
         /// of the level to copy) at the position: the engine makes its template in the level's
         /// bank and the controller of its kind keeps it. Null while no level is loaded or when

@@ -8,9 +8,10 @@ using System.Runtime.InteropServices;
 // (placed objects) of the levels. A template is a GameObjectTemplate (the typed templates keep it
 // first) with its type name, id, the ids of the templates it groups (a prefab's objects) and, for
 // a wall construction, its walls (the ids of each wall's pieces) and the intersections joining
-// them. A bank is a file of the object visitor's rows: a "Template" row (type, id) and the rows of
-// its values after it. A root template (one without a root template of its own) is known to the
-// global template manager by its id.
+// them, for a level template its sub-level's name and persistence flags. A bank is a file of the
+// object visitor's rows: a "Template" row (type, id) and the rows of its values after it. A root
+// template (one without a root template of its own) is known to the global template manager by
+// its id.
 namespace ls
 {
     public static unsafe partial class Globals
@@ -282,6 +283,11 @@ namespace ls
             {
                 rows.Add(new[] { "Stats", Text(((eoc.ItemTemplate*)template)->Stats), Text(((eoc.ItemTemplate*)template)->EquipmentStats) });
             }
+            else if (type == "LevelTemplate")
+            {
+                LevelTemplate* level = (LevelTemplate*)template;
+                rows.Add(new[] { "SubLevel", Text(level->mSubLevelName), level->mPersistent.ToString(), level->mIsStartingActive.ToString() });
+            }
             WriteTemplateValueRows(template, rows);
         }
 
@@ -318,6 +324,11 @@ namespace ls
                     break;
                 case "Intersection":
                     s_TemplateRecords[(IntPtr)template].Intersections.Add(new Guid(row[1]));
+                    break;
+                case "SubLevel":
+                    ((LevelTemplate*)template)->mSubLevelName.Set(row[1]);
+                    ((LevelTemplate*)template)->mPersistent = bool.Parse(row[2]);
+                    ((LevelTemplate*)template)->mIsStartingActive = bool.Parse(row[3]);
                     break;
                 case "LightProbe":
                     LightProbeTemplate* probe = (LightProbeTemplate*)template;

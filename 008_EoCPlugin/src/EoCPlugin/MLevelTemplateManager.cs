@@ -63,8 +63,18 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// Collects the template's children: every object of another controller whose level is
-        /// the template's sub-level.
+        /// Takes the level's level templates, each with the objects of its sub-level.
+        /// </summary>
+        public override void DoInit()
+        {
+            base.DoInit();
+            foreach (MLevelTemplate levelTemplate in Objects.Values.OfType<MLevelTemplate>().ToList())
+                InitLevelTemplate(levelTemplate);
+        }
+
+        /// <summary>
+        /// Brings the template's sub-level into the level and collects its children: every object
+        /// of another controller whose level is the template's sub-level.
         /// </summary>
         public void InitLevelTemplate(MLevelTemplate levelTemplate)
         {
@@ -72,6 +82,7 @@ namespace EoCPlugin
             List<Entity> children = new List<Entity>();
             if (!string.IsNullOrEmpty(subLevel))
             {
+                LoadSubLevel(subLevel);
                 foreach (EntityController controller in EntityController.AllControllers)
                 {
                     if (controller == this)

@@ -72,7 +72,7 @@ namespace Editor.Tests
         }
 
         [Fact]
-        public void ExplodingALevelTemplate_PutsItsObjectsIntoTheCurrentLevelsSavedFile()
+        public void ALevelTemplateSavedInALevel_KeepsItsLevelNameAndFlagsInTheNextRun_WhereExplodingIt_PutsItsObjectsIntoTheCurrentLevelsSavedFile()
         {
             // The project's root templates: the probe and a level template.
             Guid levelTemplateRoot = Guid.NewGuid();
@@ -87,11 +87,21 @@ namespace Editor.Tests
             SelectionManager.Instance.Select(null, new List<ISelectable>(probes), true);
             Assert.True(LevelTemplates.ExportToLevelTemplate(SelectionManager.Instance.CurrentSelection, "Harbor"));
 
-            // The level template placed in Town, its Level Name set to Harbor in the property grid.
+            // The level template placed in Town, its Level Name set to Harbor and made persistent
+            // in the property grid.
             MLevelTemplate harbor = (MLevelTemplate)EntityRegistry.Instance.CreateObjectAt(levelTemplateRoot, new Vector3(0, 0, 0), true, false);
             harbor.SubLevelName = "Harbor";
+            harbor.Persistent = true;
             Assert.True(m_Save.PerformSaveTasks());
             Assert.Contains(harbor.GUID.ToString(), Saved("Town"));
+            NewProcess();
+
+            // The next run: Town comes back with the level template and Harbor's objects.
+            StartRun();
+            Answering<EditorBrowser>(browser => Open(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            harbor = (MLevelTemplate)Assert.Single(MLevelTemplateManager.Instance.Objects.Values);
+            Assert.Equal(new object[] { "Harbor", true, true }, new object[] { harbor.SubLevelName, harbor.Persistent, harbor.IsStartingActive });
 
             // Explode Level on the selected level template.
             SelectionManager.Instance.Select(null, new List<ISelectable> { harbor }, true);

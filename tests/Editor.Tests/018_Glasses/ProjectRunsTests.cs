@@ -57,7 +57,7 @@ namespace Editor.Tests
         {
             Directory.CreateDirectory(m_Root);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", m_Root);
-            m_Game.UnloadLevel();
+            NewProcess();
             m_Game.LevelLoaded += OnLevelLoaded;
             m_Window.Show();
         }
@@ -133,12 +133,21 @@ namespace Editor.Tests
         }
 
         /// <summary>
-        /// Ends the run: what a new process starts from.
+        /// Ends the run: what a new process starts from (the engine keeps no module and no
+        /// template of it, and no save task is open).
         /// </summary>
         void NewProcess()
         {
             m_Game.UnloadLevel();
-            ((IList)typeof(ls.Globals).GetField("s_Modules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            foreach (EntityController controller in EntityController.AllControllers)
+                controller.CleanSave();
+            FrameworkPlugin.TemplateManager.Clear();
+            foreach (string field in new[] { "s_Modules", "s_TemplateRecords", "s_TemplatesById", "s_ReadBanks", "s_TemplateValues" })
+            {
+                object value = typeof(ls.Globals).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                value.GetType().GetMethod("Clear").Invoke(value, null);
+            }
+            ((IDictionary)typeof(ls.GlobalTemplateManager).GetField("s_Templates", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             typeof(ls.Globals).GetField("s_CurrentModule", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, IntPtr.Zero);
             m_Loaded.Clear();
         }
