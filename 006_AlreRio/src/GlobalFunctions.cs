@@ -460,6 +460,12 @@ internal class GlobalFunctions
 				str = str + encoding.GetString(bytes);
 				str = str + rest;
 			}
+			else if (token == "\\*")
+			{
+				// An ignorable group such as {\*\generator Mono RichTextBox;}: up to its '}' it
+				// holds no body text.
+				text = text.Substring(text.IndexOf('}') + 1);
+			}
 			else if (token[0] != '\\' && token[0] != '}' && token[0] != '{')
 			{
 				str = str + token;

@@ -70,15 +70,24 @@ namespace AlreRio
         }
 
         /// <summary>
-        /// Sets a property by name (undo/redo of property changes); false when this object has no
-        /// writable property of that name.
+        /// Sets a property by name (undo/redo of property changes), not reported as a change of its
+        /// own; false when this object has no writable property of that name.
         /// </summary>
         public virtual bool SetPropertyValue(string prop, object val)
         {
             PropertyInfo info = GetType().GetProperty(prop, BindingFlags.Public | BindingFlags.Instance);
             if (info == null || !info.CanWrite)
                 return false;
-            info.SetValue(this, val, null);
+            DialogPropertyChangedEventHandler handlers = dialogPropertyChanged;
+            dialogPropertyChanged = null;
+            try
+            {
+                info.SetValue(this, val, null);
+            }
+            finally
+            {
+                dialogPropertyChanged = handlers;
+            }
             return true;
         }
     }

@@ -15,6 +15,7 @@ namespace AlreRio
         private readonly IDialog m_Dialog;
         private MDialogNode m_CurrentNode;
         private bool m_DisplayText;
+        private bool m_StateChanged;
         private readonly List<MDialogNode> m_Answers = new List<MDialogNode>();
         private readonly List<string> m_ConsideredNodes = new List<string>();
 
@@ -61,12 +62,16 @@ namespace AlreRio
             get { return m_NativeInstance == null || m_NativeInstance->m_Ended != 0; }
         }
 
+        /// <summary>A line was said since the instance last reported a change: it is to be shown.</summary>
         public bool DisplayText
         {
             get { return m_DisplayText; }
         }
 
-        /// <summary>Starts (or resumes) the instance; a fresh start begins at the root nodes.</summary>
+        /// <summary>
+        /// Starts (or resumes) the instance; a fresh start begins at the root nodes. The change is
+        /// reported at the next update.
+        /// </summary>
         internal void Start()
         {
             if (m_NativeInstance == null)
@@ -80,15 +85,16 @@ namespace AlreRio
                 GoOnAt(roots);
             }
             m_NativeInstance->m_Paused = 0;
-            RaiseStateChanged();
+            m_StateChanged = true;
         }
 
+        /// <summary>Pauses the instance; the change is reported at the next update.</summary>
         internal void Pause()
         {
             if (m_NativeInstance == null)
                 return;
             m_NativeInstance->m_Paused = 1;
-            RaiseStateChanged();
+            m_StateChanged = true;
         }
 
         internal void Stop()
@@ -102,13 +108,19 @@ namespace AlreRio
 
         /// <summary>
         /// The engine's frame: an instance unpaused before it was started waits, paused, until it
-        /// is started, and reports that it is ready.
+        /// is started, and reports that it is ready; a start or pause since the last frame is
+        /// reported.
         /// </summary>
         internal void Update()
         {
-            if (Paused || IsPlaying || HasEnded)
+            if (!Paused && !IsPlaying && !HasEnded)
+            {
+                m_NativeInstance->m_Paused = 1;
+                m_StateChanged = true;
+            }
+            if (!m_StateChanged)
                 return;
-            m_NativeInstance->m_Paused = 1;
+            m_StateChanged = false;
             RaiseStateChanged();
         }
 
@@ -227,6 +239,7 @@ namespace AlreRio
             EventHandler handler = InstanceStateChanged;
             if (handler != null)
                 handler(this, EventArgs.Empty);
+            m_DisplayText = false;
         }
 
         public void Dispose()

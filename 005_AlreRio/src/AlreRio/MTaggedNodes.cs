@@ -249,6 +249,16 @@ namespace AlreRio
                 node.AddConnector(new NodeConnector(OutputName, ConnectorType.Input));
             return node;
         }
+
+        /// <summary>
+        /// Joins the node's properties' changes to the node, which queues each as an undoable
+        /// command (as the game's node kinds join theirs).
+        /// </summary>
+        public static void JoinPropertyChanges(MDialogNode node)
+        {
+            if (node.Properties != null)
+                node.Properties.DialogPropertyChanged += (sender, e) => node.OnPropertyChanged(e.PropertyName, e.OldValue, e.NewValue);
+        }
     }
 
     /// <summary>Construction info of the tagged node kinds.</summary>
@@ -276,6 +286,7 @@ namespace AlreRio
             MBaseTaggedNodeProperties properties = new MBaseTaggedNodeProperties((MDialog)parentDialog, loadedFromSerializedState);
             MDialogNode node = DialogNodeBuilder.Build(m_NewNode(m_Name), properties, this, loadedFromSerializedState);
             properties.TransitionMode = m_TransitionMode;
+            DialogNodeBuilder.JoinPropertyChanges(node);
             return node;
         }
 
@@ -293,7 +304,7 @@ namespace AlreRio
             new MTaggedNodeConstructionInfo("TagAnswer", true, ETransitionMode.MODE_INPUT, name => new MTaggedAnswerNode(name));
 
         public MTaggedAnswerNode(string name) : base(name) { }
-        protected MTaggedAnswerNode(MTaggedAnswerNode src) : base(src) { }
+        protected MTaggedAnswerNode(MTaggedAnswerNode src) : base(src) { DialogNodeBuilder.JoinPropertyChanges(this); }
         public override object Clone() { return new MTaggedAnswerNode(this); }
         public static IDialogNodeConstructionInfo ConstructionInfo() { return s_Info; }
     }
@@ -305,7 +316,7 @@ namespace AlreRio
             new MTaggedNodeConstructionInfo("TagQuestion", true, ETransitionMode.MODE_WAIT, name => new MTaggedQuestionNode(name));
 
         public MTaggedQuestionNode(string name) : base(name) { }
-        protected MTaggedQuestionNode(MTaggedQuestionNode src) : base(src) { }
+        protected MTaggedQuestionNode(MTaggedQuestionNode src) : base(src) { DialogNodeBuilder.JoinPropertyChanges(this); }
         public override object Clone() { return new MTaggedQuestionNode(this); }
         public static IDialogNodeConstructionInfo ConstructionInfo() { return s_Info; }
     }
@@ -317,7 +328,7 @@ namespace AlreRio
             new MTaggedNodeConstructionInfo("TagGreeting", false, ETransitionMode.MODE_WAIT, name => new MTaggedGreetingNode(name));
 
         public MTaggedGreetingNode(string name) : base(name) { }
-        protected MTaggedGreetingNode(MTaggedGreetingNode src) : base(src) { }
+        protected MTaggedGreetingNode(MTaggedGreetingNode src) : base(src) { DialogNodeBuilder.JoinPropertyChanges(this); }
         public override object Clone() { return new MTaggedGreetingNode(this); }
         public static IDialogNodeConstructionInfo ConstructionInfo() { return s_Info; }
     }

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace AlreRio
@@ -31,8 +33,8 @@ namespace AlreRio
     }
 
     /// <summary>
-    /// Edits a node's tagged texts in the tagged text window; the result goes back to the node
-    /// through its "TaggedTexts" property.
+    /// Edits a node's tagged texts in the tagged text window; each edit the window reports goes to
+    /// the node through its TaggedTexts property, an undoable change.
     /// </summary>
     public class MTaggedTextEditor : UITypeEditor
     {
@@ -53,12 +55,21 @@ namespace AlreRio
                 editor.TargetNode = properties.ParentDialogNode;
                 foreach (MTaggedText text in properties.TaggedTexts)
                     editor.AddText(new MTaggedText(text));
-                if (editor.ShowDialog() == DialogResult.OK && !readOnly)
-                {
-                    properties.SetPropertyValue("TaggedTexts", editor.TaggedTexts);
-                }
+                if (!readOnly)
+                    editor.ContentsUpdated += (sender, e) => Apply(properties, editor.TaggedTexts);
+                editor.ShowDialog();
             }
             return collection;
+        }
+
+        /// <summary>
+        /// The texts go to the node when they differ from its own: an edit of a line that is no
+        /// stub is reported twice.
+        /// </summary>
+        private static void Apply(MBaseTaggedNodeProperties properties, List<MTaggedText> texts)
+        {
+            if (!TaggedTextSerializer.Write(texts).SequenceEqual(TaggedTextSerializer.Write(properties.TaggedTexts)))
+                properties.TaggedTexts = texts;
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Design;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -303,12 +305,16 @@ namespace Editor.Tests
             return reopened;
         }
 
-        /// <summary>The editor's Play opens the play window; the window's Play starts the dialog.</summary>
+        /// <summary>
+        /// The editor's Play opens the play window; the window's Play starts the dialog, which
+        /// reports its start at the editor's next tick.
+        /// </summary>
         private static MDialogPlayWindow Play(MMainDialogForm editor)
         {
             Field<Button>(editor, "m_PlayButton").PerformClick();
             MDialogPlayWindow player = editor.ActiveDialogPlayer;
             Field<ToolStripButton>(player, "m_PlayButton").PerformClick();
+            Tick();
             return player;
         }
 
@@ -422,16 +428,110 @@ namespace Editor.Tests
             Assert.Equal("", SaidLine(player));
             Assert.Empty(Choices(player));
 
-            // The new instance is started once it is ready, at the editor's next tick.
+            // The new instance is started once it is ready, at the editor's next tick; its start
+            // line is written once.
             Field<ToolStripButton>(player, "m_PlayButton").PerformClick();
+            Tick();
             Tick();
             Assert.Equal("Hello", SaidLine(player));
             Assert.Equal(3, Choices(player).Count(choice => choice.Enabled));
+            Assert.Single(HistoryLines(player).SkipWhile(line => !line.Contains("STOPPING")).Where(line => line.EndsWith("\tHello")));
 
             // Started once only: Pause then holds.
             Field<ToolStripButton>(player, "m_PauseButton").PerformClick();
             Assert.True(player.Instance.Paused);
             player.Close();
+        }
+
+        private static string[] HistoryLines(MDialogPlayWindow player)
+        {
+            return Field<TextBox>(player, "m_HistoryBox").Lines;
+        }
+
+        [Fact]
+        public void PauseThenPlayGoesOnWithoutSayingTheLineAgain()
+        {
+            MDialogPlayWindow player = PlayDialogWithJumps();
+            Field<ToolStripButton>(player, "m_PauseButton").PerformClick();
+            Tick();
+            Assert.True(player.Instance.Paused);
+
+            Field<ToolStripButton>(player, "m_PlayButton").PerformClick();
+            Tick();
+            Assert.False(player.Instance.Paused);
+            Assert.Equal("Hello", SaidLine(player));
+            Assert.Single(HistoryLines(player).Where(line => line.EndsWith("\tHello")));
+            Choose(player, "Skip");
+            Assert.Equal("Bye then", SaidLine(player));
+            player.Close();
+        }
+
+        /// <summary>
+        /// Types a line over the node's last text line (or in a new text, the node having none), in
+        /// the text editor that the property grid opens for the node's tagged texts, marks it a stub
+        /// or not and closes the editor.
+        /// </summary>
+        private static void TypeText(MDialogNode node, string line, bool stub = true)
+        {
+            PropertyDescriptor texts = TypeDescriptor.GetProperties(node.Properties)["TaggedTextCollection"];
+            UITypeEditor editor = (UITypeEditor)texts.GetEditor(typeof(UITypeEditor));
+            ProjectPluginTests.Answering(open =>
+            {
+                if (FindAll<MTextLine>(open).Count == 0)
+                    Field<Button>(open, "m_AddTagText").PerformClick();
+                MTextLine typed = FindAll<MTextLine>(open).Last();
+                open.ActiveControl = typed.RichTextBox;
+                typed.RichTextBox.Text = line;
+                open.ActiveControl = Field<Button>(open, "m_AddTagText");
+                Field<CheckBox>(typed, "m_Stub").Checked = stub;
+                open.Close();
+            }, () => editor.EditValue(null, null, texts.GetValue(node.Properties)));
+        }
+
+        private static List<T> FindAll<T>(Control parent) where T : Control
+        {
+            List<T> found = new List<T>();
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T)
+                    found.Add((T)child);
+                found.AddRange(FindAll<T>(child));
+            }
+            return found;
+        }
+
+        private static string FirstText(IDialog dialog, MDialogNode node)
+        {
+            return ((MBaseTaggedNodeProperties)dialog.GetNodeByUUID(node.Properties.UUID).Properties).TaggedTextCollection.GetFirstText();
+        }
+
+        [Fact]
+        public void TextsTypedInTheTextEditorAreUndoneRedoneSavedAndReopened()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode answer = AddNode("TagAnswer");
+            TypeText(answer, "Bye", false);
+            string file = Path.Combine(m_Folder, "typed.lsj");
+            MMainDialogForm reopened = SaveAndReopen(file);
+            ToolStripMenuItem save = MenuItem(reopened, "saveToolStripMenuItem1");
+            Assert.False(save.Enabled);
+
+            TypeText(reopened.ActiveDialog.GetNodeByUUID(greeting.Properties.UUID), "Hello there");
+            TypeText(reopened.ActiveDialog.GetNodeByUUID(answer.Properties.UUID), "Bye now");
+            Assert.Equal("Hello there", FirstText(reopened.ActiveDialog, greeting));
+            Assert.Equal("Bye now", FirstText(reopened.ActiveDialog, answer));
+            Assert.True(save.Enabled);
+
+            reopened.CommandQueue.Undo();
+            Assert.Equal("Bye", FirstText(reopened.ActiveDialog, answer));
+            reopened.CommandQueue.Redo();
+            Assert.Equal("Bye now", FirstText(reopened.ActiveDialog, answer));
+
+            save.PerformClick();
+            IDialog saved = m_Form.Interface.CreateDialogInstanceFrom(file, true);
+            Assert.Equal("Hello there", FirstText(saved, greeting));
+            Assert.Equal("Bye now", FirstText(saved, answer));
         }
     }
 }
