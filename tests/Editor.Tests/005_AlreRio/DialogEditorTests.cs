@@ -511,6 +511,7 @@ namespace Editor.Tests
             MDialogNode greeting = AddNode("TagGreeting");
             Select(greeting);
             MDialogNode answer = AddNode("TagAnswer");
+            // A line that is no stub: typing over it is reported twice, and is one change.
             TypeText(answer, "Bye", false);
             string file = Path.Combine(m_Folder, "typed.lsj");
             MMainDialogForm reopened = SaveAndReopen(file);
