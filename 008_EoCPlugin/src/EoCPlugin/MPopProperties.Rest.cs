@@ -84,13 +84,22 @@ namespace EoCPlugin
                 DialogNode.SetUUID(m_DialogNode, Guid.NewGuid().ToString());
         }
 
-        /// <summary>Sets a property by name (undo/redo); false when there is no writable property of that name.</summary>
+        /// <summary>Sets a property by name (undo/redo), not reported as a change of its own; false when there is no writable property of that name.</summary>
         public virtual bool SetPropertyValue(string prop, object val)
         {
             PropertyInfo info = GetType().GetProperty(prop, BindingFlags.Public | BindingFlags.Instance);
             if (info == null || !info.CanWrite)
                 return false;
-            info.SetValue(this, val, null);
+            DialogPropertyChangedEventHandler handlers = DialogPropertyChangedEvent;
+            DialogPropertyChangedEvent = null;
+            try
+            {
+                info.SetValue(this, val, null);
+            }
+            finally
+            {
+                DialogPropertyChangedEvent = handlers;
+            }
             return true;
         }
 

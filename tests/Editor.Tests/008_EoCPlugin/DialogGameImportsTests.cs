@@ -98,6 +98,12 @@ namespace Editor.Tests
             properties.PopCount = 0;
             Assert.Equal("Invalid pop count 0", properties.EvaluateStructure());
             Assert.False(m_Form.ActiveDialog.IsStructureValid());
+
+            // The count's change is one step: undone, then redone, and no step of its own.
+            m_Form.CommandQueue.Undo();
+            Assert.Equal(1, properties.PopCount);
+            m_Form.CommandQueue.Redo();
+            Assert.Equal(0, properties.PopCount);
         }
 
         [Fact]
