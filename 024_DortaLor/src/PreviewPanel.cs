@@ -33,7 +33,7 @@ namespace DortaLor
         /// <summary>
         /// Draws the preview once more after the time has advanced.
         /// </summary>
-        public void Update(float deltaTime)
+        public virtual void Update(float deltaTime)
         {
             RenderScene();
         }

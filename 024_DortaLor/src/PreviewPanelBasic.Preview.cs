@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using AlnoTix;
 
 namespace DortaLor
@@ -14,6 +15,7 @@ namespace DortaLor
             m_ActiveVisuals = (ls.Visuals*)ls.Globals.Visual_Create(visualResource.GUID.ToString());
             m_LODDistances.Clear();
             m_LODDistances.Add(visualResource.LODDistances);
+            FillLODList();
             SetPreviewType(EPreviewType.ePreviewType_VisualResource);
             UpdateCamera();
         }
@@ -119,10 +121,54 @@ namespace DortaLor
             m_TSBtnAlpha.Checked = m_Alpha;
         }
 
+        /// <summary>
+        /// Lists the LODs of the shown visual, with their distances, and picks the one picked
+        /// before (the last one, when the visual has fewer).
+        /// </summary>
+        private void FillLODList()
+        {
+            m_TSComboBoxLOD.Items.Clear();
+            List<float> distances = m_LODDistances[0];
+            for (int i = 0; i < distances.Count; ++i)
+                m_TSComboBoxLOD.Items.Add("LOD " + i + " (" + distances[i] + ")");
+            if (distances.Count > 0)
+                m_TSComboBoxLOD.SelectedIndex = Math.Min(m_PreviousLOD, distances.Count - 1);
+        }
+
+        /// <summary>
+        /// The shown visual shows the picked LOD.
+        /// </summary>
         private void OnSelectedLODChanged(object sender, EventArgs e)
         {
             m_PreviousLOD = (byte)Math.Max(0, m_TSComboBoxLOD.SelectedIndex);
+            if (m_ActiveVisuals != null)
+                ((ls.Visual*)m_ActiveVisuals)->ForceLOD(m_PreviousLOD);
         }
+
+        /// <summary>
+        /// Whether the preview shows a visual, texture, material or physics shapes.
+        /// </summary>
+        public bool IsShowing
+        {
+            get { return m_ActiveVisuals != null || m_TextureVisual != null || m_MaterialVisual != null || m_PhysicsObjects != null; }
+        }
+
+        /// <summary>
+        /// Turns the shown object while Rotate is on or << or >> is held (radians a second), then
+        /// draws the preview.
+        /// </summary>
+        public override void Update(float deltaTime)
+        {
+            if (m_Rotate || m_RotateLeft)
+                m_VisualRotation += RotationSpeed * deltaTime;
+            if (m_RotateRight)
+                m_VisualRotation -= RotationSpeed * deltaTime;
+            if (m_Rotate || m_RotateLeft || m_RotateRight)
+                UpdateCamera();
+            base.Update(deltaTime);
+        }
+
+        private const float RotationSpeed = 1.0f;
 
         private void OnCleanup()
         {

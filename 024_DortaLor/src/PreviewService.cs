@@ -7,9 +7,10 @@ namespace DortaLor
 {
     /// <summary>
     /// Holds the editor's resource preview panel, so the resource tools can show, dock and render
-    /// into the same one. The held panel follows the editor's selection.
+    /// into the same one. The held panel follows the editor's selection and is updated at each
+    /// tick while it shows something.
     /// </summary>
-    public class PreviewService : IService
+    public class PreviewService : IService, IUpdateable
     {
         private PreviewPanelBasic m_PreviewPanel;
 
@@ -48,10 +49,26 @@ namespace DortaLor
         }
 
         public bool Initialize() { return true; }
-        public bool Start() { return true; }
+
+        public bool Start()
+        {
+            TickService tickService = ToolFramework.Instance.ServiceManagerInstance.GetService<TickService>();
+            if (tickService != null)
+                tickService.AddUpdateableObject(this);
+            return true;
+        }
+
+        public void Update(double currentTime, float deltaTime)
+        {
+            if (m_PreviewPanel != null && !m_PreviewPanel.IsDisposed && m_PreviewPanel.Visible && m_PreviewPanel.IsShowing)
+                m_PreviewPanel.Update(deltaTime);
+        }
 
         public bool Stop()
         {
+            TickService tickService = ToolFramework.Instance.ServiceManagerInstance.GetService<TickService>();
+            if (tickService != null)
+                tickService.RemoveUpdateableObject(this);
             if (m_PreviewPanel != null && !m_PreviewPanel.IsDisposed)
                 m_PreviewPanel.Close();
             PreviewPanel = null;

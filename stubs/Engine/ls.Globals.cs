@@ -4,9 +4,8 @@ using System.Runtime.InteropServices;
 
 // Stand-in for the engine's free functions (namespace-level functions of ls, and the module and
 // resource managers the editor reaches through them). A module is kept in the game data
-// (Mods\<folder>\Module.lsx) and found there again by a later process; resources live in memory:
-// a resource the editor adds is kept for the rest of the process; bank files are not parsed or
-// written beyond touching them.
+// (Mods\<folder>\Module.lsx) and found there again by a later process; a resource the editor adds
+// is kept for the rest of the process, and in its package's bank file (ls.Globals.ResourceBanks.cs).
 namespace ls
 {
     public static unsafe partial class Globals
@@ -272,20 +271,6 @@ namespace ls
             return resource;
         }
 
-        /// <summary>
-        /// The number of resources the bank of the package holds.
-        /// </summary>
-        public static int ResourceManager_LoadBank(ResourceManager* manager, string package, string file)
-        {
-            int count = 0;
-            foreach (ResourceRecord record in s_Resources)
-            {
-                if (record.Active && new string(record.Package) == package)
-                    count++;
-            }
-            return count;
-        }
-
         public static Resource* ResourceManager_GetBankResource(ResourceManager* manager, string package, int index)
         {
             foreach (ResourceRecord record in s_Resources)
@@ -294,29 +279,6 @@ namespace ls
                     return record.Resource;
             }
             return null;
-        }
-
-        /// <summary>
-        /// Writing a bank only touches its file, so tools watching the data folder see a change.
-        /// </summary>
-        public static bool ResourceManager_SaveBank(ResourceManager* manager, string package, string file)
-        {
-            try
-            {
-                if (System.IO.File.Exists(file))
-                    System.IO.File.SetLastWriteTimeUtc(file, DateTime.UtcNow);
-                else
-                    System.IO.File.WriteAllBytes(file, new byte[0]);
-                return true;
-            }
-            catch (System.IO.IOException)
-            {
-                return false;
-            }
-            catch (UnauthorizedAccessException)
-            {
-                return false;
-            }
         }
 
         public static void ResourceManager_releaseResource(ResourceManager* manager, Resource* resource)

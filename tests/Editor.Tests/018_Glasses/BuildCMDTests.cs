@@ -117,9 +117,14 @@ namespace Editor.Tests
         /// <summary>
         /// One turn of the tick service as its Update runs it while the editor is idle (without
         /// Windows' idle check): the objects added and removed since the last turn take effect,
-        /// then each object ticks.
+        /// then each object ticks (the given time after the last tick).
         /// </summary>
         internal static void Tick()
+        {
+            Tick(0);
+        }
+
+        internal static void Tick(float deltaTime)
         {
             TickService ticks = ToolFramework.Instance.ServiceManagerInstance.GetService<TickService>();
             Func<string, List<IUpdateable>> list = name => (List<IUpdateable>)typeof(TickService).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ticks);
@@ -129,7 +134,7 @@ namespace Editor.Tests
             list("m_ObjectsToRemove").ForEach(o => objects.Remove(o));
             list("m_ObjectsToRemove").Clear();
             foreach (IUpdateable updateable in objects.ToList())
-                updateable.Update(0, 0);
+                updateable.Update(0, deltaTime);
         }
 
         class RecordingSaveTask : SaveTask

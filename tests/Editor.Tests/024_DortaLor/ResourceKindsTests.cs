@@ -329,5 +329,126 @@ namespace Editor.Tests
             Assert.Equal(m_Package, dialog.Browser.FirstActivePackage);
             Assert.Equal(new[] { material.GUID }, dialog.Browser.SelectedObjects.Cast<Resource>().Select(resource => resource.GUID).ToArray());
         }
+
+        private Resource Imported(string name)
+        {
+            return ResourceManager.Instance.ResourceBank.GetPackage(m_Package).GetResources().Single(resource => resource.Name == name);
+        }
+
+        private static List<LODEditor> LodEditors(EditVisualResourceDialog editor)
+        {
+            return (List<LODEditor>)typeof(EditVisualResourceDialog).GetField("m_LODEditors", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+        }
+
+        [Fact]
+        public void TheImportedResourcesAndTheirEdits_ComeBackInANewProcess()
+        {
+            // The visual's editor writes only into a visual whose model file is there.
+            File.WriteAllBytes(Path.Combine(m_DataPath, "Rock.gr2"), new byte[0]);
+            Guid rock = Imported("Rock").GUID;
+            ((VisualResource)Imported("Rock")).LODDistances = new List<float> { 10f, 20f };
+            ResourceDialog dialog = OpenResourcesDialog();
+            dialog.Browser.SelectPackage(m_Package);
+            string[] listed = List(dialog.Browser).Items.Cast<ListViewItem>().Select(item => item.Text).OrderBy(s => s).ToArray();
+            Open(dialog.Browser, "Rock");
+            using (EditVisualResourceDialog editor = Application.OpenForms.OfType<EditVisualResourceDialog>().Single())
+            {
+                LODEditor second = LodEditors(editor)[1];
+                second.SetLODDistance(35f);
+                typeof(EditVisualResourceDialog).GetMethod("numericUpDownLODDistance_Validating", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(editor, new object[] { second.GetNumericUpDownLODDistance(), new System.ComponentModel.CancelEventArgs() });
+                typeof(EditVisualResourceDialog).GetMethod("btnApply_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { editor, EventArgs.Empty });
+            }
+            Open(dialog.Browser, "RockMaterial");
+            MaterialResourceEditorPanel material = Application.OpenForms.OfType<MaterialResourceEditorPanel>().Single();
+            material.Controls.Find("materialNameTextBox", true).Single().Text = "Stone";
+            ((Button)material.Controls.Find("okButton", true).Single()).PerformClick();
+            dialog.Close();
+
+            // A new process: the engine keeps no resource, and the module's load reads the banks.
+            SelectionManager.Instance.DeselectAll(null, false);
+            ResourceManager.Instance.SelectedResources = null;
+            ((System.Collections.IList)typeof(ls.Globals).GetField("s_Resources", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            m_Resources.OnModuleLoaded(null, EventArgs.Empty);
+
+            dialog = OpenResourcesDialog();
+            dialog.Browser.SelectPackage(m_Package);
+            Assert.Equal(listed, List(dialog.Browser).Items.Cast<ListViewItem>().Select(item => item.Text).OrderBy(s => s).ToArray());
+            Assert.Equal(rock, Imported("Rock").GUID);
+            Open(dialog.Browser, "Rock");
+            EditVisualResourceDialog reopened = Application.OpenForms.OfType<EditVisualResourceDialog>().Single();
+            Assert.Equal(new[] { 10f, 35f }, LodEditors(reopened).Select(lod => lod.GetLODDistance()));
+            Open(dialog.Browser, "RockMaterial");
+            Assert.Equal("Stone", Application.OpenForms.OfType<MaterialResourceEditorPanel>().Single().Controls.Find("materialNameTextBox", true).Single().Text);
+        }
+
+        [Fact]
+        public void TheDockedPreviewListsTheVisualsLods_AndAPickShowsThatLod()
+        {
+            ((VisualResource)Imported("Rock")).LODDistances = new List<float> { 10f, 20f, 40f };
+            ResourceDialog dialog = OpenResourcesDialog();
+            dialog.Browser.SelectPackage(m_Package);
+            PreviewPanelBasic preview = ToolFramework.Instance.ServiceManagerInstance.GetService<PreviewService>().PreviewPanel;
+            dialog.DockPreviewWindow();
+            Choose(dialog.Browser, "Rock");
+
+            ToolStripComboBox lods = preview.ToolStrip.Items.OfType<ToolStripComboBox>().Single();
+            Assert.Equal(new[] { "LOD 0 (10)", "LOD 1 (20)", "LOD 2 (40)" }, lods.Items.Cast<string>());
+            lods.SelectedIndex = 2;
+            Assert.Equal(2, ((ls.Visual*)PointerField(preview, "m_ActiveVisuals"))->mForcedLOD);
+
+            // The pick stays with the next visual shown, within its LODs.
+            ((VisualResource)Imported("Rock")).LODDistances = new List<float> { 10f, 20f };
+            Choose(dialog.Browser, "RockMaterial");
+            Choose(dialog.Browser, "Rock");
+            Assert.Equal(new[] { "LOD 0 (10)", "LOD 1 (20)" }, lods.Items.Cast<string>());
+            Assert.Equal(1, ((ls.Visual*)PointerField(preview, "m_ActiveVisuals"))->mForcedLOD);
+        }
+
+        [Fact]
+        public void RotateTurnsTheShownVisualOverTicks_AndTheArrowsWhileHeld()
+        {
+            PreviewService service = ToolFramework.Instance.ServiceManagerInstance.GetService<PreviewService>();
+            // As the start's StartServices starts it.
+            Assert.True(service.Start());
+            PreviewPanelBasic preview = service.PreviewPanel;
+            ResourceDialog dialog = OpenResourcesDialog();
+            dialog.Browser.SelectPackage(m_Package);
+            dialog.DockPreviewWindow();
+            Choose(dialog.Browser, "Rock");
+            IntPtr camera = PointerField(preview, "m_Camera");
+            // The camera, a metre in front of the visual, turns around it.
+            Func<double> turned = () => Math.Round(Math.Atan2(((ls.CameraController*)camera)->mPosition.x, -((ls.CameraController*)camera)->mPosition.z), 3);
+            Func<string, ToolStripItem> button = text => preview.ToolStrip.Items.Cast<ToolStripItem>().Single(item => item.Text == text);
+            Action<string, string> mouse = (text, what) => typeof(ToolStripItem).GetMethod(what, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(button(text), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+
+            button("Rotate").PerformClick();
+            BuildCMDTests.Tick(0.5f);
+            BuildCMDTests.Tick(0.5f);
+            Assert.Equal(1.0, turned());
+            button("Rotate").PerformClick();
+            BuildCMDTests.Tick(0.5f);
+            Assert.Equal(1.0, turned());
+
+            mouse("<<", "OnMouseDown");
+            BuildCMDTests.Tick(0.25f);
+            Assert.Equal(1.25, turned());
+            mouse("<<", "OnMouseUp");
+            BuildCMDTests.Tick(0.25f);
+            Assert.Equal(1.25, turned());
+            mouse(">>", "OnMouseDown");
+            BuildCMDTests.Tick(0.75f);
+            Assert.Equal(0.5, turned());
+            mouse(">>", "OnMouseUp");
+            BuildCMDTests.Tick(0.75f);
+            Assert.Equal(0.5, turned());
+
+            // Showing nothing, the panel is not updated.
+            button("Rotate").PerformClick();
+            SelectionManager.Instance.DeselectAll(null, true);
+            BuildCMDTests.Tick(0.5f);
+            Assert.Equal(0.5, turned());
+        }
     }
 }
