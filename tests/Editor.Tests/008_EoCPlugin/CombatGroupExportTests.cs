@@ -152,7 +152,8 @@ namespace Editor.Tests
             {
                 members.ForEach(MCharacterManager.Instance.RemoveObject);
                 ToolFramework.Instance.GameDataPath = oldGameDataPath;
-                ResourceManager.Instance.Load();
+                if (oldGameDataPath != null)
+                    ResourceManager.Instance.Load();
                 if (Directory.Exists(root))
                     Directory.Delete(root, true);
             }
