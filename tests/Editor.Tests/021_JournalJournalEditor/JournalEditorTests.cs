@@ -26,11 +26,14 @@ namespace Editor.Tests
         private readonly Model.JournalProjectContainer m_Models;
         private readonly Model.JournalProject m_Model;
         private readonly JournalProject m_Project;
+        private readonly string m_OldGameDataPath = ToolFramework.Instance.GameDataPath;
 
         public JournalEditorTests()
         {
             m_Folder = Path.Combine(Path.GetTempPath(), "journal-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_Folder);
+            // The active mod's journal, if one is loaded, is looked for in the game data.
+            ToolFramework.Instance.GameDataPath = m_Folder;
             m_Models = new Model.JournalProjectContainer();
             m_Model = m_Models.AddProject("JournalTests", m_Folder, true);
             AddMarker("MarkerA", "LevelA", "Find the hidden door", 1);
@@ -45,6 +48,7 @@ namespace Editor.Tests
 
         public void Dispose()
         {
+            ToolFramework.Instance.GameDataPath = m_OldGameDataPath;
             Directory.Delete(m_Folder, true);
         }
 
