@@ -8,33 +8,14 @@ namespace EoCPlugin
 {
     /// <summary>
     /// The settings of the trigger's type (kill, start, atmosphere, sound, region, camera...).
-    /// Each applies to the trigger types named in its category; the grid hides the others.
+    /// Each applies to the trigger types named in its category; the grid hides the others. The
+    /// type and its settings are game values of the trigger's engine template, as the other
+    /// templates' game values are.
     /// </summary>
     public partial class MEoCTrigger
     {
-        private ETriggerType m_TriggerType;
         private bool m_Visible = true;
         private MEntityGizmo m_CameraRotateGizmo;
-        private float m_Damage;
-        private int m_Player;
-        private string m_Atmosphere = string.Empty;
-        private float m_FadeTime;
-        private string m_Region = string.Empty;
-        private string m_PointSound = string.Empty;
-        private string m_SoundResource = string.Empty;
-        private float m_AttenuationScale;
-        private string m_MusicResource = string.Empty;
-        private string m_AmbientResource = string.Empty;
-        private string m_EnterEvent = string.Empty;
-        private string m_LeaveEvent = string.Empty;
-        private float m_Occlusion;
-        private int m_AuxBus1;
-        private int m_AuxBus2;
-        private int m_AuxBus3;
-        private bool m_ShroudGen;
-        private bool m_CameraLock;
-        private float m_FOV;
-        private int m_Team;
 
         public unsafe MEoCTrigger(EntityController controller, ls.TriggerTemplate* clientTemplate, ls.TriggerTemplate* serverTemplate)
             : base(controller, (ls.GameObjectTemplate*)clientTemplate, (ls.GameObjectTemplate*)serverTemplate)
@@ -44,11 +25,11 @@ namespace EoCPlugin
         [Category("Trigger")]
         public ETriggerType TriggerType
         {
-            get { return m_TriggerType; }
+            get { return (ETriggerType)GetInt("TriggerType", 0); }
             set
             {
-                ETriggerType old = m_TriggerType;
-                m_TriggerType = value;
+                ETriggerType old = TriggerType;
+                SetGameValue("TriggerType", (int)value);
                 NotifyPropertyChanged("TriggerType", old);
                 ReloadGizmo();
             }
@@ -57,11 +38,11 @@ namespace EoCPlugin
         [Category("Trigger: Start")]
         public float Damage
         {
-            get { return m_Damage; }
+            get { return GetFloat("Damage", 0.0f); }
             set
             {
-                float old = m_Damage;
-                m_Damage = value;
+                float old = Damage;
+                SetGameValue("Damage", value);
                 NotifyPropertyChanged("Damage", old);
             }
         }
@@ -69,11 +50,11 @@ namespace EoCPlugin
         [Category("Trigger: Kill")]
         public int Player
         {
-            get { return m_Player; }
+            get { return GetInt("Player", 0); }
             set
             {
-                int old = m_Player;
-                m_Player = value;
+                int old = Player;
+                SetGameValue("Player", value);
                 NotifyPropertyChanged("Player", old);
             }
         }
@@ -81,11 +62,11 @@ namespace EoCPlugin
         [Category("Trigger: Atmosphere")]
         public string Atmosphere
         {
-            get { return m_Atmosphere; }
+            get { return GetString("Atmosphere"); }
             set
             {
-                string old = m_Atmosphere;
-                m_Atmosphere = value;
+                string old = Atmosphere;
+                SetGameValue("Atmosphere", value ?? string.Empty);
                 NotifyPropertyChanged("Atmosphere", old);
             }
         }
@@ -93,11 +74,11 @@ namespace EoCPlugin
         [Category("Trigger: Atmosphere")]
         public float FadeTime
         {
-            get { return m_FadeTime; }
+            get { return GetFloat("FadeTime", 0.0f); }
             set
             {
-                float old = m_FadeTime;
-                m_FadeTime = value;
+                float old = FadeTime;
+                SetGameValue("FadeTime", value);
                 NotifyPropertyChanged("FadeTime", old);
             }
         }
@@ -105,11 +86,11 @@ namespace EoCPlugin
         [Category("Trigger: Region")]
         public string Region
         {
-            get { return m_Region; }
+            get { return GetString("Region"); }
             set
             {
-                string old = m_Region;
-                m_Region = value;
+                string old = Region;
+                SetGameValue("Region", value ?? string.Empty);
                 NotifyPropertyChanged("Region", old);
             }
         }
@@ -117,11 +98,11 @@ namespace EoCPlugin
         [Category("Trigger: SoundVolume")]
         public string PointSound
         {
-            get { return m_PointSound; }
+            get { return GetString("PointSound"); }
             set
             {
-                string old = m_PointSound;
-                m_PointSound = value;
+                string old = PointSound;
+                SetGameValue("PointSound", value ?? string.Empty);
                 NotifyPropertyChanged("PointSound", old);
             }
         }
@@ -129,11 +110,11 @@ namespace EoCPlugin
         [Category("Trigger: PointSoundDummy")]
         public string SoundResource
         {
-            get { return m_SoundResource; }
+            get { return GetString("SoundResource"); }
             set
             {
-                string old = m_SoundResource;
-                m_SoundResource = value;
+                string old = SoundResource;
+                SetGameValue("SoundResource", value ?? string.Empty);
                 NotifyPropertyChanged("SoundResource", old);
             }
         }
@@ -141,11 +122,11 @@ namespace EoCPlugin
         [Category("Trigger: PointSoundDummy")]
         public float AttenuationScale
         {
-            get { return m_AttenuationScale; }
+            get { return GetFloat("AttenuationScale", 0.0f); }
             set
             {
-                float old = m_AttenuationScale;
-                m_AttenuationScale = value;
+                float old = AttenuationScale;
+                SetGameValue("AttenuationScale", value);
                 NotifyPropertyChanged("AttenuationScale", old);
             }
         }
@@ -153,11 +134,11 @@ namespace EoCPlugin
         [Category("Trigger: Region")]
         public string MusicResource
         {
-            get { return m_MusicResource; }
+            get { return GetString("MusicResource"); }
             set
             {
-                string old = m_MusicResource;
-                m_MusicResource = value;
+                string old = MusicResource;
+                SetGameValue("MusicResource", value ?? string.Empty);
                 NotifyPropertyChanged("MusicResource", old);
             }
         }
@@ -165,11 +146,11 @@ namespace EoCPlugin
         [Category("Trigger: Region")]
         public string AmbientResource
         {
-            get { return m_AmbientResource; }
+            get { return GetString("AmbientResource"); }
             set
             {
-                string old = m_AmbientResource;
-                m_AmbientResource = value;
+                string old = AmbientResource;
+                SetGameValue("AmbientResource", value ?? string.Empty);
                 NotifyPropertyChanged("AmbientResource", old);
             }
         }
@@ -177,11 +158,11 @@ namespace EoCPlugin
         [Category("Trigger: Event")]
         public string EnterEvent
         {
-            get { return m_EnterEvent; }
+            get { return GetString("EnterEvent"); }
             set
             {
-                string old = m_EnterEvent;
-                m_EnterEvent = value;
+                string old = EnterEvent;
+                SetGameValue("EnterEvent", value ?? string.Empty);
                 NotifyPropertyChanged("EnterEvent", old);
             }
         }
@@ -189,11 +170,11 @@ namespace EoCPlugin
         [Category("Trigger: Event")]
         public string LeaveEvent
         {
-            get { return m_LeaveEvent; }
+            get { return GetString("LeaveEvent"); }
             set
             {
-                string old = m_LeaveEvent;
-                m_LeaveEvent = value;
+                string old = LeaveEvent;
+                SetGameValue("LeaveEvent", value ?? string.Empty);
                 NotifyPropertyChanged("LeaveEvent", old);
             }
         }
@@ -201,11 +182,11 @@ namespace EoCPlugin
         [Category("Trigger: Region")]
         public float Occlusion
         {
-            get { return m_Occlusion; }
+            get { return GetFloat("Occlusion", 0.0f); }
             set
             {
-                float old = m_Occlusion;
-                m_Occlusion = value;
+                float old = Occlusion;
+                SetGameValue("Occlusion", value);
                 NotifyPropertyChanged("Occlusion", old);
             }
         }
@@ -213,11 +194,11 @@ namespace EoCPlugin
         [Category("Trigger: Region")]
         public int AuxBus1
         {
-            get { return m_AuxBus1; }
+            get { return GetInt("AuxBus1", 0); }
             set
             {
-                int old = m_AuxBus1;
-                m_AuxBus1 = value;
+                int old = AuxBus1;
+                SetGameValue("AuxBus1", value);
                 NotifyPropertyChanged("AuxBus1", old);
             }
         }
@@ -225,11 +206,11 @@ namespace EoCPlugin
         [Category("Trigger: Region")]
         public int AuxBus2
         {
-            get { return m_AuxBus2; }
+            get { return GetInt("AuxBus2", 0); }
             set
             {
-                int old = m_AuxBus2;
-                m_AuxBus2 = value;
+                int old = AuxBus2;
+                SetGameValue("AuxBus2", value);
                 NotifyPropertyChanged("AuxBus2", old);
             }
         }
@@ -237,11 +218,11 @@ namespace EoCPlugin
         [Category("Trigger: Region")]
         public int AuxBus3
         {
-            get { return m_AuxBus3; }
+            get { return GetInt("AuxBus3", 0); }
             set
             {
-                int old = m_AuxBus3;
-                m_AuxBus3 = value;
+                int old = AuxBus3;
+                SetGameValue("AuxBus3", value);
                 NotifyPropertyChanged("AuxBus3", old);
             }
         }
@@ -249,11 +230,11 @@ namespace EoCPlugin
         [Category("Trigger: Region")]
         public bool ShroudGen
         {
-            get { return m_ShroudGen; }
+            get { return GetBool("ShroudGen", false); }
             set
             {
-                bool old = m_ShroudGen;
-                m_ShroudGen = value;
+                bool old = ShroudGen;
+                SetGameValue("ShroudGen", value);
                 NotifyPropertyChanged("ShroudGen", old);
             }
         }
@@ -261,11 +242,11 @@ namespace EoCPlugin
         [Category("Trigger: CameraLocking")]
         public bool CameraLock
         {
-            get { return m_CameraLock; }
+            get { return GetBool("CameraLock", false); }
             set
             {
-                bool old = m_CameraLock;
-                m_CameraLock = value;
+                bool old = CameraLock;
+                SetGameValue("CameraLock", value);
                 NotifyPropertyChanged("CameraLock", old);
             }
         }
@@ -273,11 +254,11 @@ namespace EoCPlugin
         [Category("Trigger: Spectator")]
         public float FOV
         {
-            get { return m_FOV; }
+            get { return GetFloat("FOV", 0.0f); }
             set
             {
-                float old = m_FOV;
-                m_FOV = value;
+                float old = FOV;
+                SetGameValue("FOV", value);
                 NotifyPropertyChanged("FOV", old);
             }
         }
@@ -285,11 +266,11 @@ namespace EoCPlugin
         [Category("Trigger: Start")]
         public int Team
         {
-            get { return m_Team; }
+            get { return GetInt("Team", 0); }
             set
             {
-                int old = m_Team;
-                m_Team = value;
+                int old = Team;
+                SetGameValue("Team", value);
                 NotifyPropertyChanged("Team", old);
                 UpdateGizmoColor();
             }

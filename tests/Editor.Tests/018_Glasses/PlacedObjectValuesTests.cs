@@ -241,6 +241,14 @@ namespace Editor.Tests
             polygon.PhysicsType = ETriggerPhysicsType.Polygon;
             polygon.Points = new List<Vector2> { new Vector2(0, 0), new Vector2(4, 0), new Vector2(0, 3) };
             polygon.TriggerHeight = 2.0f;
+            // The trigger's type and the settings of that type.
+            sphere.TriggerType = ETriggerType.Atmosphere;
+            sphere.Atmosphere = "Dusk";
+            polygon.TriggerType = ETriggerType.Region;
+            polygon.Region = "Cave";
+            polygon.Occlusion = 0.5f;
+            polygon.AuxBus2 = 3;
+            polygon.ShroudGen = true;
             Guid[] ids = { sword.GUID, hero.GUID, rock.GUID, sphere.GUID, box.GUID, polygon.GUID };
 
             SaveAndOpenInTheNextRun();
@@ -278,6 +286,8 @@ namespace Editor.Tests
             Assert.Equal(ETriggerPhysicsType.Polygon, polygon.PhysicsType);
             Assert.Equal(new[] { new Vector2(0, 0), new Vector2(4, 0), new Vector2(0, 3) }, polygon.Points);
             Assert.Equal(2.0f, polygon.TriggerHeight);
+            Assert.Equal(new object[] { ETriggerType.Atmosphere, "Dusk", ETriggerType.Region, "Cave", 0.5f, 3, true },
+                new object[] { sphere.TriggerType, sphere.Atmosphere, polygon.TriggerType, polygon.Region, polygon.Occlusion, polygon.AuxBus2, polygon.ShroudGen });
         }
 
         [Fact]
@@ -327,6 +337,12 @@ namespace Editor.Tests
             hero.Level = 3;
             Assert.Equal(new[] { "Gold" }, heroRoot.Treasure);
             Assert.Equal(12, heroRoot.Level);
+
+            MEoCTrigger areaRoot = Root<MEoCTrigger>(m_AreaRoot);
+            areaRoot.TriggerType = ETriggerType.PointSoundDummy;
+            areaRoot.SoundResource = "Birds";
+            MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(1, 0, 0));
+            Assert.Equal(new object[] { ETriggerType.PointSoundDummy, "Birds" }, new object[] { area.TriggerType, area.SoundResource });
         }
 
         [Fact]
