@@ -54,7 +54,9 @@ namespace DortaLor
             if (gizmo != null)
                 gizmo.AddPoint((ulong)index, GUID);
             UpdateBoundLines();
-            NotifyPropertyChanged("Nodes", count);
+            // Marks the spline changed; the point's own operations undo it (the spline has no
+            // Nodes property for an undo of its value).
+            NotifyPropertyChanged("Nodes", null);
         }
 
         /// <summary>
@@ -77,7 +79,7 @@ namespace DortaLor
             if (gizmo != null && index < gizmo.GetPointSplines().Count)
                 gizmo.RemovePoint((ulong)index);
             UpdateBoundLines();
-            NotifyPropertyChanged("Nodes", count);
+            NotifyPropertyChanged("Nodes", null);
         }
 
         /// <summary>

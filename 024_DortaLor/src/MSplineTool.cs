@@ -193,6 +193,9 @@ namespace DortaLor
 
         public override bool DoSave(Path fileName)
         {
+            // A bank of the engine's templates (the level's) is written by the engine.
+            if (ls.Globals.TemplateBank_Holds(fileName))
+                return base.DoSave(fileName);
             return DoSaveInternal(fileName);
         }
 

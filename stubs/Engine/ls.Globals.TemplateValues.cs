@@ -61,6 +61,7 @@ namespace ls
             s_TemplateValues.Remove((IntPtr)copy);
             if (s_TemplateValues.TryGetValue((IntPtr)source, out values))
                 s_TemplateValues[(IntPtr)copy] = values.ToDictionary(value => value.Key, value => (string[])value.Value.Clone());
+            CopySplineNodes(source, copy);
             if (!IsTrigger(copy))
                 return;
             GameObjects.TriggerTemplate* from = (GameObjects.TriggerTemplate*)source;
@@ -93,6 +94,7 @@ namespace ls
         private static void ClearTemplateValues(GameObjectTemplate* template)
         {
             s_TemplateValues.Remove((IntPtr)template);
+            ClearSplineNodes(template);
             if (IsTrigger(template))
             {
                 GameObjects.TriggerTemplate* trigger = (GameObjects.TriggerTemplate*)template;
@@ -111,6 +113,7 @@ namespace ls
                 foreach (KeyValuePair<string, string[]> value in values)
                     rows.Add(new[] { "GameValue", value.Key }.Concat(value.Value).ToArray());
             }
+            WriteSplineRows(template, rows);
             GameObjects.TriggerTemplate* trigger = (GameObjects.TriggerTemplate*)template;
             if (!IsTrigger(template) || trigger->PhysicsData == null)
                 return;
@@ -136,6 +139,8 @@ namespace ls
 
         private static void ReadTemplateValueRow(GameObjectTemplate* template, string[] row)
         {
+            if (ReadSplineRow(template, row))
+                return;
             if (row[0] == "GameValue")
             {
                 Template_SetValue(template, row[1], row.Skip(2).ToArray());

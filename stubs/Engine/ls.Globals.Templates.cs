@@ -34,7 +34,7 @@ namespace ls
         {
             get
             {
-                return Math.Max(Math.Max(sizeof(LightProbeTemplate), sizeof(GameObjects.TriggerTemplate)), Math.Max(sizeof(eoc.CharacterTemplate), sizeof(eoc.ItemTemplate)));
+                return Math.Max(Math.Max(Math.Max(sizeof(LightProbeTemplate), sizeof(GameObjects.TriggerTemplate)), Math.Max(sizeof(eoc.CharacterTemplate), sizeof(eoc.ItemTemplate))), sizeof(SplineTemplate));
             }
         }
 

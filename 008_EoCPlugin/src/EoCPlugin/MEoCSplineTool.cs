@@ -24,6 +24,12 @@ namespace EoCPlugin
             // The static instance is created when the class is first used and replaces
             // MSplineTool.Instance; creating another instance later also replaces it.
             MSplineTool.Instance = this;
+            AddTemplateType(MSplineType.s_Name);
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MEoCSpline(owner, template);
         }
 
         /// <summary>
@@ -43,12 +49,12 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// Splines of a level template come with its level from the engine; the tool only forgets
-        /// its selection.
+        /// Takes the splines that the engine read with the level; the tool forgets its selection.
         /// </summary>
         protected override void InitLocals(ValueType levelTemplateId)
         {
             SetSelectedSpline(null);
+            LoadLocals();
         }
     }
 }

@@ -47,7 +47,7 @@ namespace Editor.Tests
         readonly string m_OldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         readonly Form m_Window = new Form { ClientSize = new Size(900, 600) };
         readonly EoCPluginClass m_Game = (ToolFramework.Instance.Game as EoCPluginClass) ?? new EoCPluginClass();
-        readonly Guid m_SwordRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid(), m_RockRoot = Guid.NewGuid(), m_AreaRoot = Guid.NewGuid();
+        readonly Guid m_SwordRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid(), m_RockRoot = Guid.NewGuid(), m_AreaRoot = Guid.NewGuid(), m_PathRoot = Guid.NewGuid();
         PluginService m_Plugins;
         SaveService m_Save;
 
@@ -60,8 +60,8 @@ namespace Editor.Tests
             foreach (EntityController controller in EntityController.AllControllers)
                 controller.CleanSave();
             StartRun();
-            // The project, with root templates in its files: an item, a character, scenery and a
-            // trigger.
+            // The project, with root templates in its files: an item, a character, scenery, a
+            // trigger and a spline.
             string module = Guid.NewGuid().ToString();
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, m_Project, "Adventure", module);
             string bank = ITemplateManager.GetRootTemplateBank(FrameworkPlugin.MModManager.GetAvailableModWithGUID(module));
@@ -72,6 +72,7 @@ namespace Editor.Tests
                 "Template\tcharacter\t" + m_HeroRoot, "Name\tHero",
                 "Template\tscenery\t" + m_RockRoot, "Name\tRock",
                 "Template\ttrigger\t" + m_AreaRoot, "Name\tArea",
+                "Template\tSpline\t" + m_PathRoot, "Name\tPath",
             });
             Directory.CreateDirectory(System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project, "Levels", "Town"));
             OpenTown();
@@ -127,7 +128,7 @@ namespace Editor.Tests
             m_Save = new SaveService();
             foreach (IService service in new IService[] { new OptionService(), new SideBarService(), new TickService(), new ErrorService(), m_Save, new RightClickService(), new FileEventService(), new ShortcutService() })
                 services.AddService(service);
-            foreach (IPlugin plugin in new IPlugin[] { new FrameworkPlugin(), m_Game, new DortaLor.ProjectPlugin(new BrowserPluginHelper()), new CharactersPlugin(), new ItemsPlugin(), new TriggersPlugin(), new LevelPlugin() })
+            foreach (IPlugin plugin in new IPlugin[] { new FrameworkPlugin(), m_Game, new DortaLor.ProjectPlugin(new BrowserPluginHelper()), new CharactersPlugin(), new ItemsPlugin(), new TriggersPlugin(), new EoCPlugin.SplinePlugin(), new LevelPlugin() })
                 m_Plugins.AddPlugin(plugin);
             Assert.True(services.GetService<CommandService>().Start());
             // Their starts make the controllers of characters and items (the triggers plugin's
@@ -249,7 +250,22 @@ namespace Editor.Tests
             polygon.Occlusion = 0.5f;
             polygon.AuxBus2 = 3;
             polygon.ShroudGen = true;
-            Guid[] ids = { sword.GUID, hero.GUID, rock.GUID, sphere.GUID, box.GUID, polygon.GUID };
+            // A spline drawn as the spline panel adds points to the selected spline.
+            MSpline path = Place<MSpline>(m_PathRoot, new Vector3(7, 0, 0));
+            MSplineTool.Instance.SetSelectedSpline(path);
+            foreach (Vector3 point in new[] { new Vector3(7, 0, 0), new Vector3(9, 1, 2) })
+            {
+                Matrix4x4f transform = new Matrix4x4f();
+                transform.m[12] = point.X;
+                transform.m[13] = point.Y;
+                transform.m[14] = point.Z;
+                MSplineTool.Instance.AddToSpline(&transform);
+            }
+            path.Looping = true;
+            path.Speed = 3.0f;
+            path.FOV = 60.0f;
+            path.Target = "Hero";
+            Guid[] ids = { sword.GUID, hero.GUID, rock.GUID, sphere.GUID, box.GUID, polygon.GUID, path.GUID };
 
             SaveAndOpenInTheNextRun();
 
@@ -288,6 +304,12 @@ namespace Editor.Tests
             Assert.Equal(2.0f, polygon.TriggerHeight);
             Assert.Equal(new object[] { ETriggerType.Atmosphere, "Dusk", ETriggerType.Region, "Cave", 0.5f, 3, true },
                 new object[] { sphere.TriggerType, sphere.Atmosphere, polygon.TriggerType, polygon.Region, polygon.Occlusion, polygon.AuxBus2, polygon.ShroudGen });
+
+            path = Only<MSpline>(MSplineTool.Instance, o => o.GUID == ids[6]);
+            ls.SplineTemplate* spline = path.GetSplineTemplate();
+            Assert.Equal(new[] { new Vector3(7, 0, 0), new Vector3(9, 1, 2) },
+                Enumerable.Range(0, (int)spline->Nodes.Size).Select(i => new Vector3(spline->Nodes.Items[i]->Position.x, spline->Nodes.Items[i]->Position.y, spline->Nodes.Items[i]->Position.z)));
+            Assert.Equal(new object[] { true, 3.0f, 60.0f, "Hero" }, new object[] { path.Looping, path.Speed, path.FOV, path.Target });
         }
 
         [Fact]
