@@ -229,7 +229,11 @@ namespace DortaLor
             {
                 AlnoTix.CommandService commandService = AlnoTix.ToolFramework.Instance.ServiceManagerInstance.GetService<AlnoTix.CommandService>();
                 if (commandService != null)
+                {
+                    commandService.StartCommand(new AlnoTix.SplineCommand("Add Point"));
                     commandService.AddOperationToCurrentCommand(new SplineCreated(spline, index, spline.GetSplineTemplate()->Nodes.Items[index]));
+                    commandService.StopCommand();
+                }
             }
         }
     }

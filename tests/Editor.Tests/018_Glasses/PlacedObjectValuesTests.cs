@@ -185,6 +185,20 @@ namespace Editor.Tests
             return (T)FrameworkPlugin.TemplateManager.Objects[id];
         }
 
+        // A point on the selected spline where the camera is flown to: the spline panel's button
+        // (the panel as SplinePlugin.RegisterPanel makes it) adds it.
+        static void AddSplinePoint(SplinePanel panel, Vector3 point)
+        {
+            ((DortaLor.Camera)ToolFramework.Instance.MainCamera).GetCameraController()->LookAt(new ls.Vector3 { x = point.X, y = point.Y, z = point.Z }, new ls.Vector3 { x = point.X, y = point.Y, z = point.Z + 1 });
+            typeof(SplinePanel).GetMethod("btn_AddCurrent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
+        }
+
+        static Vector3[] SplinePoints(MSpline spline)
+        {
+            ls.SplineTemplate* template = spline.GetSplineTemplate();
+            return Enumerable.Range(0, (int)template->Nodes.Size).Select(i => new Vector3(template->Nodes.Items[i]->Position.x, template->Nodes.Items[i]->Position.y, template->Nodes.Items[i]->Position.z)).ToArray();
+        }
+
         [Fact]
         public void TheGameValuesOfPlacedObjects_AndTheShapesOfTriggers_ComeBackInTheNextRun()
         {
@@ -250,16 +264,13 @@ namespace Editor.Tests
             polygon.Occlusion = 0.5f;
             polygon.AuxBus2 = 3;
             polygon.ShroudGen = true;
-            // A spline drawn as the spline panel adds points to the selected spline.
+            // A spline drawn with the spline panel.
             MSpline path = Place<MSpline>(m_PathRoot, new Vector3(7, 0, 0));
             MSplineTool.Instance.SetSelectedSpline(path);
-            foreach (Vector3 point in new[] { new Vector3(7, 0, 0), new Vector3(9, 1, 2) })
+            using (SplinePanel panel = new SplinePanel(MSplineTool.Instance, null))
             {
-                Matrix4x4f transform = new Matrix4x4f();
-                transform.m[12] = point.X;
-                transform.m[13] = point.Y;
-                transform.m[14] = point.Z;
-                MSplineTool.Instance.AddToSpline(&transform);
+                AddSplinePoint(panel, new Vector3(7, 0, 0));
+                AddSplinePoint(panel, new Vector3(9, 1, 2));
             }
             path.Looping = true;
             path.Speed = 3.0f;
@@ -306,9 +317,7 @@ namespace Editor.Tests
                 new object[] { sphere.TriggerType, sphere.Atmosphere, polygon.TriggerType, polygon.Region, polygon.Occlusion, polygon.AuxBus2, polygon.ShroudGen });
 
             path = Only<MSpline>(MSplineTool.Instance, o => o.GUID == ids[6]);
-            ls.SplineTemplate* spline = path.GetSplineTemplate();
-            Assert.Equal(new[] { new Vector3(7, 0, 0), new Vector3(9, 1, 2) },
-                Enumerable.Range(0, (int)spline->Nodes.Size).Select(i => new Vector3(spline->Nodes.Items[i]->Position.x, spline->Nodes.Items[i]->Position.y, spline->Nodes.Items[i]->Position.z)));
+            Assert.Equal(new[] { new Vector3(7, 0, 0), new Vector3(9, 1, 2) }, SplinePoints(path));
             Assert.Equal(new object[] { true, 3.0f, 60.0f, "Hero" }, new object[] { path.Looping, path.Speed, path.FOV, path.Target });
         }
 
@@ -382,6 +391,23 @@ namespace Editor.Tests
             Assert.Equal(2.0f, area.Radius);
             Assert.Equal(2.0f, ((GameObjects.SphereTriggerPhysics*)((GameObjects.Trigger*)area.GetClientGameObject())->AreaTRG)->Radius);
             Assert.Equal(5.0f, ((GameObjects.SphereTriggerPhysics*)((GameObjects.Trigger*)copy.GetClientGameObject())->AreaTRG)->Radius);
+        }
+
+        [Fact]
+        public void ACopiedSplinesNewPoint_ChangesTheCopyOnly()
+        {
+            MSpline path = Place<MSpline>(m_PathRoot, new Vector3(0, 0, 0));
+            Matrix4x4f transform = new Matrix4x4f();
+            transform.m[12] = 1;
+            path.AddSplinePoint(&transform);
+
+            // What a paste or a drag with Shift does for each selected object.
+            MSpline copy = (MSpline)path.Clone(true);
+            transform.m[12] = 2;
+            copy.AddSplinePoint(&transform);
+
+            Assert.Equal(new[] { new Vector3(1, 0, 0) }, SplinePoints(path));
+            Assert.Equal(new[] { new Vector3(1, 0, 0), new Vector3(2, 0, 0) }, SplinePoints(copy));
         }
     }
 }
