@@ -136,9 +136,9 @@ namespace EoCPlugin
                 }
             }
             ModSettingsForm form = new ModSettingsForm();
-            form.SetModSettings(backend.ActiveSettings);
             form.SetAvailableStartupLevels(new List<string>(levels));
             form.SetAvailableMenuLevels(levels);
+            form.SetModSettings(backend.ActiveSettings);
             form.Show(ToolFramework.Instance.MainForm);
         }
 

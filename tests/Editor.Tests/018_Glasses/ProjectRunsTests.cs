@@ -278,6 +278,10 @@ namespace Editor.Tests
             Assert.Contains(m_Empty, listed);
             Assert.Equal(new[] { "Town" }, m_Loaded);
             Assert.Equal(new Vector3(1, 2, 3), Assert.Single(MLightProbeManager.Instance.Objects.Values).Position);
+            // Project Settings shows the startup level that it saved.
+            typeof(EoCPlugin.ProjectPlugin).GetMethod("OpenSettings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_Plugins.GetPlugin<EoCPlugin.ProjectPlugin>(), new object[] { null, EventArgs.Empty });
+            using (ModSettingsForm settings = Application.OpenForms.OfType<ModSettingsForm>().Single())
+                Assert.Equal("Town", ((ComboBox)settings.Controls.Find("cmbStartupLevel", true).Single()).SelectedItem);
 
             Answering<EditorBrowser>(browser => Open(browser, m_Empty), () => Projects.OpenProject(null, EventArgs.Empty));
             Assert.Equal(m_Empty, FrameworkPlugin.MModManager.ActiveMod.Name);
