@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AlnoTix;
 using BelraLor;
 
@@ -93,6 +94,7 @@ namespace DortaLor
 
         private static readonly Dictionary<string, MGameObjectController> s_TemplateTypes = new Dictionary<string, MGameObjectController>();
         private static List<IntPtr> s_LevelTemplates = new List<IntPtr>();
+        private static readonly HashSet<Path> s_ShownBanks = new HashSet<Path>();
 
         /// <summary>
         /// Makes this controller the one that keeps the level's objects made from templates of
@@ -172,6 +174,9 @@ namespace DortaLor
         public static void LoadLevel(string levelName)
         {
             string bank = GetLevelTemplateBank(levelName);
+            s_ShownBanks.Clear();
+            if (bank != null)
+                s_ShownBanks.Add(bank);
             s_LevelTemplates = bank != null ? ls.Globals.TemplateBank_Load(bank) : new List<IntPtr>();
             foreach (MGameObjectController controller in new HashSet<MGameObjectController>(s_TemplateTypes.Values))
                 controller.DoInit();
@@ -211,6 +216,7 @@ namespace DortaLor
             string bank = GetLevelTemplateBank(levelName);
             if (bank == null)
                 return;
+            s_ShownBanks.Add(bank);
             foreach (IntPtr pointer in ls.Globals.TemplateBank_Get(bank))
             {
                 ls.GameObjectTemplate* template = (ls.GameObjectTemplate*)pointer;
@@ -276,11 +282,13 @@ namespace DortaLor
 
         /// <summary>
         /// Has the engine write the bank: every object of the engine's that a controller keeps in
-        /// that file, placed as the editor shows it.
+        /// that file, placed as the editor shows it. The bank of a level that isn't shown keeps
+        /// the objects it holds: the ones moved into it join them.
         /// </summary>
         internal static unsafe bool SaveTemplateBank(Path fileName)
         {
             List<IntPtr> templates = new List<IntPtr>();
+            bool otherLevel = false;
             foreach (EntityController controller in EntityController.AllControllers)
             {
                 foreach (Entity entity in controller.Objects.Values)
@@ -295,8 +303,11 @@ namespace DortaLor
                     if (entity is MGameObjectTemplate)
                         ((MGameObjectTemplate)entity).StoreValues();
                     templates.Add((IntPtr)template);
+                    otherLevel |= !s_ShownBanks.Contains(fileName) && fileName == new Path(GetLevelTemplateBank(entity.LevelName));
                 }
             }
+            if (otherLevel)
+                templates.AddRange(ls.Globals.TemplateBank_Load(fileName).Except(templates).ToList());
             return ls.Globals.TemplateBank_Save(fileName, templates);
         }
 

@@ -146,7 +146,8 @@ namespace DortaLor
         /// <summary>
         /// Moves the object into the named level of the active module: its engine templates take
         /// that level and its bank, so that saving the controller writes the object there and no
-        /// longer into the file it was in. False while no module is loaded or without a name.
+        /// longer into the file it was in, and it leaves the layers of the level it was in. False
+        /// while no module is loaded or without a name.
         /// </summary>
         public override bool ChangeLevel(string levelName)
         {
@@ -163,6 +164,7 @@ namespace DortaLor
                 template->mFileName.Set(bank);
             }
             base.ChangeLevel(levelName);
+            MLayerManager.Instance.RemoveTemplate(this);
             if (Controller != null)
             {
                 if (!string.IsNullOrEmpty(oldFile))

@@ -72,6 +72,32 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ObjectsExportedIntoSavedLevelsThatArentLoaded_JoinTheObjectsThoseLevelsHold_InTheNextRunToo()
+        {
+            FirstRun();
+            StartRun();
+            Answering<EditorBrowser>(browser => Open(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            Entity town = Assert.Single(MLightProbeManager.Instance.Objects.Values);
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Camp"));
+            Entity toTown = EntityRegistry.Instance.CreateObjectAt(m_ProbeRoot, new Vector3(4, 0, 4), true, false);
+            Entity toDock = EntityRegistry.Instance.CreateObjectAt(m_ProbeRoot, new Vector3(5, 0, 5), true, false);
+            Assert.True(LevelTemplates.ExportToLevelTemplate(new List<ISelectable> { toTown }, "Town"));
+            Assert.True(LevelTemplates.ExportToLevelTemplate(new List<ISelectable> { toDock }, "Dock"));
+
+            // Dock again, from Town loaded in between.
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            Entity alsoToDock = EntityRegistry.Instance.CreateObjectAt(m_ProbeRoot, new Vector3(6, 0, 6), true, false);
+            Assert.True(LevelTemplates.ExportToLevelTemplate(new List<ISelectable> { alsoToDock }, "Dock"));
+            NewProcess();
+
+            StartRun();
+            Answering<EditorBrowser>(browser => Open(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            Assert.Equal(new[] { town.GUID, toTown.GUID }.OrderBy(g => g), MLightProbeManager.Instance.Objects.Keys.OrderBy(g => g));
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Dock"));
+            Assert.Equal(new[] { toDock.GUID, alsoToDock.GUID }.OrderBy(g => g), MLightProbeManager.Instance.Objects.Keys.OrderBy(g => g));
+        }
+
+        [Fact]
         public void ALevelTemplateSavedInALevel_KeepsItsLevelNameAndFlagsInTheNextRun_WhereExplodingIt_PutsItsObjectsIntoTheCurrentLevelsSavedFile()
         {
             // The project's root templates: the probe and a level template.

@@ -80,6 +80,27 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void AnObjectExportedFromItsLayer_LeavesTheLayer_WhichIsEmptyWhenTheLevelCloses_AndNotSavedWithIt()
+        {
+            FirstRun();
+            OpenKeep();
+            LevelDocument outline = Outline();
+            MLightProbe probe = Assert.Single(MLightProbeManager.Instance.Objects.Values.OfType<MLightProbe>());
+            outline.Commands.Do(new ChangeEntitySelectionCommand(outline.Level.FindEntity(probe.GUID), true));
+            outline.MoveSelectionToNewLayer();
+            Assert.True(m_Save.PerformSaveTasks());
+
+            Assert.True(m_Plugins.GetPlugin<EoCPlugin.LevelTemplatePlugin>().ExportToLevelTemplate(new[] { probe }, "Camp"));
+            Assert.True(m_Save.PerformSaveTasks());
+            string layers = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(MGameObjectController.GetLevelTemplateBank("Town")), "Layers.lsx");
+            Assert.Contains("New Layer 1", System.IO.File.ReadAllText(layers));
+            Assert.DoesNotContain(probe.GUID.ToString(), System.IO.File.ReadAllText(layers));
+            bool warned = false;
+            ProjectPluginTests.Answering(box => { warned = true; box.Close(); }, () => new WOPlugin().CanLevelUnload());
+            Assert.True(warned);
+        }
+
+        [Fact]
         public void ALevelWithoutEmptyLayers_ShowsNoUnnamedLayer_AndClosesWithoutTheEmptyLayersWarning()
         {
             FirstRun();
