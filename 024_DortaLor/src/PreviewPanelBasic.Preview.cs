@@ -131,8 +131,11 @@ namespace DortaLor
             List<float> distances = m_LODDistances[0];
             for (int i = 0; i < distances.Count; ++i)
                 m_TSComboBoxLOD.Items.Add("LOD " + i + " (" + distances[i] + ")");
+            // The pick is kept for the next visual, which may have that LOD again.
+            byte picked = m_PreviousLOD;
             if (distances.Count > 0)
-                m_TSComboBoxLOD.SelectedIndex = Math.Min(m_PreviousLOD, distances.Count - 1);
+                m_TSComboBoxLOD.SelectedIndex = Math.Min(picked, distances.Count - 1);
+            m_PreviousLOD = picked;
         }
 
         /// <summary>

@@ -397,12 +397,17 @@ namespace Editor.Tests
             lods.SelectedIndex = 2;
             Assert.Equal(2, ((ls.Visual*)PointerField(preview, "m_ActiveVisuals"))->mForcedLOD);
 
-            // The pick stays with the next visual shown, within its LODs.
+            // The pick stays with the next visual shown, within its LODs,
             ((VisualResource)Imported("Rock")).LODDistances = new List<float> { 10f, 20f };
             Choose(dialog.Browser, "RockMaterial");
             Choose(dialog.Browser, "Rock");
             Assert.Equal(new[] { "LOD 0 (10)", "LOD 1 (20)" }, lods.Items.Cast<string>());
             Assert.Equal(1, ((ls.Visual*)PointerField(preview, "m_ActiveVisuals"))->mForcedLOD);
+            // and comes back with a visual that has it again.
+            ((VisualResource)Imported("Rock")).LODDistances = new List<float> { 10f, 20f, 40f };
+            Choose(dialog.Browser, "RockMaterial");
+            Choose(dialog.Browser, "Rock");
+            Assert.Equal(2, ((ls.Visual*)PointerField(preview, "m_ActiveVisuals"))->mForcedLOD);
         }
 
         [Fact]
