@@ -154,19 +154,9 @@ namespace Editor.Tests
             Assert.True(m_Save.PerformSaveTasks());
             SelectionManager.Instance.DeselectAll(null, true);
             m_Game.UnloadLevel();
-            FrameworkPlugin.TemplateManager.Clear();
-            foreach (string field in new[] { "s_Modules", "s_TemplateRecords", "s_TemplatesById", "s_ReadBanks", "s_TemplateValues" })
-                Clear(typeof(ls.Globals), field);
-            Clear(typeof(ls.GlobalTemplateManager), "s_Templates");
-            typeof(ls.Globals).GetField("s_CurrentModule", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, IntPtr.Zero);
+            ProjectRunsTests.DropEngineState();
             StartRun();
             OpenTown();
-        }
-
-        static void Clear(Type type, string field)
-        {
-            object value = type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            value.GetType().GetMethod("Clear").Invoke(value, null);
         }
 
         // The object placed from the root template at the position, as the creation mode places it.

@@ -141,6 +141,17 @@ namespace Editor.Tests
             m_Game.UnloadLevel();
             foreach (EntityController controller in EntityController.AllControllers)
                 controller.CleanSave();
+            DropEngineState();
+            m_Loaded.Clear();
+        }
+
+        /// <summary>
+        /// Lets go of what the engine keeps in memory (modules, templates and their values, the
+        /// banks read, the root templates, the loaded module, the layers), as a new process has
+        /// none of it: what comes back is read from the files.
+        /// </summary>
+        internal static void DropEngineState()
+        {
             FrameworkPlugin.TemplateManager.Clear();
             foreach (string field in new[] { "s_Modules", "s_TemplateRecords", "s_TemplatesById", "s_ReadBanks", "s_TemplateValues" })
             {
@@ -151,7 +162,6 @@ namespace Editor.Tests
             typeof(ls.Globals).GetField("s_CurrentModule", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, IntPtr.Zero);
             foreach (string layers in new[] { "s_Layers", "s_TemplateLayers" })
                 ((IDictionary)typeof(ls.Globals).GetField(layers, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            m_Loaded.Clear();
         }
 
         /// <summary>
