@@ -288,7 +288,7 @@ namespace DortaLor
         internal static unsafe bool SaveTemplateBank(Path fileName)
         {
             List<IntPtr> templates = new List<IntPtr>();
-            bool otherLevel = false;
+            bool shown = s_ShownBanks.Contains(fileName), otherLevel = false;
             foreach (EntityController controller in EntityController.AllControllers)
             {
                 foreach (Entity entity in controller.Objects.Values)
@@ -303,7 +303,7 @@ namespace DortaLor
                     if (entity is MGameObjectTemplate)
                         ((MGameObjectTemplate)entity).StoreValues();
                     templates.Add((IntPtr)template);
-                    otherLevel |= !s_ShownBanks.Contains(fileName) && fileName == new Path(GetLevelTemplateBank(entity.LevelName));
+                    otherLevel = otherLevel || (!shown && fileName == new Path(GetLevelTemplateBank(entity.LevelName)));
                 }
             }
             if (otherLevel)

@@ -84,13 +84,22 @@ namespace DortaLor
             SetLocalDataDirty();
         }
 
-        public void RenameLayer(Guid id, string name)
+        /// <summary>
+        /// Changes a layer of the level and marks it for saving; an id the level has no layer of
+        /// makes none.
+        /// </summary>
+        private void ChangeLayer(Guid id, Action<Layer> change)
         {
             Layer layer = GetLayer(id);
             if (layer == null)
                 return;
-            layer.Name = name ?? string.Empty;
+            change(layer);
             AddDirtyLayer(id);
+        }
+
+        public void RenameLayer(Guid id, string name)
+        {
+            ChangeLayer(id, layer => layer.Name = name ?? string.Empty);
         }
 
         public string GetLayerName(Guid id)
@@ -107,11 +116,7 @@ namespace DortaLor
 
         public void SetLayerColor(Guid id, int argb)
         {
-            Layer layer = GetLayer(id);
-            if (layer == null)
-                return;
-            layer.Color = argb;
-            AddDirtyLayer(id);
+            ChangeLayer(id, layer => layer.Color = argb);
         }
 
         public bool IsLayerHidden(Guid id)
@@ -122,11 +127,7 @@ namespace DortaLor
 
         public void SetLayerHidden(Guid id, bool hidden)
         {
-            Layer layer = GetLayer(id);
-            if (layer == null)
-                return;
-            layer.Hidden = hidden;
-            AddDirtyLayer(id);
+            ChangeLayer(id, layer => layer.Hidden = hidden);
         }
 
         public bool IsLayerLocked(Guid id)
@@ -137,11 +138,7 @@ namespace DortaLor
 
         public void SetLayerLocked(Guid id, bool locked)
         {
-            Layer layer = GetLayer(id);
-            if (layer == null)
-                return;
-            layer.Locked = locked;
-            AddDirtyLayer(id);
+            ChangeLayer(id, layer => layer.Locked = locked);
         }
 
         public bool IsLayerExpanded(Guid id)
@@ -152,11 +149,7 @@ namespace DortaLor
 
         public void SetLayerExpanded(Guid id, bool expanded)
         {
-            Layer layer = GetLayer(id);
-            if (layer == null)
-                return;
-            layer.Expanded = expanded;
-            AddDirtyLayer(id);
+            ChangeLayer(id, layer => layer.Expanded = expanded);
         }
 
         /// <summary>
