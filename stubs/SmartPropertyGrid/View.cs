@@ -116,7 +116,8 @@ namespace VisualHint.SmartPropertyGrid
                 if (V.Feel != null)
                     return new FeelEditor(Row);
             }
-            return V.Descriptor.GetEditor(editorBaseType);
+            object editor = V.Descriptor.GetEditor(editorBaseType);
+            return editor is UITypeEditor inner ? new RowEditor(Row, inner) : editor;
         }
 
         public override bool CanResetValue(object component) => false;
@@ -242,6 +243,25 @@ namespace VisualHint.SmartPropertyGrid
         }
 
         public override bool GetCreateInstanceSupported(ITypeDescriptorContext context) => false;
+    }
+
+    /// <summary>The property's own editor, handed the grid's context of the row (the selected object and its property).</summary>
+    internal sealed class RowEditor : UITypeEditor
+    {
+        readonly Property _row;
+        readonly UITypeEditor _inner;
+
+        public RowEditor(Property row, UITypeEditor inner)
+        {
+            _row = row;
+            _inner = inner;
+        }
+
+        public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) => _inner.GetEditStyle(_row.Value.Context);
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) => _inner.EditValue(_row.Value.Context, provider, value);
+        public override bool GetPaintValueSupported(ITypeDescriptorContext context) => _inner.GetPaintValueSupported(_row.Value.Context);
+        public override void PaintValue(PaintValueEventArgs e) => _inner.PaintValue(e);
+        public override bool IsDropDownResizable => _inner.IsDropDownResizable;
     }
 
     /// <summary>The "button" feel: the ellipsis button raises PropertyButtonClicked.</summary>

@@ -211,6 +211,13 @@ namespace EoCPlugin
                     m_Bounds = new AIBoundData(this, this is MCharacter);
                 return m_Bounds;
             }
+            set
+            {
+                AIBoundData old = Bounds;
+                m_Bounds = value;
+                m_Bounds.Apply(this);
+                NotifyPropertyChanged("Bounds", old);
+            }
         }
 
         #endregion

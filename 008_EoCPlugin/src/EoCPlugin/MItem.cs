@@ -37,6 +37,13 @@ namespace EoCPlugin
         public MItemEquipmentData EquipmentData
         {
             get { return GetList(ref m_EquipmentData, "EquipmentData", ReadEquipmentData); }
+            set
+            {
+                MItemEquipmentData old = EquipmentData;
+                m_EquipmentData = value ?? new MItemEquipmentData();
+                SetGameValue("EquipmentData", m_EquipmentData.Slots.SelectMany(slot => new[] { slot.Key, slot.Value }));
+                NotifyPropertyChanged("EquipmentData", old);
+            }
         }
 
         /// <summary>

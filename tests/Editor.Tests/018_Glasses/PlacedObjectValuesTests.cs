@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Design;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -181,6 +183,22 @@ namespace Editor.Tests
         {
             ((DortaLor.Camera)ToolFramework.Instance.MainCamera).GetCameraController()->LookAt(new ls.Vector3 { x = point.X, y = point.Y, z = point.Z }, new ls.Vector3 { x = point.X, y = point.Y, z = point.Z + 1 });
             typeof(SplinePanel).GetMethod("btn_AddCurrent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
+        }
+
+        // The row of the property in the side bar's grid, shown with the object selected (the
+        // side bar's form as SideBarService.Start makes it; the service's other panel hosts WPF,
+        // which Mono can't load).
+        static GridItem SideBarRow(Entity selected, string property)
+        {
+            SideBarService sideBar = ToolFramework.Instance.ServiceManagerInstance.GetService<SideBarService>();
+            SideBarForm form = new SideBarForm();
+            typeof(SideBarService).GetField("m_SideBarForm", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sideBar, form);
+            SelectionManager.Instance.Select(selected, false);
+            sideBar.ShowPanel();
+            GridItem root = form.MainPropertyGrid.InternalGrid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            return root.GridItems.Cast<GridItem>().SelectMany(category => category.GridItems.Cast<GridItem>()).Single(row => row.Label == property);
         }
 
         static Vector3[] SplinePoints(MSpline spline)
@@ -398,6 +416,49 @@ namespace Editor.Tests
 
             Assert.Equal(new[] { new Vector3(1, 0, 0) }, SplinePoints(path));
             Assert.Equal(new[] { new Vector3(1, 0, 0), new Vector3(2, 0, 0) }, SplinePoints(copy));
+        }
+
+        [Fact]
+        public void AnItemsEquipmentRow_OpensItsDialog_AndTheEquipmentSetThereIsSaved()
+        {
+            Guid id = Place<MItem>(m_SwordRoot, new Vector3(1, 0, 0)).GUID;
+            SaveAndOpenInTheNextRun();
+
+            // The row's "..." button opens the dialog, where a slot is filled and OK pressed.
+            GridItem row = SideBarRow(Only<MItem>(MItemManager.Instance, o => o.GUID == id), "EquipmentData");
+            UITypeEditor editor = (UITypeEditor)row.PropertyDescriptor.GetEditor(typeof(UITypeEditor));
+            Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle((ITypeDescriptorContext)row));
+            editor.EditValue((ITypeDescriptorContext)row, (IServiceProvider)row, row.Value);
+            using (MItemEquipmentEditorDialog dialog = Application.OpenForms.OfType<MItemEquipmentEditorDialog>().Single())
+            {
+                dialog.Controls.OfType<DataGridView>().Single().Rows.Add("Weapon", "WPN_Sword");
+                dialog.Controls.OfType<Button>().Single(button => button.Text == "OK").PerformClick();
+            }
+
+            SaveAndOpenInTheNextRun();
+
+            Assert.Equal(new[] { new KeyValuePair<string, string>("Weapon", "WPN_Sword") }, Only<MItem>(MItemManager.Instance, o => o.GUID == id).EquipmentData.Slots);
+        }
+
+        [Fact]
+        public void AIBoundsTypedIntoTheRow_AreApplied_ABadTextChangesNothing_AndTheyAreSaved()
+        {
+            Guid id = Place<MScenery>(m_RockRoot, new Vector3(3, 0, 0)).GUID;
+            SaveAndOpenInTheNextRun();
+
+            MScenery rock = Only<MScenery>(MItemManager.Instance, o => o.GUID == id);
+            GridItem row = SideBarRow(rock, "Bounds");
+            Assert.False(row.PropertyDescriptor.IsReadOnly);
+            // What the grid does with the text typed into the row.
+            foreach (string typed in new[] { "1; 0, 0, 0; 1, 2, 3; 1.5; 4", "1; 2, 3" })
+                row.PropertyDescriptor.SetValue(null, row.PropertyDescriptor.Converter.ConvertFromString((ITypeDescriptorContext)row, typed));
+            Assert.Equal(new object[] { (byte)1, new Vector3(1, 2, 3), 1.5f, 4.0f }, new object[] { rock.AIBoundType, rock.AIBoundMax, rock.AIBoundRadius, rock.AIBoundHeight });
+
+            SaveAndOpenInTheNextRun();
+
+            rock = Only<MScenery>(MItemManager.Instance, o => o.GUID == id);
+            Assert.Equal(new object[] { (byte)1, new Vector3(1, 2, 3), 1.5f, 4.0f }, new object[] { rock.AIBoundType, rock.AIBoundMax, rock.AIBoundRadius, rock.AIBoundHeight });
+            Assert.Equal("1; 0, 0, 0; 1, 2, 3; 1.5; 4", rock.Bounds.ToString());
         }
     }
 }
