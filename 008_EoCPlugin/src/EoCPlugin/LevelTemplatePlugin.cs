@@ -370,6 +370,15 @@ namespace EoCPlugin
         private List<string> m_LevelNames;
         
         /// <summary>
+        /// The names are the levels of the active project, read as the grid makes the converter.
+        /// </summary>
+        public SubLevelNameConverter()
+        {
+            LevelPlugin levels = ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>()?.GetPlugin<LevelPlugin>();
+            m_LevelNames = levels != null ? levels.GetAvailableLevels(false) : new List<string>();
+        }
+
+        /// <summary>
         /// Returning true makes a property grid show the standard values as a drop-down.
         /// </summary>
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)

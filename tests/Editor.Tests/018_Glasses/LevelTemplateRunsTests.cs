@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -114,9 +115,13 @@ namespace Editor.Tests
             Assert.True(LevelTemplates.ExportToLevelTemplate(SelectionManager.Instance.CurrentSelection, "Harbor"));
 
             // The level template placed in Town, its Level Name set to Harbor and made persistent
-            // in the property grid.
+            // in the property grid: the Level Name's list offers the project's levels, and typed
+            // text that is no level gives no name.
             MLevelTemplate harbor = (MLevelTemplate)EntityRegistry.Instance.CreateObjectAt(levelTemplateRoot, new Vector3(0, 0, 0), true, false);
-            harbor.SubLevelName = "Harbor";
+            PropertyDescriptor levelName = TypeDescriptor.GetProperties(harbor)["SubLevelName"];
+            Assert.Equal(new[] { "Harbor", "Town" }, levelName.Converter.GetStandardValues().Cast<string>().OrderBy(l => l));
+            Assert.Equal("", levelName.Converter.ConvertFromString("Nowhere"));
+            levelName.SetValue(harbor, "Harbor");
             harbor.Persistent = true;
             Assert.True(m_Save.PerformSaveTasks());
             Assert.Contains(harbor.GUID.ToString(), Saved("Town"));
