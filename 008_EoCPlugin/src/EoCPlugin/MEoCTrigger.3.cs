@@ -148,6 +148,7 @@ namespace EoCPlugin
 			categoryList.Add("TriggerPhysics: Polygon");
 			categoryList.Add("TriggerType: Point");
 			categoryList.Add("TriggerType: Start");
+			categoryList.Add("TriggerType: Kill");
 			categoryList.Add("TriggerType: Teleport");
 			categoryList.Add("TriggerType: Atmosphere");
 			categoryList.Add("TriggerType: PointSound");

@@ -35,7 +35,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Start")]
+        [Category("TriggerType: Start")]
         public float Damage
         {
             get { return GetFloat("Damage", 0.0f); }
@@ -47,7 +47,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Kill")]
+        [Category("TriggerType: Kill")]
         public int Player
         {
             get { return GetInt("Player", 0); }
@@ -59,7 +59,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Atmosphere")]
+        [Category("TriggerType: Atmosphere")]
         public string Atmosphere
         {
             get { return GetString("Atmosphere"); }
@@ -71,7 +71,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Atmosphere")]
+        [Category("TriggerType: Atmosphere")]
         public float FadeTime
         {
             get { return GetFloat("FadeTime", 0.0f); }
@@ -83,7 +83,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Region")]
+        [Category("TriggerType: Region")]
         public string Region
         {
             get { return GetString("Region"); }
@@ -95,7 +95,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: SoundVolume")]
+        [Category("TriggerType: SoundVolume")]
         public string PointSound
         {
             get { return GetString("PointSound"); }
@@ -107,7 +107,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: PointSoundDummy")]
+        [Category("TriggerType: PointSoundDummy")]
         public string SoundResource
         {
             get { return GetString("SoundResource"); }
@@ -119,7 +119,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: PointSoundDummy")]
+        [Category("TriggerType: PointSoundDummy")]
         public float AttenuationScale
         {
             get { return GetFloat("AttenuationScale", 0.0f); }
@@ -131,7 +131,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Region")]
+        [Category("TriggerType: Region")]
         public string MusicResource
         {
             get { return GetString("MusicResource"); }
@@ -143,7 +143,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Region")]
+        [Category("TriggerType: Region")]
         public string AmbientResource
         {
             get { return GetString("AmbientResource"); }
@@ -155,7 +155,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Event")]
+        [Category("TriggerType: Event")]
         public string EnterEvent
         {
             get { return GetString("EnterEvent"); }
@@ -167,7 +167,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Event")]
+        [Category("TriggerType: Event")]
         public string LeaveEvent
         {
             get { return GetString("LeaveEvent"); }
@@ -179,7 +179,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Region")]
+        [Category("TriggerType: Region")]
         public float Occlusion
         {
             get { return GetFloat("Occlusion", 0.0f); }
@@ -191,7 +191,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Region")]
+        [Category("TriggerType: Region")]
         public int AuxBus1
         {
             get { return GetInt("AuxBus1", 0); }
@@ -203,7 +203,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Region")]
+        [Category("TriggerType: Region")]
         public int AuxBus2
         {
             get { return GetInt("AuxBus2", 0); }
@@ -215,7 +215,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Region")]
+        [Category("TriggerType: Region")]
         public int AuxBus3
         {
             get { return GetInt("AuxBus3", 0); }
@@ -227,7 +227,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Region")]
+        [Category("TriggerType: Region")]
         public bool ShroudGen
         {
             get { return GetBool("ShroudGen", false); }
@@ -239,7 +239,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: CameraLocking")]
+        [Category("TriggerType: CameraLocking")]
         public bool CameraLock
         {
             get { return GetBool("CameraLock", false); }
@@ -251,7 +251,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Spectator")]
+        [Category("TriggerType: Spectator")]
         public float FOV
         {
             get { return GetFloat("FOV", 0.0f); }
@@ -263,7 +263,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("Trigger: Start")]
+        [Category("TriggerType: Start")]
         public int Team
         {
             get { return GetInt("Team", 0); }

@@ -367,6 +367,29 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ATriggersGrid_ShowsTheSettingsOfItsKind_AndNoOtherKinds()
+        {
+            string[] settings = { "Damage", "Player", "Atmosphere", "FadeTime", "Region", "PointSound", "SoundResource", "AttenuationScale", "MusicResource", "AmbientResource", "EnterEvent", "LeaveEvent", "Occlusion", "AuxBus1", "AuxBus2", "AuxBus3", "ShroudGen", "CameraLock", "FOV", "Team" };
+            MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(1, 0, 0));
+            area.TriggerType = ETriggerType.Atmosphere;
+            // The side bar's grid with the trigger selected, then again once its kind is Kill.
+            using (VisualHint.SmartPropertyGrid.PropertyGrid grid = new VisualHint.SmartPropertyGrid.PropertyGrid { SelectedObject = area })
+            {
+                Func<IEnumerable<string>> shown = () =>
+                {
+                    List<string> rows = new List<string>();
+                    for (VisualHint.SmartPropertyGrid.PropertyEnumerator row = grid.FirstProperty; row != grid.RightBound; row.MoveNext())
+                        rows.Add(row.Property.Name);
+                    return rows.Intersect(settings);
+                };
+                Assert.Equal(new[] { "Atmosphere", "FadeTime" }, shown());
+                area.TriggerType = ETriggerType.Kill;
+                grid.RefreshProperties();
+                Assert.Equal(new[] { "Player" }, shown());
+            }
+        }
+
+        [Fact]
         public void ACopiedTriggersNewRadius_ChangesTheCopyOnly()
         {
             MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(3, 0, 3));
