@@ -158,6 +158,7 @@ namespace EoCPlugin
 			categoryList.Add("TriggerType: Region");
 			categoryList.Add("TriggerType: SecretRegion");
 			categoryList.Add("TriggerType: Event");
+			categoryList.Add("TriggerType: Event2");
 			categoryList.Add("TriggerType: Spectator");
 			categoryList.Add("TriggerType: CameraLocking");
 			categoryList.Add("TriggerType: CrimeArea");

@@ -83,7 +83,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("TriggerType: Region")]
+        [Category("TriggerType: Event")]
         public string Region
         {
             get { return GetString("Region"); }
@@ -155,7 +155,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("TriggerType: Event")]
+        [Category("TriggerType: Event2")]
         public string EnterEvent
         {
             get { return GetString("EnterEvent"); }
@@ -167,7 +167,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("TriggerType: Event")]
+        [Category("TriggerType: Event2")]
         public string LeaveEvent
         {
             get { return GetString("LeaveEvent"); }
@@ -227,7 +227,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("TriggerType: Region")]
+        [Category("TriggerType: Event")]
         public bool ShroudGen
         {
             get { return GetBool("ShroudGen", false); }
@@ -239,7 +239,7 @@ namespace EoCPlugin
             }
         }
 
-        [Category("TriggerType: CameraLocking")]
+        [Category("TriggerType: Event")]
         public bool CameraLock
         {
             get { return GetBool("CameraLock", false); }

@@ -390,7 +390,7 @@ namespace Editor.Tests
             string[] settings = { "Damage", "Player", "Atmosphere", "FadeTime", "Region", "PointSound", "SoundResource", "AttenuationScale", "MusicResource", "AmbientResource", "EnterEvent", "LeaveEvent", "Occlusion", "AuxBus1", "AuxBus2", "AuxBus3", "ShroudGen", "CameraLock", "FOV", "Team" };
             MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(1, 0, 0));
             area.TriggerType = ETriggerType.Atmosphere;
-            // The side bar's grid with the trigger selected, then again once its kind is Kill.
+            // The side bar's grid with the trigger selected, then again once its kind is Kill and Event2.
             using (VisualHint.SmartPropertyGrid.PropertyGrid grid = new VisualHint.SmartPropertyGrid.PropertyGrid { SelectedObject = area })
             {
                 Func<IEnumerable<string>> shown = () =>
@@ -404,6 +404,10 @@ namespace Editor.Tests
                 area.TriggerType = ETriggerType.Kill;
                 grid.RefreshProperties();
                 Assert.Equal(new[] { "Player" }, shown());
+                // Each kind shows the settings that copying a trigger of that kind takes over.
+                area.TriggerType = ETriggerType.Event2;
+                grid.RefreshProperties();
+                Assert.Equal(new[] { "EnterEvent", "LeaveEvent" }, shown());
             }
         }
 
