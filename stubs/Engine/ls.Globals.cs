@@ -97,12 +97,23 @@ namespace ls
         }
 
         /// <summary>
-        /// Adds a module of that name (also its folder), type and identifier.
+        /// The folders of a new module that the editors read, under the game data: its scripts,
+        /// and in the editor data its effects and its stats.
+        /// </summary>
+        private static readonly string[] NewModuleFolders = { "Mods/{0}/Scripts", "Editor/Mods/{0}/Assets/Effects/Effects", "Editor/Mods/{0}/Stats" };
+
+        /// <summary>
+        /// Adds a module of that name (also its folder), type and identifier, with its folders.
         /// </summary>
         public static Module* ModuleManager_CreateModule(ModManager* manager, string name, string type, string guid)
         {
             ModuleRecord record = AddModule(name, name, type, guid);
             WriteModule(record);
+            if (GameDataPath != null)
+            {
+                foreach (string folder in NewModuleFolders)
+                    System.IO.Directory.CreateDirectory(System.IO.Path.Combine(GameDataPath, string.Format(folder, name)));
+            }
             return record.Module;
         }
 

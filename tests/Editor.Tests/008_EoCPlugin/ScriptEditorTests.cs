@@ -47,7 +47,7 @@ namespace Editor.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        private static string Find(ScriptSearchDialog dialog, string text)
+        internal static string Find(ScriptSearchDialog dialog, string text)
         {
             Field<ComboBox>(dialog, "cbFind").Text = text;
             dialog.GetType().GetMethod("OnBtnFindClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });

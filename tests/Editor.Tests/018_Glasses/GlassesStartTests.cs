@@ -78,9 +78,11 @@ namespace Editor.Tests
             m_Objects.Dispose();
             m_Window.Dispose();
             ToolFramework.Instance.Arguments.Remove("project");
-            string project = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project);
-            if (Directory.Exists(project))
-                Directory.Delete(project, true);
+            foreach (string project in new[] { System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project), System.IO.Path.Combine(ToolFramework.Instance.EditorDataPath, "Mods", m_Project) })
+            {
+                if (Directory.Exists(project))
+                    Directory.Delete(project, true);
+            }
             ToolFramework.Instance.ServiceManagerInstance = m_OldServices;
             ToolFramework.Instance.GameDataPath = m_OldGameDataPath;
             ToolFramework.Instance.EditorDataPath = m_OldEditorDataPath;

@@ -131,6 +131,7 @@ namespace Editor.Tests
             DeleteAutoSaves();
             Directory.Delete(System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project), true);
             Directory.Delete(System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public", m_Project), true);
+            Directory.Delete(System.IO.Path.Combine(ToolFramework.Instance.EditorDataPath, "Mods", m_Project), true);
             ToolFramework.Instance.Arguments.Remove("project");
             ToolFramework.Instance.ServiceManagerInstance = m_OldServices;
             ToolFramework.Instance.GameDataPath = m_OldGameDataPath;

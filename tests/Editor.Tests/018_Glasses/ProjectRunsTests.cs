@@ -11,6 +11,9 @@ using DortaLor;
 using EoCPlugin;
 using Glasses;
 using LSFrameworkPluginCSharp;
+using QuaroDex.EngineLayer.EffectEditor;
+using QuaroDex.EngineLayer.EffectEditor.Documents;
+using VerticalCategoryList = UiLibrary.Controls.VerticalCategoryList;
 using WeifenLuo.WinFormsUI.Docking;
 using Xunit;
 using Vector3 = BelraLor.Vector3;
@@ -69,7 +72,7 @@ namespace Editor.Tests
             m_Window.Dispose();
             foreach (string project in new[] { m_Keep, m_Empty, m_Handed })
             {
-                foreach (string folder in new[] { "Mods", "Public" })
+                foreach (string folder in new[] { "Mods", "Public", System.IO.Path.Combine("Editor", "Mods") })
                 {
                     string path = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, folder, project);
                     if (Directory.Exists(path))
@@ -393,6 +396,86 @@ namespace Editor.Tests
             Answering<EditorBrowser>(browser => Assert.Fail("The picker showed."), () => GlassesStart.OpenProject(m_Plugins));
             Assert.Equal(new[] { m_Keep, m_Empty }, FrameworkPlugin.MModManager.ActiveMod.GetLoadOrderedNames());
             Assert.Equal(new[] { "Town" }, m_Plugins.GetPlugin<LevelPlugin>().GetAvailableLevels(true));
+        }
+
+        /// <summary>
+        /// The effect editor's toolbar command (TryCreateEffectEditorDialog; the plugin's Start
+        /// puts it on the WPF toolbar): the editor shown, or null when it could not open.
+        /// </summary>
+        static EffectEditorForm OpenEffectEditor(EffectEditorPlugin plugin)
+        {
+            bool opened = (bool)typeof(EffectEditorPlugin).GetMethod("TryCreateEffectEditorDialog", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, null);
+            return opened ? Application.OpenForms.OfType<EffectEditorForm>().Single() : null;
+        }
+
+        /// <summary>
+        /// In the open effect editor: File > New, named in the project's effects folder (as the
+        /// Save As dialog names it), File > Save; then the editor closes and opens again, and its
+        /// effect browser lists the effects of the project's folder.
+        /// </summary>
+        static List<string> SaveNewEffect(EffectEditorPlugin plugin, string name)
+        {
+            EffectEditorForm editor = OpenEffectEditor(plugin);
+            Assert.NotNull(editor);
+            editor.OpenEffectDocument();
+            EffectDocument effect = EffectEditorDocumentManager.Instance.Documents.OfType<EffectDocument>().Single();
+            effect.FileName = FrameworkPlugin.EffectEditorEffectsSourcePath + name;
+            Assert.True(EffectEditorDocumentManager.Instance.SaveDocument(effect));
+            editor.Close();
+
+            editor = OpenEffectEditor(plugin);
+            Assert.NotNull(editor);
+            List<string> listed = FindAll<VerticalCategoryList>(editor).Single().Items.Select(item => item.Text).ToList();
+            editor.Close();
+            return listed;
+        }
+
+        [Fact]
+        public void OnAProjectMadeThroughTheBrowser_TheEffectEditorOpens_AndListsTheEffectsSavedInIt_InThisRunAndTheNext()
+        {
+            StartRun();
+            EffectEditorPlugin effects = new EffectEditorPlugin();
+            m_Plugins.AddPlugin(effects);
+            Answering<EditorBrowser>(browser => Create(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            Assert.Contains("Sparks.lsefx", SaveNewEffect(effects, "Sparks.lsefx"));
+            Assert.True(File.Exists(System.IO.Path.Combine(ToolFramework.Instance.EditorDataPath, "Mods", m_Keep, "Assets", "Effects", "Effects", "Sparks.lsefx")));
+            NewProcess();
+
+            StartRun();
+            effects = new EffectEditorPlugin();
+            m_Plugins.AddPlugin(effects);
+            ToolFramework.Instance.Arguments["project"] = m_Keep;
+            Answering<EditorBrowser>(browser => Assert.Fail("The picker showed."), () => GlassesStart.OpenProject(m_Plugins));
+            List<string> listed = SaveNewEffect(effects, "Smoke.lsefx");
+            Assert.Contains("Sparks.lsefx", listed);
+            Assert.Contains("Smoke.lsefx", listed);
+        }
+
+        /// <summary>
+        /// The script editor's search in all scripts finds nothing in the project, and the stats
+        /// editor's project tree, as it is made at the editor's first opening, lists the project.
+        /// </summary>
+        void AssertScriptsAndStatsOpen()
+        {
+            using (ScriptSearchDialog search = new ScriptSearchDialog(MScriptManager.ScriptEditor))
+                Assert.Equal("Viewing: 0 of 0 results", ScriptEditorTests.Find(search, "DisplayText"));
+            MScriptManager.ScriptEditor.Dispose();
+            var stats = (Stats.StatsDataModel.Project.ProjectManager)Activator.CreateInstance(typeof(Stats.StatsDataModel.Project.ProjectManager), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { ToolFramework.Instance.EditorDataPath }, null);
+            Assert.Contains(m_Keep, stats.Projects.Container.ProjectList.Select(project => project.Name));
+        }
+
+        [Fact]
+        public void OnAProjectMadeThroughTheBrowser_TheScriptSearchAndTheStatsEditorOpen_InThisRunAndTheNext()
+        {
+            StartRun();
+            Answering<EditorBrowser>(browser => Create(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            AssertScriptsAndStatsOpen();
+            NewProcess();
+
+            StartRun();
+            ToolFramework.Instance.Arguments["project"] = m_Keep;
+            Answering<EditorBrowser>(browser => Assert.Fail("The picker showed."), () => GlassesStart.OpenProject(m_Plugins));
+            AssertScriptsAndStatsOpen();
         }
     }
 }
