@@ -53,17 +53,28 @@ namespace AlreRio
                 LSDialogs.DialogNode.SetUUID((LSDialogs.DialogNode*)m_DialogNode, Guid.NewGuid().ToString());
         }
 
+        /// <summary>
+        /// Sets a property by name (undo/redo of property changes), not reported as a change of its
+        /// own; false when this object has no writable property of that name.
+        /// </summary>
         public virtual bool SetPropertyValue(string prop, object val)
         {
-            if (prop == "JumpTargetUUID")
-            {
-                SetJumpTarget((string)val);
-                return true;
-            }
             PropertyInfo info = GetType().GetProperty(prop, BindingFlags.Public | BindingFlags.Instance);
-            if (info == null || !info.CanWrite)
+            if (prop != "JumpTargetUUID" && (info == null || !info.CanWrite))
                 return false;
-            info.SetValue(this, val, null);
+            DialogPropertyChangedEventHandler handlers = m_DialogPropertyChanged;
+            m_DialogPropertyChanged = null;
+            try
+            {
+                if (prop == "JumpTargetUUID")
+                    SetJumpTarget((string)val);
+                else
+                    info.SetValue(this, val, null);
+            }
+            finally
+            {
+                m_DialogPropertyChanged = handlers;
+            }
             return true;
         }
     }

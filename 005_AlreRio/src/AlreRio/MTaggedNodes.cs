@@ -339,7 +339,7 @@ namespace AlreRio
         private static readonly IDialogNodeConstructionInfo s_Info = new JumpConstructionInfo();
 
         public MDialogNodeJump(string name) : base(name) { }
-        protected MDialogNodeJump(MDialogNodeJump src) : base(src) { }
+        protected MDialogNodeJump(MDialogNodeJump src) : base(src) { DialogNodeBuilder.JoinPropertyChanges(this); }
         public override object Clone() { return new MDialogNodeJump(this); }
         public static IDialogNodeConstructionInfo ConstructionInfo() { return s_Info; }
 
@@ -362,7 +362,9 @@ namespace AlreRio
             {
                 MNodeJumpProperties properties = new MNodeJumpProperties(parentDialog, loadedFromSerializedState);
                 properties.SetNativeNode((TelnoDor.DialogNode*)NativeDialogNode.Create(loadedFromSerializedState ? "" : Guid.NewGuid().ToString(), GetName()));
-                return DialogNodeBuilder.Attach(new MDialogNodeJump(GetName()), properties, this);
+                MDialogNode node = DialogNodeBuilder.Attach(new MDialogNodeJump(GetName()), properties, this);
+                DialogNodeBuilder.JoinPropertyChanges(node);
+                return node;
             }
 
             public override void DestroyInstance(MDialogNode node)

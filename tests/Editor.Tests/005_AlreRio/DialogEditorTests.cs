@@ -534,5 +534,34 @@ namespace Editor.Tests
             Assert.Equal("Hello there", FirstText(saved, greeting));
             Assert.Equal("Bye now", FirstText(saved, answer));
         }
+
+        [Fact]
+        public void AJumpsJumpToSetInItsGridRowIsUndoneRedoneSavedAndReopened()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode jump = AddNode("Jump");
+            ((MNodeJumpProperties)jump.Properties).SetJumpTarget(greeting.Properties.UUID);
+            string file = Path.Combine(m_Folder, "jumpto.lsj");
+            MMainDialogForm reopened = SaveAndReopen(file);
+            ToolStripMenuItem save = MenuItem(reopened, "saveToolStripMenuItem1");
+            Assert.False(save.Enabled);
+
+            // The "Jump To" row writes through the property's descriptor, as the grid does.
+            MNodeJumpProperties properties = (MNodeJumpProperties)reopened.ActiveDialog.GetNodeByUUID(jump.Properties.UUID).Properties;
+            PropertyDescriptor jumpTo = TypeDescriptor.GetProperties(properties).Cast<PropertyDescriptor>().Single(d => d.DisplayName == "Jump To");
+            jumpTo.SetValue(properties, EJumpPoint.NODE_END);
+            Assert.True(save.Enabled);
+
+            reopened.CommandQueue.Undo();
+            Assert.Same(properties, reopened.ActiveDialog.GetNodeByUUID(jump.Properties.UUID).Properties);
+            Assert.Equal(EJumpPoint.NODE_START, properties.TargetPoint);
+            reopened.CommandQueue.Redo();
+            Assert.Equal(EJumpPoint.NODE_END, properties.TargetPoint);
+
+            save.PerformClick();
+            IDialog saved = m_Form.Interface.CreateDialogInstanceFrom(file, true);
+            Assert.Equal(EJumpPoint.NODE_END, ((MNodeJumpProperties)saved.GetNodeByUUID(jump.Properties.UUID).Properties).TargetPoint);
+        }
     }
 }
