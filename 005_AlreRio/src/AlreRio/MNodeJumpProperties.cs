@@ -117,6 +117,8 @@ namespace AlreRio
 		public virtual void AttachToNode(MDialogNode node)
 		{
 			m_Parent = node;
+			DialogPropertyChanged -= OnDialogJumpPropertyChanged;
+			DialogPropertyChanged += OnDialogJumpPropertyChanged;
 		}
 
 		[Browsable(false)]

@@ -552,6 +552,7 @@ namespace Editor.Tests
             PropertyDescriptor jumpTo = TypeDescriptor.GetProperties(properties).Cast<PropertyDescriptor>().Single(d => d.DisplayName == "Jump To");
             jumpTo.SetValue(properties, EJumpPoint.NODE_END);
             Assert.True(save.Enabled);
+            Assert.Equal("Jump to " + greeting.LogicalName, properties.ParentDialogNode.DisplayName);
 
             reopened.CommandQueue.Undo();
             Assert.Same(properties, reopened.ActiveDialog.GetNodeByUUID(jump.Properties.UUID).Properties);
