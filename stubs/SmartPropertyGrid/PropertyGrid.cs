@@ -318,9 +318,17 @@ namespace VisualHint.SmartPropertyGrid
                     p.Children.Add(CreateProperty(p, cd, new[] { value }, depth + 1));
         }
 
-        /// <summary>After a value is written its child rows are re-read from the new value.</summary>
+        /// <summary>
+        /// After a value is written its child rows are re-read from the new value; a property
+        /// marked RefreshProperties.All has every row re-created, as RefreshProperties does.
+        /// </summary>
         internal void OnValueSet(PropertyValue value)
         {
+            if (!IsInsideRefreshProperties && value.Descriptor.Attributes.Contains(RefreshPropertiesAttribute.All))
+            {
+                BuildProperties(true);
+                return;
+            }
             Property p = value.OwnerProperty;
             if (!IsInsideRefreshProperties && (p.Children.Count > 0 || !value.UnderlyingType.IsPrimitive))
             {

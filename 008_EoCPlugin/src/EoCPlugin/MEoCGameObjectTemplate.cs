@@ -214,8 +214,8 @@ namespace EoCPlugin
             set
             {
                 AIBoundData old = Bounds;
-                m_Bounds = value;
-                m_Bounds.Apply(this);
+                value.Apply(this);
+                m_Bounds = null;
                 NotifyPropertyChanged("Bounds", old);
             }
         }

@@ -23,6 +23,7 @@ namespace EoCPlugin
         }
 
         [Category("Trigger")]
+        [RefreshProperties(RefreshProperties.All)]
         public ETriggerType TriggerType
         {
             get { return (ETriggerType)GetInt("TriggerType", 0); }

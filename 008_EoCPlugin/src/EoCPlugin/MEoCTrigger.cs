@@ -83,6 +83,7 @@ namespace EoCPlugin
 
 
     [Category("Trigger")]
+    [RefreshProperties(RefreshProperties.All)]
     public ETriggerPhysicsType PhysicsType
     {
       get
@@ -601,6 +602,9 @@ namespace EoCPlugin
           case ETriggerType.Event2:
             EnterEvent = temp2.EnterEvent;
             LeaveEvent = temp2.LeaveEvent;
+            break;
+          case ETriggerType.Spectator:
+            FOV = temp2.FOV;
             break;
         }
       }

@@ -30,14 +30,14 @@ namespace EoCPlugin
 
         private void OnOk(object sender, EventArgs e)
         {
-            m_Item.EquipmentData.Slots.Clear();
+            MItemEquipmentData data = new MItemEquipmentData();
             foreach (DataGridViewRow row in m_Grid.Rows)
             {
                 string slot = row.Cells[0].Value as string;
                 if (!string.IsNullOrEmpty(slot))
-                    m_Item.EquipmentData.Slots[slot] = row.Cells[1].Value as string ?? string.Empty;
+                    data.Slots[slot] = row.Cells[1].Value as string ?? string.Empty;
             }
-            m_Item.NotifyPropertyChanged("EquipmentData", null);
+            m_Item.EquipmentData = data;
             Close();
         }
     }

@@ -186,10 +186,10 @@ namespace Editor.Tests
             typeof(SplinePanel).GetMethod("btn_AddCurrent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
         }
 
-        // The row of the property in the side bar's grid, shown with the object selected (the
+        // The row of the property in the side bar's grid, shown with the objects selected (the
         // side bar's form as SideBarService.Start makes it; the service's other panel hosts WPF,
         // which Mono can't load).
-        static GridItem SideBarRow(Entity selected, string property)
+        static GridItem SideBarRow(string property, params ISelectable[] selected)
         {
             SideBarService sideBar = ToolFramework.Instance.ServiceManagerInstance.GetService<SideBarService>();
             SideBarForm form = new SideBarForm();
@@ -223,8 +223,7 @@ namespace Editor.Tests
             sword.Icon = "Sword_Icon";
             sword.Treasure = new MStringList { "Chest", "Boss" };
             sword.Scripts = new MScriptList { MScript.Create(Guid.NewGuid().ToString()) };
-            // The equipment dialog edits the slots in place.
-            sword.EquipmentData.Slots["Weapon"] = "WPN_Sword";
+            sword.EquipmentData = new MItemEquipmentData { Slots = { ["Weapon"] = "WPN_Sword" } };
 
             MCharacter hero = Place<MCharacter>(m_HeroRoot, new Vector3(2, 0, 0));
             hero.Fadeable = true;
@@ -388,12 +387,15 @@ namespace Editor.Tests
         [Fact]
         public void ATriggersGrid_ShowsTheSettingsOfItsKind_AndNoOtherKinds()
         {
-            string[] settings = { "Damage", "Player", "Atmosphere", "FadeTime", "Region", "PointSound", "SoundResource", "AttenuationScale", "MusicResource", "AmbientResource", "EnterEvent", "LeaveEvent", "Occlusion", "AuxBus1", "AuxBus2", "AuxBus3", "ShroudGen", "CameraLock", "FOV", "Team" };
+            string[] settings = { "Damage", "Player", "Atmosphere", "FadeTime", "Region", "PointSound", "SoundResource", "AttenuationScale", "MusicResource", "AmbientResource", "EnterEvent", "LeaveEvent", "Occlusion", "AuxBus1", "AuxBus2", "AuxBus3", "ShroudGen", "CameraLock", "FOV", "Team", "Radius", "Extents", "TriggerHeight" };
             MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(1, 0, 0));
             area.TriggerType = ETriggerType.Atmosphere;
-            // The side bar's grid with the trigger selected, then again once its kind is Kill and Event2.
+            area.PhysicsType = ETriggerPhysicsType.Sphere;
+            // The side bar's grid with the trigger selected, then again once its shape is set to
+            // Box and its kind to Kill and Event2 in the grid's rows (as the grid writes a pick).
             using (VisualHint.SmartPropertyGrid.PropertyGrid grid = new VisualHint.SmartPropertyGrid.PropertyGrid { SelectedObject = area })
             {
+                Action<string, object> pick = (row, value) => TypeDescriptor.GetProperties(grid.InternalGrid.SelectedObject)[row].SetValue(null, value);
                 Func<IEnumerable<string>> shown = () =>
                 {
                     List<string> rows = new List<string>();
@@ -401,14 +403,14 @@ namespace Editor.Tests
                         rows.Add(row.Property.Name);
                     return rows.Intersect(settings);
                 };
-                Assert.Equal(new[] { "Atmosphere", "FadeTime" }, shown());
-                area.TriggerType = ETriggerType.Kill;
-                grid.RefreshProperties();
-                Assert.Equal(new[] { "Player" }, shown());
+                Assert.Equal(new[] { "Radius", "Atmosphere", "FadeTime" }, shown());
+                pick("PhysicsType", ETriggerPhysicsType.Box);
+                Assert.Equal(new[] { "Extents", "Atmosphere", "FadeTime" }, shown());
+                pick("TriggerType", ETriggerType.Kill);
+                Assert.Equal(new[] { "Extents", "Player" }, shown());
                 // Each kind shows the settings that copying a trigger of that kind takes over.
-                area.TriggerType = ETriggerType.Event2;
-                grid.RefreshProperties();
-                Assert.Equal(new[] { "EnterEvent", "LeaveEvent" }, shown());
+                pick("TriggerType", ETriggerType.Event2);
+                Assert.Equal(new[] { "Extents", "EnterEvent", "LeaveEvent" }, shown());
             }
         }
 
@@ -418,10 +420,12 @@ namespace Editor.Tests
             MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(3, 0, 3));
             area.PhysicsType = ETriggerPhysicsType.Sphere;
             area.Radius = 2.0f;
+            area.TriggerType = ETriggerType.Spectator;
+            area.FOV = 45.0f;
 
             // What a paste or a drag with Shift does for each selected object.
             MEoCTrigger copy = (MEoCTrigger)area.Clone(true);
-            Assert.Equal(2.0f, copy.Radius);
+            Assert.Equal(new object[] { 2.0f, ETriggerType.Spectator, 45.0f }, new object[] { copy.Radius, copy.TriggerType, copy.FOV });
             copy.Radius = 5.0f;
 
             Assert.Equal(2.0f, area.Radius);
@@ -453,7 +457,8 @@ namespace Editor.Tests
             SaveAndOpenInTheNextRun();
 
             // The row's "..." button opens the dialog, where a slot is filled and OK pressed.
-            GridItem row = SideBarRow(Only<MItem>(MItemManager.Instance, o => o.GUID == id), "EquipmentData");
+            MItem sword = Only<MItem>(MItemManager.Instance, o => o.GUID == id);
+            GridItem row = SideBarRow("EquipmentData", sword);
             UITypeEditor editor = (UITypeEditor)row.PropertyDescriptor.GetEditor(typeof(UITypeEditor));
             Assert.Equal(UITypeEditorEditStyle.Modal, editor.GetEditStyle((ITypeDescriptorContext)row));
             editor.EditValue((ITypeDescriptorContext)row, (IServiceProvider)row, row.Value);
@@ -462,6 +467,11 @@ namespace Editor.Tests
                 dialog.Controls.OfType<DataGridView>().Single().Rows.Add("Weapon", "WPN_Sword");
                 dialog.Controls.OfType<Button>().Single(button => button.Text == "OK").PerformClick();
             }
+            // One step: Undo gives the old equipment back, Redo the new.
+            CommandService commands = ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>();
+            commands.Undo();
+            Assert.Empty(sword.EquipmentData.Slots);
+            commands.Redo();
 
             SaveAndOpenInTheNextRun();
 
@@ -471,16 +481,20 @@ namespace Editor.Tests
         [Fact]
         public void AIBoundsTypedIntoTheRow_AreApplied_ABadTextChangesNothing_AndTheyAreSaved()
         {
-            Guid id = Place<MScenery>(m_RockRoot, new Vector3(3, 0, 0)).GUID;
+            Guid id = Place<MScenery>(m_RockRoot, new Vector3(3, 0, 0)).GUID, other = Place<MScenery>(m_RockRoot, new Vector3(4, 0, 0)).GUID;
             SaveAndOpenInTheNextRun();
 
-            MScenery rock = Only<MScenery>(MItemManager.Instance, o => o.GUID == id);
-            GridItem row = SideBarRow(rock, "Bounds");
-            Assert.False(row.PropertyDescriptor.IsReadOnly);
-            // What the grid does with the text typed into the row.
+            MScenery rock = Only<MScenery>(MItemManager.Instance, o => o.GUID == id), pebble = Only<MScenery>(MItemManager.Instance, o => o.GUID == other);
+            // What the grid does with the text typed into the row: with both selected, then with the rock alone.
+            Action<GridItem, string> type = (row, typed) => row.PropertyDescriptor.SetValue(null, row.PropertyDescriptor.Converter.ConvertFromString((ITypeDescriptorContext)row, typed));
+            type(SideBarRow("Bounds", rock, pebble), "1; 0, 0, 0; 1, 1, 1; 0.5; 2");
+            GridItem rockRow = SideBarRow("Bounds", rock);
+            Assert.False(rockRow.PropertyDescriptor.IsReadOnly);
             foreach (string typed in new[] { "1; 0, 0, 0; 1, 2, 3; 1.5; 4", "1; 2, 3" })
-                row.PropertyDescriptor.SetValue(null, row.PropertyDescriptor.Converter.ConvertFromString((ITypeDescriptorContext)row, typed));
+                type(rockRow, typed);
             Assert.Equal(new object[] { (byte)1, new Vector3(1, 2, 3), 1.5f, 4.0f }, new object[] { rock.AIBoundType, rock.AIBoundMax, rock.AIBoundRadius, rock.AIBoundHeight });
+            // The pebble's bounds stay its own.
+            Assert.Equal("1; 0, 0, 0; 1, 1, 1; 0.5; 2", pebble.Bounds.ToString());
 
             SaveAndOpenInTheNextRun();
 
