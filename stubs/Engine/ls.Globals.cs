@@ -98,12 +98,13 @@ namespace ls
 
         /// <summary>
         /// The folders of a new module that the editors read, under the game data: its scripts,
-        /// and in the editor data its effects and its stats.
+        /// its content package's folder, and in the editor data its effects and its stats.
         /// </summary>
-        private static readonly string[] NewModuleFolders = { "Mods/{0}/Scripts", "Editor/Mods/{0}/Assets/Effects/Effects", "Editor/Mods/{0}/Stats" };
+        private static readonly string[] NewModuleFolders = { "Mods/{0}/Scripts", "Public/{0}/Content/[PAK]_{0}", "Editor/Mods/{0}/Assets/Effects/Effects", "Editor/Mods/{0}/Stats" };
 
         /// <summary>
-        /// Adds a module of that name (also its folder), type and identifier, with its folders.
+        /// Adds a module of that name (also its folder), type and identifier, with its folders and
+        /// its content package named after its folder, an empty bank.
         /// </summary>
         public static Module* ModuleManager_CreateModule(ModManager* manager, string name, string type, string guid)
         {
@@ -113,6 +114,7 @@ namespace ls
             {
                 foreach (string folder in NewModuleFolders)
                     System.IO.Directory.CreateDirectory(System.IO.Path.Combine(GameDataPath, string.Format(folder, name)));
+                ObjectVisitor_Write(null, System.IO.Path.Combine(GameDataPath, string.Format(NewModuleFolders[1] + "/{0}.lsb", name)), new List<string[]>());
             }
             return record.Module;
         }

@@ -78,7 +78,7 @@ namespace Editor.Tests
             m_Objects.Dispose();
             m_Window.Dispose();
             ToolFramework.Instance.Arguments.Remove("project");
-            foreach (string project in new[] { System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project), System.IO.Path.Combine(ToolFramework.Instance.EditorDataPath, "Mods", m_Project) })
+            foreach (string project in new[] { System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Project), System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public", m_Project), System.IO.Path.Combine(ToolFramework.Instance.EditorDataPath, "Mods", m_Project) })
             {
                 if (Directory.Exists(project))
                     Directory.Delete(project, true);

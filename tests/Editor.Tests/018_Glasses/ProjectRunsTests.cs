@@ -149,14 +149,14 @@ namespace Editor.Tests
         }
 
         /// <summary>
-        /// Lets go of what the engine keeps in memory (modules, templates and their values, the
-        /// banks read, the root templates, the loaded module, the layers), as a new process has
-        /// none of it: what comes back is read from the files.
+        /// Lets go of what the engine keeps in memory (modules, templates and their values,
+        /// resources, the banks read, the root templates, the loaded module, the layers), as a new
+        /// process has none of it: what comes back is read from the files.
         /// </summary>
         internal static void DropEngineState()
         {
             FrameworkPlugin.TemplateManager.Clear();
-            foreach (string field in new[] { "s_Modules", "s_TemplateRecords", "s_TemplatesById", "s_ReadBanks", "s_TemplateValues" })
+            foreach (string field in new[] { "s_Modules", "s_TemplateRecords", "s_TemplatesById", "s_ReadBanks", "s_TemplateValues", "s_Resources" })
             {
                 object value = typeof(ls.Globals).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
                 value.GetType().GetMethod("Clear").Invoke(value, null);
@@ -476,6 +476,63 @@ namespace Editor.Tests
             ToolFramework.Instance.Arguments["project"] = m_Keep;
             Answering<EditorBrowser>(browser => Assert.Fail("The picker showed."), () => GlassesStart.OpenProject(m_Plugins));
             AssertScriptsAndStatsOpen();
+        }
+
+        /// <summary>
+        /// The resource plugin with the content browser panel that its Start registers (its Start
+        /// also binds a menu shortcut on the WPF window, which doesn't load under Mono).
+        /// </summary>
+        ResourceManagerPlugin StartResources()
+        {
+            ResourceManagerPlugin resources = new ResourceManagerPlugin();
+            m_Plugins.AddPlugin(resources);
+            ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().AddPanel(new ContentBrowser());
+            return resources;
+        }
+
+        /// <summary>
+        /// The Resources button's dialog (ResourceManagerPlugin.CreatePanel), its content browser
+        /// showing the project's package.
+        /// </summary>
+        ResourceDialog OpenProjectPackage(ResourceManagerPlugin resources)
+        {
+            resources.CreatePanel(null);
+            ResourceDialog dialog = Application.OpenForms.OfType<ResourceDialog>().Single();
+            dialog.Browser.SelectPackage(m_Keep);
+            Assert.Equal(m_Keep, dialog.Browser.FirstActivePackage);
+            return dialog;
+        }
+
+        static List<string> ListedResources(ResourceDialog dialog)
+        {
+            return FindAll<ListView>(dialog.Browser).Single().Items.Cast<ListViewItem>().Select(item => item.Text).ToList();
+        }
+
+        [Fact]
+        public void OnAProjectMadeThroughTheBrowser_AResourceImportedIntoItsPackage_IsListedThere_InThisRunAndTheNext()
+        {
+            StartRun();
+            ResourceManagerPlugin resources = StartResources();
+            Answering<EditorBrowser>(browser => Create(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            ResourceDialog dialog = OpenProjectPackage(resources);
+            Assert.Empty(ListedResources(dialog));
+            // The content browser's Add... with Rock.dds chosen in its file dialog.
+            using (ImportResourceWizard wizard = new ImportResourceWizard(ls.EResourceType.TEXTURE, System.IO.Path.Combine(m_Root, "Rock.dds"), new ImportResourceExtraData()))
+            {
+                wizard.SelectedPackage = dialog.Browser.FirstActivePackage;
+                wizard.OnBtnOKClick(null, EventArgs.Empty);
+            }
+            Assert.Equal(new[] { "Rock" }, ListedResources(dialog));
+            dialog.Close();
+            NewProcess();
+
+            StartRun();
+            resources = StartResources();
+            ToolFramework.Instance.Arguments["project"] = m_Keep;
+            Answering<EditorBrowser>(browser => Assert.Fail("The picker showed."), () => GlassesStart.OpenProject(m_Plugins));
+            dialog = OpenProjectPackage(resources);
+            Assert.Equal(new[] { "Rock" }, ListedResources(dialog));
+            dialog.Close();
         }
     }
 }
