@@ -10,7 +10,8 @@ namespace AlreRio
     {
         /// <summary>
         /// Restores the properties written by GetObjectData (copy/paste of nodes); the native node
-        /// is rebuilt from its saved bytes. The parent dialog is set when the node is pasted.
+        /// is rebuilt from its saved bytes. The parent dialog is set when the node is pasted. The
+        /// flag combinations ignored under the copied node (kept by its UUID) are not copied.
         /// </summary>
         protected MBaseDialogNodeProperties(SerializationInfo info, StreamingContext context)
         {
@@ -19,7 +20,7 @@ namespace AlreRio
             m_ParentDialog = null;
             m_PropertyGrid = null;
             m_ID = info.GetString("ID");
-            m_IgnoreInvalidFlagCombinations = (List<MInvalidFlagCombination>)info.GetValue("IgnoreInvalidFlagCombinations", typeof(List<MInvalidFlagCombination>));
+            m_IgnoreInvalidFlagCombinations = new List<MInvalidFlagCombination>();
             m_DialogNode = LSDialogs.DialogNode.Load((byte[])info.GetValue("NativeNode", typeof(byte[])));
         }
 
@@ -27,7 +28,6 @@ namespace AlreRio
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue("ID", m_ID);
-            info.AddValue("IgnoreInvalidFlagCombinations", m_IgnoreInvalidFlagCombinations);
             info.AddValue("NativeNode", m_DialogNode != null ? LSDialogs.DialogNode.Save(m_DialogNode) : LSDialogs.DialogNode.Save(LSDialogs.DialogNode.Create("", "")));
         }
 

@@ -13,7 +13,7 @@ namespace AlreRio
             m_Parent = null;
             m_ParentDialog = null;
             m_ID = info.GetString("ID");
-            m_IgnoreInvalidFlagCombinations = (List<MInvalidFlagCombination>)info.GetValue("IgnoreInvalidFlagCombinations", typeof(List<MInvalidFlagCombination>));
+            m_IgnoreInvalidFlagCombinations = new List<MInvalidFlagCombination>();
             m_DialogNode = (TelnoDor.DialogNode*)LSDialogs.DialogNode.Load((byte[])info.GetValue("NativeNode", typeof(byte[])));
         }
 
@@ -21,7 +21,6 @@ namespace AlreRio
         public virtual unsafe void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue("ID", m_ID);
-            info.AddValue("IgnoreInvalidFlagCombinations", m_IgnoreInvalidFlagCombinations);
             info.AddValue("NativeNode", LSDialogs.DialogNode.Save(m_DialogNode != null ? (LSDialogs.DialogNode*)m_DialogNode : LSDialogs.DialogNode.Create("", "")));
         }
 
@@ -42,8 +41,8 @@ namespace AlreRio
             if (m_DialogNode != null)
             {
                 string old_value = JumpTargetUUID;
-                raise_DialogPropertyChanged(this, new DialogPropertyChangedEventArgs("JumpTargetUUID", old_value, uuid));
                 ((TelnoDor.JumpNode*)m_DialogNode)->m_JumpTarget.mData = LSDialogs.DialogNode.AllocString(uuid);
+                raise_DialogPropertyChanged(this, new DialogPropertyChangedEventArgs("JumpTargetUUID", old_value, uuid));
             }
         }
 
@@ -55,7 +54,8 @@ namespace AlreRio
 
         /// <summary>
         /// Sets a property by name (undo/redo of property changes), not reported as a change of its
-        /// own; false when this object has no writable property of that name.
+        /// own (a Jump's title still shows its new target); false when this object has no writable
+        /// property of that name.
         /// </summary>
         public virtual bool SetPropertyValue(string prop, object val)
         {
@@ -67,7 +67,10 @@ namespace AlreRio
             try
             {
                 if (prop == "JumpTargetUUID")
+                {
                     SetJumpTarget((string)val);
+                    OnDialogJumpPropertyChanged(this, null);
+                }
                 else
                     info.SetValue(this, val, null);
             }

@@ -298,6 +298,7 @@ namespace AlreRio
     }
 
     /// <summary>A node the player says (an answer), chosen by tags.</summary>
+    [Serializable]
     public class MTaggedAnswerNode : MDialogNode
     {
         private static readonly IDialogNodeConstructionInfo s_Info =
@@ -310,6 +311,7 @@ namespace AlreRio
     }
 
     /// <summary>A node an NPC says (a question), chosen by tags.</summary>
+    [Serializable]
     public class MTaggedQuestionNode : MDialogNode
     {
         private static readonly IDialogNodeConstructionInfo s_Info =
@@ -322,6 +324,7 @@ namespace AlreRio
     }
 
     /// <summary>The node that opens a dialog (no parents), chosen by tags.</summary>
+    [Serializable]
     public class MTaggedGreetingNode : MDialogNode
     {
         private static readonly IDialogNodeConstructionInfo s_Info =
@@ -334,6 +337,7 @@ namespace AlreRio
     }
 
     /// <summary>A node that continues the dialog at another node (its start or its end).</summary>
+    [Serializable]
     public class MDialogNodeJump : MDialogNode
     {
         private static readonly IDialogNodeConstructionInfo s_Info = new JumpConstructionInfo();

@@ -39,7 +39,7 @@ namespace EoCPlugin
         protected unsafe MPopProperties(SerializationInfo info, StreamingContext context)
         {
             m_ID = info.GetString("ID");
-            m_IgnoreInvalidFlagCombinations = (List<MInvalidFlagCombination>)info.GetValue("IgnoreInvalidFlagCombinations", typeof(List<MInvalidFlagCombination>));
+            m_IgnoreInvalidFlagCombinations = new List<MInvalidFlagCombination>();
             m_FlagsChecked = (MFlagCollection)info.GetValue("FlagsChecked", typeof(MFlagCollection));
             m_DialogNode = DialogNode.Load((byte[])info.GetValue("NativeNode", typeof(byte[])));
             ((esv.PopNode*)m_DialogNode)->m_PopCount = info.GetInt32("PopCount");
@@ -49,7 +49,6 @@ namespace EoCPlugin
         public virtual unsafe void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue("ID", m_ID);
-            info.AddValue("IgnoreInvalidFlagCombinations", m_IgnoreInvalidFlagCombinations);
             info.AddValue("FlagsChecked", m_FlagsChecked);
             info.AddValue("NativeNode", DialogNode.Save(m_DialogNode != null ? m_DialogNode : DialogNode.Create("", "")));
             info.AddValue("PopCount", PopCount);

@@ -6,6 +6,7 @@ using System.Drawing.Design;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using AlnoTix;
 using AlreRio;
@@ -540,6 +541,8 @@ namespace Editor.Tests
         {
             MDialogNode greeting = AddNode("TagGreeting");
             Select(greeting);
+            MDialogNode answer = AddNode("TagAnswer");
+            Select(greeting);
             MDialogNode jump = AddNode("Jump");
             ((MNodeJumpProperties)jump.Properties).SetJumpTarget(greeting.Properties.UUID);
             string file = Path.Combine(m_Folder, "jumpto.lsj");
@@ -560,9 +563,80 @@ namespace Editor.Tests
             reopened.CommandQueue.Redo();
             Assert.Equal(EJumpPoint.NODE_END, properties.TargetPoint);
 
+            // The title names the new target, and the old one again when that is undone.
+            properties.SetJumpTarget(answer.Properties.UUID);
+            Assert.Equal("Jump to " + answer.LogicalName, properties.ParentDialogNode.DisplayName);
+            reopened.CommandQueue.Undo();
+            Assert.Equal("Jump to " + greeting.LogicalName, properties.ParentDialogNode.DisplayName);
+            reopened.CommandQueue.Redo();
+            Assert.Equal("Jump to " + answer.LogicalName, properties.ParentDialogNode.DisplayName);
+
             save.PerformClick();
             IDialog saved = m_Form.Interface.CreateDialogInstanceFrom(file, true);
             Assert.Equal(EJumpPoint.NODE_END, ((MNodeJumpProperties)saved.GetNodeByUUID(jump.Properties.UUID).Properties).TargetPoint);
+        }
+
+        /// <summary>
+        /// Ctrl+C puts the selected nodes on the clipboard through the binary formatter (in a WPF
+        /// data object, which doesn't load under Mono: the test puts the copy read back from the
+        /// formatter's bytes there); Ctrl+V pastes them.
+        /// </summary>
+        [Fact]
+        public void CopiedNodesArePastedAsNewNodesInOneStepAndTheirEditsAreUndoneAndSaved()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode answer = AddNode("TagAnswer");
+            TypeText(answer, "Again");
+            Select(answer);
+            ((MNodeJumpProperties)AddNode("Jump").Properties).SetJumpTarget(greeting.Properties.UUID);
+            // The editor's start hands on the game's imports, which bring the game's node kinds.
+            DialogPlugin.SetGameImports(EoCPlugin.EoCPluginClass.GetDialogGameImports());
+            string file = Path.Combine(m_Folder, "pasted.lsj");
+            MMainDialogForm reopened = SaveAndReopen(file);
+            MDialogNodeGraph graph = Find<MDialogNodeGraph>(reopened);
+            graph.SelectNodes(new List<NodeGraph.Node> { reopened.ActiveDialog.GetNodeByUUID(greeting.Properties.UUID) });
+            MenuItem(reopened, "addNodeToolStripMenuItem").DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Name == "Pop").PerformClick();
+            List<MDialogNode> originals = new List<MDialogNode>();
+            reopened.ActiveDialog.GetNodes(originals);
+            List<NodeGraph.Node> copied = originals.Where(n => n.Properties.UUID != greeting.Properties.UUID).ToList<NodeGraph.Node>();
+            using (MemoryStream bytes = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(bytes, copied);
+                bytes.Position = 0;
+                Clipboard.SetDataObject(new DataObject("NodeSelection", new BinaryFormatter().Deserialize(bytes)));
+            }
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(graph, new object[] { new KeyEventArgs(Keys.Control | Keys.V) });
+
+            List<MDialogNode> pasted = new List<MDialogNode>();
+            reopened.ActiveDialog.GetNodes(pasted);
+            pasted = pasted.Except(originals).ToList();
+            Assert.Equal(new[] { "MDialogNodeJump", "MPopNode", "MTaggedAnswerNode" }, pasted.Select(n => n.GetType().Name).OrderBy(n => n));
+            Assert.Empty(pasted.Select(n => n.Properties.UUID).Intersect(originals.Select(n => n.Properties.UUID)));
+            Assert.Empty(pasted.Select(n => n.Properties.ID).Intersect(originals.Select(n => n.Properties.ID)));
+            Assert.Equal("Again", FirstText(reopened.ActiveDialog, pasted.OfType<MTaggedAnswerNode>().Single()));
+
+            // The paste is one step; the pasted nodes' edits are steps of their own.
+            reopened.CommandQueue.Undo();
+            Assert.All(pasted, n => Assert.Null(reopened.ActiveDialog.GetNodeByUUID(n.Properties.UUID)));
+            Assert.All(originals, n => Assert.Same(n, reopened.ActiveDialog.GetNodeByUUID(n.Properties.UUID)));
+            reopened.CommandQueue.Redo();
+            MNodeJumpProperties jump = (MNodeJumpProperties)reopened.ActiveDialog.GetNodeByUUID(pasted.OfType<MDialogNodeJump>().Single().Properties.UUID).Properties;
+            EoCPlugin.MPopProperties pop = (EoCPlugin.MPopProperties)reopened.ActiveDialog.GetNodeByUUID(pasted.OfType<EoCPlugin.MPopNode>().Single().Properties.UUID).Properties;
+            TypeDescriptor.GetProperties(jump)["TargetPoint"].SetValue(jump, EJumpPoint.NODE_END);
+            TypeDescriptor.GetProperties(pop)["PopCount"].SetValue(pop, 4);
+            reopened.CommandQueue.Undo();
+            Assert.Equal(1, pop.PopCount);
+            reopened.CommandQueue.Undo();
+            Assert.Equal(EJumpPoint.NODE_START, jump.TargetPoint);
+            reopened.CommandQueue.Redo();
+            reopened.CommandQueue.Redo();
+
+            MenuItem(reopened, "saveToolStripMenuItem1").PerformClick();
+            IDialog saved = m_Form.Interface.CreateDialogInstanceFrom(file, true);
+            Assert.Equal(EJumpPoint.NODE_END, ((MNodeJumpProperties)saved.GetNodeByUUID(jump.UUID).Properties).TargetPoint);
+            Assert.Equal(4, ((EoCPlugin.MPopProperties)saved.GetNodeByUUID(pop.UUID).Properties).PopCount);
+            Assert.Equal("Again", FirstText(saved, pasted.OfType<MTaggedAnswerNode>().Single()));
         }
     }
 }
