@@ -356,6 +356,12 @@ namespace AlreRio
             InvalidateBounds();
         }
 
+        /// <summary>A pasted or restored copy (made without a title) shows its target again.</summary>
+        public override void PostSerializing(Dictionary<string, string> values)
+        {
+            RefreshImage(((MNodeJumpProperties)Properties).JumpTarget);
+        }
+
         private class JumpConstructionInfo : IDialogNodeConstructionInfo
         {
             public override string GetName() { return "Jump"; }

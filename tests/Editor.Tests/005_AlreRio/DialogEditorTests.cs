@@ -615,6 +615,7 @@ namespace Editor.Tests
             Assert.Empty(pasted.Select(n => n.Properties.UUID).Intersect(originals.Select(n => n.Properties.UUID)));
             Assert.Empty(pasted.Select(n => n.Properties.ID).Intersect(originals.Select(n => n.Properties.ID)));
             Assert.Equal("Again", FirstText(reopened.ActiveDialog, pasted.OfType<MTaggedAnswerNode>().Single()));
+            Assert.Equal("Jump to " + greeting.LogicalName, pasted.OfType<MDialogNodeJump>().Single().DisplayName);
 
             // The paste is one step; the pasted nodes' edits are steps of their own.
             reopened.CommandQueue.Undo();
