@@ -701,11 +701,18 @@ namespace VisualHint.SmartPropertyGrid
                 _internalGrid.SelectedObject = null;
                 return;
             }
+            Property selected = PropertyOf(_internalGrid.SelectedGridItem);
+            string selectedPath = selected != null ? PathOf(selected) : null;
             if (!(_internalGrid.SelectedObject is GridView view) || view.Grid != this)
                 _internalGrid.SelectedObject = new GridView(this);
             else
                 _internalGrid.Refresh();
             ApplyExpansion();
+            // The row that was selected stays selected, while it is still shown.
+            Property again = selectedPath != null ? Rows.FirstOrDefault(p => PathOf(p) == selectedPath) : null;
+            GridItem item = again != null ? FindGridItem(again) : null;
+            if (item != null && item != _internalGrid.SelectedGridItem)
+                item.Select();
         }
 
         void ApplyExpansion()

@@ -245,7 +245,7 @@ namespace VisualHint.SmartPropertyGrid
         public override bool GetCreateInstanceSupported(ITypeDescriptorContext context) => false;
     }
 
-    /// <summary>The property's own editor, handed the grid's context of the row (the selected object and its property).</summary>
+    /// <summary>The property's own editor, handed the grid's context of the row (the selected objects and its property).</summary>
     internal sealed class RowEditor : UITypeEditor
     {
         readonly Property _row;
@@ -257,9 +257,12 @@ namespace VisualHint.SmartPropertyGrid
             _inner = inner;
         }
 
-        public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) => _inner.GetEditStyle(_row.Value.Context);
-        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) => _inner.EditValue(_row.Value.Context, provider, value);
-        public override bool GetPaintValueSupported(ITypeDescriptorContext context) => _inner.GetPaintValueSupported(_row.Value.Context);
+        /// <summary>With several objects selected the instance is the array of them.</summary>
+        ITypeDescriptorContext Context => _row.Value.Targets?.Length > 1 ? new PropertyTypeDescriptorContext(_row.Value.Descriptor, _row.Value.Targets, _row) : _row.Value.Context;
+
+        public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) => _inner.GetEditStyle(Context);
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) => _inner.EditValue(Context, provider, value);
+        public override bool GetPaintValueSupported(ITypeDescriptorContext context) => _inner.GetPaintValueSupported(Context);
         public override void PaintValue(PaintValueEventArgs e) => _inner.PaintValue(e);
         public override bool IsDropDownResizable => _inner.IsDropDownResizable;
     }

@@ -475,7 +475,11 @@ namespace Editor.Tests
 
             SaveAndOpenInTheNextRun();
 
-            Assert.Equal(new[] { new KeyValuePair<string, string>("Weapon", "WPN_Sword") }, Only<MItem>(MItemManager.Instance, o => o.GUID == id).EquipmentData.Slots);
+            sword = Only<MItem>(MItemManager.Instance, o => o.GUID == id);
+            Assert.Equal(new[] { new KeyValuePair<string, string>("Weapon", "WPN_Sword") }, sword.EquipmentData.Slots);
+            // With two items selected the row offers no dialog (it edits one item).
+            row = SideBarRow("EquipmentData", sword, Place<MItem>(m_SwordRoot, new Vector3(2, 0, 0)));
+            Assert.Equal(UITypeEditorEditStyle.None, ((UITypeEditor)row.PropertyDescriptor.GetEditor(typeof(UITypeEditor))).GetEditStyle((ITypeDescriptorContext)row));
         }
 
         [Fact]
