@@ -356,10 +356,17 @@ namespace AlreRio
             InvalidateBounds();
         }
 
-        /// <summary>A pasted or restored copy (made without a title) shows its target again.</summary>
+        /// <summary>
+        /// A pasted or restored copy (made without a title) shows its target again; pasted with its
+        /// target, it jumps to the target's copy (the paste maps old UUIDs to new).
+        /// </summary>
         public override void PostSerializing(Dictionary<string, string> values)
         {
-            RefreshImage(((MNodeJumpProperties)Properties).JumpTarget);
+            MNodeJumpProperties properties = (MNodeJumpProperties)Properties;
+            string target;
+            if (values != null && values.TryGetValue(properties.JumpTargetUUID, out target))
+                properties.SetPropertyValue("JumpTargetUUID", target);
+            RefreshImage(properties.JumpTarget);
         }
 
         private class JumpConstructionInfo : IDialogNodeConstructionInfo

@@ -589,7 +589,7 @@ namespace Editor.Tests
             MDialogNode answer = AddNode("TagAnswer");
             TypeText(answer, "Again");
             Select(answer);
-            ((MNodeJumpProperties)AddNode("Jump").Properties).SetJumpTarget(greeting.Properties.UUID);
+            ((MNodeJumpProperties)AddNode("Jump").Properties).SetJumpTarget(answer.Properties.UUID);
             // The editor's start hands on the game's imports, which bring the game's node kinds.
             DialogPlugin.SetGameImports(EoCPlugin.EoCPluginClass.GetDialogGameImports());
             string file = Path.Combine(m_Folder, "pasted.lsj");
@@ -615,7 +615,9 @@ namespace Editor.Tests
             Assert.Empty(pasted.Select(n => n.Properties.UUID).Intersect(originals.Select(n => n.Properties.UUID)));
             Assert.Empty(pasted.Select(n => n.Properties.ID).Intersect(originals.Select(n => n.Properties.ID)));
             Assert.Equal("Again", FirstText(reopened.ActiveDialog, pasted.OfType<MTaggedAnswerNode>().Single()));
-            Assert.Equal("Jump to " + greeting.LogicalName, pasted.OfType<MDialogNodeJump>().Single().DisplayName);
+            // The pasted Jump jumps to the pasted answer, and its title says so.
+            Assert.Equal(pasted.OfType<MTaggedAnswerNode>().Single().Properties.UUID, ((MNodeJumpProperties)pasted.OfType<MDialogNodeJump>().Single().Properties).JumpTargetUUID);
+            Assert.Equal("Jump to " + answer.LogicalName, pasted.OfType<MDialogNodeJump>().Single().DisplayName);
 
             // The paste is one step; the pasted nodes' edits are steps of their own.
             reopened.CommandQueue.Undo();
