@@ -28,6 +28,7 @@ namespace DortaLor
         public event EventHandler<PropertyChangedEventArgs> ObjectPropertyChangedEvent;
 
         public MDecalManager()
+            : base("Decals")
         {
             ObjectAdded += OnDecalAdded;
             ObjectRemoved += OnDecalRemoved;

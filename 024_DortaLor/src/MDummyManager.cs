@@ -25,6 +25,7 @@ namespace DortaLor
         }
 
         public MDummyManager()
+            : base("Dummies")
         {
             AddTemplateType("dummy");
         }

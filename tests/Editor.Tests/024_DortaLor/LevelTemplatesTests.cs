@@ -31,7 +31,7 @@ namespace Editor.Tests
         private readonly IPlugin[] m_PluginList =
         {
             new FrameworkPlugin(), new RootTemplatePlugin(), new CharactersPlugin(), new ItemsPlugin(),
-            new LightProbePlugin(), new InvalidObjectPlugin(), new DecalPlugin(), new WallConstructionPlugin(), new PrefabPlugin(),
+            new LightProbePlugin(), new InvalidObjectPlugin(), new DecalPlugin(), new DummyPlugin(), new WallConstructionPlugin(), new PrefabPlugin(),
         };
         private readonly string m_Module = Guid.NewGuid().ToString();
         private readonly Guid m_ProbeRoot = Guid.NewGuid(), m_DecalRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid();
@@ -65,15 +65,15 @@ namespace Editor.Tests
             foreach (IPlugin plugin in m_PluginList)
                 m_Plugins.AddPlugin(plugin);
             // The light probe plugin's start puts a WPF tool button up, the wall construction
-            // plugin's makes its panel's select mode (WPF tool buttons), which Mono can't load. The
-            // invalid objects' start registers its panel, then binds its menu item's shortcut to
-            // the WPF window.
+            // plugin's makes its panel's select mode (WPF tool buttons), the dummies' puts
+            // View menu items up (the WPF menu), which Mono can't load. The invalid objects' start
+            // registers its panel, then binds its menu item's shortcut to the WPF window.
             foreach (IPlugin plugin in m_PluginList)
             {
                 if (plugin is InvalidObjectPlugin)
                     Assert.Throws<FileNotFoundException>(() => plugin.Start());
                 else
-                    Assert.True(plugin is LightProbePlugin || plugin is WallConstructionPlugin || plugin.Start());
+                    Assert.True(plugin is LightProbePlugin || plugin is WallConstructionPlugin || plugin is DummyPlugin || plugin.Start());
             }
 
             // The project, with three root templates in its files.
@@ -163,6 +163,21 @@ namespace Editor.Tests
             prefab = Only<MPrefab>(MPrefabManager.Instance);
             Assert.Equal(new[] { decal.GUID, hero.GUID }.OrderBy(g => g), prefab.GetObjects().OrderBy(g => g));
             Assert.Equal(3, PanelList("RootTemplatePanel").Items.Count);
+        }
+
+        [Fact]
+        public void TheSavePrompt_NamesThePlacedDecalsAndDummies()
+        {
+            Guid dummyRoot = Guid.NewGuid();
+            File.AppendAllLines(ITemplateManager.GetRootTemplateBank(FrameworkPlugin.MModManager.GetAvailableModWithGUID(m_Module)), new[] { "Template\tdummy\t" + dummyRoot, "Name\tMarker" });
+            m_Game.LoadModule(m_Module);
+            Assert.True(m_Game.LoadLevel("Town"));
+            EntityRegistry.Instance.CreateObjectAt(m_DecalRoot, new Vector3(4, 0, 4), true, false);
+            EntityRegistry.Instance.CreateObjectAt(dummyRoot, new Vector3(5, 0, 4), true, false);
+            // The tasks whose Info lines FlushSaveTasks' prompt lists.
+            List<SaveTask> tasks = (List<SaveTask>)typeof(SaveService).GetField("m_SaveTasks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m_Save);
+            Assert.Subset(new HashSet<string>(tasks.Select(t => t.Info)), new HashSet<string> { "Decals", "Dummies" });
+            Assert.DoesNotContain(tasks, t => string.IsNullOrEmpty(t.Info));
         }
 
         [Fact]
