@@ -38,8 +38,9 @@ namespace VisualHint.SmartPropertyGrid
                     continue;
                 }
                 // The internal grid sorts categories by name; leading zero-width spaces (more for
-                // earlier categories, not drawn) keep the grid's own category order.
-                string category = new string('\u200B', count - 1 - i) + cat.DisplayName;
+                // earlier categories, not drawn) keep the grid's own category order. Every category
+                // has one, as the internal grid drops a category named like one of its rows.
+                string category = new string('\u200B', count - i) + cat.DisplayName;
                 foreach (Property p in cat.Children)
                     if (p.Visible)
                         list.Add(new RowDescriptor(p, category));

@@ -50,7 +50,7 @@ namespace EoCPlugin
         /// The treasure tables this object drops loot from.
         /// </summary>
         [Category("Treasure")]
-        [TypeConverter(typeof(MStringListConverter))]
+        [TypeConverter(typeof(MStringListTextConverter))]
         public MStringList Treasure
         {
             get { return GetList(ref m_Treasure, "Treasure", ReadStrings); }

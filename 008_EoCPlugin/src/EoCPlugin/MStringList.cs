@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Serialization;
 using System.ComponentModel.Design;
@@ -32,6 +34,27 @@ namespace EoCPlugin
                 }
             }
             return equal;
+        }
+    }
+
+    /// <summary>
+    /// DortaLor's MStringListConverter for this plugin's own list: the same "a;b;" text, read
+    /// back as an EoCPlugin.MStringList.
+    /// </summary>
+    public class MStringListTextConverter : DortaLor.MStringListConverter
+    {
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destType)
+        {
+            DortaLor.MStringList list = new DortaLor.MStringList();
+            list.AddRange(value as MStringList ?? new MStringList());
+            return base.ConvertTo(context, culture, list, destType);
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            MStringList list = new MStringList();
+            list.AddRange((DortaLor.MStringList)base.ConvertFrom(context, culture, value));
+            return list;
         }
     }
 }

@@ -189,7 +189,7 @@ namespace Editor.Tests
         // The row of the property in the side bar's grid, shown with the objects selected (the
         // side bar's form as SideBarService.Start makes it; the service's other panel hosts WPF,
         // which Mono can't load).
-        static GridItem SideBarRow(string property, params ISelectable[] selected)
+        internal static GridItem SideBarRow(string property, params ISelectable[] selected)
         {
             SideBarService sideBar = ToolFramework.Instance.ServiceManagerInstance.GetService<SideBarService>();
             SideBarForm form = new SideBarForm();
@@ -200,6 +200,12 @@ namespace Editor.Tests
             while (root.Parent != null)
                 root = root.Parent;
             return root.GridItems.Cast<GridItem>().SelectMany(category => category.GridItems.Cast<GridItem>()).Single(row => row.Label == property);
+        }
+
+        // The text typed into the row, as the grid takes it when the edit ends.
+        internal static void Type(GridItem row, string text)
+        {
+            row.GetType().GetMethod("SetValue", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(row, new object[] { text, null });
         }
 
         static Vector3[] SplinePoints(MSpline spline)
@@ -505,6 +511,39 @@ namespace Editor.Tests
             rock = Only<MScenery>(MItemManager.Instance, o => o.GUID == id);
             Assert.Equal(new object[] { (byte)1, new Vector3(1, 2, 3), 1.5f, 4.0f }, new object[] { rock.AIBoundType, rock.AIBoundMax, rock.AIBoundRadius, rock.AIBoundHeight });
             Assert.Equal("1; 0, 0, 0; 1, 2, 3; 1.5; 4", rock.Bounds.ToString());
+        }
+
+        [Fact]
+        public void TreasureTypedIntoTheRowsOfAnItemAndACharacter_IsOneUndoStepEach_ShowsAsTyped_AndIsSaved()
+        {
+            MItem sword = Place<MItem>(m_SwordRoot, new Vector3(1, 0, 0));
+            MCharacter hero = Place<MCharacter>(m_HeroRoot, new Vector3(2, 0, 0));
+            Type(SideBarRow("Treasure", sword), "GuardLoot;Gold");
+            GridItem row = SideBarRow("Treasure", hero);
+            Type(row, "GuardLoot;Gold");
+            Assert.Equal("GuardLoot;Gold;", row.PropertyDescriptor.Converter.ConvertToString((ITypeDescriptorContext)row, row.Value));
+            CommandService commands = ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>();
+            commands.Undo();
+            Assert.Empty(hero.Treasure);
+            Assert.Equal(new[] { "GuardLoot", "Gold" }, sword.Treasure);
+            commands.Undo();
+            Assert.Empty(sword.Treasure);
+            commands.Redo();
+            commands.Redo();
+            Guid[] ids = { sword.GUID, hero.GUID };
+
+            SaveAndOpenInTheNextRun();
+
+            Assert.Equal(new[] { "GuardLoot", "Gold" }, Only<MItem>(MItemManager.Instance, o => o.GUID == ids[0]).Treasure);
+            Assert.Equal(new[] { "GuardLoot", "Gold" }, Only<MCharacter>(MCharacterManager.Instance, o => o.GUID == ids[1]).Treasure);
+        }
+
+        [Fact]
+        public void TextTypedIntoAPlainStringRow_IsKeptAsTyped()
+        {
+            MItem sword = Place<MItem>(m_SwordRoot, new Vector3(1, 0, 0));
+            Type(SideBarRow("Icon", sword), "Nowhere");
+            Assert.Equal("Nowhere", sword.Icon);
         }
     }
 }
