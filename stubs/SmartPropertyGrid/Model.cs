@@ -406,7 +406,7 @@ namespace VisualHint.SmartPropertyGrid
         public ValueValidationResult SetValueFromInPlaceCtrl(object value, out PropertyEnumerator invalidPropEnum, object valueKey)
         {
             invalidPropEnum = null;
-            if (value is string s && Descriptor.PropertyType != typeof(string) && Descriptor.PropertyType != typeof(object))
+            if (value is string s && (Descriptor.PropertyType != typeof(string) || Descriptor.Converter.GetType() != typeof(StringConverter)) && Descriptor.PropertyType != typeof(object))
             {
                 try
                 {

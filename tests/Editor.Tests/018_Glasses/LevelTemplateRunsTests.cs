@@ -114,14 +114,15 @@ namespace Editor.Tests
             SelectionManager.Instance.Select(null, new List<ISelectable>(probes), true);
             Assert.True(LevelTemplates.ExportToLevelTemplate(SelectionManager.Instance.CurrentSelection, "Harbor"));
 
-            // The level template placed in Town, its Level Name set to Harbor and made persistent
-            // in the property grid: the Level Name's list offers the project's levels, and typed
+            // The level template placed in Town, its Level Name typed as Harbor and made persistent
+            // in the side bar's grid: the Level Name's list offers the project's levels, and typed
             // text that is no level gives no name.
             MLevelTemplate harbor = (MLevelTemplate)EntityRegistry.Instance.CreateObjectAt(levelTemplateRoot, new Vector3(0, 0, 0), true, false);
-            PropertyDescriptor levelName = TypeDescriptor.GetProperties(harbor)["SubLevelName"];
-            Assert.Equal(new[] { "Harbor", "Town" }, levelName.Converter.GetStandardValues().Cast<string>().OrderBy(l => l));
-            Assert.Equal("", levelName.Converter.ConvertFromString("Nowhere"));
-            levelName.SetValue(harbor, "Harbor");
+            GridItem levelName = PlacedObjectValuesTests.SideBarRow("Level Name", harbor);
+            Assert.Equal(new[] { "Harbor", "Town" }, levelName.PropertyDescriptor.Converter.GetStandardValues((ITypeDescriptorContext)levelName).Cast<string>().OrderBy(l => l));
+            PlacedObjectValuesTests.Type(levelName, "Nowhere");
+            Assert.Equal("", harbor.SubLevelName);
+            PlacedObjectValuesTests.Type(levelName, "Harbor");
             harbor.Persistent = true;
             Assert.True(m_Save.PerformSaveTasks());
             Assert.Contains(harbor.GUID.ToString(), Saved("Town"));
