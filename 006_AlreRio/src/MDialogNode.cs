@@ -405,7 +405,7 @@ namespace AlreRio
             return;
         }
 
-        public MDialogNodeGraph ParentGraph
+        public virtual MDialogNodeGraph ParentGraph
         {
             get
             {
@@ -664,6 +664,11 @@ namespace AlreRio
                 // only marks the bounds dirty.
                 OnPropertyChanged(prop, val, val);
             }
+        }
+
+        protected void raise_OnConstructed()
+        {
+            OnConstructed?.Invoke(this, EventArgs.Empty);
         }
 
         public virtual void OnPasted()

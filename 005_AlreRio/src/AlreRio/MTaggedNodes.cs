@@ -341,11 +341,45 @@ namespace AlreRio
     public class MDialogNodeJump : MDialogNode
     {
         private static readonly IDialogNodeConstructionInfo s_Info = new JumpConstructionInfo();
+        /// <summary>Set on a new Jump (not loaded, not a copy) until it waits for its target.</summary>
+        [NonSerialized]
+        private bool m_PicksTarget;
 
         public MDialogNodeJump(string name) : base(name) { }
         protected MDialogNodeJump(MDialogNodeJump src) : base(src) { DialogNodeBuilder.JoinPropertyChanges(this); }
         public override object Clone() { return new MDialogNodeJump(this); }
         public static IDialogNodeConstructionInfo ConstructionInfo() { return s_Info; }
+
+        /// <summary>A Jump is complete once its target is in its dialog.</summary>
+        public override bool FullyConstructed { get { return ((MNodeJumpProperties)Properties).JumpTarget != null; } }
+
+        /// <summary>
+        /// A new Jump put in a graph waits for the node clicked next there (escape drops it): that
+        /// node is its target, and the Jump is then constructed.
+        /// </summary>
+        public override MDialogNodeGraph ParentGraph
+        {
+            get { return base.ParentGraph; }
+            set
+            {
+                base.ParentGraph = value;
+                if (value != null && m_PicksTarget)
+                {
+                    m_PicksTarget = false;
+                    value.EscapeSelectionFiltering();
+                    value.RequestNodeSelection(PickTarget, () => { value.RemoveNode(this); Dispose(); });
+                }
+            }
+        }
+
+        private ENodeSelectionFilterReturn PickTarget(UIElement clicked)
+        {
+            if (clicked == this)
+                return ENodeSelectionFilterReturn.ENSFR_REJECT;
+            Properties.SetPropertyValue("JumpTargetUUID", ((MDialogNode)clicked).Properties.UUID);
+            raise_OnConstructed();
+            return ENodeSelectionFilterReturn.ENSFR_ACCEPT;
+        }
 
         /// <summary>Shows where the node jumps to in its title.</summary>
         public void RefreshImage(MDialogNode target)
@@ -365,7 +399,12 @@ namespace AlreRio
             MNodeJumpProperties properties = (MNodeJumpProperties)Properties;
             string target;
             if (values != null && values.TryGetValue(properties.JumpTargetUUID, out target))
+            {
                 properties.SetPropertyValue("JumpTargetUUID", target);
+                // Pasted into another dialog, it finds its target only now, and joins that dialog.
+                if (properties.ParentDialog.GetNodeByUUID(properties.UUID) == null)
+                    properties.ParentDialog.AddNode(this);
+            }
             RefreshImage(properties.JumpTarget);
         }
 
@@ -379,7 +418,7 @@ namespace AlreRio
             {
                 MNodeJumpProperties properties = new MNodeJumpProperties(parentDialog, loadedFromSerializedState);
                 properties.SetNativeNode((TelnoDor.DialogNode*)NativeDialogNode.Create(loadedFromSerializedState ? "" : Guid.NewGuid().ToString(), GetName()));
-                MDialogNode node = DialogNodeBuilder.Attach(new MDialogNodeJump(GetName()), properties, this);
+                MDialogNode node = DialogNodeBuilder.Attach(new MDialogNodeJump(GetName()) { m_PicksTarget = !loadedFromSerializedState }, properties, this);
                 DialogNodeBuilder.JoinPropertyChanges(node);
                 return node;
             }

@@ -10,6 +10,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using AlnoTix;
 using AlreRio;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Editor.Tests
@@ -116,14 +117,29 @@ namespace Editor.Tests
             return (ToolStripMenuItem)typeof(MMainDialogForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
 
-        /// <summary>Clicks the node kind in the window's "add node" menu; the new node is selected.</summary>
-        private MDialogNode AddNode(string kind)
+        /// <summary>
+        /// Clicks the node kind in the window's "add node" menu, then the target node in the graph
+        /// if one is given (a Jump's); the new node is selected.
+        /// </summary>
+        private MDialogNode AddNode(string kind, MDialogNode target = null)
         {
             HashSet<string> before = new HashSet<string>(Nodes().Select(n => n.Properties.UUID));
             ToolStripMenuItem addMenu = MenuItem(m_Form, "addNodeToolStripMenuItem");
             ToolStripMenuItem item = addMenu.DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Name == kind);
             item.PerformClick();
+            if (target != null)
+                Click(m_Graph, target);
             return Nodes().Single(n => !before.Contains(n.Properties.UUID));
+        }
+
+        /// <summary>A left click in the graph on the middle of the node, where it is drawn.</summary>
+        private static void Click(MDialogNodeGraph graph, MDialogNode node)
+        {
+            graph.Refresh();
+            graph.Update();
+            PointF[] at = { new PointF(node.Bounds.X + node.Bounds.Width / 2, node.Bounds.Y + node.Bounds.Height / 2) };
+            ((System.Drawing.Drawing2D.Matrix)typeof(NodeGraph.NodeGraph).GetField("m_TransformMatrix", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(graph)).TransformPoints(at);
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(graph, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)at[0].X, (int)at[0].Y, 0) });
         }
 
         private List<MDialogNode> Nodes()
@@ -210,20 +226,50 @@ namespace Editor.Tests
             Assert.Equal(new PointF(900, 900), second.Location);
         }
 
+        /// <summary>
+        /// Add Node > Jump under an answer waits for the node clicked next; a click on the greeting
+        /// makes it a Jump to the greeting, added in one step, valid, saved and reopened (from a
+        /// file that holds it before its target).
+        /// </summary>
         [Fact]
-        public void ValidationFindsAJumpWithoutTarget()
+        public void AJumpAddedFromTheMenuJumpsToTheNodeClickedNext()
         {
             MDialogNode greeting = AddNode("TagGreeting");
             Select(greeting);
-            MDialogNode question = AddNode("TagQuestion");
+            MDialogNode answer = AddNode("TagAnswer");
+            Select(answer);
+            MDialogNode jump = AddNode("Jump", greeting);
+
+            Assert.Same(greeting, ((MNodeJumpProperties)jump.Properties).JumpTarget);
+            Assert.Equal("Jump to " + greeting.LogicalName, jump.DisplayName);
+            Assert.Equal(new[] { jump.Properties.UUID }, Children(answer));
             Assert.True(m_Form.ActiveDialog.IsStructureValid());
 
-            Select(question);
-            MDialogNode jump = AddNode("Jump");
-            Assert.False(m_Form.ActiveDialog.IsStructureValid());
-
-            ((MNodeJumpProperties)jump.Properties).SetJumpTarget(greeting.Properties.UUID);
+            // One step: Undo takes the Jump out, the next one the answer.
+            m_Form.CommandQueue.Undo();
+            Assert.Equal(2, Nodes().Count);
+            Assert.Empty(Children(answer));
+            m_Form.CommandQueue.Undo();
+            Assert.Single(Nodes());
+            m_Form.CommandQueue.Redo();
+            m_Form.CommandQueue.Redo();
+            Assert.Equal(greeting.Properties.UUID, ((MNodeJumpProperties)m_Form.ActiveDialog.GetNodeByUUID(jump.Properties.UUID).Properties).JumpTargetUUID);
             Assert.True(m_Form.ActiveDialog.IsStructureValid());
+
+            // Reopened from a file that holds the Jump before its target.
+            IDialog reopened = SaveAndReopen(Path.Combine(m_Folder, "picked.lsj"), file =>
+            {
+                JObject saved = JObject.Parse(File.ReadAllText(file));
+                JArray nodes = (JArray)saved["save"]["dialog"]["nodes"];
+                JToken stored = nodes.Last;
+                stored.Remove();
+                nodes.AddFirst(stored);
+                File.WriteAllText(file, saved.ToString());
+            }).ActiveDialog;
+            MDialogNode loaded = reopened.GetNodeByUUID(jump.Properties.UUID);
+            Assert.Equal(greeting.Properties.UUID, ((MNodeJumpProperties)loaded.Properties).JumpTargetUUID);
+            Assert.Equal("Jump to " + greeting.LogicalName, loaded.DisplayName);
+            Assert.True(reopened.IsStructureValid());
         }
 
         [Fact]
@@ -293,13 +339,14 @@ namespace Editor.Tests
         /// control plugin of the start (here without Perforce) is asked about the saved file
         /// before the dialog plays.
         /// </summary>
-        private MMainDialogForm SaveAndReopen(string file)
+        private MMainDialogForm SaveAndReopen(string file, Action<string> editFile = null)
         {
             m_OldConfiguration = ToolFramework.Instance.Configuration;
             ToolFramework.Instance.Configuration = new Configuration { UseP4 = false };
             m_VersionControl = new VCPlugin.VersionControlPlugin();
             Assert.True(m_PluginService.AddPlugin(m_VersionControl));
             Assert.True(m_Form.ActiveDialog.SaveToFile(file, false, false));
+            editFile?.Invoke(file);
             m_Plugin.CreateOrSwitchToDialogEditor(file);
             MMainDialogForm reopened = Application.OpenForms.OfType<MMainDialogForm>().Last();
             Assert.NotSame(m_Form, reopened);
@@ -350,8 +397,7 @@ namespace Editor.Tests
             MDialogNode answer = AddNode("TagAnswer");
             Say(answer, "Again");
             Select(answer);
-            MNodeJumpProperties jump = (MNodeJumpProperties)AddNode("Jump").Properties;
-            jump.SetJumpTarget(greeting.Properties.UUID);
+            MNodeJumpProperties jump = (MNodeJumpProperties)AddNode("Jump", greeting).Properties;
             jump.TargetPoint = EJumpPoint.NODE_END;
             string file = Path.Combine(m_Folder, "loop.lsj");
 
@@ -394,10 +440,9 @@ namespace Editor.Tests
             Select(question);
             Say(AddNode("TagAnswer"), "Ok");
             Select(answers["Skip"]);
-            ((MNodeJumpProperties)AddNode("Jump").Properties).SetJumpTarget(question.Properties.UUID);
+            AddNode("Jump", question);
             Select(answers["Again"]);
-            MNodeJumpProperties toEnd = (MNodeJumpProperties)AddNode("Jump").Properties;
-            toEnd.SetJumpTarget(greeting.Properties.UUID);
+            MNodeJumpProperties toEnd = (MNodeJumpProperties)AddNode("Jump", greeting).Properties;
             toEnd.TargetPoint = EJumpPoint.NODE_END;
             return Play(SaveAndReopen(Path.Combine(m_Folder, "jumps.lsj")));
         }
@@ -543,8 +588,7 @@ namespace Editor.Tests
             Select(greeting);
             MDialogNode answer = AddNode("TagAnswer");
             Select(greeting);
-            MDialogNode jump = AddNode("Jump");
-            ((MNodeJumpProperties)jump.Properties).SetJumpTarget(greeting.Properties.UUID);
+            MDialogNode jump = AddNode("Jump", greeting);
             string file = Path.Combine(m_Folder, "jumpto.lsj");
             MMainDialogForm reopened = SaveAndReopen(file);
             ToolStripMenuItem save = MenuItem(reopened, "saveToolStripMenuItem1");
@@ -576,6 +620,46 @@ namespace Editor.Tests
             Assert.Equal(EJumpPoint.NODE_END, ((MNodeJumpProperties)saved.GetNodeByUUID(jump.Properties.UUID).Properties).TargetPoint);
         }
 
+        /// <summary>The nodes on the clipboard as Ctrl+C puts them there (see below), then Ctrl+V.</summary>
+        private static void CopyAndPaste(MDialogNodeGraph graph, List<NodeGraph.Node> copied)
+        {
+            using (MemoryStream bytes = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(bytes, copied);
+                bytes.Position = 0;
+                Clipboard.SetDataObject(new DataObject("NodeSelection", new BinaryFormatter().Deserialize(bytes)));
+            }
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(graph, new object[] { new KeyEventArgs(Keys.Control | Keys.V) });
+        }
+
+        /// <summary>
+        /// Pasted into another dialog, a Jump copied without its target can't be finished there and
+        /// is dropped again; one copied with its target jumps to the target's copy, in that dialog.
+        /// </summary>
+        [Fact]
+        public void AJumpPastedInAnotherDialogIsKeptOnlyWithItsTarget()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode answer = AddNode("TagAnswer");
+            Select(answer);
+            MDialogNode toGreeting = AddNode("Jump", greeting);
+            Select(answer);
+            MDialogNode toAnswer = AddNode("Jump", answer);
+            m_Plugin.CreateDialogEditorInstance(false);
+            MMainDialogForm other = Application.OpenForms.OfType<MMainDialogForm>().Last();
+            MenuItem(other, "addNodeToolStripMenuItem").DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Name == "TagGreeting").PerformClick();
+            MDialogNodeGraph graph = Find<MDialogNodeGraph>(other);
+
+            CopyAndPaste(graph, new List<NodeGraph.Node> { answer, toGreeting, toAnswer });
+            List<MDialogNode> pasted = new List<MDialogNode>();
+            other.ActiveDialog.GetNodes(pasted);
+            Assert.Equal(3, pasted.Count);
+            Assert.Equal(3, graph.Nodes.Count());
+            MDialogNodeJump jump = Assert.Single(pasted.OfType<MDialogNodeJump>());
+            Assert.Same(pasted.OfType<MTaggedAnswerNode>().Single(), ((MNodeJumpProperties)jump.Properties).JumpTarget);
+        }
+
         /// <summary>
         /// Ctrl+C puts the selected nodes on the clipboard through the binary formatter (in a WPF
         /// data object, which doesn't load under Mono: the test puts the copy read back from the
@@ -589,7 +673,7 @@ namespace Editor.Tests
             MDialogNode answer = AddNode("TagAnswer");
             TypeText(answer, "Again");
             Select(answer);
-            ((MNodeJumpProperties)AddNode("Jump").Properties).SetJumpTarget(answer.Properties.UUID);
+            AddNode("Jump", answer);
             // The editor's start hands on the game's imports, which bring the game's node kinds.
             DialogPlugin.SetGameImports(EoCPlugin.EoCPluginClass.GetDialogGameImports());
             string file = Path.Combine(m_Folder, "pasted.lsj");
@@ -600,13 +684,7 @@ namespace Editor.Tests
             List<MDialogNode> originals = new List<MDialogNode>();
             reopened.ActiveDialog.GetNodes(originals);
             List<NodeGraph.Node> copied = originals.Where(n => n.Properties.UUID != greeting.Properties.UUID).ToList<NodeGraph.Node>();
-            using (MemoryStream bytes = new MemoryStream())
-            {
-                new BinaryFormatter().Serialize(bytes, copied);
-                bytes.Position = 0;
-                Clipboard.SetDataObject(new DataObject("NodeSelection", new BinaryFormatter().Deserialize(bytes)));
-            }
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(graph, new object[] { new KeyEventArgs(Keys.Control | Keys.V) });
+            CopyAndPaste(graph, copied);
 
             List<MDialogNode> pasted = new List<MDialogNode>();
             reopened.ActiveDialog.GetNodes(pasted);
