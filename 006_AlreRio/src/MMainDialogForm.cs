@@ -2524,6 +2524,9 @@ namespace AlreRio
                 foreach (MDialogNode node in nodes)
                 {
                     node.Properties.ParentDialog = ActiveDialog;
+                    // A Jump to a node of the import finds it only after PostSerializing.
+                    if (!node.FullyConstructed)
+                        ActiveDialog.AddNode(node);
                 }
 
                 m_DialogNodeGraph.AddNodesFromDialog(diag);
@@ -2941,6 +2944,8 @@ namespace AlreRio
                                     foreach (MDialogNode node in nodes)
                                     {
                                         node.Properties.ParentDialog = ActiveDialog;
+                                        if (!node.FullyConstructed)
+                                            ActiveDialog.AddNode(node);
                                     }
 
                                     InsertNodes(selectedNode, nodes);

@@ -366,6 +366,9 @@ namespace AlreRio
                 if (value != null && m_PicksTarget)
                 {
                     m_PicksTarget = false;
+                    // Its parent lists it once it is in the dialog, so a save meanwhile leaves it out.
+                    if (FirstParent != null)
+                        FirstParent.Properties.RemoveChild(Properties.UUID);
                     value.EscapeSelectionFiltering();
                     value.RequestNodeSelection(PickTarget, () => { value.RemoveNode(this); Dispose(); });
                 }
@@ -374,9 +377,14 @@ namespace AlreRio
 
         private ENodeSelectionFilterReturn PickTarget(UIElement clicked)
         {
+            // Deleted while it waited: nothing to construct.
+            if (!ParentGraph.Nodes.Contains(this))
+                return ENodeSelectionFilterReturn.ENSFR_ACCEPT;
             if (clicked == this)
                 return ENodeSelectionFilterReturn.ENSFR_REJECT;
             Properties.SetPropertyValue("JumpTargetUUID", ((MDialogNode)clicked).Properties.UUID);
+            if (FirstParent != null)
+                FirstParent.Properties.AddChild(Properties.UUID);
             raise_OnConstructed();
             return ENodeSelectionFilterReturn.ENSFR_ACCEPT;
         }

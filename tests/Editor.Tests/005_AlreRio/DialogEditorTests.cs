@@ -272,6 +272,59 @@ namespace Editor.Tests
             Assert.True(reopened.IsStructureValid());
         }
 
+        private static void PressKey(MDialogNodeGraph graph, Keys keys)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(graph, new object[] { new KeyEventArgs(keys) });
+        }
+
+        /// <summary>
+        /// A Jump waiting for its target is not in the dialog yet: a save meanwhile leaves it out
+        /// (the file opens), and one deleted meanwhile stays out when a node is clicked after.
+        /// </summary>
+        [Fact]
+        public void AJumpWaitingForItsTargetIsLeftOutOfASave_AndOneDeletedMeanwhileStaysOut()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            Select(AddNode("TagAnswer"));
+            MenuItem(m_Form, "addNodeToolStripMenuItem").DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Name == "Jump").PerformClick();
+            MDialogNode jump = m_Graph.Nodes.OfType<MDialogNodeJump>().Single();
+
+            List<MDialogNode> saved = new List<MDialogNode>();
+            SaveAndReopen(Path.Combine(m_Folder, "waiting.lsj")).ActiveDialog.GetNodes(saved);
+            Assert.Equal(2, saved.Count);
+
+            Select(jump);
+            PressKey(m_Graph, Keys.Delete);
+            Click(m_Graph, greeting);
+            Assert.Equal(2, Nodes().Count);
+            Assert.DoesNotContain(jump, m_Graph.Nodes);
+        }
+
+        /// <summary>
+        /// A dialog imported into the open one brings its Jumps into the dialog with its other
+        /// nodes, also one whose target is gone, which Validate then reports.
+        /// </summary>
+        [Fact]
+        public void AnImportedDialogBringsItsJumpsIntoTheDialog_AlsoOneWhoseTargetIsGone()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            MDialogNode gone = AddNode("TagAnswer");
+            Select(greeting);
+            Select(AddNode("TagAnswer"));
+            AddNode("Jump", gone);
+            Select(gone);
+            PressKey(m_Graph, Keys.Delete);
+            string file = Path.Combine(m_Folder, "import.lsj");
+            Assert.True(m_Form.ActiveDialog.SaveToFile(file, false, false));
+
+            typeof(MMainDialogForm).GetMethod("ImportDialog", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_Form, new object[] { m_Form.Interface.CreateDialogInstanceFrom(file, true) });
+            Assert.Equal(6, Nodes().Count);
+            Assert.Equal(6, m_Graph.Nodes.Count());
+            Assert.False(m_Form.ActiveDialog.IsStructureValid());
+        }
+
         [Fact]
         public void SavedDialogOpensWithItsNodesLinksAndTexts()
         {
