@@ -54,6 +54,8 @@ namespace AlreRio
         {
             Dictionary<string, string> mapping = new Dictionary<string, string>();
             RegenerateUUIDs(ref mapping);
+            // Jumps follow their targets.
+            PostSerializing(mapping);
         }
 
         /// <summary>

@@ -325,6 +325,27 @@ namespace Editor.Tests
             Assert.False(m_Form.ActiveDialog.IsStructureValid());
         }
 
+        /// <summary>
+        /// A dialog saved as a template and made again from it (new UUIDs) keeps its Jumps' targets.
+        /// </summary>
+        [Fact]
+        public void ADialogMadeFromATemplateKeepsItsJumpsTargets()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            Select(AddNode("TagAnswer"));
+            AddNode("Jump", greeting);
+            IDialogTemplateFactory factory = (IDialogTemplateFactory)typeof(MMainDialogForm).GetField("m_TemplateFactory", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_Form);
+            string file = Path.Combine(m_Folder, "loop.tmpl");
+            Assert.True(factory.SaveDialogAsTemplate(m_Form.ActiveDialog, file, "Loop", false, new Dictionary<string, List<MTemplateParamInfo>>()));
+
+            MCreateDialogFromTemplate window = new MCreateDialogFromTemplate();
+            Assert.True(window.InitFromTemplate(m_Form.Interface, factory, file, false));
+            IDialog made = window.Dialog;
+            Assert.Null(made.GetNodeByUUID(greeting.Properties.UUID));
+            Assert.True(made.IsStructureValid());
+        }
+
         [Fact]
         public void SavedDialogOpensWithItsNodesLinksAndTexts()
         {
