@@ -322,7 +322,7 @@ namespace AlnoTix
 
         public virtual bool CanEdit()
         {
-            return m_FileRights == EFileRights.Write;
+            return m_FileRights == EFileRights.Write || m_FileRights == EFileRights.CheckedOutByYou;
         }
 
         [Browsable(false)]

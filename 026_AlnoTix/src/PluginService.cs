@@ -469,7 +469,8 @@ namespace AlnoTix
         }
 
         /// <summary>
-        /// Retrieves a type of plugin.
+        /// Retrieves a type of plugin: a plugin of exactly that class, or the first that implements
+        /// that interface.
         /// </summary>
         /// <param name="pluginType">Plugin Type</param>
         /// <returns>IPlugin</returns>
@@ -479,7 +480,7 @@ namespace AlnoTix
             foreach (IPlugin plugin in this.m_plugins)
             {
                 current = plugin;
-                if (current.GetType() == pluginType)
+                if (current.GetType() == pluginType || (pluginType.IsInterface && pluginType.IsInstanceOfType(current)))
                 {
                     return current;
                 }

@@ -243,5 +243,67 @@ namespace Editor.Tests
             Assert.Equal(new[] { "checkout failed: Checked out by other@ws2: " + level }, errors);
             Assert.Equal(EFileRights.CheckedOutBySomeoneElse, entity.FileRights);
         }
+            /// <summary>
+        /// The framework asks for the plugin by its interface: the selection panel's Open For
+        /// Edit..., the side bar's check out before an edit (SelectionSet.OpenForEdit) and the
+        /// state read again after a file is opened (EntityController.UpdateP4Status).
+        /// </summary>
+        [Fact]
+        public void TheFrameworkFindsThePluginByItsInterfaceToCheckOutObjects()
+        {
+            ServiceManager oldServices = ToolFramework.Instance.ServiceManagerInstance;
+            ServiceManager services = new ServiceManager();
+            services.AddService(ToolFramework.Instance.MessageService);
+            services.AddService(m_PluginService);
+            services.AddService(new PanelService());
+            services.AddService(new SideBarService());
+            ToolFramework.Instance.ServiceManagerInstance = services;
+            var controller = new EntityController("Open for edit test objects");
+            SelectionPanel panel = new SelectionPanel();
+            try
+            {
+                StartPlugin(true);
+                Pump(() => m_Plugin.CLManager.GetActiveChangelistId() > 0);
+                Path[] files = { WriteFile("a.lsx", "v1"), WriteFile("b.lsx", "v1"), WriteFile("c.lsx", "v1") };
+                m_Plugin.AddFiles(files, false);
+                Changelist setup = m_Plugin.CreatePendingChangelistSync("Setup");
+                m_Plugin.MoveFilesToChangelistSync(files, setup.ChangelistId);
+                Assert.Equal(3, m_Plugin.SubmitPendingChangelistSync(setup.ChangelistId, null).Count);
+                var entities = new List<FileEntity>();
+                foreach (Path file in files)
+                {
+                    entities.Add(new FileEntity(controller, file.StringPath));
+                    controller.AddObject(entities[entities.Count - 1], false);
+                }
+                Assert.Same(m_Plugin, m_PluginService.GetPlugin(typeof(VersionControlPlugin)));
+
+                panel.Show();
+                SelectionManager.Instance.Select(null, new List<ISelectable> { entities[0] }, true);
+                var list = (System.Windows.Forms.ListView)panel.Controls.Find("ItemList", true)[0];
+                list.SelectedIndices.Add(0);
+                list.ContextMenuStrip.Items["openForEdit"].PerformClick();
+                Pump(() => !IsReadOnly(files[0]));
+
+                Assert.True(new SelectionSet(new List<ISelectable> { entities[1] }).OpenForEdit());
+                Assert.False(IsReadOnly(files[1]));
+                Assert.Equal(new List<Path> { files[0], files[1] }, m_Plugin.GetOpenedFilesSync(m_Plugin.CLManager.GetActiveChangelistId()));
+
+                // A file opened outside the objects: its object shows the state again.
+                StatusRefreshedEventArgs done = null;
+                m_Plugin.CheckOutFilesAndCallback(new[] { files[2] }, args => done = args);
+                Pump(() => done != null);
+                Assert.NotEqual(FileStatus.Open, entities[2].VersionControlStatus);
+                controller.UpdateP4Status(files[2].StringPath);
+                Assert.Equal(FileStatus.Open, entities[2].VersionControlStatus);
+            }
+            finally
+            {
+                SelectionManager.Instance.DeselectAll(null, true);
+                panel.Close();
+                panel.Dispose();
+                controller.Clear();
+                ToolFramework.Instance.ServiceManagerInstance = oldServices;
+            }
+        }
     }
 }
