@@ -26,6 +26,8 @@ namespace DortaLor {
             }
 
             MAtmosphereManager pMgr = MAtmosphereManager.Instance;
+            // Reads the level's own atmospheres first.
+            pMgr.OnLevelLoaded();
             // A level with no settings gets one called "default", so the dropdown and the controls
             // always have a target.
             if (pMgr.AtmosphereCount <= 0) {

@@ -92,10 +92,12 @@ namespace DortaLor
 
         /// <summary>
         /// A level that loaded brings back the root templates (cleared when the level before it
-        /// unloaded) and its own objects.
+        /// unloaded) and its own objects; its folder is where the level's data is kept.
         /// </summary>
         public override unsafe void OnLevelLoaded(object sender, EventArgs e)
         {
+            string bank = MGameObjectController.GetLevelTemplateBank(ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null);
+            ToolFramework.Instance.LevelDataPath = bank != null ? System.IO.Path.GetDirectoryName(bank) : null;
             Module1.dqc(s_ModManager);
             MGameObjectController.LoadLevel(ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null);
         }

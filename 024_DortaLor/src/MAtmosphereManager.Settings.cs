@@ -48,11 +48,13 @@ namespace DortaLor
             get { return ls.AtmosphereManager.GetManager(m_Api == null ? null : m_Api->mAppModule); }
         }
 
-        private static unsafe void SetColor(float* channels, System.Drawing.Color color)
+        private unsafe void SetColor(float* channels, System.Drawing.Color color)
         {
             channels[0] = color.R / 255.0f;
             channels[1] = color.G / 255.0f;
             channels[2] = color.B / 255.0f;
+            RefreshPanel(false);
+            Native->mCurrentAtmosphere.forceFading(0.000001f, true);
         }
 
         private static void SetString(ref ls.STDString target, string value)
@@ -119,9 +121,15 @@ namespace DortaLor
             get { return System.IO.Path.Combine(ToolFramework.Instance.LevelPathToSaveTo ?? string.Empty, "Atmospheres.xml"); }
         }
 
+        /// <summary>
+        /// Saves to the level's file; what is saved needs no save task any more.
+        /// </summary>
         public bool Save()
         {
-            return Save(AtmospheresFile);
+            if (!Save(AtmospheresFile))
+                return false;
+            RemoveSaveTask();
+            return true;
         }
 
         /// <summary>
@@ -180,9 +188,7 @@ namespace DortaLor
             XmlDocument document = new XmlDocument();
             document.Load(fileName);
 
-            m_Atmospheres.Clear();
-            m_AtmosphereNames.Clear();
-            m_CurrentAtmosphere = null;
+            Clear();
             Dictionary<string, PropertyInfo> properties = new Dictionary<string, PropertyInfo>();
             foreach (PropertyInfo property in SavedProperties())
                 properties[property.Name] = property;
@@ -207,6 +213,14 @@ namespace DortaLor
             StoreCurrent();
             Native->mAtmospheres.mCount = m_AtmosphereNames.Count;
             RefreshPanel(true);
+        }
+
+        private unsafe void Clear()
+        {
+            m_Atmospheres.Clear();
+            m_AtmosphereNames.Clear();
+            m_CurrentAtmosphere = null;
+            Native->mAtmospheres.mCount = 0;
         }
 
         private static string ToText(object value)

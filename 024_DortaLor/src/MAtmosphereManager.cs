@@ -194,6 +194,9 @@ namespace DortaLor
 
 		public unsafe void OnLevelLoaded()
 		{
+			// The level's own atmospheres, saved in its folder.
+			Load();
+
 			// A level with no atmospheres at all is given one named "default". This way
 			// mCurrentAtmosphere has something to refer to before the panel reads from it.
 			if (0 == ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mAtmospheres.size())
@@ -207,11 +210,12 @@ namespace DortaLor
 		}
 
 		/// <summary>
-		/// Only clears the panel's list. The pending save task and the native state are left
-		/// untouched.
+		/// Clears the panel's list; the level's atmospheres go with it. The pending save task is
+		/// left untouched.
 		/// </summary>
 		public void OnLevelUnloaded()
 		{
+			Clear();
 			PanelService panelService = (PanelService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(PanelService));
 
 			if (panelService != null)
@@ -276,11 +280,27 @@ namespace DortaLor
 		public unsafe float DistanceFogNear
 		{
 			get { return ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mDistanceFogRange[0]; }
+			set
+			{
+				ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mDistanceFogRange[0] = value;
+				RefreshPanel(false);
+
+				ls.AtmosphereManager* atMan = ls.AtmosphereManager.GetManager(m_Api->mAppModule);
+				atMan->mCurrentAtmosphere.forceFading(0.000001f, true);
+			}
 		}
 
 		public unsafe float DistanceFogFar
 		{
 			get { return ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mDistanceFogRange[1]; }
+			set
+			{
+				ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mDistanceFogRange[1] = value;
+				RefreshPanel(false);
+
+				ls.AtmosphereManager* atMan = ls.AtmosphereManager.GetManager(m_Api->mAppModule);
+				atMan->mCurrentAtmosphere.forceFading(0.000001f, true);
+			}
 		}
 
 		#endregion
@@ -333,21 +353,53 @@ namespace DortaLor
 		public unsafe float HeightFogNear
 		{
 			get { return ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogParams[0]; }
+			set
+			{
+				ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogParams[0] = value;
+				RefreshPanel(false);
+
+				ls.AtmosphereManager* atMan = ls.AtmosphereManager.GetManager(m_Api->mAppModule);
+				atMan->mCurrentAtmosphere.forceFading(0.000001f, true);
+			}
 		}
 
 		public unsafe float HeightFogFar
 		{
 			get { return ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogParams[1]; }
+			set
+			{
+				ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogParams[1] = value;
+				RefreshPanel(false);
+
+				ls.AtmosphereManager* atMan = ls.AtmosphereManager.GetManager(m_Api->mAppModule);
+				atMan->mCurrentAtmosphere.forceFading(0.000001f, true);
+			}
 		}
 
 		public unsafe float HeightFogHeight
 		{
 			get { return ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogParams[2]; }
+			set
+			{
+				ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogParams[2] = value;
+				RefreshPanel(false);
+
+				ls.AtmosphereManager* atMan = ls.AtmosphereManager.GetManager(m_Api->mAppModule);
+				atMan->mCurrentAtmosphere.forceFading(0.000001f, true);
+			}
 		}
 
 		public unsafe float HeightFogFade
 		{
 			get { return ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogParams[3]; }
+			set
+			{
+				ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mHeightFogParams[3] = value;
+				RefreshPanel(false);
+
+				ls.AtmosphereManager* atMan = ls.AtmosphereManager.GetManager(m_Api->mAppModule);
+				atMan->mCurrentAtmosphere.forceFading(0.000001f, true);
+			}
 		}
 
 		#endregion
@@ -1146,9 +1198,16 @@ namespace DortaLor
 
 		public unsafe string EnvironmentEffect
 		{
-			// This copies the native C string into a managed string. The value is read-only here,
-			// so changes to it cannot go through SetProperty.
+			// This copies the native C string into a managed string.
 			get { return new string(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mEnvironmentEffect.c_str()); }
+			set
+			{
+				SetString(ref ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mEnvironmentEffect, value);
+				RefreshPanel(false);
+
+				ls.AtmosphereManager* atMan = ls.AtmosphereManager.GetManager(m_Api->mAppModule);
+				atMan->mCurrentAtmosphere.forceFading(0.000001f, true);
+			}
 		}
 
 		#endregion

@@ -36,14 +36,22 @@ namespace DortaLor
         private readonly List<MInstance> m_Instances = new List<MInstance>();
         private readonly Random m_Random = new Random();
 
-        /// <summary>
-        /// The instances are saved with the level through the save service.
-        /// </summary>
+        private readonly InstanceSaveTask m_SaveTask;
+
         private MInstanceManager()
+        {
+            m_SaveTask = new InstanceSaveTask(this);
+        }
+
+        /// <summary>
+        /// Changed instances are saved with the level through the save service (the service
+        /// holds the task once, and drops it when it has saved).
+        /// </summary>
+        private void AddSaveTask()
         {
             SaveService saveService = ToolFramework.Instance.ServiceManagerInstance != null ? ToolFramework.Instance.ServiceManagerInstance.GetService<SaveService>() : null;
             if (saveService != null)
-                saveService.AddSaveTask(new InstanceSaveTask(this));
+                saveService.AddSaveTask(m_SaveTask);
         }
 
         public static MInstanceManager Instance
@@ -153,6 +161,7 @@ namespace DortaLor
                 m_Instances.RemoveAll(instance => instance.Resource == name);
             }
             m_CurrentResources.Clear();
+            AddSaveTask();
         }
 
         /// <summary>
@@ -176,6 +185,7 @@ namespace DortaLor
                 }
                 properties.m_Visual = replacement;
                 m_Resources[replacement.Name] = properties;
+                AddSaveTask();
                 break;
             }
         }
@@ -352,6 +362,8 @@ namespace DortaLor
                 m_Instances.Add(new MInstance { Resource = resource, Position = position, Rotation = RandomRotation(), Scale = RandomScaleValue() });
                 ++placed;
             }
+            if (placed > 0)
+                AddSaveTask();
             return placed;
         }
 
@@ -360,7 +372,10 @@ namespace DortaLor
         /// </summary>
         public int Erase(Vector3 center)
         {
-            return m_Instances.RemoveAll(instance => IsCurrent(instance) && instance.Position.Distance(center) <= Radius);
+            int erased = m_Instances.RemoveAll(instance => IsCurrent(instance) && instance.Position.Distance(center) <= Radius);
+            if (erased > 0)
+                AddSaveTask();
+            return erased;
         }
 
         private bool HasInstanceNear(string resource, Vector3 position, float distance)
@@ -395,6 +410,7 @@ namespace DortaLor
             }
             m_Instances.Clear();
             m_Instances.AddRange(kept);
+            AddSaveTask();
         }
 
         /// <summary>
@@ -407,6 +423,7 @@ namespace DortaLor
                 if (IsCurrent(instance))
                     instance.Rotation = new Vector3(0, 0, instance.Rotation.Z);
             }
+            AddSaveTask();
         }
 
         public void ReScaleAllInstances()
@@ -416,6 +433,7 @@ namespace DortaLor
                 if (IsCurrent(instance))
                     instance.Scale = RandomScaleValue();
             }
+            AddSaveTask();
         }
 
         public void RotateAllInstances()
@@ -425,6 +443,7 @@ namespace DortaLor
                 if (IsCurrent(instance))
                     instance.Rotation = RandomRotation();
             }
+            AddSaveTask();
         }
 
         /// <summary>

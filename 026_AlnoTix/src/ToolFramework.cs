@@ -171,7 +171,8 @@ namespace AlnoTix
                 m_LevelDataPath = value;
                 // The title is rebuilt from both the mod name and the level path. Whichever of the
                 // two is still unset shows as empty text.
-                MainForm.Text = "Selnotra Editor - " + m_ModName + " - " + m_LevelDataPath;
+                if (MainForm != null)
+                    MainForm.Text = "Selnotra Editor - " + m_ModName + " - " + m_LevelDataPath;
             }
         }
 

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using AlnoTix;
+using DortaLor;
+using EoCPlugin;
+using Glasses;
+using LSFrameworkPluginCSharp;
+using Xunit;
+using Vector3 = BelraLor.Vector3;
+
+namespace Editor.Tests
+{
+    /// <summary>
+    /// A level's atmospheres and painted instances over the runs of ProjectRunsTests. The
+    /// atmosphere panel's handlers call the manager with their control's name; the painter calls
+    /// the instance manager's Paint.
+    /// </summary>
+    public partial class ProjectRunsTests
+    {
+        /// <summary>
+        /// A run with the atmosphere and instance plugins (a new process has neither manager in
+        /// memory), Keep opened at its startup level, Town.
+        /// </summary>
+        void StartLevelRun()
+        {
+            foreach (Type manager in new[] { typeof(MAtmosphereManager), typeof(MInstanceManager) })
+                manager.GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            StartRun();
+            m_Plugins.AddPlugin(new AtmospherePlugin());
+            m_Plugins.AddPlugin(new InstancePlugin());
+            ToolFramework.Instance.Arguments["project"] = m_Keep;
+            Answering<EditorBrowser>(browser => Assert.Fail("The picker showed."), () => GlassesStart.OpenProject(m_Plugins));
+        }
+
+        /// <summary>
+        /// What the save prompt lists.
+        /// </summary>
+        List<string> Pending()
+        {
+            return ((List<SaveTask>)typeof(SaveService).GetField("m_SaveTasks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_Save)).Select(task => task.Info).ToList();
+        }
+
+        static string LevelFile(string level, string file)
+        {
+            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(MGameObjectController.GetLevelTemplateBank(level)), file);
+        }
+
+        static object[] Dusk(MAtmosphereManager atmospheres)
+        {
+            atmospheres.SetTargetAtmosphere("Dusk");
+            return new object[] { atmospheres.DistanceFogEnabled, atmospheres.SunYaw, atmospheres.DistanceFogNear, atmospheres.DistanceFogFar, atmospheres.HeightFogNear, atmospheres.HeightFogFar, atmospheres.HeightFogHeight, atmospheres.HeightFogFade, atmospheres.EnvironmentEffect };
+        }
+
+        [Fact]
+        public void AtmospheresMadeOnALevel_OpenWithItNextRun_WithNothingToSave_ChangesAfterASaveAreSaved_AndAnotherLevelHasItsOwn()
+        {
+            FirstRun();
+            StartLevelRun();
+            MAtmosphereManager atmospheres = MAtmosphereManager.Instance;
+            Assert.Equal(new[] { "default" }, atmospheres.AtmosphereNames);
+            atmospheres.AddNewAtmosphere("Dusk");
+            atmospheres.SetProperty("DistanceFogEnabled", true);
+            atmospheres.SetProperty("SunYaw", 45f);
+            string[] fogBoxes = { "DistanceFogNear", "DistanceFogFar", "HeightFogNear", "HeightFogFar", "HeightFogHeight", "HeightFogFade" };
+            for (int i = 0; i < fogBoxes.Length; ++i)
+                atmospheres.SetProperty(fogBoxes[i], i + 1.5f);
+            atmospheres.SetProperty("EnvironmentEffect", "Rain");
+            CommandService commands = ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>();
+            commands.Undo();
+            commands.Undo();
+            Assert.Equal(0f, atmospheres.HeightFogFade);
+            commands.Redo();
+            commands.Redo();
+            Assert.True(m_Save.PerformSaveTasks());
+            atmospheres.SetProperty("HeightFogFade", 9f);
+            Assert.Equal(new[] { "Atmospheres" }, Pending());
+            Assert.True(m_Save.PerformSaveTasks());
+
+            // Camp gets its own default, saved in its own folder.
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Camp"));
+            Assert.Equal(new[] { "default" }, atmospheres.AtmosphereNames);
+            Assert.True(m_Save.PerformSaveTasks());
+            Assert.True(File.Exists(LevelFile("Camp", "Atmospheres.xml")));
+            NewProcess();
+
+            StartLevelRun();
+            Assert.Equal(new[] { "default", "Dusk" }, MAtmosphereManager.Instance.AtmosphereNames);
+            Assert.Empty(Pending());
+            Assert.Equal(new object[] { true, 45f, 1.5f, 2.5f, 3.5f, 4.5f, 5.5f, 9f, "Rain" }, Dusk(MAtmosphereManager.Instance));
+        }
+
+        [Fact]
+        public unsafe void InstancesPaintedOnALevel_AreListedToSave_AndSavedInItsFolder_APaintAfterASaveToo_AndOpenWithItNextRun()
+        {
+            FirstRun();
+            StartLevelRun();
+            MInstanceManager instances = MInstanceManager.Instance;
+            Assert.DoesNotContain("Instances", Pending());
+            ls.Resource* bush = ls.Globals.ResourceManager_AddResource(ls.Globals.GetResourceManager(), ls.EResourceType.VISUAL, "", "Visuals", "Bush", false);
+            instances.CurrentResources.Add(new InstanceProperties { m_Visual = (VisualResource)DortaLor.Resource.Create(bush) });
+            Assert.NotEqual(0, instances.Paint(new Vector3(10, 0, 10)));
+            Assert.Contains("Instances", Pending());
+            Assert.True(m_Save.PerformSaveTasks());
+            Assert.NotEqual(0, instances.Paint(new Vector3(50, 0, 50)));
+            Assert.Contains("Instances", Pending());
+            Assert.True(m_Save.PerformSaveTasks());
+            int town = instances.InstanceCount;
+
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Camp"));
+            Assert.Empty(instances.Instances);
+            Assert.NotEqual(0, instances.Paint(new Vector3(10, 0, 10)));
+            Assert.True(m_Save.PerformSaveTasks());
+            Assert.True(File.Exists(LevelFile("Camp", "Instances.txt")));
+            NewProcess();
+
+            StartLevelRun();
+            Assert.Equal(town, MInstanceManager.Instance.InstanceCount);
+        }
+    }
+}
