@@ -19,5 +19,11 @@ namespace DortaLor
         {
             return m_Manager.Save();
         }
+
+        protected override bool Cancel()
+        {
+            m_Manager.CancelSave();
+            return true;
+        }
     }
 }

@@ -133,6 +133,14 @@ namespace DortaLor
         }
 
         /// <summary>
+        /// The save prompt was answered No: the next change queues a save again.
+        /// </summary>
+        internal void CancelSave()
+        {
+            RemoveSaveTask();
+        }
+
+        /// <summary>
         /// Writes every atmosphere, each setting as a named value.
         /// </summary>
         public bool Save(string fileName)

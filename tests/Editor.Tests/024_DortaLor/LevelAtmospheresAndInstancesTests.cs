@@ -78,6 +78,12 @@ namespace Editor.Tests
             atmospheres.SetProperty("HeightFogFade", 9f);
             Assert.Equal(new[] { "Atmospheres" }, Pending());
             Assert.True(m_Save.PerformSaveTasks());
+            // A change whose save is declined (No) is queued again at the next change.
+            atmospheres.SetProperty("SunYaw", 50f);
+            Assert.True(m_Save.CancelSaveTasks());
+            atmospheres.SetProperty("SunYaw", 45f);
+            Assert.Equal(new[] { "Atmospheres" }, Pending());
+            Assert.True(m_Save.PerformSaveTasks());
 
             // Camp gets its own default, saved in its own folder.
             Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Camp"));
