@@ -2,8 +2,9 @@ using System;
 
 // Stand-in for the engine's GameObjects namespace (the game object, trigger and terrain types as
 // the editor's older code names them): plain data the editor reads and writes through pointers.
-// Terrain layers live in the template's buffer; terrain objects, debug and physics objects are
-// opaque and render nothing.
+// Terrain layers live in the template's buffer; a terrain keeps its patch grid, written to and
+// read from the data file its template names; debug and physics objects are opaque and render
+// nothing.
 namespace GameObjects
 {
     public enum ETriggerPhysicsType
@@ -220,15 +221,16 @@ namespace GameObjects
     }
 
     /// <summary>
-    /// Free functions on terrain templates and objects. Template layers are edited in place;
-    /// terrain objects hold no data in the stand-in.
+    /// Free functions on terrain templates and objects. Template layers are edited in place; a
+    /// terrain's data file holds its patch grid, its meta data file which layers are hidden.
     /// </summary>
     public static unsafe class Ext
     {
         private static readonly System.Collections.Generic.Dictionary<System.IntPtr, System.IntPtr> s_Terrains = new System.Collections.Generic.Dictionary<System.IntPtr, System.IntPtr>();
 
         /// <summary>
-        /// The terrain object made from a terrain template (one patch until it is resized).
+        /// The terrain object made from a terrain template: the patch grid of the data file that
+        /// the template names beside its own file, else one patch until it is resized.
         /// </summary>
         public static ls.Terrain* GetTerrain(eoc.TerrainTemplate* template)
         {
@@ -238,8 +240,31 @@ namespace GameObjects
                 terrain = System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(ls.Terrain));
                 *(ls.Terrain*)terrain = new ls.Terrain { TerrainId = s_Terrains.Count + 1, PatchesX = 1, PatchesY = 1 };
                 s_Terrains.Add((System.IntPtr)template, terrain);
+                string file = template->TemplateName.mData != null && template->Base.mFileName.mData != null
+                    ? System.IO.Path.Combine(System.IO.Path.GetDirectoryName(LocalPath(new string(template->Base.mFileName.mData))), new string(template->TemplateName.mData)) : null;
+                string[] patches = file != null && System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file).Split('\t') : null;
+                if (patches != null && patches.Length == 3 && patches[0] == "Patches")
+                {
+                    ((ls.Terrain*)terrain)->PatchesX = int.Parse(patches[1]);
+                    ((ls.Terrain*)terrain)->PatchesY = int.Parse(patches[2]);
+                }
             }
             return (ls.Terrain*)terrain;
+        }
+
+        private static string LocalPath(string file)
+        {
+            return file.Replace('\\', System.IO.Path.DirectorySeparatorChar);
+        }
+
+        /// <summary>
+        /// Writes the text into the file, making its folder when missing.
+        /// </summary>
+        private static void WriteFile(char* fileName, string text)
+        {
+            string file = LocalPath(new string(fileName));
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+            System.IO.File.WriteAllText(file, text);
         }
 
         public static void SwapLayersInTemplate(eoc.TerrainTemplate* template, int index1, int index2)
@@ -270,17 +295,22 @@ namespace GameObjects
         {
         }
 
+        /// <summary>
+        /// Names the file of the terrain's data, which the template is saved with.
+        /// </summary>
         public static void SetTemplateName(eoc.TerrainTemplate* template, sbyte* name)
         {
-            template->Base.mName.mData = name;
+            template->TemplateName.Set(new string(name));
         }
 
         public static void SaveData(ls.Terrain* terrain, char* fileName)
         {
+            WriteFile(fileName, "Patches\t" + terrain->PatchesX + "\t" + terrain->PatchesY);
         }
 
         public static void SaveMetaData(ls.Terrain* terrain, char* fileName)
         {
+            WriteFile(fileName, "HiddenLayers\t" + terrain->HiddenLayers);
         }
 
         public static TerrainManager* GetLoadedTerrainManager(void* client)

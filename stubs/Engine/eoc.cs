@@ -82,6 +82,8 @@ namespace eoc
         public ls.FixedString TerrainMaterial;
         public uint LayerSettingCount;
         public GameObjects.TerrainLayerSettingBuffer LayerSettings;
+        // The file of the terrain's data, beside the template's file; empty until it is saved.
+        public ls.FixedString TemplateName;
     }
 
     public unsafe struct AiGridVisual

@@ -8,7 +8,8 @@ using System.Runtime.InteropServices;
 // (placed objects) of the levels. A template is a GameObjectTemplate (the typed templates keep it
 // first) with its type name, id, the ids of the templates it groups (a prefab's objects) and, for
 // a wall construction, its walls (the ids of each wall's pieces) and the intersections joining
-// them, for a level template its sub-level's name and persistence flags. A bank is a file of the
+// them, for a level template its sub-level's name and persistence flags, for a terrain the name
+// of its data file. A bank is a file of the
 // object visitor's rows: a "Template" row (type, id) and the rows of its values after it. A root
 // template (one without a root template of its own) is known to the global template manager by
 // its id.
@@ -34,7 +35,7 @@ namespace ls
         {
             get
             {
-                return Math.Max(Math.Max(Math.Max(sizeof(LightProbeTemplate), sizeof(GameObjects.TriggerTemplate)), Math.Max(sizeof(eoc.CharacterTemplate), sizeof(eoc.ItemTemplate))), sizeof(SplineTemplate));
+                return Math.Max(Math.Max(Math.Max(sizeof(LightProbeTemplate), sizeof(GameObjects.TriggerTemplate)), Math.Max(sizeof(eoc.CharacterTemplate), sizeof(eoc.ItemTemplate))), Math.Max(sizeof(SplineTemplate), sizeof(eoc.TerrainTemplate)));
             }
         }
 
@@ -283,6 +284,10 @@ namespace ls
             {
                 rows.Add(new[] { "Stats", Text(((eoc.ItemTemplate*)template)->Stats), Text(((eoc.ItemTemplate*)template)->EquipmentStats) });
             }
+            else if (type == "terrain")
+            {
+                rows.Add(new[] { "Terrain", Text(((eoc.TerrainTemplate*)template)->TemplateName) });
+            }
             else if (type == "LevelTemplate")
             {
                 LevelTemplate* level = (LevelTemplate*)template;
@@ -329,6 +334,9 @@ namespace ls
                     ((LevelTemplate*)template)->mSubLevelName.Set(row[1]);
                     ((LevelTemplate*)template)->mPersistent = bool.Parse(row[2]);
                     ((LevelTemplate*)template)->mIsStartingActive = bool.Parse(row[3]);
+                    break;
+                case "Terrain":
+                    ((eoc.TerrainTemplate*)template)->TemplateName.Set(row[1]);
                     break;
                 case "LightProbe":
                     LightProbeTemplate* probe = (LightProbeTemplate*)template;

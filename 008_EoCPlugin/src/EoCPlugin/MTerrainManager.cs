@@ -27,6 +27,12 @@ namespace EoCPlugin
         private MTerrainManager()
         {
             DefaultXML = "terrains-";
+            AddTemplateType("terrain");
+        }
+
+        protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
+        {
+            return new MTerrainTemplate(owner, (eoc.TerrainTemplate*)template, null);
         }
 
         public override string Name
@@ -88,6 +94,22 @@ namespace EoCPlugin
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Each terrain kept in the file writes its data beside it, its meta data and editor data
+        /// to the editor data folder, before the file itself is written.
+        /// </summary>
+        public override bool DoSave(Path fileName)
+        {
+            bool saved = true;
+            foreach (Entity entity in Objects.Values)
+            {
+                MTerrainTemplate terrain = entity as MTerrainTemplate;
+                if (terrain != null && new Path(terrain.FileName) == fileName)
+                    saved &= terrain.SaveData(terrain.GUID + ".terrain") && terrain.SaveMetaData(terrain.GUID + ".meta") && terrain.SaveEditorData();
+            }
+            return saved && base.DoSave(fileName);
         }
 
         public override void Clear()

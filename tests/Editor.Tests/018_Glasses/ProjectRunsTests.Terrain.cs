@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using AlnoTix;
+using DortaLor;
+using EoCPlugin;
+using Glasses;
+using LSFrameworkPluginCSharp;
+using Xunit;
+using Vector3 = BelraLor.Vector3;
+
+namespace Editor.Tests
+{
+    /// <summary>
+    /// Terrains: the project's root templates hold the terrain Ground, Town's saved objects the
+    /// terrain Hill; the terrain and AI plugins as InitPlugins adds them.
+    /// </summary>
+    public partial class ProjectRunsTests
+    {
+        readonly Guid m_GroundRoot = Guid.NewGuid(), m_Hill = Guid.NewGuid();
+
+        /// <summary>
+        /// A run that opens Keep (made by the picker in the first run) at Town; returns Hill.
+        /// </summary>
+        MTerrainTemplate OpenTerrains(bool first, out TerrainPlugin terrains)
+        {
+            StartRun();
+            terrains = new TerrainPlugin();
+            m_Plugins.AddPlugin(terrains);
+            m_Plugins.AddPlugin(new AIPlugin());
+            // What the terrain plugin's Start does first; its size mode's gizmo has WPF colours,
+            // which Mono can't load.
+            terrains.RegisterPanel();
+            if (first)
+            {
+                string bank = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public", m_Keep, "RootTemplates", "RootTemplates.lsx");
+                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
+                File.WriteAllLines(bank, new[] { "Template\tterrain\t" + m_GroundRoot, "Name\tGround" });
+                Answering<EditorBrowser>(browser => Create(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(MGameObjectController.GetLevelTemplateBank("Town")));
+                File.WriteAllLines(MGameObjectController.GetLevelTemplateBank("Town"), new[] { "Template\tterrain\t" + m_Hill, "Name\tHill", "LevelName\tTown", "RootTemplate\t" + m_GroundRoot });
+            }
+            else
+            {
+                Answering<EditorBrowser>(browser => Open(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            }
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            return Assert.IsType<MTerrainTemplate>(MTerrainManager.Instance.Objects[m_Hill]);
+        }
+
+        [Fact]
+        public void ATerrainPlacedFromItsRootTemplate_AndTheLevels_AreListedAndPickedInTheTerrainPanel_AndTheAiGridCoversThem()
+        {
+            TerrainPlugin terrains;
+            MTerrainTemplate hill = OpenTerrains(true, out terrains);
+            Assert.IsType<MTerrainTemplate>(FrameworkPlugin.TemplateManager.Objects[m_GroundRoot]);
+            MTerrainTemplate ground = Assert.IsType<MTerrainTemplate>(EntityRegistry.Instance.CreateObjectAt(m_GroundRoot, new Vector3(64, 0, 0), true, false));
+
+            // The toolbar's Terrain button, then a row picked in the panel's list.
+            terrains.CreatePanel(null, EventArgs.Empty);
+            ListView list = (ListView)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("TerrainPanel").Controls.Find("m_lstPalettes", true)[0];
+            Assert.Equal(new[] { "Ground", "Hill" }, list.Items.Cast<ListViewItem>().Select(item => item.Text).OrderBy(name => name));
+            list.Items[ground.GUID.ToString()].Selected = true;
+            Assert.Same(ground, MTerrainManager.Instance.ActiveTerrain);
+
+            // The AI grid panel's Generate (what its worker runs): two patches of 64 m, 0.5 m cells.
+            AiGridManager.Instance.GenerateFull();
+            Assert.Equal(new[] { 256, 128 }, new[] { AiGridManager.Instance.Width, AiGridManager.Instance.Height });
+        }
+
+        [Fact]
+        public void ResizeTerrain_RefusesASizeWithoutPatches_ChangesTheLevelsTerrain_WhichTheNextRunOpensWithItsSize()
+        {
+            TerrainPlugin terrains;
+            MTerrainTemplate hill = OpenTerrains(true, out terrains);
+            SelectionManager.Instance.Select(null, new List<ISelectable> { hill }, true);
+
+            // Level > Resize Terrain...: 63 m off the left of its one patch leaves none, and the
+            // form stays open; then two patches added on the right.
+            Answering<ResizeTerrainForm>(form =>
+            {
+                ((TabControl)form.Controls.Find("m_tcControl", true)[0]).SelectedIndex = 1;
+                ((NumericUpDown)form.Controls.Find("m_numMetersLeft", true)[0]).Value = -63;
+                ((Button)form.Controls.Find("m_btnOk", true)[0]).PerformClick();
+                Assert.True(form.Visible && hill.PatchesWidth == 1);
+                ((TabControl)form.Controls.Find("m_tcControl", true)[0]).SelectedIndex = 0;
+                ((NumericUpDown)form.Controls.Find("m_numPatchesRight", true)[0]).Value = 2;
+                ((Button)form.Controls.Find("m_btnOk", true)[0]).PerformClick();
+            }, () => terrains.OnResizeTerrain(null, EventArgs.Empty));
+            Assert.Equal(3, hill.PatchesWidth);
+            Assert.True(MTerrainManager.Instance.HasSaveTask);
+            Assert.True(m_Save.PerformSaveTasks());
+            Assert.True(File.Exists(System.IO.Path.Combine(ToolFramework.Instance.EditorDataPath, "Mods", m_Keep, "Levels", "Town", m_Hill + ".data")));
+            NewProcess();
+
+            hill = OpenTerrains(false, out terrains);
+            Assert.Equal(new[] { 3, 1 }, new[] { hill.PatchesWidth, hill.PatchesHeight });
+        }
+    }
+}
