@@ -9,10 +9,9 @@ using System.Runtime.InteropServices;
 // first) with its type name, id, the ids of the templates it groups (a prefab's objects) and, for
 // a wall construction, its walls (the ids of each wall's pieces) and the intersections joining
 // them, for a level template its sub-level's name and persistence flags, for a terrain the name
-// of its data file. A bank is a file of the
-// object visitor's rows: a "Template" row (type, id) and the rows of its values after it. A root
-// template (one without a root template of its own) is known to the global template manager by
-// its id.
+// of its data file. A bank is a file of the object visitor's rows: a "Template" row (type, id)
+// and the rows of its values after it. A root template (one without a root template of its own)
+// is known to the global template manager by its id.
 namespace ls
 {
     public static unsafe partial class Globals
