@@ -11,9 +11,6 @@ namespace DortaLor
     /// </summary>
     public class MDecal : MGameObjectTemplate
     {
-        private EDecalType m_DecalType;
-        private string m_DecalUUID = string.Empty;
-
         public unsafe MDecal(EntityController controller, ls.GameObjectTemplate* clientTemplate, ls.GameObjectTemplate* serverTemplate)
             : base(controller, clientTemplate, serverTemplate)
         {
@@ -38,11 +35,11 @@ namespace DortaLor
         [Category("Decal"), ReadOnly(true)]
         public virtual EDecalType DecalType
         {
-            get { return m_DecalType; }
+            get { return (EDecalType)GetInt("DecalType", 0); }
             set
             {
-                EDecalType old = m_DecalType;
-                m_DecalType = value;
+                EDecalType old = DecalType;
+                SetGameValue("DecalType", (int)value);
                 NotifyPropertyChanged("DecalType", old);
             }
         }
@@ -54,8 +51,40 @@ namespace DortaLor
         [Browsable(false)]
         public virtual string DecalUUID
         {
-            get { return m_DecalUUID; }
-            set { m_DecalUUID = value ?? string.Empty; }
+            get { return GetString("DecalUUID"); }
+            set { SetGameValue("DecalUUID", value ?? string.Empty); }
+        }
+
+        /// <summary>
+        /// The material a painted decal is drawn with (its resource's GUID).
+        /// </summary>
+        [Category("Decal")]
+        public virtual string Material
+        {
+            get { return GetString("Material"); }
+            set
+            {
+                string old = Material;
+                SetGameValue("Material", value ?? string.Empty);
+                NotifyPropertyChanged("Material", old);
+            }
+        }
+
+        /// <summary>
+        /// How far a painted decal reaches across, and how deep it is projected.
+        /// </summary>
+        [Category("Decal"), ReadOnly(true)]
+        public virtual float DecalSize
+        {
+            get { return GetFloat("DecalSize", 1.0f); }
+            set { SetGameValue("DecalSize", value); }
+        }
+
+        [Category("Decal"), ReadOnly(true)]
+        public virtual float DecalDepth
+        {
+            get { return GetFloat("DecalDepth", 1.0f); }
+            set { SetGameValue("DecalDepth", value); }
         }
     }
 }

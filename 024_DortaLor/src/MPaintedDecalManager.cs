@@ -7,21 +7,22 @@ namespace DortaLor
 {
     /// <summary>
     /// Keeps the decal painter's preview decal (material, projection, size, depth, rotation and
-    /// their random ranges) and the painted decals placed with it; the engine projects them onto
-    /// the level.
+    /// their random ranges) and places painted decals with it: decals of the level (the decal
+    /// manager keeps them, with their type, id, material, size and depth, in the level's bank).
+    /// The engine projects each onto the meshes of the level where it stands; the polygons so
+    /// generated are kept by the decal's id until the decal is generated again.
     /// </summary>
     public class MPaintedDecalManager
     {
         private static MPaintedDecalManager s_Instance;
 
-        private readonly Dictionary<string, string> m_PlacedDecals = new Dictionary<string, string>();
+        private readonly Dictionary<string, int> m_PlacedDecals = new Dictionary<string, int>();
         private readonly Random m_Random = new Random();
         private bool m_OpenForEdit;
         private bool m_DecalsVisible = true;
         private bool m_PreviewVisible;
         private Ray m_PreviewRay;
         private int m_PreviewPolygonCount;
-        private int m_TotalPolygonCount;
 
         public static MPaintedDecalManager Instance
         {
@@ -74,9 +75,18 @@ namespace DortaLor
             m_DecalsVisible = !m_DecalsVisible;
         }
 
+        /// <summary>
+        /// The polygons generated for the painted decals that are in the level.
+        /// </summary>
         public int GetTotalPolygonCount()
         {
-            return m_TotalPolygonCount;
+            int total = 0, count;
+            foreach (MDecal decal in GetPaintedDecals())
+            {
+                if (m_PlacedDecals.TryGetValue(decal.DecalUUID, out count))
+                    total += count;
+            }
+            return total;
         }
 
         public int GetPreviewPolygonCount()
@@ -88,6 +98,8 @@ namespace DortaLor
         {
             m_PreviewRay = ray;
             m_PreviewVisible = PreviewDecalMaterial != null;
+            PickResult pick = Pick(ray);
+            m_PreviewPolygonCount = pick.Hit ? CountPolygons(pick.Position, PreviewDecalSize, PreviewDecalDepth) : 0;
         }
 
         public void HidePreviewDecal()
@@ -96,23 +108,55 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Places a decal with the preview's settings where the ray points. Nothing is placed
-        /// without a material or while the data is not open for edit.
+        /// Places a painted decal of the loaded level with the preview's settings where the ray
+        /// hits the level, as one undo step. Nothing is placed without a material, while the data
+        /// is not open for edit, or where the ray hits nothing.
         /// </summary>
-        public void PlacePreviewDecal(Ray ray)
+        public unsafe void PlacePreviewDecal(Ray ray)
         {
             if (!m_OpenForEdit || String.IsNullOrEmpty(PreviewDecalMaterial))
                 return;
 
             m_PreviewRay = ray;
-            m_PlacedDecals.Add(Guid.NewGuid().ToString(), PreviewDecalMaterial);
-            m_TotalPolygonCount += m_PreviewPolygonCount;
+            PickResult pick = Pick(ray);
+            string level = ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null;
+            string bank = MGameObjectController.GetLevelTemplateBank(level);
+            if (!pick.Hit || bank == null)
+                return;
 
-            // The next preview gets its own random size and rotation within the ranges.
+            // Each decal gets its own random size and rotation within the ranges.
             if (PreviewDecalRandomSizeEnabled)
                 PreviewDecalSize = PreviewDecalRandomSizeMin + (float)m_Random.NextDouble() * (PreviewDecalRandomSizeMax - PreviewDecalRandomSizeMin);
             if (PreviewDecalRandomRotationEnabled)
                 PreviewDecalRotation = PreviewDecalRandomRotationMin + (float)m_Random.NextDouble() * (PreviewDecalRandomRotationMax - PreviewDecalRandomRotationMin);
+
+            CommandService commandService = ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>();
+            CreateCommand command = new CreateCommand();
+            command.Identifier = "Paint decal";
+            commandService.StartCommand(command);
+            EntityNewOperation createOperation = new EntityNewOperation();
+            commandService.AddOperationToCurrentCommand(createOperation);
+
+            // Made from the painter's decal of its id rather than from a root template, it is an
+            // object of the level (which can be deleted), not a root template.
+            string decalUUID = Guid.NewGuid().ToString();
+            ls.GameObjectTemplate* template = ls.Globals.Template_Create("decal", Guid.NewGuid(), "PaintedDecal");
+            template->mRootTemplate.Set(decalUUID);
+            template->mLevelName.Set(level);
+            template->mFileName.Set(bank);
+            template->mTranslate = new ls.Vector3 { x = pick.Position.X, y = pick.Position.Y, z = pick.Position.Z };
+            template->mRotate = new ls.Vector3 { y = PreviewDecalRotation };
+            MGameObjectController kind;
+            MDecal decal = (MDecal)MGameObjectController.Wrap(null, template, out kind);
+            decal.DecalType = EDecalType.EDecalType_DecalPainted;
+            decal.DecalUUID = decalUUID;
+            decal.Material = PreviewDecalMaterial;
+            decal.DecalSize = PreviewDecalSize;
+            decal.DecalDepth = PreviewDecalDepth;
+            kind.AddObject(decal, true);
+            createOperation.SetEntity(decal);
+            commandService.StopCommand();
+            RegenerateDecal(decal.DecalUUID);
 
             if (DecalPlaced != null)
                 DecalPlaced(this, EventArgs.Empty);
@@ -123,35 +167,106 @@ namespace DortaLor
         /// </summary>
         public void ReplaceMaterial(string oldMaterialGUID, string newMaterialGUID)
         {
-            foreach (string uuid in new List<string>(m_PlacedDecals.Keys))
+            foreach (MDecal decal in GetPaintedDecals())
             {
-                if (m_PlacedDecals[uuid] == oldMaterialGUID)
-                    m_PlacedDecals[uuid] = newMaterialGUID;
+                if (decal.Material == oldMaterialGUID)
+                    decal.Material = newMaterialGUID;
             }
         }
 
+        /// <summary>
+        /// Projects the painted decal with the id onto the level again where it now stands.
+        /// </summary>
         public void RegenerateDecal(string decalUUID)
         {
+            foreach (MDecal decal in GetPaintedDecals())
+            {
+                if (decal.DecalUUID == decalUUID)
+                    m_PlacedDecals[decalUUID] = CountPolygons(decal.Position, decal.DecalSize, decal.DecalDepth);
+            }
         }
 
+        /// <summary>
+        /// Placing and regenerating project a decal at once; nothing waits for a later frame.
+        /// </summary>
         public void Update(double currentTime, float deltaTime)
         {
         }
 
+        /// <summary>
+        /// The painted decals are decals of the level, which the decal manager's save writes; the
+        /// polygons are generated again when the level starts.
+        /// </summary>
         public void Save()
         {
         }
 
+        /// <summary>
+        /// Generates the painted decals of the level that started.
+        /// </summary>
         public void OnLevelStarted()
         {
+            foreach (MDecal decal in GetPaintedDecals())
+                RegenerateDecal(decal.DecalUUID);
         }
 
         public void OnLevelUnloaded()
         {
             m_PlacedDecals.Clear();
-            m_TotalPolygonCount = 0;
             m_PreviewVisible = false;
             m_OpenForEdit = false;
+        }
+
+        private static List<MDecal> GetPaintedDecals()
+        {
+            List<MDecal> decals = new List<MDecal>();
+            foreach (Entity entity in MDecalManager.Instance.Objects.Values)
+            {
+                MDecal decal = entity as MDecal;
+                if (decal != null && decal.DecalType == EDecalType.EDecalType_DecalPainted)
+                    decals.Add(decal);
+            }
+            return decals;
+        }
+
+        private static PickResult Pick(Ray ray)
+        {
+            IRayCaster rayCaster = ToolFramework.Instance.RayCaster;
+            return (rayCaster != null ? rayCaster.Pick(ray, true, -1) : null) ?? new PickResult();
+        }
+
+        /// <summary>
+        /// The triangles of the level's meshes that a decal projected down at the position
+        /// reaches: those whose bounds meet the decal's box (size across, depth deep).
+        /// </summary>
+        private static unsafe int CountPolygons(Vector3 position, float size, float depth)
+        {
+            float[] center = { position.X, position.Y, position.Z };
+            float[] half = { size * 0.5f, depth * 0.5f, size * 0.5f };
+            int count = 0;
+            foreach (Entity entity in EntityRegistry.Instance.RegisteredObjects)
+            {
+                MGameObjectTemplate placed = entity as MGameObjectTemplate;
+                ls.IGameObject* mesh = placed != null && !(entity is MDecal) && !String.IsNullOrEmpty(entity.LevelName) ? placed.GetClientGameObject() : null;
+                for (int t = 0; mesh != null && t + 2 < mesh->mIndexCount; t += 3)
+                {
+                    bool meets = true;
+                    for (int axis = 0; axis < 3; ++axis)
+                    {
+                        float min = float.MaxValue, max = float.MinValue;
+                        for (int corner = 0; corner < 3; ++corner)
+                        {
+                            float value = mesh->mVertices[mesh->mIndices[t + corner] * 3 + axis];
+                            min = Math.Min(min, value);
+                            max = Math.Max(max, value);
+                        }
+                        meets = meets && min <= center[axis] + half[axis] && max >= center[axis] - half[axis];
+                    }
+                    if (meets)
+                        count++;
+                }
+            }
+            return count;
         }
     }
 }
