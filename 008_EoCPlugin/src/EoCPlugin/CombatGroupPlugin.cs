@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Reflection;
 
@@ -56,6 +57,7 @@ namespace EoCPlugin
                 if (panel != null)
                 {
                     panel.OnLevelStarted();
+                    ListGroups(panel.CombatGroups);
                 }
             }
         }
@@ -94,6 +96,13 @@ namespace EoCPlugin
                 var panel = new CombatGroupPanel();
                 panel.XMLExportGroups += ExportGroupsToExcel;
                 panel.WikiExportGroups += ExportGroupsToWiki;
+                panel.AddGroup += () => AddGroup(panel.CombatGroups);
+                panel.AddEditorSelected += group => AddEditorSelected(panel.CombatGroups, group);
+                panel.ModifyGroup += ModifyGroup;
+                panel.DeleteGroup += items => DeleteGroup(panel.CombatGroups, items);
+                panel.SelectGroup += SelectGroup;
+                // "Add selected" is offered while characters are selected in the editor.
+                SelectionManager.Instance.SelectionChanged += (sender, e) => panel.GroupItemAddEnabled = SelectionManager.Instance.CurrentSelection.OfType<MCharacter>().Any();
                 // The panel is added docked as a document, then hidden at once, so it stays out of
                 // view until the button is pressed.
                 panelService.AddPanel(panel, "Combat Group Panel", EDockState.Document);

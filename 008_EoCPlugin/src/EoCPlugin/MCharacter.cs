@@ -244,6 +244,45 @@ namespace EoCPlugin
             }
         }
 
+        /// <summary>
+        /// The combat group the character fights in (its GUID, as the combat group panel gives
+        /// it); empty when it is in none.
+        /// </summary>
+        [Category("Combat")]
+        public string CombatGroupID
+        {
+            get { return GetString("CombatGroupID"); }
+            set
+            {
+                string old = CombatGroupID;
+                SetGameValue("CombatGroupID", value ?? string.Empty);
+                NotifyPropertyChanged("CombatGroupID", old);
+            }
+        }
+
+        /// <summary>
+        /// The notes of the character's combat group (its name, level and wiki texts), kept with
+        /// each member as name and text pairs.
+        /// </summary>
+        [Browsable(false)]
+        public CombatGroupMetadata CombatGroupMetadata
+        {
+            get
+            {
+                CombatGroupMetadata metadata = new CombatGroupMetadata();
+                string[] value = GetGameValue("CombatGroupMetadata") ?? new string[0];
+                for (int i = 0; i + 1 < value.Length; i += 2)
+                    typeof(CombatGroupMetadata).GetProperty(value[i]).SetValue(metadata, value[i + 1]);
+                return metadata;
+            }
+            set
+            {
+                CombatGroupMetadata old = CombatGroupMetadata;
+                SetGameValue("CombatGroupMetadata", typeof(CombatGroupMetadata).GetProperties().SelectMany(p => new[] { p.Name, (string)p.GetValue(value) ?? string.Empty }));
+                NotifyPropertyChanged("CombatGroupMetadata", old);
+            }
+        }
+
         private static SkillList ReadSkills(string[] value)
         {
             SkillList skills = new SkillList();

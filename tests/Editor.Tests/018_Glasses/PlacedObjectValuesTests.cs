@@ -29,7 +29,7 @@ namespace Editor.Tests
     /// module and no template in memory, and reads them from the files.
     /// </summary>
     [Collection("AlnoTix framework")]
-    public unsafe class PlacedObjectValuesTests : IDisposable
+    public unsafe partial class PlacedObjectValuesTests : IDisposable
     {
         readonly string m_Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "values-" + Guid.NewGuid().ToString("N"));
         readonly string m_Project = "Values" + Guid.NewGuid().ToString("N");
