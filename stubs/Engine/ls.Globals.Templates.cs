@@ -117,6 +117,12 @@ namespace ls
             return s_TemplateRecords.TryGetValue((IntPtr)template, out record) ? record.Intersections.ToArray() : new Guid[0];
         }
 
+        public static void Template_SetWalls(GameObjectTemplate* template, List<Guid[]> walls, Guid[] intersections)
+        {
+            s_TemplateRecords[(IntPtr)template].Walls = new List<Guid[]>(walls);
+            s_TemplateRecords[(IntPtr)template].Intersections = new List<Guid>(intersections);
+        }
+
         /// <summary>
         /// Reads the bank: each template in it takes the file's values (a template the engine
         /// already has keeps its place). An absent or unreadable bank holds no templates.

@@ -7,7 +7,8 @@ namespace EoCPlugin
     /// <summary>
     /// A wall construction placed in a level: its walls and the intersections that join them.
     /// Deleting selected parts removes the selected pieces and intersections; a construction with
-    /// nothing left is empty and is deleted by the wall manager.
+    /// nothing left is empty and is deleted by the wall manager. Its name, walls and intersections
+    /// are kept in the engine's template.
     /// </summary>
     public class MWallConstruction : Entity
     {
@@ -66,12 +67,42 @@ namespace EoCPlugin
             return null;
         }
 
-        public void DeleteSelected()
+        /// <summary>
+        /// The engine's template, which the save writes, keeps the walls and intersections left.
+        /// </summary>
+        public unsafe void DeleteSelected()
         {
-            m_Intersections.RemoveAll(i => i.IsSelected);
+            int removed = m_Intersections.RemoveAll(i => i.IsSelected);
             foreach (MWall wall in m_Walls)
-                wall.GetPieces().RemoveAll(p => p.IsSelected);
+                removed += wall.GetPieces().RemoveAll(p => p.IsSelected);
             m_Walls.RemoveAll(w => w.GetPieces().Count == 0);
+            if (removed == 0)
+                return;
+            ls.Globals.Template_SetWalls(ls.Globals.Template_Find(GUID), m_Walls.ConvertAll(w => w.GetPieces().ConvertAll(p => p.GUID).ToArray()), m_Intersections.ConvertAll(i => i.GUID).ToArray());
+            Controller.AddModifiedFile(FileName);
+        }
+
+        /// <summary>
+        /// The bank of the engine's template.
+        /// </summary>
+        public override unsafe string FileName
+        {
+            get
+            {
+                ls.GameObjectTemplate* template = ls.Globals.Template_Find(GUID);
+                return template != null && template->mFileName.mData != null ? new string(template->mFileName.mData) : string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The name is the engine template's (none yet while the construction is made from it).
+        /// </summary>
+        protected override unsafe bool DoRename(string newName)
+        {
+            ls.GameObjectTemplate* template = ls.Globals.Template_Find(GUID);
+            if (template != null)
+                template->mName.Set(newName);
+            return true;
         }
 
         public bool IsEmpty()

@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using AlnoTix;
+using DortaLor;
+using EoCPlugin;
+using Glasses;
+using LSFrameworkPluginCSharp;
+using Xunit;
+using Vector3 = BelraLor.Vector3;
+
+namespace Editor.Tests
+{
+    /// <summary>
+    /// Wall constructions over the runs of ProjectRunsTests, with the wall construction plugin
+    /// that InitPlugins adds (its Start puts WPF tool buttons up, which Mono can't load). The
+    /// free-edit mode is WPF: its Delete key is followed through what it calls.
+    /// </summary>
+    public partial class ProjectRunsTests
+    {
+        static Guid[][] Walls(MWallConstruction construction)
+        {
+            return construction.GetWalls().Select(wall => wall.GetPieces().Select(piece => piece.GUID).ToArray()).ToArray();
+        }
+
+        [Fact]
+        public void PiecesDeletedFromPlacedWallConstructions_AndARename_StayInTheNextRun_WhereAnEmptiedOneIsGone()
+        {
+            Guid fenceRoot = Guid.NewGuid(), corner = Guid.NewGuid();
+            Guid[] pieces = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() };
+            StartRun();
+            m_Plugins.AddPlugin(new WallConstructionPlugin());
+            string bank = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public", m_Keep, "RootTemplates", "RootTemplates.lsx");
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
+            File.WriteAllLines(bank, new[] { "Template\twallconstruction\t" + fenceRoot, "Name\tFence", "Wall\t" + pieces[0] + "\t" + pieces[1], "Wall\t" + pieces[2], "Intersection\t" + corner });
+            Answering<EditorBrowser>(browser => Create(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            Directory.CreateDirectory(new LevelObject(m_Keep, "Town").ProjectPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            MWallConstruction fence = (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(0, 0, 0), true, false);
+            MWallConstruction gate = (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(5, 0, 0), true, false);
+            Assert.True(m_Save.PerformSaveTasks());
+            Assert.True(fence.Rename("FenceA"));
+            Assert.True(m_Save.PerformSaveTasks());
+
+            // The middle piece and the intersection of one, everything of the other, then Delete.
+            MWallManager walls = MWallManager.Instance;
+            walls.AddSelectedWallPiece(fence.GetWalls()[0].GetPieces()[1]);
+            walls.AddSelectedIntersection(fence.GetIntersections()[0]);
+            foreach (MWallPiece piece in gate.GetWalls().SelectMany(wall => wall.GetPieces()))
+                walls.AddSelectedWallPiece(piece);
+            walls.AddSelectedIntersection(gate.GetIntersections()[0]);
+            walls.DeleteSelected();
+            walls.ClearSelectedWallPieces();
+            walls.ClearSelectedIntersections();
+            Assert.True(m_Save.PerformSaveTasks());
+            NewProcess();
+
+            StartRun();
+            m_Plugins.AddPlugin(new WallConstructionPlugin());
+            Answering<EditorBrowser>(browser => Open(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            MWallConstruction saved = (MWallConstruction)Assert.Single(MWallManager.Instance.Objects.Values);
+            Assert.Equal(new object[] { fence.GUID, "FenceA" }, new object[] { saved.GUID, saved.Name });
+            Assert.Equal(new[] { new[] { pieces[0] }, new[] { pieces[2] } }, Walls(saved));
+            Assert.Empty(saved.GetIntersections());
+        }
+    }
+}
