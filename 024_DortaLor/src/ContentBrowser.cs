@@ -211,8 +211,9 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Effects and animation blueprints are announced first, so their previewers can take
-        /// them; then every editor is asked to open the resource.
+        /// Effects are announced first, so their previewer can take them; then every editor is
+        /// asked to open the resource. An animation blueprint is announced after that, once the
+        /// blueprint editor has opened its document, which its assignment panel then shows.
         /// </summary>
         private void OnResourceDoubleClick(object sender, EventArgs e)
         {
@@ -225,12 +226,12 @@ namespace DortaLor
             if (effect != null && EffectResourceOpening != null)
                 EffectResourceOpening(this, new EffectResourceOpeningEventArgs(effect));
 
+            if (OpenInEditorRequested != null)
+                OpenInEditorRequested(this, new OpenInEditorRequestedEventArgs(resource));
+
             AnimationBlueprintResource blueprint = resource as AnimationBlueprintResource;
             if (blueprint != null && AnimationBlueprintResourceOpening != null)
                 AnimationBlueprintResourceOpening(this, new AnimationBlueprintResourceOpeningEventArgs(blueprint));
-
-            if (OpenInEditorRequested != null)
-                OpenInEditorRequested(this, new OpenInEditorRequestedEventArgs(resource));
         }
 
         /// <summary>

@@ -66,6 +66,8 @@ namespace DortaLor
                     return new AnimationResource(manager, (ls.AnimationResource*)((byte*)resource - 4));
                 case ls.EResourceType.SCRIPT:
                     return new ScriptResource(manager, resource);
+                case ls.EResourceType.ANIMATIONBLUEPRINT:
+                    return new AnimationBlueprintResource(manager, (ls.AnimationBlueprintResource*)resource);
                 default:
                     return null;
             }

@@ -5,8 +5,9 @@ using System.Globalization;
 // Stand-in for the engine's resource banks: a package's bank file keeps its resources as the
 // object visitor's rows, a "Resource" row (identifier, kind, name, source file) and the rows of
 // the values the editors set on it after it (a visual's LOD distances, a material's name, whether
-// a texture streams). A bank is read from its file when it first loads in the process, while the
-// engine keeps none of its package's resources; later loads count what the engine keeps.
+// a texture streams, the animation each slot of a blueprint plays). A bank is read from its file
+// when it first loads in the process, while the engine keeps none of its package's resources;
+// later loads count what the engine keeps.
 namespace ls
 {
     public static unsafe partial class Globals
@@ -52,6 +53,11 @@ namespace ls
                     rows.Add(new[] { "MaterialName", record.MaterialName });
                 else if (record.Type == EResourceType.TEXTURE)
                     rows.Add(new[] { "Streaming", ((TextureResource*)typed)->mStreaming.ToString() });
+                else if (record.Type == EResourceType.ANIMATIONBLUEPRINT)
+                {
+                    foreach (BlueprintSlot slot in BlueprintSlots(record))
+                        rows.Add(new[] { "AnimationSlot", slot.Id.ToString(), new string(slot.Variant->mString) });
+                }
             }
             return ObjectVisitor_Write(null, file, rows);
         }
@@ -86,6 +92,12 @@ namespace ls
                     Record(resource).MaterialName = row[1];
                 else if (resource != null && row[0] == "Streaming" && row.Length == 2)
                     ((TextureResource*)((byte*)resource - 4))->mStreaming = row[1] == bool.TrueString;
+                else if (resource != null && row[0] == "AnimationSlot" && row.Length == 3)
+                {
+                    BlueprintSlot slot = BlueprintSlots(Record(resource)).Find(s => s.Id.ToString() == row[1]);
+                    if (slot != null)
+                        gn.GenomeVariantHelper.SetString(slot.Variant, row[2]);
+                }
             }
         }
     }

@@ -244,6 +244,7 @@ namespace ls
             public char* Source;
             public bool Active = true;
             public string MaterialName = string.Empty;
+            public List<BlueprintSlot> Slots;
         }
 
         private static ResourceManager* s_ResourceManager;
@@ -483,17 +484,54 @@ namespace ls
 
         #endregion
 
+        internal class BlueprintSlot
+        {
+            public string Name;
+            public Guid Id;
+            public gn.GenomeVariant* Variant;
+        }
+
         /// <summary>
-        /// The number of variables of the blueprint; the stand-in's blueprints have none.
+        /// The variables of the blueprint resource: one animation slot for each animation sequence
+        /// of its source blueprint, named and identified by the sequence's short name and holding
+        /// the id of the animation it plays (the sequence's default until one is assigned), made
+        /// when the resource is first read. The stand-in keeps no other blueprint variable.
+        /// </summary>
+        internal static List<BlueprintSlot> BlueprintSlots(ResourceRecord record)
+        {
+            if (record.Slots != null)
+                return record.Slots;
+            record.Slots = new List<BlueprintSlot>();
+            string source = new string(record.Source).Replace('\\', System.IO.Path.DirectorySeparatorChar);
+            if (!System.IO.File.Exists(source))
+                return record.Slots;
+            foreach (System.Xml.Linq.XElement sequence in System.Xml.Linq.XDocument.Load(source).Descendants("animation_sequence"))
+            {
+                Guid id;
+                if (!Guid.TryParse((string)sequence.Attribute("name_id"), out id))
+                    continue;
+                gn.GenomeVariant* variant = (gn.GenomeVariant*)Marshal.AllocHGlobal(sizeof(gn.GenomeVariant));
+                *variant = new gn.GenomeVariant { mType = 5 };
+                gn.GenomeVariantHelper.SetString(variant, (string)sequence.Attribute("default"));
+                record.Slots.Add(new BlueprintSlot { Name = (string)sequence.Attribute("name"), Id = id, Variant = variant });
+            }
+            return record.Slots;
+        }
+
+        /// <summary>
+        /// The number of variables of the blueprint: its animation slots.
         /// </summary>
         public static int AnimationBlueprint_GetVariableCount(AnimationBlueprintResource* resource)
         {
-            return 0;
+            return BlueprintSlots(Record((Resource*)resource)).Count;
         }
 
         public static gn.GenomeVariant* AnimationBlueprint_GetVariable(AnimationBlueprintResource* resource, int index, out string name, out Guid uuid)
         {
-            throw new ArgumentOutOfRangeException("index");
+            BlueprintSlot slot = BlueprintSlots(Record((Resource*)resource))[index];
+            name = slot.Name;
+            uuid = slot.Id;
+            return slot.Variant;
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace Editor.Tests
     /// resource usage finds a material.
     /// </summary>
     [Collection("AlnoTix framework")]
-    public unsafe class ResourceKindsTests : IDisposable
+    public unsafe partial class ResourceKindsTests : IDisposable
     {
         private readonly string m_DataPath = Path.Combine(Path.GetTempPath(), "kinds-" + Guid.NewGuid().ToString("N"));
         private readonly string m_Package = "Kinds" + Guid.NewGuid().ToString("N");
