@@ -54,7 +54,7 @@ namespace Editor.Tests
             Browser.OpenInEditorRequested += (s, e) => OpenBlueprint((AnimationBlueprintResource)e.Resource);
             Browser.AnimationBlueprintResourceOpening += (s, e) => shown = GenomeEditorForm.GetDocument(e.AnimationBlueprintResource);
             Open(Browser, "Hero");
-            Assert.Equal("[Hero]", shown.Name);
+            Assert.Equal("[Hero]", shown?.Name);
 
             // The panel's pick of an animation for the sequence.
             var idle = shown.AnimationBlueprint.AnimationSequences.AnimationSequences.Values.Single(s => s.ShortName.Name == "Idle");
