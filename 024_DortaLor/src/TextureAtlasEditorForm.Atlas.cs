@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using AlnoTix;
+using FreeImageAPI;
 
 namespace DortaLor
 {
@@ -16,6 +18,7 @@ namespace DortaLor
             m_PreviewPanel.Dock = DockStyle.Fill;
             splitContainer.Panel1.Controls.Add(m_EntryPanel);
             splitContainer.Panel2.Controls.Add(m_PreviewPanel);
+            m_EntryPanel.GetListBox().SelectedIndexChanged += (sender, e) => UpdateToolStrip();
             UpdateCaption();
             UpdateToolStrip();
         }
@@ -33,6 +36,7 @@ namespace DortaLor
             m_LsxFilePath = null;
             UpdateCaption();
             UpdateToolStrip();
+            UpdateTexture();
         }
 
         /// <summary>
@@ -47,10 +51,14 @@ namespace DortaLor
             m_TextureAtlasDirty = false;
             m_LsxFilePath = m_TextureAtlasLoaded ? file : null;
             if (m_TextureAtlasLoaded)
+            {
+                foreach (string name in ls.Globals.TextureAtlas_GetEntries(m_TextureAtlas).Keys)
+                    m_EntryPanel.GetListBox().Items.Add(name);
                 raise_OnAtlasLoaded(this, file);
+            }
             UpdateCaption();
             UpdateToolStrip();
-            UpdatePreview();
+            UpdateTexture();
         }
 
         /// <summary>
@@ -68,6 +76,7 @@ namespace DortaLor
             }
             if (m_TextureAtlasLoaded && m_LsxFilePath != null)
                 raise_OnAtlasUnloaded(this, m_LsxFilePath);
+            m_EntryPanel.GetListBox().Items.Clear();
             m_TextureAtlasLoaded = false;
             m_TextureAtlasDirty = false;
             return true;
@@ -91,6 +100,7 @@ namespace DortaLor
                 return false;
             m_TextureAtlasDirty = false;
             UpdateCaption();
+            UpdateToolStrip();
             return true;
         }
 
@@ -116,7 +126,8 @@ namespace DortaLor
             }
             m_TextureAtlasDirty = true;
             UpdateCaption();
-            UpdatePreview();
+            UpdateToolStrip();
+            UpdateTexture();
         }
 
         /// <summary>
@@ -138,7 +149,8 @@ namespace DortaLor
             }
             m_TextureAtlasDirty = true;
             UpdateCaption();
-            UpdatePreview();
+            UpdateToolStrip();
+            UpdateTexture();
         }
 
         /// <summary>
@@ -160,13 +172,14 @@ namespace DortaLor
             }
             m_TextureAtlasDirty = true;
             UpdateCaption();
-            UpdatePreview();
+            UpdateToolStrip();
+            UpdateTexture();
         }
 
         /// <summary>
         /// Moves the selected entries into the atlas open in another editor.
         /// </summary>
-        private void MoveEntries(string targetAtlas)
+        private unsafe void MoveEntries(string targetAtlas)
         {
             TextureAtlasPlugin plugin = ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>().GetPlugin<TextureAtlasPlugin>();
             ListBox listBox = m_EntryPanel.GetListBox();
@@ -174,13 +187,41 @@ namespace DortaLor
             {
                 if (form != this && form.GetOpenTextureAtlas() == targetAtlas)
                 {
+                    Dictionary<string, string> entries = ls.Globals.TextureAtlas_GetEntries(m_TextureAtlas);
                     foreach (object item in listBox.SelectedItems)
+                    {
+                        ls.Globals.TextureAtlas_AddEntry(form.m_TextureAtlas, (string)item, entries[(string)item]);
                         form.m_EntryPanel.GetListBox().Items.Add(item);
+                    }
                     form.m_TextureAtlasDirty = true;
+                    form.UpdateCaption();
+                    form.UpdateToolStrip();
+                    form.UpdateTexture();
                     DeleteEntries(true);
                     break;
                 }
             }
+        }
+
+        /// <summary>
+        /// Makes the atlas texture from the entries' images, a 64x64 cell each, eight to a row in
+        /// the order of the entry list, and shows it.
+        /// </summary>
+        private unsafe void UpdateTexture()
+        {
+            FreeImage.UnloadEx(ref m_TextureAtlasTexture);
+            ListBox.ObjectCollection items = m_EntryPanel.GetListBox().Items;
+            m_TextureAtlasTexture = FreeImage.Allocate(8 * 64, Math.Max(1, (items.Count + 7) / 8) * 64, 32, 0, 0, 0);
+            for (int i = 0; i < items.Count; i++)
+            {
+                FREE_IMAGE_FORMAT format = FREE_IMAGE_FORMAT.FIF_UNKNOWN;
+                FIBITMAP image = FreeImage.LoadEx(ls.Globals.TextureAtlas_GetEntries(m_TextureAtlas)[(string)items[i]], FREE_IMAGE_LOAD_FLAGS.DEFAULT, ref format);
+                FIBITMAP cell = FreeImage.Rescale(image, 64, 64, FREE_IMAGE_FILTER.FILTER_CATMULLROM);
+                FreeImage.Paste(m_TextureAtlasTexture, cell, i % 8 * 64, i / 8 * 64, 256);
+                FreeImage.UnloadEx(ref image);
+                FreeImage.UnloadEx(ref cell);
+            }
+            UpdatePreview();
         }
 
         private void DisposeComponents()

@@ -75,6 +75,14 @@ namespace ls
         }
 
         /// <summary>
+        /// The entries of the atlas: name and image file.
+        /// </summary>
+        public static Dictionary<string, string> TextureAtlas_GetEntries(TextureAtlas* atlas)
+        {
+            return new Dictionary<string, string>(Entries(atlas));
+        }
+
+        /// <summary>
         /// The entry (icon) names of every atlas the engine holds.
         /// </summary>
         public static List<string> TextureAtlas_GetAllEntryNames()

@@ -111,6 +111,23 @@ namespace FreeImageAPI
             return FREE_IMAGE_FORMAT.FIF_UNKNOWN;
         }
 
+        /// <summary>A new transparent image of the given size; the bit depth and masks are not kept apart.</summary>
+        public static FIBITMAP Allocate(int width, int height, int bpp, uint red_mask, uint green_mask, uint blue_mask)
+        {
+            return Add(new Bitmap(width, height, PixelFormat.Format32bppArgb));
+        }
+
+        /// <summary>Draws src into dst at left, top; false when either handle is null.</summary>
+        public static bool Paste(FIBITMAP dst, FIBITMAP src, int left, int top, int alpha)
+        {
+            Bitmap target = Get(dst), source = Get(src);
+            if (target == null || source == null)
+                return false;
+            using (Graphics g = Graphics.FromImage(target))
+                g.DrawImage(source, left, top, source.Width, source.Height);
+            return true;
+        }
+
         /// <summary>A new image of the given size; a null handle gives a null handle.</summary>
         public static FIBITMAP Rescale(FIBITMAP dib, int dst_width, int dst_height, FREE_IMAGE_FILTER filter)
         {
