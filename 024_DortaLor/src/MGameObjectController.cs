@@ -167,7 +167,8 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Has the engine read the objects of the level that loaded; each controller of a kind then
+        /// Has the engine read the objects of the level that loaded (its bank, and the banks next to
+        /// it that objects were given as their file); each controller of a kind then
         /// takes the objects of its kinds (DoInit), and the invalid objects' manager the others;
         /// then the layer manager takes the level's layers.
         /// </summary>
@@ -178,6 +179,9 @@ namespace DortaLor
             if (bank != null)
                 s_ShownBanks.Add(bank);
             s_LevelTemplates = bank != null ? ls.Globals.TemplateBank_Load(bank) : new List<IntPtr>();
+            string folder = bank != null ? System.IO.Path.GetDirectoryName(bank) : null;
+            foreach (string file in folder != null && System.IO.Directory.Exists(folder) ? System.IO.Directory.GetFiles(folder, "*.lsb") : new string[0])
+                s_LevelTemplates.AddRange(ls.Globals.TemplateBank_Load(file));
             foreach (MGameObjectController controller in new HashSet<MGameObjectController>(s_TemplateTypes.Values))
                 controller.DoInit();
             MInvalidObjectManager.Instance.DoInit();

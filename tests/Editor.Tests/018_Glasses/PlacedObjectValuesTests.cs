@@ -539,6 +539,32 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void AFileNameTypedIntoAPlacedObjectsRow_IsOneUndoStep_AndTheSaveMovesTheObjectThere()
+        {
+            MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(1, 0, 0));
+            area.PhysicsType = ETriggerPhysicsType.Sphere;
+            Guid id = area.GUID;
+            SaveAndOpenInTheNextRun();
+
+            area = Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == id);
+            BelraLor.Path level = area.FileName, moss = System.IO.Path.Combine(level.GetDirectoryName(), "moss_steps.lsb");
+            Type(SideBarRow("FileName", area), "moss_steps.lsb");
+            CommandService commands = ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>();
+            commands.Undo();
+            Assert.Equal(level, (BelraLor.Path)area.FileName);
+            commands.Redo();
+            Assert.Equal(new[] { level, moss }, MTriggerManager.Instance.ModifiedFiles);
+            // A copy keeps its source's file.
+            Guid copy = ((Entity)area.Clone(true)).GUID;
+
+            SaveAndOpenInTheNextRun();
+
+            Assert.Equal(moss, (BelraLor.Path)Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == id).FileName);
+            Assert.Equal(moss, (BelraLor.Path)Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == copy).FileName);
+            Assert.DoesNotContain(id.ToString(), File.ReadAllText(level));
+        }
+
+        [Fact]
         public void TextTypedIntoAPlainStringRow_IsKeptAsTyped()
         {
             MItem sword = Place<MItem>(m_SwordRoot, new Vector3(1, 0, 0));
