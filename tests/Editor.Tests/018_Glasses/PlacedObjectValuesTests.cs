@@ -70,7 +70,7 @@ namespace Editor.Tests
             Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
             File.WriteAllLines(bank, new[]
             {
-                "Template\titem\t" + m_SwordRoot, "Name\tSword",
+                "Template\titem\t" + m_SwordRoot, "Name\tSword", "VisualID\t" + Guid.NewGuid(),
                 "Template\tcharacter\t" + m_HeroRoot, "Name\tHero",
                 "Template\tscenery\t" + m_RockRoot, "Name\tRock",
                 "Template\ttrigger\t" + m_AreaRoot, "Name\tArea",
@@ -131,7 +131,7 @@ namespace Editor.Tests
             m_Save = new SaveService();
             foreach (IService service in new IService[] { new OptionService(), new SideBarService(), new TickService(), new ErrorService(), m_Save, new RightClickService(), new FileEventService(), new ShortcutService() })
                 services.AddService(service);
-            foreach (IPlugin plugin in new IPlugin[] { new FrameworkPlugin(), m_Game, new DortaLor.ProjectPlugin(new BrowserPluginHelper()), new CharactersPlugin(), new ItemsPlugin(), new TriggersPlugin(), new EoCPlugin.SplinePlugin(), new LevelPlugin() })
+            foreach (IPlugin plugin in new IPlugin[] { new FrameworkPlugin(), m_Game, new DortaLor.ProjectPlugin(new BrowserPluginHelper()), new CharactersPlugin(), new ItemsPlugin(), new TriggersPlugin(), new EoCPlugin.SplinePlugin(), new DecalPlugin(), new DecalPainterPlugin(), new LevelPlugin() })
                 m_Plugins.AddPlugin(plugin);
             Assert.True(services.GetService<CommandService>().Start());
             // Their starts make the controllers of characters and items (the triggers plugin's
@@ -139,6 +139,8 @@ namespace Editor.Tests
             // which Mono can't load.
             Assert.True(m_Plugins.GetPlugin<CharactersPlugin>().Start());
             Assert.True(m_Plugins.GetPlugin<ItemsPlugin>().Start());
+            // The decal painter plugin's start puts its WPF tool button up; it is not started.
+            Assert.True(m_Plugins.GetPlugin<DecalPlugin>().Start());
         }
 
         void OpenTown()

@@ -116,6 +116,22 @@ namespace Editor.Tests
             return (File.GetAttributes(file.StringPath) & FileAttributes.ReadOnly) != 0;
         }
 
+        /// <summary>
+        /// The services a checkout's completion refreshes (the selection panel and the side bar),
+        /// which the start registers; gives back the services used before.
+        /// </summary>
+        ServiceManager UseCheckoutServices()
+        {
+            ServiceManager oldServices = ToolFramework.Instance.ServiceManagerInstance;
+            ServiceManager services = new ServiceManager();
+            services.AddService(ToolFramework.Instance.MessageService);
+            services.AddService(m_PluginService);
+            services.AddService(new PanelService());
+            services.AddService(new SideBarService());
+            ToolFramework.Instance.ServiceManagerInstance = services;
+            return oldServices;
+        }
+
         [Fact]
         public void AddMoveToNewChangelistSubmitThenCheckOut()
         {
@@ -195,15 +211,7 @@ namespace Editor.Tests
         [Fact]
         public void CheckingOutAnEntityWhoseFileAnotherWorkspaceHasOpenNamesThatUser()
         {
-            // The checkout's completion refreshes the selection panel and the side bar, which the
-            // start registers.
-            ServiceManager oldServices = ToolFramework.Instance.ServiceManagerInstance;
-            ServiceManager services = new ServiceManager();
-            services.AddService(ToolFramework.Instance.MessageService);
-            services.AddService(m_PluginService);
-            services.AddService(new PanelService());
-            services.AddService(new SideBarService());
-            ToolFramework.Instance.ServiceManagerInstance = services;
+            ServiceManager oldServices = UseCheckoutServices();
             var controller = new EntityController("Checkout test objects");
             var errors = new List<string>();
             EventHandler<MessageEventArgs> handler = (sender, e) => { if (e.MessageInstance.messageType == EMessageType.Error) errors.Add(e.MessageInstance.text); };
@@ -251,13 +259,7 @@ namespace Editor.Tests
         [Fact]
         public void TheFrameworkFindsThePluginByItsInterfaceToCheckOutObjects()
         {
-            ServiceManager oldServices = ToolFramework.Instance.ServiceManagerInstance;
-            ServiceManager services = new ServiceManager();
-            services.AddService(ToolFramework.Instance.MessageService);
-            services.AddService(m_PluginService);
-            services.AddService(new PanelService());
-            services.AddService(new SideBarService());
-            ToolFramework.Instance.ServiceManagerInstance = services;
+            ServiceManager oldServices = UseCheckoutServices();
             var controller = new EntityController("Open for edit test objects");
             SelectionPanel panel = new SelectionPanel();
             try
