@@ -95,8 +95,12 @@ namespace DortaLor
                         return false;
                     m_LsxFilePath = dialog.FileName;
                 }
+                if (!ls.Globals.TextureAtlas_Save(m_TextureAtlas, m_LsxFilePath))
+                    return false;
+                // Saved into its file, a new atlas is offered to the other editors' Move.
+                raise_OnAtlasLoaded(this, m_LsxFilePath);
             }
-            if (!ls.Globals.TextureAtlas_Save(m_TextureAtlas, m_LsxFilePath))
+            else if (!ls.Globals.TextureAtlas_Save(m_TextureAtlas, m_LsxFilePath))
                 return false;
             m_TextureAtlasDirty = false;
             UpdateCaption();
@@ -121,7 +125,9 @@ namespace DortaLor
                 {
                     string name = Path.GetFileNameWithoutExtension(file);
                     ls.Globals.TextureAtlas_AddEntry(m_TextureAtlas, name, file);
-                    m_EntryPanel.GetListBox().Items.Add(name);
+                    // The atlas holds a name once: a second image of that name replaces the first.
+                    if (!m_EntryPanel.GetListBox().Items.Contains(name))
+                        m_EntryPanel.GetListBox().Items.Add(name);
                 }
             }
             m_TextureAtlasDirty = true;
@@ -191,7 +197,8 @@ namespace DortaLor
                     foreach (object item in listBox.SelectedItems)
                     {
                         ls.Globals.TextureAtlas_AddEntry(form.m_TextureAtlas, (string)item, entries[(string)item]);
-                        form.m_EntryPanel.GetListBox().Items.Add(item);
+                        if (!form.m_EntryPanel.GetListBox().Items.Contains(item))
+                            form.m_EntryPanel.GetListBox().Items.Add(item);
                     }
                     form.m_TextureAtlasDirty = true;
                     form.UpdateCaption();

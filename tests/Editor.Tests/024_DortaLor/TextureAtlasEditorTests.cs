@@ -119,6 +119,8 @@ namespace Editor.Tests
             Assert.False(Item(editor, "btnSave").Enabled);
 
             Click(Item(editor, "btnAddEntries"), sword, shield);
+            // An image of a name already there is listed once.
+            Click(Item(editor, "btnAddEntries"), sword);
             Assert.Equal(new[] { "Shield", "Sword" }, entries.Items.Cast<string>());
             Assert.True(Item(editor, "btnSave").Enabled && Item(editor, "saveToolStripMenuItem").Enabled);
             Assert.False(Item(editor, "btnReplace").Enabled);
@@ -142,7 +144,7 @@ namespace Editor.Tests
         }
 
         [Fact]
-        public void AnEntryMovedToAnotherOpenAtlas_IsInThatAtlasOnceBothAreSaved()
+        public void AnEntryMovedToAnotherNewlySavedAtlas_IsInThatAtlasOnceBothAreSaved()
         {
             string first = Path.Combine(m_Root, "Weapons.lsx"), second = Path.Combine(m_Root, "Armour.lsx");
             TextureAtlasEditorForm from = Editor(), to = Editor();
@@ -151,7 +153,6 @@ namespace Editor.Tests
                 Item(atlas.Item1, "btnNew").PerformClick();
                 Click(Item(atlas.Item1, "btnAddEntries"), atlas.Item3);
                 Click(Item(atlas.Item1, "btnSave"), atlas.Item2);
-                Click(Item(atlas.Item1, "btnOpen"), atlas.Item2);
             }
 
             Entries(from).SelectedItem = "Sword";
