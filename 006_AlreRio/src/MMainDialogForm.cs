@@ -1312,6 +1312,8 @@ namespace AlreRio
 
             m_CommandQueue.AddToQueue(new MAddNodesCommand(ActiveDialog, uuid, false));
 
+            // The node stays selected, so its properties are shown again as now constructed.
+            SetSelectedDialogNode((MDialogNode)sender);
             m_DialogNodeGraph.CenterOnNodeAndSelect((Node)sender);
         }
 

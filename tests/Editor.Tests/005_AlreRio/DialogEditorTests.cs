@@ -272,6 +272,29 @@ namespace Editor.Tests
             Assert.True(reopened.IsStructureValid());
         }
 
+        /// <summary>
+        /// Right after the click on its target, the Jump's title names the target and the Node
+        /// Properties rows (the Jump stays selected) are drawn again, showing its Target Node UUID.
+        /// </summary>
+        [Fact]
+        public void AJumpShowsItsTargetInTheGraphAndItsPropertiesRightAfterTheClick()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            AddNode("TagAnswer");
+            MenuItem(m_Form, "addNodeToolStripMenuItem").DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Name == "Jump").PerformClick();
+            MDialogNode jump = m_Graph.Nodes.OfType<MDialogNodeJump>().Single();
+            System.Windows.Forms.PropertyGrid grid = ((VisualHint.SmartPropertyGrid.PropertyGrid)typeof(MMainDialogForm).GetField("m_NodeProperties", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_Form)).InternalGrid;
+            Control rows = grid.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).Single(c => c.GetType().Name == "PropertyGridView");
+            bool redrawn = false;
+            rows.Invalidated += (sender, e) => redrawn = true;
+
+            Click(m_Graph, greeting);
+
+            Assert.Equal("Jump to " + greeting.LogicalName, jump.Name);
+            Assert.True(redrawn);
+            Assert.Equal(greeting.Properties.UUID, grid.SelectedGridItem.Parent.GridItems["Target Node UUID"].Value);
+        }
+
         private static void PressKey(MDialogNodeGraph graph, Keys keys)
         {
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(graph, new object[] { new KeyEventArgs(keys) });
