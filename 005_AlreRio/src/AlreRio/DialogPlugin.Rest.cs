@@ -38,8 +38,8 @@ namespace AlreRio
         }
 
         /// <summary>
-        /// Per tick: forgets editor windows that were closed by the game; the engine's dialog
-        /// instances take their frame.
+        /// Per tick: forgets editor windows that were closed by the game, and the open ones update
+        /// (their graphs centre and select what was asked); the engine's dialog instances take their frame.
         /// </summary>
         public void Update(double currentTime, float deltaTime)
         {
@@ -50,6 +50,8 @@ namespace AlreRio
             {
                 if (((MMainDialogForm)m_DialogInstances[i]).IsDisposed)
                     m_DialogInstances.RemoveAt(i);
+                else
+                    ((MMainDialogForm)m_DialogInstances[i]).DoUpdate(currentTime, deltaTime);
             }
         }
 

@@ -486,6 +486,23 @@ namespace Editor.Tests
                 updateable.Update(0, 0);
         }
 
+        /// <summary>
+        /// A double-click on a Find result selects that node in the graph on the editor's next tick.
+        /// </summary>
+        [Fact]
+        public void AFindResultDoubleClickedIsSelectedOnTheNextTick()
+        {
+            MDialogNode greeting = AddNode("TagGreeting");
+            Select(greeting);
+            Select(AddNode("TagAnswer"));
+            MenuItem(m_Form, "findToolStripMenuItem").PerformClick();
+            MSearchWindow search = Application.OpenForms.OfType<MSearchWindow>().Single();
+            typeof(MSearchWindow).GetMethod("raise_ResultDoubleClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(search, new object[] { null, new MSearchResultArgs(new[] { greeting.Properties.UUID, null }) });
+            Tick();
+            Assert.Same(greeting, m_Graph.FocusElement);
+            search.Close();
+        }
+
         [Fact]
         public void ADialogWithAJumpIsSavedReopenedSavedAgainAndPlayedToAChoice()
         {
