@@ -121,6 +121,7 @@ namespace Editor.Tests
             services.AddService(new PanelService());
             m_Window.Controls.Clear();
             m_Window.Controls.Add(GlassesStart.CreateMainDockPanel());
+            services.AddService(new InteractionModeService());
             services.AddService(new ToolBarService());
             MenuBarService menuBar = new MenuBarService();
             services.AddService(menuBar);
@@ -129,7 +130,7 @@ namespace Editor.Tests
             foreach (IService service in new IService[] { new OptionService(), new SideBarService(), new TickService(), new ErrorService(), m_Save, new RightClickService(), new FileEventService(), new ShortcutService() })
                 services.AddService(service);
             Assert.True(services.GetService<CommandService>().Start());
-            foreach (IPlugin plugin in new IPlugin[] { new FrameworkPlugin(), m_Game, new DortaLor.ProjectPlugin(new BrowserPluginHelper()), new ModulePlugin(), new LightProbePlugin(), new LevelPlugin(), new EoCPlugin.ProjectPlugin(), new LevelTemplatePlugin() })
+            foreach (IPlugin plugin in new IPlugin[] { new FrameworkPlugin(), m_Game, new DortaLor.ProjectPlugin(new BrowserPluginHelper()), new ModulePlugin(), new LightProbePlugin(), new LevelPlugin(), new PrefabPlugin(), new EoCPlugin.ProjectPlugin(), new LevelTemplatePlugin() })
                 m_Plugins.AddPlugin(plugin);
             // The game's keyword editor, which it joins to the plugins.
             Assert.True(m_Plugins.GetPlugin<KeywordPlugin.KeywordPluginClass>().Start());
