@@ -27,6 +27,7 @@ namespace DortaLor
                 if (m_AtmosphereManager.CurrentAtmosphere != null)
                     atmosphereSettingDropDown.SelectedItem = m_AtmosphereManager.CurrentAtmosphere;
                 UpdateControls(this);
+                EnvironmentEffectLabel.Text = string.IsNullOrEmpty(m_AtmosphereManager.EnvironmentEffect) ? "[Please select effect]" : m_AtmosphereManager.EnvironmentEffect;
             }
             finally
             {

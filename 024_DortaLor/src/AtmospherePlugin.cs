@@ -41,6 +41,9 @@ namespace DortaLor {
             PanelService panel_service = (PanelService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(PanelService));
             if (panel_service != null) {
                 AtmospherePanel panel = (AtmospherePanel)panel_service.GetPanel("AtmospherePanel");
+                // Without a level there is nothing to edit, and no level folder to save into.
+                if (panel != null)
+                    panel.Enabled = false;
             }
             // The manager is told about the unload even when no panel service exists.
             MAtmosphereManager.Instance.OnLevelUnloaded();

@@ -550,7 +550,8 @@ namespace Editor.Tests
 
             area = Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == id);
             BelraLor.Path level = area.FileName, moss = System.IO.Path.Combine(level.GetDirectoryName(), "moss_steps.lsb");
-            Type(SideBarRow("FileName", area), "moss_steps.lsb");
+            // A name without a folder is a bank in the level's folder.
+            Type(SideBarRow("FileName", area), "moss_steps");
             CommandService commands = ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>();
             commands.Undo();
             Assert.Equal(level, (BelraLor.Path)area.FileName);

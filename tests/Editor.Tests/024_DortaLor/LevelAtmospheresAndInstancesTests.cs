@@ -31,6 +31,7 @@ namespace Editor.Tests
             StartRun();
             m_Plugins.AddPlugin(new AtmospherePlugin());
             m_Plugins.AddPlugin(new InstancePlugin());
+            Assert.True(m_Plugins.GetPlugin<AtmospherePlugin>().Start());
             ToolFramework.Instance.Arguments["project"] = m_Keep;
             Answering<EditorBrowser>(browser => Assert.Fail("The picker showed."), () => GlassesStart.OpenProject(m_Plugins));
         }
@@ -96,6 +97,11 @@ namespace Editor.Tests
             Assert.Equal(new[] { "default", "Dusk" }, MAtmosphereManager.Instance.AtmosphereNames);
             Assert.Empty(Pending());
             Assert.Equal(new object[] { true, 45f, 1.5f, 2.5f, 3.5f, 4.5f, 5.5f, 9f, "Rain" }, Dusk(MAtmosphereManager.Instance));
+            // The panel shows Dusk's effect; without a level it takes no edit.
+            AtmospherePanel panel = (AtmospherePanel)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("AtmospherePanel");
+            Assert.Equal("Rain", panel.Controls.Find("EnvironmentEffectLabel", true)[0].Text);
+            m_Game.UnloadLevel();
+            Assert.False(panel.Enabled);
         }
 
         [Fact]
