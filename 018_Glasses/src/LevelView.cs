@@ -34,6 +34,21 @@ namespace Glasses
         }
 
         /// <summary>
+        /// In the level view a press and a release go to every service, as its keys do: the
+        /// interaction mode service passes them to the active mode, and the right-click service
+        /// opens the object menu for a right click.
+        /// </summary>
+        protected override void RenderFrameMouseDown(object sender, MouseEventArgs e)
+        {
+            ToolFramework.Instance.ServiceManagerInstance.MouseDown(sender, e);
+        }
+
+        protected override void RenderFrameMouseUp(object sender, MouseEventArgs e)
+        {
+            ToolFramework.Instance.ServiceManagerInstance.MouseUp(sender, e);
+        }
+
+        /// <summary>
         /// The panel the scene is shown in (ToolFramework.Viewport).
         /// </summary>
         public ViewportPanel Viewport

@@ -124,19 +124,23 @@ namespace DortaLor
             }
         }
 
-        /// <summary>
-        /// A press and a release go to every service, as a key press does: the interaction mode
-        /// service passes them to the active mode, and the right-click service opens the entity
-        /// menu for a right click.
-        /// </summary>
         protected virtual void RenderFrameMouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            ToolFramework.Instance.ServiceManagerInstance.MouseUp(sender, e);
+            InteractionModeService pIMS = (InteractionModeService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(InteractionModeService));
+            if (pIMS != null)
+                pIMS.MouseUp(sender, e);
         }
 
+        /// <summary>
+        /// Each input handler looks up InteractionModeService on every event and drops the event
+        /// when none is registered.
+        /// </summary>
         protected virtual void RenderFrameMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            ToolFramework.Instance.ServiceManagerInstance.MouseDown(sender, e);
+            InteractionModeService pIMS = (InteractionModeService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(InteractionModeService));
+            if (pIMS != null)
+                pIMS.MouseDown(sender, e);
+
         }
 
         /// <summary>

@@ -23,14 +23,15 @@ namespace Editor.Tests
     {
         /// <summary>
         /// The right button pressed on the entity where the level view shows it and released
-        /// there (or dragged by some pixels), with the menu that opens (null when none does).
+        /// there (or dragged by some pixels), or in another view, with the menu that opens (null
+        /// when none does).
         /// </summary>
-        static unsafe ContextMenuStrip RightClick(Entity entity, int drag = 0)
+        static unsafe ContextMenuStrip RightClick(Entity entity, int drag = 0, Control on = null)
         {
             LevelView view = (LevelView)ToolFramework.Instance.RenderForm;
             ((DortaLor.Camera)ToolFramework.Instance.CurrentCamera).GetCameraController()->LookAt(new ls.Vector3 { x = entity.Position.X, y = entity.Position.Y, z = entity.Position.Z - 8 }, new ls.Vector3 { z = 1 });
             foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
-                typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.Viewport, new object[] { new MouseEventArgs(MouseButtons.Right, 1, view.ClientSize.Width / 2 + (handler == "OnMouseUp" ? drag : 0), view.ClientSize.Height / 2, 0) });
+                typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(on ?? view.Viewport, new object[] { new MouseEventArgs(MouseButtons.Right, 1, view.ClientSize.Width / 2 + (handler == "OnMouseUp" ? drag : 0), view.ClientSize.Height / 2, 0) });
             List<WeakReference> strips = (List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             return strips.Select(strip => strip.Target).OfType<ContextMenuStrip>().LastOrDefault(menu => menu.Visible);
         }
@@ -54,8 +55,10 @@ namespace Editor.Tests
             Entity placed = EntityRegistry.Instance.CreateObjectAt(m_ProbeRoot, new Vector3(4, 0, 4), true, false);
             SelectionManager.Instance.Select(null, new List<ISelectable> { saved, placed }, true);
 
-            // A right drag looks around: no menu.
+            // A right drag looks around, and the preview is no level: no menu.
             Assert.Null(RightClick(placed, 20));
+            using (PreviewPanelBasic preview = new PreviewPanelBasic())
+                Assert.Null(RightClick(placed, 0, preview));
             ContextMenuStrip menu = RightClick(placed);
             Assert.Equal(new[] { "createPrefabItem", "", "groupItem", "ungroupItem", "", "exportLevel" }, menu.Items.Cast<ToolStripItem>().Select(item => item.Name));
             Release(menu, "groupItem");
