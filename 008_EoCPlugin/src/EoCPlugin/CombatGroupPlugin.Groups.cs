@@ -44,11 +44,12 @@ namespace EoCPlugin
         {
             foreach (MCharacter character in SelectionManager.Instance.CurrentSelection.OfType<MCharacter>().Where(c => c.CombatGroupID != group.GroupID).ToList())
             {
-                foreach (CombatGroup other in groups.ToList())
+                // Added first: the panel drops a group left without members as an item leaves one.
+                group.AddItem(new CombatGroupItem { Name = character.Name, GUID = character.GUID });
+                foreach (CombatGroup other in groups.Where(g => g != group).ToList())
                     other.RemoveItem(character.GUID);
                 character.CombatGroupID = group.GroupID;
                 character.CombatGroupMetadata = group.Metadata;
-                group.AddItem(new CombatGroupItem { Name = character.Name, GUID = character.GUID });
             }
         }
 

@@ -24,11 +24,15 @@ namespace Editor.Tests
             MCharacter[] heroes = Enumerable.Range(1, 3).Select(x => Place<MCharacter>(m_HeroRoot, new Vector3(x, 0, 0))).ToArray();
             ObservableCollection<CombatGroup> groups = new ObservableCollection<CombatGroup>();
             CombatGroup camp = CombatGroupPlugin.AddGroup(groups), other = CombatGroupPlugin.AddGroup(groups);
+            // As the panel does, a group left without members when one leaves is dropped.
+            foreach (CombatGroup group in groups)
+                group.Items.CollectionChanged += (sender, e) => { if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove) groups.RemoveAll(g => g.Items.Count == 0); };
             SelectionManager.Instance.Select(heroes, false);
             CombatGroupPlugin.AddEditorSelected(groups, other);
             // Two of them move over to the camp; the third then leaves its group.
             SelectionManager.Instance.Select(heroes.Take(2), false);
             CombatGroupPlugin.AddEditorSelected(groups, camp);
+            Assert.Equal(new[] { camp, other }, groups);
             CombatGroupPlugin.DeleteGroup(groups, other.Items.ToList());
             ProjectPluginTests.Answering(dialog =>
             {
