@@ -1623,6 +1623,13 @@ namespace VCPlugin
             {
                 entity.AddFileStatus(GetFileStatusFromCache(file));
             }
+            // The rights follow: an object whose depot file is not open here is locked until it is
+            // checked out; a file version control does not hold keeps its rights.
+            FileInfo info = GetFileInfoFromCache(entity.FileName);
+            if (entity.VersionControlStatus == FileStatus.Open)
+                entity.SetFileRights(EFileRights.CheckedOutByYou);
+            else if (info != null && info.IsInDepot)
+                entity.SetFileRights(EFileRights.ReadOnly);
         }
 
         /// <summary>

@@ -251,6 +251,46 @@ namespace Editor.Tests
             Assert.Equal(new[] { "checkout failed: Checked out by other@ws2: " + level }, errors);
             Assert.Equal(EFileRights.CheckedOutBySomeoneElse, entity.FileRights);
         }
+
+        /// <summary>
+        /// A submitted level loaded: once the state read after the load is known, its object is
+        /// locked; the side bar's check out before an edit (SelectionSet.OpenForEdit) opens the
+        /// file in the changelist and the object can be edited.
+        /// </summary>
+        [Fact]
+        public void ObjectsOfASubmittedLevelAreLockedUntilCheckedOut()
+        {
+            ServiceManager oldServices = UseCheckoutServices();
+            ToolFramework.Instance.ServiceManagerInstance.AddService(new CommandService());
+            var controller = new EntityController("Submitted level objects");
+            try
+            {
+                StartPlugin(true);
+                Pump(() => m_Plugin.CLManager.GetActiveChangelistId() > 0);
+                Path level = WriteFile("level.lsx", "v1");
+                m_Plugin.AddFiles(new[] { level }, false);
+                Changelist setup = m_Plugin.CreatePendingChangelistSync("Setup");
+                m_Plugin.MoveFilesToChangelistSync(new List<Path> { level }, setup.ChangelistId);
+                Assert.Single(m_Plugin.SubmitPendingChangelistSync(setup.ChangelistId, null));
+                var entity = new FileEntity(controller, level.StringPath);
+                controller.AddObject(entity, false);
+                m_PluginService.OnLevelLoaded(null, EventArgs.Empty);
+                Pump(() => entity.VersionControlStatus == FileStatus.InSync);
+                var selection = new SelectionSet(new List<ISelectable> { entity });
+                Assert.True(selection.Locked);
+
+                Assert.True(selection.OpenForEdit());
+                Assert.False(IsReadOnly(level));
+                Assert.Equal(new List<Path> { level }, m_Plugin.GetOpenedFilesSync(m_Plugin.CLManager.GetActiveChangelistId()));
+                Assert.Equal(FileStatus.Open, entity.VersionControlStatus);
+            }
+            finally
+            {
+                controller.Clear();
+                ToolFramework.Instance.ServiceManagerInstance = oldServices;
+            }
+        }
+
             /// <summary>
         /// The framework asks for the plugin by its interface: the selection panel's Open For
         /// Edit..., the side bar's check out before an edit (SelectionSet.OpenForEdit) and the
