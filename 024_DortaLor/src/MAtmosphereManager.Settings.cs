@@ -14,6 +14,32 @@ namespace DortaLor
     /// </summary>
     public partial class MAtmosphereManager
     {
+        /// <summary>
+        /// A change of the atmosphere's values; its undo and redo are saved as the change is.
+        /// </summary>
+        private class AtmosphereOperation : PropertyOperation
+        {
+            private readonly MAtmosphereManager m_Manager;
+
+            public AtmosphereOperation(MAtmosphereManager manager, string propertyName, object newValue, object originalValue)
+                : base(manager, propertyName, newValue, originalValue)
+            {
+                m_Manager = manager;
+            }
+
+            public override void Undo()
+            {
+                base.Undo();
+                m_Manager.AddSaveTask();
+            }
+
+            public override void Redo()
+            {
+                base.Redo();
+                m_Manager.AddSaveTask();
+            }
+        }
+
         private readonly Dictionary<string, ls.Atmosphere> m_Atmospheres = new Dictionary<string, ls.Atmosphere>();
         private readonly List<string> m_AtmosphereNames = new List<string>();
         private string m_CurrentAtmosphere;

@@ -120,7 +120,7 @@ namespace DortaLor
 						// this order, so that the operation lands inside this command and undo
 						// treats it as one step.
 						cs.StartCommand(new PropertyCommand(propertyName));
-						cs.AddOperationToCurrentCommand(new PropertyOperation(this, propertyName, value, value0));
+						cs.AddOperationToCurrentCommand(new AtmosphereOperation(this, propertyName, value, value0));
 						cs.StopCommand();
 
 						// Only one save task is ever registered, however many edits are made; see
@@ -151,7 +151,7 @@ namespace DortaLor
 				{
 					CommandService cs = (CommandService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(CommandService));
 					cs.StartCommand(new PropertyCommand(propertyName));
-					cs.AddOperationToCurrentCommand(new PropertyOperation(this, propertyName, value, value0));
+					cs.AddOperationToCurrentCommand(new AtmosphereOperation(this, propertyName, value, value0));
 					cs.StopCommand();
 
 					AddSaveTask();
@@ -175,11 +175,11 @@ namespace DortaLor
 			float value = (float)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mFTMParams.mShoulderStrength * 100.0);
 			// The new and old values are both float, which matches the property type. That matters
 			// because PropertyOperation applies them through the property by name.
-			cs.AddOperationToCurrentCommand(new PropertyOperation(this, "FTMShoulderStrength", (float)22, value));
+			cs.AddOperationToCurrentCommand(new AtmosphereOperation(this, "FTMShoulderStrength", (float)22, value));
 			value = (float)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mFTMParams.mLinearStrength * 100.0);
-			cs.AddOperationToCurrentCommand(new PropertyOperation(this, "FTMLinearStrength", (float)30, value));
+			cs.AddOperationToCurrentCommand(new AtmosphereOperation(this, "FTMLinearStrength", (float)30, value));
 			value = (float)(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mFTMParams.mToeStrength * 100.0);
-			cs.AddOperationToCurrentCommand(new PropertyOperation(this, "FTMToeStrength", (float)20, value));
+			cs.AddOperationToCurrentCommand(new AtmosphereOperation(this, "FTMToeStrength", (float)20, value));
 
 			// All three operations are added before StopCommand is called, so a single undo
 			// restores all three strengths together.

@@ -251,6 +251,9 @@ namespace DortaLor
                 sourceObject.StoreValues();
             ls.GameObjectTemplate* template = ls.Globals.Template_Copy(sourceTemplate, Guid.NewGuid());
             template->mLevelName.Set(level);
+            // A copy of an object of this level stays in its file.
+            if (sourceObject != null && !sourceObject.IsRootTemplate() && sourceObject.LevelName == level && !string.IsNullOrEmpty(sourceObject.FileName))
+                bank = sourceObject.FileName;
             template->mFileName.Set(bank);
             template->mGlobal = global;
             if (sourceObject == null || sourceObject.IsRootTemplate())

@@ -182,6 +182,11 @@ namespace DortaLor
 			{
 				return;
 			}
+			SaveService saveService = ToolFramework.Instance.ServiceManagerInstance.GetService<SaveService>();
+			if (saveService != null && !saveService.FlushSaveTasks())
+			{
+				return;
+			}
 
 			string guid = Guid.NewGuid().ToString();
 			ls.Module* module = ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, form.ModName, String.Empty, guid);

@@ -478,6 +478,10 @@ namespace DortaLor
                 return;
             }
 
+            // Pending edits are saved or dropped before the project changes, as switching modules does.
+            SaveService saveService = ToolFramework.Instance.ServiceManagerInstance.GetService<SaveService>();
+            if (saveService != null && !saveService.FlushSaveTasks())
+                return;
             raise_ProjectLoading(this, EventArgs.Empty);
             m_ProjectManager.SetActiveProject(project);
             ToolFramework.Instance.Game.LoadModule(project.GetModule());

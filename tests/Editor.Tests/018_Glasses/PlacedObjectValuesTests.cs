@@ -545,7 +545,7 @@ namespace Editor.Tests
         {
             MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(1, 0, 0));
             area.PhysicsType = ETriggerPhysicsType.Sphere;
-            Guid id = area.GUID;
+            Guid id = area.GUID, swordId = Place<MItem>(m_SwordRoot, new Vector3(2, 0, 0)).GUID;
             SaveAndOpenInTheNextRun();
 
             area = Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == id);
@@ -557,13 +557,19 @@ namespace Editor.Tests
             Assert.Equal(level, (BelraLor.Path)area.FileName);
             commands.Redo();
             Assert.Equal(new[] { level, moss }, MTriggerManager.Instance.ModifiedFiles);
-            // A copy keeps its source's file.
+            // A copy keeps its source's file; the level's own bank is named with its extension.
             Guid copy = ((Entity)area.Clone(true)).GUID;
+            MItem sword = Only<MItem>(MItemManager.Instance, o => o.GUID == swordId);
+            Type(SideBarRow("FileName", sword), "moss_steps");
+            Guid swordCopy = ((Entity)sword.Clone(true)).GUID;
+            Type(SideBarRow("FileName", sword), System.IO.Path.GetFileName(level));
 
             SaveAndOpenInTheNextRun();
 
             Assert.Equal(moss, (BelraLor.Path)Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == id).FileName);
             Assert.Equal(moss, (BelraLor.Path)Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == copy).FileName);
+            Assert.Equal(moss, (BelraLor.Path)Only<MItem>(MItemManager.Instance, o => o.GUID == swordCopy).FileName);
+            Assert.Equal(level, (BelraLor.Path)Only<MItem>(MItemManager.Instance, o => o.GUID == swordId).FileName);
             Assert.DoesNotContain(id.ToString(), File.ReadAllText(level));
         }
 

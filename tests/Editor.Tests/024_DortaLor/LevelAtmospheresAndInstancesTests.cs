@@ -85,6 +85,11 @@ namespace Editor.Tests
             atmospheres.SetProperty("SunYaw", 45f);
             Assert.Equal(new[] { "Atmospheres" }, Pending());
             Assert.True(m_Save.PerformSaveTasks());
+            // An undo after a save is saved too.
+            commands.Undo();
+            Assert.Equal(new[] { "Atmospheres" }, Pending());
+            commands.Redo();
+            Assert.True(m_Save.PerformSaveTasks());
 
             // Camp gets its own default, saved in its own folder.
             Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Camp"));
@@ -100,7 +105,18 @@ namespace Editor.Tests
             // The panel shows Dusk's effect; without a level it takes no edit.
             AtmospherePanel panel = (AtmospherePanel)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("AtmospherePanel");
             Assert.Equal("Rain", panel.Controls.Find("EnvironmentEffectLabel", true)[0].Text);
-            m_Game.UnloadLevel();
+            // Another project opened with a change pending asks first, and Yes saves it into Town.
+            MAtmosphereManager.Instance.SetProperty("SunYaw", 60f);
+            string town = LevelFile("Town", "Atmospheres.xml");
+            ProjectPluginTests.Answering(form =>
+            {
+                if (form is EditorBrowser)
+                    Open((EditorBrowser)form, m_Empty);
+                else
+                    form.DialogResult = System.Windows.Forms.DialogResult.Yes;
+            }, () => Projects.OpenProject(null, EventArgs.Empty));
+            Assert.Empty(Pending());
+            Assert.Contains("60", File.ReadAllText(town));
             Assert.False(panel.Enabled);
         }
 
