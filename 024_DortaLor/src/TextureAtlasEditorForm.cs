@@ -203,7 +203,8 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Prompts only when the atlas has unsaved edits. Yes saves before closing and No discards,
+        /// Prompts only when the atlas has unsaved edits. Yes saves before closing (a save not done
+        /// keeps the form open) and No discards,
         /// while Cancel or dismissing the box sets e.Cancel so the form stays open.
         /// </summary>
         private void OnTextureAtlasEditorFormFormClosing(object sender, FormClosingEventArgs e)
@@ -213,7 +214,8 @@ namespace DortaLor
                 DialogResult result = MessageBox.Show("All unsaved changes will be lost.\nDo you want to save the current atlas?", "Warning!", MessageBoxButtons.YesNoCancel);
                 if (result == DialogResult.Yes)
                 {
-                    this.SaveTextureAtlas();
+                    // A save that doesn't happen (its file not chosen) keeps the form open.
+                    e.Cancel = !this.SaveTextureAtlas();
                 }
                 else if (result != DialogResult.No)
                 {

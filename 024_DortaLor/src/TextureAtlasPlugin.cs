@@ -50,7 +50,8 @@ namespace DortaLor
             TextureAtlasEditorForm editor = new TextureAtlasEditorForm();
             editor.OnAtlasLoaded += OnAtlasLoaded;
             editor.OnAtlasUnloaded += OnAtlasUnloaded;
-            editor.FormClosed += (s, args) => m_Dialogs.Remove(editor);
+            // A closed editor's atlas is no longer a move target of the others.
+            editor.FormClosed += (s, args) => { m_Dialogs.Remove(editor); OnAtlasUnloaded(editor, editor.GetOpenTextureAtlas()); };
             m_Dialogs.Add(editor);
             editor.Show(ToolFramework.Instance.MainForm);
         }

@@ -64,7 +64,8 @@ namespace EoCPlugin
             foreach (CombatGroup group in groups)
             {
                 Guid groupId;
-                if (!Guid.TryParse(group.GroupID, out groupId))
+                // A group without members (just added) has nothing to export.
+                if (group.Items.Count == 0 || !Guid.TryParse(group.GroupID, out groupId))
                     continue;
                 CombatGroupExportData groupData = new CombatGroupExportData
                 {

@@ -50,6 +50,8 @@ namespace Editor.Tests
             CombatGroup listed = Assert.Single(groups);
             Assert.Equal("Camp (" + camp.GroupID + ")", listed.GroupNameAndID);
             Assert.Equal(heroes.Take(2).Select(h => h.GUID).OrderBy(id => id), listed.Items.Select(i => i.GUID).OrderBy(id => id));
+            // A group just added, without members, is exported without data.
+            CombatGroupPlugin.AddGroup(groups);
             var data = CombatGroupPlugin.BuildExportData(groups.ToList());
             Assert.Equal(2, data[new Guid(camp.GroupID)].Entities.Count);
             Assert.Contains("Camp", HtmlConstruction.GeneratePage(new CombatGroupHTMLExporter(groups.ToList(), data, "Town")).DocumentNode.OuterHtml);

@@ -123,6 +123,9 @@ namespace Editor.Tests
             Click(Item(editor, "btnAddEntries"), sword);
             Assert.Equal(new[] { "Shield", "Sword" }, entries.Items.Cast<string>());
             Assert.True(Item(editor, "btnSave").Enabled && Item(editor, "saveToolStripMenuItem").Enabled);
+            // Closed with Yes to saving, and no file chosen: it stays open.
+            ProjectPluginTests.Answering(open => open.DialogResult = open.Text == "Warning!" ? DialogResult.Yes : DialogResult.Cancel, editor.Close);
+            Assert.True(editor.Visible);
             Assert.False(Item(editor, "btnReplace").Enabled);
             entries.SelectedItem = "Sword";
             Assert.True(Item(editor, "btnReplace").Enabled && Item(editor, "replaceEntryToolStripMenuItem").Enabled);
@@ -159,6 +162,9 @@ namespace Editor.Tests
             Item(from, "Armour.lsx").PerformClick();
             Item(from, "btnSave").PerformClick();
             Item(to, "btnSave").PerformClick();
+            // Closed, the target is no longer offered.
+            to.Close();
+            Assert.DoesNotContain(Items(from.Controls.OfType<ToolStrip>().SelectMany(strip => strip.Items.Cast<ToolStripItem>())), item => item.Name == "Armour.lsx");
 
             NewRun();
             TextureAtlasEditorForm editor = Editor();
