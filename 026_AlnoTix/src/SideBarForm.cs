@@ -374,9 +374,9 @@ namespace AlnoTix
                 selectedEntity = selectedObject as Entity;
                 if (selectedEntity != null)
                 {
-                    // The controller is updated only once the file is opened with write rights;
+                    // The controller is updated only once version control has checked the file out;
                     // any other result shows an error and goes on to the next entity.
-                    if (FileAccess.Instance.OpenFile(selectedEntity.FileName, true) == EFileRights.Write)
+                    if (new SelectionSet(new List<ISelectable> { selectedEntity }).OpenForEdit())
                     {
                         EntityController controller = selectedEntity.Controller;
                         controller.UpdateP4Status(selectedEntity.FileName);

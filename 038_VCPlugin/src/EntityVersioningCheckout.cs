@@ -236,6 +236,11 @@ namespace VCPlugin
 				messageService.PostInfoMessage("Treating checkout [Update Entities File Status]: " + updatingFileStatusTime + " ms");
 			}
 
+			// The objects of other kinds saved in the opened files follow them.
+			foreach (EntityController controller in EntityController.AllControllers)
+				foreach (Path file in m_CheckedOutFiles)
+					controller.UpdateP4Status(file.StringPath);
+
 			// sees only entity with file correctly checkedout
 			foreach (Entity entity in m_AffectedEntities)
 			{

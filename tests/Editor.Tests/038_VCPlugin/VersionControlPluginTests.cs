@@ -263,6 +263,7 @@ namespace Editor.Tests
             ServiceManager oldServices = UseCheckoutServices();
             ToolFramework.Instance.ServiceManagerInstance.AddService(new CommandService());
             var controller = new EntityController("Submitted level objects");
+            var others = new EntityController("Other objects of the level");
             try
             {
                 StartPlugin(true);
@@ -274,6 +275,8 @@ namespace Editor.Tests
                 Assert.Single(m_Plugin.SubmitPendingChangelistSync(setup.ChangelistId, null));
                 var entity = new FileEntity(controller, level.StringPath);
                 controller.AddObject(entity, false);
+                var other = new FileEntity(others, level.StringPath);
+                others.AddObject(other, false);
                 m_PluginService.OnLevelLoaded(null, EventArgs.Empty);
                 Pump(() => entity.VersionControlStatus == FileStatus.InSync);
                 var selection = new SelectionSet(new List<ISelectable> { entity });
@@ -283,18 +286,21 @@ namespace Editor.Tests
                 Assert.False(IsReadOnly(level));
                 Assert.Equal(new List<Path> { level }, m_Plugin.GetOpenedFilesSync(m_Plugin.CLManager.GetActiveChangelistId()));
                 Assert.Equal(FileStatus.Open, entity.VersionControlStatus);
+                // An object of another kind in the same file is open too.
+                Assert.False(other.Locked);
             }
             finally
             {
+                others.Clear();
                 controller.Clear();
                 ToolFramework.Instance.ServiceManagerInstance = oldServices;
             }
         }
 
-            /// <summary>
+        /// <summary>
         /// The framework asks for the plugin by its interface: the selection panel's Open For
         /// Edit..., the side bar's check out before an edit (SelectionSet.OpenForEdit) and the
-        /// state read again after a file is opened (EntityController.UpdateP4Status).
+        /// WinForms side bar's Checkout Current Item (its state read again: EntityController.UpdateP4Status).
         /// </summary>
         [Fact]
         public void TheFrameworkFindsThePluginByItsInterfaceToCheckOutObjects()
@@ -330,12 +336,13 @@ namespace Editor.Tests
                 Assert.False(IsReadOnly(files[1]));
                 Assert.Equal(new List<Path> { files[0], files[1] }, m_Plugin.GetOpenedFilesSync(m_Plugin.CLManager.GetActiveChangelistId()));
 
-                // A file opened outside the objects: its object shows the state again.
-                StatusRefreshedEventArgs done = null;
-                m_Plugin.CheckOutFilesAndCallback(new[] { files[2] }, args => done = args);
-                Pump(() => done != null);
-                Assert.NotEqual(FileStatus.Open, entities[2].VersionControlStatus);
-                controller.UpdateP4Status(files[2].StringPath);
+                // The WinForms side bar's Checkout Current Item: the object shows its state again.
+                using (SideBarForm sideBar = new SideBarForm())
+                {
+                    sideBar.MainPropertyGrid.SelectedObjects = new object[] { entities[2] };
+                    ((System.Windows.Forms.ToolStripButton)typeof(SideBarForm).GetField("tsbCheckoutCurrentItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(sideBar)).PerformClick();
+                }
+                Assert.False(IsReadOnly(files[2]));
                 Assert.Equal(FileStatus.Open, entities[2].VersionControlStatus);
             }
             finally
