@@ -232,6 +232,14 @@ namespace GameObjects
         /// The terrain object made from a terrain template: the patch grid of the data file that
         /// the template names beside its own file, else one patch until it is resized.
         /// </summary>
+        /// <summary>
+        /// Lets go of the terrain made from the template: it is read from its file again.
+        /// </summary>
+        internal static void ForgetTerrain(eoc.TerrainTemplate* template)
+        {
+            s_Terrains.Remove((System.IntPtr)template);
+        }
+
         public static ls.Terrain* GetTerrain(eoc.TerrainTemplate* template)
         {
             System.IntPtr terrain;

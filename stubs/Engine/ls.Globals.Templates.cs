@@ -145,6 +145,8 @@ namespace ls
                     s_TemplateRecords[(IntPtr)template].Walls.Clear();
                     s_TemplateRecords[(IntPtr)template].Intersections.Clear();
                     ClearTemplateValues(template);
+                    if (row[1] == "terrain")
+                        GameObjects.Ext.ForgetTerrain((eoc.TerrainTemplate*)template);
                     templates.Add((IntPtr)template);
                 }
                 else if (template != null)

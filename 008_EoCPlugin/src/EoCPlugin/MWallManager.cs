@@ -223,6 +223,8 @@ namespace EoCPlugin
         {
             MWallConstruction construction = new MWallConstruction(owner, System.Guid.Empty);
             construction.Rename(new string(template->mName.mData));
+            // Of its level, so its changes are undone as other objects' are.
+            construction.LevelName = new string(template->mLevelName.mData);
             // The engine's template holds the construction's walls and the intersections joining
             // them.
             foreach (System.Guid[] pieces in ls.Globals.Template_GetWalls(template))

@@ -97,6 +97,14 @@ namespace Editor.Tests
 
             hill = OpenTerrains(false, out terrains);
             Assert.Equal(new[] { 3, 1 }, new[] { hill.PatchesWidth, hill.PatchesHeight });
+
+            // A resize answered No at the save prompt is gone when the level opens again.
+            Assert.True(MTerrainManager.Instance.ResizeTerrain(hill, 0, 1, 0, 0));
+            Assert.True(m_Save.CancelSaveTasks());
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(MGameObjectController.GetLevelTemplateBank("Camp")));
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Camp"));
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            Assert.Equal(3, ((MTerrainTemplate)MTerrainManager.Instance.Objects[m_Hill]).PatchesWidth);
         }
     }
 }

@@ -39,6 +39,10 @@ namespace Editor.Tests
             MWallConstruction fence = (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(0, 0, 0), true, false);
             MWallConstruction gate = (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(5, 0, 0), true, false);
             Assert.True(m_Save.PerformSaveTasks());
+            // A rename is undone as other changes are.
+            Assert.True(fence.Rename("FenceB"));
+            ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>().Undo();
+            Assert.Equal("Fence", fence.Name);
             Assert.True(fence.Rename("FenceA"));
             Assert.True(m_Save.PerformSaveTasks());
 
