@@ -453,6 +453,9 @@ namespace DortaLor
                 MessageBox.Show("A project named " + name + " already exists.");
                 return;
             }
+            // Pending edits are saved or dropped first: a Cancel makes no project.
+            if (!FlushSaveTasks())
+                return;
 
             ls.Module* module = ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, name, type ?? String.Empty, Guid.NewGuid().ToString());
             if (module == null)
@@ -467,6 +470,16 @@ namespace DortaLor
         }
 
         /// <summary>
+        /// Pending edits are saved or dropped before the project changes, as switching modules
+        /// does; false when the save prompt is cancelled.
+        /// </summary>
+        private static bool FlushSaveTasks()
+        {
+            SaveService saveService = ToolFramework.Instance.ServiceManagerInstance.GetService<SaveService>();
+            return saveService == null || saveService.FlushSaveTasks();
+        }
+
+        /// <summary>
         /// Makes the named project the active one and loads its module.
         /// </summary>
         private void LoadProject(string name, bool created)
@@ -478,9 +491,7 @@ namespace DortaLor
                 return;
             }
 
-            // Pending edits are saved or dropped before the project changes, as switching modules does.
-            SaveService saveService = ToolFramework.Instance.ServiceManagerInstance.GetService<SaveService>();
-            if (saveService != null && !saveService.FlushSaveTasks())
+            if (!FlushSaveTasks())
                 return;
             raise_ProjectLoading(this, EventArgs.Empty);
             m_ProjectManager.SetActiveProject(project);

@@ -108,6 +108,15 @@ namespace Editor.Tests
             // Another project opened with a change pending asks first, and Yes saves it into Town.
             MAtmosphereManager.Instance.SetProperty("SunYaw", 60f);
             string town = LevelFile("Town", "Atmospheres.xml");
+            // File > New project answered Cancel at the prompt makes no project.
+            ProjectPluginTests.Answering(form =>
+            {
+                if (form is EditorBrowser)
+                    Create((EditorBrowser)form, m_Handed);
+                else
+                    form.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            }, () => Projects.NewProject(null, EventArgs.Empty));
+            Assert.False(Directory.Exists(System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Mods", m_Handed)));
             ProjectPluginTests.Answering(form =>
             {
                 if (form is EditorBrowser)
