@@ -265,6 +265,13 @@ namespace DortaLor
             Entity entity = Wrap(null, template, out kind);
             if (entity == null)
                 return null;
+            // A copy of a painted decal is a decal of its own for the painter.
+            MDecal decal = entity as MDecal;
+            if (decal != null && sourceObject != null && !sourceObject.IsRootTemplate() && decal.DecalUUID.Length > 0)
+            {
+                decal.DecalUUID = Guid.NewGuid().ToString();
+                template->mRootTemplate.Set(decal.DecalUUID);
+            }
             kind.AddObject(entity, false);
             kind.AddModifiedFile(bank);
             return entity;

@@ -33,6 +33,7 @@ namespace DortaLor
             m_TextureAtlas = ls.Globals.TextureAtlas_Create();
             m_TextureAtlasLoaded = true;
             m_TextureAtlasDirty = false;
+            m_ReadOnly = false;
             m_LsxFilePath = null;
             UpdateCaption();
             UpdateToolStrip();
@@ -50,6 +51,8 @@ namespace DortaLor
             m_TextureAtlasLoaded = m_TextureAtlas != null;
             m_TextureAtlasDirty = false;
             m_LsxFilePath = m_TextureAtlasLoaded ? file : null;
+            // An atlas another editor has open is only shown here, so neither save overwrites the other.
+            m_ReadOnly = ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>().GetPlugin<TextureAtlasPlugin>().GetDialogs().Exists(editor => editor != this && editor.GetOpenTextureAtlas() == file);
             if (m_TextureAtlasLoaded)
             {
                 foreach (string name in ls.Globals.TextureAtlas_GetEntries(m_TextureAtlas).Keys)

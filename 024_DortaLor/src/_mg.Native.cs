@@ -136,17 +136,20 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Points the template at another file (a name without a folder is in the folder of the
-        /// object's file, the level's, whose banks load with it; without an extension it is a
-        /// bank), one step to undo; copies of a template keep the source's file. The old file is marked as ChangeLevel marks it, the
-        /// new one by the change, so the save writes the object there and the old file without it.
+        /// Points the template at another file, one step to undo: a name without a full path is a
+        /// file in the folder of the object's file, the level's, whose banks load with it (without
+        /// an extension, a bank); an empty name changes nothing. Copies of a template keep the
+        /// source's file. The old file is marked as ChangeLevel marks it, the new one by the change,
+        /// so the save writes the object there and the old file without it.
         /// </summary>
         protected void SetFileName(string fileName)
         {
             string oldFile = FileName;
-            if (!string.IsNullOrEmpty(fileName) && !string.IsNullOrEmpty(oldFile) && !System.IO.Path.IsPathRooted(fileName))
-                fileName = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(oldFile), (System.IO.Path.HasExtension(fileName) ? fileName : fileName + ".lsb"));
-            m_Template->mFileName.mData = (sbyte*)Marshal.StringToHGlobalAnsi(fileName ?? string.Empty);
+            if (string.IsNullOrEmpty(fileName))
+                return;
+            if (!string.IsNullOrEmpty(oldFile) && !System.IO.Path.IsPathRooted(fileName))
+                fileName = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(oldFile), System.IO.Path.GetFileName(System.IO.Path.HasExtension(fileName) ? fileName : fileName + ".lsb"));
+            m_Template->mFileName.mData = (sbyte*)Marshal.StringToHGlobalAnsi(fileName);
             if (Controller != null && !string.IsNullOrEmpty(oldFile))
                 Controller.AddModifiedFile(oldFile);
             NotifyPropertyChanged("FileName", oldFile);

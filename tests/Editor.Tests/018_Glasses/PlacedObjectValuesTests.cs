@@ -550,8 +550,10 @@ namespace Editor.Tests
 
             area = Only<MEoCTrigger>(MTriggerManager.Instance, o => o.GUID == id);
             BelraLor.Path level = area.FileName, moss = System.IO.Path.Combine(level.GetDirectoryName(), "moss_steps.lsb");
-            // A name without a folder is a bank in the level's folder.
-            Type(SideBarRow("FileName", area), "moss_steps");
+            // A name without a full path is a bank in the level's folder; an empty one changes nothing.
+            Type(SideBarRow("FileName", area), "");
+            Assert.Equal(level, (BelraLor.Path)area.FileName);
+            Type(SideBarRow("FileName", area), "props/moss_steps");
             CommandService commands = ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>();
             commands.Undo();
             Assert.Equal(level, (BelraLor.Path)area.FileName);

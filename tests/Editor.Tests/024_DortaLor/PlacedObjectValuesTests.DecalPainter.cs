@@ -70,6 +70,8 @@ namespace Editor.Tests
             Assert.Equal(0, m_Painter.GetTotalPolygonCount());
             commands.Redo();
             Assert.Same(decal, Assert.Single(Decals));
+            // A copy is a decal of its own.
+            Assert.NotEqual(decal.DecalUUID, ((MDecal)decal.Clone(true)).DecalUUID);
         }
 
         [Fact]

@@ -144,6 +144,11 @@ namespace Editor.Tests
             TextureAtlasPreviewPanel preview = editor.Controls.Find("splitContainer", false).Cast<SplitContainer>().Single().Panel2.Controls.OfType<TextureAtlasPreviewPanel>().Single();
             Bitmap shown = (Bitmap)typeof(TextureAtlasPreviewPanel).GetField("m_Image", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preview);
             Assert.Equal(Color.Lime.ToArgb(), shown.GetPixel(32, 32).ToArgb());
+            // Opened in a second editor too, it is only shown there.
+            TextureAtlasEditorForm second = Editor();
+            Click(Item(second, "btnOpen"), atlas);
+            Assert.StartsWith("*READONLY*", second.Text);
+            Assert.False(Item(second, "btnAddEntries").Enabled);
         }
 
         [Fact]
