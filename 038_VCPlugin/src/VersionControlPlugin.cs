@@ -1390,6 +1390,8 @@ namespace VCPlugin
                     }
                 }
             }
+            // The objects of the reverted files take their state again (locked once no longer open).
+            VersionControlPlugin_OnRefreshStatus(this, null);
         }
 
         /// <summary>

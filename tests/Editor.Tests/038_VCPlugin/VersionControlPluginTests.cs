@@ -288,6 +288,9 @@ namespace Editor.Tests
                 Assert.Equal(FileStatus.Open, entity.VersionControlStatus);
                 // An object of another kind in the same file is open too.
                 Assert.False(other.Locked);
+                // Reverted, they are locked again.
+                Assert.Single(m_Plugin.RevertUnchangedFiles(new[] { level }));
+                Assert.True(entity.Locked && other.Locked);
             }
             finally
             {
