@@ -96,10 +96,11 @@ namespace DortaLor
         /// </summary>
         public override unsafe void OnLevelLoaded(object sender, EventArgs e)
         {
-            string bank = MGameObjectController.GetLevelTemplateBank(ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null);
+            string level = ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null;
+            string bank = MGameObjectController.GetLevelTemplateBank(level);
             ToolFramework.Instance.LevelDataPath = bank != null ? System.IO.Path.GetDirectoryName(bank) : null;
             Module1.dqc(s_ModManager);
-            MGameObjectController.LoadLevel(ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null);
+            MGameObjectController.LoadLevel(level);
         }
 
         #region Paths of the active module

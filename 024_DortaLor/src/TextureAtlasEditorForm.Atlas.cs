@@ -89,7 +89,8 @@ namespace DortaLor
         {
             if (!m_TextureAtlasLoaded)
                 return false;
-            if (m_LsxFilePath == null)
+            bool isNew = m_LsxFilePath == null;
+            if (isNew)
             {
                 using (SaveFileDialog dialog = new SaveFileDialog())
                 {
@@ -98,13 +99,12 @@ namespace DortaLor
                         return false;
                     m_LsxFilePath = dialog.FileName;
                 }
-                if (!ls.Globals.TextureAtlas_Save(m_TextureAtlas, m_LsxFilePath))
-                    return false;
-                // Saved into its file, a new atlas is offered to the other editors' Move.
-                raise_OnAtlasLoaded(this, m_LsxFilePath);
             }
-            else if (!ls.Globals.TextureAtlas_Save(m_TextureAtlas, m_LsxFilePath))
+            if (!ls.Globals.TextureAtlas_Save(m_TextureAtlas, m_LsxFilePath))
                 return false;
+            // Saved into its file, a new atlas is offered to the other editors' Move.
+            if (isNew)
+                raise_OnAtlasLoaded(this, m_LsxFilePath);
             m_TextureAtlasDirty = false;
             UpdateCaption();
             UpdateToolStrip();
@@ -133,10 +133,7 @@ namespace DortaLor
                         m_EntryPanel.GetListBox().Items.Add(name);
                 }
             }
-            m_TextureAtlasDirty = true;
-            UpdateCaption();
-            UpdateToolStrip();
-            UpdateTexture();
+            AtlasChanged();
         }
 
         /// <summary>
@@ -156,10 +153,7 @@ namespace DortaLor
                 ls.Globals.TextureAtlas_RemoveEntry(m_TextureAtlas, (string)item);
                 listBox.Items.Remove(item);
             }
-            m_TextureAtlasDirty = true;
-            UpdateCaption();
-            UpdateToolStrip();
-            UpdateTexture();
+            AtlasChanged();
         }
 
         /// <summary>
@@ -179,10 +173,7 @@ namespace DortaLor
                 ls.Globals.TextureAtlas_RemoveEntry(m_TextureAtlas, name);
                 ls.Globals.TextureAtlas_AddEntry(m_TextureAtlas, name, dialog.FileName);
             }
-            m_TextureAtlasDirty = true;
-            UpdateCaption();
-            UpdateToolStrip();
-            UpdateTexture();
+            AtlasChanged();
         }
 
         /// <summary>
@@ -203,14 +194,22 @@ namespace DortaLor
                         if (!form.m_EntryPanel.GetListBox().Items.Contains(item))
                             form.m_EntryPanel.GetListBox().Items.Add(item);
                     }
-                    form.m_TextureAtlasDirty = true;
-                    form.UpdateCaption();
-                    form.UpdateToolStrip();
-                    form.UpdateTexture();
+                    form.AtlasChanged();
                     DeleteEntries(true);
                     break;
                 }
             }
+        }
+
+        /// <summary>
+        /// After an edit: the atlas is marked changed, its caption, buttons and texture follow.
+        /// </summary>
+        private void AtlasChanged()
+        {
+            m_TextureAtlasDirty = true;
+            UpdateCaption();
+            UpdateToolStrip();
+            UpdateTexture();
         }
 
         /// <summary>
@@ -221,11 +220,12 @@ namespace DortaLor
         {
             FreeImage.UnloadEx(ref m_TextureAtlasTexture);
             ListBox.ObjectCollection items = m_EntryPanel.GetListBox().Items;
+            Dictionary<string, string> images = ls.Globals.TextureAtlas_GetEntries(m_TextureAtlas);
             m_TextureAtlasTexture = FreeImage.Allocate(8 * 64, Math.Max(1, (items.Count + 7) / 8) * 64, 32, 0, 0, 0);
             for (int i = 0; i < items.Count; i++)
             {
                 FREE_IMAGE_FORMAT format = FREE_IMAGE_FORMAT.FIF_UNKNOWN;
-                FIBITMAP image = FreeImage.LoadEx(ls.Globals.TextureAtlas_GetEntries(m_TextureAtlas)[(string)items[i]], FREE_IMAGE_LOAD_FLAGS.DEFAULT, ref format);
+                FIBITMAP image = FreeImage.LoadEx(images[(string)items[i]], FREE_IMAGE_LOAD_FLAGS.DEFAULT, ref format);
                 FIBITMAP cell = FreeImage.Rescale(image, 64, 64, FREE_IMAGE_FILTER.FILTER_CATMULLROM);
                 FreeImage.Paste(m_TextureAtlasTexture, cell, i % 8 * 64, i / 8 * 64, 256);
                 FreeImage.UnloadEx(ref image);

@@ -229,10 +229,6 @@ namespace GameObjects
         private static readonly System.Collections.Generic.Dictionary<System.IntPtr, System.IntPtr> s_Terrains = new System.Collections.Generic.Dictionary<System.IntPtr, System.IntPtr>();
 
         /// <summary>
-        /// The terrain object made from a terrain template: the patch grid of the data file that
-        /// the template names beside its own file, else one patch until it is resized.
-        /// </summary>
-        /// <summary>
         /// Lets go of the terrain made from the template: it is read from its file again.
         /// </summary>
         internal static void ForgetTerrain(eoc.TerrainTemplate* template)
@@ -240,6 +236,10 @@ namespace GameObjects
             s_Terrains.Remove((System.IntPtr)template);
         }
 
+        /// <summary>
+        /// The terrain object made from a terrain template: the patch grid of the data file that
+        /// the template names beside its own file, else one patch until it is resized.
+        /// </summary>
         public static ls.Terrain* GetTerrain(eoc.TerrainTemplate* template)
         {
             System.IntPtr terrain;
