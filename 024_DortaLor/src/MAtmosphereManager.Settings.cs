@@ -276,15 +276,16 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// The engine plays the atmosphere's music and ambient sound while the level runs; the
-        /// preview is stopped here.
+        /// The engine plays the current atmosphere's music and ambient sound; it stops them here.
         /// </summary>
-        public void StopMusic()
+        public unsafe void StopMusic()
         {
+            Native->StopMusic();
         }
 
-        public void StopAmbientSound()
+        public unsafe void StopAmbientSound()
         {
+            Native->StopAmbientSound();
         }
     }
 }

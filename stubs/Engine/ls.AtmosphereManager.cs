@@ -24,6 +24,16 @@ namespace ls
             return s_Manager;
         }
 
+        // The stand-in plays no sound, so there is no music or ambient sound of the current
+        // atmosphere to stop.
+        public void StopMusic()
+        {
+        }
+
+        public void StopAmbientSound()
+        {
+        }
+
         public struct AtmosphereList
         {
             public int mCount;
