@@ -14,6 +14,7 @@ namespace EoCPlugin
     {
         private readonly List<MWall> m_Walls = new List<MWall>();
         private readonly List<MWallIntersection> m_Intersections = new List<MWallIntersection>();
+        private unsafe ls.WallConstructionGizmo* m_Gizmo;
 
         public MWallConstruction(EntityController controller, Guid guid)
             : base(controller, guid)
@@ -110,8 +111,35 @@ namespace EoCPlugin
             return m_Walls.Count == 0 && m_Intersections.Count == 0;
         }
 
-        public void DestroyGizmo()
+        /// <summary>
+        /// The engine's gizmo shows the pieces and intersections of the construction's template.
+        /// </summary>
+        public unsafe void CreateGizmo(ls.GameObjectTemplate* template)
         {
+            if (m_Gizmo == null)
+                m_Gizmo = ls.Globals.WallConstructionGizmo_Create(template);
+        }
+
+        /// <summary>
+        /// The id of the piece or intersection that the gizmo shows first along the ray, with how
+        /// far along it; empty when it shows none there.
+        /// </summary>
+        public unsafe Guid PickGizmo(Ray ray, out float distance)
+        {
+            distance = 0.0f;
+            if (m_Gizmo == null)
+                return Guid.Empty;
+            return ls.Globals.WallConstructionGizmo_Pick(m_Gizmo, new ls.Vector3 { x = Position.X, y = Position.Y, z = Position.Z },
+                new ls.Vector3 { x = ray.Position.X, y = ray.Position.Y, z = ray.Position.Z }, new ls.Vector3 { x = ray.Direction.X, y = ray.Direction.Y, z = ray.Direction.Z }, ray.Length, out distance);
+        }
+
+        public unsafe void DestroyGizmo()
+        {
+            if (m_Gizmo != null)
+            {
+                ls.Globals.WallConstructionGizmo_Destroy(m_Gizmo);
+                m_Gizmo = null;
+            }
         }
     }
 }

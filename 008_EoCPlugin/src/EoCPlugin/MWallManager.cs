@@ -235,6 +235,10 @@ namespace EoCPlugin
             }
             foreach (System.Guid intersection in ls.Globals.Template_GetIntersections(template))
                 construction.AddIntersection(intersection);
+            // One of the level (not a root template) has its pieces and intersections picked
+            // through its gizmo, until Clear destroys it.
+            if (owner == this)
+                construction.CreateGizmo(template);
             return construction;
         }
 

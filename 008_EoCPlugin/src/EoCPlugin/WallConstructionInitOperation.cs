@@ -1,10 +1,7 @@
-using AlnoTix;
-
 namespace EoCPlugin
 {
     /// <summary>
-    /// Run once a level is loaded: selects nothing and hides the wall construction gizmos until
-    /// the wall panel asks for them.
+    /// Run once a level is loaded: no piece or intersection is selected.
     /// </summary>
     public class WallConstructionInitOperation
     {
@@ -13,12 +10,6 @@ namespace EoCPlugin
             MWallManager manager = MWallManager.Instance;
             manager.ClearSelectedWallPieces();
             manager.ClearSelectedIntersections();
-            foreach (Entity entity in manager.Objects.Values)
-            {
-                MWallConstruction construction = entity as MWallConstruction;
-                if (construction != null)
-                    construction.DestroyGizmo();
-            }
         }
     }
 }

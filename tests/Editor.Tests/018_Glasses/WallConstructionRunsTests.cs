@@ -23,6 +23,74 @@ namespace Editor.Tests
             return construction.GetWalls().Select(wall => wall.GetPieces().Select(piece => piece.GUID).ToArray()).ToArray();
         }
 
+        /// <summary>
+        /// What the free-edit mode's MouseUp and HandlePick do for a click in the middle of the
+        /// level view, which looks along +Z at the place (x, 0, 0), with Ctrl held or not.
+        /// </summary>
+        static unsafe void Click(float x, bool ctrl = false)
+        {
+            ((DortaLor.Camera)ToolFramework.Instance.CurrentCamera).GetCameraController()->LookAt(new ls.Vector3 { x = x, z = -8 }, new ls.Vector3 { x = x });
+            System.Drawing.Size size = ToolFramework.Instance.RenderForm.ClientSize;
+            MWallManager.Instance.SelectPicked(ToolFramework.Instance.CurrentCamera.WindowPointToRay(size.Width / 2, size.Height / 2), ctrl);
+        }
+
+        [Fact]
+        public void InTheWallFreeEditMode_AClickSelectsAPieceOrAnIntersection_CtrlAddsOrTakesOne_AClickOnNothingClears_AndDeleteRemovesThem_AlsoInTheNextRun()
+        {
+            Guid fenceRoot = Guid.NewGuid();
+            Guid[] pieces = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() }, corners = { Guid.NewGuid(), Guid.NewGuid() };
+            StartRun();
+            m_Plugins.AddPlugin(new WallConstructionPlugin());
+            string bank = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public", m_Keep, "RootTemplates", "RootTemplates.lsx");
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
+            File.WriteAllLines(bank, new[] { "Template\twallconstruction\t" + fenceRoot, "Name\tFence", "Wall\t" + string.Join("\t", pieces.Take(3)), "Wall\t" + string.Join("\t", pieces.Skip(3)), "Intersection\t" + corners[0], "Intersection\t" + corners[1] });
+            Answering<EditorBrowser>(browser => Create(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            Directory.CreateDirectory(new LevelObject(m_Keep, "Town").ProjectPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            MWallConstruction fence = (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(0, 0, 0), true, false);
+            MWallConstruction gate = (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(10, 0, 0), true, false);
+            Assert.True(m_Save.PerformSaveTasks());
+
+            // The stand-in's gizmos show the pieces, then the intersections, one metre apart from
+            // where each construction stands.
+            MWallManager walls = MWallManager.Instance;
+            Func<Guid[]> selected = () => walls.GetSelectedWallPieces().Select(piece => piece.GUID).Concat(walls.GetSelectedIntersections().Select(corner => corner.GUID)).ToArray();
+            Click(11);
+            Assert.Same(gate.GetWalls()[0].GetPieces()[1], Assert.Single(walls.GetSelectedWallPieces()));
+            Assert.Same(gate, walls.GetSelectedConstruction());
+            Click(1);
+            Assert.Equal(new[] { pieces[1] }, selected());
+            Assert.Same(fence, walls.GetSelectedConstruction());
+            Assert.Same(fence, Assert.Single(SelectionManager.Instance.CurrentSelection));
+            Click(5, true);
+            Click(3, true);
+            Assert.Equal(new[] { pieces[1], pieces[3], corners[0] }, selected());
+            Click(3, true);
+            Assert.Equal(new[] { pieces[1], corners[0] }, selected());
+            Click(-3);
+            Assert.Empty(selected());
+            Click(5);
+            Click(1, true);
+            Assert.Equal(new[] { pieces[1], corners[0] }, selected());
+            // What its Delete key does.
+            walls.DeleteSelected();
+            walls.ClearSelectedWallPieces();
+            walls.ClearSelectedIntersections();
+            Assert.True(m_Save.PerformSaveTasks());
+            NewProcess();
+
+            StartRun();
+            m_Plugins.AddPlugin(new WallConstructionPlugin());
+            Answering<EditorBrowser>(browser => Open(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            MWallConstruction saved = (MWallConstruction)MWallManager.Instance.Objects[fence.GUID];
+            Assert.Equal(new[] { new[] { pieces[0], pieces[2] }, new[] { pieces[3], pieces[4] } }, Walls(saved));
+            Assert.Equal(new[] { corners[1] }, saved.GetIntersections().Select(corner => corner.GUID));
+            // The loaded construction's pieces are picked too.
+            Click(0);
+            Assert.Equal(new[] { pieces[0] }, selected());
+        }
+
         [Fact]
         public void PiecesDeletedFromPlacedWallConstructions_AndARename_StayInTheNextRun_WhereAnEmptiedOneIsGone()
         {
