@@ -84,10 +84,13 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// Makes an empty grid that covers the given area (x/z in meters).
+        /// Makes the grid cover the given area (x/z in meters); cells that still lie on it keep their flags.
         /// </summary>
         public void Resize(float originX, float originZ, float sizeX, float sizeZ)
         {
+            int dx = (int)Math.Round((m_OriginX - originX) / CellSize), dz = (int)Math.Round((m_OriginZ - originZ) / CellSize);
+            int width = m_Width, height = m_Height;
+            uint[][] old = { m_Generated, m_Painted, m_Surfaces };
             m_OriginX = originX;
             m_OriginZ = originZ;
             m_Width = Math.Max(0, (int)Math.Ceiling(sizeX / CellSize));
@@ -95,6 +98,15 @@ namespace EoCPlugin
             m_Generated = new uint[m_Width * m_Height];
             m_Painted = new uint[m_Width * m_Height];
             m_Surfaces = new uint[m_Width * m_Height];
+            uint[][] cells = { m_Generated, m_Painted, m_Surfaces };
+            for (int z = Math.Max(0, dz); z < Math.Min(m_Height, height + dz); ++z)
+            {
+                for (int x = Math.Max(0, dx); x < Math.Min(m_Width, width + dx); ++x)
+                {
+                    for (int l = 0; l < cells.Length; ++l)
+                        cells[l][z * m_Width + x] = old[l][(z - dz) * width + x - dx];
+                }
+            }
         }
 
         /// <summary>
@@ -266,12 +278,10 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// Sizes the grid to the level's terrains when it has no cells yet.
+        /// Sizes the grid to the level's terrains as they are now.
         /// </summary>
         private void CoverTerrains()
         {
-            if (m_Width > 0 && m_Height > 0)
-                return;
             float minX = 0, minZ = 0, maxX = 0, maxZ = 0;
             bool any = false;
             foreach (Entity entity in MTerrainManager.Instance.Objects.Values)

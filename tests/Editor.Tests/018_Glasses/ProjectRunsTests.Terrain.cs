@@ -106,5 +106,37 @@ namespace Editor.Tests
             Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
             Assert.Equal(3, ((MTerrainTemplate)MTerrainManager.Instance.Objects[m_Hill]).PatchesWidth);
         }
+
+        [Fact]
+        public void TheAiGridsGenerate_CoversATerrainResizedSince_WhosePaintedCellsKeepTheirFlags_AndTheNextRunOpensThatGrid()
+        {
+            TerrainPlugin terrains;
+            MTerrainTemplate hill = OpenTerrains(true, out terrains);
+            AiGridManager grid = AiGridManager.Instance;
+            ETileType blocked = ETileType.BlockWalk | ETileType.AllowVision;
+
+            // Generate, a cell painted, Level > Resize Terrain... adding two patches on the right,
+            // Generate again (with the AI panel's save), and a cell painted on the new part.
+            grid.GenerateFull();
+            grid.CurrentPaintingTileType = ETileType.BlockWalk;
+            grid.Paint(10, 10, 0);
+            SelectionManager.Instance.Select(null, new List<ISelectable> { hill }, true);
+            Answering<ResizeTerrainForm>(form =>
+            {
+                ((NumericUpDown)form.Controls.Find("m_numPatchesRight", true)[0]).Value = 2;
+                ((Button)form.Controls.Find("m_btnOk", true)[0]).PerformClick();
+            }, () => terrains.OnResizeTerrain(null, EventArgs.Empty));
+            grid.GenerateFull();
+            grid.AddSaveTask();
+            Assert.Equal(new[] { 384, 128 }, new[] { grid.Width, grid.Height });
+            grid.Paint(150, 10, 0);
+            Assert.Equal(new[] { blocked, blocked }, new[] { grid.GetTile(20, 20), grid.GetTile(300, 20) });
+            Assert.True(m_Save.PerformSaveTasks());
+            NewProcess();
+
+            OpenTerrains(false, out terrains);
+            Assert.Equal(new[] { 384, 128 }, new[] { grid.Width, grid.Height });
+            Assert.Equal(new[] { blocked, blocked, ETileType.AllowProjectiles }, new[] { grid.GetTile(20, 20), grid.GetTile(300, 20), grid.GetTile(300, 21) });
+        }
     }
 }
