@@ -107,6 +107,9 @@ namespace EoCPlugin
                         cells[l][z * m_Width + x] = old[l][(z - dz) * width + x - dx];
                 }
             }
+            // A region marked for a partial generation keeps its place, within the grid.
+            if (m_RegionMaxX >= m_RegionMinX && m_RegionMaxZ >= m_RegionMinZ)
+                SetRegenerateRegion(m_RegionMinX + dx, m_RegionMinZ + dz, m_RegionMaxX + dx, m_RegionMaxZ + dz);
         }
 
         /// <summary>

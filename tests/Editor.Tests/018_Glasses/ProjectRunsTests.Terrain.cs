@@ -134,9 +134,22 @@ namespace Editor.Tests
             Assert.True(m_Save.PerformSaveTasks());
             NewProcess();
 
-            OpenTerrains(false, out terrains);
+            hill = OpenTerrains(false, out terrains);
             Assert.Equal(new[] { 384, 128 }, new[] { grid.Width, grid.Height });
             Assert.Equal(new[] { blocked, blocked, ETileType.AllowProjectiles }, new[] { grid.GetTile(20, 20), grid.GetTile(300, 20), grid.GetTile(300, 21) });
+
+            // A region marked for a partial generation on the new part, the terrain shrunk back and
+            // Generate run: the partial generation has no cells of that region left to generate.
+            grid.SetRegenerateRegion(300, 120, 380, 127);
+            SelectionManager.Instance.Select(null, new List<ISelectable> { hill }, true);
+            Answering<ResizeTerrainForm>(form =>
+            {
+                ((NumericUpDown)form.Controls.Find("m_numPatchesRight", true)[0]).Value = -2;
+                ((Button)form.Controls.Find("m_btnOk", true)[0]).PerformClick();
+            }, () => terrains.OnResizeTerrain(null, EventArgs.Empty));
+            grid.GenerateFull();
+            grid.GeneratePartial();
+            Assert.Equal(new[] { 128, 128 }, new[] { grid.Width, grid.Height });
         }
     }
 }
