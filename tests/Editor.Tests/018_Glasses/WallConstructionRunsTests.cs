@@ -34,6 +34,24 @@ namespace Editor.Tests
             MWallManager.Instance.SelectPicked(ToolFramework.Instance.CurrentCamera.WindowPointToRay(size.Width / 2, size.Height / 2), ctrl);
         }
 
+        /// <summary>
+        /// What the free-edit mode's Delete key does, a save, and Town opened in the next run.
+        /// </summary>
+        void DeleteSelectedAndOpenTownInTheNextRun()
+        {
+            MWallManager walls = MWallManager.Instance;
+            walls.DeleteSelected();
+            walls.ClearSelectedWallPieces();
+            walls.ClearSelectedIntersections();
+            Assert.True(m_Save.PerformSaveTasks());
+            NewProcess();
+
+            StartRun();
+            m_Plugins.AddPlugin(new WallConstructionPlugin());
+            Answering<EditorBrowser>(browser => Open(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+        }
+
         [Fact]
         public void InTheWallFreeEditMode_AClickSelectsAPieceOrAnIntersection_CtrlAddsOrTakesOne_AClickOnNothingClears_AndDeleteRemovesThem_AlsoInTheNextRun()
         {
@@ -72,17 +90,7 @@ namespace Editor.Tests
             Click(5);
             Click(1, true);
             Assert.Equal(new[] { pieces[1], corners[0] }, selected());
-            // What its Delete key does.
-            walls.DeleteSelected();
-            walls.ClearSelectedWallPieces();
-            walls.ClearSelectedIntersections();
-            Assert.True(m_Save.PerformSaveTasks());
-            NewProcess();
-
-            StartRun();
-            m_Plugins.AddPlugin(new WallConstructionPlugin());
-            Answering<EditorBrowser>(browser => Open(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
-            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            DeleteSelectedAndOpenTownInTheNextRun();
             MWallConstruction saved = (MWallConstruction)MWallManager.Instance.Objects[fence.GUID];
             Assert.Equal(new[] { new[] { pieces[0], pieces[2] }, new[] { pieces[3], pieces[4] } }, Walls(saved));
             Assert.Equal(new[] { corners[1] }, saved.GetIntersections().Select(corner => corner.GUID));
@@ -121,16 +129,7 @@ namespace Editor.Tests
             foreach (MWallPiece piece in gate.GetWalls().SelectMany(wall => wall.GetPieces()))
                 walls.AddSelectedWallPiece(piece);
             walls.AddSelectedIntersection(gate.GetIntersections()[0]);
-            walls.DeleteSelected();
-            walls.ClearSelectedWallPieces();
-            walls.ClearSelectedIntersections();
-            Assert.True(m_Save.PerformSaveTasks());
-            NewProcess();
-
-            StartRun();
-            m_Plugins.AddPlugin(new WallConstructionPlugin());
-            Answering<EditorBrowser>(browser => Open(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
-            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            DeleteSelectedAndOpenTownInTheNextRun();
             MWallConstruction saved = (MWallConstruction)Assert.Single(MWallManager.Instance.Objects.Values);
             Assert.Equal(new object[] { fence.GUID, "FenceA" }, new object[] { saved.GUID, saved.Name });
             Assert.Equal(new[] { new[] { pieces[0] }, new[] { pieces[2] } }, Walls(saved));
