@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 // pieces and intersections of the construction's template, each at its place in the level, and a
 // ray picks the one it meets first. The engine gives each part its place; here they stand in a row
 // along x from where the construction stands, one metre apart (its walls' pieces one after another,
-// then its intersections), each a ball of half a metre around its place. Nothing is drawn.
+// then its intersections), each a ball of half a metre's radius around its place. Nothing is drawn.
 namespace ls
 {
     public unsafe struct WallConstructionGizmo

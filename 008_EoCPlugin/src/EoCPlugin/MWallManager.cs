@@ -236,7 +236,7 @@ namespace EoCPlugin
             foreach (System.Guid intersection in ls.Globals.Template_GetIntersections(template))
                 construction.AddIntersection(intersection);
             // One of the level (not a root template) has its pieces and intersections picked
-            // through its gizmo, until Clear destroys it.
+            // through its gizmo; Clear destroys the gizmos of the constructions still in the level.
             if (owner == this)
                 construction.CreateGizmo(template);
             return construction;

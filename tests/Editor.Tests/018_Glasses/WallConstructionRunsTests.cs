@@ -35,6 +35,26 @@ namespace Editor.Tests
         }
 
         /// <summary>
+        /// A new project whose root template Fence has these walls (the ids of their pieces) and
+        /// intersections, and Town with two placed from it, at x 0 and at gateX, saved.
+        /// </summary>
+        MWallConstruction[] PlaceFenceAndGate(Guid[][] walls, Guid[] corners, float gateX)
+        {
+            Guid fenceRoot = Guid.NewGuid();
+            StartRun();
+            m_Plugins.AddPlugin(new WallConstructionPlugin());
+            string bank = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public", m_Keep, "RootTemplates", "RootTemplates.lsx");
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
+            File.WriteAllLines(bank, new[] { "Template\twallconstruction\t" + fenceRoot, "Name\tFence" }.Concat(walls.Select(wall => "Wall\t" + string.Join("\t", wall))).Concat(corners.Select(corner => "Intersection\t" + corner)));
+            Answering<EditorBrowser>(browser => Create(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
+            Directory.CreateDirectory(new LevelObject(m_Keep, "Town").ProjectPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
+            MWallConstruction[] placed = { (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(0, 0, 0), true, false), (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(gateX, 0, 0), true, false) };
+            Assert.True(m_Save.PerformSaveTasks());
+            return placed;
+        }
+
+        /// <summary>
         /// What the free-edit mode's Delete key does, a save, and Town opened in the next run.
         /// </summary>
         void DeleteSelectedAndOpenTownInTheNextRun()
@@ -55,19 +75,9 @@ namespace Editor.Tests
         [Fact]
         public void InTheWallFreeEditMode_AClickSelectsAPieceOrAnIntersection_CtrlAddsOrTakesOne_AClickOnNothingClears_AndDeleteRemovesThem_AlsoInTheNextRun()
         {
-            Guid fenceRoot = Guid.NewGuid();
             Guid[] pieces = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() }, corners = { Guid.NewGuid(), Guid.NewGuid() };
-            StartRun();
-            m_Plugins.AddPlugin(new WallConstructionPlugin());
-            string bank = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public", m_Keep, "RootTemplates", "RootTemplates.lsx");
-            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
-            File.WriteAllLines(bank, new[] { "Template\twallconstruction\t" + fenceRoot, "Name\tFence", "Wall\t" + string.Join("\t", pieces.Take(3)), "Wall\t" + string.Join("\t", pieces.Skip(3)), "Intersection\t" + corners[0], "Intersection\t" + corners[1] });
-            Answering<EditorBrowser>(browser => Create(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
-            Directory.CreateDirectory(new LevelObject(m_Keep, "Town").ProjectPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
-            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
-            MWallConstruction fence = (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(0, 0, 0), true, false);
-            MWallConstruction gate = (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(10, 0, 0), true, false);
-            Assert.True(m_Save.PerformSaveTasks());
+            MWallConstruction[] placed = PlaceFenceAndGate(new[] { pieces.Take(3).ToArray(), pieces.Skip(3).ToArray() }, corners, 10);
+            MWallConstruction fence = placed[0], gate = placed[1];
 
             // The stand-in's gizmos show the pieces, then the intersections, one metre apart from
             // where each construction stands.
@@ -102,19 +112,9 @@ namespace Editor.Tests
         [Fact]
         public void PiecesDeletedFromPlacedWallConstructions_AndARename_StayInTheNextRun_WhereAnEmptiedOneIsGone()
         {
-            Guid fenceRoot = Guid.NewGuid(), corner = Guid.NewGuid();
             Guid[] pieces = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() };
-            StartRun();
-            m_Plugins.AddPlugin(new WallConstructionPlugin());
-            string bank = System.IO.Path.Combine(ToolFramework.Instance.GameDataPath, "Public", m_Keep, "RootTemplates", "RootTemplates.lsx");
-            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(bank));
-            File.WriteAllLines(bank, new[] { "Template\twallconstruction\t" + fenceRoot, "Name\tFence", "Wall\t" + pieces[0] + "\t" + pieces[1], "Wall\t" + pieces[2], "Intersection\t" + corner });
-            Answering<EditorBrowser>(browser => Create(browser, m_Keep), () => GlassesStart.OpenProject(m_Plugins));
-            Directory.CreateDirectory(new LevelObject(m_Keep, "Town").ProjectPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
-            Assert.True(m_Plugins.GetPlugin<LevelPlugin>().LoadLevel("Town"));
-            MWallConstruction fence = (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(0, 0, 0), true, false);
-            MWallConstruction gate = (MWallConstruction)EntityRegistry.Instance.CreateObjectAt(fenceRoot, new Vector3(5, 0, 0), true, false);
-            Assert.True(m_Save.PerformSaveTasks());
+            MWallConstruction[] placed = PlaceFenceAndGate(new[] { new[] { pieces[0], pieces[1] }, new[] { pieces[2] } }, new[] { Guid.NewGuid() }, 5);
+            MWallConstruction fence = placed[0], gate = placed[1];
             // A rename is undone as other changes are.
             Assert.True(fence.Rename("FenceB"));
             ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>().Undo();
