@@ -287,17 +287,12 @@ namespace EoCPlugin
         {
             float minX = 0, minZ = 0, maxX = 0, maxZ = 0;
             bool any = false;
-            foreach (Entity entity in MTerrainManager.Instance.Objects.Values)
+            foreach (float[] r in TerrainRectangles())
             {
-                MTerrainTemplate terrain = entity as MTerrainTemplate;
-                if (terrain == null)
-                    continue;
-                float x = terrain.Position.X, z = terrain.Position.Z;
-                float sx = terrain.PatchesWidth * 64.0f, sz = terrain.PatchesHeight * 64.0f;
-                minX = any ? Math.Min(minX, x) : x;
-                minZ = any ? Math.Min(minZ, z) : z;
-                maxX = any ? Math.Max(maxX, x + sx) : x + sx;
-                maxZ = any ? Math.Max(maxZ, z + sz) : z + sz;
+                minX = any ? Math.Min(minX, r[0]) : r[0];
+                minZ = any ? Math.Min(minZ, r[1]) : r[1];
+                maxX = any ? Math.Max(maxX, r[2]) : r[2];
+                maxZ = any ? Math.Max(maxZ, r[3]) : r[3];
                 any = true;
             }
             if (any)
@@ -305,17 +300,39 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// Every cell over terrain is open for walking, vision and projectiles; the engine's level
-        /// geometry would close the cells under walls and objects.
+        /// The level's terrains as rectangles (min x, min z, max x, max z in meters).
+        /// </summary>
+        private List<float[]> TerrainRectangles()
+        {
+            List<float[]> rectangles = new List<float[]>();
+            foreach (Entity entity in MTerrainManager.Instance.Objects.Values)
+            {
+                MTerrainTemplate terrain = entity as MTerrainTemplate;
+                if (terrain == null)
+                    continue;
+                float x = terrain.Position.X, z = terrain.Position.Z;
+                rectangles.Add(new[] { x, z, x + terrain.PatchesWidth * 64.0f, z + terrain.PatchesHeight * 64.0f });
+            }
+            return rectangles;
+        }
+
+        /// <summary>
+        /// Every cell whose centre lies over a terrain is open for walking, vision and projectiles,
+        /// the others are closed; the engine's level geometry would close the cells under walls and objects.
         /// </summary>
         private void Generate(int minX, int minZ, int maxX, int maxZ, string step)
         {
+            List<float[]> terrains = TerrainRectangles();
             for (int z = minZ; z <= maxZ; ++z)
             {
                 if (m_Worker != null && m_Worker.CancellationPending)
                     return;
+                float cz = m_OriginZ + (z + 0.5f) * CellSize;
                 for (int x = minX; x <= maxX; ++x)
-                    m_Generated[z * m_Width + x] = AllowAll;
+                {
+                    float cx = m_OriginX + (x + 0.5f) * CellSize;
+                    m_Generated[z * m_Width + x] = terrains.Exists(r => cx >= r[0] && cx < r[2] && cz >= r[1] && cz < r[3]) ? AllowAll : 0;
+                }
                 if (m_Worker != null && m_Worker.WorkerReportsProgress && maxZ >= minZ)
                     m_Worker.ReportProgress((z - minZ + 1) * 100 / (maxZ - minZ + 1), step);
             }

@@ -151,5 +151,29 @@ namespace Editor.Tests
             grid.GeneratePartial();
             Assert.Equal(new[] { 128, 128 }, new[] { grid.Width, grid.Height });
         }
+
+        [Fact]
+        public void TheAiGridsGenerate_FullAndPartial_OpensOnlyTheCellsOverTerrains_AndPaintedCellsKeepTheirFlags()
+        {
+            TerrainPlugin terrains;
+            OpenTerrains(true, out terrains);
+            EntityRegistry.Instance.CreateObjectAt(m_GroundRoot, new Vector3(320, 0, 32), true, false);
+            AiGridManager grid = AiGridManager.Instance;
+            ETileType open = ETileType.AllowWalk | ETileType.AllowVision | ETileType.AllowProjectiles, closed = 0;
+            ETileType[] expected = { open, ETileType.AllowWalk, closed, closed, open };
+            // Over Hill, painted walkable between the terrains, between them, beside Ground, over Ground.
+            float[] at = { 10, 10, 200, 40, 200, 10, 350, 10, 350, 60 };
+            Func<ETileType[]> tiles = () => Enumerable.Range(0, 5).Select(i => grid.GetTile(grid.ToCellX(at[2 * i]), grid.ToCellZ(at[2 * i + 1]))).ToArray();
+
+            // The AI panel's Generate and a cell painted; then a partial generation of a region
+            // from Hill across the gap to Ground, as the region mode marks it.
+            grid.GenerateFull();
+            grid.CurrentPaintingTileType = ETileType.AllowWalk;
+            grid.Paint(200, 40, 0);
+            Assert.Equal(expected, tiles());
+            grid.SetRegenerateRegion(grid.ToCellX(10), grid.ToCellZ(10), grid.ToCellX(350), grid.ToCellZ(60));
+            grid.GeneratePartial();
+            Assert.Equal(expected, tiles());
+        }
     }
 }
