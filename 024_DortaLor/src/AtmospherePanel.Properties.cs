@@ -28,11 +28,23 @@ namespace DortaLor
                     atmosphereSettingDropDown.SelectedItem = m_AtmosphereManager.CurrentAtmosphere;
                 UpdateControls(this);
                 EnvironmentEffectLabel.Text = string.IsNullOrEmpty(m_AtmosphereManager.EnvironmentEffect) ? "[Please select effect]" : m_AtmosphereManager.EnvironmentEffect;
+                lblMusic.Text = SoundName(m_AtmosphereManager.Music);
+                lblAmbientSound.Text = SoundName(m_AtmosphereManager.AmbientSound);
             }
             finally
             {
                 m_Updating = false;
             }
+        }
+
+        /// <summary>
+        /// The name of the sound resource that the GUID names, else the label's placeholder.
+        /// </summary>
+        private static string SoundName(string guid)
+        {
+            Guid id;
+            SoundResource sound = Guid.TryParse(guid, out id) ? ResourceManager.Instance.GetResource(id) as SoundResource : null;
+            return sound != null ? sound.Name : "[Please select sound]";
         }
 
         private void UpdateControls(Control parent)

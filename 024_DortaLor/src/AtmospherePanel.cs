@@ -531,7 +531,7 @@ namespace DortaLor
             }
         }
         private void OnClearMusic(object sender, EventArgs e) {
-            // An empty string marks no music; the label is not reset here.
+            // An empty string marks no music; the manager's refresh shows the placeholder.
             this.m_AtmosphereManager.SetProperty("Music", "");
         }
         private void OnClearAmbientSound(object sender, EventArgs e) {

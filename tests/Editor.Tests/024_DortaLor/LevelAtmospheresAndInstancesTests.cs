@@ -21,14 +21,16 @@ namespace Editor.Tests
     public partial class ProjectRunsTests
     {
         /// <summary>
-        /// A run with the atmosphere and instance plugins (a new process has neither manager in
-        /// memory), Keep opened at its startup level, Town.
+        /// A run with the resource, atmosphere and instance plugins (a new process has neither
+        /// manager in memory, and no resource), Keep opened at its startup level, Town.
         /// </summary>
         void StartLevelRun()
         {
             foreach (Type manager in new[] { typeof(MAtmosphereManager), typeof(MInstanceManager) })
                 manager.GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ResourceManager.Instance.Unload();
             StartRun();
+            StartResources();
             m_Plugins.AddPlugin(new AtmospherePlugin());
             m_Plugins.AddPlugin(new InstancePlugin());
             Assert.True(m_Plugins.GetPlugin<AtmospherePlugin>().Start());
@@ -127,6 +129,53 @@ namespace Editor.Tests
             Assert.Empty(Pending());
             Assert.Contains("60", File.ReadAllText(town));
             Assert.False(panel.Enabled);
+        }
+
+        static string[] Sounds(AtmospherePanel panel)
+        {
+            return new[] { panel.Controls.Find("lblMusic", true)[0].Text, panel.Controls.Find("lblAmbientSound", true)[0].Text };
+        }
+
+        [Fact]
+        public void TheAtmospherePanel_ShowsTheMusicAndAmbientSoundOfTheAtmosphereShown_OrThePlaceholder_AfterASwitchAnUndoAndInTheNextRun()
+        {
+            FirstRun();
+            StartLevelRun();
+            foreach (string sound in new[] { "Theme", "Birds", "Storm", "Wind" })
+                ResourceManager.Instance.AddSound(System.IO.Path.Combine(m_Root, sound + ".wem"), m_Keep, false);
+            // The toolbar's Atmosphere / light settings, at its Varia tab.
+            m_Plugins.GetPlugin<AtmospherePlugin>().CreatePanel(null, EventArgs.Empty);
+            AtmospherePanel panel = (AtmospherePanel)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("AtmospherePanel");
+            System.Windows.Forms.TabControl tabs = (System.Windows.Forms.TabControl)panel.Controls.Find("AtmosphereTabs", true)[0];
+            tabs.SelectedTab = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().Single(page => page.Text == "Varia");
+            MAtmosphereManager atmospheres = MAtmosphereManager.Instance;
+            // Set Music / Set Ambient Sound with the sound selected in the content browser.
+            foreach (string[] sounds in new[] { new[] { "Dawn", "Theme", "Birds" }, new[] { "Night", "Storm", "Wind", "Birds" } })
+            {
+                atmospheres.AddNewAtmosphere(sounds[0]);
+                for (int i = 1; i < sounds.Length; ++i)
+                {
+                    SelectionManager.Instance.Select(ResourceManager.Instance.GetResources().Values.Single(resource => resource.Name == sounds[i]), true);
+                    ((System.Windows.Forms.Button)panel.Controls.Find(i == 1 ? "btnSetMusic" : "btnSetAmbientSound", true)[0]).PerformClick();
+                }
+            }
+            Assert.Equal(new[] { "Storm", "Birds" }, Sounds(panel));
+            ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>().Undo();
+            Assert.Equal(new[] { "Storm", "Wind" }, Sounds(panel));
+            atmospheres.SetTargetAtmosphere("Dawn");
+            Assert.Equal(new[] { "Theme", "Birds" }, Sounds(panel));
+            atmospheres.SetTargetAtmosphere("default");
+            Assert.Equal(new[] { "[Please select sound]", "[Please select sound]" }, Sounds(panel));
+            atmospheres.SetTargetAtmosphere("Night");
+            Assert.True(m_Save.PerformSaveTasks());
+            NewProcess();
+
+            StartLevelRun();
+            panel = (AtmospherePanel)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("AtmospherePanel");
+            Assert.Equal("Night", MAtmosphereManager.Instance.CurrentAtmosphere);
+            Assert.Equal(new[] { "Storm", "Wind" }, Sounds(panel));
+            MAtmosphereManager.Instance.SetTargetAtmosphere("Dawn");
+            Assert.Equal(new[] { "Theme", "Birds" }, Sounds(panel));
         }
 
         [Fact]
