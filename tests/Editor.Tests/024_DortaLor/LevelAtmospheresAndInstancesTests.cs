@@ -168,6 +168,8 @@ namespace Editor.Tests
             Assert.Equal(new[] { "[Please select sound]", "[Please select sound]" }, Sounds(panel));
             atmospheres.SetTargetAtmosphere("Night");
             Assert.True(m_Save.PerformSaveTasks());
+            // A shown panel left to Mono's finalizer reaches for the closed display.
+            panel.Dispose();
             NewProcess();
 
             StartLevelRun();
@@ -176,6 +178,7 @@ namespace Editor.Tests
             Assert.Equal(new[] { "Storm", "Wind" }, Sounds(panel));
             MAtmosphereManager.Instance.SetTargetAtmosphere("Dawn");
             Assert.Equal(new[] { "Theme", "Birds" }, Sounds(panel));
+            panel.Dispose();
         }
 
         [Fact]
