@@ -10,9 +10,9 @@ namespace DortaLor
     /// Picks the objects of the loaded level (the registered entities with a level name that may be
     /// picked) by their positions and bounds: a ray hits the nearest object whose bounding box it
     /// passes through, and a screen rectangle takes every object whose position the current camera
-    /// shows inside it. The start sets it as ToolFramework.RayCaster and BoxPicker. The level's
-    /// objects carry no pick type of their own, so a type mask asking only for the terrain hits
-    /// none of them.
+    /// shows inside it; a terrain is hit where the ray meets its surface. The start sets it as
+    /// ToolFramework.RayCaster and BoxPicker. An object is taken only when the type mask holds the
+    /// pick type of its kind (its template's type).
     /// </summary>
     public class LevelObjectPicker : IRayCaster, IBoxPicker
     {
@@ -21,16 +21,17 @@ namespace DortaLor
         public virtual PickResult Pick(Ray ray, bool bPickVisual, int types, bool bIgnoreDetached = false)
         {
             PickResult nearest = new PickResult();
-            if ((types & ~s_TerrainType) == 0)
-                return nearest;
-
             foreach (Entity entity in GetPickableObjects(bIgnoreDetached))
             {
+                int type = GetPickType(entity);
+                if ((types & type) == 0)
+                    continue;
                 EditableObject.Bound bound = new EditableObject.Bound();
                 entity.get_Bound(ref bound);
                 float distance;
                 Vector3 normal;
-                if (IntersectBox(ray, bound, out distance, out normal) && (!nearest.Hit || distance < nearest.Distance))
+                bool hit = type == s_TerrainType ? IntersectTerrain(ray, (MGameObjectTemplate)entity, out distance, out normal) : IntersectBox(ray, bound, out distance, out normal);
+                if (hit && (!nearest.Hit || distance < nearest.Distance))
                     nearest = new PickResult(entity.GUID, ray.Position + ray.Direction * distance, normal, distance);
             }
             return nearest;
@@ -46,11 +47,13 @@ namespace DortaLor
             IGame game = ToolFramework.Instance.Game;
             AlnoTix.Camera camera = game != null ? game.CurrentCamera : null;
             Point size = game != null ? game.WindowDimension : Point.Empty;
-            if (camera == null || size.X <= 0 || size.Y <= 0 || (types & ~s_TerrainType) == 0)
+            if (camera == null || size.X <= 0 || size.Y <= 0)
                 return results;
 
             foreach (Entity entity in GetPickableObjects(true))
             {
+                if ((types & GetPickType(entity)) == 0)
+                    continue;
                 // Project gives -1..1 from left to right and bottom to top, and the depth.
                 Vector3 screen = camera.Project(entity.Position);
                 float screenX = (screen.X + 1.0f) * 0.5f * size.X;
@@ -70,6 +73,69 @@ namespace DortaLor
                     objects.Add(entity);
             }
             return objects;
+        }
+
+        /// <summary>
+        /// The pick type of the object's kind: that of its template's type in the engine, or, for
+        /// an object without a template, of its own type.
+        /// </summary>
+        private static unsafe int GetPickType(Entity entity)
+        {
+            MGameObjectTemplate gameObject = entity as MGameObjectTemplate;
+            if (gameObject == null || gameObject.GetTemplate() == null)
+                return SelectOptions.GetPickType(entity.TypeId);
+            sbyte* type = ls.GameObjectTemplate.GetTypeId(gameObject.GetTemplate())->mData;
+            return SelectOptions.GetPickType(type != null ? new string(type) : string.Empty);
+        }
+
+        /// <summary>
+        /// Where the ray, within its length, first comes down onto the surface of the terrain's
+        /// patch grid (which starts at the terrain's position): walked a metre at a time from where
+        /// it enters the grid, then narrowed down by halves; the normal points up.
+        /// </summary>
+        private static unsafe bool IntersectTerrain(Ray ray, MGameObjectTemplate terrain, out float distance, out Vector3 normal)
+        {
+            ls.Terrain* surface = GameObjects.Ext.GetTerrain((eoc.TerrainTemplate*)terrain.GetTemplate());
+            Vector3 corner = terrain.Position;
+            EditableObject.Bound grid = new EditableObject.Bound();
+            grid.Min = new Vector3(corner.X, float.MinValue, corner.Z);
+            grid.Max = new Vector3(corner.X + surface->PatchesX * ls.Terrain.PatchSize, float.MaxValue, corner.Z + surface->PatchesY * ls.Terrain.PatchSize);
+            float near;
+            bool hit = IntersectBox(ray, grid, out near, out normal);
+            normal = new Vector3(0, 1, 0);
+            distance = 0.0f;
+            float above = HeightAboveTerrain(ray, surface, corner, near);
+            for (float from = near; hit && from < ray.Length && !float.IsNaN(above); from += 1.0f)
+            {
+                float to = Math.Min(from + 1.0f, ray.Length);
+                float next = HeightAboveTerrain(ray, surface, corner, to);
+                if (above > 0.0f && next <= 0.0f)
+                {
+                    for (int i = 0; i < 24; i++)
+                    {
+                        float middle = (from + to) * 0.5f;
+                        if (HeightAboveTerrain(ray, surface, corner, middle) > 0.0f)
+                            from = middle;
+                        else
+                            to = middle;
+                    }
+                    distance = to;
+                    return true;
+                }
+                above = next;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// How far the ray's point at the distance lies above the terrain's surface; NaN off its
+        /// patch grid.
+        /// </summary>
+        private static unsafe float HeightAboveTerrain(Ray ray, ls.Terrain* surface, Vector3 corner, float distance)
+        {
+            Vector3 point = ray.Position + ray.Direction * distance - corner;
+            float height;
+            return surface->GetHeight(point.X, point.Z, out height) ? point.Y - height : float.NaN;
         }
 
         /// <summary>

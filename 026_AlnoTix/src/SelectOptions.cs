@@ -75,5 +75,27 @@ namespace AlnoTix
         {
             return TerrainType;
         }
+
+        /// <summary>
+        /// The pick type of a kind of object, by its template's type; a kind that no option names
+        /// is of no particular type.
+        /// </summary>
+        public static int GetPickType(string templateType)
+        {
+            switch (templateType)
+            {
+                case "item":
+                case "scenery": return ItemType;
+                case "character": return CharacterType;
+                case "trigger": return TriggerType;
+                case "wallconstruction": return WallConstructionType;
+                case "dummy": return DummyType;
+                case "terrain": return TerrainType;
+                case "reference": return ReferenceType;
+                case "light": return LightType;
+                case "decal": return DecalType;
+                default: return GlobalDontCareType;
+            }
+        }
     }
 }

@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
 // Stand-in for the engine type ls::Terrain (a loaded terrain, split into square patches of 64
-// meters): its patch grid and layer visibility; patches hold no height data.
+// meters): its patch grid and layer visibility, and the height of its surface. It keeps no heights
+// (no brush of the editor raises any), so its surface is flat at the terrain's own height.
 namespace ls
 {
     public unsafe struct Terrain
@@ -32,6 +33,16 @@ namespace ls
         public bool IsLayerVisible(int layerIndex)
         {
             return layerIndex < 0 || layerIndex >= 64 || (HiddenLayers & (1UL << layerIndex)) == 0;
+        }
+
+        /// <summary>
+        /// The height of the surface over a point of the patch grid (x and z in meters from the
+        /// grid's corner), from the terrain's own height; false off the grid.
+        /// </summary>
+        public bool GetHeight(float x, float z, out float height)
+        {
+            height = 0.0f;
+            return x >= 0 && z >= 0 && x <= PatchesX * PatchSize && z <= PatchesY * PatchSize;
         }
 
         /// <summary>

@@ -19,14 +19,14 @@ namespace Editor.Tests
     /// <summary>
     /// Editing a loaded level as the start joins it: GlassesStart's framework parts (the level's
     /// picker, the auto-save settings), the services of StartServices with the main dock panel and
-    /// its layout menu items, the game, project, characters, items, lights, triggers, level, OBJ
+    /// its layout menu items, the game, project, characters, items, lights, triggers, terrain, level, OBJ
     /// exporter and auto-save plugins, a project (with root templates in its files) opened as
     /// the start opens it and a level of it loaded. The select mode's toolbar button is a WPF view
     /// model, so Mono loads no interaction mode: a click is followed through what the select mode
     /// calls. The tick service's idle check calls user32, so the auto-save is ticked as it ticks it.
     /// </summary>
     [Collection("AlnoTix framework")]
-    public unsafe class LevelEditingTests : IDisposable
+    public unsafe partial class LevelEditingTests : IDisposable
     {
         readonly string m_Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "editing-" + Guid.NewGuid().ToString("N"));
         readonly string m_Project = "Edit" + Guid.NewGuid().ToString("N");
@@ -54,7 +54,7 @@ namespace Editor.Tests
         readonly EntityController m_Objects = new EntityController("Level editing test objects");
         readonly List<MLightProbe> m_Probes = new List<MLightProbe>();
         readonly string m_LevelFile;
-        readonly Guid m_SwordRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid(), m_RockRoot = Guid.NewGuid(), m_AreaRoot = Guid.NewGuid(), m_LampRoot = Guid.NewGuid();
+        readonly Guid m_SwordRoot = Guid.NewGuid(), m_HeroRoot = Guid.NewGuid(), m_RockRoot = Guid.NewGuid(), m_AreaRoot = Guid.NewGuid(), m_LampRoot = Guid.NewGuid(), m_GroundRoot = Guid.NewGuid();
 
         public LevelEditingTests()
         {
@@ -81,7 +81,7 @@ namespace Editor.Tests
             m_Plugins.AddPlugin(new FrameworkPlugin());
             m_Plugins.AddPlugin(m_Game);
             m_Plugins.AddPlugin(new DortaLor.ProjectPlugin(new BrowserPluginHelper()));
-            foreach (IPlugin plugin in new IPlugin[] { new CharactersPlugin(), new ItemsPlugin(), new LightPlugin(), new TriggersPlugin(), new LevelPlugin(), new OBJExporterPlugin(), new AutoSavePlugin() })
+            foreach (IPlugin plugin in new IPlugin[] { new CharactersPlugin(), new ItemsPlugin(), new LightPlugin(), new TriggersPlugin(), new TerrainPlugin(), new LevelPlugin(), new OBJExporterPlugin(), new AutoSavePlugin() })
                 m_Plugins.AddPlugin(plugin);
             Assert.True(m_Services.GetService<CommandService>().Start());
             Assert.True(m_Plugins.GetPlugin<AutoSavePlugin>().Start());
@@ -94,7 +94,7 @@ namespace Editor.Tests
             m_Window.Show();
 
             // The project, with root templates in its files (a sword and a hero with visuals, a rock
-            // without, an area trigger, a lamp), opened as the start opens it, and its level Town with a
+            // without, an area trigger, a lamp, a terrain), opened as the start opens it, and its level Town with a
             // file of its own.
             string module = Guid.NewGuid().ToString();
             ls.Globals.ModuleManager_CreateModule(FrameworkPlugin.ModManager, m_Project, "Adventure", module);
@@ -107,6 +107,7 @@ namespace Editor.Tests
                 "Template\titem\t" + m_RockRoot, "Name\tRock",
                 "Template\ttrigger\t" + m_AreaRoot, "Name\tArea",
                 "Template\tlight\t" + m_LampRoot, "Name\tLamp",
+                "Template\tterrain\t" + m_GroundRoot, "Name\tGround",
             });
             ToolFramework.Instance.Arguments["project"] = m_Project;
             GlassesStart.OpenProject(m_Plugins);
@@ -120,6 +121,8 @@ namespace Editor.Tests
         public void Dispose()
         {
             SelectionManager.Instance.DeselectAll(null, true);
+            // Answered No at the save prompt: the controllers keep no save task into the next test.
+            m_Services.GetService<SaveService>().CancelSaveTasks();
             m_Game.UnloadLevel();
             foreach (MLightProbe probe in m_Probes)
                 MLightProbeManager.Instance.RemoveObject(probe);
