@@ -30,7 +30,7 @@ namespace DortaLor
                 entity.get_Bound(ref bound);
                 float distance;
                 Vector3 normal;
-                bool hit = type == s_TerrainType ? IntersectTerrain(ray, (MGameObjectTemplate)entity, out distance, out normal) : IntersectBox(ray, bound, out distance, out normal);
+                bool hit = type == s_TerrainType ? IntersectTerrain(ray, (MGameObjectTemplate)entity, out distance, out normal) : IntersectBox(ray, bound, out distance, out _, out normal);
                 if (hit && (!nearest.Hit || distance < nearest.Distance))
                     nearest = new PickResult(entity.GUID, ray.Position + ray.Direction * distance, normal, distance);
             }
@@ -91,7 +91,7 @@ namespace DortaLor
         /// <summary>
         /// Where the ray, within its length, first comes down onto the surface of the terrain's
         /// patch grid (which starts at the terrain's position): walked a metre at a time from where
-        /// it enters the grid, then narrowed down by halves; the normal points up.
+        /// it enters the grid to where it leaves it, then narrowed down by halves; the normal points up.
         /// </summary>
         private static unsafe bool IntersectTerrain(Ray ray, MGameObjectTemplate terrain, out float distance, out Vector3 normal)
         {
@@ -100,14 +100,15 @@ namespace DortaLor
             EditableObject.Bound grid = new EditableObject.Bound();
             grid.Min = new Vector3(corner.X, float.MinValue, corner.Z);
             grid.Max = new Vector3(corner.X + surface->PatchesX * ls.Terrain.PatchSize, float.MaxValue, corner.Z + surface->PatchesY * ls.Terrain.PatchSize);
-            float near;
-            bool hit = IntersectBox(ray, grid, out near, out normal);
+            float near, far;
+            bool hit = IntersectBox(ray, grid, out near, out far, out normal);
             normal = new Vector3(0, 1, 0);
             distance = 0.0f;
             float above = HeightAboveTerrain(ray, surface, corner, near);
-            for (float from = near; hit && from < ray.Length && !float.IsNaN(above); from += 1.0f)
+            int steps = hit ? (int)Math.Ceiling(far - near) : 0;
+            for (int step = 0; step < steps; step++)
             {
-                float to = Math.Min(from + 1.0f, ray.Length);
+                float from = near + step, to = Math.Min(from + 1.0f, far);
                 float next = HeightAboveTerrain(ray, surface, corner, to);
                 if (above > 0.0f && next <= 0.0f)
                 {
@@ -128,21 +129,22 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// How far the ray's point at the distance lies above the terrain's surface; NaN off its
-        /// patch grid.
+        /// How far the ray's point at the distance lies above the terrain's surface (at the grid's
+        /// side where the point, rounded, falls just off it).
         /// </summary>
         private static unsafe float HeightAboveTerrain(Ray ray, ls.Terrain* surface, Vector3 corner, float distance)
         {
             Vector3 point = ray.Position + ray.Direction * distance - corner;
             float height;
-            return surface->GetHeight(point.X, point.Z, out height) ? point.Y - height : float.NaN;
+            surface->GetHeight(Math.Max(0, Math.Min(point.X, surface->PatchesX * ls.Terrain.PatchSize)), Math.Max(0, Math.Min(point.Z, surface->PatchesY * ls.Terrain.PatchSize)), out height);
+            return point.Y - height;
         }
 
         /// <summary>
-        /// Where the ray, within its length, enters the box (slab test), with the normal of the
-        /// face it enters through; a ray starting inside the box hits it at distance 0.
+        /// Where the ray, within its length, enters the box (slab test) and leaves it (or ends), with
+        /// the normal of the face it enters through; a ray starting inside the box hits it at distance 0.
         /// </summary>
-        private static bool IntersectBox(Ray ray, EditableObject.Bound bound, out float distance, out Vector3 normal)
+        private static bool IntersectBox(Ray ray, EditableObject.Bound bound, out float distance, out float exit, out Vector3 normal)
         {
             float[] origin = { ray.Position.X, ray.Position.Y, ray.Position.Z };
             float[] direction = { ray.Direction.X, ray.Direction.Y, ray.Direction.Z };
@@ -150,7 +152,7 @@ namespace DortaLor
             float[] max = { bound.Max.X, bound.Max.Y, bound.Max.Z };
             float near = 0.0f, far = ray.Length;
             int enterAxis = -1;
-            distance = 0.0f;
+            distance = exit = 0.0f;
             normal = -ray.Direction;
 
             for (int axis = 0; axis < 3; axis++)
@@ -180,6 +182,7 @@ namespace DortaLor
             }
 
             distance = near;
+            exit = far;
             if (enterAxis >= 0)
             {
                 float[] faceNormal = new float[3];

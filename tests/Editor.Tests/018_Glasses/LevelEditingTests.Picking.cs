@@ -50,6 +50,11 @@ namespace Editor.Tests
             Assert.Same(hills, pick.TargetObject);
             AssertAt(350, 0, 90, EntityRegistry.Instance.CreateObjectAt(m_RockRoot, pick.Position, true, false).Position);
 
+            // A click just before a terrain's far side, and one from a camera beside its grid, meet it too.
+            AssertAt(40, 0, 63.9f, picker.Pick(ClickAt(40, 0, 63.9f), false, terrain).Position);
+            Vector3 eye = new Vector3(-31.4343014f, 7.167606f, -66.41374f), at = new Vector3(11.544775f, 0, 50.67997f);
+            AssertAt(at.X, at.Y, at.Z, picker.Pick(new Ray(Vector3.Normalize(at - eye), eye, 10000), false, terrain).Position);
+
             // Over the barrel it is hit first, but the terrain alone is asked for under it; between
             // the terrains nothing; the select mode's click and box never take a terrain.
             Assert.Same(barrel, picker.Pick(ClickAt(10, 0, 10), true, terrain | objects).TargetObject);
