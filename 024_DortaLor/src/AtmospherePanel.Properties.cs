@@ -38,13 +38,14 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// The name of the sound resource that the GUID names, else the label's placeholder.
+        /// The name of the sound resource that the GUID names, the GUID where it names none, or the
+        /// label's placeholder where there is none.
         /// </summary>
         private static string SoundName(string guid)
         {
             Guid id;
             SoundResource sound = Guid.TryParse(guid, out id) ? ResourceManager.Instance.GetResource(id) as SoundResource : null;
-            return sound != null ? sound.Name : "[Please select sound]";
+            return sound != null ? sound.Name : string.IsNullOrEmpty(guid) ? "[Please select sound]" : guid;
         }
 
         private void UpdateControls(Control parent)

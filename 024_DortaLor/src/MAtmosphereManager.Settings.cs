@@ -15,26 +15,31 @@ namespace DortaLor
     public partial class MAtmosphereManager
     {
         /// <summary>
-        /// A change of the atmosphere's values; its undo and redo are saved as the change is.
+        /// A change of the atmosphere's values; its undo and redo show the atmosphere it changed
+        /// again and are saved as the change is.
         /// </summary>
         private class AtmosphereOperation : PropertyOperation
         {
             private readonly MAtmosphereManager m_Manager;
+            private readonly string m_Atmosphere;
 
             public AtmosphereOperation(MAtmosphereManager manager, string propertyName, object newValue, object originalValue)
                 : base(manager, propertyName, newValue, originalValue)
             {
                 m_Manager = manager;
+                m_Atmosphere = manager.CurrentAtmosphere;
             }
 
             public override void Undo()
             {
+                m_Manager.SetTargetAtmosphere(m_Atmosphere);
                 base.Undo();
                 m_Manager.AddSaveTask();
             }
 
             public override void Redo()
             {
+                m_Manager.SetTargetAtmosphere(m_Atmosphere);
                 base.Redo();
                 m_Manager.AddSaveTask();
             }

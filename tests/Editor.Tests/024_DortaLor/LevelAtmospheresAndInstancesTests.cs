@@ -160,12 +160,24 @@ namespace Editor.Tests
                 }
             }
             Assert.Equal(new[] { "Storm", "Birds" }, Sounds(panel));
-            ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>().Undo();
+            CommandService commands = ToolFramework.Instance.ServiceManagerInstance.GetService<CommandService>();
+            commands.Undo();
             Assert.Equal(new[] { "Storm", "Wind" }, Sounds(panel));
             atmospheres.SetTargetAtmosphere("Dawn");
             Assert.Equal(new[] { "Theme", "Birds" }, Sounds(panel));
+            // A redo and its undo while Dawn is shown change Night, which they show.
+            foreach (string sound in new[] { "Birds", "Wind" })
+            {
+                if (sound == "Birds") commands.Redo(); else commands.Undo();
+                Assert.Equal(new[] { "Night", "Storm", sound }, new[] { atmospheres.CurrentAtmosphere }.Concat(Sounds(panel)));
+                atmospheres.SetTargetAtmosphere("Dawn");
+            }
+            // None is shown as such, a sound that isn't there by its GUID.
             atmospheres.SetTargetAtmosphere("default");
             Assert.Equal(new[] { "[Please select sound]", "[Please select sound]" }, Sounds(panel));
+            string missing = Guid.NewGuid().ToString();
+            atmospheres.SetProperty("Music", missing);
+            Assert.Equal(missing, Sounds(panel)[0]);
             atmospheres.SetTargetAtmosphere("Night");
             Assert.True(m_Save.PerformSaveTasks());
             // A shown panel left to Mono's finalizer reaches for the closed display.
