@@ -235,18 +235,23 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// The resource type that a source file of this extension is imported as.
+        /// The resource type that a source file of this extension is imported as; a .gr2 is an
+        /// animation where the user picked animations, a visual otherwise.
         /// </summary>
-        public static bool TryGetImportType(string fileName, out ls.EResourceType type)
+        public static bool TryGetImportType(string fileName, bool animation, out ls.EResourceType type)
         {
             switch (System.IO.Path.GetExtension(fileName).ToLowerInvariant())
             {
-                case ".gr2": type = ls.EResourceType.VISUAL; return true;
+                case ".gr2": type = animation ? ls.EResourceType.ANIMATION : ls.EResourceType.VISUAL; return true;
                 case ".dds": type = ls.EResourceType.TEXTURE; return true;
                 case ".lsm": type = ls.EResourceType.MATERIAL; return true;
                 case ".bullet":
                 case ".raw": type = ls.EResourceType.PHYSICS; return true;
                 case ".fxb": type = ls.EResourceType.EFFECT; return true;
+                case ".wav": type = ls.EResourceType.SOUND; return true;
+                case ".charscript":
+                case ".itemscript":
+                case ".gamescript": type = ls.EResourceType.SCRIPT; return true;
                 default: type = ls.EResourceType.VISUAL; return false;
             }
         }
@@ -256,14 +261,14 @@ namespace DortaLor
             using (OpenFileDialog dialog = new OpenFileDialog())
             {
                 dialog.Multiselect = true;
-                dialog.Filter = "Resources (*.gr2;*.dds;*.lsm;*.bullet;*.raw;*.fxb)|*.gr2;*.dds;*.lsm;*.bullet;*.raw;*.fxb";
+                dialog.Filter = "Resources (*.gr2;*.dds;*.lsm;*.bullet;*.raw;*.fxb;*.wav;*.charScript;*.itemScript;*.gameScript)|*.gr2;*.dds;*.lsm;*.bullet;*.raw;*.fxb;*.wav;*.charScript;*.itemScript;*.gameScript|Animations (*.gr2)|*.gr2";
                 if (dialog.ShowDialog(this) != DialogResult.OK)
                     return;
 
                 foreach (string file in dialog.FileNames)
                 {
                     ls.EResourceType type;
-                    if (!TryGetImportType(file, out type))
+                    if (!TryGetImportType(file, dialog.FilterIndex == 2, out type))
                         continue;
                     ImportResourceWizard wizard = new ImportResourceWizard(type, file, new ImportResourceExtraData());
                     if (FirstActivePackage != null)
