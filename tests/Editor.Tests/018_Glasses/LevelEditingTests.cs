@@ -81,7 +81,7 @@ namespace Editor.Tests
             m_Plugins.AddPlugin(new FrameworkPlugin());
             m_Plugins.AddPlugin(m_Game);
             m_Plugins.AddPlugin(new DortaLor.ProjectPlugin(new BrowserPluginHelper()));
-            foreach (IPlugin plugin in new IPlugin[] { new CharactersPlugin(), new ItemsPlugin(), new LightPlugin(), new TriggersPlugin(), new TerrainPlugin(), new LevelPlugin(), new OBJExporterPlugin(), new AutoSavePlugin() })
+            foreach (IPlugin plugin in new IPlugin[] { new TerrainPlugin(), new AIPlugin(), new CharactersPlugin(), new ItemsPlugin(), new LightPlugin(), new TriggersPlugin(), new LevelPlugin(), new OBJExporterPlugin(), new AutoSavePlugin() })
                 m_Plugins.AddPlugin(plugin);
             Assert.True(m_Services.GetService<CommandService>().Start());
             Assert.True(m_Plugins.GetPlugin<AutoSavePlugin>().Start());

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using AlnoTix;
 using DortaLor;
@@ -52,7 +51,7 @@ namespace Editor.Tests
         {
             FirstRun();
             StartLevelRun();
-            ResourceManagerPlugin resources = StartResources();
+            ResourceManagerPlugin resources = m_Plugins.GetPlugin<ResourceManagerPlugin>();
             ResourceDialog dialog = OpenProjectPackage(resources);
             AddThroughBrowser(dialog, 0, "Rock.gr2", "Footstep.wav", "Guard.charScript", "Notes.txt");
             AddThroughBrowser(dialog, 1, "Walk.gr2");
@@ -62,11 +61,11 @@ namespace Editor.Tests
             // The sound chosen in the browser is what the atmosphere panel's Set Music takes.
             ListViewItem footstep = FindAll<ListView>(dialog.Browser).Single().Items.Cast<ListViewItem>().Single(item => item.Text == "Footstep");
             footstep.Selected = true;
-            AtmospherePanel panel = (AtmospherePanel)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("AtmospherePanel");
-            // The panel isn't shown here, so its button's click is made by hand.
-            typeof(AtmospherePanel).GetMethod("OnSetMusicClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { panel.Controls.Find("btnSetMusic", true).Single(), EventArgs.Empty });
+            AtmospherePanel panel = OpenVaria();
+            ((Button)panel.Controls.Find("btnSetMusic", true).Single()).PerformClick();
             Assert.Equal(((SoundResource)footstep.Tag).GUID.ToString(), MAtmosphereManager.Instance.Music);
             dialog.Close();
+            panel.Dispose();
             NewProcess();
 
             StartRun();

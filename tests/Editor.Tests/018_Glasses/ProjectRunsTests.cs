@@ -129,6 +129,8 @@ namespace Editor.Tests
             m_Save = new SaveService();
             foreach (IService service in new IService[] { new OptionService(), new SideBarService(), new TickService(), new ErrorService(), m_Save, new RightClickService(), new FileEventService(), new ShortcutService() })
                 services.AddService(service);
+            // A new process holds no resource.
+            ResourceManager.Instance.Unload();
             Assert.True(services.GetService<CommandService>().Start());
             foreach (IPlugin plugin in new IPlugin[] { new FrameworkPlugin(), m_Game, new DortaLor.ProjectPlugin(new BrowserPluginHelper()), new ModulePlugin(), new LightProbePlugin(), new LevelPlugin(), new PrefabPlugin(), new EoCPlugin.ProjectPlugin(), new LevelTemplatePlugin() })
                 m_Plugins.AddPlugin(plugin);

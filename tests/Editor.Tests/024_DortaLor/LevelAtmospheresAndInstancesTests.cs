@@ -22,13 +22,12 @@ namespace Editor.Tests
     {
         /// <summary>
         /// A run with the resource, atmosphere and instance plugins (a new process has neither
-        /// manager in memory, and no resource), Keep opened at its startup level, Town.
+        /// manager in memory), Keep opened at its startup level, Town.
         /// </summary>
         void StartLevelRun()
         {
             foreach (Type manager in new[] { typeof(MAtmosphereManager), typeof(MInstanceManager) })
                 manager.GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            ResourceManager.Instance.Unload();
             StartRun();
             StartResources();
             m_Plugins.AddPlugin(new AtmospherePlugin());
@@ -131,6 +130,18 @@ namespace Editor.Tests
             Assert.False(panel.Enabled);
         }
 
+        /// <summary>
+        /// The toolbar's Atmosphere / light settings, at its Varia tab.
+        /// </summary>
+        AtmospherePanel OpenVaria()
+        {
+            m_Plugins.GetPlugin<AtmospherePlugin>().CreatePanel(null, EventArgs.Empty);
+            AtmospherePanel panel = (AtmospherePanel)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("AtmospherePanel");
+            System.Windows.Forms.TabControl tabs = (System.Windows.Forms.TabControl)panel.Controls.Find("AtmosphereTabs", true)[0];
+            tabs.SelectedTab = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().Single(page => page.Text == "Varia");
+            return panel;
+        }
+
         static string[] Sounds(AtmospherePanel panel)
         {
             return new[] { panel.Controls.Find("lblMusic", true)[0].Text, panel.Controls.Find("lblAmbientSound", true)[0].Text };
@@ -143,11 +154,7 @@ namespace Editor.Tests
             StartLevelRun();
             foreach (string sound in new[] { "Theme", "Birds", "Storm", "Wind" })
                 ResourceManager.Instance.AddSound(System.IO.Path.Combine(m_Root, sound + ".wem"), m_Keep, false);
-            // The toolbar's Atmosphere / light settings, at its Varia tab.
-            m_Plugins.GetPlugin<AtmospherePlugin>().CreatePanel(null, EventArgs.Empty);
-            AtmospherePanel panel = (AtmospherePanel)ToolFramework.Instance.ServiceManagerInstance.GetService<PanelService>().GetPanel("AtmospherePanel");
-            System.Windows.Forms.TabControl tabs = (System.Windows.Forms.TabControl)panel.Controls.Find("AtmosphereTabs", true)[0];
-            tabs.SelectedTab = tabs.TabPages.Cast<System.Windows.Forms.TabPage>().Single(page => page.Text == "Varia");
+            AtmospherePanel panel = OpenVaria();
             MAtmosphereManager atmospheres = MAtmosphereManager.Instance;
             // Set Music / Set Ambient Sound with the sound selected in the content browser.
             foreach (string[] sounds in new[] { new[] { "Dawn", "Theme", "Birds" }, new[] { "Night", "Storm", "Wind", "Birds" } })
