@@ -265,15 +265,26 @@ namespace DortaLor
                 if (dialog.ShowDialog(this) != DialogResult.OK)
                     return;
 
+                string package = FirstActivePackage;
+                bool forAll = false;
                 foreach (string file in dialog.FileNames)
                 {
                     ls.EResourceType type;
                     if (!TryGetImportType(file, dialog.FilterIndex == 2, out type))
                         continue;
-                    ImportResourceWizard wizard = new ImportResourceWizard(type, file, new ImportResourceExtraData());
-                    if (FirstActivePackage != null)
-                        wizard.SelectedPackage = FirstActivePackage;
-                    wizard.ShowDialog(this);
+                    using (ImportResourceWizard wizard = new ImportResourceWizard(type, file, new ImportResourceExtraData()))
+                    {
+                        if (package != null)
+                            wizard.SelectedPackage = package;
+                        // After its Ok For All the other files go to that package without asking.
+                        if (forAll)
+                            wizard.OnBtnOKClick(this, EventArgs.Empty);
+                        else if (wizard.ShowDialog(this) == DialogResult.Yes)
+                        {
+                            forAll = true;
+                            package = wizard.SelectedPackage;
+                        }
+                    }
                 }
             }
         }

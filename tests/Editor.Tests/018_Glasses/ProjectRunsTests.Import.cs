@@ -17,21 +17,24 @@ namespace Editor.Tests
     /// </summary>
     public partial class ProjectRunsTests
     {
-        void AddThroughBrowser(ResourceDialog dialog, int fileType, params string[] files)
+        // The number of wizards shown, each confirmed with the button.
+        int AddThroughBrowser(ResourceDialog dialog, int fileType, string button, params string[] files)
         {
+            int wizards = 0;
             foreach (string file in files)
                 File.WriteAllText(System.IO.Path.Combine(m_Root, file), "");
             ProjectPluginTests.Answering(form =>
             {
                 if (form is ImportResourceWizard)
                 {
+                    ++wizards;
                     // Mono's drop-down list raises no TextChanged for the package that the browser
                     // chose, so the offered name is typed again, which enables Ok.
                     Control name = form.Controls.Find("txtName", true).Single();
                     string offered = name.Text;
                     name.Text = "";
                     name.Text = offered;
-                    FindAll<Button>(form).Single(b => b.Text == "Ok").PerformClick();
+                    FindAll<Button>(form).Single(b => b.Text == button).PerformClick();
                     return;
                 }
                 ComboBox[] boxes = FindAll<ComboBox>(form).Where(box => box.GetType() == typeof(ComboBox)).ToArray();
@@ -39,6 +42,7 @@ namespace Editor.Tests
                 boxes.Single(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = string.Join(" ", files.Select(file => "\"" + System.IO.Path.Combine(m_Root, file) + "\""));
                 FindAll<Button>(form).Single(b => b.Text == "Open").PerformClick();
             }, () => FindAll<ToolStrip>(dialog.Browser).Single().Items.Cast<ToolStripItem>().Single(item => item.Text == "Add...").PerformClick());
+            return wizards;
         }
 
         static string[] ListedKinds(ResourceDialog dialog)
@@ -53,9 +57,10 @@ namespace Editor.Tests
             StartLevelRun();
             ResourceManagerPlugin resources = m_Plugins.GetPlugin<ResourceManagerPlugin>();
             ResourceDialog dialog = OpenProjectPackage(resources);
-            AddThroughBrowser(dialog, 0, "Rock.gr2", "Footstep.wav", "Guard.charScript", "Notes.txt");
-            AddThroughBrowser(dialog, 1, "Walk.gr2");
-            string[] kinds = { "AnimationResource Walk", "ScriptResource Guard", "SoundResource Footstep", "VisualResource Rock" };
+            Assert.Equal(3, AddThroughBrowser(dialog, 0, "Ok", "Rock.gr2", "Footstep.wav", "Guard.charScript", "Notes.txt"));
+            // Ok For All in the first wizard imports the other files too.
+            Assert.Equal(1, AddThroughBrowser(dialog, 1, "Ok For All", "Walk.gr2", "Run.gr2"));
+            string[] kinds = { "AnimationResource Run", "AnimationResource Walk", "ScriptResource Guard", "SoundResource Footstep", "VisualResource Rock" };
             Assert.Equal(kinds, ListedKinds(dialog));
 
             // The sound chosen in the browser is what the atmosphere panel's Set Music takes.
