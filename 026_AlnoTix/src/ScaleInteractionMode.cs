@@ -395,7 +395,7 @@ namespace AlnoTix
                     // above its pivot is still found.
                     origin.Y += 100.0f;
                     Ray ray = new Ray(-Vector3.YAxis, origin, 100000);
-                    PickResult pickResult = RayCaster.Pick(ray, false, select.SelectionOptions.GetSelections(), true);
+                    PickResult pickResult = RayCaster.Pick(ray, false, select.SelectionOptions.GetSelections() | select.SelectionOptions.GetTerrainType(), true);
                     if (pickResult.m_Hit)
                     {
                         selection[0].SetPosition(pickResult.Position);
@@ -408,7 +408,7 @@ namespace AlnoTix
                     Vector3 origin = new Vector3(selectionBounds.Min);
                     origin.Y += 100.0f;
                     Ray ray = new Ray(-Vector3.YAxis, origin, 100000);
-                    PickResult pickResult = RayCaster.Pick(ray, false, select.SelectionOptions.GetSelections(), true);
+                    PickResult pickResult = RayCaster.Pick(ray, false, select.SelectionOptions.GetSelections() | select.SelectionOptions.GetTerrainType(), true);
                     EditableObject.Bound bound = new EditableObject.Bound();
                     selection.get_Bound(ref bound);
                     // The whole group is shifted by one offset, so the lowest point of its bound

@@ -599,7 +599,7 @@ namespace AlnoTix
                                     // position.
                                     pos.Y += 100;
                                     Ray DownRay = new Ray(-Vector3.YAxis, pos, 100000);
-                                    PickResult result = RayCaster.Pick(DownRay, false, selectInteractionMode.SelectionOptions.GetSelections());
+                                    PickResult result = RayCaster.Pick(DownRay, false, selectInteractionMode.SelectionOptions.GetSelections() | selectInteractionMode.SelectionOptions.GetTerrainType());
                                     if (result.Hit)
                                     {
                                         item.Position = result.Position;

@@ -170,7 +170,7 @@ namespace AlnoTix
 						InteractionModeService interactionModeService = (InteractionModeService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(InteractionModeService));
 						SelectInteractionMode selectInteractionMode =
 							interactionModeService.GetDefaultInteractionMode() as SelectInteractionMode;
-						PickResult result = RayCaster.Pick(ray, true, selectInteractionMode.SelectionOptions.GetSelections());
+						PickResult result = RayCaster.Pick(ray, true, selectInteractionMode.SelectionOptions.GetSelections() | selectInteractionMode.SelectionOptions.GetTerrainType());
 						if (result.Hit)
 						{
 							set.SetPosition(result.Position);
@@ -257,7 +257,7 @@ namespace AlnoTix
 						InteractionModeService interactionModeService = (InteractionModeService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(InteractionModeService));
 						SelectInteractionMode selectInteractionMode =
 							interactionModeService.GetDefaultInteractionMode() as SelectInteractionMode;
-						PickResult result = RayCaster.Pick(ray, true, selectInteractionMode.SelectionOptions.GetSelections());
+						PickResult result = RayCaster.Pick(ray, true, selectInteractionMode.SelectionOptions.GetSelections() | selectInteractionMode.SelectionOptions.GetTerrainType());
 						if (result.Hit)
 						{
 							set.Position = result.Position;
@@ -445,7 +445,7 @@ namespace AlnoTix
 					startPosition.Y += 100;
 
 					Ray ray = new Ray(-Vector3.YAxis, startPosition, 100000);
-					PickResult result = RayCaster.Pick(ray, false, selectInteractionMode.SelectionOptions.GetSelections());
+					PickResult result = RayCaster.Pick(ray, false, selectInteractionMode.SelectionOptions.GetSelections() | selectInteractionMode.SelectionOptions.GetTerrainType());
 					if (result.Hit)
 					{
 						selected.SetPosition(result.Position);
