@@ -16,7 +16,7 @@ namespace DortaLor
     {
         /// <summary>
         /// A change of the atmosphere's values; its undo and redo show the atmosphere it changed
-        /// again and are saved as the change is.
+        /// again (and change nothing once a load has dropped it) and are saved as the change is.
         /// </summary>
         private class AtmosphereOperation : PropertyOperation
         {
@@ -32,6 +32,8 @@ namespace DortaLor
 
             public override void Undo()
             {
+                if (!m_Manager.AtmosphereNames.Contains(m_Atmosphere))
+                    return;
                 m_Manager.SetTargetAtmosphere(m_Atmosphere);
                 base.Undo();
                 m_Manager.AddSaveTask();
@@ -39,6 +41,8 @@ namespace DortaLor
 
             public override void Redo()
             {
+                if (!m_Manager.AtmosphereNames.Contains(m_Atmosphere))
+                    return;
                 m_Manager.SetTargetAtmosphere(m_Atmosphere);
                 base.Redo();
                 m_Manager.AddSaveTask();

@@ -187,6 +187,14 @@ namespace Editor.Tests
             Assert.Equal(missing, Sounds(panel)[0]);
             atmospheres.SetTargetAtmosphere("Night");
             Assert.True(m_Save.PerformSaveTasks());
+            // An atmosphere dropped by the panel's Load before it was saved: a redo of its change changes nothing.
+            atmospheres.AddNewAtmosphere("Temp");
+            atmospheres.SetProperty("Music", ResourceManager.Instance.GetResources().Values.Single(resource => resource.Name == "Theme").GUID.ToString());
+            commands.Undo();
+            FindAll<System.Windows.Forms.ToolStrip>(panel).SelectMany(bar => bar.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(item => item.Name == "btn_Load").PerformClick();
+            string[] shown = new[] { atmospheres.CurrentAtmosphere }.Concat(Sounds(panel)).ToArray();
+            commands.Redo();
+            Assert.Equal(shown, new[] { atmospheres.CurrentAtmosphere }.Concat(Sounds(panel)));
             // A shown panel left to Mono's finalizer reaches for the closed display.
             panel.Dispose();
             NewProcess();
