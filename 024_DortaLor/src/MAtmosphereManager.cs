@@ -1260,13 +1260,21 @@ namespace DortaLor
 		public unsafe string AmbientSound
 		{
 			get { return new string(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mAmbientSound.c_str()); }
-			set { SetString(ref ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mAmbientSound, value); RefreshPanel(false); }
+			set
+			{
+				SetString(ref ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mAmbientSound, value);
+				RefreshPanel(false);
+			}
 		}
 
 		public unsafe string Music
 		{
 			get { return new string(ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mMusic.c_str()); }
-			set { SetString(ref ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mMusic, value); RefreshPanel(false); }
+			set
+			{
+				SetString(ref ls.AtmosphereManager.GetManager(m_Api->mAppModule)->mCurrentAtmosphere.mMusic, value);
+				RefreshPanel(false);
+			}
 		}
 
 		public unsafe bool LocalLightSourceEnabled

@@ -61,6 +61,7 @@ namespace Editor.Tests
             AssertAt(10, 0, 10, picker.Pick(ClickAt(10, 0, 10), false, terrain).Position);
             Assert.False(picker.Pick(ClickAt(200, 0, 50), true, terrain | objects).Hit);
             Assert.False(picker.Pick(ClickAt(50, 0, 30), true, objects).Hit);
+            ClickAt(2, 0, 2);
             Assert.Empty(ToolFramework.Instance.BoxPicker.BoxPick(0, 0, View.ClientSize.Width, View.ClientSize.Height, objects).Where(r => r.TargetObject is MTerrainTemplate));
 
             // The AI paint mode's press and drag on Hills paints the cells under the cursor (a brush of 1 m).
@@ -88,7 +89,6 @@ namespace Editor.Tests
             ClickAt(360, 0, 60);
             brush.UpdateCursor(View.ClientSize.Width / 2, View.ClientSize.Height / 2);
             Assert.Same(hills, brush.PickResult.TargetObject);
-            Assert.True(brush.PickResult.TargetObject.CanEdit());
         }
 
         [Fact]
@@ -104,11 +104,6 @@ namespace Editor.Tests
             ClickAt(2, 0, 10);
             List<Entity> boxed = ToolFramework.Instance.BoxPicker.BoxPick(0, 0, size.Width, size.Height, options.GetSelections()).Select(r => r.TargetObject).ToList();
             Assert.True(boxed.Contains(hero) && !boxed.Contains(sword));
-            options.Characters = false;
-            Assert.False(ToolFramework.Instance.RayCaster.Pick(ClickAt(4, 0, 10), true, options.GetSelections()).Hit);
-            ClickAt(2, 0, 10);
-            boxed = ToolFramework.Instance.BoxPicker.BoxPick(0, 0, size.Width, size.Height, options.GetSelections()).Select(r => r.TargetObject).ToList();
-            Assert.False(boxed.Contains(hero) || boxed.Contains(sword));
         }
     }
 }

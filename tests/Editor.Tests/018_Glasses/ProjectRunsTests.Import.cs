@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using AlnoTix;
 using DortaLor;
-using Glasses;
 using LSFrameworkPluginCSharp;
 using Xunit;
 
@@ -73,11 +72,7 @@ namespace Editor.Tests
             panel.Dispose();
             NewProcess();
 
-            StartRun();
-            resources = StartResources();
-            ToolFramework.Instance.Arguments["project"] = m_Keep;
-            Answering<EditorBrowser>(browser => Assert.Fail("The picker showed."), () => GlassesStart.OpenProject(m_Plugins));
-            dialog = OpenProjectPackage(resources);
+            dialog = ReopenKeepPackage();
             Assert.Equal(kinds, ListedKinds(dialog));
             dialog.Close();
         }

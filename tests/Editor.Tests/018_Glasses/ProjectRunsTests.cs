@@ -494,6 +494,18 @@ namespace Editor.Tests
         }
 
         /// <summary>
+        /// A new run opening Keep (by the start's project argument) and its package.
+        /// </summary>
+        ResourceDialog ReopenKeepPackage()
+        {
+            StartRun();
+            ResourceManagerPlugin resources = StartResources();
+            ToolFramework.Instance.Arguments["project"] = m_Keep;
+            Answering<EditorBrowser>(browser => Assert.Fail("The picker showed."), () => GlassesStart.OpenProject(m_Plugins));
+            return OpenProjectPackage(resources);
+        }
+
+        /// <summary>
         /// The Resources button's dialog (ResourceManagerPlugin.CreatePanel), its content browser
         /// showing the project's package.
         /// </summary>
@@ -529,11 +541,7 @@ namespace Editor.Tests
             dialog.Close();
             NewProcess();
 
-            StartRun();
-            resources = StartResources();
-            ToolFramework.Instance.Arguments["project"] = m_Keep;
-            Answering<EditorBrowser>(browser => Assert.Fail("The picker showed."), () => GlassesStart.OpenProject(m_Plugins));
-            dialog = OpenProjectPackage(resources);
+            dialog = ReopenKeepPackage();
             Assert.Equal(new[] { "Rock" }, ListedResources(dialog));
             dialog.Close();
         }
