@@ -16,23 +16,26 @@ namespace DortaLor
     {
         /// <summary>
         /// A change of the atmosphere's values; its undo and redo show the atmosphere it changed
-        /// again (and change nothing once a load has dropped it) and are saved as the change is.
+        /// again (and change nothing once the atmospheres have been read again) and are saved as
+        /// the change is.
         /// </summary>
         private class AtmosphereOperation : PropertyOperation
         {
             private readonly MAtmosphereManager m_Manager;
             private readonly string m_Atmosphere;
+            private readonly int m_Clears;
 
             public AtmosphereOperation(MAtmosphereManager manager, string propertyName, object newValue, object originalValue)
                 : base(manager, propertyName, newValue, originalValue)
             {
                 m_Manager = manager;
                 m_Atmosphere = manager.CurrentAtmosphere;
+                m_Clears = manager.m_Clears;
             }
 
             public override void Undo()
             {
-                if (!m_Manager.AtmosphereNames.Contains(m_Atmosphere))
+                if (m_Clears != m_Manager.m_Clears)
                     return;
                 m_Manager.SetTargetAtmosphere(m_Atmosphere);
                 base.Undo();
@@ -41,7 +44,7 @@ namespace DortaLor
 
             public override void Redo()
             {
-                if (!m_Manager.AtmosphereNames.Contains(m_Atmosphere))
+                if (m_Clears != m_Manager.m_Clears)
                     return;
                 m_Manager.SetTargetAtmosphere(m_Atmosphere);
                 base.Redo();
@@ -53,6 +56,7 @@ namespace DortaLor
         private readonly List<string> m_AtmosphereNames = new List<string>();
         private string m_CurrentAtmosphere;
         private bool m_CShadowVisualize;
+        private int m_Clears;
 
         public int AtmosphereCount
         {
@@ -263,6 +267,7 @@ namespace DortaLor
             m_Atmospheres.Clear();
             m_AtmosphereNames.Clear();
             m_CurrentAtmosphere = null;
+            ++m_Clears;
             Native->mAtmospheres.mCount = 0;
         }
 

@@ -187,8 +187,9 @@ namespace Editor.Tests
             Assert.Equal(missing, Sounds(panel)[0]);
             atmospheres.SetTargetAtmosphere("Night");
             Assert.True(m_Save.PerformSaveTasks());
-            // An atmosphere dropped by the panel's Load before it was saved: a redo of its change changes nothing.
-            atmospheres.AddNewAtmosphere("Temp");
+            // A redo of a change made before the panel's Load changes nothing, also where an atmosphere of
+            // its name is read again.
+            atmospheres.SetTargetAtmosphere("default");
             atmospheres.SetProperty("Music", ResourceManager.Instance.GetResources().Values.Single(resource => resource.Name == "Theme").GUID.ToString());
             commands.Undo();
             FindAll<System.Windows.Forms.ToolStrip>(panel).SelectMany(bar => bar.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(item => item.Name == "btn_Load").PerformClick();
