@@ -135,9 +135,7 @@ namespace DortaLor
         private static unsafe float HeightAboveTerrain(Ray ray, ls.Terrain* surface, Vector3 corner, float distance)
         {
             Vector3 point = ray.Position + ray.Direction * distance - corner;
-            float height;
-            surface->GetHeight(Math.Max(0, Math.Min(point.X, surface->PatchesX * ls.Terrain.PatchSize)), Math.Max(0, Math.Min(point.Z, surface->PatchesY * ls.Terrain.PatchSize)), out height);
-            return point.Y - height;
+            return point.Y - surface->GetHeight(Math.Max(0, Math.Min(point.X, surface->PatchesX * ls.Terrain.PatchSize)), Math.Max(0, Math.Min(point.Z, surface->PatchesY * ls.Terrain.PatchSize)));
         }
 
         /// <summary>

@@ -37,12 +37,11 @@ namespace ls
 
         /// <summary>
         /// The height of the surface over a point of the patch grid (x and z in meters from the
-        /// grid's corner), from the terrain's own height; false off the grid.
+        /// grid's corner), from the terrain's own height.
         /// </summary>
-        public bool GetHeight(float x, float z, out float height)
+        public float GetHeight(float x, float z)
         {
-            height = 0.0f;
-            return x >= 0 && z >= 0 && x <= PatchesX * PatchSize && z <= PatchesY * PatchSize;
+            return 0.0f;
         }
 
         /// <summary>
