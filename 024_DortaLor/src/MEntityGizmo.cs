@@ -111,6 +111,19 @@ namespace DortaLor
             return result;
         }
 
+        /// <summary>
+        /// Whether the ray meets the shown visual; the hit lies where it meets it.
+        /// </summary>
+        public virtual unsafe PickResult Pick(Ray ray)
+        {
+            PickResult result = new PickResult();
+            float distance;
+            if (!m_Hidden && m_Visual != null && m_Entity != null
+                && ls.Globals.Visual_RayPick(m_Visual, ray.Position.X, ray.Position.Y, ray.Position.Z, ray.Direction.X, ray.Direction.Y, ray.Direction.Z, ray.Length, out distance))
+                result = new PickResult(m_Entity.GUID, ray.Position + ray.Direction * distance, new BelraLor.Vector3(0, 0, 1), distance);
+            return result;
+        }
+
         protected virtual unsafe void Dispose(bool disposing)
         {
             if (m_Visual != null)

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 using AlnoTix;
 
 namespace DortaLor
@@ -18,11 +20,21 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Gizmos are picked by box only: a ray hits none of them.
+        /// The nearest gizmo the ray meets, of the five kinds that BoxPick asks; a miss when it meets none.
         /// </summary>
         public virtual PickResult Pick(Ray ray, bool bPickVisual, int types, bool bIgnoreDetached = false)
         {
-            return new PickResult();
+            PickResult nearest = new PickResult();
+            foreach (IList<MEntityGizmo> gizmos in new[] { m_LightGizmos, m_DecalGizmos, m_WallConstructionGizmos, m_TriggerGizmos, m_ParticleGizmos })
+            {
+                foreach (MEntityGizmo gizmo in gizmos)
+                {
+                    PickResult hit = gizmo.Pick(ray);
+                    if (hit.Hit && (!nearest.Hit || hit.Distance < nearest.Distance))
+                        nearest = hit;
+                }
+            }
+            return nearest;
         }
 
         /// <summary>

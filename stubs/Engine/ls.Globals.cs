@@ -412,6 +412,15 @@ namespace ls
             return false;
         }
 
+        /// <summary>
+        /// Nothing is drawn, so no ray meets a visual.
+        /// </summary>
+        public static bool Visual_RayPick(Visual* visual, float x, float y, float z, float directionX, float directionY, float directionZ, float length, out float distance)
+        {
+            distance = 0;
+            return false;
+        }
+
         public static void Visual_Destroy(Visual* visual)
         {
             if (visual != null)
