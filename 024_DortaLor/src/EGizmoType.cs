@@ -2,7 +2,8 @@ namespace DortaLor
 {
     /// <summary>
     /// The kinds of gizmos the gizmo manager keeps. The game plugin's toolbar names some of them
-    /// by their engine names (c...), which stand for the same kinds.
+    /// by their engine names (c...), and its trigger code the trigger kind by its own names;
+    /// these stand for the same kinds.
     /// </summary>
     public enum EGizmoType
     {
@@ -15,8 +16,6 @@ namespace DortaLor
         eGizmoType_Spline,
         GizmoType_Dummy,
         VisualVFXGizmo,
-        TriggerGizmo,
-        TriggerGizmos,
         Trigger,
         DirectionVector,
         CameraRotateGizmo,
@@ -27,6 +26,8 @@ namespace DortaLor
         cDECAL = eGizmoType_Decal,
         cWALL = eGizmoType_WallConstruction,
         cTRIGGER = eGizmoType_Trigger,
+        TriggerGizmo = eGizmoType_Trigger,
+        TriggerGizmos = eGizmoType_Trigger,
         cPARTICLE_EFFECT = eGizmoType_Particle,
         cLIGHT_PROBE = eGizmoType_LightProbe,
         cCATMULL_ROM = eGizmoType_Spline,

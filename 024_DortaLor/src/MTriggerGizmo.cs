@@ -11,6 +11,8 @@ namespace DortaLor
 
         }
 
+        public override EGizmoType GizmoType => EGizmoType.eGizmoType_Trigger;
+
         protected override void Dispose(bool b)
         {
             if (b)

@@ -67,6 +67,12 @@ namespace EoCPlugin
       DestroyGizmo();
     }
 
+    protected override bool DoDestroy()
+    {
+      Destruct();
+      return base.DoDestroy();
+    }
+
     #region properties
 
     [PropertyLook(typeof(PropertyCheckboxLook))]

@@ -14,5 +14,10 @@ namespace EoCPlugin
             : base(trigger, CameraVisualID)
         {
         }
+
+        /// <summary>
+        /// Shown and hidden with the camera rotation gizmos, not with the trigger gizmos.
+        /// </summary>
+        public override EGizmoType GizmoType => EGizmoType.CameraRotateGizmo;
     }
 }

@@ -40,6 +40,14 @@ namespace EoCPlugin
         {
             DefaultXML = "triggers-";
             AddTemplateType("trigger");
+            // A trigger of the level gets its gizmo when it is loaded, placed, copied or brought
+            // back by an undo; its deletion destroys it.
+            ObjectAdded += (sender, e) =>
+            {
+                MEoCTrigger trigger = RetrieveObject(e.AddedObjectUUID) as MEoCTrigger;
+                if (trigger != null)
+                    trigger.ReloadGizmo();
+            };
         }
 
         protected override unsafe Entity CreateObject(EntityController owner, ls.GameObjectTemplate* template)
