@@ -155,7 +155,7 @@ namespace QuaroDex.DataLayer.Module
                 new XAttribute("id", PropertyId), 
                 new XAttribute("component", ComponentName), 
                 IsVisible ? null : new XAttribute("visible", IsVisible.ToString()),
-                IsVisible ? null : new XAttribute("value", DefaultValue.ToString()),
+                string.IsNullOrEmpty(DefaultValue) ? null : new XAttribute("value", DefaultValue.ToString()),
                 NumberOfParameters > 0 ? new XAttribute("operation", Operation.ToString()) : null,
                 NumberOfParameters > 0 ? new XAttribute("number_of_parameters", NumberOfParameters.ToString()) : null);
         }
