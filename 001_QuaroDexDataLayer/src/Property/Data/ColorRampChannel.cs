@@ -307,6 +307,11 @@ namespace QuaroDex.DataLayer.Property.Data
             {
                 var maxError = 0.0f;
 
+                var firstFreeValue = sampledValues[0] as FreeTangentSplineColorRampPackedData;
+                var lastFreeValue = sampledValues[sampledValues.Count - 1] as FreeTangentSplineColorRampPackedData;
+                var startPercentage = firstFreeValue != null ? firstFreeValue.Percentage : 0.0f;
+                var endPercentage = lastFreeValue != null && lastFreeValue.Percentage > 0 ? lastFreeValue.Percentage : 1.0f;
+
                 for (var i = 1; i < sampledValues.Count - 1; ++i)
                 {
                     var freeTangentSplineColorRampPackedData = sampledValues[i] as FreeTangentSplineColorRampPackedData;
@@ -314,7 +319,7 @@ namespace QuaroDex.DataLayer.Property.Data
                     // Free tangent samples compare against their stored Bezier parameter, because
                     // time is not linear in t there. Other samples use their normalized time.
                     var error = freeTangentSplineColorRampPackedData != null
-                                    ? Math.Abs(MathHelper.Lerp(freeTangentSplineColorRampPackedData.Percentage, firstValue.Alpha, lastValue.Alpha) - freeTangentSplineColorRampPackedData.Alpha)
+                                    ? Math.Abs(MathHelper.Lerp((freeTangentSplineColorRampPackedData.Percentage - startPercentage) / (endPercentage - startPercentage), firstValue.Alpha, lastValue.Alpha) - freeTangentSplineColorRampPackedData.Alpha)
                                     : Math.Abs(MathHelper.Lerp((sampledValues[i].Time - firstValue.Time) / timeDeltha, firstValue.Alpha, lastValue.Alpha) - (sampledValues[i] as ColorRampPackedData).Alpha);
 
                     if (error > maxError && error > allowableError)
