@@ -39,9 +39,9 @@ namespace QuaroDex.DataLayer.Property.Data
 
             Channels.Clear();
             item.Descendants("rampchannel").ToList().ForEach(e => Channels.Add(new ColorRampChannel(this).Load(e)));
-            // Makes sure one channel is selected after a load. With no rampchannel elements this
-            // indexes an empty list and throws.
-            if (Channels.All(c => !c.Selected))
+            // Makes sure one channel is selected after a load. With no rampchannel elements there
+            // is nothing to select.
+            if (Channels.Count > 0 && Channels.All(c => !c.Selected))
             {
                 Channels[0].Selected = true;
             }
