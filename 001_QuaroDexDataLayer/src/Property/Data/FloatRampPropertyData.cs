@@ -39,9 +39,9 @@ namespace QuaroDex.DataLayer.Property.Data
 
             Channels.Clear();
             item.Descendants("rampchannel").ToList().ForEach(e => Channels.Add(new FloatRampChannel(this).Load(e)));
-            // Makes sure one channel is selected after a load. With no rampchannel elements this
-            // indexes an empty list and throws.
-            if (Channels.All(c => !c.Selected))
+            // Makes sure one channel is selected after a load. With no rampchannel elements no
+            // channel is selected.
+            if (Channels.Any() && Channels.All(c => !c.Selected))
             {
                 Channels[0].Selected = true;
             }
