@@ -187,12 +187,12 @@ namespace QuaroDex.DataLayer.Property.Data
                     throw new ArgumentOutOfRangeException("value", "value should be between 0.0f to 255.0f");
                 }
 
-                if (alpha != value)
+                if (alpha != value || Color.A != (int)value)
                 {
                     alpha = value;
-                    // Alpha is copied into Color; the setter does nothing when the value is
-                    // unchanged, so Color must be assigned first, as the factories do, or its
-                    // alpha may be left stale.
+                    // Alpha is copied into Color whenever it differs from the stored value or
+                    // from Color's alpha channel; Color must be assigned first, as the factories
+                    // do.
                     Color = Color.FromArgb((int)alpha, Color);
                 }
             }
