@@ -53,9 +53,8 @@ namespace QuaroDex.DataLayer.Property.Data
 
         public override string ToString()
         {
-            // Aggregate throws on an empty sequence, so ToString fails when there are no channels;
-            // the ?? does not cover that.
-            return Channels.Select(c => c.ToString()).Aggregate((str1, str2) => str1 + str2) ?? String.Empty;
+            // Aggregate is seeded with an empty string, so no channels yields an empty string.
+            return Channels.Select(c => c.ToString()).Aggregate(String.Empty, (str1, str2) => str1 + str2) ?? String.Empty;
         }
 
         public override bool Equals(object obj)
