@@ -57,9 +57,14 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
 
         public override void Undo()
         {
-            // The frames are reinserted before the first frame with a later time. All three go at
-            // the same index in reverse order, so they come out as prev, key, next.
+            // The frames are reinserted before the first frame with a later time, or at the end
+            // when there is none. All three go at the same index in reverse order, so they come
+            // out as prev, key, next.
             int insertIndex = this.rampChannel.KeyFrames.FindIndex(k => k.Time > this.keyFrame.Time);
+            if (insertIndex < 0)
+            {
+                insertIndex = this.rampChannel.KeyFrames.Count;
+            }
 
             if (this.nextKeyFrame != null)
             {
