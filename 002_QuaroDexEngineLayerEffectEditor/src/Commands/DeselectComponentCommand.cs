@@ -80,20 +80,24 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
             // command.
             if (components.Length == 1)
             {
-                return new DeselectComponentCommand(components[0]);
+                return components[0].Selected ? new DeselectComponentCommand(components[0]) : null;
             }
 
             // For several components, one command holds a child per component, so the whole set is
             // undone and redone as one step.
             Command deselectCommand = new InsignificantCommand("Deselect All");
+            int selectedCount = 0;
             foreach (Component tempComponent in components)
             {
-                // Each child is created without checking Selected; the caller passes only the
-                // components that should be deselected.
-                deselectCommand.Commands.Add(new DeselectComponentCommand(tempComponent));
+                // A child is created only for a component that is selected at this moment.
+                if (tempComponent.Selected)
+                {
+                    deselectCommand.Commands.Add(new DeselectComponentCommand(tempComponent));
+                    selectedCount++;
+                }
             }
 
-            return deselectCommand;
+            return selectedCount > 0 ? deselectCommand : null;
         }
     }
 }
