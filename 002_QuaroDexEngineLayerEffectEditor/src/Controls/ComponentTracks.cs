@@ -299,6 +299,10 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls
                     // used.
                     if (neighbourIndex == -1) neighbourIndex = neighbours.Count - 1;
 
+                    // Pointer at or left of the zero sentinel: the first gap, from time zero, is
+                    // used.
+                    if (neighbourIndex == 0) neighbourIndex = 1;
+
                     var rNew = neighbours[neighbourIndex];
                     var rOld = neighbours[neighbourIndex - 1];
 
@@ -1449,7 +1453,9 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls
 
                 // Unsubscribes from the timeline so the control is not kept alive by the event and
                 // is not called after disposal.
-                View.Timeline.DurationChanged -= OnDurationChanged;
+                var view = View;
+                if (view != null)
+                    view.Timeline.DurationChanged -= OnDurationChanged;
 
                 if (ContextMenuStrip != null)
                 {
