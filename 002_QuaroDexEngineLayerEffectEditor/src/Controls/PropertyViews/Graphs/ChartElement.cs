@@ -967,7 +967,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             // logical units. The Y divisor is Min - Max, which is negative, so larger values go
             // up.
             position.X = FrameRectangle.Left + (Parent.PropertyData.OffsetX + m_DragOffsetX + time) * RampPropertyData.ScaleRatios[scaleFactor] * FrameRectangle.Width;
-            position.Y = FrameRectangle.Top + (Parent.PropertyData.OffsetY + m_DragOffsetY + value - Parent.MaxValue) * RampPropertyData.ScaleRatios[scaleFactor] * FrameRectangle.Height / (Parent.MinValue - Parent.MaxValue);
+            position.Y = FrameRectangle.Top + (value - Parent.PropertyData.OffsetY - m_DragOffsetY - Parent.MaxValue) * RampPropertyData.ScaleRatios[scaleFactor] * FrameRectangle.Height / (Parent.MinValue - Parent.MaxValue);
 
             return position;
         }
@@ -982,7 +982,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             return new Vector2
             {
                 X = widthDifference / (RampPropertyData.ScaleRatios[scaleFactor] * FrameRectangle.Width) - Parent.PropertyData.OffsetX - m_DragOffsetX,
-                Y = Parent.MaxValue - Parent.PropertyData.OffsetY - m_DragOffsetY + (Parent.MinValue - Parent.MaxValue) * heightDifference / (RampPropertyData.ScaleRatios[scaleFactor] * FrameRectangle.Height)
+                Y = Parent.MaxValue + Parent.PropertyData.OffsetY + m_DragOffsetY + (Parent.MinValue - Parent.MaxValue) * heightDifference / (RampPropertyData.ScaleRatios[scaleFactor] * FrameRectangle.Height)
             };
         }
 
@@ -1512,10 +1512,10 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                     time += phase.Duration;
                     if (time >= Parent.StartTime && time <= Parent.EndTime)
                     {
-                        // The offsets are subtracted here because LogicalToScaledView adds them
-                        // back. The line then spans the full value range of the frame.
-                        Vector2 start = Parent.LogicalToScaledView(Parent.PropertyData.ScaleFactor, time, Parent.MinValue - Parent.PropertyData.OffsetY - m_DragOffsetY);
-                        Vector2 end = Parent.LogicalToScaledView(Parent.PropertyData.ScaleFactor, time, Parent.MaxValue - Parent.PropertyData.OffsetY - m_DragOffsetY);
+                        // The offsets are added here to cancel the pan that LogicalToScaledView
+                        // applies. The line then spans the full value range of the frame.
+                        Vector2 start = Parent.LogicalToScaledView(Parent.PropertyData.ScaleFactor, time, Parent.MinValue + Parent.PropertyData.OffsetY + m_DragOffsetY);
+                        Vector2 end = Parent.LogicalToScaledView(Parent.PropertyData.ScaleFactor, time, Parent.MaxValue + Parent.PropertyData.OffsetY + m_DragOffsetY);
 
                         graphics.DrawLine(pen, start, end);
                     }
