@@ -1489,7 +1489,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
 					break;
 				}
 
-				float time = MinTime + i * unitTimeLength;
+				float time = i * unitTimeLength;
 				// Time is rounded to whole milliseconds so labels do not show float noise such as
 				// 0.30000001.
 				timeMarkers.Add(new TimeMarker { Time = 0.001f * (float)Math.Round(time * 1000), X = posX });
