@@ -690,8 +690,8 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
       public void UpdateItems()
       {
          // Auto-scaling needs a selected channel with at least one keyframe. Otherwise
-         // `SelectedChannel` is null, or `Enumerable.Max` throws on the empty sequence.
-         if (IsAutoScaledVertically)
+         // the default value range is used.
+         if (IsAutoScaledVertically && SelectedChannel?.KeyFrames.Any() == true)
          {
             float max = SelectedChannel.KeyFrames.Max(frame => frame.Value);
             float min = SelectedChannel.KeyFrames.Min(frame => frame.Value);
