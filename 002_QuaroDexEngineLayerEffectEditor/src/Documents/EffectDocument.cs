@@ -375,10 +375,12 @@ namespace QuaroDex.EngineLayer.EffectEditor.Documents
 
         public void DeleteModule(Module module)
         {
-            // A required module only triggers an error message here. Execution continues into the
-            // delete below.
+            // A required module only triggers an error message here and is not deleted.
             if(module.ModuleFactory.Required)
+            {
                 MacrosHelper.GetMessageService().PostErrorMessage("Trying to delete required module");
+                return;
+            }
             // The last module is deleted directly. Any other module is first moved to the end.
             if (module.ModuleContainer.LastIndex == module.Index)
             {
