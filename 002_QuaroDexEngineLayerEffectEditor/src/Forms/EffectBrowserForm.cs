@@ -177,10 +177,11 @@ namespace QuaroDex.EngineLayer.EffectEditor.Forms
 			{
 				PopulateFoldersTree(PathHelper.GetPathWithoutBackslash(path));
 			}
-			if (foldersTree.TopNodes.Any())
+			if (foldersTree.TopNodes.Any() && foldersTree.TopNodes.FirstOrDefault() != null)
 			{
-				// The first root node is selected together with the first configured path. This
-				// assumes that root's directory existed, because missing roots are added as null.
+				// The first root node is selected together with the first configured path. This is
+				// skipped when that root's directory is missing, because missing roots are added as
+				// null.
 				foldersTree.TopNodes.FirstOrDefault().IsSelected = true;
 				SelectedFolder = paths.FirstOrDefault();
 			}
@@ -433,7 +434,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Forms
 				// A top node being selected decides whether the header shows the mod name or the
 				// folder name. This relies on the tree's selection already being updated when the
 				// setter runs.
-				bool isTopNode = foldersTree.TopNodes.Any(e => e.IsSelected);
+				bool isTopNode = foldersTree.TopNodes.Any(e => e != null && e.IsSelected);
 				effectsList.Items.AddRange(CreateEffectsListItems(SelectedFolder, isTopNode, null));
 				effectsList.OnContentHeightChanged(EventArgs.Empty);
 				effectsList.UpdateLayout();
