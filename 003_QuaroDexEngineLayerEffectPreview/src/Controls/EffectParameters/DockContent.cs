@@ -347,7 +347,7 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters {
         }
 
         private void ClearAllControls() {
-            foreach (var control in Controls) {
+            foreach (var control in Controls.Cast<Control>().ToArray()) {
                 ((Control) control).Dispose();
             }
 
