@@ -224,7 +224,7 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters
         private void CreateTextBox()
         {
             // The text box starts with six decimals so the user edits a fuller figure than the two
-            // shown in the row; Escape restores this exact text.
+            // shown in the row; Escape restores text that parses back to the exact value.
             var textValue = ((double)Value).ToString("F6", GlobalizationHelper.NumberFormatInfo);
             control = new TextBox
             {
@@ -239,15 +239,15 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters
             };
             control.PreviewKeyDown += (sender, args) =>
             {
-                // Return and Tab commit the edit. Escape first puts the original text back, so the
-                // parse finds no change and no command is issued.
+                // Return and Tab commit the edit. Escape first puts back text holding the exact
+                // current value, so the parse finds no change and no command is issued.
                 if (args.KeyCode == Keys.Return || args.KeyCode == Keys.Tab)
                 {
                     RemoveTextBox();
                 }
                 else if (args.KeyCode == Keys.Escape)
                 {
-                    control.Text = textValue;
+                    control.Text = Value.ToString("R", GlobalizationHelper.NumberFormatInfo);
                     RemoveTextBox();
                 }
             };
