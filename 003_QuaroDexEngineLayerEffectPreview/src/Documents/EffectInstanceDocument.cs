@@ -155,9 +155,11 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Documents {
         #region Dispose
 
         public override void Dispose() {
-            Effect.OnEffectChanged -= OnEffectChanged;
-            Effect.Dispose();
-            Effect = null;
+            if (Effect != null) {
+                Effect.OnEffectChanged -= OnEffectChanged;
+                Effect.Dispose();
+                Effect = null;
+            }
         }
 
         #endregion
