@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 
 using AlnoTix;
@@ -96,7 +97,7 @@ namespace QuaroDex.ProcessingLayer.EffectCompiler
 
         protected XElement CreateFloatDataElement(string Name, float Value)
         {
-            return CreateDataElement(Name, Value.ToString(), VisitorDataType.Float);
+            return CreateDataElement(Name, Value.ToString(CultureInfo.InvariantCulture), VisitorDataType.Float);
         }
 
         protected XElement CreateUInt32DataElement(string Name, int Value)
