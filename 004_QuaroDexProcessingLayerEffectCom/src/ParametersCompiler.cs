@@ -30,9 +30,9 @@ namespace QuaroDex.ProcessingLayer.EffectCompiler
       {
         XElement childrenElement = new XElement(ChildrenTag);
 
-        // Multiply operations get 0 for every parameter, all other operations get 1; the same
+        // Multiply operations get 1 for every parameter, all other operations get 0; the same
         // value is used for each parameter.
-        float defaultValue = exposedAttribute.AttributeDefinition.Operation == ExposingParametersOperations.Multiply ? 0 : 1;
+        float defaultValue = exposedAttribute.AttributeDefinition.Operation == ExposingParametersOperations.Multiply ? 1 : 0;
 
         // Explicitly exposed parameters take priority and supply their own names; otherwise names
         // are derived from the parameter count.
