@@ -183,8 +183,8 @@ namespace AlreRio
             if (BelraLor.IO.File.Exists(dialogPath))
             {
                // The comparison ignores case and slash direction, so "quest/Intro.lsj" becomes
-               // "QUEST\INTRO.LSJ". Only this side is normalised; the form's path is upper-cased
-               // but its slashes are kept.
+               // "QUEST\INTRO.LSJ". The form's path is normalised the same way before the
+               // comparison.
                string lName = dialogPath.ToUpper();
                lName = lName.Replace("/", "\\");
                // first check if the dialog is already opened
@@ -194,7 +194,7 @@ namespace AlreRio
                   // null.
                   if (form.ActiveDialog != null)
                   {
-                     String formDialogPath = form.ActiveDialog.FilePath.ToUpper();
+                     String formDialogPath = form.ActiveDialog.FilePath.ToUpper().Replace("/", "\\");
                      if (form.ActiveDialog != null && formDialogPath.Equals(lName))
                      {
                         form.BringToFront();
