@@ -895,16 +895,16 @@ namespace AlreRio
         {
             LinkedList<string> files = new LinkedList<string>();
             // 0 of 100 is a placeholder while files are still being collected.
-            m_ConversionCallback(0, 100, "Collecting files....", false);
+            m_ConversionCallback?.Invoke(0, 100, "Collecting files....", false);
             GatherExtensionSpecificFiles(m_ConversionSourceFolder, files, GetSupportedDialogFileExtensions());
 
-            m_ConversionCallback(0, files.Count, "Starting process with " + files.Count + " files", false);
+            m_ConversionCallback?.Invoke(0, files.Count, "Starting process with " + files.Count + " files", false);
             bool error = false;
             int l = 0;
             foreach (string path in files)
             {
                 // Progress is 1-based: the first file reports 1 of Count.
-                m_ConversionCallback(++l, files.Count, path, false);
+                m_ConversionCallback?.Invoke(++l, files.Count, path, false);
                 string filename = Path.GetFileName(path);
 
                 // This relies on ConvertDialogsInFolder having normalised the source folder to
@@ -951,7 +951,7 @@ namespace AlreRio
             }
 
             // Any failed save reports 0 completed in the final callback.
-            m_ConversionCallback(0, error ? 0 : files.Count, "Done", true);
+            m_ConversionCallback?.Invoke(0, error ? 0 : files.Count, "Done", true);
         }
 
         private string GetAvailableGroupName()
