@@ -175,6 +175,8 @@ namespace AlreRio
          List<IFlag> res = new List<IFlag>();
 
          // iterate over all flags and check names
+         if (ignoreCase)
+            name = name.ToLower();
          foreach (List<IFlag> flist in m_Flags.Values)
          {
             foreach (IFlag flag in flist)
@@ -213,6 +215,8 @@ namespace AlreRio
          if (flagDescr != null)
          {
             // iterate over all flags and check names
+            if (ignoreCase)
+               name = name.ToLower();
             foreach (IFlag flag in m_Flags[flagDescr])
             {
                String flagName;
