@@ -37,7 +37,7 @@ namespace AlreRio
                     return base.IsValid(context, val);
                 }
                 // This is null when the context matches no dialogue case. The range check below
-                // would then throw unless the narrator check has already returned.
+                // then rejects the index unless the narrator check has already returned.
                 IDialog parentDialog = this.GetDialogInstanceFromContext(context);
                 // -666 counts as valid only where the narrator entry is offered, and it is tested
                 // before the range check. Any other negative index is rejected.
@@ -45,7 +45,7 @@ namespace AlreRio
                 {
                     return true;
                 }
-                else if (speakerIndex >= 0 && speakerIndex < parentDialog.SpeakerList.Count)
+                else if (parentDialog != null && speakerIndex >= 0 && speakerIndex < parentDialog.SpeakerList.Count)
                 {
                     return true;
                 }
