@@ -218,7 +218,7 @@ namespace DialogPluginUI
                     if (work.Contains(keyword + " "))
                     {
                         scintilla.AutoComplete.List.Clear();
-                        string fileter_text = work.Substring(keyword.Length).Trim();
+                        string fileter_text = work.Substring(work.IndexOf(keyword + " ") + keyword.Length).Trim();
 
                         foreach (string keyword_next in m_Definitions[keyword])
                         {
@@ -382,7 +382,7 @@ namespace DialogPluginUI
                             }
 
                             // Traverse the list of parameters
-                            for (position = start + 1, end = 1; end < numberParameters; end += 1)
+                            for (position = work.IndexOf('(') + 1, end = 1; end < numberParameters; end += 1)
                             {
                                 // Move position past the current comma and move
                                 // forward to the next.  If we find an end
