@@ -94,7 +94,7 @@ internal class GlobalFunctions
 					// A space right after a control word such as "\b " is its delimiter and is
 					// consumed. Index 1 is the first letter after the backslash; a control symbol
 					// like "\'" keeps the space as text.
-					if (char.IsLetterOrDigit(token, 1))
+					if (token.Length > 1 && char.IsLetterOrDigit(token, 1))
 					{
 						i++;
 					}
