@@ -721,6 +721,8 @@ namespace AlreRio
                 System.Diagnostics.Debug.Assert(m_Dialog != null, "No dialog set!");
                 IDialogInstance instance = m_Interface.RequestDialogLoad(m_Dialog);
                 m_Instance = instance;
+                if (instance == null)
+                    return;
                 instance.Paused = startPaused;
                 m_Instance.InstanceStateChanged += this.OnInstanceChanged;
 
