@@ -414,8 +414,12 @@ namespace AlreRio
             lvResults.Invalidate();
             lvResults.UseCompatibleStateImageBehavior = false;
 
-            var progress = new MFindInFilesOptions.OnProgress(OnProgress);
-            var item_found = new MFindInFilesOptions.OnItemFound(OnResultFound);
+            // Callbacks from an earlier search are dropped once a newer search has replaced its token.
+            var token = m_Token;
+            var progress = new MFindInFilesOptions.OnProgress((current, count) =>
+                BeginInvoke(new Action(() => { if (token == m_Token) OnProgress(current, count); })));
+            var item_found = new MFindInFilesOptions.OnItemFound(result =>
+                BeginInvoke(new Action(() => { if (token == m_Token) OnResultFound(result); })));
             var options = new MFindInFilesOptions(cmbSearchText.Text, txtSourceDirectory.Text,
                                                   m_SearchLogicalName.Checked, m_searchUUID.Checked, m_searchText.Checked,
                                                   m_searchFlags.Checked, m_SearchTags.Checked, m_searchID.Checked, m_matchCase.Checked,
@@ -573,7 +577,7 @@ namespace AlreRio
             {
                 if (InvokeRequired)
                 {
-                    Invoke(new Action(StopSearching));
+                    Invoke(new Action(() => { if (((MFindInFilesOptions)o).Token == m_Token) StopSearching(); }));
                 }
                 else
                 {
@@ -675,7 +679,7 @@ namespace AlreRio
         {
             var pos = e.Location;
             var item = lvResults.HitTest(pos);
-            if (item != null)
+            if (item != null && item.Item != null)
             {
                 var index = item.Item;
                 var item2 = index.SubItems;
@@ -724,11 +728,13 @@ namespace AlreRio
         private MSearchSorter m_Sorter;
 
         /// <summary>
-        /// Closing only hides the form, so its settings and results survive to the next Show.
-        /// Dispose must be called explicitly.
+        /// Closing by the user only hides the form, so its settings and results survive to the
+        /// next Show. Dispose must be called explicitly.
         /// </summary>
         private void OnClosing(object sender, FormClosingEventArgs e)
         {
+            if (e.CloseReason != CloseReason.UserClosing)
+                return;
             Hide();
             e.Cancel = true;
         }
