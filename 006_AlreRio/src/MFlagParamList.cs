@@ -631,6 +631,11 @@ namespace AlreRio
                     }
                 }
 
+                if (isMultipleVal && (paramVal == null))
+                {
+                    hasChange = false;
+                }
+
                 if (!hasChange)
                 {
                     // With no change, the text is refreshed from the grid's current flag set, and
@@ -660,8 +665,25 @@ namespace AlreRio
 
                 // The text is validated by converting it and asking the converter whether the
                 // result is valid, before any flag set is touched.
-                if (!m_Info.TypeConverter.IsValid(context,
-                    m_Info.TypeConverter.ConvertFrom(context, null, paramVal)))
+                bool converted = true;
+                bool isValid = false;
+
+                try
+                {
+                    isValid = m_Info.TypeConverter.IsValid(context,
+                        m_Info.TypeConverter.ConvertFrom(context, null, paramVal));
+                }
+                catch (Exception)
+                {
+                    converted = false;
+                }
+
+                if (!converted)
+                {
+                    e = m_ParentOwnerPropertyEnum;
+                    ret = PropertyValue.ValueValidationResult.TypeConverterFailed;
+                }
+                else if (!isValid)
                 {
                     e = m_ParentOwnerPropertyEnum;
                     ret = PropertyValue.ValueValidationResult.ValidatorFailed;
@@ -680,6 +702,11 @@ namespace AlreRio
                     m_ParentOwnerPropertyEnum.Property.Value.PreviousValue = Module1.xm(flagSet);
 
                     ret = m_ParentOwnerPropertyEnum.Property.Value.SetValueFromInPlaceCtrl(flagSetVal, out e, null);
+
+                    if (!PropertyValue.IsErrorCode(ret))
+                    {
+                        m_Val = GetFlag((MFlagSet)m_ParentOwnerPropertyEnum.Property.Value.GetValue(), m_Val.Name);
+                    }
                 }
 
                 if (PropertyValue.IsErrorCode(ret))
@@ -967,7 +994,7 @@ namespace AlreRio
 
             // While the edit box exists but this control holds focus, typed characters are posted
             // to the edit box so that they land in its text.
-            if ((this._edit != null) && !Focused)
+            if ((this._edit != null) && Focused)
             {
                 Win32Calls.PostMessage(this._edit.Handle, 258, (IntPtr)e.KeyChar, IntPtr.Zero);
             }
@@ -1279,6 +1306,17 @@ namespace AlreRio
                 {
                     SelectedIndex = newVal;
                     ImageIndex = newVal;
+
+                    i = 0;
+                    foreach (object item in collection)
+                    {
+                        if (i == newVal)
+                        {
+                            s = (string)item;
+                            break;
+                        }
+                        i++;
+                    }
 
                     Text = s;
 
