@@ -334,11 +334,11 @@ namespace AlreRio
                         newStrFlagVal = Text.Clone();
                 }
 
-                // The write path runs when a multi-selection's text differs from the shown value,
+                // The write path runs when a multi-selection's non-empty text differs from the shown value,
                 // or when exactly one of old and new text is null, or both are set and differ.
                 // With several selected objects an empty box leaves newStrFlagVal null, so no
                 // change is written.
-                if ((hasMultipleValues && flagValueChanged) ||
+                if ((hasMultipleValues && flagValueChanged && newStrFlagVal != null) ||
                     (!(newStrFlagVal == null && currentFlagVal == null) &&
                      !(newStrFlagVal != null && currentFlagVal != null && newStrFlagVal.Equals(currentFlagVal))))
                 {
@@ -347,7 +347,16 @@ namespace AlreRio
 
                     invalidProperty = null;
                     //attempt to convert the string to a flag. If failes, reset the value.
-                    if (m_Info.TypeConverter != null && !m_Info.TypeConverter.IsValid(dialogContext, m_Info.TypeConverter.ConvertFrom(dialogContext, null, newStrFlagVal)))
+                    bool isValid;
+                    try
+                    {
+                        isValid = m_Info.TypeConverter == null || m_Info.TypeConverter.IsValid(dialogContext, m_Info.TypeConverter.ConvertFrom(dialogContext, null, newStrFlagVal));
+                    }
+                    catch (Exception)
+                    {
+                        isValid = false;
+                    }
+                    if (!isValid)
                     {
                         invalidProperty = m_ParentOwnerPropertyEnum;
                         valueValidationResult = PropertyValue.ValueValidationResult.ValueConvertError;
@@ -686,7 +695,7 @@ namespace AlreRio
                 case WM_MOUSEACTIVATE:
                     // While a type editor's drop-down form is active, a click takes focus into the
                     // box explicitly.
-                    if(!this.Focused && Form.ActiveForm.GetType() == typeof(PropInPlaceUITypeEditor.DropDownForm))
+                    if(!this.Focused && Form.ActiveForm != null && Form.ActiveForm.GetType() == typeof(PropInPlaceUITypeEditor.DropDownForm))
                         this.Focus();
                     break;
                 case WM_LBUTTONDBLCLK:
