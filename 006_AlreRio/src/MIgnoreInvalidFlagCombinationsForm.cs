@@ -114,11 +114,12 @@ namespace AlreRio
 		private void OnRefreshList(object sender, EventArgs e)
 		{
 			// The current Ignore marks are stored on the dialog before it is asked again, so a
-			// refresh keeps the user's choices. The new list is bound only to the grid, not
-			// m_Combinations.
+			// refresh keeps the user's choices. The new list is kept in m_Combinations and bound
+			// to the grid.
 			List<MInvalidFlagCombination> list = (List<MInvalidFlagCombination>)m_InvalidFlagCombinations.DataSource;
 			m_Dialog.SetIgnoreInvalidFlagCombinations(list);
-			m_InvalidFlagCombinations.DataSource = m_Dialog.GetInvalidFlagCombinations();
+			m_Combinations = (List<MInvalidFlagCombination>)m_Dialog.GetInvalidFlagCombinations();
+			m_InvalidFlagCombinations.DataSource = m_Combinations;
 		}
 
 		/// <summary>
