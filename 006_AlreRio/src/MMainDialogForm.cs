@@ -1497,7 +1497,7 @@ namespace AlreRio
                 {
                     Dictionary<string, PointF> locationMap = new Dictionary<string, PointF>();
                     List<MDialogNode> nodeList = new List<MDialogNode>();
-                    ActiveDialog.GetNodes(nodeList);
+                    if (ActiveDialog != null) { ActiveDialog.GetNodes(nodeList); }
                     foreach (MDialogNode cNode in nodeList)
                     {
                         PointF pt = cNode.Location;
@@ -2224,6 +2224,7 @@ namespace AlreRio
                 }
                 m_AutoSaveTimer.AutoReset = true;
                 m_AutoSaveTimer.Interval = 5 * 60 * 1000; // 5 minutes
+                m_AutoSaveTimer.SynchronizingObject = this;
                 m_AutoSaveTimer.Elapsed += this.OnAutoSave;
             }
             catch (Exception e)
@@ -2765,6 +2766,7 @@ namespace AlreRio
             if (!ConfirmNewDialog())
             {
                 e.Cancel = true;
+                return;
             }
             else
             {
@@ -3150,7 +3152,7 @@ namespace AlreRio
         private void OnCopyDisplayString(object sender, EventArgs e)
         {
             PropertyEnumerator selected = m_NodeProperties.SelectedPropertyEnumerator;
-            if (selected != null)
+            if (selected != null && selected.Property != null && selected.Property.Value != null)
             {
                 string displayString = selected.Property.Value.DisplayString;
                 if (!string.IsNullOrEmpty(displayString))
