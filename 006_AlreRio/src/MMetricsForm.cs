@@ -367,6 +367,7 @@ namespace AlreRio
             m_Exporting = true;
 
             m_Token = new System.Threading.CancellationTokenSource();
+            System.Threading.CancellationTokenSource token = m_Token;
 
             // Update UI
             m_ProgressLabel.Text = "Preparing...";
@@ -385,7 +386,7 @@ namespace AlreRio
                     m_Persuasion.Checked,
                     m_Metrics.Checked,
                     m_Token,
-                    OnProgress);
+                    (c, n) => OnExportProgress(token, c, n));
 
             // Background thread so an open export does not keep the process alive after the window
             // closes.
@@ -414,7 +415,7 @@ namespace AlreRio
             {
                 // No dialogs found: nothing will report progress, so the form is reset here.
                 if (InvokeRequired)
-                    this.Invoke(new Action(StopExporting));
+                    this.Invoke(new Action(() => { if (((MMetricsOptions)o).Token == m_Token) StopExporting(); }));
                 else
                     StopExporting();
             }
@@ -450,6 +451,24 @@ namespace AlreRio
                 MessageBox.Show(this, "Couldn't write output files!");
             }
             StopExporting();
+        }
+
+        /// <summary>
+        /// Passes progress on to OnProgress on the UI thread, only while the given token is the
+        /// current export's token.
+        /// </summary>
+        private void OnExportProgress(System.Threading.CancellationTokenSource token, string current, int count)
+        {
+            if (InvokeRequired)
+            {
+                this.BeginInvoke(new Action<System.Threading.CancellationTokenSource, string, int>(OnExportProgress), token, current, count);
+                return;
+            }
+
+            // Callbacks from an export that has since been stopped are dropped.
+            if (token != m_Token)
+                return;
+            OnProgress(current, count);
         }
 
         private void m_SourceDir_TextChanged(object sender, EventArgs e)
