@@ -128,7 +128,11 @@ namespace AlreRio
                 this.SuspendLayout();
                 // Controls.Clear removes the lines without unhooking their handlers the way
                 // RemoveTextLine does.
+                var oldLines = m_Texts.Controls.Cast<Control>().ToList();
                 m_Texts.Controls.Clear();
+                m_CurrentSelectedLine = null;
+                foreach (Control oldLine in oldLines)
+                    oldLine.Dispose();
                 foreach(MTaggedTextLine line in value)
                 {
                     MTextLine l = AddTextLine();
