@@ -376,7 +376,13 @@ namespace AlreRio
             // keeps it from holding the process open when the application exits.
             Thread thread = new Thread(new ParameterizedThreadStart(this.OnDoSearch));
             thread.IsBackground = true;
-            MSearchStartOptions.AddResultHandler addHandler = OnResultFound;
+            CancellationTokenSource searchToken = m_Token;
+            MSearchStartOptions.AddResultHandler addHandler = r => this.BeginInvoke((MethodInvoker) delegate
+            {
+                // Batches from a search that has since been stopped or replaced are dropped.
+                if (this.m_Token == searchToken)
+                    this.OnResultFound(r);
+            });
             HashSet<string> searchOptions = this.GatherSearchOptions();
             HashSet<string> searchLocations = this.GatherSearchLocations();
             MSearchStartOptions startOptions = new MSearchStartOptions(m_Token.Token, m_SearchField.Text, searchOptions, searchLocations, addHandler);
@@ -487,8 +493,10 @@ namespace AlreRio
 
         private void MSearchWindow_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing only hides the window, so it can be shown again with its results and
-            // checkboxes intact.
+            // A close by the user only hides the window, so it can be shown again with its
+            // results and checkboxes intact; other closes (exit, shutdown) go ahead.
+            if (e.CloseReason != CloseReason.UserClosing)
+                return;
             Hide();
             e.Cancel = true;
         }
