@@ -207,7 +207,9 @@ namespace AlreRio
 			{
                 SuspendLayout();
 
-                foreach (MTagLogicRuleControl ctrl in m_RulesPanel.Controls)
+                Control[] rows = new Control[m_RulesPanel.Controls.Count];
+                m_RulesPanel.Controls.CopyTo(rows, 0);
+                foreach (MTagLogicRuleControl ctrl in rows)
                 {
                     ctrl.RemoveKids();
                     RemoveRule(ctrl, false);
