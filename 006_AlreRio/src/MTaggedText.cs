@@ -189,6 +189,8 @@ namespace AlreRio {
         /// </summary>
         public string EvaluateStructure(MDialogConversionContext context)
         {
+            if (m_Rule == null)
+                return "";
             return EvaluateStructure(m_Rule, context);
         }
 
