@@ -52,7 +52,9 @@ namespace AlreRio
     {
       foreach( DataGridViewRow row in m_TemplateParamList.Rows )
       {
-        string varName = (string) row.Cells["VarName"].Value;
+        string varName = row.Cells["VarName"].Value as string;
+        if ( varName == null )
+          continue;
         if ( !out_TemplateParams.ContainsKey(varName) )
           out_TemplateParams[varName] = new List<MTemplateParamInfo>();
 
