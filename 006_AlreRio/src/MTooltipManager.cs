@@ -214,6 +214,8 @@ namespace AlreRio {
             {
                 m_Delay = 0.0f;
                 m_MaxTimerVal = 300.0f;
+                // Start the fade-out from the opacity currently shown.
+                m_TimerDelta = (m_TipState == ETooltipState.Showing) ? (1.0f - Math.Min(m_TimerDelta / 500.0f, 1.0f)) * 300.0f : 0.0f;
                 m_TipState = ETooltipState.Vanishing;
                 m_ChangeDelta = 0.0f;
             }
