@@ -422,10 +422,10 @@ namespace AlreRio
 
         public void CheckStartConditions()
         {
-            // Operator precedence groups this as (folder exists AND a check is ticked) OR
-            // searching. While a scan runs, the button stays enabled whatever the inputs are.
+            // The button is enabled only when the folder exists, a check is ticked and no scan
+            // is running.
             if (BelraLor.IO.Directory.Exists((BelraLor.Path)m_SourceDirectory.Text) &&
-                    (m_CheckStructure.Checked || m_CheckUUID.Checked) || m_Searching)
+                    (m_CheckStructure.Checked || m_CheckUUID.Checked) && !m_Searching)
             {
                 m_Validate.Enabled = true;
             }
@@ -458,11 +458,13 @@ namespace AlreRio
         }
 
         /// <summary>
-        /// Closing only hides the form, so the instance, its results and any running scan survive.
-        /// The form is reused next time it is shown.
+        /// Closing by the user only hides the form, so the instance, its results and any running
+        /// scan survive. The form is reused next time it is shown.
         /// </summary>
         private void OnFormClosing(object sender, FormClosingEventArgs e)
         {
+            if (e.CloseReason != CloseReason.UserClosing)
+                return;
             this.Hide();
             e.Cancel = true;
         }
@@ -530,9 +532,14 @@ namespace AlreRio
             // Each run gets a new token source. StopSearching cancels only the most recent one.
             m_Token = new CancellationTokenSource();
 
-            MValidateDialogsOptions.OnProgress onProgress = OnProgress;
-            MValidateDialogsOptions.OnInvalidStructureFound onFound = OnInvalidStructureFound;
-            MValidateDialogsOptions.OnDoubleUUIDFound onDoubleUUIDFound = OnDoubleNodeUUIDFound;
+            // Callbacks from an earlier run are dropped once a newer run has replaced its token.
+            var token = m_Token;
+            MValidateDialogsOptions.OnProgress onProgress = (current, count) =>
+                BeginInvoke(new Action(() => { if (token == m_Token) OnProgress(current, count); }));
+            MValidateDialogsOptions.OnInvalidStructureFound onFound = found =>
+                BeginInvoke(new Action(() => { if (token == m_Token) OnInvalidStructureFound(found); }));
+            MValidateDialogsOptions.OnDoubleUUIDFound onDoubleUUIDFound = found =>
+                BeginInvoke(new Action(() => { if (token == m_Token) OnDoubleNodeUUIDFound(found); }));
 
             MValidateDialogsOptions options = new MValidateDialogsOptions(m_SourceDirectory.Text,
                 m_CheckStructure.Checked, m_CheckUUID.Checked, m_FixUUID.Checked, m_Token, onProgress,
