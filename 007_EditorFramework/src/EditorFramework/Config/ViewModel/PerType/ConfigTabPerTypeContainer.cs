@@ -155,7 +155,7 @@ namespace EditorFramework.Config.ViewModel.PerType
                             tabPerCategoryDict.Add(tabName, configTab);
                         }
 
-                        configTab.Items.Add(new SimplePropertyDescriptor(propertyInfo,
+                        configTab.Items.Add(new ComponentPropertyDescriptor(component, propertyInfo,
                             Attribute.GetCustomAttributes(propertyInfo)));
                         if (tabName != displayName)
                         {
