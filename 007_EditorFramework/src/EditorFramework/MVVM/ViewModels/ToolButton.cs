@@ -30,6 +30,7 @@ namespace EditorFramework.MVVM.ViewModels
       // hold.
       if ((object)m_ButtonViewModel.ImageSource != null)
         Image = ((BitmapSource)m_ButtonViewModel.ImageSource).ToImage();
+      Enabled = m_ButtonViewModel.Enabled;
       m_ButtonViewModel.OnEnabledChanged += ButtonViewModelOnEnabledChanged;
     }
 
