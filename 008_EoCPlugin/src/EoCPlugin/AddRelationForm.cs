@@ -431,9 +431,9 @@ namespace EoCPlugin
 
                 var modId = m_AlignmentService.GetActiveMod();
                 var relation = new RelationData(this.sourceComboBox.Text, this.targetComboBox.Text, RelationConverter.ConvertRelation(this.relationComboBox.Text), modId);
-                // The main relation is already stored before the opposite direction is checked. A
-                // return in the mutual branch below leaves it stored and the form open.
-                m_AlignmentService.AddRelation(relation);
+                // When the opposite direction is requested, the main relation is stored only after
+                // the opposite direction passes its checks.
+                if (!this.mutuallyCheckBox.Checked) m_AlignmentService.AddRelation(relation);
 
                 if (this.mutuallyCheckBox.Checked)
                 {
@@ -451,6 +451,7 @@ namespace EoCPlugin
 
                     var modIdMutual = m_AlignmentService.GetActiveMod();
                     var relationMultual = new RelationData(this.sourceMutualTextBox.Text, this.targetMutualTextBox.Text, RelationConverter.ConvertRelation(this.relationMutualComboBox.Text), modIdMutual);
+                    m_AlignmentService.AddRelation(relation);
                     m_AlignmentService.AddRelation(relationMultual);
                 }
 
