@@ -24,6 +24,7 @@ namespace EoCPlugin
 
         private EVisibleGrid m_VisibleGrid = EVisibleGrid.AiGrid;
         private EAiTask m_CurrentTask;
+        private Exception m_TaskError;
 
         private List<IInteractionMode> m_AiIModes;
 
@@ -649,22 +650,28 @@ namespace EoCPlugin
             // the worker runs.
             AiGridManager.Instance.ClearVisual();
             MaterialGridManager.Instance.ClearVisual();
+            m_TaskError = null;
             worker.RunWorkerAsync();
             // ShowDialog blocks here until worker_RunWorkerCompleted calls Finish or the user
             // cancels. Rebuilding the visuals below therefore waits for the task or for a cancel.
             if(progressDialog.ShowDialog() == DialogResult.Cancel)
             {
-                // CancelAsync only asks the worker to stop. The 500 ms sleep then pauses the UI
-                // thread before the visuals are rebuilt.
+                // CancelAsync only asks the worker to stop. The UI thread then waits, still
+                // pumping messages, until the worker has finished before the visuals are rebuilt.
                 worker.CancelAsync();
-                System.Threading.Thread.Sleep(500);
+                while (worker.IsBusy)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(500);
+                }
             }
             // Order matters: the visual is created before its texture layers are filled, and the
             // surface changes are pushed before the save task is queued.
             AiGridManager.Instance.CreateVisual();
             AiGridManager.Instance.FillTextureLayers();
             AiGridManager.Instance.PushSurfaceChanges();
-            AiGridManager.Instance.AddSaveTask();
+            if (m_TaskError == null)
+                AiGridManager.Instance.AddSaveTask();
             MaterialGridManager.Instance.CreateVisual();
             tickService.EnableUpdate(true);
             EoCPlugin.LevelPlugin levelPlugin = (EoCPlugin.LevelPlugin)((PluginService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(PluginService))).GetPlugin(typeof(EoCPlugin.LevelPlugin));
@@ -728,7 +735,10 @@ namespace EoCPlugin
 
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            m_TaskError = e.Error;
             progressDialog.Finish();
+            if (e.Error != null)
+                MessageBox.Show(e.Error.Message, "AiGrid");
         }
         #endregion
     }
