@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace EoCPlugin
@@ -83,8 +84,12 @@ namespace EoCPlugin
             String entityName = this.entityTextBox.Text;
             String alignmentName = this.alignmentComboBox.Text;
             // Case-insensitive under the current culture: "Orc" and "orc" count as the entity's
-            // own name and are not flagged as duplicates of itself.
-            bool sameName = 0 == String.Compare(this.m_EntityData.EntityName, entityName, StringComparison.CurrentCultureIgnoreCase);
+            // own name and are not flagged as duplicates of itself, unless another alignment is
+            // chosen that already holds an entity of that name.
+            bool sameName = 0 == String.Compare(this.m_EntityData.EntityName, entityName, StringComparison.CurrentCultureIgnoreCase)
+                && (0 == String.Compare(this.m_EntityData.AlignmentName, alignmentName, StringComparison.CurrentCultureIgnoreCase)
+                    || !this.m_AlignmentService.GetEntities(alignmentName, entityName).Any(e => 0 == String.Compare(e.AlignmentName, alignmentName, StringComparison.CurrentCultureIgnoreCase)
+                        && 0 == String.Compare(e.EntityName, entityName, StringComparison.CurrentCultureIgnoreCase)));
             // A name that matches an existing alignment name is always treated as duplicated, even
             // when it equals the entity's current name.
             if (!this.m_AlignmentService.HasAlignment(entityName))
