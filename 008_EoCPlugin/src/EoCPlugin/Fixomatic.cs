@@ -523,6 +523,7 @@ namespace EoCPlugin
 			{
 				string value = "";
 				object obj = property.GetValue(entity, null);
+				if (obj == null) obj = "";
 				// List values are joined with a trailing separator; for example, entries "a" and
 				// "b" become "a;b;".
 				if (obj.GetType() == typeof (MStringList))
@@ -566,6 +567,7 @@ namespace EoCPlugin
 			{
 				string value = "";
 				object obj = property.GetValue(entity, null);
+				if (obj == null) obj = "";
 				if (obj.GetType() == typeof (MStringList))
 				{
 					foreach(string str in (obj as MStringList))
@@ -615,6 +617,7 @@ namespace EoCPlugin
 					// entries "T1" and "T2" gives "Chest;T1;T2;".
 					string output = entity.Name + ";";
 					object obj = property.GetValue(entity, null);
+					if (obj == null) obj = "";
 					if (obj.GetType() == typeof (MStringList))
 					{
 						foreach(string str in (obj as MStringList))
