@@ -253,19 +253,25 @@ namespace EoCPlugin
                 // Arguments are taken between the first "(" and the first ")" on the line.
                 int start = text.IndexOf("(") + 1;
                 int end = text.IndexOf(")");
+                if (end < start)
+                {
+                    this.Error("ERROR IN SYNTAX: " + definition);
+                    this.m_Parsing = false;
+                    return;
+                }
                 string argList = text.Substring(start, end - start);
-                // Quotes are dropped and all whitespace is removed, including spaces inside a
-                // quoted value. For example, ("My Flag", 5) becomes MyFlag,5.
+                // Whitespace outside quoted values is removed and then quotes are dropped. For
+                // example, ("My Flag", 5) becomes My Flag,5.
+                argList = Regex.Replace(argList, "\\s+(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)", "");
                 argList = argList.Replace("\"", "");
-                argList = Regex.Replace(argList, "\\s+", "");
                 string[] args = argList.Split(new char[]
                 {
                     ','
                 });
                 string rsyntax = this.SyntaxToRegex(syntax);
-                // Only the layout checked here decides whether the line is valid. The split
-                // arguments above are used only to fill the boxes.
-                if (Regex.IsMatch(text, rsyntax))
+                // The layout checked here and the argument count decide whether the line is
+                // valid. The split arguments above are used to fill the boxes.
+                if (Regex.IsMatch(text, rsyntax) && syntax.Split(',').Length == args.Length)
                 {
                     // Empty parentheses give one disabled box, because there is nothing to edit.
                     if (argList == "")
