@@ -45,7 +45,7 @@ namespace EoCPlugin
             {
                 // Find whether it's the end of a string.
                 if (origPath.EndsWith(backslash + oldFolderName))
-                    indexOld = origPath.IndexOf(backslash + oldFolderName);
+                    indexOld = origPath.LastIndexOf(backslash + oldFolderName);
 
                 // Not found.
                 if (indexOld < 0)
