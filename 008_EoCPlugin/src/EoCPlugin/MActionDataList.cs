@@ -84,7 +84,7 @@ namespace EoCPlugin {
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType) {
 			// Only a value that is already a string is returned directly. Any other value goes to
 			// the base converter.
-			if (destinationType == typeof(string) && value.GetType() == typeof(string)) {
+			if (destinationType == typeof(string) && value != null && value.GetType() == typeof(string)) {
 				return value.ToString();
 			}
 			return base.ConvertTo(context, culture, value, destinationType);
