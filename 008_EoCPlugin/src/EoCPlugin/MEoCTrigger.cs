@@ -207,15 +207,14 @@ namespace EoCPlugin
           // for client
           GameObjects.Trigger* mygameobject = (GameObjects.Trigger*)GetClientGameObject();
           GameObjects.Trigger* mygameobject2 = (GameObjects.Trigger*)GetServerGameObject();
-          // Only one side is updated: the server is reached only when there is no client object.
-          // Height, by contrast, updates both.
+          // Both sides are updated, as with Height.
           if (mygameobject != null)
           { // for the client
             GameObjects.SphereTriggerPhysics* trigger =(GameObjects.SphereTriggerPhysics*)mygameobject->AreaTRG;
             trigger->SetRadius(value);
           }
           // including server-changes in Editor-Mode
-          else if (mygameobject2 != null)
+          if (mygameobject2 != null)
           {
             GameObjects.SphereTriggerPhysics* trigger = (GameObjects.SphereTriggerPhysics*)mygameobject2->AreaTRG;
             trigger->SetRadius(value);
