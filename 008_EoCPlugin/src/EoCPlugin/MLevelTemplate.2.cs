@@ -335,12 +335,24 @@ namespace EoCPlugin
             String oldLevel = SubLevelName;
             bool wasPersistent = Persistent;
             // The base update can overwrite the sub-level name and persistence directly; when
-            // either changed, it is reassigned below to run the setter's rebuild logic.
+            // either changed, the children are rebuilt below following the setters' logic.
             base.UpdateFromRootTemplate(forceReset);
             if (oldLevel != SubLevelName)
-                SubLevelName = SubLevelName;
+            {
+                Reload();
+                NotifyPropertyChanged("SubLevelName", oldLevel);
+            }
             if (wasPersistent != Persistent)
-                Persistent = Persistent;
+            {
+                unsafe
+                {
+                    if (GetClientLevelTemplate() != null)
+                        LevelTemplate.SetPersistent(GetClientLevelTemplate(), wasPersistent);
+                    if (GetServerLevelTemplate() != null)
+                        LevelTemplate.SetPersistent(GetServerLevelTemplate(), wasPersistent);
+                }
+                Persistent = !wasPersistent;
+            }
         }
 
         public override void CopyFrom(MGameObjectTemplate temp)
