@@ -79,6 +79,10 @@ namespace EoCPlugin
             {
                 m_UpdatingLookAt = true;
 
+                // Clearing the source first restores the full destination list, so the target
+                // index matches the speaker order.
+                m_Speakers.SelectedIndex = -1;
+
                 // Index beyond the item count clears the selection instead of throwing; a negative
                 // index other than -1 is not caught here.
                 if (m_LookAtDestinations.Items.Count > value.m_Target)
