@@ -47,10 +47,12 @@ namespace EoCPlugin
             if (value.GetType() == typeof(String))
             {
                 String val = (value as String);
-                // Text starting with "[" is this converter's own display form, so it gives null
-                // rather than being parsed as entries.
+                // Text starting with "[" is this converter's own display form, so it gives back the
+                // property's current value rather than being parsed as entries.
                 if (val.StartsWith("["))
                 {
+                    if (context != null && context.PropertyDescriptor != null && context.Instance != null)
+                        return context.PropertyDescriptor.GetValue(context.Instance);
                     return null;
                 }
                 else
