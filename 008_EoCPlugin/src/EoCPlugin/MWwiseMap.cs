@@ -43,7 +43,7 @@ namespace EoCPlugin
         internal class WwiseParseInputThreadSharedData : wxml.WwiseThreadSharedInputData
         {
             public DialogWwiseFileGeneratorDesc m_Desc;
-            public readonly Dictionary<string, List<DialogWwiseLine>> m_Output;
+            public readonly Dictionary<string, List<DialogWwiseLine>> m_Output = new Dictionary<string, List<DialogWwiseLine>>();
 
             public override int Count
             {
@@ -104,10 +104,10 @@ namespace EoCPlugin
             public DialogWwiseFileGeneratorDesc m_Desc;
             public Dictionary<string, List<DialogWwiseLine>> m_Input;
             public List<string> m_SpeakerList;
-            public readonly List<wxml.WwiseDocument> m_AudioOutput;
-            public readonly List<wxml.WwiseDocument> m_SyncOutput;
-            public readonly List<wxml.WwiseDocument> m_EventOutput;
-            public readonly List<wxml.WwiseDocument> m_BankOutput;
+            public readonly List<wxml.WwiseDocument> m_AudioOutput = new List<wxml.WwiseDocument>();
+            public readonly List<wxml.WwiseDocument> m_SyncOutput = new List<wxml.WwiseDocument>();
+            public readonly List<wxml.WwiseDocument> m_EventOutput = new List<wxml.WwiseDocument>();
+            public readonly List<wxml.WwiseDocument> m_BankOutput = new List<wxml.WwiseDocument>();
 
             public override int Count
             {
