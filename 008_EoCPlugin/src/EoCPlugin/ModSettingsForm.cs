@@ -575,14 +575,15 @@ namespace EoCPlugin
 		{
 			// Puts an empty entry first so the user can pick no level. This changes the caller's
 			// list, and calling this twice with the same list adds a second empty entry.
+			string startupLevel = m_StartupLevel;
 			levels.Insert(0,"");
 			cmbStartupLevel.DataSource = levels;
 
 			// A level assigned before the list arrived is kept in m_StartupLevel and selected here
 			// once it appears in the list.
-			if (levels.Contains(m_StartupLevel))
+			if (levels.Contains(startupLevel))
 			{
-				cmbStartupLevel.SelectedItem = m_StartupLevel;
+				cmbStartupLevel.SelectedItem = startupLevel;
 			}
 		}
 		
@@ -592,12 +593,13 @@ namespace EoCPlugin
 		/// <param name="levels">List of available levels to choose from</param>
 		public void SetAvailableMenuLevels(List<string> levels)
 		{
+			string menuLevel = m_MenuLevel;
 			levels.Insert(0,"");
 			cbMenuLevel.DataSource = levels;
 
-			if (levels.Contains(m_MenuLevel))
+			if (levels.Contains(menuLevel))
 			{
-				cbMenuLevel.SelectedItem = m_MenuLevel;
+				cbMenuLevel.SelectedItem = menuLevel;
 			}
 		}
 
