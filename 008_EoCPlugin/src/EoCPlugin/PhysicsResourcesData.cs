@@ -98,6 +98,10 @@ namespace EoCPlugin
       {
         return m_PickingPhysicsObjectLying;
       }
+      set
+      {
+        m_PickingPhysicsObjectLying = value;
+      }
     }
 
     /// <summary>
@@ -115,6 +119,10 @@ namespace EoCPlugin
       {
         return m_PickingPhysicsObjectSitting;
       }
+      set
+      {
+        m_PickingPhysicsObjectSitting = value;
+      }
     }
 
     /// <summary>
@@ -131,6 +139,10 @@ namespace EoCPlugin
       get
       {
         return m_PickingPhysicsObjectDead;
+      }
+      set
+      {
+        m_PickingPhysicsObjectDead = value;
       }
     }
 
