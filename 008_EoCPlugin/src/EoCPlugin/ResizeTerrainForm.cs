@@ -128,14 +128,21 @@ namespace EoCPlugin
 
         private void ResetNumericInputs()
         {
-            m_numPatchesLeft.Value = 0;
-            m_numPatchesRight.Value = 0;
-            m_numPatchesBot.Value = 0;
-            m_numPatchesTop.Value = 0;
-            m_numMetersLeft.Value = 0;
-            m_numMetersRight.Value = 0;
-            m_numMetersBot.Value = 0;
-            m_numMetersTop.Value = 0;
+            ResetToZero(m_numPatchesLeft);
+            ResetToZero(m_numPatchesRight);
+            ResetToZero(m_numPatchesBot);
+            ResetToZero(m_numPatchesTop);
+            ResetToZero(m_numMetersLeft);
+            ResetToZero(m_numMetersRight);
+            ResetToZero(m_numMetersBot);
+            ResetToZero(m_numMetersTop);
+        }
+
+        private static void ResetToZero(NumericUpDown num)
+        {
+            if (num.Minimum > 0)
+                num.Minimum = 0;
+            num.Value = 0;
         }
 
         private void RecalculateMinValues()
