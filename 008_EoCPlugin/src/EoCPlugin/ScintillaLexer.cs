@@ -286,7 +286,7 @@ namespace EoCPlugin
 								num5 = m_Index + 1;
 								m_Index = num5;
 							}
-							while (m_Text[(int) num5 - 2] == '\\');
+							while (num5 <= m_Text.Length && m_Text[(int) num5 - 2] == '\\');
 						}
 						else if (m_Text[(int) m_Index] == '\'')
 						{
@@ -299,7 +299,7 @@ namespace EoCPlugin
 								num4 = m_Index + 1;
 								m_Index = num4;
 							}
-							while (m_Text[(int) num4 - 2] == '\\');
+							while (num4 <= m_Text.Length && m_Text[(int) num4 - 2] == '\\');
 						}
 						else
 						{
