@@ -79,7 +79,7 @@ namespace EoCPlugin
             {
                 other = MScript.Create(local.ResourceID);
                 other.Parameters.OverrideParams(local.Parameters);
-                m_Data.Add(local);
+                m_Data.Add(other);
                 ListViewItem item1 = lstAssigned.Items.Add(editor.GetDisplayText(local.ResourceID));
                 item1.SubItems.Add(local.ResourceID);
             }
