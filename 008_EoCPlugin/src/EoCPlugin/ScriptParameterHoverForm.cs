@@ -205,6 +205,8 @@ namespace EoCPlugin
             this.Text = "ScriptParameterHoverForm";
             this.MouseEnter += new EventHandler(this.OnMouseEnter);
             this.MouseLeave += new EventHandler(this.OnMouseLeave);
+            foreach (Control control in this.Controls)
+                control.MouseLeave += new EventHandler(this.OnMouseLeave);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
