@@ -262,6 +262,8 @@ namespace EoCPlugin
             string text = cbFind.Text;
             if(!String.IsNullOrEmpty(text))
             {
+                if(cbFind.Items.Count > 0 && text != cbFind.Items[0].ToString())
+                    m_CurrentSearchIndex = -1;
                 UpdateHistory(text);
                 ResetHighlight();
                 var skipNext = false;
