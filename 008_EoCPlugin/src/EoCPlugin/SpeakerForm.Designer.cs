@@ -437,7 +437,15 @@ namespace EoCPlugin
                 return true;
 
             string regex = txtFilter.Text.Replace(" ", ")(?=.*");
-            Regex filterRegex = new Regex("^(?=.*" + regex + ").*$", RegexOptions.IgnoreCase);
+            Regex filterRegex;
+            try
+            {
+                filterRegex = new Regex("^(?=.*" + regex + ").*$", RegexOptions.IgnoreCase);
+            }
+            catch (ArgumentException)
+            {
+                return true;
+            }
             return filterRegex.IsMatch(text);
         }
 
