@@ -86,7 +86,7 @@ namespace EoCPlugin
             {
                 // Without a context, provider or instance, the base editor decides, which returns
                 // the value untouched.
-                return base.EditValue(provider, value);
+                return base.EditValue(context, provider, value);
             }
         }
 
