@@ -51,12 +51,11 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// The ID is set before the radio button. Checking a radio button clears the list and
-        /// reloads it, so the list selection made while setting the ID can be lost.
+        /// The radio button is set before the ID. Checking a radio button clears the list and
+        /// reloads it, so the ID is selected after the list for that type is loaded.
         /// </summary>
         public void SetParams(string target, TeleportTargetType type)
         {
-            TriggerID = target;
             switch (type)
             {
                 case TeleportTargetType.Character:
@@ -69,6 +68,7 @@ namespace EoCPlugin
                     radio_Trigger.Checked = true;
                     break;
             }
+            TriggerID = target;
         }
 
         protected override void Dispose(bool disposing)
@@ -243,12 +243,12 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// Looks up the ID for the chosen name. With nothing selected, Get receives null.
+        /// Looks up the ID for the chosen name. With nothing selected, the stored ID is kept.
         /// </summary>
         private void TriggerBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             string l = (string)LevelSelect.SelectedItem;
-            if (m_Objects.ContainsKey(l))
+            if (m_Objects.ContainsKey(l) && TriggerBox.SelectedItem != null)
             {
                 this.m_TriggerID = m_Objects[l].Get((string)TriggerBox.SelectedItem);
             }
@@ -260,6 +260,7 @@ namespace EoCPlugin
         /// </summary>
         private void radio_CheckedChanged(object sender, EventArgs e)
         {
+            this.m_TriggerID = null;
             this.TriggerBox.Items.Clear();
             LoadTemplateList();
         }
