@@ -116,6 +116,11 @@ namespace EoCPlugin
 
         private void CreateRootTemplateClick(object sender, EventArgs e)
         {
+            if (m_lstPalettes.SelectedIndices.Count == 0)
+            {
+                return;
+            }
+
             ListViewItem selectedItem = m_lstPalettes.Items[m_lstPalettes.SelectedIndices[0]];
             CreateWallConstructionWizard wiz = new CreateWallConstructionWizard(Controller.Objects[(Guid)selectedItem.Tag] as MWallConstruction);
             wiz.Show(ToolFramework.Instance.MainForm);
