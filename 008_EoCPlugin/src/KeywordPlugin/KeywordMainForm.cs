@@ -675,6 +675,7 @@ namespace KeywordPlugin
                 // Combo index 0 ("Default") is stored as -1, and index 1 as owner 0, matching the
                 // numbering in SetOwnerNames.
                 m_CurrentNode->Owner = cbbOwner.SelectedIndex - 1;
+                ContentChanged();
             }
         }
 
