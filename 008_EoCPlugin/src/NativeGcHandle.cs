@@ -13,10 +13,16 @@ internal struct NativeGcHandle
     {
         // The stored 4-byte value is a GCHandle; assigning allocates a new handle to the same
         // target, so both structs own separate handles.
+        int previous = *(int*)obj;
         IntPtr target = new(*(int*)o);
         IntPtr intPtr;
         GCHandle gchandle = (GCHandle)target;
         *(int*)obj = (int)(intPtr = (IntPtr)GCHandle.Alloc(gchandle.Target)).ToPointer();
+        if (previous != 0)
+        {
+            GCHandle previousHandle = (GCHandle)new IntPtr(previous);
+            previousHandle.Free();
+        }
     }
 
     /// <summary>
