@@ -107,11 +107,11 @@ namespace EoCPluginCSharp
 			// If deserialization succeeds and this location differs from PanelDataPath, the
 			// metadata is serialized again to PanelDataPath.
 			string oldPanelDataLocation = PanelDataPath;
-			if (BelraLor.IO.File.Exists(PanelDataPath))
+			if (!BelraLor.IO.File.Exists(PanelDataPath))
 			{
 				oldPanelDataLocation = ToolFramework.Instance.EditorDataPath + @"Config\AIGridPanel\PanelMetadata.xml";
 			}
-			if (!AIGridPanelMetadata.TryDeserialize(PanelDataPath, out metadata))
+			if (!AIGridPanelMetadata.TryDeserialize(oldPanelDataLocation, out metadata))
 			{
 				metadata = new AIGridPanelMetadata();
 			}
