@@ -155,9 +155,9 @@ namespace EoCPluginCSharp
                 {
                     TextBlock block = new TextBlock();
                     block.TextWrapping = System.Windows.TextWrapping.Wrap;
-                    // Matching runs on the escaped text, so a search for "&" finds "&amp;" and the
-                    // shown runs contain escape sequences rather than the raw characters.
-                    string dataLeft = SecurityElement.Escape(data);
+                    // Matching runs on the raw text, so the shown runs contain the original
+                    // characters.
+                    string dataLeft = data;
                     if (search.Length > 0)
                     {
                         // Case-insensitive; each match is cut off and the search resumes after it,
