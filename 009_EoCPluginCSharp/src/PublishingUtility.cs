@@ -99,7 +99,7 @@ namespace EoCPluginCSharp
             {
                 return EPublishTag.EPublishTag_StoryCampaign;
             }
-            else if (tagString == "GMCampaign")
+            else if (tagString == "GM Campaign" || tagString == "GMCampaign")
             {
                 return EPublishTag.EPublishTag_GMCampaign;
             }
