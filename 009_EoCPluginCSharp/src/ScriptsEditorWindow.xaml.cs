@@ -135,6 +135,10 @@ namespace EoCPluginCSharp
         private void OnAssignedScriptsMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             ScriptItem ressoureBinding = m_AssignedScripts.SelectedItem as ScriptItem;
+            if (ressoureBinding == null)
+            {
+                return;
+            }
             AvailableScripts.Add(ressoureBinding);
             AssignedScripts.Remove(ressoureBinding);
         }
@@ -142,6 +146,10 @@ namespace EoCPluginCSharp
         private void OnAvailableScriptsMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             ScriptItem ressoureBinding = m_AvailableScripts.SelectedItem as ScriptItem;
+            if (ressoureBinding == null)
+            {
+                return;
+            }
             AssignedScripts.Add(ressoureBinding);
             AvailableScripts.Remove(ressoureBinding);            
         }
