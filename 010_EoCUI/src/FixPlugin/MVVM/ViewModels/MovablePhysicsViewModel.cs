@@ -97,14 +97,15 @@ namespace EoCUI.FixPlugin.MVVM.ViewModels
         private bool m_ShowCollisions;
         private void OnShowCollisionsChanged()
         {
-            // This calls the helper directly and not the local HideCollisionVisuals, so no
-            // unsubscription happens here when collisions are turned off.
+            // This calls the local HideCollisionVisuals, so objects are unsubscribed when
+            // collisions are turned off while stacks are off.
             if (!m_ShowCollisions)
             {
-                Helper.HideCollisionVisuals();
+                HideCollisionVisuals();
             }
             else
             {
+                Helper.ShowPhysicsCollisions();
                 if (!m_ShowPhysicsStacks)
                 {
                     RegisterOnTransformChangedEventOnRegisteredObjects();
@@ -192,7 +193,7 @@ namespace EoCUI.FixPlugin.MVVM.ViewModels
         private void HidePhysicsStacks()
         {
             Helper.HidePhysicsStacks();
-            if (m_ShowCollisions)
+            if (!m_ShowCollisions)
             {
                 UnRegisterOnTransformChangedEventOnRegisteredObjects();
             }
@@ -201,7 +202,7 @@ namespace EoCUI.FixPlugin.MVVM.ViewModels
         private void HideCollisionVisuals()
         {
             Helper.HideCollisionVisuals();
-            if (m_ShowPhysicsStacks)
+            if (!m_ShowPhysicsStacks)
             {
                 UnRegisterOnTransformChangedEventOnRegisteredObjects();
             }
