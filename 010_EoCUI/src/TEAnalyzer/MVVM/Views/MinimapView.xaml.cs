@@ -180,7 +180,10 @@ namespace EoCUI.TEAnalyzer.MVVM.Views
         {
             var minimapViewModel = this.DataContext as MinimapViewModel;
 
-            foreach(var poly in m_SelectedPolygons)
+            var deselectedPolygons = m_SelectedPolygons.ToList();
+            m_SelectedPolygons.Clear();
+
+            foreach(var poly in deselectedPolygons)
             {
                 poly.Fill = m_FillBrush;
                 UpdatePolygonText(poly, false);
