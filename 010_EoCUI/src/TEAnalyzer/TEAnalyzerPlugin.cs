@@ -108,8 +108,8 @@ namespace EoCUI.TEAnalyzer
                     {
                         DataContext = m_AnalyzerViewModel
                     };
-                    // This rebuilt window has no Closed handler attached, so closing it leaves its
-                    // view model undisposed.
+                    // The rebuilt window disposes its view model when it is closed.
+                    m_AnalyzerWindow.Closed += AnalyzerWindowOnClosed;
                     ShowAnalyzerForm();
                 }
 
