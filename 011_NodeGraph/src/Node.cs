@@ -224,6 +224,7 @@ namespace NodeGraph
             // Name is set before anything else; DisplayName stays empty from Initialize, so the
             // copy has no display name of its own.
             Name = src.Name;
+            OriginalName = src.OriginalName;
             Location = src.Location;
             RenderFlag = src.RenderFlag;
 
@@ -455,7 +456,7 @@ namespace NodeGraph
                 {
                     // The node on the far side is taken relative to this node, not to root; during
                     // recursion the From side is used unless it is this node.
-                    Node childNode = ( conn.From.Node.Equals( this ) ) ? conn.To.Node : conn.From.Node;
+                    Node childNode = ( this.Equals( conn.From.Node ) ) ? conn.To.Node : conn.From.Node;
 
                     // make sure the node isn't null (we are deleting it)
                     if ( childNode != null )
@@ -489,7 +490,7 @@ namespace NodeGraph
             {
                 foreach ( NodeConnection conn in connector.Connections )
                 {
-                    Node childNode = ( conn.From.Node.Equals( this ) ) ? conn.To.Node : conn.From.Node;
+                    Node childNode = ( this.Equals( conn.From.Node ) ) ? conn.To.Node : conn.From.Node;
 
                     // make sure the node isn't null (we are deleting it)
                     if ( childNode != null )
