@@ -201,7 +201,7 @@ namespace Synchronization.Controls
         {
             get
             {
-                return this.SampleToSeconds(Size.Width);
+                return this.SampleToSeconds(Size.Width * this.AssetScale);
             }
         }
 
@@ -418,13 +418,13 @@ namespace Synchronization.Controls
 
 
 		/// <summary>
-		/// While searching, each track before the match is restacked from y = 0 downward using the
-		/// running sum of heights.
+		/// Each remaining track is restacked from y = 0 downward using the running sum of
+		/// heights.
 		/// </summary>
 		public void RemoveElementTrackControl(string trackName)
 		{
 			int y = 0;
-			foreach( SynchTrackControl control in synchTrackControls )
+			foreach( SynchTrackControl control in synchTrackControls.ToArray() )
 			{
 				// nach oben verschieben
 				control.Location = new Point(control.Location.X, y );
@@ -432,10 +432,9 @@ namespace Synchronization.Controls
 				if( control.ElementTrackDataSet.TrackName == trackName )
 				{
 					this.Controls.Remove(control);
-					// The break is required: continuing a foreach after removing from its list
-					// throws InvalidOperationException.
+					// The loop runs over a copy, so removing from the list here is safe.
 					synchTrackControls.Remove(control);
-					break;
+					continue;
 				}
 				
 				y += control.Height;
@@ -458,7 +457,6 @@ namespace Synchronization.Controls
                 if (control.ElementTrackDataSet.TrackName == oldTrackName)
                 {
                     control.ElementTrackDataSet.TrackName = newTrackName;
-                    break;
                 }
             }
 		}
