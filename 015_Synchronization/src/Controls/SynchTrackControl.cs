@@ -654,8 +654,9 @@ namespace Synchronization.Controls
                     animationDataTemplate = elementData.Clone() as IElementData;
                     parent.OnElementDeselected(this, (elementTrackData.SelectedElement));
                     elementTrackData.SelectedElement = animationDataTemplate;
+                    int line = animationDataTemplate.SynchLine;
                     elementTrackData.FillElementTemplate(ref animationDataTemplate, animationDataTemplate.Start, animationDataTemplate.Length);
-                    elementTrackData.SelectedElement.SynchLine = animationDataTemplate.SynchLine;
+                    elementTrackData.SelectedElement.SynchLine = line;
 
                     // Copied blocks may come from a track with more lines. Lines beyond the last
                     // one are put on the last line.
@@ -1076,6 +1077,7 @@ namespace Synchronization.Controls
 
             elementTrackData.RemoveAllElements();
             elementTrackData = null;
+            parent.SizeChanged -= new System.EventHandler(parent_SizeChanged);
             parent = null;
             base.Dispose(disposing);
         }
