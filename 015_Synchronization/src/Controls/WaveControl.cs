@@ -175,8 +175,8 @@ namespace Synchronization.Controls
         {
             get
             {
-                // Treats the width in pixels as a sample count, without applying AssetScale.
-                return this.SampleToSeconds(this.Size.Width);
+                // The width is in pixels, so it is multiplied by the scale to get a sample count.
+                return this.SampleToSeconds(this.Size.Width * this.AssetScale);
             }
         }
 
