@@ -84,8 +84,12 @@ namespace Genome.AnimEditor.Commands
 
         public override void Redo()
         {
-            // Redo adds the pose without the duplicate check that Do makes.
-            this.Blueprint.CachedPoses.Poses.Add(this.NewCachedPose.Id, this.NewCachedPose);
+            // Redo adds the pose only if it is not already registered.
+            if (!this.Blueprint.CachedPoses.Poses.ContainsKey(this.NewCachedPose.Id))
+            {
+                this.Blueprint.CachedPoses.Poses.Add(this.NewCachedPose.Id, this.NewCachedPose);
+            }
+
             base.Redo();
         }
     }
