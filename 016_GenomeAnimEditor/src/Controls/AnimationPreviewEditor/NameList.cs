@@ -64,7 +64,7 @@ namespace Genome.AnimEditor.Controls.AnimationPreviewEditor
 
         public void UpdateLayout()
         {
-            if (Parent != null)
+            if (PreviewEditor != null)
             {
                 // Rows are shifted up by the editor's scroll offset, so both panels scroll in
                 // step.
