@@ -518,7 +518,7 @@ namespace Genome.AnimEditor.Controls
             if (document != null)
             {
                 // The payload is the variable's Guid, placed there by DoDragDrop in OnMouseMove.
-                var variableId = (Guid)dragEventArgs.Data.GetData(typeof(Guid));
+                var variableId = dragEventArgs.Data.GetData(typeof(Guid)) as Guid?;
                 Variable draggedVariable = document.AnimationBlueprint.Variables.Variables.FirstOrDefault(v => v.Id == variableId);
                 if (draggedVariable != null)
                 {
