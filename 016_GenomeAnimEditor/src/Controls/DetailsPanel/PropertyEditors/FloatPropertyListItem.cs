@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Genome.AnimEditor.Attributes;
 using Genome.AnimEditor.Commands;
@@ -47,7 +48,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 
             float newValue;
             // Equals treats NaN as equal to NaN, so committing NaN over NaN adds no command.
-            if (float.TryParse(text, out newValue) && !newValue.Equals(value))
+            if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out newValue) && !newValue.Equals(value))
             {
                 if (variable != null)
                 {
