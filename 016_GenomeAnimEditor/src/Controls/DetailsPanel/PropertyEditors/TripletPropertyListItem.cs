@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Genome.AnimEditor.Menus;
@@ -182,7 +183,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
         {
             float value;
             // Text that does not parse is dropped silently and the old value is kept.
-            if (float.TryParse(textBox.Text, out value))
+            if (float.TryParse(textBox.Text, NumberStyles.Float | NumberStyles.AllowThousands, GlobalizationHelper.NumberFormatInfo, out value))
             {
                 var triplet = (TripletProperty)property;
                 var variable = AnimationBlueprintResourceVariable as AnimationBlueprintTripletVariable;
