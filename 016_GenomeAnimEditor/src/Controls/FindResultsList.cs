@@ -192,7 +192,7 @@ namespace Genome.AnimEditor.Controls
         /// </summary>
         private BaseAnimationBlueprintDocument document
         {
-            get { return owner.ActiveDocument; }
+            get { return owner?.ActiveDocument; }
         }
 
         private DataModel.AnimationBlueprint blueprint
