@@ -289,13 +289,17 @@ namespace Genome.AnimEditor
 					IEnumerable<Document> openedDocuments = GenomeEditorDocumentManager.Instance.Documents;
 
 					IEnumerable<AnimationBlueprintResourceDocument> enumerable = openedDocuments.OfType<AnimationBlueprintResourceDocument>();
+					AnimationBlueprintResourceDocument queriedDocument = GenomeEditorForm.GetDocument((AnimationBlueprintResource)resource);
 					if (enumerable.Any())
 					{
-						// One PluginReference is added for each open blueprint resource document,
-						// so three open documents give three entries.
+						// One PluginReference is added for each open blueprint resource document
+						// that belongs to the queried resource.
 						foreach (AnimationBlueprintResourceDocument animationBlueprintResourceDocument in enumerable)
 						{
-							out_Feedback.Add(new PluginReference(this));
+							if (queriedDocument != null && animationBlueprintResourceDocument == queriedDocument)
+							{
+								out_Feedback.Add(new PluginReference(this));
+							}
 						}
 					}
 				}
