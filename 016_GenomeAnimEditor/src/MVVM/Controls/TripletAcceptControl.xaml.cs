@@ -91,15 +91,14 @@ namespace Genome.AnimEditor.MVVM.Controls
         private void TextBoxOnEditingCompleted(object sender, EventArgs eventArgs)
         {
             Single firstValue;
-            // The TryParse result is ignored: text that does not parse yields 0, so that component
-            // becomes 0.
-            Single.TryParse(FirstTextBox.Text, NumberStyles.Any, GlobalizationHelper.NumberFormatInfo, out firstValue);
+            // Text that does not parse keeps the stored value of that component.
+            if (!Single.TryParse(FirstTextBox.Text, NumberStyles.Any, GlobalizationHelper.NumberFormatInfo, out firstValue)) firstValue = X;
 
             Single secondValue;
-            Single.TryParse(SecondTextBox.Text, NumberStyles.Any, GlobalizationHelper.NumberFormatInfo, out secondValue);
+            if (!Single.TryParse(SecondTextBox.Text, NumberStyles.Any, GlobalizationHelper.NumberFormatInfo, out secondValue)) secondValue = Y;
 
             Single thirdValue;
-            Single.TryParse(ThirdTextBox.Text, NumberStyles.Any, GlobalizationHelper.NumberFormatInfo, out thirdValue);
+            if (!Single.TryParse(ThirdTextBox.Text, NumberStyles.Any, GlobalizationHelper.NumberFormatInfo, out thirdValue)) thirdValue = Z;
 
             // Single.Equals treats NaN as equal to NaN, unlike ==, so re-entering NaN is not seen
             // as a change and raises no event.
@@ -120,7 +119,8 @@ namespace Genome.AnimEditor.MVVM.Controls
 
         private void TextBoxOnEditingCancelled(object sender, EventArgs eventArgs)
         {
-            // Only forwards the cancel; the box text is not reset here.
+            // Restores the box text from the stored values, then forwards the cancel.
+            Update();
             EditingCancelled?.Invoke(this, EventArgs.Empty);
         }
     }
