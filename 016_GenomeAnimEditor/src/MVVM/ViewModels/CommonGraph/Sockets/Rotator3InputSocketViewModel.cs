@@ -93,12 +93,12 @@ namespace Genome.AnimEditor.MVVM.ViewModels.CommonGraph.Sockets
         }
 
         /// <summary>
-        /// Compares by reference rather than by component values before issuing the change command.
+        /// Compares by component values before issuing the change command.
         /// The socket command goes before the base commit.
         /// </summary>
         public override void CommitChanges()
         {
-            if (!ReferenceEquals(defaultValue, SocketModel.DefaultValue))
+            if (!defaultValue.X.Equals(SocketModel.DefaultValue.X) || !defaultValue.Y.Equals(SocketModel.DefaultValue.Y) || !defaultValue.Z.Equals(SocketModel.DefaultValue.Z))
                 Owner.CommitSocketChanges(this, new ChangeRotator3InputSocketDefaultValueCommand(SocketModel, defaultValue));
 
             base.CommitChanges();
