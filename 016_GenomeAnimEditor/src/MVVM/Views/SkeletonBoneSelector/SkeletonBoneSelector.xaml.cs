@@ -102,8 +102,9 @@ namespace Genome.AnimEditor.MVVM.Views.SkeletonBoneSelector
             if (!Equals(Keyboard.FocusedElement, SearchTextBox))
             {
                 var someSymbolKeys = e.Key == Key.Oem102 || e.Key == Key.Oem6 || e.Key == Key.OemComma || e.Key == Key.Oem4 || e.Key == Key.Oem2 || e.Key == Key.Oem7 || e.Key == Key.Oem1 || e.Key == Key.Multiply;
-                // Casting Key to char tests the enum value, not the typed character.
-                if (Char.IsLetterOrDigit((char) e.Key) || someSymbolKeys || e.Key == Key.Space || e.Key == Key.Back)
+                // Letter and digit keys are tested by their key ranges.
+                var letterOrDigitKeys = (e.Key >= Key.A && e.Key <= Key.Z) || (e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.Divide);
+                if (letterOrDigitKeys || someSymbolKeys || e.Key == Key.Space || e.Key == Key.Back)
                 {
                     Keyboard.Focus(SearchTextBox);
                 }
