@@ -22,6 +22,7 @@ namespace Genome.DataModel.AnimGraph
 
     AnimationGraph(AnimationGraph animationGraph) : base(animationGraph)
     {
+      animationBlueprint = animationGraph.animationBlueprint;
     }
 
     /// <inheritdoc />
