@@ -25,8 +25,8 @@ namespace Genome.DataModel.CommonGraph.Sockets
 
         public Rotator3InputSocket(Rotator3InputSocket rotatorInputSocket) : base(rotatorInputSocket)
         {
-            // Copies a reference if Rotator3 is a class; in that case Load below would change a
-            // value shared with the source socket.
+            // Copies the reference; Load below replaces the value rather than changing it, so the
+            // source socket keeps its own.
             DefaultValue = rotatorInputSocket.DefaultValue;
         }
 
@@ -45,9 +45,12 @@ namespace Genome.DataModel.CommonGraph.Sockets
             // Any other part count leaves the current default unchanged.
             if(parts.Length == 3)
             {
-                DefaultValue.X = float.Parse(parts[0], GlobalizationHelper.NumberFormatInfo);
-                DefaultValue.Y = float.Parse(parts[1], GlobalizationHelper.NumberFormatInfo);
-                DefaultValue.Z = float.Parse(parts[2], GlobalizationHelper.NumberFormatInfo);
+                DefaultValue = new Rotator3
+                {
+                    X = float.Parse(parts[0], GlobalizationHelper.NumberFormatInfo),
+                    Y = float.Parse(parts[1], GlobalizationHelper.NumberFormatInfo),
+                    Z = float.Parse(parts[2], GlobalizationHelper.NumberFormatInfo)
+                };
             }
             return this;
         }
