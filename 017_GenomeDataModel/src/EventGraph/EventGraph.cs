@@ -21,6 +21,7 @@ namespace Genome.DataModel.EventGraph
 
         private EventGraph(EventGraph eventGraph) : base(eventGraph)
         {
+            animationBlueprint = eventGraph.animationBlueprint;
         }
 
         #endregion
