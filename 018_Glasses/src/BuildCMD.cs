@@ -180,11 +180,11 @@ namespace Glasses
 					}
 					else
 					{
-						// A level that fails to load is dropped and the next one tried; note the
-						// recursive call's result is ignored and control falls through to the
-						// story, portrait and submit steps here as well.
+						// A level that fails to load is dropped and the next one tried; the
+						// recursive call's result is returned so the story, portrait and submit
+						// steps run only once.
 						m_Levels.RemoveAt(0);
-						Execute();
+						return Execute();
 					}
 				}
 			}
