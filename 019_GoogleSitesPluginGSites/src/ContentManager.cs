@@ -7,12 +7,12 @@ namespace GoogleSitesPlugin.GSites
     public static class ContentManager
     {
         /// <summary>
-        /// Overload that reads only the first page of the content feed, so pages beyond it count as
-        /// missing and would be created again.
+        /// Overload that collects every page of the content feed before matching parents and
+        /// existing pages.
         /// </summary>
         public static HtmlNode TryEditPage(AccessToken accessToken, string domain, string site, IHtmlObject htmlObject)
         {
-            IEnumerable<HtmlNode> entries = Getters.GetContentFeed(accessToken, domain, site, new List<string> { "webpage" }).DocumentNode.Descendants("entry");
+            IEnumerable<HtmlNode> entries = Getters.GetAllContentFeedEntries(accessToken, domain, site, new List<string> { "webpage" });
 
             string parentContentAddress = string.Empty;
             if (!string.IsNullOrEmpty(htmlObject.ParentPageName))
