@@ -71,8 +71,8 @@ namespace GoogleSitesPlugin.GSites
             visitor.LeaveElement(); // category
 
             visitor.EnterElement("title");
-            // PageTitle is assigned raw, without the entitizing SetInnerHTML performs.
-            visitor.CurrentNode.InnerHtml = PageTitle;
+            // PageTitle is assigned through SetInnerHTML, which entitizes it.
+            visitor.SetInnerHTML(PageTitle);
             visitor.LeaveElement(); // title
 
             visitor.EnterElement("content");
