@@ -117,13 +117,20 @@ namespace GraphLibrary.Behaviors
 
         public override void CancelDragging()
         {
-            // Cancelling resets only the flags. The pending connection stays in the graph's
-            // Connections.
+            // Cancelling resets the flags and clears and removes the pending connection from the
+            // graph's Connections.
             if (view.IsDragging)
             {
                 view.IsOverSocket = false;
                 view.IsConnectingPossible = false;
                 view.IsDragging = false;
+
+                if (creatingConnection != null)
+                {
+                    GraphViewModel viewModel = (GraphViewModel)view.DataContext;
+                    viewModel.Connections.Remove(creatingConnection.Clear());
+                    creatingConnection = null;
+                }
             }
         }
 
