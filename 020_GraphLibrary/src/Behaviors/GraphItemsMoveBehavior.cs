@@ -15,7 +15,7 @@ namespace GraphLibrary.Behaviors
 
     /// <summary>
     /// Moves the pressed item with the rest of the selection and any items lying fully inside a
-    /// selected or moved comment. Selection is only settled on the first move or release, so a
+    /// moved comment. Selection is only settled on the first move or release, so a
     /// plain click and a drag behave differently.
     /// </summary>
     internal class GraphItemsMoveBehavior : Behavior
@@ -196,13 +196,13 @@ namespace GraphLibrary.Behaviors
         }
 
         /// <summary>
-        /// Items whose bounds lie fully inside a selected or moved comment follow it; items already
+        /// Items whose bounds lie fully inside a moved comment follow it; items already
         /// moved directly are left out so they are not moved twice.
         /// </summary>
         private void FindGroupedItems()
         {
             var commentItems = view.ItemsControl.GetGraphItemsViews()
-                .Where(itemView => itemView is CommentGraphItemView && (itemView.IsSelected || affectedItems.Contains(itemView.DataContext)))
+                .Where(itemView => itemView is CommentGraphItemView && affectedItems.Contains(itemView.DataContext))
                 .Cast<CommentGraphItemView>()
                 .ToList();
 
