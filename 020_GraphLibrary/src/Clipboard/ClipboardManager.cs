@@ -41,6 +41,11 @@ namespace GraphLibrary.Clipboard
 				}
 			}
 
+			if (minLeftTop.X == float.MaxValue)
+			{
+				minLeftTop = new Vector2(0f, 0f);
+			}
+
 			minLeftTop = document.GetAlignedToGridPosition(minLeftTop);
 
 			foreach (GraphItem item in graphSelection.Items)
