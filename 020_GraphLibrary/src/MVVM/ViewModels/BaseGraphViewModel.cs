@@ -70,8 +70,9 @@ namespace GraphLibrary.MVVM.ViewModels
                 CurrentGraph = Document.CurrentGraph;
             }
 
-            // Writes the field directly, so no change notification is raised here.
+            // Writes the field directly, then raises the change notification for the bound view.
             name = currentGraph.Name;
+            OnPropertyChanged(nameof(Name));
         }
 
         /// <summary>
