@@ -354,7 +354,7 @@ namespace GraphLibrary.MVVM.ViewModels
                 }
                 
                 var typesWithParentViewModel = AppDomain.CurrentDomain.GetAssemblies()
-                    .SelectMany(assembly => assembly.GetTypes())
+                    .SelectMany(BelraLor.AssemblyExtension.GetLoadableTypes)
                     .Where(type => type.IsSubclassOf(typeof(GraphItemViewModel)))
                     .Where(type => type.GetCustomAttributes(typeof(DataModelTypeAttribute), true).Any())
                     .ToList();
