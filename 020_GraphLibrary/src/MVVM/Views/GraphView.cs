@@ -149,10 +149,18 @@ namespace GraphLibrary.MVVM.Views
         {
             // Subscribe to ModifiedStatusChanged event when document is changed.
             // In this case cancel dragging when user starts to drag item and double click on it.
-            GraphViewModel graphViewModel = (GraphViewModel)e.NewValue;
-            // The new DataContext must be a GraphViewModel with a Document; a null or other value
-            // throws here. The handler is never removed from a replaced document.
-            graphViewModel.Document.ModifiedStatusChanged += DocumentOnModifiedStatusChanged;
+            GraphViewModel oldGraphViewModel = e.OldValue as GraphViewModel;
+            if(oldGraphViewModel?.Document != null)
+            {
+                oldGraphViewModel.Document.ModifiedStatusChanged -= DocumentOnModifiedStatusChanged;
+            }
+            GraphViewModel graphViewModel = e.NewValue as GraphViewModel;
+            // Only a GraphViewModel with a Document is subscribed; the handler is removed from a
+            // replaced document.
+            if(graphViewModel?.Document != null)
+            {
+                graphViewModel.Document.ModifiedStatusChanged += DocumentOnModifiedStatusChanged;
+            }
         }
 
         private void DocumentOnModifiedStatusChanged(object sender, ModifiedStatusEventArgs modifiedStatusEventArgs)
