@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Media;
 using Journal.JournalEditor.MVVM.ViewModels;
 
 namespace Journal.JournalEditor.Controls
@@ -68,6 +69,11 @@ namespace Journal.JournalEditor.Controls
                 switch (e.Key)
                 {
                     case Key.Delete:
+                        // Inside a cell in edit mode Delete belongs to the editor's text.
+                        if (IsInEditingCell(e.OriginalSource as DependencyObject))
+                        {
+                            break;
+                        }
                         if (RemoveRowCommand?.CanExecute(this.SelectedItem) == true)
                         {
                             RemoveRowCommand.Execute(this.SelectedItem);
@@ -173,6 +179,16 @@ namespace Journal.JournalEditor.Controls
             {
                 base.OnPreviewKeyDown(e);
             }
+        }
+
+        private static bool IsInEditingCell(DependencyObject element)
+        {
+            while (element != null && !(element is DataGridCell))
+            {
+                element = element is Visual ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
+            }
+            var cell = element as DataGridCell;
+            return cell != null && cell.IsEditing;
         }
     }
 }
