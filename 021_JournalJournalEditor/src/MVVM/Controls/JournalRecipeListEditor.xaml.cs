@@ -38,11 +38,12 @@ namespace Journal.JournalEditor.MVVM.Controls
 
         /// <summary>
         /// Runs whenever Field is set, so the recipes the new field already holds leave the
-        /// available list. Recipes removed by an earlier field are not restored here.
+        /// available list. Recipes removed by an earlier field are restored first.
         /// </summary>
         private static void OnFieldChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             if (!(sender is JournalRecipeListEditor editor)) return;
+            editor.ResetAvailableList();
             editor.RemoveAssignedRecipesFromAvailable();
         }
 
