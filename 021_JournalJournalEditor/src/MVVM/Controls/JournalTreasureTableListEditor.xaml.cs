@@ -37,11 +37,12 @@ namespace Journal.JournalEditor.MVVM.Controls
 
 		/// <summary>
 		/// Runs whenever Field is set, so the tables the new field already holds leave the
-		/// available list. Tables dropped by an earlier field are not put back here.
+		/// available list. The available list is rebuilt first, so tables held by an earlier field return to it.
 		/// </summary>
 		private static void OnFieldChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
 		{
 			if (!(sender is JournalTreasureTableListEditor editor)) return;
+			editor.ResetAvailableList();
 			editor.RemoveAssignedTablesFromAvailable();
 		}
 		
