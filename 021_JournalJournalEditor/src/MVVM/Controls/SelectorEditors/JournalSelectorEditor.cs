@@ -23,7 +23,30 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
         private const string PART_FilterTextBox = "PART_FilterTextBox";
 
         public static readonly DependencyProperty AvailableItemsProperty = DependencyProperty.Register(
-            "AvailableItems", typeof(IEnumerable), typeof(JournalSelectorEditor), new FrameworkPropertyMetadata(null));
+            "AvailableItems", typeof(IEnumerable), typeof(JournalSelectorEditor), new FrameworkPropertyMetadata(null, OnAvailableItemsPropertyChanged));
+
+        private static void OnAvailableItemsPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        {
+            var editor = (JournalSelectorEditor)sender;
+            // Before the template is applied, OnApplyTemplate sets up the view.
+            if (editor.m_LVAvailableItems == null) return;
+            var view = CollectionViewSource.GetDefaultView(e.NewValue);
+            if (view != null)
+            {
+                view.SortDescriptions.Add(new SortDescription()
+                {
+                    Direction = ListSortDirection.Ascending
+                });
+                view.Filter = recipe =>
+                {
+                    if (recipe is string str)
+                    {
+                        return editor.m_TextFilter.Filter(str);
+                    }
+                    return true;
+                };
+            }
+        }
 
         public IEnumerable AvailableItems
         {
