@@ -298,8 +298,8 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Journal.Quest
                 e.Result = null;
                 return;
             }
-            // The result is set before the work starts, so a cancelled run still hands its search
-            // text to the completion handler.
+            // The result is set before the work starts; a cancelled run is marked with e.Cancel
+            // instead, and the completion handler then starts a new search.
             e.Result = searchString;
 
             // Limit update report to 100%
@@ -319,6 +319,7 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Journal.Quest
                         // Break when canceled
                         if (worker.CancellationPending)
                         {
+                            e.Cancel = true;
                             return;
                         }
 
@@ -405,6 +406,7 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Journal.Quest
                         // Break when canceled
                         if (worker.CancellationPending)
                         {
+                            e.Cancel = true;
                             return;
                         }
 
@@ -458,6 +460,12 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Journal.Quest
             if (e.Error != null)
             {
                 ToolFramework.Instance.MessageService.PostErrorMessage($"[JournalBrowser] An error occured while performing a search: {e.Error.Message}");
+            }
+            else if (e.Cancelled)
+            {
+                // A cancelled run's part-done visibility is not applied; a new search starts.
+                StartSearch(FilterText);
+                return;
             }
             else
             {
