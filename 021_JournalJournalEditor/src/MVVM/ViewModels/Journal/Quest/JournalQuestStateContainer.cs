@@ -105,7 +105,7 @@ namespace Journal.JournalEditor.MVVM.ViewModels.Journal.Quest
                 this.m_Comparer = new JournalQuestStateByObjectiveIdComparer(this.Owner.Project.ObjectiveContainer);
                 UpdateVisibleItems();
             }
-            else if (!(this.m_Comparer is AbstractJournalItemComparer<JournalQuestState>))
+            else if (!this.Owner.Project.QuestContainer.SortByObjectivePriority && !(this.m_Comparer is AbstractJournalItemComparer<JournalQuestState>))
             {
                 this.m_Comparer = new AbstractJournalItemComparer<JournalQuestState>();
                 UpdateVisibleItems();
