@@ -21,7 +21,7 @@ namespace BelraLor
             AutoGreyableImage image = source as AutoGreyableImage;
             bool value = Convert.ToBoolean(args.NewValue);
 
-            if (image != null)
+            if (image != null && image.Source != null)
             {
                 if(!value)
                 {
@@ -39,10 +39,10 @@ namespace BelraLor
                     // use the original image as opacity mask to keep its transparency
                     image.OpacityMask = new ImageBrush(bitmapImage);
                 }
-                else
+                else if (image.Source is FormatConvertedBitmap greyBitmap)
                 {
                     // Enabled, revert source and remove opacity mask
-                    image.Source = ((FormatConvertedBitmap) image.Source).Source;
+                    image.Source = greyBitmap.Source;
                     image.OpacityMask = null;
                 }
             }
