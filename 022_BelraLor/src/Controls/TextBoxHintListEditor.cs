@@ -249,9 +249,9 @@ namespace BelraLor.Controls
                         this.AssignedItems.Remove(removedItem);
                     }
                     // Only items found in AvailableItems are added; unknown typed words are
-                    // dropped and disappear at the following refresh. A null AvailableItems makes
-                    // Intersect throw.
-                    foreach (string addedItem in newItems.Except(this.AssignedItems).Intersect(this.AvailableItems).ToList())
+                    // dropped and disappear at the following refresh. A null AvailableItems adds
+                    // nothing.
+                    foreach (string addedItem in newItems.Except(this.AssignedItems).Intersect(this.AvailableItems ?? Enumerable.Empty<string>()).ToList())
                     {
                         this.AssignedItems.Add(addedItem);
                     }
