@@ -23,8 +23,10 @@ namespace BelraLor
         public static string GetDescription(this Enum value)
         {
             // Combined flag values or undefined values have no matching field, so fi is null and
-            // the next call throws.
+            // the plain name is returned.
             var fi = value.GetType().GetField(value.ToString());
+            if (fi == null)
+                return value.ToString();
 
             var attributes =
                 (DescriptionAttribute[])
