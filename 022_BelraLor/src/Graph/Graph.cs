@@ -141,8 +141,8 @@ namespace BelraLor.Graph
 
             graph.Items.ToList().ForEach(graphItem =>
             {
-                // Items that cannot be saved are not copied, and connections that touched them get
-                // null sockets in ResolveConnections.
+                // Items that cannot be saved are not copied, and connections that touched them are
+                // not copied in ResolveConnections.
                 if (graphItem.CanBeSaved)
                 {
                     var newItem = graphItem.Clone();
@@ -330,6 +330,11 @@ namespace BelraLor.Graph
             // Clone connections from the source node
             sourceGraph.Connections.Connections.ForEach(connection =>
             {
+                if ((connection.Begin != null && !socketsInfo.ContainsKey(connection.Begin)) ||
+                    (connection.End != null && !socketsInfo.ContainsKey(connection.End)))
+                {
+                    return;
+                }
                 var newConnection = connection.Clone();
                 newConnection.Graph = this;
 
@@ -338,7 +343,7 @@ namespace BelraLor.Graph
                 {
                     Socket value;
                     // A socket not in the map, for example one on an item that cannot be saved,
-                    // leaves the copied end null.
+                    // is skipped above, so the lookup always succeeds here.
                     socketsInfo.TryGetValue(connection.Begin, out value);
                     newConnection.Begin = value;
                 }
