@@ -123,6 +123,8 @@ namespace BelraLor.IO
 			if(searchHandle != Win32Wrapper.s_InvalidHandle)
 			{
 				//first search files in this directory
+				try
+				{
 				do
 				{
 					// A continue inside do-while still evaluates the FindNextFileW condition, so
@@ -136,7 +138,11 @@ namespace BelraLor.IO
 					yield return subPath.StringPath;
 				}
 				while(Win32Wrapper.FindNextFileW(searchHandle, out fileData) != 0);
-				Win32Wrapper.FindClose(searchHandle);
+				}
+				finally
+				{
+					Win32Wrapper.FindClose(searchHandle);
+				}
 			}
 			
 			
@@ -147,6 +153,8 @@ namespace BelraLor.IO
 				//then search recursive all directories
 				var searchHandle2 = Win32Wrapper.FindFirstFileW(Path.GetExtendedPath(Path.Combine(path.StringPath, "*")),out fileData);
 				if(searchHandle2 == Win32Wrapper.s_InvalidHandle) yield break;
+				try
+				{
 				
 				do
 				{
@@ -165,7 +173,11 @@ namespace BelraLor.IO
 					}
 				}
 				while(Win32Wrapper.FindNextFileW(searchHandle2, out fileData) != 0);
-				Win32Wrapper.FindClose(searchHandle2);
+				}
+				finally
+				{
+					Win32Wrapper.FindClose(searchHandle2);
+				}
 			}
 		}
 		
@@ -191,6 +203,8 @@ namespace BelraLor.IO
 			
 			if(searchHandle != Win32Wrapper.s_InvalidHandle)
 			{
+				try
+				{
 				do
 				{
 					// Any name starting with "." is skipped, not only "." and "..".
@@ -219,7 +233,11 @@ namespace BelraLor.IO
 					yield return subPath.StringPath;
 				}
 				while(Win32Wrapper.FindNextFileW(searchHandle, out fileData) != 0);
-				Win32Wrapper.FindClose(searchHandle);
+				}
+				finally
+				{
+					Win32Wrapper.FindClose(searchHandle);
+				}
 			}
 		}
 		
