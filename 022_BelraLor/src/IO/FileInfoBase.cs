@@ -105,7 +105,7 @@ namespace BelraLor.IO
         protected FileInfoBase(Path path)
         {
             FullPath = path;
-            // Attributes are read once here and are not re-read by Refresh, so FileAttributes
+            // Attributes are read here and re-read by Refresh; between reads FileAttributes
             // keeps this snapshot plus any changes made through RaiseAttribute or ClearAttribute.
             FileAttributes = Win32Helper.GetFileAttributes(path.ExtendedPath);
         }
@@ -199,8 +199,8 @@ namespace BelraLor.IO
         /// </summary>
         public virtual void Refresh()
         {
-            // The returned attributes are discarded; FileAttributes is not updated here.
-            Win32Helper.GetFileAttributes(FullPath.ExtendedPath);
+            // The returned attributes replace the cached FileAttributes.
+            FileAttributes = Win32Helper.GetFileAttributes(FullPath.ExtendedPath);
 
             // Trailing separators are removed from the path passed to FindFirstFileW.
             string path = FullPath.ExtendedPath.TrimEnd(System.IO.Path.DirectorySeparatorChar,
