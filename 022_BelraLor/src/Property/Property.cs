@@ -224,7 +224,7 @@ namespace BelraLor.Property
         {
             return new XElement(Tag,
                     new XAttribute(idTag, Id.ToString()),                  //id
-                    new XAttribute(nameTag, Name),                        //name
+                    Name == null ? null : new XAttribute(nameTag, Name),  //name
                     new XAttribute(FullTypeTag, GetType().AssemblyQualifiedName),   //full type (used when loading)
                     new XAttribute(categoryTag, IsCategory),              //is category?
                     new XAttribute(collapsedTag, IsCollapsed),            //is collapsed?
