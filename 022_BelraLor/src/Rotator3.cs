@@ -84,15 +84,15 @@ namespace BelraLor
         }
         public override int GetHashCode()
         {
-            // Throws when Value is null, which includes Empty.
-            return this.Value.GetHashCode();
+            // Gives zero when Value is null, which includes Empty.
+            return this.Value == null ? 0 : this.Value.GetHashCode();
         }
         public override bool Equals(object obj)
         {
             // Compares equal to a plain string holding the same text, but the string does not
-            // compare equal back.
+            // compare equal back; Empty equals no string.
             if (obj is string)
-                return this.Value.Equals(obj);
+                return this.Value != null && this.Value.Equals(obj);
 
             return base.Equals(obj);
         }
