@@ -98,16 +98,28 @@ namespace BelraLor.Threading
             if (!m_IsProcessing)
             {
                 m_IsProcessing = true;
-                //syncronouse invokes first
-                SyncDispatch syncDispatch;
-                while (m_SyncQueue.TryDequeue(out syncDispatch))
+                try
                 {
-                    // If a delegate throws, Set is skipped, the waiting caller stays blocked, and
-                    // m_IsProcessing stays true, so later calls no longer process sync calls.
-                    syncDispatch.m_Delegate.DynamicInvoke(syncDispatch.m_Args);
-                    syncDispatch.m_WaitHandle.Set();
+                    //syncronouse invokes first
+                    SyncDispatch syncDispatch;
+                    while (m_SyncQueue.TryDequeue(out syncDispatch))
+                    {
+                        // If a delegate throws, the waiting caller is still released and
+                        // m_IsProcessing is reset; the exception propagates out of Process.
+                        try
+                        {
+                            syncDispatch.m_Delegate.DynamicInvoke(syncDispatch.m_Args);
+                        }
+                        finally
+                        {
+                            syncDispatch.m_WaitHandle.Set();
+                        }
+                    }
                 }
-                m_IsProcessing = false;
+                finally
+                {
+                    m_IsProcessing = false;
+                }
             }
 
             if (!noAsyncInvokes)
