@@ -65,6 +65,8 @@ namespace DortaLor
         public AnimationResource(AnimationResource other)
             : base(other)
         {
+            if (other.m_TextKeys != null)
+                m_TextKeys = new List<AnimationTextKey>(other.m_TextKeys);
         }
 
         public unsafe AnimationResource(ResourceManager resourceManager, ls.AnimationResource* resource)
