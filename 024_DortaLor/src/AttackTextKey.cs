@@ -17,7 +17,7 @@ namespace DortaLor
 			// Starts from the default so an element lacking the direction attribute keeps
 			// FrontToBackUpper.
 			AnimationAttackEventProperties.MAttackDirection bla = AnimationAttackEventProperties.MAttackDirection.FrontToBackUpper;
-            GetIntValue(item, DirectionTag, ref bla);
+            bla = GetAlignmentValue(item, DirectionTag, bla);
 			direction = bla;
 
             return this;
@@ -27,8 +27,8 @@ namespace DortaLor
         {
             var itemNode = base.Save();
             AnimationAttackEventProperties.MAttackDirection directionEnum = Direction;
-            // The enum is written through its string form, its member name, while Load reads the
-            // attribute with GetIntValue.
+            // The enum is written through its string form, its member name, which Load reads back
+            // by name.
             itemNode.Add(new XAttribute(DirectionTag, directionEnum));
 
             return itemNode;
