@@ -154,14 +154,14 @@ namespace DortaLor
             Vector3 pos = m_Trigger.Position;
             // only intersect in X or Z direction
             float factor;
-            // Picks the larger of |Y| and |X|; if |Z| beats both, the ray is intersected with a
+            // Picks the larger of |Z| and |X|; if that beats |Y|, the ray is intersected with a
             // vertical plane through the trigger, otherwise with the horizontal plane at the
             // trigger's height.
-            if (System.Math.Abs(ray.Direction.Y) > System.Math.Abs(ray.Direction.X))
-                factor = System.Math.Abs(ray.Direction.Y);
+            if (System.Math.Abs(ray.Direction.Z) > System.Math.Abs(ray.Direction.X))
+                factor = System.Math.Abs(ray.Direction.Z);
             else
                 factor = System.Math.Abs(ray.Direction.X);
-            if (System.Math.Abs(ray.Direction.Z) > factor)
+            if (factor > System.Math.Abs(ray.Direction.Y))
             {
                 Vector3 n = ray.Position - pos;
                 // Drops Y so the plane normal faces the ray horizontally and the plane stays
