@@ -404,14 +404,14 @@ namespace DortaLor
                     var scaleRandom = m_Options.RandomScaleMin + number;
                     // The scale is scaled up by ten, rounded, then divided by ten, to keep it at
                     // one decimal place.
-                    var rounded = roundf(scaleRandom * 10f + 0.5f);
+                    var rounded = roundf(scaleRandom * 10f);
                     m_NextScale = rounded / 10f;
                 }
             }
             else
             {
                 // Without random scale the template's own scale is used. This reads m_NextEntity
-                // before CycleEntityAndVisual replaces it, so it is the previous template's scale.
+                // after CycleEntityAndVisual has chosen it, so it is the new template's scale.
                 Entity nextEntity = m_NextEntity;
                 if (nextEntity != null)
                 {
@@ -425,12 +425,12 @@ namespace DortaLor
         /// </summary>
         protected void CycleEntityAndVisual()
         {
-            // Options are cycled before the template is chosen, so the non-random scale branch
-            // still sees the old m_NextEntity.
-            CycleOptions();
-
             Entity next = NextTemplate();
             m_NextEntity = next;
+
+            // Options are cycled after the template is chosen, so the non-random scale branch
+            // sees the new m_NextEntity.
+            CycleOptions();
 
             // With no valid template, or when the preview is turned off, the visual is removed and
             // rotation and scale go back to identity.
@@ -612,6 +612,7 @@ namespace DortaLor
 
         protected override bool Execute()
         {
+            m_Owner.RemoveSaveTask();
             m_Owner.Save();
             return true;
         }
