@@ -199,7 +199,7 @@ namespace DortaLor
                 
                 // The height must stay above 0.5; any change that would reach 0.5 or less is
                 // dropped entirely.
-                if (currentSize.Y > 0.5f)
+                if (diff != 0 && currentSize.Y > 0.5f)
                 {
                     // we are changing the size, remove the last position
                     m_LastPosition = Vector3.Zero;
