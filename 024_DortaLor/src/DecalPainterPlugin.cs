@@ -163,9 +163,9 @@ namespace DortaLor
                 {
                     // Add any painted decals to be updated on mouseup
                     MDecal decal = (MDecal)e.m_Source;
-                    // The HashSet already rejects duplicates, so this check only saves a second
-                    // lookup.
-                    if (!m_CurrentlyTransformingDecals.Contains(decal))
+                    // Only decals with a non-empty DecalUUID are queued. The HashSet already rejects
+                    // duplicates, so the Contains check only saves a second lookup.
+                    if (null != decal && null != decal.DecalUUID && decal.DecalUUID.Length > 0 && !m_CurrentlyTransformingDecals.Contains(decal))
                     {
                         m_CurrentlyTransformingDecals.Add(decal);
                     }
