@@ -63,8 +63,8 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Adds an animation for every row of the tab that has an animation resource assigned;
-        /// the row's entry in the tab's action set is at the tab's start index plus the row.
+        /// Adds an animation for every row of the tab that has an animation resource assigned, or
+        /// a stored one that did not resolve on load, which keeps its stored GUID; the row's entry in the tab's action set is at the tab's start index plus the row.
         /// </summary>
         private void CollectAnimations(AnimationFormInfo formInfo, List<Animation> animations)
         {
@@ -81,7 +81,10 @@ namespace DortaLor
                 if (index >= actionSet.Count)
                     continue;
                 MCustomActionTemplate template = actionSet[index];
-                if (template == null || template.Animation == null)
+                if (template == null)
+                    continue;
+                Animation stored = template.Animation == null ? CFind(m_VisualResource.AnimBank.Animations, template.Name) : null;
+                if (template.Animation == null && stored == null)
                     continue;
 
                 bool looping = Convert.ToBoolean(row.Cells[0].Value ?? false);
@@ -92,7 +95,7 @@ namespace DortaLor
                     byte.TryParse(layerCell.ToString(), out layerId);
 
                 // The length is read from the animation file when the bank is loaded again.
-                Animation animation = new Animation(looping, preload, template.Name, template.Animation.GUID.ToString(), 0.0, layerId, new List<AnimationTextKey>());
+                Animation animation = new Animation(looping, preload, template.Name, stored != null ? stored.ComplexName : template.Animation.GUID.ToString(), 0.0, layerId, new List<AnimationTextKey>());
                 animation.TabId = grid.Parent != null ? grid.Parent.Text : grid.Name;
                 animations.Add(animation);
             }

@@ -505,6 +505,7 @@ namespace DortaLor
             this.dgwAnimationsCustom.Size = new System.Drawing.Size(499, 442);
             this.dgwAnimationsCustom.TabIndex = 2;
             this.dgwAnimationsCustom.RowsAdded += new System.Windows.Forms.DataGridViewRowsAddedEventHandler(this.dgwAnimationsCustom_RowsAdded);
+            this.dgwAnimationsCustom.UserDeletingRow += new System.Windows.Forms.DataGridViewRowCancelEventHandler(this.dgwAnimationsCustom_UserDeletingRow);
             this.dgwAnimationsCustom.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgwAnimations_CellContentClick);
             // 
             // buttonTransitions
@@ -934,7 +935,7 @@ namespace DortaLor
                         {
                             ((ErrorService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(ErrorService))).Msg("Type conversion has failed!");
                         }
-                        complexName = aRes.Name;
+                        complexName = aRes != null ? aRes.Name : "";
                         currentAnimation.TabId = "Peace";
                         string simpleName = desc.m_SimpleName;
                         m_ActionSets[typeIndex].Add(new MCustomActionTemplate(aRes, simpleName, simpleName));
@@ -994,7 +995,7 @@ namespace DortaLor
                             {
                                 ((ErrorService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(ErrorService))).Msg("Type conversion has failed!");
                             }
-                            complexName = aRes.Name;
+                            complexName = aRes != null ? aRes.Name : "";
                             currentAnimation.TabId = "Skills";
                             string simpleName = desc.m_SimpleName;
                             m_ActionSets[typeIndex].Add(new MCustomActionTemplate(aRes, simpleName, simpleName));
@@ -1060,7 +1061,7 @@ namespace DortaLor
                                     {
                                         ((ErrorService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(ErrorService))).Msg("Type conversion has failed!");
                                     }
-                                    complexName = aRes.Name;
+                                    complexName = aRes != null ? aRes.Name : "";
                                     currentAnimation.TabId = weaponName;
                                     string fullName = string.Format("{0}_{1}", weaponType, desc.m_SimpleName);
                                     m_ActionSets[weaponType].Add(new MCustomActionTemplate(aRes, fullName, desc.m_SimpleName));
@@ -1108,7 +1109,7 @@ namespace DortaLor
                         ((ErrorService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(ErrorService))).Msg("Type conversion has failed!");
                     }
                     currentAnimation.TabId = "Custom";
-                    string complexName = aRes.Name;
+                    string complexName = aRes != null ? aRes.Name : "";
                     m_ActionSets[typeIndex].Add(new MCustomActionTemplate(aRes, currentAnimation.Name, currentAnimation.Name) );
                     arrRow = new object[]
                                     {
@@ -1344,7 +1345,7 @@ namespace DortaLor
                                         int columnIdIndex = dgwAnimations.Columns.IndexOf(dgwAnimations.Columns["SimpleNameCol"]);
                                         if (columnIdIndex >= 0)
                                         {
-                                            string simpleName = row.Cells[columnIdIndex].Value.ToString();
+                                            string simpleName = Convert.ToString(row.Cells[columnIdIndex].Value);
                                             string fullName = simpleName;
                                             // Weapon tabs store the prefixed name, matching the
                                             // "<type>_<name>" form used when loading.
@@ -1527,6 +1528,26 @@ namespace DortaLor
                 row.Cells[delete].Value = "X";
                 m_ActionSets[(int)ActionTemplate.ACTION_SETS.TYPE].Add(null);
                 m_DirtyAnimations = true; ;
+            }
+        }
+
+        /// <summary>
+        /// Removes the TYPE list entry of a Custom row the user deletes, so that entries stay
+        /// aligned with rows.
+        /// </summary>
+        private void dgwAnimationsCustom_UserDeletingRow(object sender, DataGridViewRowCancelEventArgs e)
+        {
+            foreach (AnimationFormInfo formInfo in m_AnimationForms)
+            {
+                if (formInfo.m_Form == dgwAnimationsCustom)
+                {
+                    List<MCustomActionTemplate> actionSet = m_ActionSets[formInfo.m_Type];
+                    int index = (int)formInfo.m_StartIndex + e.Row.Index;
+                    if (index < actionSet.Count)
+                        actionSet.RemoveAt(index);
+                    m_DirtyAnimations = true;
+                    return;
+                }
             }
         }
 
