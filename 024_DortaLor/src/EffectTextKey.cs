@@ -27,8 +27,8 @@ namespace DortaLor
         {
             XElement elem = base.Save();
 
-            elem.Add(new XAttribute(BoneTag, Bone));
-            elem.Add(new XAttribute(EffectTag, Effect));
+            if (Bone != null) elem.Add(new XAttribute(BoneTag, Bone));
+            if (Effect != null) elem.Add(new XAttribute(EffectTag, Effect));
             elem.Add(new XAttribute(HardAttachTag, HardAttach));
 
             return elem;
