@@ -106,6 +106,7 @@ namespace DortaLor
                         if (resource.GetResourceType() == m_Type && resource.Name == txtName.Text)
                         {
                             ((ErrorService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(ErrorService))).Msg("A resource with name " + txtName.Text + " already exists in this package, please choose a different name!");
+                            this.DialogResult = System.Windows.Forms.DialogResult.None;
                             // Returning here leaves the dialog open so the user can change the
                             // name and confirm again.
                             return;
@@ -197,6 +198,7 @@ namespace DortaLor
                     // colour is reset as soon as the package text changes.
                     Color c1 = Color.Red;
                     cbPackage.ForeColor = c1;
+                    this.DialogResult = System.Windows.Forms.DialogResult.None;
                 }
             }
         }
