@@ -1129,7 +1129,9 @@ namespace DortaLor
 			ListViewHitTestInfo hit = m_VisualResourceList.HitTest(clientPosition);
 			// Double-click and right-click hit-test the current cursor position, because neither
 			// handler receives the click location. A click on empty list space leaves hit.Item
-			// null and throws here.
+			// null, and such a click is ignored.
+			if(hit.Item == null)
+				return;
 			int index = hit.Item.SubItems.IndexOf(hit.SubItem);
 
 			// Sub-item index 2 is the "Burn Effect" column, because UpdateListItem always rebuilds
@@ -1150,6 +1152,8 @@ namespace DortaLor
 				ListViewHitTestInfo hit = m_VisualResourceList.HitTest(clientPosition);
 				// The same hit-test as the double-click handler, so the column indices mean the
 				// same thing here. Index 0, the visual name itself, has no right-click action.
+				if(hit.Item == null)
+					return;
 				int index = hit.Item.SubItems.IndexOf(hit.SubItem);
 
 				// Right-clicking the "Destroyed Visual" cell clears that assignment and
