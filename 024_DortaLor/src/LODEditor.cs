@@ -335,7 +335,7 @@ namespace DortaLor
 			if (col >= 0)
 				dc = dataGridViewMaterials.Columns[col];
 
-			if (dc != null)
+			if (dc != null && dr != null)
 			{
 				if (dc == dataGridViewMaterials.Columns["matAssignCol"])
 				{
