@@ -129,12 +129,12 @@ namespace DortaLor
                     entity.NotifyPropertyChanged("TileSet", null);
                 }
 
-                // Unhandled property names, and a missing editor service, return null as the new
+                // Unhandled property names, and a missing editor service, keep the current
                 // value.
-                return null;
+                return value;
             }
 
-            return base.EditValue(provider, value);
+            return base.EditValue(context, provider, value);
         }
     }
 }
