@@ -444,6 +444,7 @@ namespace DortaLor
         {
             //just have these arn temp vars to check for apply operations
             float fTempRadius = Radius;
+            float fTempIntensity = Intensity;
             Vector3 fTempSize = Size;
             float fTempTransitionDistance = TransitionDistance;
             bool bTempInfiniteCapture = InfiniteCapture;
@@ -456,6 +457,10 @@ namespace DortaLor
             // new values on both sides.
             base.UpdateFromRootTemplate(forceReset);
 
+            if (fTempIntensity != Intensity)
+            {
+                Intensity = Intensity;
+            }
             if (fTempRadius != Radius)
             {
                 //Radius adjusts other values, so Radius setter needs to be used                
