@@ -15,7 +15,7 @@ namespace DortaLor
 
         /// <summary>
         /// The native node properties are destroyed before their 80-byte block is deleted; m_Props
-        /// is not set to null afterwards.
+        /// is set to null afterwards.
         /// </summary>
         private unsafe void ReleaseResources()
         {
@@ -24,6 +24,7 @@ namespace DortaLor
             {
                 Core.DestroySplineNodeProperties(props);
                 Core.Delete((void*)props, 80);
+                m_Props = null;
             }
         }
 
