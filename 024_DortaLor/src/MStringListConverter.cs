@@ -42,9 +42,9 @@ namespace DortaLor
             string val = value as string;
 
             // This splits on ';' and drops empty entries, so the "a;b;" text from ToString reads
-            // back as ["a","b"]. Spaces are kept, so "a; b" yields "a" and " b". Null or empty
+            // back as ["a","b"]. Spaces are kept, so "a; b" yields "a" and " b". Null
             // input goes to the base converter.
-            if (!string.IsNullOrEmpty(val))
+            if (val != null)
             {
                 MStringList list = new MStringList();
                 list.AddRange(val.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
