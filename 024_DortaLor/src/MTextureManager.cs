@@ -147,7 +147,10 @@ namespace DortaLor
 
                 // GetBitmap builds a managed Bitmap, which is why all three FreeImage bitmaps can
                 // be unloaded afterwards.
-                resultImage = FreeImage.GetBitmap(tempConvertedFIBitmap);
+                if (!tempConvertedFIBitmap.IsNull)
+                {
+                    resultImage = FreeImage.GetBitmap(tempConvertedFIBitmap);
+                }
 
                 // free uncessary data.
                 FreeImage.UnloadEx(ref tempFIBitmap);
@@ -174,7 +177,10 @@ namespace DortaLor
             {
                 // The stream is closed in finally even when the Bitmap constructor throws.
                 tempReadFileStream = BelraLor.IO.File.Open((BelraLor.Path)(path), FileMode.Open);
-                resultImage = new Bitmap(tempReadFileStream);
+                using (Bitmap tempStreamBitmap = new Bitmap(tempReadFileStream))
+                {
+                    resultImage = new Bitmap(tempStreamBitmap);
+                }
             }
             finally
             {
