@@ -45,9 +45,12 @@ namespace DortaLor
 
         private unsafe void ReleaseStringKeyMap()
         {
-            // The map is only destroyed when present; the pointer is not cleared afterwards.
+            // The map is only destroyed when present; the pointer is cleared afterwards.
             if (m_StringKeyMap != null)
+            {
                 StringKeyMapDestroy(m_StringKeyMap);
+                m_StringKeyMap = null;
+            }
         }
 
         Dictionary<string, MTranslatedString> m_TranslatedStringTable;
