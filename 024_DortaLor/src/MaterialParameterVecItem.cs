@@ -141,7 +141,10 @@ namespace DortaLor
           dialog.Color = AlnoTix.ColorHelpers.LinearToSrgb(x, y, z, w);
           // This overrides the earlier setting, so alpha is always visible, even for vector3.
           dialog.ShowAlphaChannel = true;
-          dialog.ShowDialog();
+          if (dialog.ShowDialog() != DialogResult.OK)
+          {
+              return;
+          }
 
           // The picked colour is only cached and shown in the boxes; the parameter itself changes
           // on apply.
