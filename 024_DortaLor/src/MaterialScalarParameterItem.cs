@@ -51,7 +51,8 @@ namespace DortaLor
         protected override bool InternalApplyToMaterial()
         {
             float val = ((MaterialScalarParameter)m_Parameter).Value;
-            float.TryParse(m_TextBox.Text, out val);
+            if (!float.TryParse(m_TextBox.Text, out val))
+                return false;
             if (((MaterialScalarParameter)m_Parameter).Value != val)
             {
                 ((MaterialScalarParameter)m_Parameter).Value = val;
