@@ -55,8 +55,9 @@ namespace DortaLor
             float x = ((MaterialVector2Parameter)m_Parameter).Value.X;
             float y = ((MaterialVector2Parameter)m_Parameter).Value.Y;
 
-            float.TryParse(m_TextBoxes[0].Text, out x);
-            float.TryParse(m_TextBoxes[1].Text, out y);
+            float px, py;
+            if (float.TryParse(m_TextBoxes[0].Text, out px)) x = px;
+            if (float.TryParse(m_TextBoxes[1].Text, out py)) y = py;
             Vector2 val = new Vector2(x, y);
 
             if (((MaterialVector2Parameter)m_Parameter).Value != val)
