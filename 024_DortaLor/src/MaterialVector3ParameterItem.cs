@@ -82,9 +82,9 @@ namespace DortaLor
                 int gc = color.G;
                 int bc = color.B;
 
-                int.TryParse(m_TextBoxes[0].Text, out rc);
-                int.TryParse(m_TextBoxes[1].Text, out gc);
-                int.TryParse(m_TextBoxes[2].Text, out bc);
+                rc = int.TryParse(m_TextBoxes[0].Text, out int r) ? r : rc;
+                gc = int.TryParse(m_TextBoxes[1].Text, out int g) ? g : gc;
+                bc = int.TryParse(m_TextBoxes[2].Text, out int b) ? b : bc;
 
                 // FromArgb throws for values outside 0 to 255. Typing clamps the boxes, but text
                 // set while locked is not checked.
@@ -99,9 +99,9 @@ namespace DortaLor
                 channel1 = ((MaterialVector3Parameter)m_Parameter).Value.Y;
                 channel2 = ((MaterialVector3Parameter)m_Parameter).Value.Z;
 
-                float.TryParse(m_TextBoxes[0].Text, out channel0);
-                float.TryParse(m_TextBoxes[1].Text, out channel1);
-                float.TryParse(m_TextBoxes[2].Text, out channel2);
+                channel0 = float.TryParse(m_TextBoxes[0].Text, out float x) ? x : channel0;
+                channel1 = float.TryParse(m_TextBoxes[1].Text, out float y) ? y : channel1;
+                channel2 = float.TryParse(m_TextBoxes[2].Text, out float z) ? z : channel2;
 
                 newVal = new Vector3(channel0, channel1, channel2);
             }
