@@ -90,10 +90,11 @@ namespace DortaLor
                 int bc = color.B;
                 int ac = color.A;
 
-                int.TryParse(m_TextBoxes[0].Text, out rc);
-                int.TryParse(m_TextBoxes[1].Text, out gc);
-                int.TryParse(m_TextBoxes[2].Text, out bc);
-                int.TryParse(m_TextBoxes[3].Text, out ac);
+                int parsedInt;
+                if (int.TryParse(m_TextBoxes[0].Text, out parsedInt)) rc = parsedInt;
+                if (int.TryParse(m_TextBoxes[1].Text, out parsedInt)) gc = parsedInt;
+                if (int.TryParse(m_TextBoxes[2].Text, out parsedInt)) bc = parsedInt;
+                if (int.TryParse(m_TextBoxes[3].Text, out parsedInt)) ac = parsedInt;
 
                 // Any box outside 0 to 255 makes FromArgb throw; the type-time clamp normally
                 // prevents this.
@@ -110,10 +111,11 @@ namespace DortaLor
                 channel2 = ((MaterialVector4Parameter)m_Parameter).Value.Z;
                 channel3 = ((MaterialVector4Parameter)m_Parameter).Value.W;
 
-                float.TryParse(m_TextBoxes[0].Text, out channel0);
-                float.TryParse(m_TextBoxes[1].Text, out channel1);
-                float.TryParse(m_TextBoxes[2].Text, out channel2);
-                float.TryParse(m_TextBoxes[3].Text, out channel3);
+                float parsedFloat;
+                if (float.TryParse(m_TextBoxes[0].Text, out parsedFloat)) channel0 = parsedFloat;
+                if (float.TryParse(m_TextBoxes[1].Text, out parsedFloat)) channel1 = parsedFloat;
+                if (float.TryParse(m_TextBoxes[2].Text, out parsedFloat)) channel2 = parsedFloat;
+                if (float.TryParse(m_TextBoxes[3].Text, out parsedFloat)) channel3 = parsedFloat;
 
                 newVal = new Vector4(channel0, channel1, channel2, channel3);
             }
