@@ -43,7 +43,7 @@ internal partial class Module1
             string[] currFiles = Directory.GetFiles(dir);
             // Only a folder whose sole file is the bank becomes a package; any other folder,
             // including one with no files, is mirrored and descended into.
-            if (currFiles.Length == 1)
+            if (currFiles.Length == 1 && currFiles[0].EndsWith("ResourceBank.lsb"))
             {
                 if(currFiles[0].EndsWith("ResourceBank.lsb"))
                 {
@@ -64,9 +64,9 @@ internal partial class Module1
                     }
                     knownPackages.Add(pakname);
                     contentDirPath = dir.Replace(@"Public\Main\Resources", @"Public\Main\Content");
-                    // Replace swaps every occurrence of basename in the full path, not just the
-                    // last folder, so a parent folder with the same name is renamed too.
-                    contentDirPath = contentDirPath.Replace(basename, "[PAK]_" + pakname);
+                    // Only the last occurrence of basename (the package folder itself) is renamed.
+                    int baseIndex = contentDirPath.LastIndexOf(basename);
+                    contentDirPath = contentDirPath.Substring(0, baseIndex) + "[PAK]_" + pakname + contentDirPath.Substring(baseIndex + basename.Length);
                     if (!Directory.Exists(contentDirPath))
                         Directory.CreateDirectory(contentDirPath);
                     contentFilePath = contentDirPath + @"\" + pakname + ".lsb";
