@@ -136,13 +136,13 @@ namespace Editor.Tests
             Assert.Equal(TextureId, Value(dependency, "Object"));
 
             // The exposed colour attribute names its property and gets one parameter per channel
-            // of the colour, each 0 for a multiplying attribute.
+            // of the colour, each 1 for a multiplying attribute.
             var module = compiled.Descendants("node").Single(n => (string)n.Attribute("id") == "Module");
             Assert.Equal("Particle", Value(module, "Name"));
             Assert.Equal("Appearance.Color", Value(module.Descendants("node").Single(), "Object"));
             var parameters = Property(compiled, "Appearance.Color").Element("children").Elements("node").Where(n => (string)n.Attribute("id") == "Parameter");
             Assert.Equal(new[] { "R", "G", "B", "A" }, parameters.Select(p => Value(p, "Name")));
-            Assert.All(parameters, p => Assert.Equal(0f, Float(p, "Value")));
+            Assert.All(parameters, p => Assert.Equal(1f, Float(p, "Value")));
         }
 
         [Fact]

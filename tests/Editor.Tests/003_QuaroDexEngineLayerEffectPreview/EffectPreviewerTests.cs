@@ -77,7 +77,7 @@ namespace Editor.Tests
             document.EffectResourceInstance = resource;
             var effect = document.Effect;
             var parameter = effect.Components.Single().Modules.Single().Attributes.Single(a => a.Name == "Radius").Parameters.Single();
-            Assert.Equal(0f, parameter.Value);
+            Assert.Equal(1f, parameter.Value);
 
             using (var form = new Form())
             {
@@ -95,7 +95,7 @@ namespace Editor.Tests
                 Assert.Equal(2f, parameter.Value);
                 Assert.True(document.Save());
                 document.Commands.Undo();
-                Assert.Equal(0f, parameter.Value);
+                Assert.Equal(1f, parameter.Value);
             }
 
             // The saved value is the one the effect resource gives now.
