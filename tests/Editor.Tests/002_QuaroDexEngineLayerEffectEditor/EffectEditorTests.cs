@@ -99,18 +99,24 @@ namespace Editor.Tests
             document.AddModule(component, ModuleFactory(effect, "Movement"));
             Assert.True(movement.IsMuted);
             Assert.Equal(1, component.Modules.Modules.Count(m => m.Name == "Movement" && !m.IsMuted));
-            document.Commands.Undo();
-            document.Commands.Undo();
-            Assert.False(movement.IsMuted);
+
+            // A required module is not deleted.
+            var required = component.Modules.Modules.First(m => m.ModuleFactory.Required);
+            document.DeleteModule(required);
+            Assert.Contains(required, component.Modules.Modules);
 
             // Deleting a module that is not last moves it to the end first; one undo restores
             // it at its place.
-            var order = component.Modules.Modules.OrderBy(m => m.Index).Select(m => m.Name).ToList();
-            var first = component.Modules.Modules.OrderBy(m => m.Index).First();
+            var order = component.Modules.Modules.OrderBy(m => m.Index).ToList();
+            var first = component.Modules.Modules.OrderBy(m => m.Index).First(m => !m.ModuleFactory.Required);
             document.DeleteModule(first);
             Assert.DoesNotContain(first, component.Modules.Modules);
             document.Commands.Undo();
-            Assert.Equal(order, component.Modules.Modules.OrderBy(m => m.Index).Select(m => m.Name));
+            Assert.Equal(order, component.Modules.Modules.OrderBy(m => m.Index));
+
+            document.Commands.Undo();
+            document.Commands.Undo();
+            Assert.False(movement.IsMuted);
 
             document.AddNewTrackGroup();
             Assert.Equal(2, effect.TrackGroups.Count);
