@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Xml.Linq;
 using QuaroDex.DataLayer;
 using QuaroDex.DataLayer.Module;
@@ -61,7 +62,7 @@ namespace Editor.Tests
 
         static float Float(XElement node, string attributeId)
         {
-            return float.Parse(Value(node, attributeId), CultureInfo.CurrentCulture);
+            return float.Parse(Value(node, attributeId), CultureInfo.InvariantCulture);
         }
 
         [Fact]
@@ -143,6 +144,25 @@ namespace Editor.Tests
             var parameters = Property(compiled, "Appearance.Color").Element("children").Elements("node").Where(n => (string)n.Attribute("id") == "Parameter");
             Assert.Equal(new[] { "R", "G", "B", "A" }, parameters.Select(p => Value(p, "Name")));
             Assert.All(parameters, p => Assert.Equal(1f, Float(p, "Value")));
+        }
+
+        [Fact]
+        public void An_effect_compiled_where_the_decimal_separator_is_a_comma_writes_a_point()
+        {
+            var effect = LoadEffect(LoadDefinitions(), XDocument.Load(DataFile("Sparks.lsfx")).Root);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var compiled = new Compiler().Compile(effect);
+                var effectRoot = compiled.Root.Elements("region").Single(r => (string)r.Attribute("id") == "Effect").Element("node");
+                // The phases last 1 s and 2.5 s.
+                Assert.Equal("3.5", Value(effectRoot, "Duration"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
