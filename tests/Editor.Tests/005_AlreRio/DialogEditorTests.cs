@@ -432,9 +432,10 @@ namespace Editor.Tests
         }
 
         /// <summary>
-        /// Saves the editor's dialog and reopens it as the content browser opens it. The version
-        /// control plugin of the start (here without Perforce) is asked about the saved file
-        /// before the dialog plays.
+        /// Writes the editor's dialog to a file that the editor does not hold (a file open in a
+        /// window is switched to, not opened again) and reopens it as the content browser opens
+        /// it. The version control plugin of the start (here without Perforce) is asked about the
+        /// saved file before the dialog plays.
         /// </summary>
         private MMainDialogForm SaveAndReopen(string file, Action<string> editFile = null)
         {
@@ -442,7 +443,7 @@ namespace Editor.Tests
             ToolFramework.Instance.Configuration = new Configuration { UseP4 = false };
             m_VersionControl = new VCPlugin.VersionControlPlugin();
             Assert.True(m_PluginService.AddPlugin(m_VersionControl));
-            Assert.True(m_Form.ActiveDialog.SaveToFile(file, false, false));
+            Assert.True(m_Form.ActiveDialog.SaveTempToFile(file));
             editFile?.Invoke(file);
             m_Plugin.CreateOrSwitchToDialogEditor(file);
             MMainDialogForm reopened = Application.OpenForms.OfType<MMainDialogForm>().Last();
