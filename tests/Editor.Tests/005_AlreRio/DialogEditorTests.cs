@@ -393,6 +393,28 @@ namespace Editor.Tests
             Assert.Equal(greeting.Location, loadedGreeting.Location);
         }
 
+        /// <summary>
+        /// A dialog file already open in an editor is switched to when the content browser opens
+        /// it again, not opened in a second window. The version control plugin of the start (here
+        /// without Perforce) would be asked about a file that is opened.
+        /// </summary>
+        [Fact]
+        public void OpeningTheFileOfAnOpenEditorSwitchesToIt()
+        {
+            m_OldConfiguration = ToolFramework.Instance.Configuration;
+            ToolFramework.Instance.Configuration = new Configuration { UseP4 = false };
+            m_VersionControl = new VCPlugin.VersionControlPlugin();
+            Assert.True(m_PluginService.AddPlugin(m_VersionControl));
+            AddNode("TagGreeting");
+            string file = Path.Combine(m_Folder, "open.lsj");
+            Assert.True(m_Form.ActiveDialog.SaveToFile(file, false, false));
+            int windows = Application.OpenForms.OfType<MMainDialogForm>().Count();
+
+            m_Plugin.CreateOrSwitchToDialogEditor(file);
+
+            Assert.Equal(windows, Application.OpenForms.OfType<MMainDialogForm>().Count());
+        }
+
         [Fact]
         public void PlayingWalksFromTheGreetingThroughTheChosenAnswer()
         {
