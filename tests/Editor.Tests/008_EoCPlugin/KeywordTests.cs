@@ -152,6 +152,32 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void AnActionLineWithoutParenthesesOpensInTheVisualEditorAndIsKeptAsTyped()
+        {
+            KeywordMainForm form = Open();
+            ScintillaNET.Scintilla actions = Field<ScintillaNET.Scintilla>(form, "scGlobalActions");
+            actions.Text = "ACTION SetFlag";
+
+            // The visual editor is modal: its OK is pressed once it shows.
+            ModalLoops.UseUpEnded();
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    EoCPlugin.KeywordVisualScriptEditor editor = Application.OpenForms.OfType<EoCPlugin.KeywordVisualScriptEditor>().FirstOrDefault(f => f.Visible);
+                    if (editor != null)
+                    {
+                        timer.Stop();
+                        ((Button)editor.AcceptButton).PerformClick();
+                    }
+                };
+                timer.Start();
+                Call(form, "OnBtnEditVisualActionsClick", null, EventArgs.Empty);
+            }
+            Assert.Equal("ACTION SetFlag", actions.Text);
+        }
+
+        [Fact]
         public unsafe void TextsAndNodesStayAtTheEndsAndDeletedOnesLeaveDialogAndTree()
         {
             KeywordMainForm form = Open();
