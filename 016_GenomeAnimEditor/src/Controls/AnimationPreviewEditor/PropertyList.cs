@@ -60,10 +60,8 @@ namespace Genome.AnimEditor.Controls.AnimationPreviewEditor
 
         public void UpdateLayout()
         {
-            if (Parent != null)
+            if (PreviewEditor != null)
             {
-                // Assumes an editor ancestor exists whenever Parent is set, since PreviewEditor is
-                // dereferenced without a check.
                 int top = ClientRectangle.Top - PreviewEditor.ScrollOffset + TopOffset;
                 Items.ForEach(item =>
                 {
