@@ -45,9 +45,9 @@ namespace Genome.DataModel.CommonGraph.Sockets
 			{
                 // Parsing uses the same number format as Save, so a saved file reads back the same
                 // way in any culture. "1.5,0,2" becomes (1.5, 0, 2).
-                DefaultValue.X = float.Parse(parts[0], GlobalizationHelper.NumberFormatInfo);
-                DefaultValue.Y = float.Parse(parts[1], GlobalizationHelper.NumberFormatInfo);
-                DefaultValue.Z = float.Parse(parts[2], GlobalizationHelper.NumberFormatInfo);
+                DefaultValue = new Vector3(float.Parse(parts[0], GlobalizationHelper.NumberFormatInfo),
+                    float.Parse(parts[1], GlobalizationHelper.NumberFormatInfo),
+                    float.Parse(parts[2], GlobalizationHelper.NumberFormatInfo));
 			}
 			
 			return this;
