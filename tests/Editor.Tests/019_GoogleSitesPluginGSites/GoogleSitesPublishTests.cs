@@ -205,6 +205,21 @@ namespace Editor.Tests
             Assert.Equal(3, m_Requests.Count);
         }
 
+        private class TitledPage : LevelPage
+        {
+            public override string PageTitle => "Ambushes & Traps";
+        }
+
+        [Fact]
+        public void APageTitleIsSentAsText()
+        {
+            m_Entries.Add(Entry("111", "combats"));
+
+            ContentManager.TryEditPage(SignIn(), Domain, Site, "Combats", "Level One", HtmlConstruction.GeneratePage(new TitledPage()));
+
+            Assert.Contains("<title>Ambushes &#38; Traps</title>", m_Requests[2].Body);
+        }
+
         [Fact]
         public void MissingParentPageStopsThePublishing()
         {
