@@ -367,7 +367,7 @@ namespace GraphLibrary.MVVM.ViewModels.GraphItems
                 }
 
                 IEnumerable<Type> viewModelTypes = AppDomain.CurrentDomain.GetAssemblies()
-                            .SelectMany(assembly => assembly.GetTypes())
+                            .SelectMany(BelraLor.AssemblyExtension.GetLoadableTypes)
                             .Where(type => type.IsSubclassOf(typeof(InputSocketViewModel)) || type.IsSubclassOf(typeof(OutputSocketViewModel)))
                             .Where(type => type.GetCustomAttributes(typeof(DataModelTypeAttribute), true).Any());
                 foreach (Type type in viewModelTypes.ToList())
