@@ -34,7 +34,7 @@ namespace GraphLibrary.MVVM.ViewModels.Connections
             // Use reflection to get all types that inherit from ConnectionViewModel
             // and have a DataModelTypeAttribute associated.
             var types = AppDomain.CurrentDomain.GetAssemblies()
-                .SelectMany(assembly => assembly.GetTypes())
+                .SelectMany(BelraLor.AssemblyExtension.GetLoadableTypes)
                 .Where(type => type.IsSubclassOf(typeof(ConnectionViewModel)))
                 .Where(type => type.GetCustomAttributes(typeof(DataModelTypeAttribute), true).Any())
                 .ToList();
