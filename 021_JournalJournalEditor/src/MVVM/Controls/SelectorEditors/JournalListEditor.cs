@@ -36,7 +36,30 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
         }
 
         public static readonly DependencyProperty AvailableItemsProperty = DependencyProperty.Register(
-            "AvailableItems", typeof(IEnumerable), typeof(JournalListEditor), new FrameworkPropertyMetadata(null));
+            "AvailableItems", typeof(IEnumerable), typeof(JournalListEditor), new FrameworkPropertyMetadata(null, OnAvailableItemsPropertyChanged));
+
+        private static void OnAvailableItemsPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        {
+            var editor = (JournalListEditor)sender;
+            // Before the template is applied, OnApplyTemplate sets up the view.
+            if (editor.m_LVAvailableItems == null) return;
+            var view = CollectionViewSource.GetDefaultView(e.NewValue);
+            if (view != null)
+            {
+                view.SortDescriptions.Add(new SortDescription()
+                {
+                    Direction = ListSortDirection.Ascending
+                });
+                view.Filter = recipe =>
+                {
+                    if (recipe is string str)
+                    {
+                        return editor.m_TextFilter.Filter(str);
+                    }
+                    return true;
+                };
+            }
+        }
 
         public IEnumerable AvailableItems
         {
@@ -263,8 +286,8 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
 
             if (this.m_LVAvailableItems != null)
             {
-                // Sort and filter are set only on the view present when the template is applied.
-                // An ItemsSource set later gets its own default view without them.
+                // Sort and filter are set here on the view present when the template is applied,
+                // and on a later AvailableItems in OnAvailableItemsPropertyChanged.
                 CollectionView viewAvailableItems = this.LVAvailableItemsView;
                 if (viewAvailableItems != null)
                 {
