@@ -541,6 +541,15 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void TreasureClearedInTheRow_LeavesTheListEmpty()
+        {
+            MItem sword = Place<MItem>(m_SwordRoot, new Vector3(1, 0, 0));
+            Type(SideBarRow("Treasure", sword), "GuardLoot;Gold");
+            Type(SideBarRow("Treasure", sword), "");
+            Assert.Empty(sword.Treasure);
+        }
+
+        [Fact]
         public void AFileNameTypedIntoAPlacedObjectsRow_IsOneUndoStep_AndTheSaveMovesTheObjectThere()
         {
             MEoCTrigger area = Place<MEoCTrigger>(m_AreaRoot, new Vector3(1, 0, 0));
