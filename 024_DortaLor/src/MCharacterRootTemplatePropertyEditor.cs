@@ -29,7 +29,7 @@ namespace DortaLor
             {
                 return ITemplateManager.TemplateIDHandler("character");
             }
-            return base.EditValue(provider, value);
+            return base.EditValue(context, provider, value);
         }
     }
 }
