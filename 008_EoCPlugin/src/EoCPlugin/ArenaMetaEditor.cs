@@ -54,7 +54,7 @@ namespace EoCPlugin
                 return "";
             }
 
-            return base.EditValue(provider, value);
+            return base.EditValue(context, provider, value);
         }
     }
     /// <summary>
