@@ -91,7 +91,7 @@ namespace EoCPlugin
             }
             // Without a context, a provider or an instance, the base editor handles the call, and
             // the base UITypeEditor returns the value unchanged.
-            return base.EditValue(provider, value);
+            return base.EditValue(context, provider, value);
         }
         #endregion
     }
