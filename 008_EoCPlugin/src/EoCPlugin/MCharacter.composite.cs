@@ -144,7 +144,7 @@ namespace EoCPlugin
                 return curList;
             }
 
-            return base.EditValue(provider, value);
+            return base.EditValue(context, provider, value);
         }
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace EoCPlugin
                 return curList;
             }
 
-            return base.EditValue(provider, value);
+            return base.EditValue(context, provider, value);
         }
     }
 
