@@ -758,7 +758,7 @@ namespace DortaLor
 		{
 			int iAssignColumn = dgvTexture2DParameters.Columns.IndexOf(dgvTexture2DParameters.Columns["tex2DAssignCol"]);
 
-			if (e.ColumnIndex == iAssignColumn)
+			if (e.ColumnIndex == iAssignColumn && e.RowIndex >= 0)
 			{
 				// Do we have a currently selected texture resource?
 				SelectionSet currentSelection = SelectionManager.Instance.CurrentSelection;
