@@ -378,7 +378,7 @@ namespace DortaLor
         /// </summary>
         private void dataGridView1_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.ColumnIndex == 0)
+            if (e.ColumnIndex == 0 && e.RowIndex >= 0)
             {
 
                 TranslatedStringKeyEditDialog editDialog = new TranslatedStringKeyEditDialog();
