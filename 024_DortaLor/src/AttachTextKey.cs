@@ -30,9 +30,9 @@ namespace DortaLor
         public override XElement Save()
         {
             var itemNode = base.Save();
-            // XAttribute rejects a null value, so AttachBone and Bone must be set before saving.
-            itemNode.Add(new XAttribute(AttachBoneTag, AttachBone));
-            itemNode.Add(new XAttribute(BoneTag, Bone));
+            // XAttribute rejects a null value, so a bone that was never set is left out.
+            if (AttachBone != null) itemNode.Add(new XAttribute(AttachBoneTag, AttachBone));
+            if (Bone != null) itemNode.Add(new XAttribute(BoneTag, Bone));
             // The bool is written in XML's lowercase form, "true" or "false".
             itemNode.Add(new XAttribute(DetachBoneTag, DetachBone));
             return itemNode;
