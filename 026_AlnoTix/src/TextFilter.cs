@@ -90,7 +90,14 @@ namespace AlnoTix
 			if (!Enabled || string.IsNullOrEmpty(m_FilterText))
 				return true;
 			string words = m_FilterText.Replace(" ", ")(?=.*");
-			return new Regex(@"^(?=.*" + words + ").*$", RegexOptions.IgnoreCase).IsMatch(text ?? string.Empty);
+			try
+			{
+				return new Regex(@"^(?=.*" + words + ").*$", RegexOptions.IgnoreCase).IsMatch(text ?? string.Empty);
+			}
+			catch (ArgumentException)
+			{
+				return true;
+			}
 		}
 	}
 }
