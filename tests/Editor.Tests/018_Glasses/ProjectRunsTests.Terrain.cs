@@ -108,6 +108,26 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ResizeTerrain_MovedAPatchLeft_SwitchesToMetersWithEverySpinnerBackAtZero()
+        {
+            TerrainPlugin terrains;
+            MTerrainTemplate hill = OpenTerrains(true, out terrains);
+            SelectionManager.Instance.Select(null, new List<ISelectable> { hill }, true);
+
+            // Level > Resize Terrain...: two patches added on the left and two taken off the right
+            // keep its one patch; the Meters tab then starts from zero.
+            Answering<ResizeTerrainForm>(form =>
+            {
+                ((NumericUpDown)form.Controls.Find("m_numPatchesLeft", true)[0]).Value = 2;
+                ((NumericUpDown)form.Controls.Find("m_numPatchesRight", true)[0]).Value = -2;
+                ((TabControl)form.Controls.Find("m_tcControl", true)[0]).SelectedIndex = 1;
+                Assert.Equal(0, ((NumericUpDown)form.Controls.Find("m_numPatchesLeft", true)[0]).Value);
+                ((Button)form.Controls.Find("m_btnCancel", true)[0]).PerformClick();
+            }, () => terrains.OnResizeTerrain(null, EventArgs.Empty));
+            Assert.Equal(1, hill.PatchesWidth);
+        }
+
+        [Fact]
         public void TheAiGridsGenerate_CoversATerrainResizedSince_WhosePaintedCellsKeepTheirFlags_AndTheNextRunOpensThatGrid()
         {
             TerrainPlugin terrains;
