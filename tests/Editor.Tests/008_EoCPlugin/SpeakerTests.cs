@@ -119,6 +119,18 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void TheSpeakerFilterListsTheSpeakersWhileABracketIsTyped()
+        {
+            SpeakerForm form = new SpeakerForm();
+            form.Display();
+            Click(form, "tsbAddSpeaker", "Guard");
+
+            form.Controls.Find("txtFilter", true)[0].Text = "Guard [";
+            ListView speakers = (ListView)form.Controls.Find("lvSpeakers", true)[0];
+            Assert.Equal(new[] { "Guard" }, speakers.Items.Cast<ListViewItem>().Select(item => item.Text));
+        }
+
+        [Fact]
         public void DialogSpeakersAreCheckedAndVoicedThroughTheirGroups()
         {
             MSpeakerManager speakers = MSpeakerManager.Instance;
