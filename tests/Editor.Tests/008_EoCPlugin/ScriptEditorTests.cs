@@ -81,6 +81,20 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ALineTypedInTwoGoes_TheFirstEndingAfterABackslashInItsString_IsSaved()
+        {
+            ScriptEditorPanel editor = new ScriptEditorPanel();
+            string file = Path.Combine(m_Scripts, "Guard.charScript").Replace("\\", "/");
+            ScriptPanel panel = editor.CreateScriptPanel(file);
+
+            // A line typed in two goes, the first ending inside its string right after a backslash.
+            panel.Editor.InsertText(panel.Editor.TextLength, "\tDisplayText(__Me, \"Halt\\");
+            panel.Editor.InsertText(panel.Editor.TextLength, "n\", 2)\n");
+            Assert.True(panel.SaveScript());
+            Assert.EndsWith("\tDisplayText(__Me, \"Halt\\n\", 2)\n", File.ReadAllText(file));
+        }
+
+        [Fact]
         public void EditedScriptIsSavedAndReloaded()
         {
             ScriptEditorPanel editor = new ScriptEditorPanel();
