@@ -421,10 +421,10 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// The properties are read before and after the template update, and a property is assigned
-        /// again only if it changed, so its setter rules and notifications run.
+        /// The properties are read before and after the template update, and a property that
+        /// changed is announced (the looping one also refreshes the gizmo's preview).
         /// </summary>
-        public override void UpdateFromRootTemplate(bool forceReset)
+        public override unsafe void UpdateFromRootTemplate(bool forceReset)
         {
             bool oldLooping = Looping;
             float oldSpeed = Speed;
@@ -435,19 +435,24 @@ namespace DortaLor
 
             if (oldLooping != Looping)
             {
-                Looping = Looping;
+                MSplineGizmo gizmo = m_Gizmo as MSplineGizmo;
+                if (gizmo != null)
+                {
+                    gizmo.UpdatePreviewProperties(GetSplineTemplate());
+                }
+                NotifyPropertyChanged("Looping", oldLooping);
             }
             if ((double)oldSpeed != (double)Speed)
             {
-                Speed = Speed;
+                NotifyPropertyChanged("Speed", oldSpeed);
             }
             if (oldTarget != Target)
             {
-                Target = Target;
+                NotifyPropertyChanged("Target", oldTarget);
             }
             if ((double)oldFOV != (double)FOV)
             {
-                FOV = FOV;
+                NotifyPropertyChanged("FOV", oldFOV);
             }
         }
 
