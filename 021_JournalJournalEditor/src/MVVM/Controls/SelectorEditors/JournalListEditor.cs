@@ -42,23 +42,8 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
         {
             var editor = (JournalListEditor)sender;
             // Before the template is applied, OnApplyTemplate sets up the view.
-            if (editor.m_LVAvailableItems == null) return;
-            var view = CollectionViewSource.GetDefaultView(e.NewValue);
-            if (view != null)
-            {
-                view.SortDescriptions.Add(new SortDescription()
-                {
-                    Direction = ListSortDirection.Ascending
-                });
-                view.Filter = recipe =>
-                {
-                    if (recipe is string str)
-                    {
-                        return editor.m_TextFilter.Filter(str);
-                    }
-                    return true;
-                };
-            }
+            if (editor.m_LVAvailableItems != null)
+                editor.SortAndFilter(CollectionViewSource.GetDefaultView(e.NewValue));
         }
 
         public IEnumerable AvailableItems
@@ -276,6 +261,33 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
         }
 
 
+        /// <summary>
+        /// Sorts the available items by themselves and passes string items through the text filter.
+        /// </summary>
+        private void SortAndFilter(ICollectionView viewAvailableItems)
+        {
+            if (viewAvailableItems != null)
+            {
+                // A SortDescription without a PropertyName sorts by the items themselves.
+                viewAvailableItems.SortDescriptions.Add(new SortDescription()
+                {
+                    Direction = ListSortDirection.Ascending
+                });
+
+                // Install filter for text-based filtering
+                viewAvailableItems.Filter = recipe =>
+                {
+                    // Only string items go through the text filter. Items of any other type
+                    // always stay visible.
+                    if (recipe is string str)
+                    {
+                        return this.m_TextFilter.Filter(str);
+                    }
+                    return true;
+                };
+            }
+        }
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
@@ -288,27 +300,7 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
             {
                 // Sort and filter are set here on the view present when the template is applied,
                 // and on a later AvailableItems in OnAvailableItemsPropertyChanged.
-                CollectionView viewAvailableItems = this.LVAvailableItemsView;
-                if (viewAvailableItems != null)
-                {
-                    // A SortDescription without a PropertyName sorts by the items themselves.
-                    viewAvailableItems.SortDescriptions.Add(new SortDescription()
-                    {
-                        Direction = ListSortDirection.Ascending
-                    });
-
-                    // Install filter for text-based filtering
-                    viewAvailableItems.Filter = recipe =>
-                    {
-                        // Only string items go through the text filter. Items of any other type
-                        // always stay visible.
-                        if (recipe is string str)
-                        {
-                            return this.m_TextFilter.Filter(str);
-                        }
-                        return true;
-                    };
-                }
+                SortAndFilter(this.LVAvailableItemsView);
                 this.m_LVAvailableItems.SelectionChanged += new SelectionChangedEventHandler(OnAvailableItemsSelectionChanged);
             }
 

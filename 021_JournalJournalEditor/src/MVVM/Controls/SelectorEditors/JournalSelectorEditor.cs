@@ -29,23 +29,8 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
         {
             var editor = (JournalSelectorEditor)sender;
             // Before the template is applied, OnApplyTemplate sets up the view.
-            if (editor.m_LVAvailableItems == null) return;
-            var view = CollectionViewSource.GetDefaultView(e.NewValue);
-            if (view != null)
-            {
-                view.SortDescriptions.Add(new SortDescription()
-                {
-                    Direction = ListSortDirection.Ascending
-                });
-                view.Filter = recipe =>
-                {
-                    if (recipe is string str)
-                    {
-                        return editor.m_TextFilter.Filter(str);
-                    }
-                    return true;
-                };
-            }
+            if (editor.m_LVAvailableItems != null)
+                editor.SortAndFilter(CollectionViewSource.GetDefaultView(e.NewValue));
         }
 
         public IEnumerable AvailableItems
@@ -241,16 +226,11 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
             }
         }
 
-        public override void OnApplyTemplate()
+        /// <summary>
+        /// Sorts the available items by themselves and passes string items through the text filter.
+        /// </summary>
+        private void SortAndFilter(ICollectionView viewAvailableItems)
         {
-            base.OnApplyTemplate();
-
-            this.m_LVAvailableItems = this.Template.FindName(LVAvailableItems, this) as ListView;
-            this.m_FilterTextBox = this.Template.FindName(PART_FilterTextBox, this) as TextBox;
-
-            // Unlike the list editor, there is no separate check for a missing list view; the view
-            // property is then null, and so is the view.
-            var viewAvailableItems = this.LVAvailableItemsView;
             if (viewAvailableItems != null)
             {
                 viewAvailableItems.SortDescriptions.Add(new SortDescription()
@@ -268,6 +248,18 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
                     return true;
                 };
             }
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            this.m_LVAvailableItems = this.Template.FindName(LVAvailableItems, this) as ListView;
+            this.m_FilterTextBox = this.Template.FindName(PART_FilterTextBox, this) as TextBox;
+
+            // Unlike the list editor, there is no separate check for a missing list view; the view
+            // property is then null, and so is the view.
+            SortAndFilter(this.LVAvailableItemsView);
         }
 
         protected virtual void OnFilterTextChanged(DependencyPropertyChangedEventArgs e)
