@@ -143,6 +143,9 @@ namespace DortaLor
             Vector2 curPos = new Vector2((float)(x2 / (double)dims.X * 2.0 - 1.0), (float)(-(y2 / (double)dims.Y * 2.0 - 1.0)));
 
             double dirLen = dir.Length;
+            // When the upward direction is shorter than one pixel on screen, there is no usable drag direction.
+            if (!(dirLen >= 2.0 / (double)dims.Y))
+                return;
 
             double y3 = m_PreviousMousePosition.Y;
             double x3 = m_PreviousMousePosition.X;
