@@ -370,6 +370,7 @@ namespace DortaLor
                 {
                     outlist += faultVisualResources[i].Name  + " - " + faultVisualResources[i].GUID.ToString() + " - " + System.IO.Path.GetFileName(updatedFiles[i]) + "\n";
                 }
+                System.Windows.Forms.MessageBox.Show(outlist);
             }
 
             Module1.dqd( Module1.dhj() );
