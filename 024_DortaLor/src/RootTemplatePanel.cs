@@ -199,8 +199,9 @@ namespace DortaLor
 		
 		protected void createFromExisting_Click(object sender, EventArgs e)
 		{
-			// At least one palette item must be selected and its Tag must hold a Guid; only the
+			// Nothing happens unless a palette item is selected; its Tag must hold a Guid and only the
 			// first selected item is used.
+			if (m_lstPalettes.SelectedIndices.Count == 0) return;
 			CreateObjectWizard obj = new CreateObjectWizard((Guid)m_lstPalettes.Items[m_lstPalettes.SelectedIndices[0]].Tag);
 			obj.Show(ToolFramework.Instance.MainForm);
 		}
