@@ -47,7 +47,7 @@ namespace DortaLor
 
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            if ((destinationType == typeof(string)) && (value.GetType() == typeof(string)))
+            if ((destinationType == typeof(string)) && (value != null) && (value.GetType() == typeof(string)))
             {
                 if (!string.IsNullOrEmpty(value.ToString()))
                 {
