@@ -60,7 +60,7 @@ namespace DortaLor
         {
             // Equality goes through ToString, so it also matches strings and other name types with
             // the same text.
-            return this.m_Value.Equals(other.ToString());
+            return other != null && string.Equals(this.m_Value, other.ToString());
         }
     }
 }
