@@ -96,8 +96,8 @@ namespace DortaLor
 
             //Fill atlas dropdown list with texture atlases, which are listed in a Dictionary<string, ArrayList> object
             string firstAtlasName = null;
-            // firstAtlasName is the first key in dictionary order, not the first entry after the
-            // combo box sorts.
+            // firstAtlasName is the first key in dictionary order here; below it becomes the first
+            // entry after the combo box sorts.
             foreach (var atlasItemPair in m_IconLists)
             {
                 cbAtlas.Items.Add(atlasItemPair.Key);
@@ -115,8 +115,10 @@ namespace DortaLor
             cbAtlas.SelectedIndex = 0;
 
             //Add icons for selected atlas
-            for (int i=0; i<m_IconLists[firstAtlasName].Count; ++i)
-                lstSelectableItems.Items.Add(m_IconLists[firstAtlasName][i].ToString());
+            firstAtlasName = cbAtlas.SelectedItem.ToString();
+            if (lstSelectableItems.Items.Count == 0)
+                for (int i=0; i<m_IconLists[firstAtlasName].Count; ++i)
+                    lstSelectableItems.Items.Add(m_IconLists[firstAtlasName][i].ToString(), m_IconLists[firstAtlasName][i].ToString(), -1);
         }
 
 
@@ -381,7 +383,7 @@ namespace DortaLor
                 if (iconList.Count > 0)
                 {
                     for (int i =0; i < iconList.Count; ++i)
-                        lstSelectableItems.Items.Add(iconList[i].ToString());
+                        lstSelectableItems.Items.Add(iconList[i].ToString(), iconList[i].ToString(), -1);
 
                     // Selecting the item raises OnLstItemsSelectedIndexChanged, so m_Selected and
                     // the preview follow the first icon.
@@ -431,7 +433,7 @@ namespace DortaLor
                 // icon is filtered out.
                 if (regex.IsMatch(m_IconLists[itemListName][i].ToString()))
                 {
-                    lstSelectableItems.Items.Add(m_IconLists[itemListName][i].ToString());
+                    lstSelectableItems.Items.Add(m_IconLists[itemListName][i].ToString(), m_IconLists[itemListName][i].ToString(), -1);
                 }
             }
         }
