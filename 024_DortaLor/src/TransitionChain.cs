@@ -18,9 +18,9 @@ namespace DortaLor
 			get { return m_ChainedAnimations; }
 			set 
 			{ 
-				// This appends rather than replaces. Assigning a list adds its items after the
-				// existing ones, and a null m_ChainedAnimations throws.
-				m_ChainedAnimations.AddRange(value.GetRange(0, value.Count));
+				// This replaces rather than appends. Assigning a list stores a copy of its items
+				// in place of the existing ones.
+				m_ChainedAnimations = new List<string>(value);
 			}
 		}
 
