@@ -198,7 +198,7 @@ namespace DortaLor
                         if( i == j )
                         {
                             //--- Can't blend from a to a.
-                            type = ETransitionType.Undefined;
+                            type = ETransitionType.Default;
                         }
                         // i is passed as the row index and j as the column. SetCell compares the
                         // two to recognise the diagonal.
@@ -452,9 +452,10 @@ namespace DortaLor
                         {
                             //--- This is the result.
                             ETransitionType type = (ETransitionType)Enum.Parse( typeof( ETransitionType ), cell.Value.ToString(), true );
-                            // Only Shift alone matches. Shift combined with Ctrl or Alt takes the
-                            // single-cell path.
-                            if (ModifierKeys == Keys.Shift)
+                            // Only Shift alone matches, and only with the pre-edit value that a
+                            // click stored in the tag. Shift combined with Ctrl or Alt, or a cell
+                            // with no stored value, takes the single-cell path.
+                            if (ModifierKeys == Keys.Shift && null != cell.Tag)
                             {
                                 //--- Propagate this change.
                                 ETransitionType reference = (ETransitionType)Enum.Parse(typeof(ETransitionType), cell.Tag.ToString(), true);
