@@ -308,8 +308,9 @@ namespace DortaLor
         }
 
         /// <summary>
-        /// Yes saves. No discards the edits and restores the original data to the manager. Cancel
-        /// keeps the panel open. A clean panel closes without asking.
+        /// Yes saves, and a failed save keeps the panel open. No discards the edits and restores the
+        /// original data to the manager. Cancel keeps the panel open. A clean panel closes without
+        /// asking.
         /// </summary>
         public void OnClosing(Object sender, CancelEventArgs e)
         {
@@ -321,7 +322,8 @@ namespace DortaLor
 
                 if (result == DialogResult.Yes)
                 {
-                    SaveFile();
+                    if (!SaveFile())
+                        e.Cancel = true;
                 }
                 else if (result == DialogResult.No)
                 {
@@ -558,12 +560,12 @@ namespace DortaLor
         /// </summary>
         private void OnDataGridView1CellContentDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.ColumnIndex == 3)
+            if (e.ColumnIndex == 3 && e.RowIndex >= 0)
             {
                 DataGridViewCell cell = (dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex]);
                 if (null != cell)
                 {
-                    String speakersText = cell.Value.ToString();
+                    String speakersText = (null != cell.Value) ? cell.Value.ToString() : String.Empty;
 
                     //Show SpeakerList Editor
                     TranslatedStringKeyPlugin plugin = (null != (ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(PluginService)) as PluginService)) ? (((PluginService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(PluginService))).GetPlugin(typeof(TranslatedStringKeyPlugin)) as TranslatedStringKeyPlugin) : null;
