@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
@@ -289,7 +290,7 @@ namespace DortaLor
 				'-'
 			});
 			uint expectedCount = VisualSetColorMax + VisualSetTypeMax;
-			if ((long)parts.Length == (long)(ulong)expectedCount)
+			if ((long)parts.Length == (long)(ulong)expectedCount && Array.TrueForAll(parts, p => p == "*" || int.TryParse(p, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out _)))
 			{
 				ResetVisualSet();
 				uint setIndex = 0u;
@@ -304,8 +305,8 @@ namespace DortaLor
 						}
 						else
 						{
-							// A non-numeric part makes Convert.ToInt32 throw, which this method
-							// does not catch, and slots already handled keep their new values.
+							// Every part was checked above to be "*" or a whole number that fits
+							// in an int, so Convert.ToInt32 does not throw here.
 							int visualIndex = Convert.ToInt32(text, 10);
 							VisualSetTypeContext visualSetTypeContext = VisualContexts[setIndex];
 							// An index past the end of the list falls back to 0 rather than being
