@@ -16,9 +16,10 @@ namespace GalroTec.XceedTypeEditors
 
         public override IEnumerable<string> EnumerateAvailableItems()
         {
-            // Lists the names of all resources without filtering by T, and duplicate names stay in
+            // Lists the names of the resources of type T, and duplicate names stay in
             // the list.
             return ResourceManager.Instance.GetResources().Values
+                .Where(resource => resource is T)
                 .Select(resource => resource.Name);
         }
     }
