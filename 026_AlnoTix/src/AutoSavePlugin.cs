@@ -147,6 +147,8 @@ namespace AlnoTix
 						// backup folder aren't handled by it. Afterwards it is restored from the
 						// configuration rather than from the value it had before.
 						P4Gateway.Instance.Enabled = false;
+						try
+						{
 						string subPath = GetSubPath(GetAutoSaveCount());
 
 						pluginService.AutoSave(subPath, this);
@@ -161,8 +163,11 @@ namespace AlnoTix
 						string path = GetFullPath(subPath);
 
 						ClearReadOnlyFlagOfAllFiles(path);
-
+						}
+						finally
+						{
 						P4Gateway.Instance.Enabled = ToolFramework.Instance.Configuration.UseP4;	
+						}
 					}
 
 				}
@@ -200,6 +205,9 @@ namespace AlnoTix
 				commandService.BlockCommands();
 			}
 
+			bool res = false;
+			try
+			{
 		    // Modifications are ignored while DataRoot changes, so the switch itself isn't
 		    // recorded as an edit. They are switched back on only for SaveAll. The same bracket is
 		    // repeated when the original root is restored.
@@ -212,8 +220,10 @@ namespace AlnoTix
 
 		    entityController.IgnoreModifications = false;
 
-			bool res = entityController.SaveAll();
-
+			res = entityController.SaveAll();
+			}
+			finally
+			{
 		    entityController.IgnoreModifications = true;
 
 			entityController.DataRoot = originalPath;
@@ -223,6 +233,7 @@ namespace AlnoTix
 			if (commandService != null)
 			{
 				commandService.UnBlockCommands();
+			}
 			}
 
 			return res;
@@ -446,11 +457,16 @@ namespace AlnoTix
 
 			string subPath = autoSavePlugin.GetSubPath( autoSaveCount );
 
+			try
+			{
 			MakeCopy( subPath, autoSavePlugin );
 
 			pluginService.AutoSave(subPath, autoSavePlugin);
-
+			}
+			finally
+			{
 			P4Gateway.Instance.Enabled = ToolFramework.Instance.Configuration.UseP4;
+			}
 
 			// The reset makes the next save search for a free folder again and restarts the timer.
 			// As a result, a timed save never follows right after a game-mode save.
