@@ -184,15 +184,15 @@ namespace AlnoTix
 
 		public override void DragDrop(object sender, DragEventArgs e)
 		{
-			// The drag payload must be text holding a GUID; new Guid throws a FormatException on
-			// text that is not one.
+			// The drag payload must be text holding a GUID; text that is not one is ignored.
 			if(e.Data.GetDataPresent(DataFormats.Text))
 			{
 				Control control = sender as Control;
 				if(control != null)
 				{
                     string text = (string) e.Data.GetData(DataFormats.StringFormat);
-                    Guid GUID = new Guid(text);
+                    Guid GUID;
+                    try { GUID = new Guid(text); } catch (FormatException) { return; }
 
 					// Bepaal de positie waar het object waar het object moet komen
 					Point p			= new Point(e.X,e.Y);
