@@ -66,7 +66,7 @@ namespace AlnoTix
                 }
                 
                 // The sidebar is refreshed so the shown properties match the restored value.
-                sidebarService.RefreshSelection();
+                sidebarService?.RefreshSelection();
             }
             else
             {
@@ -79,7 +79,7 @@ namespace AlnoTix
                     errorService = null;
                 }
                 
-                errorService.Msg("Property '" + m_PropertyName + "' could not undo!");
+                errorService?.Msg("Property '" + m_PropertyName + "' could not undo!");
             }
         }
 
@@ -115,7 +115,7 @@ namespace AlnoTix
                     sidebarService = null;
                 }
                 
-                sidebarService.RefreshSelection();
+                sidebarService?.RefreshSelection();
             }
             else
             {
@@ -128,7 +128,7 @@ namespace AlnoTix
                     errorService = null;
                 }
                 
-                errorService.Msg("Property '" + m_PropertyName + "' of '" + m_GUID.ToString() + "' could not redo!");
+                errorService?.Msg("Property '" + m_PropertyName + "' of '" + m_GUID.ToString() + "' could not redo!");
             }
         }
 
