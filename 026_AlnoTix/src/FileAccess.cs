@@ -392,7 +392,9 @@ namespace AlnoTix
                 ignoredFolder = igFolder;
                 if (fileNameCheck.Contains(ignoredFolder))
                 {
-                    return true;
+                    File.SetAttributes(fileNameCheck, FileAttributes.Normal);
+                    File.Delete(fileNameCheck);
+                    return !File.Exists(fileNameCheck);
                 }
             }
 
