@@ -10,6 +10,7 @@ namespace AlnoTix
     public abstract class ITypeFilter : EditableObjectFilter
     {
         private ToolStripButton m_Button;
+        private bool m_RightMouseDown;
 
         public ITypeFilter(string name, string description, System.Drawing.Image image)
             : base(name, description, false, null)
@@ -51,14 +52,20 @@ namespace AlnoTix
 
         protected void Btn_CheckedClicked(object sender, System.EventArgs e)
         {
-            // A right click also fires Click, so the button's state may still change after the
-            // MouseDown handler runs.
+            // A right click also fires Click. The MouseDown handler has already set the state, so
+            // it is left as it is.
+            if( m_RightMouseDown )
+            {
+                m_RightMouseDown = false;
+                return;
+            }
             m_Button.Checked = !m_Button.Checked;
         }
 
         protected void BtnTypeFilter_ClearAllButSender(object sender, MouseEventArgs e)
         {
             // A right click shows this type again, then asks the other filters to clear.
+            m_RightMouseDown = (e.Button == MouseButtons.Right);
             if(e.Button == MouseButtons.Right)
             {
                 m_Button.Checked = true;
