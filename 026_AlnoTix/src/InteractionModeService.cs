@@ -235,12 +235,12 @@ namespace AlnoTix
       // Iterate over all forms of the application.
       System.Windows.Forms.FormCollection openForms = Application.OpenForms;
       System.Collections.IEnumerator enumerator = openForms.GetEnumerator();
-      // Keys go to the first focused open form only, so keyboard input is ignored while no
-      // application form has focus.
+      // Keys go to the first open form that contains focus only, so keyboard input is ignored
+      // while no application form has focus.
       while (enumerator.MoveNext())
       {
         Form form = (Form)enumerator.Current;
-        if ((form != null) && (form.Focused))
+        if ((form != null) && (form.ContainsFocus))
         {
           // anyKeyDown is the success result of GetKeyboardState, not a key test. A failed read
           // skips ProcessKeys for this frame.
@@ -345,7 +345,8 @@ namespace AlnoTix
 
     /// <summary>
     /// The switch only happens if the old mode agrees to deactivate and the new one activates. If
-    /// the new mode refuses, the old one stays inactive but is still recorded as current.
+    /// the new mode refuses, the old one stays inactive but is still recorded as current. A null
+    /// mode, such as a previous mode that was never set, only deactivates the current one.
     /// </summary>
     public void Activate (IInteractionMode interactionMode)
     {
@@ -355,7 +356,7 @@ namespace AlnoTix
         // Deactivate the current interaction mode.
         if ((m_interactionMode == null) || (m_interactionMode.Deactivate() == true))
         {
-          if (interactionMode.Activate ())
+          if ((interactionMode == null) || interactionMode.Activate ())
           {
             // Previous is only updated on a successful switch, so ActivatePreviousInteractionMode
             // can swap between two modes.
@@ -440,6 +441,10 @@ namespace AlnoTix
         }
 
         m_interactionModes.Remove(interactionMode);
+        if (m_previousInteractionMode == interactionMode)
+        {
+          m_previousInteractionMode = null;
+        }
 
         if ((ToolFramework.Instance != null) && (ToolFramework.Instance.ServiceManagerInstance != null))
           toolbarService = (ToolBarService) (ToolFramework.Instance.ServiceManagerInstance.GetService(typeof (ToolBarService)));
