@@ -50,7 +50,7 @@ namespace AlnoTix
 		{
 			// Skips the add when Find already reports a match, so calling this twice does not
 			// create a duplicate entry.
-			if(m_menuStrip.Items.Find(menuItem.Text, false).Length == 0)
+			if(m_menuStrip.Items.Find(menuItem.Name, false).Length == 0)
 			{
 				m_menuStrip.Items.Add(menuItem);
 			}
