@@ -502,10 +502,13 @@ namespace AlnoTix
         {
             // GetItemAt returns null when the double-click lands below the last row. The cast also
             // assumes every Info item's Tag is a Message.
-            Message l_message = (Message)lvMessagesInfo.GetItemAt(e.X, e.Y).Tag;
-            // This matches text that contains " GUID <" followed by 36 characters in the
-            // 8-4-4-4-12 layout of a Guid.
-            Regex l_regex = new Regex(@".* GUID <.{8}-.{4}-.{4}-.{4}-.{12}>");
+            ListViewItem l_item = lvMessagesInfo.GetItemAt(e.X, e.Y);
+            if (l_item == null)
+                return;
+            Message l_message = (Message)l_item.Tag;
+            // This matches text that contains " GUID <" followed by 36 hex digits and hyphens in
+            // the 8-4-4-4-12 layout of a Guid.
+            Regex l_regex = new Regex(@".* GUID <[0-9A-Fa-f]{8}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{4}-[0-9A-Fa-f]{12}>");
             string l_stringMessage;
             string l_guidString = null;
             Guid l_realGuid;
@@ -515,16 +518,16 @@ namespace AlnoTix
             if (l_regex.IsMatch(l_stringMessage))
             {
                 int i, j;
-                // The first '<' and '>' in the text are used, even if an earlier pair comes before
-                // the GUID.
-                i = l_stringMessage.IndexOf('<');
-                j = l_stringMessage.IndexOf('>');
+                // The '<' and '>' are taken from the end of the regex match, which closes with the
+                // bracketed GUID.
+                Match l_match = l_regex.Match(l_stringMessage);
+                i = l_match.Index + l_match.Length - 38;
+                j = l_match.Index + l_match.Length - 1;
                 if (i != -1 && j != -1)
                 {
                     // 36 is the length of a hyphenated Guid (32 hex digits plus 4 hyphens). The
                     // substring starts just after '<'.
                     l_guidString = l_stringMessage.Substring(i + 1, 36);
-                    // This throws FormatException when the 36 characters are not valid hex.
                     l_realGuid = new Guid(l_guidString);
                     l_selectedItem = EntityRegistry.Instance.GetObject(l_realGuid);
                     System.Diagnostics.Debug.Assert(l_selectedItem != null, String.Format("Object with guid <{0}> not found in EntityRegistry!", l_guidString));
