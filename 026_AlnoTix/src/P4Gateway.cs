@@ -1446,9 +1446,9 @@ namespace AlnoTix
             {
                 return false;
             }
-            // This checks the Action field in the stats, and the warning then names other users
+            // This checks the other users' actions in the stats, and the warning then names other users
             // who hold an edit or add.
-            if (fileStats.Action == AlnoTix.P4.EP4Action.Edit || fileStats.Action == AlnoTix.P4.EP4Action.Add)
+            if (HasOtherEditOrAdd(fileStats))
             {
                 MessageService messageService = null;
                 ToolFramework toolFramework;
@@ -1480,6 +1480,19 @@ namespace AlnoTix
             return false;
         }
 
+
+        private static bool HasOtherEditOrAdd(AlnoTix.P4.P4FileStats fileStats)
+        {
+            for (int i = 0; i < fileStats.CheckedOutUsersCount; i++)
+            {
+                AlnoTix.P4.EP4Action action = fileStats.CheckedOutUsersActions[i];
+                if (action == AlnoTix.P4.EP4Action.Add || action == AlnoTix.P4.EP4Action.Edit)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
 
         /// <summary>
         /// Checkes if a file is already open for edit by another user.
