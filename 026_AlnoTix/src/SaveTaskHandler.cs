@@ -104,7 +104,10 @@ namespace AlnoTix
 				{
 					ErrorService errorService = ((ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null) ? ((ErrorService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(ErrorService))) : null);
 					string text = Name;
-					errorService.Msg("Setting IgnoreModifications while there's still an open SaveTask for " + text + "!");
+					if (errorService != null)
+					{
+						errorService.Msg("Setting IgnoreModifications while there's still an open SaveTask for " + text + "!");
+					}
 				}
 				m_IgnoreModifications = value;
 			}
