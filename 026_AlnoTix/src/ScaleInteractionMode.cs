@@ -26,8 +26,7 @@ namespace AlnoTix
         private bool m_Cloning;
         private bool m_MouseDown = false;
         /// <summary>
-        /// The gizmo may be null; every gizmo call except the hover picking in MouseMove checks for
-        /// it first.
+        /// The gizmo may be null; every gizmo call checks for it first.
         /// </summary>
         public ScaleInteractionMode(IGizmo gizmo, object senderToListenTo)
             : base(senderToListenTo)
@@ -47,8 +46,8 @@ namespace AlnoTix
             Assembly myAssembly = Assembly.GetExecutingAssembly();
             res = new System.Resources.ResourceManager("AlnoTix.Icons", myAssembly);
             Icon = (System.Drawing.Bitmap)res.GetObject("Scale");
-            // The gizmo is destroyed when a level unloads, so this mode keeps no gizmo across
-            // levels.
+            // The gizmo is destroyed when a level unloads; it is kept and shown again by the next
+            // Activate.
             ToolFramework.Instance.Game.LevelUnloaded += OnLevelUnloaded;
         }
         #region BaseInteractionModeOverride
@@ -278,7 +277,7 @@ namespace AlnoTix
             // the new one highlighted, and the picked axis is stored.
             if (e.Button == System.Windows.Forms.MouseButtons.None)
             {
-                if (!m_Gizmo.Hidden && Camera != null)
+                if (m_Gizmo != null && !m_Gizmo.Hidden && Camera != null)
                 {
                     Ray ray = Camera.WindowPointToRay(e.X, e.Y);
                     EGizmoAxis currentAxis = m_Gizmo.PickAxis(ray);
@@ -386,9 +385,9 @@ namespace AlnoTix
                 SelectionSet selection = SelectionManager.Instance.CurrentSelection;
                 selection.IsAttachedToScene = false;
                 SelectInteractionMode select = ToolFramework.Instance.GetDefaultInteractionMode() as SelectInteractionMode;
-                // A count of zero would still index selection[0]. A single object is moved so that
+                // An empty selection is skipped. A single object is moved so that
                 // its position sits at the hit point.
-                if (selection.Count <= 1)
+                if (selection.Count == 1)
                 {
                     Vector3 origin = new Vector3(selection[0].Position);
                     // The ray starts 100 units above the object and points down, so ground just
@@ -401,7 +400,7 @@ namespace AlnoTix
                         selection[0].SetPosition(pickResult.Position);
                     }
                 }
-                else
+                else if (selection.Count > 1)
                 {
                     EditableObject.Bound selectionBounds = new EditableObject.Bound();
                     selection.get_Bound(ref selectionBounds);
