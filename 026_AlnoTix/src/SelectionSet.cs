@@ -93,11 +93,12 @@ namespace AlnoTix
 		}
 
 		/// <summary>
-		/// m_ObjectChanged stays null here; the child subscriptions in SetSelected then add and
-		/// remove a null handler.
+		/// Builds an empty set; the child change handler is created here and attached to children
+		/// when SetSelected(true) runs.
 		/// </summary>
 		public SelectionSet()
 		{
+			m_ObjectChanged		= new EventHandler<PropertyChangedEventArgs>(this.ObjectChanged);
 			m_IsTransforming	= false;
 			m_Selected			= false;
 			m_ID				= string.Empty;
@@ -210,8 +211,8 @@ namespace AlnoTix
 				}
 				child.SetSelected(selected);
 			}
-			// Stays true even when called with false, so IsSelected reports true after any call.
-			m_Selected = true;
+			// Records the requested state so IsSelected reflects the last call.
+			m_Selected = selected;
 		}
 
         public void ObjectChanged(object sender, PropertyChangedEventArgs e)
@@ -366,10 +367,9 @@ namespace AlnoTix
             {
                 if ( !this.Locked )
                 {
-                    m_Transform.Translate = value;
-                    // Goes through SetTransform, which hands the full pivot transform to every
-                    // child as an absolute transform.
-                    this.TransformProp = m_Transform;
+                    // Goes through SetPosition, which moves every child by the pivot's offset so
+                    // their spacing holds.
+                    SetPosition(value);
                 }
             }
         }
