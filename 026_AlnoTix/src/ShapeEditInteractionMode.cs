@@ -206,7 +206,8 @@ namespace AlnoTix
 
 		/// <summary>
 		/// A selection change to another shape type swaps sub-modes instead of forwarding the
-		/// event. No selection counts as type 0.
+		/// event. No selection counts as type 0. Either way, another selected entity takes over the
+		/// shape edit.
 		/// </summary>
 		public override void OnPropertyChanged(object sender, VisualHint.SmartPropertyGrid.PropertyChangedEventArgs e)
 		{
@@ -234,6 +235,11 @@ namespace AlnoTix
 					}
 				}
 
+				if (bActivated)
+				{
+					SwitchShapeEditToSelection();
+				}
+
 				// No sub-mode handles the new type, so this mode hands back to the previous mode
 				// and disables its tool button.
 				if (bActivated == false)
@@ -250,7 +256,29 @@ namespace AlnoTix
 			IShapeEditInteractionMode currentMode = null;
 			if (m_ShapeInteractionModes.TryGetValue(currentType, out currentMode))
 			{
+				SwitchShapeEditToSelection();
 				currentMode.OnPropertyChanged(sender, e);
+			}
+		}
+
+		/// <summary>
+		/// Another selected entity takes over the shape edit from the one edited before.
+		/// </summary>
+		private void SwitchShapeEditToSelection()
+		{
+			Entity entity = SelectionManager.Instance.HasSelectedObject ? SelectionManager.Instance.CurrentSelection[0] as Entity : null;
+			if (entity == m_SelectedObject)
+			{
+				return;
+			}
+			if (m_SelectedObject != null)
+			{
+				m_SelectedObject.StopShapeEdit();
+			}
+			m_SelectedObject = entity;
+			if (m_SelectedObject != null)
+			{
+				m_SelectedObject.StartShapeEdit();
 			}
 		}
 
