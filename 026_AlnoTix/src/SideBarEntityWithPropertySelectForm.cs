@@ -149,7 +149,7 @@ namespace AlnoTix
             if (valueA == null && valueB != null ||
                 valueA != null && valueB == null)
                 retVal = false;
-            else if (cA != null && cA.CompareTo(cB) != 0)
+            else if (cA != null && (valueA.GetType() != valueB.GetType() || cA.CompareTo(cB) != 0))
                 retVal = false;
             else if (!Object.Equals(valueA, valueB))
                 retVal = false;
