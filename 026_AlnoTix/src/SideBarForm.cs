@@ -311,7 +311,7 @@ namespace AlnoTix
             object currentValue = null;
 
             propEnum = MainPropGrid.SelectedPropertyEnumerator;
-            if (propEnum != null)
+            if (propEnum != null && propEnum.Property.Value != null)
             {//can only handle one property at a time right now.
                 defaultAttrib = (DefaultValueAttribute)propEnum.Property.Value.GetAttribute(typeof(DefaultValueAttribute));
                 if (defaultAttrib != null)
@@ -359,6 +359,9 @@ namespace AlnoTix
         private void selectAllEntitiesWithThisPropertyToolStripMenuItem_Click(object sender, EventArgs e)
         {
             SideBarEntityWithPropertySelectForm propertySelectForm = null;
+            // A category row has no value to select by.
+            if (MainPropGrid.SelectedPropertyEnumerator != null && MainPropGrid.SelectedPropertyEnumerator.Property.Value == null)
+                return;
             // The dialog gets the selected property, which can be null when no row is selected.
             propertySelectForm = new SideBarEntityWithPropertySelectForm(MainPropGrid.SelectedPropertyEnumerator);
             propertySelectForm.ShowDialog(this);
