@@ -100,13 +100,17 @@ namespace AlnoTix
             // Get the final size of the objects
             foreach (System.Guid objectGuid in m_Objects)
             {
-                // An object gone from the registry adds no entry, which shifts later sizes against
+                // An object gone from the registry keeps its old size, so sizes stay aligned with
                 // m_Objects for Redo.
                 EditableObject editableObject = EntityRegistry.Instance.GetObject(objectGuid);
                 if (editableObject != null)
                 {
                     // Add the current size
                     m_NewSizes.Add(editableObject.GetSize());
+                }
+                else
+                {
+                    m_NewSizes.Add(m_OldSizes[m_NewSizes.Count]);
                 }
             }
         }
