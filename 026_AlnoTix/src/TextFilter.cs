@@ -64,9 +64,9 @@ namespace AlnoTix
 			
 			if (!string.IsNullOrEmpty(m_FilterText))
 			{
-				// Words are inserted unescaped, so regex metacharacters in the filter text act as
-				// pattern syntax.
-				words = m_FilterText.Replace(" ", ")(?=.*");
+				// Words are escaped before insertion, so regex metacharacters in the filter text
+				// match literally.
+				words = string.Join(")(?=.*", Array.ConvertAll(m_FilterText.Split(' '), Regex.Escape));
 
 				// Only a full 36-character GUID text enables the exact ID match, compared against
 				// obj.GUID.ToString().
@@ -89,15 +89,8 @@ namespace AlnoTix
 		{
 			if (!Enabled || string.IsNullOrEmpty(m_FilterText))
 				return true;
-			string words = m_FilterText.Replace(" ", ")(?=.*");
-			try
-			{
-				return new Regex(@"^(?=.*" + words + ").*$", RegexOptions.IgnoreCase).IsMatch(text ?? string.Empty);
-			}
-			catch (ArgumentException)
-			{
-				return true;
-			}
+			string words = string.Join(")(?=.*", Array.ConvertAll(m_FilterText.Split(' '), Regex.Escape));
+			return new Regex(@"^(?=.*" + words + ").*$", RegexOptions.IgnoreCase).IsMatch(text ?? string.Empty);
 		}
 	}
 }
