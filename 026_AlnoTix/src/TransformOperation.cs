@@ -83,13 +83,15 @@ namespace AlnoTix
             ent = null;
 
             EntityRegistry er = EntityRegistry.Instance;
-            // An entity missing here adds no transform, which shifts later entries against
-            // m_Objects in Redo.
+            // An entity missing here keeps its old transform as a placeholder, so entries stay
+            // aligned with m_Objects in Redo.
             foreach (Guid guid in m_Objects)
             {
                 ent = er.GetObject(guid);
                 if (ent != null)
                     m_NewTransforms.Add(new Transform(ent.TransformProp));
+                else
+                    m_NewTransforms.Add(m_OldTransforms[m_NewTransforms.Count]);
             }
         }
 
