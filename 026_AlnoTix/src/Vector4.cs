@@ -334,13 +334,14 @@ namespace AlnoTix
         }
 
         /// <summary>
-        /// An object of another type fails the cast and yields false; a null argument casts fine
-        /// and then fails inside operator ==.
+        /// An object of another type fails the cast and yields false; a null argument also yields
+        /// false.
         /// </summary>
         public override bool Equals(object obj)
         {
             try
             {
+                if (obj == null) return false;
                 return this == (Vector4)obj;
             }
             catch (InvalidCastException)
