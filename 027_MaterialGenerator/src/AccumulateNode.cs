@@ -134,6 +134,12 @@ namespace MaterialGenerator
             if (m_Value8Connector.Connected)
                 values.Add(m_Value8Connector.Connections.First().From.Tag as ShaderVariable);
 
+            if (values.Contains(null))
+            {
+                m_Errors.Add(new MaterialFragmentNodeError(this, "A connected Value-input has no value"));
+                return false;
+            }
+
             // With a single input there would be nothing to combine.
             if (values.Count < 2)
             {
