@@ -83,12 +83,12 @@ namespace MaterialGenerator
 
         #region Update
         /// <summary>
-        /// Unlike the other nodes, the result tag is not cleared here, so after a failed update it
-        /// may still hold the previous result.
+        /// The result tag is cleared first, so after a failed update it holds no result.
         /// </summary>
         public override bool UpdateMaterialFragmentNode(Material material, Effect effect, Shader shader, ShaderFunction func)
         {
             m_Errors.Clear();
+            m_ResultConnector.Tag = null;
             ShaderVariable value1Input = null;
             ShaderVariable value2Input = null;
             ShaderVariable value3Input = null;
