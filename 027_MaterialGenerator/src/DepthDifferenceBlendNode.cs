@@ -146,9 +146,12 @@ namespace MaterialGenerator
 				
 				// Flips the V offset in place before adding, so the refraction moves the lookup in
 				// the same screen direction as the visual distortion.
-				ShaderVariable refractionV = func.Mask(refractionVar, Components.Y, Components.None, Components.None, Components.None);
-				func.AddCommentLine("Y direction of refractionOffset is negated because V component of UV is in other direction.");
-				func.AddCodeLine(func.Equalize(refractionV, func.Negate(refractionV)).Code);
+				if (refractionVar.Type == Types.Float2)
+				{
+					ShaderVariable refractionV = func.Mask(refractionVar, Components.Y, Components.None, Components.None, Components.None);
+					func.AddCommentLine("Y direction of refractionOffset is negated because V component of UV is in other direction.");
+					func.AddCodeLine(func.Equalize(refractionV, func.Negate(refractionV)).Code);
+				}
 				
 				ShaderVariable uvRefracted = func.Add(uvVar, refractionVar);
 				
