@@ -48,6 +48,7 @@ namespace MaterialGenerator
         public override bool UpdateMaterialFragmentNode(Material material, Effect effect, Shader shader, ShaderFunction func)
         {
             m_Errors.Clear();
+            m_ResultConnector.Tag = null;
 
             ShaderVariable direction = null;
             ShaderVariable normal = null;
