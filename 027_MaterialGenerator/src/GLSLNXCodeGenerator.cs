@@ -653,7 +653,7 @@ namespace MaterialGenerator
         }
         public override string Not(string value)
         {
-            return "!" + value;
+            return "!(" + value + ")";
         }
         public override string LessThan(string value1, string value2)
         {
@@ -802,9 +802,9 @@ namespace MaterialGenerator
         }
         public override string Rcp(string value)
         {
-            // The result has no surrounding parentheses, so a caller that puts it inside a larger
-            // expression must add its own.
-            return "1.0 / " + value;
+            // The result is wrapped in parentheses, so it can be placed inside a larger
+            // expression as is.
+            return "(1.0 / " + value + ")";
         }
         public override string Saturate(string value)
         {
