@@ -851,8 +851,8 @@ namespace MaterialGenerator
 
         public override string Mad(string value1, string value2, string value3)
         {
-            // fma() needs GLSL 4.00 or the gpu_shader5 extension.
-            return "fma(" + value1 + ", " + value2 + ", " + value3 + ")";
+            // Written as a multiply and an add, because fma() is not available in GLSL 1.50.
+            return "((" + value1 + ") * (" + value2 + ") + (" + value3 + "))";
         }
 
         public override string Max(string value1, string value2)
