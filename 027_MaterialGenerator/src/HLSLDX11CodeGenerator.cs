@@ -390,8 +390,8 @@ namespace MaterialGenerator
     // Int.
     public override String CreateInt(int xValue)
     {
-      // int.ToString uses the current culture; for an integer this affects only the negative sign.
-      return xValue.ToString();
+      // The invariant culture keeps the ASCII '-' as the negative sign whatever the machine's locale.
+      return xValue.ToString(CultureInfo.InvariantCulture);
     }
 
     public override String CreateInt2(int xValue, int yValue)
