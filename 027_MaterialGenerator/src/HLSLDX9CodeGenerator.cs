@@ -284,8 +284,8 @@ namespace MaterialGenerator
 		// initialization values
 		public override string		CreateBool( bool xValue )
 		{
-			// bool.ToString gives "True" or "False" with a capital first letter.
-			return xValue.ToString();
+			// HLSL keywords are lower case, so the literal is written as "true" or "false".
+			return xValue ? "true" : "false";
 		}
 		public override string		CreateBool2( bool xValue, bool yValue )
 		{
@@ -355,9 +355,9 @@ namespace MaterialGenerator
 		public override string		CreateFloat( float xValue )
 		{
 			string result = xValue.ToString( System.Globalization.CultureInfo.InvariantCulture );
-			// Only a missing '.' is checked, so exponent forms such as "1E-05" gain ".0f" after
-			// the exponent.
-			if( !result.Contains( '.' ) )
+			// Exponent forms such as "1E-05" are already valid float literals, so they take only
+			// the suffix.
+			if( !result.Contains( '.' ) && !result.Contains( 'E' ) )
 			{
 				result += ".0f";
 			}
