@@ -1784,7 +1784,7 @@ namespace MaterialGenerator
                                     affectedNode = matInputConnector.Connections.ElementAt(0).From.Node;
                                     // The original source node and tag are kept so they can be put
                                     // back after the code is generated. The graph is therefore
-                                    // unchanged once this method returns true.
+                                    // unchanged once this method returns.
                                     oldTag = matInputConnector.Connections.ElementAt(0).From.Tag;
                                     matInputConnector.Connections.ElementAt(0).From.Node = newNode;
                                     // The tag is swapped together with the node, because the tag
@@ -1824,7 +1824,14 @@ namespace MaterialGenerator
                     // shader.
                     HashSet<MaterialFragmentNode> updatedNodes = new HashSet<MaterialFragmentNode>();
                     if (!CalculateChildsMaterialValues(node, updatedNodes, material, effect, shader, outputFunc, parameterVariables))
-                    { shaderVariable = null; return false; }
+                    {
+                        if (refractionHack)
+                        {
+                            matInputConnector.Connections.ElementAt(0).From.Node = affectedNode;
+                            matInputConnector.Connections.ElementAt(0).From.Tag = oldTag;
+                        }
+                        shaderVariable = null; return false;
+                    }
                 }
 
                 // The upstream output connector's tag must hold a ShaderVariable once its node has
@@ -1833,6 +1840,11 @@ namespace MaterialGenerator
 
                 if (connectorVariable == null)
                 {
+                    if (refractionHack)
+                    {
+                        matInputConnector.Connections.ElementAt(0).From.Node = affectedNode;
+                        matInputConnector.Connections.ElementAt(0).From.Tag = oldTag;
+                    }
                     shaderVariable = null; return false;
                 }
 
