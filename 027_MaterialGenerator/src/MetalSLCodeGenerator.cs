@@ -450,12 +450,12 @@ namespace MaterialGenerator
 		#region Half
 
 		/// <summary>
-		/// Half values use the current culture and add no suffix, unlike CreateFloat. In a culture
-		/// with a decimal comma, 1.5 would be written as "1,5".
+		/// Half values use the invariant culture and add no suffix, unlike CreateFloat, so 1.5 is
+		/// always written as "1.5".
 		/// </summary>
 		public override string CreateHalf(float xValue)
 		{
-			return (xValue.ToString());
+			return (xValue.ToString(CultureInfo.InvariantCulture));
 		}
 
 		public override string CreateHalf2(float xValue, float yValue)
@@ -897,7 +897,7 @@ namespace MaterialGenerator
 
         public override string Sample2DTextureLOD(string samplerName, string samplerState, string texCoords, string lod)
         {
-            return (samplerName + ".sample(" + samplerState + ", " + texCoords + ", " + lod + ")");
+            return (samplerName + ".sample(" + samplerState + ", " + texCoords + ", level(" + lod + "))");
         }
 
         public override string SampleCubeTexture(string samplerName, string samplerState, string texCoords)
@@ -907,7 +907,7 @@ namespace MaterialGenerator
 
         public override string SampleCubeTextureLOD(string samplerName, string samplerState, string texCoords, string lod)
         {
-            return (samplerName + ".sample(" + samplerState + ", " + texCoords + ", " + lod + ")");
+            return (samplerName + ".sample(" + samplerState + ", " + texCoords + ", level(" + lod + "))");
         }
 
         #endregion
