@@ -598,9 +598,12 @@ namespace MaterialGenerator
 
 		public bool RemoveGlobalVariable(string name)
 		{
-			// First() throws InvalidOperationException if no global has this name, and unlike
+			// FirstOrDefault() gives null if no global has this name, and unlike
 			// AddGlobalVariable the name is not stripped of illegal characters.
-			ShaderVariable var = m_GlobalVariables.Where (s => s.VariableName == name).First ();
+			ShaderVariable var = m_GlobalVariables.Where (s => s.VariableName == name).FirstOrDefault ();
+			if (var == null) {
+				return false;
+			}
 			return this.m_GlobalVariables.Remove (var);
 		}
 
