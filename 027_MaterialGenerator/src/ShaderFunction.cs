@@ -777,6 +777,10 @@ namespace MaterialGenerator
                 {
                     throw new ShaderGenerateException( "GetResultTypeMultiplyMatrix called for matricies of differnt order" );
                 }
+                else if ( GetMatrixColumns( value1 ) != GetMatrixRows( value2 ) )
+                {
+                    return Types.None;
+                }
                 else if ( GetMatrixRows( value1 ) == 2 && GetMatrixColumns( value2 ) == 2 )
                 {
                     return resultOrder == EMaterialGeneratorMatrixOrder.col_major ? Types.Float2x2 : Types.Float2x2RowMajor;
