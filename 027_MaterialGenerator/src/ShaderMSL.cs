@@ -103,6 +103,9 @@ namespace MaterialGenerator {
             ShaderFunctionMSL mslMain = (ShaderFunctionMSL)m_MainFunction;
 
             // Setting the flag makes sure the closing brace is written after these macros.
+            if (!uniformBlockDeclared && (mslMain.UsesExposure() || mslMain.UsesIBL()))
+                code += (IsVS ? "struct LocalUniformsVS\n{\n" : "struct LocalUniformsPS\n{\n");
+
             if (mslMain.UsesExposure()) {
                 code += "\tEXPOSURE_UNIFORMS\n";
                 uniformBlockDeclared = true;
@@ -147,7 +150,7 @@ namespace MaterialGenerator {
 
                 pos = tmp.LastIndexOf(".") + 1;
                 {
-                    string basename = tmp.Substring(0, tmp.Length - pos);
+                    string basename = tmp.Substring(0, pos > 0 ? pos - 1 : tmp.Length);
 
                     if (code.Contains(m_MainFunction.FunctionName))
                         code = code.Replace(m_MainFunction.FunctionName, basename + "_" + m_MainFunction.FunctionName);
