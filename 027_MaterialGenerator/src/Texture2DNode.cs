@@ -184,6 +184,10 @@ namespace MaterialGenerator
 					}		
 					m_TextureGUID = value;
 				}
+				else
+				{
+					m_TextureGUID = string.Empty;
+				}
 
 				if(!hasResource)
 				{
