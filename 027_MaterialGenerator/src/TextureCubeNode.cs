@@ -97,6 +97,10 @@ namespace MaterialGenerator
 					}		
 					m_TextureGUID = value;
 				}
+				else
+				{
+					m_TextureGUID = string.Empty;
+				}
 
 				if(!hasResource)
 				{
