@@ -97,6 +97,10 @@ namespace MaterialGenerator
                     
                    
                 }
+                else
+                {
+                    m_TextureGUID = string.Empty;
+                }
                 if( ! found )
                 {
                     if (Image != null)
@@ -296,6 +300,8 @@ namespace MaterialGenerator
 
             ShaderVariable uvInput = null;
             uvInput = AddUvInputVariable(effect, func);
+            if (uvInput == null)
+                return false;
 
             // texture output code
             if (m_Output1RGB.Connected || m_Output1A.Connected || m_Output2RGB.Connected || m_Output2A.Connected)
