@@ -205,7 +205,7 @@ namespace LSMaterialPlugin
 
                     m_CameraFar = Math.Max(100.0f, m_CameraFar);
                     // This call receives m_CameraFar, the far distance computed above.
-                    Module1.CameraSetFieldOfView((ls.CameraController*)m_Camera, m_CameraFar);
+                    Module1.CameraSetClipPlanes((ls.CameraController*)m_Camera, 0.01f, m_CameraFar);
                 }
                 else
                 {
