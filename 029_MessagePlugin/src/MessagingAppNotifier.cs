@@ -60,6 +60,8 @@ namespace MessagePlugin
 
       NotifyMessagingAppForm notifyForm = new NotifyMessagingAppForm();
       notifyForm.Control.MessageText = msg.FullMessage;
+      // The text as shown, to tell afterwards whether the user changed it.
+      string shownText = notifyForm.Control.MessageText;
       
       List<string> roomNames = new List<string>();
       foreach (MessagingAppRoom room in m_MessagingAppSettings.Rooms)
@@ -102,6 +104,8 @@ namespace MessagePlugin
           request.ContentType = "application/json";
 
           string text = "Message from " + Environment.MachineName;
+          // The message itself is posted, or the dialog's text when the user changed it.
+          string messageText = notifyForm.Control.MessageText == shownText ? msg.Message : notifyForm.Control.MessageText;
           // ExtraInfo is HTML-encoded first, then JSON-escaped, because it is inserted into a
           // string literal.
           string extraInfoText = System.Net.WebUtility.HtmlEncode( msg.ExtraInfo );
@@ -122,7 +126,7 @@ namespace MessagePlugin
           string json = "{\"channel\":\"" + targetRoom.Id + "\"" +
                         ", \"text\":\"" + text + "\"" + 
                         ", \"attachments\": [ {\"fallback\": \"Editor Message\", \"color\":\"" + color + "\"" +
-                        ",\"fields\":[{ \"title\":\"Message\", \"value\": \"" + EscapeJson(msg.Message) + "\"}" + 
+                        ",\"fields\":[{ \"title\":\"Message\", \"value\": \"" + EscapeJson(messageText) + "\"}" + 
                         ", { \"title\":\"Type\", \"short\": true, \"value\": \"" + msg.Type.ToString() + "\"}" + 
                         ", { \"title\":\"Extra Info\", \"value\": \"" + extraInfoText + "\"} ]} ]}";
           using (var streamWriter = new StreamWriter(request.GetRequestStream()))
