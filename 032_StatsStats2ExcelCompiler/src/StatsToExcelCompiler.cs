@@ -32,9 +32,8 @@ namespace Stats.Stats2ExcelCompiler
 		{
 			if (copyFieldHeaders)
 			{
-				// Header cells come in dictionary order, unsorted, while row cells are sorted by
-				// Index, so columns line up only if those orders agree.
-				stats.StatObjectDefinition.Container.Items.Values.Where(item => !item.IsInternal).ToList().ForEach(field => {
+				// Header cells are sorted by Index, as row cells are, so columns line up.
+				stats.StatObjectDefinition.Container.Items.Values.Where(item => !item.IsInternal).OrderBy(item => item.Index).ToList().ForEach(field => {
 					writer.Write(field.DisplayName);
 					writer.Write("\t");
 				});
