@@ -8,7 +8,7 @@ using StatsDataModel.Stats.Fields;
 public class StringEquipmentFieldCompiler : EquipmentFieldCompiler
 {
 	private const string equipmentGroupTag = "add equipmentgroup";
-	private const string newEntryTag = "new equipment entry";
+	private const string newEntryTag = "add equipment entry";
 
 	public StringEquipmentFieldCompiler(StatsDataModel.Stats.Fields.StatObjectField statObjectField)
 		:
