@@ -80,9 +80,9 @@ namespace Stats.StatsCompiler.StatObject
             }
 
             StatObjectField rowChanceField = null;
-            // RowChance only needs to exist, content or not, for the boost group header to be
+            // RowChance must exist and have content for the boost group header to be
             // written.
-            if (statObject.Container.Items.TryGetValue(RowChanceFieldName, out rowChanceField))
+            if (statObject.Container.Items.TryGetValue(RowChanceFieldName, out rowChanceField) && !rowChanceField.IsContentEmpty)
             {
                 streamWriter.WriteLine(string.Format("{0} {1}", BoostGroupTag, ((IntegerStatObjectField)rowChanceField).Value));
 
