@@ -35,8 +35,8 @@ public sealed class TreasureGroupStatObjectCompiler : StatObjectCompiler
 	private void Compile(StreamWriter streamWriter, string compiledString, string fieldExportType)
 	{
 		var statFields = this.statObject.Container.Items.Values.Where((StatObjectField field) => field.StatObjectFieldDefinition.ExportType == fieldExportType).OrderBy((StatObjectField field) => field.Index).Select((StatObjectField field) => StatObjectFieldCompilerFactory<Field.TreasureGroup.TreasureGroupFieldCompiler>.Create(field).GetCompiledString()).Where((string item) => item != null).ToArray();
-		// A group with no compiled fields writes nothing rather than an empty line.
-		if (statFields.Any())
+		// A group with fewer than two compiled fields writes nothing rather than a partial line.
+		if (statFields.Length >= 2)
 		{
 			// The array fills the format's placeholders, so only the first two compiled strings
 			// appear in the line.
