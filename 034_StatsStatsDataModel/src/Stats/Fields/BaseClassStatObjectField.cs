@@ -179,7 +179,7 @@ namespace Stats.StatsDataModel.Stats.Fields
     public override bool TryParse(string stringValue)
     {
       // Accepts any string and never fails.
-      baseClassName = stringValue;
+      BaseClassName = stringValue;
       return true;
     }
 
