@@ -28,9 +28,9 @@ namespace Stats.StatsDataModel.Stats.Fields
 
 		public override bool HasInhertitableValues => true;
 
-		public override string ValueAsString => Value?.ToString() ?? string.Empty;
+		public override string ValueAsString => Value?.ToString(CultureInfo.InvariantCulture) ?? string.Empty;
 
-		public override string UnderlyingValueAsString => Value?.ToString() ?? string.Empty;
+		public override string UnderlyingValueAsString => Value?.ToString(CultureInfo.InvariantCulture) ?? string.Empty;
 
 		public FloatStatObjectField(FloatStatObjectFieldDefinition definition)
 			: base(definition)

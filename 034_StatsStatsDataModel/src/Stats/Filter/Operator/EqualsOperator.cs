@@ -28,9 +28,9 @@ namespace Stats.StatsDataModel.Stats.Filter.Operator
       double l;
       double r;
 
-      // Numbers compare by value, so "1.0" equals "1", with parsing in the current culture. If
+      // Numbers compare by value, so "1.0" equals "1", with parsing in the invariant culture. If
       // either side is not a number, the texts are compared ordinally, ignoring case.
-      if (double.TryParse(left, out l) && double.TryParse(right, out r))
+      if (TryParseNumber(left, out l) && TryParseNumber(right, out r))
       {
         return l.Equals(r);
       }

@@ -24,7 +24,7 @@ namespace Stats.StatsDataModel.Stats.Filter.Operator
 
       // Numeric only. If either side does not parse, the result is false, so text values never
       // pass. "10" is greater than "9" here.
-      return double.TryParse(left, out l) && double.TryParse(right, out r) && l > r;
+      return TryParseNumber(left, out l) && TryParseNumber(right, out r) && l > r;
     }
 
     #endregion

@@ -24,7 +24,7 @@ namespace Stats.StatsDataModel.Stats.Filter.Operator
 
       // Numeric only. Unparsable input gives false, so a value can fail both this and
       // GreaterThanOperator.
-      return double.TryParse(left, out l) && double.TryParse(right, out r) && l < r;
+      return TryParseNumber(left, out l) && TryParseNumber(right, out r) && l < r;
     }
 
     #endregion

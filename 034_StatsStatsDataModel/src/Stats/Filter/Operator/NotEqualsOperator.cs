@@ -27,7 +27,7 @@ namespace Stats.StatsDataModel.Stats.Filter.Operator
 
       // Exact complement of EqualsOperator for the same inputs: numeric when both sides parse,
       // otherwise ordinal text ignoring case.
-      if (double.TryParse(left, out l) && double.TryParse(right, out r))
+      if (TryParseNumber(left, out l) && TryParseNumber(right, out r))
       {
         return !l.Equals(r);
       }

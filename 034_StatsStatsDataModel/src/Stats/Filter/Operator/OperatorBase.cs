@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Stats.StatsDataModel.Stats.Filter.Operator
 {
   /// <summary>
@@ -32,6 +34,18 @@ namespace Stats.StatsDataModel.Stats.Filter.Operator
     /// left is the field value and right is the filter text.
     /// </summary>
     public abstract bool GetResult(string left, string right);
+
+    #endregion
+
+    #region Protected
+
+    /// <summary>
+    /// Numbers are read in the invariant culture, as field values show them.
+    /// </summary>
+    protected static bool TryParseNumber(string text, out double number)
+    {
+      return double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number);
+    }
 
     #endregion
 
