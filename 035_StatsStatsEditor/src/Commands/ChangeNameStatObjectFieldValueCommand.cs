@@ -67,7 +67,16 @@ namespace Stats.StatsEditor.Commands
             // The stat is re-keyed under the new name; the grid's cell refuses an empty or taken
             // name before this command is made.
             m_StatObjectField.Owner.Owner.Owner.Items.Remove(oldName);
-            m_StatObjectField.Owner.Owner.Owner.Items.Add(m_NewValue, m_StatObjectField.Owner.Owner);
+            try
+            {
+                m_StatObjectField.Owner.Owner.Owner.Items.Add(m_NewValue, m_StatObjectField.Owner.Owner);
+            }
+            catch
+            {
+                m_StatObjectField.Owner.Owner.Owner.Items.Add(oldName, m_StatObjectField.Owner.Owner);
+                m_StatObjectField.StatObjectName = oldName;
+                throw;
+            }
             
             if (oldSubStats != null)
             {
