@@ -98,7 +98,8 @@ namespace Stats.StatsEditor.Commands
             // The swap comes before the order is set, so the new order is written to the column
             // that is now sorting.
             SwapSortFields();
-            m_Stats.SortingFieldDefinition.SortOrder = m_NewSortOrder;
+            if (null != m_Stats.SortingFieldDefinition)
+                m_Stats.SortingFieldDefinition.SortOrder = m_NewSortOrder;
             Sort();
         }
 
@@ -109,7 +110,8 @@ namespace Stats.StatsEditor.Commands
         {
             // Undo runs Do's steps in reverse: the old order goes back onto the current sorting
             // column first, and then the previous column is swapped back in.
-            m_Stats.SortingFieldDefinition.SortOrder = m_OldSortOrder;
+            if (null != m_Stats.SortingFieldDefinition)
+                m_Stats.SortingFieldDefinition.SortOrder = m_OldSortOrder;
             SwapSortFields();
             Sort();
             base.Undo();
@@ -122,7 +124,8 @@ namespace Stats.StatsEditor.Commands
         {
             base.Redo();
             SwapSortFields();
-            m_Stats.SortingFieldDefinition.SortOrder = m_NewSortOrder;
+            if (null != m_Stats.SortingFieldDefinition)
+                m_Stats.SortingFieldDefinition.SortOrder = m_NewSortOrder;
             Sort();
         }
 
