@@ -142,15 +142,16 @@ namespace Stats.StatsEditor.Forms
 
         public void ShowAllWindows()
 		{
-			// The set is never cleared, so every window hidden in earlier rounds is shown again
-			// too.
+			// Only windows still owned by the docking manager are shown, and the set is cleared
+			// afterwards.
 			foreach (var wnd in m_HiddenFloatingWindows)
 			{
-				if (m_HiddenFloatingWindows.Contains(wnd))
+				if (this.DockingManager.FloatingWindows.Contains(wnd))
 				{
 					wnd.Show();
 				}
 			}
+			m_HiddenFloatingWindows.Clear();
 
 			Show();
 		}
