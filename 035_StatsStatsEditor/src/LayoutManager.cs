@@ -152,6 +152,11 @@ namespace Stats.StatsEditor
                 {
                     var definitionName = Path.GetFileName(definitionPresetDir);
                     var definition = StatObjectDefinitionManager.Instance.Container.Items.Values.FirstOrDefault(item => item.Name == definitionName);
+                    if (definition == null)
+                    {
+                        continue;
+                    }
+
                     if (!this.Presets.ContainsKey(definition))
                     {
                         this.Presets.Add(definition, new Dictionary<string, StatObjectDefinitionPreset>());
