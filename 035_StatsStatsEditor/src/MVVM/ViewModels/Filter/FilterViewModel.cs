@@ -70,11 +70,12 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Filter
         public ICommand ClearFilterCommand => new DelegateCommand(ClearFilter);
 
         /// <summary>
-        /// Goes through the document's command stack so clearing the filter can be undone. This
-        /// requires an active document.
+        /// Goes through the document's command stack so clearing the filter can be undone. Without
+        /// an active document it does nothing.
         /// </summary>
         private void ClearFilter(object obj)
         {
+            if (ActiveDocument == null) return;
             ActiveDocument.Commands.Do(new ChangeStatsFilterCommand(ActiveDocument.Stats, null));
         }
 
@@ -134,11 +135,13 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Filter
                 conditionVm.CommitChanges();
                 if (conditionVm.Model.IsValid)
                 {
-                    filter.Conditions.Add(conditionVm.Model);
+                    filter.Conditions.Add(conditionVm.Model.Clone());
                 }
             }
 
-            // Applied as a command so it can be undone; ActiveDocument must be set.
+            // Applied as a command so it can be undone; without an active document nothing is
+            // applied.
+            if (ActiveDocument == null) return;
             ActiveDocument.Commands.Do(new ChangeStatsFilterCommand(ActiveDocument.Stats, filter));
         }
     }
