@@ -119,6 +119,7 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats.Enumerations {
 				// Rebuilds the list only when an entry was added or removed, ordered by model
 				// index. The selection then moves back to the first entry.
 				Items = new List<EnumerationValueViewModel>(m_Enumerations.Values.OrderBy(item => item.Model.Index));
+				Search(SearchString);
 				SelectedItem = Items.FirstOrDefault();
 			}
 
@@ -162,9 +163,9 @@ namespace Stats.StatsEditor.MVVM.ViewModels.Stats.Enumerations {
 				};
 				var command = new AddEnumerationCommand(Document.EnumerationModel, newEnumerationModel);
 				Document.Commands.Do(command);
-				// Relies on the command having raised the modified-status event, which re-syncs
-				// Items. If the entry is missing, First throws and the failure is reported.
-				var defaultItemViewModel = Items.First(item => item.Model.Name == newEnumerationModel.Name);
+				// The command's modified-status event has re-synced the list. The unfiltered list is
+				// searched, so an active search does not hide the new entry.
+				var defaultItemViewModel = m_Items.First(item => item.Model.Name == newEnumerationModel.Name);
 				SelectedItem = defaultItemViewModel;
 			}
 			catch (Exception e) {
