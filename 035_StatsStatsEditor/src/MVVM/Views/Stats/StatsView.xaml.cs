@@ -241,7 +241,7 @@ namespace Stats.StatsEditor.MVVM.Views.Stats
         {
             // Each time the items source is rebuilt, rows are ordered by their VisibleIndex, so
             // the displayed order follows the model order. Drag and drop relies on this order.
-            CollectionView.SortDescriptions.Add(new SortDescription("VisibleIndex", ListSortDirection.Ascending));
+            CollectionView?.SortDescriptions.Add(new SortDescription("VisibleIndex", ListSortDirection.Ascending));
 
             var binding = new Binding
             {
@@ -343,6 +343,7 @@ namespace Stats.StatsEditor.MVVM.Views.Stats
             var contentTemplates = ((DataTemplate[])FindResource("CellContentTemplates")).ToDictionary(
                 e => e.DataType as System.Type);
 
+            DataGrid.Columns.Clear();
             for (int i = 0; i < statObjectDefinitionViewModel.Items.Count; i++)
             {
                 var currentItemType = statObjectDefinitionViewModel.Items[i].GetType();
@@ -371,8 +372,7 @@ namespace Stats.StatsEditor.MVVM.Views.Stats
                 DataGrid.Columns.Add(column);
             }
             
-            // Column i is taken to be the one created above for Items[i]. This holds only while
-            // the grid had no columns before this call.
+            // Column i is the one created above for Items[i], since the old columns were cleared.
             for (int i = 0; i < statObjectDefinitionViewModel.Items.Count; i++)
             {
                 if (DataGrid.Columns[i] is Controls.DataGridColumn column)
@@ -615,6 +615,7 @@ namespace Stats.StatsEditor.MVVM.Views.Stats
                 // The index is taken from dataGrid.Items, which is the filtered and sorted view,
                 // not the underlying list.
                 m_DraggableItemIndex = dataGrid.Items.IndexOf(draggableRow.DataContext);
+                m_DropTargetIndex = m_DraggableItemIndex;
                 m_IsDragging = true;
             }
         }
@@ -637,7 +638,7 @@ namespace Stats.StatsEditor.MVVM.Views.Stats
         {
             // Reordering is refused while a sort is active, because view indices would not reflect
             // VisibleIndex order. An equal source and target means no move.
-            if (m_DraggableItemIndex != m_DropTargetIndex && !IsSorted)
+            if (m_IsDragging && m_DraggableItemIndex != m_DropTargetIndex && !IsSorted)
             {
                 // The command receives { source index, target index } in that order.
                 var indexes = new int[2]{ m_DraggableItemIndex, m_DropTargetIndex };
