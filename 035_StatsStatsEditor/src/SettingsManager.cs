@@ -245,8 +245,8 @@ namespace Stats.StatsEditor
                 {
                     // double.Parse(null) throws when an attribute is missing; the catch below then
                     // resets the file to the default config.
-                    MainWindowHeight = double.Parse(windowDimension.Attribute(HeightTag)?.Value);
-                    MainWindowWidth = double.Parse(windowDimension.Attribute(WidthTag)?.Value);
+                    MainWindowHeight = double.Parse(windowDimension.Attribute(HeightTag)?.Value, System.Globalization.CultureInfo.InvariantCulture);
+                    MainWindowWidth = double.Parse(windowDimension.Attribute(WidthTag)?.Value, System.Globalization.CultureInfo.InvariantCulture);
                     MainWindowState = (WindowState) System.Enum.Parse(typeof (WindowState), windowDimension.Attribute(StateTag)?.Value);
                 }
                 // The window dimensions above are already applied before the docking layout is
