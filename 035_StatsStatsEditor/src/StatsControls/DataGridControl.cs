@@ -28,8 +28,8 @@ namespace StatsControls
         }
 
         /// <summary>
-        /// The default ObservableHashSet is created once in the metadata, so every grid that never
-        /// sets SelectedObjects shares that same instance.
+        /// The default ObservableHashSet is created once in the metadata and shared, so each grid
+        /// sets its own instance in the constructor.
         /// </summary>
         public static DependencyProperty SelectedObjectsProperty =
             DependencyProperty.Register("SelectedObjects", typeof(ObservableHashSet<object>), typeof(DataGridControl),
@@ -63,6 +63,7 @@ namespace StatsControls
                     oldSelectedStat.CollectionChanged -= dataGrid.SelectedObjecsCollectionChanged;
                 }
 
+                var newObjects = dataGrid.SelectedObjects?.ToList();
                 dataGrid.SelectedItems.Clear();
 
                 var newSelectedStat = args.NewValue as INotifyCollectionChanged;
@@ -70,8 +71,8 @@ namespace StatsControls
                 {
                     newSelectedStat.CollectionChanged += dataGrid.SelectedObjecsCollectionChanged;
 
-                    // This reads the property value, which by now equals args.NewValue.
-                    foreach (var obj in dataGrid.SelectedObjects)
+                    // Uses the contents of the new set as they were before the grid was cleared.
+                    foreach (var obj in newObjects)
                     {
                         dataGrid.SelectedItems.Add(obj);
                     }
@@ -238,6 +239,7 @@ namespace StatsControls
             SelectionChanged += OnSelectionChanged;
             CurrentChanged += OnCurrentChanged;
             PropertyChanged += OnPropertyChanged;
+            SetCurrentValue(SelectedObjectsProperty, new ObservableHashSet<object>());
 
             // The SelectAll binding comes from the Xceed base control. Hooking its Executed event
             // lets the selection command fire after Ctrl+A, which has no mouse-up that would
