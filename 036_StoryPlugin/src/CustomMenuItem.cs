@@ -174,8 +174,8 @@ namespace StoryPlugin
 
                     ((INativeScintilla)m_Scintilla).SetFoldExpanded(line.Number, expand);
 
-                    // For a fold point on the last line, Next can be null, which would throw here.
-                    while (l2.Next.FoldLevel == line.FoldLevel + 1)
+                    // For a fold point on the last line, Next can be null, so the scan stops there.
+                    while (l2.Next != null && l2.Next.FoldLevel == line.FoldLevel + 1)
                     {
                         l2 = l2.Next;
                         l2.IsVisible = expand;
