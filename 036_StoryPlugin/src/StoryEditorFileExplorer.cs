@@ -185,6 +185,7 @@ namespace StoryPlugin
             this.tvFileView.Size = new System.Drawing.Size(285, 307);
             this.tvFileView.TabIndex = 1;
             this.tvFileView.ContextMenuStrip = this.cmsNodeContexMenu;
+            this.tvFileView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.OnNodeMouseClicked);
             this.tvFileView.NodeMouseDoubleClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.OnNodeDoubleClicked);
             this.tvFileView.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.OnFileViewBeforeExpand);
             this.tvFileView.BeforeCollapse += new System.Windows.Forms.TreeViewCancelEventHandler(this.OnFileViewBeforeCollapse);
@@ -361,6 +362,15 @@ namespace StoryPlugin
 
         }
 
+        private void OnNodeMouseClicked(object sender, TreeNodeMouseClickEventArgs e)
+        {
+            // A right-click selects the clicked node, so the context menu acts on that node.
+            if (e.Button == MouseButtons.Right)
+            {
+                this.tvFileView.SelectedNode = e.Node;
+            }
+        }
+
         private void OnNodeDoubleClicked(object sender, TreeNodeMouseClickEventArgs e)
         {
             // Acts on SelectedNode, not e.Node; nodes whose Tag is not a script item are ignored.
@@ -409,8 +419,9 @@ namespace StoryPlugin
                     TreeNode targetNode = tv.GetNodeAt(targetPoint);
 
                     TreeNode draggedNode = e.Data.GetData(typeof(TreeNode)) as TreeNode;
-                    // Drops on empty space or onto the dragged node itself are ignored.
-                    if (targetNode != null && draggedNode != null && targetNode != draggedNode)
+                    // Drops on empty space, onto the dragged node itself or onto one of its
+                    // descendants are ignored.
+                    if (targetNode != null && draggedNode != null && targetNode != draggedNode && !IsAncestorNode(draggedNode, targetNode))
                     {
                         StoryEditorScriptItem droppedScriptItem = draggedNode.Tag as StoryEditorScriptItem; ;
                         StoryEditorScriptItem targetScriptItem = targetNode.Tag as StoryEditorScriptItem;
@@ -504,6 +515,7 @@ namespace StoryPlugin
                     if (!StoryEditorBackend.Instance.MoveGoalToCurrentMod(item.GetFile(), ref oldFilePath))
                     {
                         MessageBox.Show("Failed to move item '" + item.Name + "' to your mod.");
+                        return;
                     }
 
                     item.Owner = true;
@@ -524,6 +536,18 @@ namespace StoryPlugin
         #endregion
 
         #region utility functions
+
+        private bool IsAncestorNode(TreeNode ancestor, TreeNode node)
+        {
+            for (TreeNode current = node.Parent; current != null; current = current.Parent)
+            {
+                if (current == ancestor)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
 
         private TreeNode CreateFilterNode(String nodeName)
         {
