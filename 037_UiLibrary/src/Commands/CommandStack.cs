@@ -30,7 +30,8 @@ namespace UiLibrary.Commands
 
         /// <summary>
         /// Marker position at the last MarkAsClean; -1 means the clean state is the empty stack,
-        /// and it is reset to -1 when the commands above it are discarded.
+        /// and it is reset to -1 when the commands above it are discarded or a significant
+        /// command joins the one at it.
         /// </summary>
         int modifiedAnchor = -1;
 
@@ -196,6 +197,10 @@ namespace UiLibrary.Commands
             {
                 
                 command.Commands.Add(commands[stackMarker]);
+                if (modifiedAnchor == stackMarker && command.Significant)
+                {
+                    modifiedAnchor = -1;
+                }
                 c.RemoveAt(stackMarker);
             }
             c.Add(command);
