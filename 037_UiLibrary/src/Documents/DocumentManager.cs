@@ -243,17 +243,15 @@ namespace UiLibrary.Documents
                     if (P4Helper.Instance.SaveFile(saveFileDialog.FileName))
                     {
                         document.FileName = saveFileDialog.FileName;
-                        // The result of Save is not checked on this path, so true is returned once
-                        // the name is set.
-                        document.Save();
-                        return true;
+                        // The result of Save is returned on this path once the name is set.
+                        return document.Save();
                     }
                     ToolFramework.Instance.MessageService?.PostErrorMessage(string.Format("Can not save document {0}.", saveFileDialog.FileName));
                 }
                 else
                 {
                     document.FileName = saveFileDialog.FileName;
-                    document.Save();
+                    if (!document.Save()) { return false; }
                     P4Helper.Instance.CreateFile(document.FileName);
                     return true;
                 }
