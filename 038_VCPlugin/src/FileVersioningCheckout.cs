@@ -67,8 +67,14 @@ namespace VCPlugin
 
         public virtual void ExecuteSync(VersionControlException exception)
         {
-            // The exception argument is ignored here, so files are marked and the event still
-            // fires with whatever was gathered.
+            // A non-null exception is reported, so files are not marked and the event does not
+            // fire with partial results.
+            if (exception != null)
+            {
+                ToolFramework.Instance.MessageService.PostErrorMessage("An exception has been thrown while checking out: " + exception.Message + "\n\nStack Trace:\n" + exception.StackTrace);
+                return;
+            }
+
             var vcPlugin = ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>().GetPlugin<VersionControlPlugin>();
 
             // Checked-out files are marked before the status refresh is applied.
