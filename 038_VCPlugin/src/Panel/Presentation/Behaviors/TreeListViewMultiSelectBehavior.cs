@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Interactivity;
 using System.Windows.Media;
@@ -371,7 +372,7 @@ namespace VCPlugin.Panel.Presentation.Behaviors
                         break;
                 }
             }
-            else
+            else if (!(e.OriginalSource is ScrollBar) && FindVisualAncestor<ScrollBar>(e.OriginalSource as DependencyObject) == null)
             {
                 // Background clicked on TreeView
                 this.DeselectAll();
@@ -409,9 +410,10 @@ namespace VCPlugin.Panel.Presentation.Behaviors
             if (this.AnchorItem != null)
             {
                 // .. and select all in between
-                if (this.AnchorItem == treeViewItem)
+                if (this.AnchorItem == treeViewItem || !GetItems<TreeViewItem>(this.AssociatedObject, true).Contains(this.AnchorItem))
                 {
                     // Shift toward the anchor itself collapses the range to that one item.
+                    // An anchor hidden in a collapsed branch also starts over at the target.
                     this.SelectSingleItem(treeViewItem);
                 }
                 else
@@ -495,8 +497,9 @@ namespace VCPlugin.Panel.Presentation.Behaviors
         public void SelectSingleItem(TreeViewItem treeViewItem)
         {
             // Clearing must come before selecting, otherwise the new item would be cleared with
-            // the rest. Only items in expanded branches are cleared; hidden ones keep their flag.
+            // the rest. Items hidden in collapsed branches are cleared as well.
             this.DeselectAll();
+            DeselectAllGenerated(this.AssociatedObject);
 
             SetIsItemSelected(treeViewItem, true);
 
@@ -553,6 +556,21 @@ namespace VCPlugin.Panel.Presentation.Behaviors
             }
 
             return items;
+        }
+
+        /// <summary>
+        /// Deselects all generated items, including those in collapsed branches
+        /// </summary>
+        private static void DeselectAllGenerated(ItemsControl parentItem)
+        {
+            for (int i = 0; i < parentItem.Items.Count; i++)
+            {
+                if (parentItem.ItemContainerGenerator.ContainerFromIndex(i) is TreeViewItem item)
+                {
+                    SetIsItemSelected(item, false);
+                    DeselectAllGenerated(item);
+                }
+            }
         }
 
         /// <summary>
