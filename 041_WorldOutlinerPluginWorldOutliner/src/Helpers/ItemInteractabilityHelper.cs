@@ -111,16 +111,22 @@ namespace WorldOutlinerPlugin.WorldOutliner.Helpers
                     if (filteredInteractables != null && filteredInteractables.Count > 0)
                     {
                         // The previous block states are saved so that nested or outer blocks are
-                        // put back, not simply cleared. If the conversion throws, the restore
-                        // lines are skipped and both operations stay blocked.
+                        // put back, not simply cleared. The restore also runs when the
+                        // conversion throws.
                         bool prevSelectCommandsState = scrPlugin.GetIsOperationBlocked(EBlockableOperations.EBlockableOperations_SelectionCommands);
                         bool prevConvState = scrPlugin.GetIsOperationBlocked(EBlockableOperations.EBlockableOperations_EntityConversion);
-                        scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_SelectionCommands, true);
-                        scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_EntityConversion, true);
-                        MItemManager.Instance?.ConvertItemsToStatic(filteredInteractables);
-                        // Blocks are undone in reverse order of setting them.
-                        scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_EntityConversion, prevConvState);
-                        scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_SelectionCommands, prevSelectCommandsState);
+                        try
+                        {
+                            scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_SelectionCommands, true);
+                            scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_EntityConversion, true);
+                            MItemManager.Instance?.ConvertItemsToStatic(filteredInteractables);
+                        }
+                        finally
+                        {
+                            // Blocks are undone in reverse order of setting them.
+                            scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_EntityConversion, prevConvState);
+                            scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_SelectionCommands, prevSelectCommandsState);
+                        }
                     }
                 }
             }
@@ -148,15 +154,21 @@ namespace WorldOutlinerPlugin.WorldOutliner.Helpers
 
                     if (filteredSceneries != null && filteredSceneries.Count > 0)
                     {
-                        // Same save, block and restore order as MakeItemsStatic. An exception here
-                        // also leaves both operations blocked.
+                        // Same save, block and restore order as MakeItemsStatic, including the
+                        // restore when the conversion throws.
                         bool prevSelectCommandsState = scrPlugin.GetIsOperationBlocked(EBlockableOperations.EBlockableOperations_SelectionCommands);
                         bool prevConvState = scrPlugin.GetIsOperationBlocked(EBlockableOperations.EBlockableOperations_EntityConversion);
-                        scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_SelectionCommands, true);
-                        scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_EntityConversion, true);
-                        MItemManager.Instance?.ConvertItemsToInteractable(filteredSceneries);
-                        scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_EntityConversion, prevConvState);
-                        scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_SelectionCommands, prevSelectCommandsState);
+                        try
+                        {
+                            scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_SelectionCommands, true);
+                            scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_EntityConversion, true);
+                            MItemManager.Instance?.ConvertItemsToInteractable(filteredSceneries);
+                        }
+                        finally
+                        {
+                            scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_EntityConversion, prevConvState);
+                            scrPlugin.SetBlockOperation(EBlockableOperations.EBlockableOperations_SelectionCommands, prevSelectCommandsState);
+                        }
                     }
                 }
             }
