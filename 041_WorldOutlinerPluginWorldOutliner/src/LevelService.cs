@@ -35,6 +35,8 @@ namespace WorldOutlinerPlugin.WorldOutliner
             // flag stays on while the tree is built.
             var state = MLayerManager.Instance.IgnoreModifications;
             MLayerManager.Instance.IgnoreModifications = true;
+            try
+            {
             // activeSet is static and shared by EnsureLayers and EnsureEmptyLayers, so it is reset
             // for every build. Without this, a layer marked active in an earlier build would stop
             // any layer from being marked in this one.
@@ -78,14 +80,17 @@ namespace WorldOutlinerPlugin.WorldOutliner
                 levelLayer.IsActive = true;
             }
 
-            // The flag is cleared only if it was off on entry. A caller that had it on keeps it
-            // on.
-            if (!state)
-            {
-                MLayerManager.Instance.IgnoreModifications = false;
-            }
-
             return levelEntity;
+            }
+            finally
+            {
+                // The flag is cleared only if it was off on entry. A caller that had it on keeps it
+                // on.
+                if (!state)
+                {
+                    MLayerManager.Instance.IgnoreModifications = false;
+                }
+            }
         }
 
         /// <summary>
