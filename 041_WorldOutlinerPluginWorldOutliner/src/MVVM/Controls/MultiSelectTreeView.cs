@@ -607,9 +607,13 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.Controls
                 if (nextItem != null)
                 {
                     nextItem.BringIntoView();
-                    // A collapsed ancestor has no generated children, so descending further would
-                    // only find nulls. The walk stops here and leaves the node collapsed.
-                    if (!nextItem.IsExpanded) break;
+                    // A collapsed ancestor has no generated children, so it is expanded and laid
+                    // out before the walk descends further.
+                    if (!nextItem.IsExpanded && blockingItems.Count > 0)
+                    {
+                        nextItem.IsExpanded = true;
+                        nextItem.UpdateLayout();
+                    }
                 }
                 else
                 {
