@@ -53,9 +53,10 @@ namespace Editor.Tests
         }
 
         /// <summary>
-        /// Answers the modal dialog once it shows: picks the room and sends, or cancels.
+        /// Answers the modal dialog once it shows: writes the text if one is given, picks the room
+        /// and sends, or cancels.
         /// </summary>
-        static Timer AnswerDialog(string room, bool send)
+        static Timer AnswerDialog(string room, bool send, string text)
         {
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
@@ -67,6 +68,8 @@ namespace Editor.Tests
                 if (form == null)
                     return;
                 timer.Stop();
+                if (text != null)
+                    form.Control.MessageText = text;
                 form.Control.SelectedRoom = room;
                 if (send)
                     ((Button)form.AcceptButton).PerformClick();
@@ -81,12 +84,12 @@ namespace Editor.Tests
         /// Notifies on a thread of its own, whose message loop no other test has touched, and
         /// answers the dialog there.
         /// </summary>
-        static bool NotifyAnswered(MessagingAppNotifier notifier, MessageItem item, string room, bool send)
+        static bool NotifyAnswered(MessagingAppNotifier notifier, MessageItem item, string room, bool send, string text = null)
         {
             bool sent = false;
             var thread = new System.Threading.Thread(() =>
             {
-                using (AnswerDialog(room, send))
+                using (AnswerDialog(room, send, text))
                     sent = notifier.Notify(item);
             });
             thread.SetApartmentState(System.Threading.ApartmentState.STA);
@@ -123,6 +126,24 @@ namespace Editor.Tests
             Assert.Equal("Texture \"rock\" missing", (string)attachment["fields"][0]["value"]);
             Assert.Equal("Error", (string)attachment["fields"][1]["value"]);
             Assert.Equal("a &lt; b", (string)attachment["fields"][2]["value"]);
+        }
+
+        [Fact]
+        public void NotifyPostsTheTextTheUserWroteInTheDialog()
+        {
+            WriteSettings();
+            var notifier = new MessagingAppNotifier();
+            Assert.True(notifier.Init());
+
+            Task<HttpListenerContext> request = m_Listener.GetContextAsync();
+            Assert.True(NotifyAnswered(notifier, new MessageItem { Message = "Texture missing" }, "Tools", true, "Rock texture missing in Act 1"));
+
+            Assert.True(request.Wait(10000));
+            string body;
+            using (var reader = new StreamReader(request.Result.Request.InputStream))
+                body = reader.ReadToEnd();
+            request.Result.Response.Close();
+            Assert.Equal("Rock texture missing in Act 1", (string)JObject.Parse(body)["attachments"][0]["fields"][0]["value"]);
         }
 
         [Fact]
