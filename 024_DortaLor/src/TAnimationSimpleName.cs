@@ -60,7 +60,7 @@ namespace DortaLor
         {
             // Compares against other.ToString(), so any object whose text matches counts as equal,
             // and GetHashCode is not overridden to match.
-            return this.m_Value.Equals(other.ToString());
+            return other != null && string.Equals(this.m_Value, other.ToString());
         }
     }
 }
