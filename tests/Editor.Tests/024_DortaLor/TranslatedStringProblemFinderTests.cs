@@ -90,6 +90,37 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void AFailedSaveOnCloseKeepsThePanelOpenWithItsEdits()
+        {
+            string keys = WriteKeys("Dialogs.lsb", "bye\t\tGoodbye\tAlice\t\tFalse");
+            m_Plugin.CreatePanel(this);
+            TranslatedStringKeyPanel panel = m_Plugin.GetTranslatedStringKeyEditorForm().CreateTranslatedStringKeyPanel(keys);
+            string csv = Path.Combine(m_DataPath, "fix.csv");
+            File.WriteAllText(csv, "bye,\"Goodbye, then\",Alice\n");
+            panel.ImportFromCSV(csv);
+
+            // The key file is read-only, so the save the user asks for on closing fails.
+            File.SetAttributes(keys, FileAttributes.ReadOnly);
+            var answer = new Timer { Interval = 50 };
+            answer.Tick += (s, e) =>
+            {
+                Button yes = Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.OfType<Button>()).FirstOrDefault(b => b.Text.Replace("&", "") == "Yes");
+                if (yes == null)
+                    return;
+                answer.Stop();
+                yes.PerformClick();
+            };
+            answer.Start();
+            panel.Close();
+            answer.Dispose();
+            File.SetAttributes(keys, FileAttributes.Normal);
+
+            Assert.False(panel.IsDisposed);
+            Assert.True(panel.Dirty);
+            Assert.Equal("Goodbye, then", panel.GetTable().Rows.Find("bye")["Content"]);
+        }
+
+        [Fact]
         public void FindsKeysWithoutOrWithUnknownSpeakersAndOpensThemInTheEditor()
         {
             string known = WriteKeys("Speakers.lsb", "intro\t\tHi\tAlice\t\tFalse");
