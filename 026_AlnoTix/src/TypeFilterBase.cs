@@ -11,6 +11,7 @@ namespace AlnoTix
     public abstract class TypeFilterBase : EditableObjectFilter 
     {
         private ToolStripButton m_Button;
+        private Boolean m_RightMouseDown;
 
         public TypeFilterBase(String name, String description, Image image)
             : base(name, description, false, null)
@@ -51,6 +52,12 @@ namespace AlnoTix
 
     protected void Btn_CheckedClicked(System.Object sender, System.EventArgs unnamed001)
     {
+        // A right click also fires Click; the MouseDown handler has already set the state.
+        if (m_RightMouseDown)
+        {
+            m_RightMouseDown = false;
+            return;
+        }
         m_Button.Checked = !m_Button.Checked;
     }
 
@@ -58,6 +65,7 @@ namespace AlnoTix
     {
         // Right click forces this type back to shown and asks for every other type filter to be
         // cleared.
+        m_RightMouseDown = (e.Button == MouseButtons.Right);
         if (e.Button == MouseButtons.Right)
         {
             m_Button.Checked = true;
