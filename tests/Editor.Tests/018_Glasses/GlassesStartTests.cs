@@ -183,6 +183,17 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void LeavingTheFirstModeBeforeALevelIsLoaded_LeavesNoModeActive()
+        {
+            // As the grid panel's ruler button does: on, then back to the previous mode, which
+            // is none while no level has loaded.
+            InteractionModeService modes = m_Services.GetService<InteractionModeService>();
+            modes.Activate(new RecordingMode(null));
+            modes.ActivatePreviousInteractionMode();
+            Assert.Null(modes.CurrentInteractionMode);
+        }
+
+        [Fact]
         public unsafe void ThePickerShowsUnlessTheProjectArgumentNamesAProject()
         {
             string name = m_Project;
