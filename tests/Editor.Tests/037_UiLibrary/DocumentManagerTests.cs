@@ -197,6 +197,21 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void AChangeJoinedToTheSavedCommand_ModifiesTheNote_AndAZoomLikeOneDoesNot()
+        {
+            var manager = new DocumentManager();
+            var note = (NoteDocument)manager.OpenDocument(WriteNote("j.uinote", "a"));
+            note.Commands.Do(new Command("Cut", true, new AppendNoteCommand(note, "1")));
+            note.Commands.JoinAndDo(new AppendNoteCommand(note, "x"));
+            Assert.True(manager.SaveDocument(note));
+
+            note.Commands.JoinAndDo(new AppendNoteCommand(note, "z", significant: false));
+            Assert.False(note.IsModified);
+            note.Commands.JoinAndDo(new AppendNoteCommand(note, "y"));
+            Assert.True(note.IsModified);
+        }
+
+        [Fact]
         public void RevertingDropsTheChanges()
         {
             string path = WriteNote("r.uinote", "keep");
