@@ -491,6 +491,17 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ResetChosenOnACategoryRowOfTheSideBar_ChangesNothing()
+        {
+            MItem sword = Place<MItem>(m_SwordRoot, new Vector3(1, 0, 0));
+            sword.Opacity = 0.25f;
+            SideBarRow("Opacity", sword).Parent.Select();
+            SideBarForm form = (SideBarForm)typeof(SideBarService).GetField("m_SideBarForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ToolFramework.Instance.ServiceManagerInstance.GetService<SideBarService>());
+            form.MainPropertyGrid.ContextMenuStrip.Items["resetValueToolStripMenuItem"].PerformClick();
+            Assert.Equal(0.25f, sword.Opacity);
+        }
+
+        [Fact]
         public void AIBoundsTypedIntoTheRow_AreApplied_ABadTextChangesNothing_AndTheyAreSaved()
         {
             Guid id = Place<MScenery>(m_RockRoot, new Vector3(3, 0, 0)).GUID, other = Place<MScenery>(m_RockRoot, new Vector3(4, 0, 0)).GUID;
