@@ -459,7 +459,7 @@ namespace MaterialGenerator
 		}
 		public override string CreateInt(int xValue)
 		{
-			return xValue.ToString();
+			return xValue.ToString(CultureInfo.InvariantCulture);
 		}
 		public override string CreateInt2(int xValue, int yValue)
 		{
