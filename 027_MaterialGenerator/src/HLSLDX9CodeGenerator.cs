@@ -301,7 +301,7 @@ namespace MaterialGenerator
 		}
 		public override string		CreateInt( int xValue )
 		{
-			return xValue.ToString();
+			return xValue.ToString( System.Globalization.CultureInfo.InvariantCulture );
 		}
 		public override string		CreateInt2( int xValue, int yValue )
 		{
