@@ -877,9 +877,9 @@ namespace MaterialGenerator
 
         public override string Rcp(string value)
         {
-            // The result has no enclosing parentheses, so the caller must wrap it before using it
-            // inside a larger expression; "1.0 / a * b" would divide by a only.
-            return "1.0 / " + value;
+            // The result is wrapped in parentheses, so it can be placed inside a larger expression
+            // as is.
+            return "(1.0 / " + value + ")";
         }
 
         public override string Saturate(string value)
