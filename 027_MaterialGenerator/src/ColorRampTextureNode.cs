@@ -105,6 +105,10 @@ namespace MaterialGenerator
                     // UpdateMaterialFragmentNode reports that case as an error.
                     m_TextureGUID = value;
                 }
+                else
+                {
+                    m_TextureGUID = string.Empty;
+                }
 
                 if (textureValid == false)
                 {
