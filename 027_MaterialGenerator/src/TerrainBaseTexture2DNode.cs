@@ -68,8 +68,8 @@ namespace MaterialGenerator
       set
       {
         bool bSetTextureGuidToNull = false;
-        // Null and empty both skip the lookup and fall through to clearing the image, which also
-        // leaves the stored GUID unchanged.
+        // Null and empty both skip the lookup, clear the stored GUID and fall through to clearing
+        // the image.
         if ((value != String.Empty) && (value != null))
         {
           // Get resource
@@ -139,6 +139,10 @@ namespace MaterialGenerator
           }
 
           m_TextureGUID = value;
+        }
+        else
+        {
+          m_TextureGUID = String.Empty;
         }
 
         if (!bSetTextureGuidToNull)
