@@ -83,6 +83,31 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void GlslScaleBiasStaysWithinVersion150()
+        {
+            using (NodeGraph.NodeGraph graph = new NodeGraph.NodeGraph())
+            {
+                MaterialNode root = new MaterialNode();
+                ConstantFloatNode value = new ConstantFloatNode { X = 2.0f };
+                ScaleBiasNode scaleBias = new ScaleBiasNode();
+                graph.AddNode(root);
+                graph.AddNode(value);
+                graph.AddNode(scaleBias);
+                Assert.NotNull(graph.Connect(value.Outputs.First(), scaleBias.GetConnector(ConnectorType.Input, "Value")));
+                Assert.NotNull(graph.Connect(scaleBias.Outputs.First(), root.GetConnector(ConnectorType.Input, "Base Color")));
+
+                MaterialBuildResult result = MaterialBuilder.Build(root, "test", new ShaderCodeGenerator[] { new GLSLOGLCodeGenerator() });
+
+                Assert.Empty(result.Errors.Select(e => e.ErrorMessage));
+                string glsl = result.GetCode(EMaterialGeneratorType.eMatGenType_GLSL_OGL, EShaderType.eShaderType_StaticForward);
+                Assert.Contains("#version 150", glsl);
+                // fma() needs GLSL 4.00
+                Assert.DoesNotContain("fma(", glsl);
+                Assert.Contains("((2.0f) * (", glsl);
+            }
+        }
+
+        [Fact]
         public void SavedGraphLoadsAndGeneratesTheSameShaders()
         {
             string file = Path.Combine(Path.GetTempPath(), "material-graph-test.lsmg");
