@@ -69,7 +69,7 @@ namespace Stats.StatsCompiler.StatObject
                 streamWriter.WriteLine(ItemTypeFormatString, nameItem.StatObjectName,
                                        ((StringStatObjectField)colorField).Value,
                                        ((StringStatObjectField)overlayTextureField).Value,
-                                       ((FloatStatObjectField)valueMultiplierField).Value.Value.ToString("F3"), ((StringStatObjectField)firstItemTypeShiftField).Value,
+                                       ((FloatStatObjectField)valueMultiplierField).Value.Value.ToString("F3", System.Globalization.CultureInfo.InvariantCulture), ((StringStatObjectField)firstItemTypeShiftField).Value,
                                        ((StringStatObjectField)secondItemTypeShiftField).Value, ((StringStatObjectField)uiBorderIdField).Value);
             }
 
