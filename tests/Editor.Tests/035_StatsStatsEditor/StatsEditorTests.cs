@@ -161,6 +161,24 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void ReapplyingAnEditedFilterLeavesTheEarlierFilterToUndo()
+        {
+            var filterPanel = new FilterViewModel { ActiveDocument = m_Document };
+            filterPanel.AddNewFilterItemCommand.Execute(null);
+            var condition = filterPanel.Items.Single();
+            condition.SelectedCriteria = condition.Criterias.Single(criteria => criteria.FieldDefinition?.Name == "Name");
+            condition.SelectedOperator = condition.Operators.OfType<ContainsOperator>().Single();
+            condition.FilterText = "Sword";
+            filterPanel.ApplyCommand.Execute(null);
+
+            condition.FilterText = "Dagger";
+            filterPanel.ApplyCommand.Execute(null);
+            m_Document.Commands.Undo();
+
+            Assert.Equal("Sword", m_Document.Stats.Filter.Conditions.Single().FilterText);
+        }
+
+        [Fact]
         public void ActivePresetIsSavedAndAppliedToItsDefinitionOnTheNextStart()
         {
             var layouts = LayoutManager.Instance;
