@@ -179,6 +179,31 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void PresetsLoadPastTheFolderOfARemovedDefinition()
+        {
+            var layouts = LayoutManager.Instance;
+            var weapon = m_Document.Stats.StatObjectDefinition;
+            layouts.PresetsPath = Path.Combine(Path.GetDirectoryName(m_Fixture.ModsPath), "LayoutPresets");
+            var removed = Path.Combine(layouts.PresetsPath, "RemovedDefinition");
+            try
+            {
+                layouts.SavePreset(new StatObjectDefinitionPreset(weapon) { Name = "Wide" }.GetDefault(weapon));
+                Directory.CreateDirectory(removed);
+                layouts.Presets.Clear();
+
+                layouts.Load();
+
+                Assert.NotNull(layouts.FindPreset(weapon, "Wide"));
+            }
+            finally
+            {
+                Directory.Delete(removed);
+                layouts.ActivePresets.Clear();
+                layouts.Presets.Clear();
+            }
+        }
+
+        [Fact]
         public void ActivePresetIsSavedAndAppliedToItsDefinitionOnTheNextStart()
         {
             var layouts = LayoutManager.Instance;
