@@ -284,7 +284,7 @@ namespace StoryPlugin
                 Line lineToToggle = e.Line;
 
                 // Folding for functions
-                if (lineToToggle.Next.FoldLevel == e.Line.FoldLevel + 1)
+                if (lineToToggle.Next != null && lineToToggle.Next.FoldLevel == e.Line.FoldLevel + 1)
                 {
                     // The loop first steps to the next line, so the clicked header line itself
                     // always stays visible.
@@ -293,7 +293,7 @@ namespace StoryPlugin
                         lineToToggle = lineToToggle.Next;
                         lineToToggle.IsVisible = !lineToToggle.IsVisible;
                     }
-                    while (lineToToggle.Next.FoldLevel == e.Line.FoldLevel + 1);
+                    while (lineToToggle.Next != null && lineToToggle.Next.FoldLevel == e.Line.FoldLevel + 1);
                 }
             }
         }
