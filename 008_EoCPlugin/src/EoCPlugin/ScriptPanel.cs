@@ -544,7 +544,7 @@ namespace EoCPlugin
 					ScintillaNET.Line next = line;
 					// Walks every following line nested deeper than the fold point and shows or
 					// hides it to match the new fold state.
-					while (next.Next.FoldLevel > line.FoldLevel)
+					while (next.Next != null && next.Next.FoldLevel > line.FoldLevel)
 					{
 						next = next.Next;
 						next.IsVisible = expand;
@@ -590,9 +590,9 @@ namespace EoCPlugin
 				ScintillaNET.Line nextLine = e.Line;
 				// Toggles only the lines exactly one level deeper than the clicked fold point,
 				// stopping at the first line at any other level.
-				if (nextLine.Next.FoldLevel == e.Line.FoldLevel + 1)
+				if (nextLine.Next != null && nextLine.Next.FoldLevel == e.Line.FoldLevel + 1)
 				{
-					while (nextLine.Next.FoldLevel == e.Line.FoldLevel + 1)
+					while (nextLine.Next != null && nextLine.Next.FoldLevel == e.Line.FoldLevel + 1)
 					{
 						nextLine = nextLine.Next;
 						nextLine.IsVisible = !nextLine.IsVisible;
