@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using AlnoTix;
@@ -92,6 +93,17 @@ namespace Editor.Tests
             panel.Editor.InsertText(panel.Editor.TextLength, "n\", 2)\n");
             Assert.True(panel.SaveScript());
             Assert.EndsWith("\tDisplayText(__Me, \"Halt\\n\", 2)\n", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void CollapseAllFoldsTheLastEventUpToTheEndOfTheScript()
+        {
+            ScriptPanel panel = new ScriptEditorPanel().CreateScriptPanel(Path.Combine(m_Scripts, "Guard.charScript").Replace("\\", "/"));
+
+            ToolStripItem collapseAll = panel.Editor.ContextMenuStrip.Items.Cast<ToolStripItem>().First(item => item.Text == "Collapse All");
+            collapseAll.PerformClick();
+            Assert.True(panel.Editor.Lines[3].IsVisible);
+            Assert.False(panel.Editor.Lines[7].IsVisible);
         }
 
         [Fact]
