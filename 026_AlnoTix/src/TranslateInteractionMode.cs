@@ -280,7 +280,7 @@ namespace AlnoTix
 		{
 			if (e.Button == MouseButtons.None)
 			{
-				if (!m_Gizmo.Hidden)
+				if (m_Gizmo != null && !m_Gizmo.Hidden)
 				{
 					// mouse is moving without a button
 					Ray probeRay = Camera.WindowPointToRay(e.X, e.Y);
