@@ -177,7 +177,7 @@ namespace AlnoTix
 			// one axis is highlighted at a time.
 			if (e.Button == System.Windows.Forms.MouseButtons.None)
 			{
-				if(!m_Gizmo.Hidden)
+				if(m_Gizmo != null && !m_Gizmo.Hidden)
 				{
 					Ray r = Camera.WindowPointToRay(e.X, e.Y);
 					GizmoAxis hitAxis = (GizmoAxis)m_Gizmo.PickAxis(r);
