@@ -43,7 +43,7 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
             var editor = (JournalListEditor)sender;
             // Before the template is applied, OnApplyTemplate sets up the view.
             if (editor.m_LVAvailableItems != null)
-                editor.SortAndFilter(CollectionViewSource.GetDefaultView(e.NewValue));
+                SortAndFilter(CollectionViewSource.GetDefaultView(e.NewValue), editor.m_TextFilter);
         }
 
         public IEnumerable AvailableItems
@@ -262,9 +262,10 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
 
 
         /// <summary>
-        /// Sorts the available items by themselves and passes string items through the text filter.
+        /// Sorts the available items by themselves and passes string items through the text filter;
+        /// the selector editor's available items are set up the same way.
         /// </summary>
-        private void SortAndFilter(ICollectionView viewAvailableItems)
+        internal static void SortAndFilter(ICollectionView viewAvailableItems, TextFilter textFilter)
         {
             if (viewAvailableItems != null)
             {
@@ -281,7 +282,7 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
                     // always stay visible.
                     if (recipe is string str)
                     {
-                        return this.m_TextFilter.Filter(str);
+                        return textFilter.Filter(str);
                     }
                     return true;
                 };
@@ -300,7 +301,7 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
             {
                 // Sort and filter are set here on the view present when the template is applied,
                 // and on a later AvailableItems in OnAvailableItemsPropertyChanged.
-                SortAndFilter(this.LVAvailableItemsView);
+                SortAndFilter(this.LVAvailableItemsView, this.m_TextFilter);
                 this.m_LVAvailableItems.SelectionChanged += new SelectionChangedEventHandler(OnAvailableItemsSelectionChanged);
             }
 

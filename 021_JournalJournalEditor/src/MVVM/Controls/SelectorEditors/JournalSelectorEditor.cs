@@ -30,7 +30,7 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
             var editor = (JournalSelectorEditor)sender;
             // Before the template is applied, OnApplyTemplate sets up the view.
             if (editor.m_LVAvailableItems != null)
-                editor.SortAndFilter(CollectionViewSource.GetDefaultView(e.NewValue));
+                JournalListEditor.SortAndFilter(CollectionViewSource.GetDefaultView(e.NewValue), editor.m_TextFilter);
         }
 
         public IEnumerable AvailableItems
@@ -226,30 +226,6 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
             }
         }
 
-        /// <summary>
-        /// Sorts the available items by themselves and passes string items through the text filter.
-        /// </summary>
-        private void SortAndFilter(ICollectionView viewAvailableItems)
-        {
-            if (viewAvailableItems != null)
-            {
-                viewAvailableItems.SortDescriptions.Add(new SortDescription()
-                {
-                    Direction = ListSortDirection.Ascending
-                });
-
-                // Install filter for text-based filtering
-                viewAvailableItems.Filter = recipe =>
-                {
-                    if (recipe is string str)
-                    {
-                        return this.m_TextFilter.Filter(str);
-                    }
-                    return true;
-                };
-            }
-        }
-
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
@@ -259,7 +235,7 @@ namespace Journal.JournalEditor.MVVM.Controls.SelectorEditors
 
             // Unlike the list editor, there is no separate check for a missing list view; the view
             // property is then null, and so is the view.
-            SortAndFilter(this.LVAvailableItemsView);
+            JournalListEditor.SortAndFilter(this.LVAvailableItemsView, this.m_TextFilter);
         }
 
         protected virtual void OnFilterTextChanged(DependencyPropertyChangedEventArgs e)
