@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
@@ -1222,7 +1223,6 @@ namespace AlreRio
 
             int newVal, i;
             ICollection collection;
-            string s = null;
 
             MDialogConversionContext context = new MDialogConversionContext((IDialog)m_ParentOwnerPropertyEnum.Property.Value.Grid.Tag);
             collection = m_Info.TypeConverter.GetStandardValues(context);
@@ -1292,7 +1292,6 @@ namespace AlreRio
                                 }
                             }
 
-                            s = str;
                             break;
                         }
 
@@ -1307,18 +1306,7 @@ namespace AlreRio
                     SelectedIndex = newVal;
                     ImageIndex = newVal;
 
-                    i = 0;
-                    foreach (object item in collection)
-                    {
-                        if (i == newVal)
-                        {
-                            s = (string)item;
-                            break;
-                        }
-                        i++;
-                    }
-
-                    Text = s;
+                    Text = (string)collection.Cast<object>().ElementAt(newVal);
 
                     // A move that comes from the grid is committed as final every time. Other
                     // sources commit only in realtime mode and otherwise leave the change pending
