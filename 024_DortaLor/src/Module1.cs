@@ -45,41 +45,37 @@ internal partial class Module1
             // including one with no files, is mirrored and descended into.
             if (currFiles.Length == 1 && currFiles[0].EndsWith("ResourceBank.lsb"))
             {
-                if(currFiles[0].EndsWith("ResourceBank.lsb"))
+                string pakname = AlnoTix.FileSystem.GetDirectoryName(dir + @"\");
+                string basename = pakname;
+                if (knownPackages.Contains(pakname))
                 {
-
-                    string pakname = AlnoTix.FileSystem.GetDirectoryName(dir + @"\");
-                    string basename = pakname;
-                    if (knownPackages.Contains(pakname))
+                    // On a clash, suffixes start at 0, so a second "Foo" becomes "Foo_0", then
+                    // "Foo_1", until an unused name is found.
+                    int suffix = 0;
+                    do
                     {
-                        // On a clash, suffixes start at 0, so a second "Foo" becomes "Foo_0", then
-                        // "Foo_1", until an unused name is found.
-                        int suffix = 0;
-                        do
-                        {
-                            pakname = basename + "_" + suffix;
-                            suffix++;
+                        pakname = basename + "_" + suffix;
+                        suffix++;
 
-                        } while (knownPackages.Contains(pakname));
-                    }
-                    knownPackages.Add(pakname);
-                    contentDirPath = dir.Replace(@"Public\Main\Resources", @"Public\Main\Content");
-                    // Only the last occurrence of basename (the package folder itself) is renamed.
-                    int baseIndex = contentDirPath.LastIndexOf(basename);
-                    contentDirPath = contentDirPath.Substring(0, baseIndex) + "[PAK]_" + pakname + contentDirPath.Substring(baseIndex + basename.Length);
-                    if (!Directory.Exists(contentDirPath))
-                        Directory.CreateDirectory(contentDirPath);
-                    contentFilePath = contentDirPath + @"\" + pakname + ".lsb";
-                    // An existing read-only target is left in place; otherwise any existing file
-                    // is deleted first, since File.Copy without overwrite throws if the target
-                    // exists.
-                    if (!(File.Exists(contentFilePath) && (File.GetAttributes(contentFilePath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
-                    {
-                        if (File.Exists(contentFilePath))
-                            File.Delete(contentFilePath);
-                        File.Copy(currFiles[0], contentFilePath);
+                    } while (knownPackages.Contains(pakname));
+                }
+                knownPackages.Add(pakname);
+                contentDirPath = dir.Replace(@"Public\Main\Resources", @"Public\Main\Content");
+                // Only the last occurrence of basename (the package folder itself) is renamed.
+                int baseIndex = contentDirPath.LastIndexOf(basename);
+                contentDirPath = contentDirPath.Substring(0, baseIndex) + "[PAK]_" + pakname + contentDirPath.Substring(baseIndex + basename.Length);
+                if (!Directory.Exists(contentDirPath))
+                    Directory.CreateDirectory(contentDirPath);
+                contentFilePath = contentDirPath + @"\" + pakname + ".lsb";
+                // An existing read-only target is left in place; otherwise any existing file
+                // is deleted first, since File.Copy without overwrite throws if the target
+                // exists.
+                if (!(File.Exists(contentFilePath) && (File.GetAttributes(contentFilePath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
+                {
+                    if (File.Exists(contentFilePath))
+                        File.Delete(contentFilePath);
+                    File.Copy(currFiles[0], contentFilePath);
 
-                    }
                 }
             }
             else

@@ -515,12 +515,12 @@ namespace AlnoTix
             Entity l_selectedItem = null;
 
             l_stringMessage = l_message.text;
-            if (l_regex.IsMatch(l_stringMessage))
+            Match l_match = l_regex.Match(l_stringMessage);
+            if (l_match.Success)
             {
                 int i, j;
                 // The '<' and '>' are taken from the end of the regex match, which closes with the
                 // bracketed GUID.
-                Match l_match = l_regex.Match(l_stringMessage);
                 i = l_match.Index + l_match.Length - 38;
                 j = l_match.Index + l_match.Length - 1;
                 if (i != -1 && j != -1)
