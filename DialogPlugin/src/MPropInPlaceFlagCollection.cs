@@ -102,7 +102,7 @@ namespace AlreRio
 			Focus();
 		}
 
-		public virtual bool OnParentKeyDown(KeyEventArgs A_0)
+		public virtual bool OnParentKeyDown(KeyEventArgs e)
 		{
 			// The return value specifies whether the owner grid should process this key.
 			return false;
@@ -112,15 +112,15 @@ namespace AlreRio
 		{
 		}
 
-		public virtual bool GoToNextPropertyOnTab([MarshalAs(UnmanagedType.U1)] bool A_0)
+		public virtual bool GoToNextPropertyOnTab([MarshalAs(UnmanagedType.U1)] bool forward)
 		{
 			// On pressing Tab key we move to a new property. 
-			// The A_0 argument specifies the tab order. If true we move to "next" property else to "previous" one.
+			// The forward argument specifies the tab order. If true we move to "next" property else to "previous" one.
 
 			return true;
 		}
 
-		public virtual bool ScrollValueOnDoubleClick([MarshalAs(UnmanagedType.U1)] bool A_0, VisualHint.SmartPropertyGrid.ScrollValueOnDoubleClickSource A_1)
+		public virtual bool ScrollValueOnDoubleClick([MarshalAs(UnmanagedType.U1)] bool forward, VisualHint.SmartPropertyGrid.ScrollValueOnDoubleClickSource source)
 		{
 			return false;
 		}

@@ -245,7 +245,7 @@ namespace AlreRio
             }
         }
 
-        public virtual bool UsesSpeaker(MSpeakerList A_0)
+        public virtual bool UsesSpeaker(MSpeakerList speaker)
         {
             return false;
         }

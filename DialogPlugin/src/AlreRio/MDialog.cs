@@ -554,11 +554,11 @@ namespace AlreRio
             m_NativeDialog = null;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // The false path does no work, so only an explicit Dispose releases nodes and the
             // handle.
-            if (A_0)
+            if (disposing)
             {
                 Release();
             }

@@ -151,7 +151,7 @@ namespace AlreRio
             m_Name = name;
         }
     
-        public override bool CanResetValue(object A_0) 
+        public override bool CanResetValue(object component) 
         {
             return true;
         }
@@ -181,7 +181,7 @@ namespace AlreRio
             }
         }
 
-		public override object GetValue(object A_0)
+		public override object GetValue(object component)
 		{
             return m_Line;
         }
@@ -214,11 +214,11 @@ namespace AlreRio
 		/// Left empty, so a reset from the grid leaves the text unchanged even though CanResetValue
 		/// reports true.
 		/// </summary>
-		public override void ResetValue(object A_0)
+		public override void ResetValue(object component)
 		{
         }
 			
-		public override bool ShouldSerializeValue(object A_0)
+		public override bool ShouldSerializeValue(object component)
 		{
 			return true;
 		}
@@ -227,7 +227,7 @@ namespace AlreRio
 		/// Copies the rule and the text lines into the held entry, so the grid edits the same
 		/// object that GetValue returns.
 		/// </summary>
-		public override void SetValue(object __unnamed000, object value) 
+		public override void SetValue(object component, object value) 
 		{
             MTaggedText line = value as MTaggedText;
             m_Line.Rule = line.Rule;
