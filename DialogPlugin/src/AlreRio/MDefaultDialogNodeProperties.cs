@@ -127,11 +127,11 @@ namespace AlreRio
         {
         }
 
-        public override bool UsesSpeaker(MSpeakerList Speaker)
+        public override bool UsesSpeaker(MSpeakerList speaker)
         {
             // A speaker counts as used if it is the node's speaker, the addressed speaker, or
             // referenced by the game data.
-            if (((this.Speaker == Speaker.m_SpeakerSlotIndex) || (AddressedSpeaker == Speaker.m_SpeakerSlotIndex)) || GameData.UsesSpeaker(Speaker))
+            if (((this.Speaker == speaker.m_SpeakerSlotIndex) || (AddressedSpeaker == speaker.m_SpeakerSlotIndex)) || GameData.UsesSpeaker(speaker))
             {
                 return true;
             }
@@ -141,7 +141,7 @@ namespace AlreRio
                 {
                     // Flag parameters are compared as speaker slot indexes; a non-null ParamValue
                     // that is not a boxed int throws an InvalidCastException.
-                    if ((flag.ParamValue != null) && (((int)flag.ParamValue) == Speaker.m_SpeakerSlotIndex))
+                    if ((flag.ParamValue != null) && (((int)flag.ParamValue) == speaker.m_SpeakerSlotIndex))
                     {
                         return true;
                     }
@@ -151,7 +151,7 @@ namespace AlreRio
             {
                 foreach (IFlag flag in flags)
                 {
-                    if ((flag.ParamValue != null) && (((int)flag.ParamValue) == Speaker.m_SpeakerSlotIndex))
+                    if ((flag.ParamValue != null) && (((int)flag.ParamValue) == speaker.m_SpeakerSlotIndex))
                     {
                         return true;
                     }
