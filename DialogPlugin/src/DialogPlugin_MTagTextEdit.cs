@@ -480,17 +480,17 @@ namespace AlreRio
 
         public void SetHTMLText(string str)
         {
-            string text2 = " ";
+            string taggedText = " ";
             // Null or empty input is converted as a single space.
             if (!string.IsNullOrEmpty(str))
             {
-                text2 = str;
+                taggedText = str;
             }
-            string text = GlobalFunctions.TaggedTextToRtf(text2, false);
-            this.m_TextBox.Rtf = text;
+            string rtf = GlobalFunctions.TaggedTextToRtf(taggedText, false);
+            this.m_TextBox.Rtf = rtf;
             // The index comes from the RTF markup length, which is longer than the visible text,
             // so the caret is placed after the last character.
-            this.m_TextBox.Select(text.Length - 1, 0);
+            this.m_TextBox.Select(rtf.Length - 1, 0);
         }
 
         public string GetHTMLText()
@@ -615,23 +615,22 @@ namespace AlreRio
         {
             if (!this.m_BlockChange)
             {
-                uint num = 0;
+                uint fontStyle = 0;
                 // The bits match FontStyle: Bold 1, Italic 2, Underline 4. For example, bold with
                 // underline gives 5.
-                uint num2 = !this.m_Bold.Checked ? ((uint)0) : ((uint)1);
-                num |= num2;
+                fontStyle |= !this.m_Bold.Checked ? ((uint)0) : ((uint)1);
                 if (this.m_Italic.Checked)
                 {
-                    num |= 2;
+                    fontStyle |= 2;
                 }
                 if (this.m_Underline.Checked)
                 {
-                    num |= 4;
+                    fontStyle |= 4;
                 }
                 // SelectionFont is null when the selection mixes fonts. In that case the box's own
                 // font is used as the base.
                 Font font = this.m_TextBox.SelectionFont ?? this.m_TextBox.Font;
-                this.m_TextBox.SelectionFont = new Font(font, (FontStyle)((int)num));
+                this.m_TextBox.SelectionFont = new Font(font, (FontStyle)fontStyle);
             }
         }
 

@@ -162,10 +162,10 @@ internal class GlobalFunctions
 		string fontTagStart = "<font color=rgb(";
 		string blackFontTag = "<font color=rgb(0,0,0)>";
 		string result;
-		int num = str.IndexOf(fontTagStart, 0);
+		int tagStart = str.IndexOf(fontTagStart, 0);
 		string colorTable = "";
 		List<string> list = new List<string>();
-		if (num >= 0)
+		if (tagStart >= 0)
 		{
 			HashSet<string> hashSet = new HashSet<string>();
 			// Black is always entry 0 of the list, so colour tag k in the list becomes \cfk.
@@ -174,23 +174,23 @@ internal class GlobalFunctions
 			list.Add(blackFontTag);
 			do
 			{
-				int num2 = str.IndexOf(">", num);
+				int tagEnd = str.IndexOf(">", tagStart);
 				// For "<font color=rgb(255,0,0)>" the inner text is "255,0,0". The trailing ")>"
 				// is the 2 characters cut off in the line that builds the colour table.
-				string text = str.Substring(num, num2 - num + 1);
-				if (hashSet.Add(text))
+				string tag = str.Substring(tagStart, tagEnd - tagStart + 1);
+				if (hashSet.Add(tag))
 				{
-					list.Add(text);
+					list.Add(tag);
 				}
-				num = str.IndexOf(fontTagStart, num + 1);
+				tagStart = str.IndexOf(fontTagStart, tagStart + 1);
 			}
-			while (num >= 0);
+			while (tagStart >= 0);
 			colorTable = "{\\colortbl ;";
-			for (int num3 = 1; num3 < list.Count; num3++)
+			for (int colorIndex = 1; colorIndex < list.Count; colorIndex++)
 			{
-				string text2 = list[num3].Substring(fontTagStart.Length, list[num3].Length - 2 - fontTagStart.Length);
-				string[] array = text2.Split(',');
-				colorTable = colorTable + "\\red" + array[0] + "\\green" + array[1] + "\\blue" + array[2];
+				string rgbText = list[colorIndex].Substring(fontTagStart.Length, list[colorIndex].Length - 2 - fontTagStart.Length);
+				string[] rgb = rgbText.Split(',');
+				colorTable = colorTable + "\\red" + rgb[0] + "\\green" + rgb[1] + "\\blue" + rgb[2];
 				colorTable = colorTable + ";";
 			}
 			colorTable = colorTable + "}";
@@ -198,30 +198,30 @@ internal class GlobalFunctions
 		using (RichTextBox richTextBox = new RichTextBox())
 		{
 			richTextBox.Text = str;
-			string text3 = richTextBox.Rtf;
-			string text4 = GetRtfHeader(text3);
-			int length = text4.Length;
-			int num4 = text4.IndexOf("{\\fonttbl{");
-			if (num4 >= 0)
+			string rtf = richTextBox.Rtf;
+			string header = GetRtfHeader(rtf);
+			int length = header.Length;
+			int fontTableStart = header.IndexOf("{\\fonttbl{");
+			if (fontTableStart >= 0)
 			{
-				int num5 = text4.IndexOf("\\fcharset");
-				string text5 = "";
-				if (num5 >= 0)
+				int charsetStart = header.IndexOf("\\fcharset");
+				string charset = "";
+				if (charsetStart >= 0)
 				{
-					text5 = text4.Substring(num5);
-					int num6 = text5.IndexOf(" ");
-					text5 = text5.Substring(0, num6);
+					charset = header.Substring(charsetStart);
+					int charsetEnd = charset.IndexOf(" ");
+					charset = charset.Substring(0, charsetEnd);
 				}
 				if (addColorTags)
 				{
-					text4 = text4.Remove(num4);
+					header = header.Remove(fontTableStart);
 					// The font table is rebuilt with the caption font and the colour table is
 					// appended. This happens only when colour tags are wanted, because otherwise
 					// the tags are stripped.
-					text4 = text4 + "{\\fonttbl{\\f0\\fnil" + text5 + " " + SystemFonts.CaptionFont.Name + "; }" + colorTable + "}";
+					header = header + "{\\fonttbl{\\f0\\fnil" + charset + " " + SystemFonts.CaptionFont.Name + "; }" + colorTable + "}";
 				}
 			}
-			result = text4 + text3.Substring(length);
+			result = header + rtf.Substring(length);
 			// \fs17 is 8.5 pt in half-points; it is raised to 12 pt.
 			result = result.Replace("\\fs17", "\\fs24");
 			result = result.Replace("<b>", "\\b ");
@@ -234,10 +234,10 @@ internal class GlobalFunctions
 			// Closing font tags are dropped. The next \cf switch changes the colour, so RTF needs
 			// no closing mark.
 			result = result.Replace("</font>", "");
-			for (int num7 = 0; num7 < list.Count; num7++)
+			for (int colorIndex = 0; colorIndex < list.Count; colorIndex++)
 			{
-				string text6 = list[num7];
-				result = addColorTags ? result.Replace(text6, "\\cf" + num7 + " ") : result.Replace(text6, "");
+				string colorTag = list[colorIndex];
+				result = addColorTags ? result.Replace(colorTag, "\\cf" + colorIndex + " ") : result.Replace(colorTag, "");
 			}
 		}
 		return result;

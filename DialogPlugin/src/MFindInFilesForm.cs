@@ -681,12 +681,12 @@ namespace AlreRio
             var item = lvResults.HitTest(pos);
             if (item != null && item.Item != null)
             {
-                var index = item.Item;
-                var item2 = index.SubItems;
+                var listItem = item.Item;
+                var subItems = listItem.SubItems;
 
                 string[] items = new string[2];
-                items[0] = item2[3].Text; // full file path
-                items[1] = item2[1].Text; // UUID
+                items[0] = subItems[3].Text; // full file path
+                items[1] = subItems[1].Text; // UUID
 
                 var args = new MSearchResultArgs(items);
 

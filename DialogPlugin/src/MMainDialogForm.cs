@@ -2548,9 +2548,9 @@ namespace AlreRio
             }
 
             List<string> uuids = new List<string>();
-            foreach (MDialogNode node2 in nodes)
+            foreach (MDialogNode node in nodes)
             {
-                uuids.Add(node2.Properties.UUID);
+                uuids.Add(node.Properties.UUID);
             }
 
             m_CommandQueue.AddToQueue(new MAddNodesCommand(ActiveDialog, uuids, false));

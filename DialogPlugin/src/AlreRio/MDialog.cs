@@ -321,11 +321,11 @@ namespace AlreRio
         public virtual List<MInvalidFlagCombination> GetInvalidFlagCombinations()
         {
             List<MInvalidFlagCombination> list = new List<MInvalidFlagCombination>();
-            List<MDialogNode> list2 = new List<MDialogNode>();
+            List<MDialogNode> rootNodes = new List<MDialogNode>();
             // Root nodes are checked against a null parent. Every node then serves once as the
             // parent of its own children.
-            GetRootNodes(list2); // get a list of root nodes, they don't have a parent so we need to call them sperately
-            CheckFlagCombinations(null, list2, list);
+            GetRootNodes(rootNodes); // get a list of root nodes, they don't have a parent so we need to call them sperately
+            CheckFlagCombinations(null, rootNodes, list);
             foreach (var i in m_DialogNodes.Keys)
             {
                 MDialogNode nodeByUUID = GetNodeByUUID(i);
@@ -510,15 +510,15 @@ namespace AlreRio
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool ContainsFlag(List<IFlag> collection, IFlag flag1)
+        private bool ContainsFlag(List<IFlag> collection, IFlag flag)
         {
             MDialogConversionContext mDialogConversionContext = new MDialogConversionContext(this);
-            foreach (var flag2 in collection)
+            foreach (var candidate in collection)
             {
                 // A match needs equal Id, Name and parameter display string. One conversion
                 // context is shared by all comparisons.
-                if (flag2.Id.Equals(flag1.Id) && flag2.Name.Equals(flag1.Name) &&
-                    flag2.GetParamDisplayString(mDialogConversionContext).Equals(flag1.GetParamDisplayString(mDialogConversionContext)))
+                if (candidate.Id.Equals(flag.Id) && candidate.Name.Equals(flag.Name) &&
+                    candidate.GetParamDisplayString(mDialogConversionContext).Equals(flag.GetParamDisplayString(mDialogConversionContext)))
                 {
                     return true;
                 }
