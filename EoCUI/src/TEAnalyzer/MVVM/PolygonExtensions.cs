@@ -10,39 +10,39 @@ namespace EoCUI.TEAnalyzer.MVVM
         /// Area-weighted centroid of a simple polygon by the shoelace formula, e.g. the square
         /// (0,0),(2,0),(2,2),(0,2) gives (1,1).
         /// </summary>
-        public static Point GetCentroid(this Polygon obj)
+        public static Point GetCentroid(this Polygon polygon)
         {
             Point point = new Point(0.0, 0.0);
-            double num1 = 0.0;
-            int index2;
-            // Sums cross products of consecutive vertex pairs; the loop leaves index2 on the last
+            double crossSum = 0.0;
+            int i;
+            // Sums cross products of consecutive vertex pairs; the loop leaves i on the last
             // vertex for the closing edge.
-            for (index2 = 0; index2 < obj.Points.Count - 1; ++index2)
+            for (i = 0; i < polygon.Points.Count - 1; ++i)
             {
-                double x3 = obj.Points[index2].X;
-                double y3 = obj.Points[index2].Y;
-                double x4 = obj.Points[index2 + 1].X;
-                double y4 = obj.Points[index2 + 1].Y;
-                double num3 = x3 * y4 - x4 * y3;
-                num1 += num3;
-                point.X += (x3 + x4) * num3;
-                point.Y += (y3 + y4) * num3;
+                double x1 = polygon.Points[i].X;
+                double y1 = polygon.Points[i].Y;
+                double x2 = polygon.Points[i + 1].X;
+                double y2 = polygon.Points[i + 1].Y;
+                double cross = x1 * y2 - x2 * y1;
+                crossSum += cross;
+                point.X += (x1 + x2) * cross;
+                point.Y += (y1 + y2) * cross;
             }
             // Closing edge from the last vertex back to the first; an empty point list throws
             // here.
-            double x5 = obj.Points[index2].X;
-            double y5 = obj.Points[index2].Y;
-            double x6 = obj.Points[0].X;
-            double y6 = obj.Points[0].Y;
-            double num4 = x5 * y6 - x6 * y5;
-            double num5 = num1 + num4;
-            point.X += (x5 + x6) * num4;
-            point.Y += (y5 + y6) * num4;
-            // num6 is the signed area, negative for clockwise order; the sign cancels in the
+            double xLast = polygon.Points[i].X;
+            double yLast = polygon.Points[i].Y;
+            double xFirst = polygon.Points[0].X;
+            double yFirst = polygon.Points[0].Y;
+            double closingCross = xLast * yFirst - xFirst * yLast;
+            double twiceArea = crossSum + closingCross;
+            point.X += (xLast + xFirst) * closingCross;
+            point.Y += (yLast + yFirst) * closingCross;
+            // area is the signed area, negative for clockwise order; the sign cancels in the
             // division, but a zero-area polygon yields NaN or infinity.
-            double num6 = 0.5 * num5;
-            point.X /= 6.0 * num6;
-            point.Y /= 6.0 * num6;
+            double area = 0.5 * twiceArea;
+            point.X /= 6.0 * area;
+            point.Y /= 6.0 * area;
             return point;
         }
     }

@@ -377,86 +377,86 @@ namespace EoCUI.TEAnalyzer.MVVM.Views
             poly.MouseDown += Polygon_MouseDown;
 
             //Create Name
-            var text = new TextBlock();
-            text.FontSize = 25;
+            var nameText = new TextBlock();
+            nameText.FontSize = 25;
 
-            text.Text = triggerName;
-            text.Tag = guid;
-            text.Uid = "name";
-            text.IsHitTestVisible = false;
+            nameText.Text = triggerName;
+            nameText.Tag = guid;
+            nameText.Uid = "name";
+            nameText.IsHitTestVisible = false;
 
-            Canvas.SetLeft(text, center.X - text.GetTextSize().Width / 2);
+            Canvas.SetLeft(nameText, center.X - nameText.GetTextSize().Width / 2);
             // The four labels are spaced 25 apart, matching the font size: tops at centroid Y -40,
             // -12.5, +12.5 and +37.5.
-            Canvas.SetTop(text, center.Y - 40);
-            text.TextAlignment = TextAlignment.Center;
-            text.FontWeight = FontWeights.Bold;
-            text.Foreground = m_TextBrush;
-            text.Effect = m_DropShadow;
+            Canvas.SetTop(nameText, center.Y - 40);
+            nameText.TextAlignment = TextAlignment.Center;
+            nameText.FontWeight = FontWeights.Bold;
+            nameText.Foreground = m_TextBrush;
+            nameText.Effect = m_DropShadow;
 
             //Create Level
-            var text2 = new TextBlock();
-            text2.FontSize = 25;
-            text2.Text = "Level: " + trigLvl;
-            text2.Tag = guid;
-            text2.Uid = "level";
-            text2.IsHitTestVisible = false;
+            var levelText = new TextBlock();
+            levelText.FontSize = 25;
+            levelText.Text = "Level: " + trigLvl;
+            levelText.Tag = guid;
+            levelText.Uid = "level";
+            levelText.IsHitTestVisible = false;
 
-            Canvas.SetLeft(text2, center.X - text2.GetTextSize().Width / 2);
-            Canvas.SetTop(text2, center.Y - 12.5);
-            text2.TextAlignment = TextAlignment.Center;
-            text2.FontWeight = FontWeights.Bold;
-            text2.Foreground = m_TextBrush;
-            text2.Effect = m_DropShadow;
+            Canvas.SetLeft(levelText, center.X - levelText.GetTextSize().Width / 2);
+            Canvas.SetTop(levelText, center.Y - 12.5);
+            levelText.TextAlignment = TextAlignment.Center;
+            levelText.FontWeight = FontWeights.Bold;
+            levelText.Foreground = m_TextBrush;
+            levelText.Effect = m_DropShadow;
 
             //Create Gold
-            var text3 = new TextBlock();
-            text3.FontSize = 25;
-            text3.Text = "Gold: " + gold;
-            text3.Tag = guid;
-            text3.Uid = "gold";
-            text3.IsHitTestVisible = false;
+            var goldText = new TextBlock();
+            goldText.FontSize = 25;
+            goldText.Text = "Gold: " + gold;
+            goldText.Tag = guid;
+            goldText.Uid = "gold";
+            goldText.IsHitTestVisible = false;
 
-            Canvas.SetLeft(text3, center.X - text3.GetTextSize().Width / 2);
-            Canvas.SetTop(text3, center.Y + 12.5);
-            text3.TextAlignment = TextAlignment.Center;
-            text3.FontWeight = FontWeights.Bold;
-            text3.Foreground = m_TextBrush;
-            text3.Effect = m_DropShadow;
+            Canvas.SetLeft(goldText, center.X - goldText.GetTextSize().Width / 2);
+            Canvas.SetTop(goldText, center.Y + 12.5);
+            goldText.TextAlignment = TextAlignment.Center;
+            goldText.FontWeight = FontWeights.Bold;
+            goldText.Foreground = m_TextBrush;
+            goldText.Effect = m_DropShadow;
 
             //Create Exp
-            var text4 = new TextBlock();
-            text4.FontSize = 25;
+            var expText = new TextBlock();
+            expText.FontSize = 25;
 
             // Avoids dividing by zero, which in float math would print Infinity or NaN.
             if (expToNextLevel == 0)
             {
-                text4.Text = "Exp: 0%";
+                expText.Text = "Exp: 0%";
             }
             else
             {
                 // The result is truncated, not rounded. For example, exp 150 of 600 gives 25%, and
                 // 599 of 600 gives 99%.
-                text4.Text = "Exp: " + (int)(((float)exp / (float)expToNextLevel) * 100) + "%";
+                expText.Text = "Exp: " + (int)(((float)exp / (float)expToNextLevel) * 100) + "%";
             }
 
-            text4.Tag = guid;
-            text4.Uid = "exp";
-            text4.IsHitTestVisible = false;
+            expText.Tag = guid;
+            expText.Uid = "exp";
+            expText.IsHitTestVisible = false;
 
-            Canvas.SetLeft(text4, center.X - text4.GetTextSize().Width / 2);
-            Canvas.SetTop(text4, center.Y + 37.5);
-            text4.TextAlignment = TextAlignment.Center;
-            text4.FontWeight = FontWeights.Bold;
-            text4.Foreground = m_TextBrush;
-            text4.Effect = m_DropShadow;
+            Canvas.SetLeft(expText, center.X - expText.GetTextSize().Width / 2);
+            Canvas.SetTop(expText, center.Y + 37.5);
+            expText.TextAlignment = TextAlignment.Center;
+            expText.FontWeight = FontWeights.Bold;
+            expText.Foreground = m_TextBrush;
+            expText.Effect = m_DropShadow;
 
             m_Polygons.Add(poly);
 
-            m_TriggerNameText.Add(text);
-            m_TriggerLevelText.Add(text2);
-            m_TriggerGoldText.Add(text3);
-            m_TriggerExpText.Add(text4);
+            m_TriggerNameText.Add(nameText);
+            m_TriggerLevelText.Add(levelText);
+            m_TriggerGoldText.Add(goldText);
+            m_TriggerExpText.Add(expText);
         }
 
         /// <summary>
