@@ -32,7 +32,7 @@ namespace AlreRio
         {
             // If InitializeComponent throws, the partly built form is disposed instead of being
             // leaked.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 InitializeComponent();
@@ -44,11 +44,11 @@ namespace AlreRio
                 // time the window comes back to the front.
                 this.Activated += new EventHandler(this.MTagTextEdit_Enter);
                 this.Deactivate += new EventHandler(this.MTagTextEdit_OnDeactivated);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -458,7 +458,7 @@ namespace AlreRio
     {
         public MTextEditPanel()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
@@ -467,11 +467,11 @@ namespace AlreRio
                 // on every resize.
                 base.SetStyle(ControlStyles.Opaque | ControlStyles.ResizeRedraw | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
                 this.m_BlockChange = false;
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }

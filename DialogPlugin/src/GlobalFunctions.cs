@@ -120,27 +120,27 @@ internal class GlobalFunctions
 		return token;
 	}
 
-	internal static string GetRtfHeader(string ret)
+	internal static string GetRtfHeader(string rtf)
 	{
-		string text = "";
+		string header = "";
 		int depth = 0;
-		for (int i = 0; i < ret.Length; i++)
+		for (int i = 0; i < rtf.Length; i++)
 		{
-			text += ret[i];
-			if (ret[i] == '{')
+			header += rtf[i];
+			if (rtf[i] == '{')
 			{
 				depth++;
 			}
-			else if (ret[i] == '}')
+			else if (rtf[i] == '}')
 			{
 				depth--;
 				// Depth 1 after a closing brace means a first-level group such as the font or
 				// colour table has just closed, so everything up to here counts as header.
 				if (depth == 1)
 				{
-					if (i < ret.Length - 1)
+					if (i < rtf.Length - 1)
 					{
-						return text;
+						return header;
 					}
 					// A group that closes on the last character leaves no body, so the whole input
 					// is treated as body instead of header.
@@ -148,13 +148,13 @@ internal class GlobalFunctions
 				}
 			}
 		}
-		return text;
+		return header;
 	}
 
-	internal static string GetRtfBody(string ret)
+	internal static string GetRtfBody(string rtf)
 	{
-		// The header is a prefix of ret, so its length marks where the body starts.
-		return ret.Substring(GetRtfHeader(ret).Length);
+		// The header is a prefix of rtf, so its length marks where the body starts.
+		return rtf.Substring(GetRtfHeader(rtf).Length);
 	}
 
 	internal static string TaggedTextToRtf(string str, bool addColorTags)
@@ -245,17 +245,17 @@ internal class GlobalFunctions
 
 	internal static string RtfToTaggedText(string rtfText, bool addColorTags)
 	{
-		string text = rtfText;
+		string remaining = rtfText;
 		string header = GetRtfHeader(rtfText);
-		string str = "";
+		string tagged = "";
 		int openFonts = 0;
 		int codePage = 0;
-		Stack<string> stack = new Stack<string>();
-		List<Color> list = new List<Color>();
+		Stack<string> openStyles = new Stack<string>();
+		List<Color> colors = new List<Color>();
 		bool inHeader = true;
 		while (true)
 		{
-			string token = ReadRtfToken(ref text);
+			string token = ReadRtfToken(ref remaining);
 			if (inHeader)
 			{
 				// Once a token is not found in the header text, parsing leaves header mode for
@@ -320,87 +320,87 @@ internal class GlobalFunctions
 			}
 			else if (token == "\\b")
 			{
-				stack.Push(token);
-				str = str + "<b>";
+				openStyles.Push(token);
+				tagged = tagged + "<b>";
 			}
 			else if (token == "\\b0")
 			{
 				// The closing tag is written only when the matching style is on top of the stack.
 				// Peek throws when the stack is empty.
-				if (stack.Peek() == "\\b")
+				if (openStyles.Peek() == "\\b")
 				{
-					stack.Pop();
-					str = str + "</b>";
+					openStyles.Pop();
+					tagged = tagged + "</b>";
 				}
 			}
 			else if (token == "\\i")
 			{
-				stack.Push(token);
-				str = str + "<i>";
+				openStyles.Push(token);
+				tagged = tagged + "<i>";
 			}
 			else if (token == "\\i0")
 			{
-				if (stack.Peek() == "\\i")
+				if (openStyles.Peek() == "\\i")
 				{
-					stack.Pop();
-					str = str + "</i>";
+					openStyles.Pop();
+					tagged = tagged + "</i>";
 				}
 			}
 			else if (token == "\\ul")
 			{
-				stack.Push(token);
-				str = str + "<u>";
+				openStyles.Push(token);
+				tagged = tagged + "<u>";
 			}
 			else if (token == "\\ul0" || token == "\\ulnone")
 			{
-				if (stack.Peek() == "\\ul")
+				if (openStyles.Peek() == "\\ul")
 				{
-					stack.Pop();
-					str = str + "</u>";
+					openStyles.Pop();
+					tagged = tagged + "</u>";
 				}
 			}
 			else if (token == "\\line")
 			{
-				str = str + "<br>";
+				tagged = tagged + "<br>";
 			}
 			else if (token == "\\par")
 			{
-				str = str + "<br>";
+				tagged = tagged + "<br>";
 			}
 			else if (token == "\\lquote")
 			{
-				str = str + "'";
+				tagged = tagged + "'";
 			}
 			else if (token == "\\rquote")
 			{
-				str = str + "'";
+				tagged = tagged + "'";
 			}
 			else if (token == "\\rdblquote")
 			{
-				str = str + "\"";
+				tagged = tagged + "\"";
 			}
 			else if (token == "\\ldblquote")
 			{
-				str = str + "\"";
+				tagged = tagged + "\"";
 			}
 			else if (token == "\\colortbl")
 			{
 				// The colour table runs up to the first '}'. It is consumed here so its numbers
 				// are not read as body text.
-				string colorTable = text.Substring(0, text.IndexOf('}'));
+				string colorTable = remaining.Substring(0, remaining.IndexOf('}'));
 				if (addColorTags)
 				{
-					string[] array = colorTable.Split(';');
-					for (int i = 0; i < array.Length; i++)
+					string[] entries = colorTable.Split(';');
+					for (int i = 0; i < entries.Length; i++)
 					{
-						Color item = default(Color);
-						string entry = array[i];
+						Color entryColor = default(Color);
+						string entry = entries[i];
 						// An empty entry that is not last is the leading auto entry, and it maps
 						// to black to keep \cf indices aligned. The empty piece after the final
 						// ';' is skipped.
-						if (entry.Length == 0 && i != array.Length - 1)
+						if (entry.Length == 0 && i != entries.Length - 1)
 						{
-							item = Color.Black;
+							entryColor = Color.Black;
 						}
 						else
 						{
@@ -414,32 +414,32 @@ internal class GlobalFunctions
 							green = green.Substring("\\green".Length);
 							string blue = ReadRtfToken(ref entry);
 							blue = blue.Substring("\\blue".Length);
-							item = Color.FromArgb(255, int.Parse(red), int.Parse(green), int.Parse(blue));
+							entryColor = Color.FromArgb(255, int.Parse(red), int.Parse(green), int.Parse(blue));
 						}
-						list.Add(item);
+						colors.Add(entryColor);
 					}
 				}
-				text = text.Substring(colorTable.Length + 1);
+				remaining = remaining.Substring(colorTable.Length + 1);
 			}
 			else if (token.StartsWith("\\cf"))
 			{
 				if (addColorTags)
 				{
 					int colorIndex = int.Parse(token.Substring("\\cf".Length));
-					if (colorIndex >= 0 && colorIndex < list.Count)
+					if (colorIndex >= 0 && colorIndex < colors.Count)
 					{
-						Color color = list[colorIndex];
+						Color color = colors[colorIndex];
 						if (openFonts != 0)
 						{
 							openFonts--;
-							str = str + "</font>";
+							tagged = tagged + "</font>";
 						}
 						// Black opens no font tag, which matches the writer treating black as the
 						// default.
 						if (!(color.R == 0 && color.G == 0 && color.B == 0))
 						{
 							openFonts++;
-							str = str + "<font color=rgb(" + color.R + "," + color.G + "," + color.B + ")>";
+							tagged = tagged + "<font color=rgb(" + color.R + "," + color.G + "," + color.B + ")>";
 						}
 					}
 				}
@@ -457,45 +457,45 @@ internal class GlobalFunctions
 				bytes[0] = (byte)value;
 				// Code page 0 selects the system default ANSI encoding.
 				Encoding encoding = Encoding.GetEncoding(codePage);
-				str = str + encoding.GetString(bytes);
-				str = str + rest;
+				tagged = tagged + encoding.GetString(bytes);
+				tagged = tagged + rest;
 			}
 			else if (token == "\\*")
 			{
 				// An ignorable group such as {\*\generator Mono RichTextBox;}: up to its '}' it
 				// holds no body text.
-				text = text.Substring(text.IndexOf('}') + 1);
+				remaining = remaining.Substring(remaining.IndexOf('}') + 1);
 			}
 			else if (token[0] != '\\' && token[0] != '}' && token[0] != '{')
 			{
-				str = str + token;
+				tagged = tagged + token;
 			}
 		}
-		if (str.EndsWith("<br>"))
+		if (tagged.EndsWith("<br>"))
 		{
 			// A trailing \par would otherwise leave one extra line break at the end.
-			str = str.Substring(0, str.LastIndexOf("<br>"));
+			tagged = tagged.Substring(0, tagged.LastIndexOf("<br>"));
 		}
 		if (openFonts != 0)
 		{
-			str = str + "</font>";
+			tagged = tagged + "</font>";
 		}
-		while (stack.Count != 0)
+		while (openStyles.Count != 0)
 		{
-			string tag = stack.Pop();
+			string tag = openStyles.Pop();
 			if (tag == "\\b")
 			{
-				str = str + "</b>";
+				tagged = tagged + "</b>";
 			}
 			else if (tag == "\\i")
 			{
-				str = str + "</i>";
+				tagged = tagged + "</i>";
 			}
 			else if (tag == "\\ul")
 			{
-				str = str + "</u>";
+				tagged = tagged + "</u>";
 			}
 		}
-		return str;
+		return tagged;
 	}
 }

@@ -34,7 +34,7 @@ namespace AlreRio
 
             // Stays false if cloning or a property set throws, so the half-built control is
             // disposed before the exception leaves the constructor.
-            bool flag = false;
+            bool constructed = false;
 
             try
             {
@@ -43,11 +43,11 @@ namespace AlreRio
                 m_Val = (IFlag)val.Clone();
                 AutoSize = false;
                 TabStop = false;
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                     Dispose(true);
             }
         }

@@ -133,16 +133,16 @@ namespace AlreRio
 				DataGridViewCell currentCell = m_InvalidFlagCombinations.CurrentCell;
 				if (currentCell.RowIndex >= 0 && currentCell.ColumnIndex == 0)
 				{
-					bool flag = false;
+					bool isChecked = false;
 					// EditedFormattedValue holds the pending checkbox state; anything other than
 					// true counts as unchecked.
 					if (m_InvalidFlagCombinations.Rows[currentCell.RowIndex].Cells[currentCell.ColumnIndex].EditedFormattedValue != null && m_InvalidFlagCombinations.Rows[currentCell.RowIndex].Cells[currentCell.ColumnIndex].EditedFormattedValue.Equals(true))
 					{
-						flag = true;
+						isChecked = true;
 					}
 					for (int i = 0; i < m_SelectedRows.Count; i++)
 					{
-						m_InvalidFlagCombinations.Rows[m_SelectedRows[i].Index].Cells[currentCell.ColumnIndex].Value = flag;
+						m_InvalidFlagCombinations.Rows[m_SelectedRows[i].Index].Cells[currentCell.ColumnIndex].Value = isChecked;
 					}
 				}
 				m_InvalidFlagCombinations.CommitEdit(DataGridViewDataErrorContexts.Commit);
@@ -160,19 +160,18 @@ namespace AlreRio
 		{
 			// Text is shown only when exactly one row or one cell is selected; otherwise the
 			// message is cleared.
-			int num = -1;
+			int rowIndex = -1;
 			if (m_InvalidFlagCombinations.SelectedRows.Count == 1)
 			{
-				num = m_InvalidFlagCombinations.SelectedRows[0].Index;
+				rowIndex = m_InvalidFlagCombinations.SelectedRows[0].Index;
 			}
 			else if (m_InvalidFlagCombinations.SelectedCells.Count == 1)
 			{
-				num = m_InvalidFlagCombinations.SelectedCells[0].RowIndex;
+				rowIndex = m_InvalidFlagCombinations.SelectedCells[0].RowIndex;
 			}
-			if (num != -1)
+			if (rowIndex != -1)
 			{
-				MInvalidFlagCombination mInvalidFlagCombination = m_Combinations[num];
-				m_Message.Text = mInvalidFlagCombination.Description;
+				m_Message.Text = m_Combinations[rowIndex].Description;
 			}
 			else
 			{

@@ -53,7 +53,7 @@ namespace AlreRio
         {
             // If the setup fails partway, the form is disposed before the exception leaves the
             // constructor.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
@@ -63,11 +63,11 @@ namespace AlreRio
                 this.m_PendingResults = new List<ListViewItem>();
 
                 this.DoubleBuffered = true;
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                     base.Dispose(true);
             }
         }
