@@ -70,14 +70,14 @@ namespace AlreRio
         }
 
         [SpecialName]
-        protected void raise_ContentsUpdated(object value0, EventArgs value1)
+        protected void raise_ContentsUpdated(object sender, EventArgs e)
         {
             // The handler is copied to a local first, so an unsubscribe between the null check and
             // the call cannot leave a null delegate to invoke.
             EventHandler handler = this.m_ContentsUpdated;
             if (handler != null)
             {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
         private void DisposeComponents()
@@ -288,14 +288,14 @@ namespace AlreRio
                 // A null value throws here. Texts are added in list order, so text k gets index k.
                 foreach (MTaggedText text in value)
                 {
-                    MTaggedTextControl control2 = new MTaggedTextControl();
-                    control2.InitForDialog(this.m_ParentNode.Properties.ParentDialog);
-                    control2.TextLinesChanged += new EventHandler(this.ThrowContentsUpdated);
-                    control2.RulesChanged += new EventHandler(this.ThrowContentsUpdated);
-                    control2.TaggedText = text;
-                    control2.TextIndex = this.m_TagTextsPanel.Controls.Count + 1;
-                    control2.Enabled = !this.isReadOnly;
-                    this.m_TagTextsPanel.Controls.Add(control2);
+                    MTaggedTextControl textControl = new MTaggedTextControl();
+                    textControl.InitForDialog(this.m_ParentNode.Properties.ParentDialog);
+                    textControl.TextLinesChanged += new EventHandler(this.ThrowContentsUpdated);
+                    textControl.RulesChanged += new EventHandler(this.ThrowContentsUpdated);
+                    textControl.TaggedText = text;
+                    textControl.TextIndex = this.m_TagTextsPanel.Controls.Count + 1;
+                    textControl.Enabled = !this.isReadOnly;
+                    this.m_TagTextsPanel.Controls.Add(textControl);
                 }
                 this.ResumeLayout(true);
                 this.m_Populating = false;
@@ -376,7 +376,7 @@ namespace AlreRio
 
         private void m_TagTextsPanel_DragDrop(object sender, DragEventArgs e)
         {
-            MTagTextEdit edit2;
+            MTagTextEdit editForm;
             MTaggedTextControl data = (MTaggedTextControl)e.Data.GetData(typeof(MTaggedTextControl));
             if (data.Parent != sender)
             {
@@ -391,20 +391,20 @@ namespace AlreRio
             }
             else
             {
-                edit2 = ((Control)sender).FindForm() as MTagTextEdit;
-                if (edit2 != null)
+                editForm = ((Control)sender).FindForm() as MTagTextEdit;
+                if (editForm != null)
                 {
                     // e.X and e.Y are in screen coordinates, so they are converted to panel
                     // coordinates before the hit test.
                     Point location = new Point(e.X, e.Y);
-                    Point point2 = ((Control)sender).PointToClient(location);
-                    Control control = ((Control)sender).GetChildAtPoint(point2);
+                    Point clientPoint = ((Control)sender).PointToClient(location);
+                    Control control = ((Control)sender).GetChildAtPoint(clientPoint);
                     // A drop on empty space hits no child, so the index is -1. SetChildIndex with
                     // -1 moves the dragged control to the end.
                     int childIndex = ((Control)sender).Controls.GetChildIndex(control, false);
                     ((Control)sender).Controls.SetChildIndex(data, childIndex);
-                    edit2.UpdateTextIndices();
-                    edit2.ThrowContentsUpdated(sender, new EventArgs());
+                    editForm.UpdateTextIndices();
+                    editForm.ThrowContentsUpdated(sender, new EventArgs());
                     ((Control)sender).Invalidate();
                 }
             }

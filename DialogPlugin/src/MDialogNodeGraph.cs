@@ -1073,9 +1073,9 @@ namespace AlreRio
                             else if(Control.ModifierKeys == Keys.Shift)
                             {
                                 // -- Raise shift node click event
-                                MShiftClickNodeEventArgs e3 = new MShiftClickNodeEventArgs();
-                                e3.NodeUUID = foundNode.Properties.UUID;
-                                this.raise_OnShiftClickNode(this, e3);
+                                MShiftClickNodeEventArgs shiftClickArgs = new MShiftClickNodeEventArgs();
+                                shiftClickArgs.NodeUUID = foundNode.Properties.UUID;
+                                this.raise_OnShiftClickNode(this, shiftClickArgs);
 
                                 base.OnMouseDown(e);
                             }

@@ -36,12 +36,12 @@ namespace AlreRio
 
 		private List<MInvalidFlagCombination> m_Combinations;
 
-		protected void safe_NodeDoubleClicked(object value0, EventArgs value1)
+		protected void safe_NodeDoubleClicked(object sender, EventArgs e)
 		{
 			EventHandler handler = NodeDoubleClicked;
 			if (handler != null)
 			{
-				handler(value0, value1);
+				handler(sender, e);
 			}
 		}
 

@@ -40,37 +40,37 @@ namespace AlreRio
 			m_MovedNodes = movedNodes;
 			m_ChildConnections = new HashSet<string>();
 			m_InsertedNodeClones = new List<MDialogNode>();
-			MDialogNode nodeByUUID = diag.GetNodeByUUID(parentNode);
-			System.Diagnostics.Debug.Assert(nodeByUUID != null, "Failed to find node!");
-			MDialogNode mDialogNode = (MDialogNode)nodeByUUID.Clone();
-			mDialogNode.RenderFlag &= ~ClearedRenderFlags;
-			m_ParentClone = mDialogNode;
+			MDialogNode parent = diag.GetNodeByUUID(parentNode);
+			System.Diagnostics.Debug.Assert(parent != null, "Failed to find node!");
+			MDialogNode parentClone = (MDialogNode)parent.Clone();
+			parentClone.RenderFlag &= ~ClearedRenderFlags;
+			m_ParentClone = parentClone;
 			foreach (string childNode in childNodes)
 			{
-				MDialogNode nodeByUUID2 = diag.GetNodeByUUID(childNode);
-				System.Diagnostics.Debug.Assert(nodeByUUID2 != null, "Failed to find node!");
-				MDialogNode mDialogNode2 = (MDialogNode)nodeByUUID2.Clone();
-				mDialogNode2.RenderFlag &= ~ClearedRenderFlags;
-				m_InsertedNodeClones.Add(mDialogNode2);
+				MDialogNode child = diag.GetNodeByUUID(childNode);
+				System.Diagnostics.Debug.Assert(child != null, "Failed to find node!");
+				MDialogNode childClone = (MDialogNode)child.Clone();
+				childClone.RenderFlag &= ~ClearedRenderFlags;
+				m_InsertedNodeClones.Add(childClone);
 			}
 			m_InsertedRootNodes = insertedRoots;
 			m_InsertedLeafNodes = insertedLeafs;
-			List<MDialogNode> list = new List<MDialogNode>();
+			List<MDialogNode> children = new List<MDialogNode>();
 			// For each inserted leaf, records the children that were not among the inserted nodes,
 			// the existing nodes the insertion now connects to, so those links can be rebuilt on
 			// redo.
 			foreach (string insertedLeaf in insertedLeafs)
 			{
-				MDialogNode nodeByUUID3 = diag.GetNodeByUUID(insertedLeaf);
-				System.Diagnostics.Debug.Assert(nodeByUUID3 != null, "Failed to find node!");
-				list.Clear();
-				nodeByUUID3.GetChildNodes(list);
-				foreach (MDialogNode item in list)
+				MDialogNode leaf = diag.GetNodeByUUID(insertedLeaf);
+				System.Diagnostics.Debug.Assert(leaf != null, "Failed to find node!");
+				children.Clear();
+				leaf.GetChildNodes(children);
+				foreach (MDialogNode leafChild in children)
 				{
-					string uUID = item.Properties.UUID;
-					if (!childNodes.Contains(uUID))
+					string uuid = leafChild.Properties.UUID;
+					if (!childNodes.Contains(uuid))
 					{
-						m_ChildConnections.Add(uUID);
+						m_ChildConnections.Add(uuid);
 					}
 				}
 			}
@@ -88,26 +88,26 @@ namespace AlreRio
 
 		public virtual void Cleanup()
 		{
-			IDisposable disposable = m_ParentClone;
-			if (disposable != null)
+			IDisposable disposableParent = m_ParentClone;
+			if (disposableParent != null)
 			{
-				disposable.Dispose();
+				disposableParent.Dispose();
 			}
 			// A List is not IDisposable, so this cast yields null and the clones themselves are
 			// not disposed here.
-			IDisposable disposable2 = m_InsertedNodeClones as IDisposable;
-			if (disposable2 != null)
+			IDisposable disposableClones = m_InsertedNodeClones as IDisposable;
+			if (disposableClones != null)
 			{
-				disposable2.Dispose();
+				disposableClones.Dispose();
 			}
 			m_InsertedNodeClones = null;
 			m_ParentClone = null;
 			// After Cleanup the clones are null, so undo or redo must not be called again.
 			m_ChildConnections.Clear();
-			IDisposable disposable3 = m_ChildConnections as IDisposable;
-			if (disposable3 != null)
+			IDisposable disposableConnections = m_ChildConnections as IDisposable;
+			if (disposableConnections != null)
 			{
-				disposable3.Dispose();
+				disposableConnections.Dispose();
 			}
 		}
 	}

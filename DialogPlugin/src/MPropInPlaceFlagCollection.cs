@@ -233,8 +233,8 @@ namespace AlreRio
 					Rectangle buttonBounds = GetEditButtonRect(g);
 					// The button rectangle is mirrored for right-to-left grids before the hit
 					// test, because it is computed in left-to-right terms.
-					Rectangle buttonBounds2 = m_OwnerPropertyEnum.Property.ParentGrid.TransformRectIfRTL(buttonBounds, size.Width);
-					bool contains = buttonBounds2.Contains(mouseLocation);
+					Rectangle transformedBounds = m_OwnerPropertyEnum.Property.ParentGrid.TransformRectIfRTL(buttonBounds, size.Width);
+					bool contains = transformedBounds.Contains(mouseLocation);
 					m_EditButtonPressed = contains;
 					if (contains)
 					{
@@ -271,8 +271,8 @@ namespace AlreRio
 			Point point = new Point(e.X, e.Y);
 			Size size = ClientSize;
 			Rectangle buttonBounds = GetEditButtonRect(g);
-			Rectangle buttonBounds2 = m_OwnerPropertyEnum.Property.ParentGrid.TransformRectIfRTL(buttonBounds, size.Width);
-			m_MouseOverEditButton = buttonBounds2.Contains(point);
+			Rectangle transformedBounds = m_OwnerPropertyEnum.Property.ParentGrid.TransformRectIfRTL(buttonBounds, size.Width);
+			m_MouseOverEditButton = transformedBounds.Contains(point);
 			if (g != null)
 				g.Dispose();
 			

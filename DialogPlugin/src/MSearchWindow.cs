@@ -31,20 +31,20 @@ namespace AlreRio
         private bool m_Searching;
         private CancellationTokenSource m_Token;
 
-        protected void raise_ResultDoubleClicked(object value0, EventArgs value1)
+        protected void raise_ResultDoubleClicked(object sender, EventArgs e)
         {
             EventHandler handler = ResultDoubleClicked;
             if (handler != null)
-                handler(value0, value1);
+                handler(sender, e);
         }
 
         public event EventHandler ResultDoubleClicked;
 
-        protected void raise_SearchRequested(object value0, EventArgs value1)
+        protected void raise_SearchRequested(object sender, EventArgs e)
         {
             EventHandler handler = SearchRequested;
             if (handler != null)
-                handler(value0, value1);
+                handler(sender, e);
         }
 
         public event EventHandler SearchRequested;

@@ -85,16 +85,16 @@ namespace AlreRio {
             {
                 return false;
             }
-            MRuleNode o = other.m_Rule;
+            MRuleNode otherRule = other.m_Rule;
             // Rules are compared with MRuleNode's own Equals, and tag sets are compared ignoring
             // order and duplicates. The lines then must match in order, and a null list equals
             // only another null list.
-            if (object.Equals(m_Rule, o) && ReferencedTags.SetEquals(other.ReferencedTags))
+            if (object.Equals(m_Rule, otherRule) && ReferencedTags.SetEquals(other.ReferencedTags))
             {
-                List<MTaggedTextLine> o2 = other.m_Texts;
-                if (m_Texts == null || o2 == null)
-                    return m_Texts == o2;
-                return m_Texts.SequenceEqual(o2);
+                List<MTaggedTextLine> otherTexts = other.m_Texts;
+                if (m_Texts == null || otherTexts == null)
+                    return m_Texts == otherTexts;
+                return m_Texts.SequenceEqual(otherTexts);
             }
             return false;
         }

@@ -225,10 +225,10 @@ namespace AlreRio
                 {
                     // The old value is read before the native write so the event can carry old and
                     // new. Without a native dialog, nothing changes and no event is raised.
-                    var propValue0 = Automated;
+                    var oldValue = Automated;
                     LSDialogs.Dialog.SetAutomated(m_NativeDialog, value);
                     raise_DialogPropertyChanged(this,
-                        new DialogPropertyChangedEventArgs("Automated", (object)propValue0, (object)value));
+                        new DialogPropertyChangedEventArgs("Automated", (object)oldValue, (object)value));
                 }
             }
         }

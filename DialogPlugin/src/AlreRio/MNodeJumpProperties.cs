@@ -297,16 +297,16 @@ namespace AlreRio
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		protected virtual void raise_DialogPropertyChanged(object value0, DialogPropertyChangedEventArgs value1)
+		protected virtual void raise_DialogPropertyChanged(object sender, DialogPropertyChangedEventArgs e)
 		{
 			// The local copy keeps a handler removed after the null check from turning the call
 			// into a null invocation.
-			DialogPropertyChangedEventHandler dialogPropertyChangedEventHandler = m_DialogPropertyChanged;
-			if (dialogPropertyChangedEventHandler == null)
+			DialogPropertyChangedEventHandler handler = m_DialogPropertyChanged;
+			if (handler == null)
 			{
 				return;
 			}
-			dialogPropertyChangedEventHandler(value0, value1);
+			handler(sender, e);
 		}
 
 		[Browsable(false)]
