@@ -1204,9 +1204,7 @@ namespace AlreRio
                 }
                 else
                 {
-                    RectangleF connectorBounds2 = connector.Bounds;
-
-                    if (connectorBounds2.Contains(location))
+                    if (connectorBounds.Contains(location))
                     {
                         return connector;
                     }

@@ -305,7 +305,7 @@ namespace AlreRio
                 MDialogConversionContext dialogContext = new MDialogConversionContext((IDialog)(m_ParentOwnerPropertyEnum.Property.Value.Grid.Tag));
                 // The begin notification carries the raw text, while the end notification carries
                 // the resulting flag set.
-                m_ParentOwnerPropertyEnum.Property.ParentGrid.NotifyBeginCommitChanges(new CommitChangesEventArgs(m_ParentOwnerPropertyEnum, (object)Text, true));
+                m_ParentOwnerPropertyEnum.Property.ParentGrid.NotifyBeginCommitChanges(new CommitChangesEventArgs(m_ParentOwnerPropertyEnum, Text, true));
 
                 bool canConvertFlagVal = false;
                 if (m_Info.TypeConverter != null)
@@ -436,7 +436,7 @@ namespace AlreRio
             {
                 // Runs even if conversion or setting throws, so every NotifyBeginCommitChanges is
                 // matched by an end notification. flagSet is null here when nothing was written.
-                m_ParentOwnerPropertyEnum.Property.ParentGrid.NotifyEndCommitChanges(new CommitChangesEventArgs(m_ParentOwnerPropertyEnum, (object)flagSet, false));
+                m_ParentOwnerPropertyEnum.Property.ParentGrid.NotifyEndCommitChanges(new CommitChangesEventArgs(m_ParentOwnerPropertyEnum, flagSet, false));
             }
             return valueValidationResult;
         }

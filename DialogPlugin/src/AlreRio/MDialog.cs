@@ -209,7 +209,7 @@ namespace AlreRio
                 {
                     var oldCategory = Category;
                     LSDialogs.Dialog.SetCategory(m_NativeDialog, value);
-                    raise_DialogPropertyChanged(this, new DialogPropertyChangedEventArgs("Category", (object)oldCategory, (object)value));
+                    raise_DialogPropertyChanged(this, new DialogPropertyChangedEventArgs("Category", oldCategory, value));
                 }
             }
         }
@@ -228,7 +228,7 @@ namespace AlreRio
                     var oldValue = Automated;
                     LSDialogs.Dialog.SetAutomated(m_NativeDialog, value);
                     raise_DialogPropertyChanged(this,
-                        new DialogPropertyChangedEventArgs("Automated", (object)oldValue, (object)value));
+                        new DialogPropertyChangedEventArgs("Automated", oldValue, value));
                 }
             }
         }
@@ -314,7 +314,7 @@ namespace AlreRio
                 UpdateSpeakers(oldSpeakers, newList, replaceBy);
 
                 raise_DialogPropertyChanged(this,
-                    new DialogPropertyChangedEventArgs("SpeakerList", (object)oldSpeakers, (object)newList));
+                    new DialogPropertyChangedEventArgs("SpeakerList", oldSpeakers, newList));
             }
         }
 
@@ -389,7 +389,7 @@ namespace AlreRio
                     AutoAssignSpeakers(value);
 
                     raise_DialogPropertyChanged(this,
-                        new DialogPropertyChangedEventArgs("SpeakerList", (object)oldSpeakers, (object)value));
+                        new DialogPropertyChangedEventArgs("SpeakerList", oldSpeakers, value));
                 }
             }
         }
@@ -436,7 +436,7 @@ namespace AlreRio
                 {
                     m_NeedsLayout = value;
                     raise_DialogPropertyChanged(this,
-                        new DialogPropertyChangedEventArgs("NeedsLayout", (object)value, (object)value));
+                        new DialogPropertyChangedEventArgs("NeedsLayout", value, value));
                 }
             }
         }
@@ -485,11 +485,11 @@ namespace AlreRio
             {
                 if (replaceBy != null) //Replacing speaker lists
                 {
-                    prop.OnDialogPropertyChanged("SpeakerList", (object)oldSpeakers, (object)newSpeakers, (object)replaceBy);
+                    prop.OnDialogPropertyChanged("SpeakerList", oldSpeakers, newSpeakers, replaceBy);
                 }
                 else //Modify list
                 {
-                    prop.OnDialogPropertyChanged("SpeakerList", (object)oldSpeakers, (object)newSpeakers);
+                    prop.OnDialogPropertyChanged("SpeakerList", oldSpeakers, newSpeakers);
                 }
             }
         }

@@ -98,7 +98,7 @@ namespace AlreRio
                     return ((MValueTypeWrapper<int>)m_ParamValue).m_Val;
                 return m_ParamValue;
             }
-            set { m_ParamValue = value is int ? (object)new MValueTypeWrapper<int>((int)value) : value; }
+            set { m_ParamValue = value is int ? new MValueTypeWrapper<int>((int)value) : value; }
         }
 
         public override string GetParamDisplayString(ITypeDescriptorContext context)
