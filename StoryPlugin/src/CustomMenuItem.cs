@@ -170,15 +170,15 @@ namespace StoryPlugin
             {
                 if (line.IsFoldPoint)
                 {
-                    Line l2 = line;
+                    Line current = line;
 
                     ((INativeScintilla)m_Scintilla).SetFoldExpanded(line.Number, expand);
 
                     // For a fold point on the last line, Next can be null, so the scan stops there.
-                    while (l2.Next != null && l2.Next.FoldLevel == line.FoldLevel + 1)
+                    while (current.Next != null && current.Next.FoldLevel == line.FoldLevel + 1)
                     {
-                        l2 = l2.Next;
-                        l2.IsVisible = expand;
+                        current = current.Next;
+                        current.IsVisible = expand;
                     }
                 }
             }
