@@ -375,9 +375,7 @@ namespace StoryPlugin
                     residentTabPage = m_ResidentTabPage;
                     if (residentTabPage != null && !residentTabPage.Text.Contains("*"))
                     {
-                        residentTabPage = m_ResidentTabPage;
-                        TabPage page2 = residentTabPage;
-                        residentTabPage.Text = page2.Text + "*";
+                        residentTabPage.Text = residentTabPage.Text + "*";
                     }
                 }
                 else
@@ -385,9 +383,7 @@ namespace StoryPlugin
                     residentTabPage = m_ResidentTabPage;
                     if (residentTabPage != null && residentTabPage.Text.Contains("*"))
                     {
-                        residentTabPage = m_ResidentTabPage;
-                        TabPage page3 = residentTabPage;
-                        residentTabPage.Text = page3.Text.Replace("*", "");
+                        residentTabPage.Text = residentTabPage.Text.Replace("*", "");
                     }
                 }
             }
