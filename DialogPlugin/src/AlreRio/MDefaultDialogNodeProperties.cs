@@ -315,7 +315,7 @@ namespace AlreRio
         public virtual void RemapSpeaker(List<MSpeakerList> oldSpeakers, List<MSpeakerList> newSpeakers, Dictionary<MSpeakerList, MSpeakerList> replaceBy)
         {
             // A speaker of -666 is never remapped.
-            if (this.Speaker != -666)
+            if (this.Speaker != NarratorSpeaker)
             {
                 int newSpeaker = this.Speaker;
                 // Only non-negative slot indexes are remapped; the game data object is told about

@@ -41,7 +41,7 @@ namespace AlreRio
                 IDialog parentDialog = this.GetDialogInstanceFromContext(context);
                 // -666 counts as valid only where the narrator entry is offered, and it is tested
                 // before the range check. Any other negative index is rejected.
-                if (this.SupportsNarratorSpeaker(context) && speakerIndex == -666)
+                if (this.SupportsNarratorSpeaker(context) && speakerIndex == MDefaultDialogNodeProperties.NarratorSpeaker)
                 {
                     return true;
                 }
