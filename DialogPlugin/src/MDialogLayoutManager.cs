@@ -1538,16 +1538,16 @@ namespace AlreRio
             int hComp = (node1.Location.Y).CompareTo(node2.Location.Y);
             if (hComp == 0)
             {
-                HashSet<MDialogNode> set = new HashSet<MDialogNode>();
-                MDialogLayoutManager.GetAllParentNodes(node2, set);
-                if (set.Contains(node1))
+                HashSet<MDialogNode> node2Ancestors = new HashSet<MDialogNode>();
+                MDialogLayoutManager.GetAllParentNodes(node2, node2Ancestors);
+                if (node2Ancestors.Contains(node1))
                 {
                     return 1;
                 }
 
-                HashSet<MDialogNode> set2 = new HashSet<MDialogNode>();
-                MDialogLayoutManager.GetAllParentNodes(node1, set2);
-                if (set2.Contains(node2))
+                HashSet<MDialogNode> node1Ancestors = new HashSet<MDialogNode>();
+                MDialogLayoutManager.GetAllParentNodes(node1, node1Ancestors);
+                if (node1Ancestors.Contains(node2))
                 {
                     return -1;
                 }
