@@ -240,15 +240,15 @@ namespace AlreRio
         #region Public Methods
         public bool OnForbidClickThrough(Point pt)
         {
-            Rectangle rect, rect2;
+            Rectangle buttonRect, transformedRect;
             Size size = ClientSize;
             
-            rect = this.GetButtonRect();
+            buttonRect = this.GetButtonRect();
             // Only clicks on the drop-down button are forbidden from passing through. The button
             // rectangle is mirrored for right-to-left layouts.
-            rect2 = m_ParentOwnerPropertyEnum.Property.ParentGrid.TransformRectIfRTL(rect, size.Width);
+            transformedRect = m_ParentOwnerPropertyEnum.Property.ParentGrid.TransformRectIfRTL(buttonRect, size.Width);
 
-            return rect2.Contains(pt);
+            return transformedRect.Contains(pt);
         }
 
         protected override void OnMove(EventArgs e)
@@ -758,8 +758,8 @@ namespace AlreRio
                             flagSetVal, PropertyValue.ValueValidationResult.PreviousValueRestored));
                     }
 
-                    PropertyChangedEventArgs e2 = new PropertyChangedEventArgs(m_ParentOwnerPropertyEnum);
-                    m_ParentOwnerPropertyEnum.Property.ParentGrid.NotifyPropertyChanged(e2);
+                    PropertyChangedEventArgs changedArgs = new PropertyChangedEventArgs(m_ParentOwnerPropertyEnum);
+                    m_ParentOwnerPropertyEnum.Property.ParentGrid.NotifyPropertyChanged(changedArgs);
                 }
 
                 if (final)
@@ -804,7 +804,7 @@ namespace AlreRio
         }
         protected override void OnPaint(PaintEventArgs e)
         {
-            Rectangle rect, rect2, textRect;
+            Rectangle rect, valueRect, buttonRect;
             Graphics graphics;
 
             PropertyGrid grid = m_ParentOwnerPropertyEnum.Property.ParentGrid;
@@ -815,11 +815,11 @@ namespace AlreRio
 
             m_ParentOwnerPropertyEnum.Property.ParentGrid.DrawManager.DrawPropertyValueBackground(graphics, clientRect, m_ParentOwnerPropertyEnum, PropertyValue.DrawValueIn.Editbox);
 
-            textRect = this.GetButtonRect();
+            buttonRect = this.GetButtonRect();
 
             PropertyValue val = this.m_ParentOwnerPropertyEnum.Property.Value;
 
-            rect2 = this.ClientRectangle;
+            valueRect = this.ClientRectangle;
 
             Color foreColor = new Color();
 
@@ -840,7 +840,7 @@ namespace AlreRio
             // that stops 2 pixels left of the button.
             if ((_edit == null) && Focused)
             {
-                rect = val.GetStringValueRect(graphics, rect2, new Point(0, 0));
+                rect = val.GetStringValueRect(graphics, valueRect, new Point(0, 0));
                 int margin = m_ParentOwnerPropertyEnum.Property.ParentGrid.GlobalTextMargin;
                 int topMargin;
 
@@ -855,7 +855,7 @@ namespace AlreRio
 
                 rect.X = rect.X + (1 - topMargin);
                 int w = (-2 - rect.Left);
-                rect.Width = textRect.Left + w;
+                rect.Width = buttonRect.Left + w;
                 int y = rect.Y + 1;
                 rect.Y = y;
                 rect.Height = rect.Height - 2;
@@ -869,26 +869,26 @@ namespace AlreRio
             }
 
             // The value text is drawn left of the button, with one more pixel removed.
-            int w2 = -1 - textRect.Width;
-            rect2.Width = rect2.Width + w2;
+            int valueWidthChange = -1 - buttonRect.Width;
+            valueRect.Width = valueRect.Width + valueWidthChange;
             if (this._edit == null)
             {
                 if (val.HasMultipleTexts() && (Text.Length == 0))
                 {
-                    val.DrawValue(graphics, rect2, foreColor, m_ParentOwnerPropertyEnum, "", true, PropertyValue.DrawValueIn.Editbox);
+                    val.DrawValue(graphics, valueRect, foreColor, m_ParentOwnerPropertyEnum, "", true, PropertyValue.DrawValueIn.Editbox);
                 }
                 else
                 {
-                    val.DrawValue(graphics, rect2, foreColor, m_ParentOwnerPropertyEnum, Text, false, PropertyValue.DrawValueIn.Editbox);
+                    val.DrawValue(graphics, valueRect, foreColor, m_ParentOwnerPropertyEnum, Text, false, PropertyValue.DrawValueIn.Editbox);
                 }
             }
 
             if (!this.ReadOnly)
             {
                 Size size = ClientSize;
-                rect = OwnerPropertyEnumerator.Property.ParentGrid.TransformRectIfRTL(textRect, size.Width);
+                rect = OwnerPropertyEnumerator.Property.ParentGrid.TransformRectIfRTL(buttonRect, size.Width);
 
-                textRect = rect;
+                buttonRect = rect;
                 grid.DrawManager.DrawDropDownButton(graphics, this, true, rect, this._pushed, this._mouseOver, PropertyValue.DrawValueIn.Editbox);
             }
 
@@ -1130,7 +1130,7 @@ namespace AlreRio
         protected override void OnMouseMove(MouseEventArgs e)
         {
             byte dirty;
-            Rectangle r2, r2Transformed;
+            Rectangle buttonRect, transformedRect;
             Point p;
             bool isMouseOverPrev;
 
@@ -1139,11 +1139,11 @@ namespace AlreRio
             p = new Point(e.X, e.Y);
 
             Size size = ClientSize;
-            r2 = GetButtonRect();
-            r2Transformed = m_ParentOwnerPropertyEnum.Property.ParentGrid.TransformRectIfRTL(r2, size.Width);
+            buttonRect = GetButtonRect();
+            transformedRect = m_ParentOwnerPropertyEnum.Property.ParentGrid.TransformRectIfRTL(buttonRect, size.Width);
 
             // The button is repainted only when the hover state flips, not on every move.
-            dirty = (byte)(r2Transformed.Contains(p) ? 1 : 0);
+            dirty = (byte)(transformedRect.Contains(p) ? 1 : 0);
             this._mouseOver = dirty != 0;
 
             if (isMouseOverPrev != (dirty != 0))
@@ -1155,7 +1155,7 @@ namespace AlreRio
         }
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            Rectangle r2, r2Transformed;
+            Rectangle buttonRect, transformedRect;
 
             // The list opens only when the left button is released over the button after a press
             // on it. Releasing elsewhere just un-pushes the button.
@@ -1169,10 +1169,10 @@ namespace AlreRio
                 Point p = new Point(e.X, e.Y);
 
                 Size size = ClientSize;
-                r2 = this.GetButtonRect();
-                r2Transformed = m_ParentOwnerPropertyEnum.Property.ParentGrid.TransformRectIfRTL(r2, size.Width);
+                buttonRect = this.GetButtonRect();
+                transformedRect = m_ParentOwnerPropertyEnum.Property.ParentGrid.TransformRectIfRTL(buttonRect, size.Width);
 
-                if (r2Transformed.Contains(p))
+                if (transformedRect.Contains(p))
                 {
                     RunButton();
                 }
