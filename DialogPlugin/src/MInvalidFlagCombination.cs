@@ -102,8 +102,8 @@ namespace AlreRio
 		{
 			if (obj != null && GetType() == obj.GetType())
 			{
-				MInvalidFlagCombination mInvalidFlagCombination = (MInvalidFlagCombination)obj;
-				return mInvalidFlagCombination.m_Ignore.Equals(m_Ignore) && mInvalidFlagCombination.m_Flags.EqualsIgnoreOrder(m_Flags) && string.Equals(mInvalidFlagCombination.m_ParentNodeUUID, m_ParentNodeUUID);
+				MInvalidFlagCombination other = (MInvalidFlagCombination)obj;
+				return other.m_Ignore.Equals(m_Ignore) && other.m_Flags.EqualsIgnoreOrder(m_Flags) && string.Equals(other.m_ParentNodeUUID, m_ParentNodeUUID);
 			}
 			return false;
 		}

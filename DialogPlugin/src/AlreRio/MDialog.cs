@@ -326,12 +326,12 @@ namespace AlreRio
             // parent of its own children.
             GetRootNodes(rootNodes); // get a list of root nodes, they don't have a parent so we need to call them sperately
             CheckFlagCombinations(null, rootNodes, list);
-            foreach (var i in m_DialogNodes.Keys)
+            foreach (var uuid in m_DialogNodes.Keys)
             {
-                MDialogNode nodeByUUID = GetNodeByUUID(i);
+                MDialogNode node = GetNodeByUUID(uuid);
                 List<MDialogNode> childNodes = new List<MDialogNode>();
-                nodeByUUID.GetChildNodes(childNodes);
-                CheckFlagCombinations(nodeByUUID, childNodes, list);
+                node.GetChildNodes(childNodes);
+                CheckFlagCombinations(node, childNodes, list);
             }
             return list;
         }
@@ -512,13 +512,13 @@ namespace AlreRio
         [return: MarshalAs(UnmanagedType.U1)]
         private bool ContainsFlag(List<IFlag> collection, IFlag flag)
         {
-            MDialogConversionContext mDialogConversionContext = new MDialogConversionContext(this);
+            MDialogConversionContext context = new MDialogConversionContext(this);
             foreach (var candidate in collection)
             {
                 // A match needs equal Id, Name and parameter display string. One conversion
                 // context is shared by all comparisons.
                 if (candidate.Id.Equals(flag.Id) && candidate.Name.Equals(flag.Name) &&
-                    candidate.GetParamDisplayString(mDialogConversionContext).Equals(flag.GetParamDisplayString(mDialogConversionContext)))
+                    candidate.GetParamDisplayString(context).Equals(flag.GetParamDisplayString(context)))
                 {
                     return true;
                 }
