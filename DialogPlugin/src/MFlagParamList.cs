@@ -355,7 +355,7 @@ namespace AlreRio
         public void OnChildLostFocus(object source, EventArgs e)
         {
             int i = 0;
-            string str;
+            string editText;
 
             MDialogConversionContext context = new MDialogConversionContext((IDialog)m_ParentOwnerPropertyEnum.Property.Value.Grid.Tag);
             TypeConverter.StandardValuesCollection sourceCollection = m_Info.TypeConverter.GetStandardValues(context);
@@ -363,11 +363,11 @@ namespace AlreRio
             // The image index follows the position of the edit text among the standard values. It
             // is -1 when the text matches none of them.
             ImageIndex = -1;
-            str = _edit.Text;
+            editText = _edit.Text;
 
-            foreach (object enumerator in sourceCollection)
+            foreach (object standardValue in sourceCollection)
             {
-                if ((string)enumerator == str)
+                if ((string)standardValue == editText)
                 {
                     ImageIndex = i;
                     break;
@@ -1602,9 +1602,9 @@ namespace AlreRio
             m_ParentOwnerPropertyEnum.Property.ParentGrid.BeginUpdate();
 
             Control ctrl;
-            object obj;
+            object selectedValue;
 
-            obj = this._editorContainer.DropDownContent.GetValue();
+            selectedValue = this._editorContainer.DropDownContent.GetValue();
 
             int i = this._editorContainer.SelectedIndex;
 
@@ -1612,18 +1612,18 @@ namespace AlreRio
             // leaves Text as it is.
             if (((DropDownContentClosedEventArgs)e).ToBeValidated)
             {
-                if (obj != null)
+                if (selectedValue != null)
                 {
-                    if (obj.GetType() == typeof(string))
+                    if (selectedValue.GetType() == typeof(string))
                     {
-                        Text = (string)obj;
+                        Text = (string)selectedValue;
                     }
                     else
                     {
                         string tmpStr, val;
 
                         MDialogConversionContext context = new MDialogConversionContext((IDialog)m_ParentOwnerPropertyEnum.Property.Value.Grid.Tag);
-                        val = m_Info.TypeConverter.ConvertToString(context, obj);
+                        val = m_Info.TypeConverter.ConvertToString(context, selectedValue);
                         if (val == null)
                             tmpStr = "";
                         else
@@ -1645,7 +1645,7 @@ namespace AlreRio
                 this.ImageIndex = this._oldSelectedIndex;
 
                 MDialogConversionContext context = new MDialogConversionContext((IDialog)m_ParentOwnerPropertyEnum.Property.Value.Grid.Tag);
-                Text = m_Info.TypeConverter.ConvertToString(context, obj);
+                Text = m_Info.TypeConverter.ConvertToString(context, selectedValue);
                 this.CommitChanges(true);
             }
 

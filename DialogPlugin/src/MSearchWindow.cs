@@ -464,24 +464,24 @@ namespace AlreRio
 
         private HashSet<string> GatherSearchOptions()
         {
-            HashSet<string> hashSet = new HashSet<string>();
+            HashSet<string> options = new HashSet<string>();
             foreach (CheckBox checkBox in this.m_OptionsFlow.Controls)
             {
                 if (checkBox.Checked)
-                    hashSet.Add(checkBox.Text);
+                    options.Add(checkBox.Text);
             }
-            return hashSet;
+            return options;
         }
 
         private HashSet<string> GatherSearchLocations()
         {
-            HashSet<string> hashSet = new HashSet<string>();
+            HashSet<string> locations = new HashSet<string>();
             foreach (CheckBox checkBox in this.m_SearchFlow.Controls)
             {
                 if (checkBox.Checked)
-                    hashSet.Add(checkBox.Text);
+                    locations.Add(checkBox.Text);
             }
-            return hashSet;
+            return locations;
         }
 
         private void OnDoSearch(object o)
