@@ -965,7 +965,7 @@ namespace AlreRio
 
         private void OnDialogGraphFocusChange(object sender, NodeGraph.FocusEventArgs e)
         {
-            Array list;
+            Array selectedNodes;
 
             NodeGraph.Node node = e.FocusElement as NodeGraph.Node;
 
@@ -974,12 +974,12 @@ namespace AlreRio
                 NodeGraph.NodeSelection sel = e.FocusElement as NodeGraph.NodeSelection;
                 if (sel != null)
                 {
-                    list = sel.Nodes;
+                    selectedNodes = sel.Nodes;
                     // A multi-node selection counts as no selection. Only a single selected node
                     // is shown in the property grid.
-                    if (list != null && list.Length == 1)
+                    if (selectedNodes != null && selectedNodes.Length == 1)
                     {
-                        node = list.GetValue(0) as NodeGraph.Node;
+                        node = selectedNodes.GetValue(0) as NodeGraph.Node;
                     }
                 }
             }
@@ -989,11 +989,11 @@ namespace AlreRio
 
         private void SetSelectedDialogNode(MDialogNode dialogNode)
         {
-            var obj = m_NodeProperties.SelectedObject as INodeProperties;
+            var shownProperties = m_NodeProperties.SelectedObject as INodeProperties;
 
-            if (obj != null)
+            if (shownProperties != null)
             {
-                var node = obj.ParentDialogNode;
+                var node = shownProperties.ParentDialogNode;
                 // The previously shown node is told it lost focus, except when the same node is
                 // selected again.
                 if (node != null && node != dialogNode)
