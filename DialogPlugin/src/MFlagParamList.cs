@@ -694,13 +694,13 @@ namespace AlreRio
                     MFlagSet flagSet;
                     flagSet = (MFlagSet)this.m_ParentOwnerPropertyEnum.Property.Value.GetValue();
 
-                    // The new parameter is written into flagSetVal, the result of Module1.xm, not
+                    // The new parameter is written into flagSetVal, the result of Module1.CopyFlagSet, not
                     // into the grid's flag set. PreviousValue is set from a second call on the
                     // grid's flag set.
-                    flagSetVal = Module1.xm(flagSet);
+                    flagSetVal = Module1.CopyFlagSet(flagSet);
 
                     SetFlagParamValue(flagSetVal, m_Val.Name, paramVal.ToString());
-                    m_ParentOwnerPropertyEnum.Property.Value.PreviousValue = Module1.xm(flagSet);
+                    m_ParentOwnerPropertyEnum.Property.Value.PreviousValue = Module1.CopyFlagSet(flagSet);
 
                     ret = m_ParentOwnerPropertyEnum.Property.Value.SetValueFromInPlaceCtrl(flagSetVal, out e, null);
 

@@ -17,9 +17,9 @@ namespace AlreRio
             if (m_OwnerPropertyEnum == null || m_CurrentFlagSetValue == null)
                 return;
             PropertyValue value = m_OwnerPropertyEnum.Property.Value;
-            value.PreviousValue = Module1.xm((MFlagSet)value.GetValue());
+            value.PreviousValue = Module1.CopyFlagSet((MFlagSet)value.GetValue());
             PropertyEnumerator invalid;
-            value.SetValueFromInPlaceCtrl(Module1.xm(m_CurrentFlagSetValue), out invalid, null);
+            value.SetValueFromInPlaceCtrl(Module1.CopyFlagSet(m_CurrentFlagSetValue), out invalid, null);
             if (refresh)
             {
                 ResetCachedValue();

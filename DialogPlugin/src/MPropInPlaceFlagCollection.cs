@@ -319,7 +319,7 @@ namespace AlreRio
 
 		void SetCurrentFlagSet( MFlagSet collection )
 		{
-			m_CurrentFlagSetValue = Module1.xm(collection);
+			m_CurrentFlagSetValue = Module1.CopyFlagSet(collection);
 		}
 
 		private Rectangle GetEditButtonRect(Graphics g)

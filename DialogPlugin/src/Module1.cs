@@ -8,47 +8,47 @@ using AlreRio;
 internal static unsafe class Module1
 {
     /// <summary>Copies a native jump node.</summary>
-    internal static TelnoDor.DialogNode* agq(TelnoDor.DialogNode* node)
+    internal static TelnoDor.DialogNode* CloneNode(TelnoDor.DialogNode* node)
     {
         return (TelnoDor.DialogNode*)LSDialogs.DialogNode.Clone((LSDialogs.DialogNode*)node);
     }
 
     /// <summary>The characters of an engine string.</summary>
-    internal static sbyte* afc(ls.FixedString* str)
+    internal static sbyte* GetString(ls.FixedString* str)
     {
         return NativeDialogNode.GetString(str);
     }
 
     /// <summary>The UUID of a native node.</summary>
-    internal static ls.FixedString* afu(TelnoDor.DialogNode* node)
+    internal static ls.FixedString* GetUUID(TelnoDor.DialogNode* node)
     {
         return &((LSDialogs.DialogNode*)node)->m_UUID;
     }
 
     /// <summary>The construction info (node kind) of a native node.</summary>
-    internal static ls.FixedString* ags(TelnoDor.DialogNode* node)
+    internal static ls.FixedString* GetConstructionInfo(TelnoDor.DialogNode* node)
     {
         return &((LSDialogs.DialogNode*)node)->m_ConstructionInfo;
     }
 
     /// <summary>The UUID of the node a jump node jumps to.</summary>
-    internal static ls.FixedString* amw(TelnoDor.JumpNode* node)
+    internal static ls.FixedString* GetJumpTarget(TelnoDor.JumpNode* node)
     {
         return &node->m_JumpTarget;
     }
 
-    internal static TelnoDor.EJumpDestination amx(TelnoDor.JumpNode* node)
+    internal static TelnoDor.EJumpDestination GetJumpTargetPoint(TelnoDor.JumpNode* node)
     {
         return node->m_JumpTargetPoint;
     }
 
-    internal static void amy(TelnoDor.JumpNode* node, TelnoDor.EJumpDestination destination)
+    internal static void SetJumpTargetPoint(TelnoDor.JumpNode* node, TelnoDor.EJumpDestination destination)
     {
         node->m_JumpTargetPoint = destination;
     }
 
     /// <summary>A copy of a flag set: the same categories with copied flag lists and flags.</summary>
-    internal static MFlagSet xm(MFlagSet set)
+    internal static MFlagSet CopyFlagSet(MFlagSet set)
     {
         MFlagSet copy = new MFlagSet();
         foreach (KeyValuePair<IFlagInfo, List<IFlag>> category in set)

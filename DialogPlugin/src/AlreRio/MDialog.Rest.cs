@@ -200,7 +200,7 @@ namespace AlreRio
                     if (otherFlags.Count != flags.Count || !flags.TrueForAll(f => ContainsFlag(otherFlags, f)))
                         continue;
                     MInvalidFlagCombination combination = new MInvalidFlagCombination(this);
-                    combination.Flags = Module1.xm(checkedNodes[i].FlagsCheckedCollection.GetFlags());
+                    combination.Flags = Module1.CopyFlagSet(checkedNodes[i].FlagsCheckedCollection.GetFlags());
                     combination.ParentNodeUUID = parent != null ? parent.Properties.UUID : "";
                     combination.Ignore = false;
                     if (ignored != null)

@@ -9,7 +9,7 @@ namespace AlreRio
     {
         public virtual MFlagSet Clone(MFlagSet set)
         {
-            return Module1.xm(set);
+            return Module1.CopyFlagSet(set);
         }
 
         /// <summary>Sets a dialog property by name (undo/redo of dialog properties).</summary>

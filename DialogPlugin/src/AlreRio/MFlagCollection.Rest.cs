@@ -45,7 +45,7 @@ namespace AlreRio
         public object Clone()
         {
             MFlagCollection copy = new MFlagCollection();
-            copy.m_Flags = Module1.xm(m_Flags);
+            copy.m_Flags = Module1.CopyFlagSet(m_Flags);
             return copy;
         }
 

@@ -60,7 +60,7 @@ namespace AlreRio
 		{
 			m_Parent = other.m_Parent;
 			m_ParentDialog = other.m_ParentDialog;
-			m_DialogNode = other.m_DialogNode != null ? Module1.agq(other.m_DialogNode) : null;
+			m_DialogNode = other.m_DialogNode != null ? Module1.CloneNode(other.m_DialogNode) : null;
 			m_IgnoreInvalidFlagCombinations = new List<MInvalidFlagCombination>(other.IgnoreInvalidFlagCombinations);
 			m_ID = other.ID;
 		}
@@ -151,7 +151,7 @@ namespace AlreRio
 			    if (m_DialogNode == null)
 			        return "";
 			    else
-			        return new string(Module1.afc(Module1.afu(m_DialogNode)));
+			        return new string(Module1.GetString(Module1.GetUUID(m_DialogNode)));
             }
 		}
 
@@ -208,7 +208,7 @@ namespace AlreRio
 			    if (m_DialogNode == null)
 			        return "";
 			    else
-			        return new string(Module1.afc(Module1.ags(m_DialogNode)));
+			        return new string(Module1.GetString(Module1.GetConstructionInfo(m_DialogNode)));
             }
 		}
 
@@ -219,7 +219,7 @@ namespace AlreRio
 			{
 				if (ParentDialog != null && m_DialogNode != null)
 				{
-					return ParentDialog.GetNodeByUUID(new string(Module1.afc(Module1.amw((TelnoDor.JumpNode*)m_DialogNode))));
+					return ParentDialog.GetNodeByUUID(new string(Module1.GetString(Module1.GetJumpTarget((TelnoDor.JumpNode*)m_DialogNode))));
 				}
 
 				return null;
@@ -237,7 +237,7 @@ namespace AlreRio
 			    if (m_DialogNode == null)
 			        return "";
 			    else
-			        return new string(Module1.afc(Module1.amw((TelnoDor.JumpNode*)m_DialogNode)));
+			        return new string(Module1.GetString(Module1.GetJumpTarget((TelnoDor.JumpNode*)m_DialogNode)));
 			}
 		}
 
@@ -249,7 +249,7 @@ namespace AlreRio
 		{
 			get
 			{
-				if (m_DialogNode != null && Module1.amx((TelnoDor.JumpNode*)m_DialogNode) == TelnoDor.EJumpDestination.JUMP_NODE_END)
+				if (m_DialogNode != null && Module1.GetJumpTargetPoint((TelnoDor.JumpNode*)m_DialogNode) == TelnoDor.EJumpDestination.JUMP_NODE_END)
 				{
 					return EJumpPoint.NODE_END;
 				}
@@ -270,11 +270,11 @@ namespace AlreRio
 					TelnoDor.JumpNode* node = (TelnoDor.JumpNode*)m_DialogNode;
 					if (value == EJumpPoint.NODE_END)
 					{
-						Module1.amy(node, TelnoDor.EJumpDestination.JUMP_NODE_END);
+						Module1.SetJumpTargetPoint(node, TelnoDor.EJumpDestination.JUMP_NODE_END);
 					}
 					else
 					{
-						Module1.amy(node, TelnoDor.EJumpDestination.JUMP_NODE_START);
+						Module1.SetJumpTargetPoint(node, TelnoDor.EJumpDestination.JUMP_NODE_START);
 					}
 				}
 			}
