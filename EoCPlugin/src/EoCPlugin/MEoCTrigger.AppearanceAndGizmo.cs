@@ -360,7 +360,7 @@ namespace EoCPlugin
 			}
 		}
 
-		public override void SetScale(float A_0)
+		public override void SetScale(float scale)
 		{
 			// The argument is discarded for the same reason as in the Scale setter.
 			base.SetScale(1f);
@@ -399,12 +399,12 @@ namespace EoCPlugin
 			return clone;
 		}
 
-		public override void ListDependencies(List<string> A_0)
+		public override void ListDependencies(List<string> deps)
 		{
 
 		}
 
-		public override void FindResourceReferences(IResource A_0, ref List<IReference> A_1)
+		public override void FindResourceReferences(IResource resource, ref List<IReference> references)
 		{
 
 		}
@@ -526,11 +526,11 @@ namespace EoCPlugin
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// The gizmos are released only on an explicit dispose, and base.Dispose(true) runs
 			// even if DestroyGizmo throws.
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

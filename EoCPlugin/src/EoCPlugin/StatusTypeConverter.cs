@@ -13,12 +13,12 @@ namespace EoCPlugin
     {
         private List<String> m_List;
 
-        public override bool GetStandardValuesSupported(ITypeDescriptorContext A_0)
+        public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
         {
             return true;
         }
 
-        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext A_0)
+        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
             return new StandardValuesCollection(m_List);
         }
