@@ -37,18 +37,18 @@ namespace EoCPlugin
             m_LastCellStyle = null;
             // Hidden editor used only as a search engine by FindInGlobal.
             m_TempSearcher = new Scintilla();
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 InitializeComponent();
                 lblResults.Text = "";
-                flag = true;
+                constructed = true;
             }
             finally
             {
                 // If InitializeComponent throws, the form is disposed before the exception leaves
                 // the constructor, so no half-built window is left behind.
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -86,36 +86,35 @@ namespace EoCPlugin
         {
             foreach (DataGridViewRow dataGridViewRow in form.GetTextGrid().Rows)
             {
-                string text = dataGridViewRow.Cells[0].FormattedValue.ToString();
+                string cellText = dataGridViewRow.Cells[0].FormattedValue.ToString();
                 // The term is escaped so characters such as '.' or '(' match literally rather than
                 // as regex syntax.
-                string text2 = Regex.Escape(textToFind);
+                string pattern = Regex.Escape(textToFind);
 
                 // Bit 1 of m_SearchOptions is whole word. It wraps the escaped term in \b anchors,
                 // so "cat" will not match inside "concat".
                 if ((m_SearchOptions & 2) == 2)
                 {
-                    string text3 = "\\b";
-                    text2 = string.Concat(new string[]
+                    pattern = string.Concat(new string[]
                     {
-                        text3,
-                        text2,
-                        text3
+                        "\\b",
+                        pattern,
+                        "\\b"
                     });
                 }
-                bool flag;
+                bool matched;
 
                 // Bit 0 of m_SearchOptions is match case. When it is clear, IgnoreCase is passed.
                 if ((m_SearchOptions & 1) == 1)
                 {
-                    flag = Regex.IsMatch(text, text2);
+                    matched = Regex.IsMatch(cellText, pattern);
                 }
                 else
                 {
-                    flag = Regex.IsMatch(text, text2, RegexOptions.IgnoreCase);
+                    matched = Regex.IsMatch(cellText, pattern, RegexOptions.IgnoreCase);
                 }
 
-                if (flag)
+                if (matched)
                 {
                     // A hit is taken only while the running count has reached the current index
                     // and nothing has been selected yet in this pass. Starting from -1, the first
@@ -131,14 +130,10 @@ namespace EoCPlugin
                         // Copies the cell's style before recolouring it so ResetHighlight can
                         // restore the exact previous look.
                         m_LastCellStyle = new DataGridViewCellStyle(dataGridViewRow.Cells[0].Style);
-                        Color color = Color.FromArgb(209, 246, 209);
-                        dataGridViewRow.Cells[0].Style.BackColor = color;
-                        Color color2 = Color.FromArgb(209, 246, 209);
-                        dataGridViewRow.Cells[0].Style.SelectionBackColor = color2;
-                        Color color3 = Color.FromArgb(60, 60, 60);
-                        dataGridViewRow.Cells[0].Style.ForeColor = color3;
-                        Color color4 = Color.FromArgb(60, 60, 60);
-                        dataGridViewRow.Cells[0].Style.SelectionForeColor = color4;
+                        dataGridViewRow.Cells[0].Style.BackColor = Color.FromArgb(209, 246, 209);
+                        dataGridViewRow.Cells[0].Style.SelectionBackColor = Color.FromArgb(209, 246, 209);
+                        dataGridViewRow.Cells[0].Style.ForeColor = Color.FromArgb(60, 60, 60);
+                        dataGridViewRow.Cells[0].Style.SelectionForeColor = Color.FromArgb(60, 60, 60);
                     }
                     (*totalResults)++;
                 }
@@ -154,17 +149,17 @@ namespace EoCPlugin
         {
             // This maps the dialog's option bits onto Scintilla search flags. Match case gives 4
             // and whole word gives 2, so both together give 6.
-            uint num = 0u;
+            SearchFlags flags = SearchFlags.Empty;
             int searchOptions = m_SearchOptions;
             if ((searchOptions & 1) == 1)
             {
-                num = 4u;
+                flags = SearchFlags.MatchCase;
             }
             if ((searchOptions & 2) == 2)
             {
-                num |= 2u;
+                flags |= SearchFlags.WholeWord;
             }
-            List<Range> list = sc.FindReplace.FindAll(textToFind, (SearchFlags)num);
+            List<Range> list = sc.FindReplace.FindAll(textToFind, flags);
             using (List<Range>.Enumerator enumerator = list.GetEnumerator())
             {
 
@@ -185,28 +180,26 @@ namespace EoCPlugin
                                 m_MainForm.DisplayTextNode((uint)currentNode, (uint)currentForm);
 
                                 sc.Markers[0].Symbol = MarkerSymbol.Background;
-                                Color color = Color.FromArgb(209, 246, 209);
-                                sc.Markers[0].BackColor = color;
+                                sc.Markers[0].BackColor = Color.FromArgb(209, 246, 209);
 
-                                // num3 is the number of lines the range covers. A hit on lines 5
+                                // lineCount is the number of lines the range covers. A hit on lines 5
                                 // through 7 gives 1 - 5 = -4, then 7 + (-4) = 3, so markers go on
                                 // lines 5, 6 and 7.
-                                int num2 = 1 - range.StartingLine.Number;
-                                int num3 = range.EndingLine.Number + num2;
-                                int num4 = 0;
-                                if (num4 < num3)
+                                int lineOffset = 1 - range.StartingLine.Number;
+                                int lineCount = range.EndingLine.Number + lineOffset;
+                                int line = 0;
+                                if (line < lineCount)
                                 {
                                     do
                                     {
-                                        sc.Lines[range.StartingLine.Number + num4].AddMarker(0);
-                                        num4++;
+                                        sc.Lines[range.StartingLine.Number + line].AddMarker(0);
+                                        line++;
                                     }
-                                    while (num4 < num3);
+                                    while (line < lineCount);
                                 }
 
                                 sc.Indicators[0].Style = IndicatorStyle.Box;
-                                Color fuchsia = Color.Fuchsia;
-                                sc.Indicators[0].Color = fuchsia;
+                                sc.Indicators[0].Color = Color.Fuchsia;
                                 range.SetIndicator(0);
                                 sc.Caret.LineNumber = range.StartingLine.Number;
                                 sc.Caret.EnsureVisible();
@@ -235,17 +228,17 @@ namespace EoCPlugin
             // Replaces the hidden searcher's whole text on every call, so its contents are only
             // valid during this search.
             m_TempSearcher.Text = text;
-            uint num = 0u;
+            SearchFlags flags = SearchFlags.Empty;
             int searchOptions = m_SearchOptions;
             if ((searchOptions & 1) == 1)
             {
-                num = 4u;
+                flags = SearchFlags.MatchCase;
             }
             if ((searchOptions & 2) == 2)
             {
-                num |= 2u;
+                flags |= SearchFlags.WholeWord;
             }
-            List<Range> list = m_TempSearcher.FindReplace.FindAll(textToFind, (SearchFlags)num);
+            List<Range> list = m_TempSearcher.FindReplace.FindAll(textToFind, flags);
             using (List<Range>.Enumerator enumerator = list.GetEnumerator())
             {
                 if (enumerator.MoveNext())
@@ -265,35 +258,33 @@ namespace EoCPlugin
                                 // passes the caller's form index.
                                 m_MainForm.DisplayTextNode((uint)currentNode, 0u);
                                 box.Markers[0].Symbol = MarkerSymbol.Background;
-                                Color color = Color.FromArgb(209, 246, 209);
-                                box.Markers[0].BackColor = color;
+                                box.Markers[0].BackColor = Color.FromArgb(209, 246, 209);
 
-                                int num2 = 1 - range.StartingLine.Number;
-                                int num3 = range.EndingLine.Number + num2;
-                                int num4 = 0;
-                                if (num4 < num3)
+                                int lineOffset = 1 - range.StartingLine.Number;
+                                int lineCount = range.EndingLine.Number + lineOffset;
+                                int line = 0;
+                                if (line < lineCount)
                                 {
                                     do
                                     {
-                                        box.Lines[range.StartingLine.Number + num4].AddMarker(0);
-                                        num4++;
+                                        box.Lines[range.StartingLine.Number + line].AddMarker(0);
+                                        line++;
                                     }
-                                    while (num4 < num3);
+                                    while (line < lineCount);
                                 }
 
                                 box.Indicators[0].Style = IndicatorStyle.Box;
-                                Color fuchsia = Color.Fuchsia;
-                                box.Indicators[0].Color = fuchsia;
+                                box.Indicators[0].Color = Color.Fuchsia;
 
                                 // The range from FindAll belongs to m_TempSearcher. A new range
                                 // bound to box is needed before the indicator can be set or the
                                 // range stored for ResetHighlight.
-                                Range range2 = new Range(range.Start, range.End, box);
-                                range2.SetIndicator(0);
+                                Range boxRange = new Range(range.Start, range.End, box);
+                                boxRange.SetIndicator(0);
                                 box.Caret.LineNumber = range.StartingLine.Number;
                                 box.Caret.EnsureVisible();
                                 box.Focus();
-                                m_LastRange = range2;
+                                m_LastRange = boxRange;
                                 m_LastScintilla = box;
                             }
                             (*totalResults)++;
@@ -313,17 +304,17 @@ namespace EoCPlugin
         {
             if (m_LastRange != null)
             {
-                int num = 1 - m_LastRange.StartingLine.Number;
-                int num2 = m_LastRange.EndingLine.Number + num;
-                int num3 = 0;
-                if (num3 < num2)
+                int lineOffset = 1 - m_LastRange.StartingLine.Number;
+                int lineCount = m_LastRange.EndingLine.Number + lineOffset;
+                int line = 0;
+                if (line < lineCount)
                 {
                     do
                     {
-                        m_LastScintilla.Lines[m_LastRange.StartingLine.Number + num3].DeleteMarker(0);
-                        num3++;
+                        m_LastScintilla.Lines[m_LastRange.StartingLine.Number + line].DeleteMarker(0);
+                        line++;
                     }
-                    while (num3 < num2);
+                    while (line < lineCount);
                 }
                 m_LastRange.ClearIndicator(0);
                 m_LastRange = null;
