@@ -257,12 +257,10 @@ namespace EoCPlugin
 			var context = GetTypeContext((ECharacterVisualSetType)listBox.Tag);
 			// The Use button needs a selected row. Replace is enabled only when the visual set is
 			// not read-only.
-			byte num = (byte)((context.m_ListBox.SelectedIndex >= 0) ? 1 : 0);
-			context.m_UseButton.Enabled = (num != 0u);
+			context.m_UseButton.Enabled = context.m_ListBox.SelectedIndex >= 0;
 			if (!m_VisualSet.ReadOnly)
 			{
-				byte num2 = (byte)((context.m_ListBox.SelectedIndex >= 0) ? 1 : 0);
-				context.m_ReplaceButton.Enabled = (num2 != 0u);
+				context.m_ReplaceButton.Enabled = context.m_ListBox.SelectedIndex >= 0;
 			}
 		}
 
@@ -536,12 +534,10 @@ namespace EoCPlugin
 			if (dataGridView.SelectedCells.Count > 0)
 			{
 				var index = dataGridView.SelectedCells[0].RowIndex;
-				byte num = (byte)((index >= 0) ? 1 : 0);
-				useButton.Enabled = (num != 0u);
+				useButton.Enabled = index >= 0;
 				if (!m_VisualSet.ReadOnly)
 				{
-					byte num2 = (byte)((index >= 0) ? 1 : 0);
-					replaceButton.Enabled = (num2 != 0u);
+					replaceButton.Enabled = index >= 0;
 				}
 			}
 			else

@@ -217,14 +217,14 @@ namespace EoCPlugin
 		}
 
 		[global::System.Runtime.CompilerServices.SpecialName]
-		protected virtual void raise_DialogPropertyChanged(object value0, AlreRio.DialogPropertyChangedEventArgs value1)
+		protected virtual void raise_DialogPropertyChanged(object sender, AlreRio.DialogPropertyChangedEventArgs e)
 		{
 			// Copying the delegate to a local means an unsubscribe on another thread after the
 			// null check cannot cause a null call.
 			AlreRio.DialogPropertyChangedEventHandler dialogPropertyChangedEventHandler = m_DialogPropertyChanged;
 			if (dialogPropertyChangedEventHandler != null)
 			{
-				dialogPropertyChangedEventHandler(value0, value1);
+				dialogPropertyChangedEventHandler(sender, e);
 			}
 		}
 
@@ -236,28 +236,28 @@ namespace EoCPlugin
 		{
 			// Works on a clone so the native data is only touched once, by SetNativeLookAts.
 			MLookAtCollection mLookAtCollection = LookAtCollection.Clone();
-			global::System.Collections.Generic.List<MLookAt> list = new global::System.Collections.Generic.List<MLookAt>();
+			global::System.Collections.Generic.List<MLookAt> lookAts = new global::System.Collections.Generic.List<MLookAt>();
 			foreach (MLookAt lookAt in mLookAtCollection.Speakers)
 			{
 				MLookAt speaker = lookAt;
 				speaker.m_Source = AlreRio.MSpeakerList.RemapSpeakerIndex(speaker.m_Source, newSpeakers, oldSpeakers, replaceBy);
 				speaker.m_Target = AlreRio.MSpeakerList.RemapSpeakerIndex(speaker.m_Target, newSpeakers, oldSpeakers, replaceBy);
-				list.Add(speaker);
+				lookAts.Add(speaker);
 			}
-			mLookAtCollection.Speakers = list;
+			mLookAtCollection.Speakers = lookAts;
 			SetNativeLookAts(mLookAtCollection);
 			// Old and new values are both read after the write, so they are the same object;
 			// listeners learn that the property changed, not what it was.
 			raise_DialogPropertyChanged(this, new AlreRio.DialogPropertyChangedEventArgs("LookAtCollection", LookAtCollection, LookAtCollection));
 			MDialogNodeAnimationCollection mDialogNodeAnimationCollection = AnimationCollection.Clone();
-			global::System.Collections.Generic.List<MDialogNodeAnimation> list2 = new global::System.Collections.Generic.List<MDialogNodeAnimation>();
+			global::System.Collections.Generic.List<MDialogNodeAnimation> animations = new global::System.Collections.Generic.List<MDialogNodeAnimation>();
 			foreach (MDialogNodeAnimation nodeAnimation in mDialogNodeAnimationCollection.Animations)
 			{
 				MDialogNodeAnimation animation = nodeAnimation;
 				animation.Speaker = AlreRio.MSpeakerList.RemapSpeakerIndex(animation.Speaker, newSpeakers, oldSpeakers, replaceBy);
-				list2.Add(animation);
+				animations.Add(animation);
 			}
-			mDialogNodeAnimationCollection.Animations = list2;
+			mDialogNodeAnimationCollection.Animations = animations;
 			SetNativeAnimations(mDialogNodeAnimationCollection);
 			raise_DialogPropertyChanged(this, new AlreRio.DialogPropertyChangedEventArgs("AnimationCollection", AnimationCollection, AnimationCollection));
 			// CameraTarget is remapped like the look-at and animation speakers, so it stays

@@ -101,8 +101,8 @@ namespace EoCPlugin
         {
             // Only the first byte of the native enum is read, as a signed byte; values outside 0
             // to 127 come back negative and fall to the default.
-            int num = *((sbyte*)fileType);
-            switch (num)
+            int rawFileType = *((sbyte*)fileType);
+            switch (rawFileType)
             {
                 case 0:
                     return EFileType.First;
@@ -138,8 +138,8 @@ namespace EoCPlugin
         public static unsafe EVisibility ConvertVisibility(net.EUGCVisibility* visibility)
         {
             // Reads one signed byte, like ConvertFileType.
-            int num = *((sbyte*)visibility);
-            switch (num)
+            int rawVisibility = *((sbyte*)visibility);
+            switch (rawVisibility)
             {
                 case 0:
                     return EVisibility.Public;

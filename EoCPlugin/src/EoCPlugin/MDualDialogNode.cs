@@ -67,8 +67,7 @@ namespace EoCPlugin
             {
                 object valueForPartyDialog;
 
-                string value1 = (string)info.GetValue("DualDialog", typeof(string));
-                DualDialog = value1;
+                DualDialog = (string)info.GetValue("DualDialog", typeof(string));
                 valueForPartyDialog = info.GetValue("PartyDialog", typeof(bool));
                 PartyDialog = (bool)valueForPartyDialog;
                 bRequestClear = true;

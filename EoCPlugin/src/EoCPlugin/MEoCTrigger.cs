@@ -45,18 +45,18 @@ namespace EoCPlugin
       // The client's bounding box is refreshed only when no server object exists.
       if (info == "Extents" || info == "Points" || info == "TriggerHeight")
       {
-        GameObjects.Trigger* gameobject = (GameObjects.Trigger*)GetClientGameObject();
-        GameObjects.Trigger* gameobject2 = (GameObjects.Trigger*)GetServerGameObject();
-        if (gameobject2 != null)
+        GameObjects.Trigger* clientTrigger = (GameObjects.Trigger*)GetClientGameObject();
+        GameObjects.Trigger* serverTrigger = (GameObjects.Trigger*)GetServerGameObject();
+        if (serverTrigger != null)
         {
-          NativeGlobals.TriggerVisualizer->UnbindAreaTrigger(gameobject2);
-          NativeGlobals.TriggerVisualizer->BindAreaTrigger(gameobject2);
+          NativeGlobals.TriggerVisualizer->UnbindAreaTrigger(serverTrigger);
+          NativeGlobals.TriggerVisualizer->BindAreaTrigger(serverTrigger);
         }
 
-        if (gameobject != null)
+        if (clientTrigger != null)
         {
-          NativeGlobals.TriggerVisualizer->BindDynamicAreaTrigger(gameobject);
-          if (gameobject2 == null) NativeGlobals.TriggerVisualizer->UpdateBoundingBox(gameobject);
+          NativeGlobals.TriggerVisualizer->BindDynamicAreaTrigger(clientTrigger);
+          if (serverTrigger == null) NativeGlobals.TriggerVisualizer->UpdateBoundingBox(clientTrigger);
         }
       }
     }

@@ -138,23 +138,23 @@ namespace EoCPlugin
         {
             // Set only once construction finishes; if anything throws first, the finally block
             // disposes the half-built node.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 MPersuasionResultProperties temp = Properties as MPersuasionResultProperties;
                 // Without matching properties the node is left unsubscribed but still valid, so
-                // flag is set before returning.
+                // constructed is set before returning.
                 if (temp == null)
                 {
-                    flag = true;
+                    constructed = true;
                     return;
                 }
                 temp.DialogPropertyChanged += OnDialogPropertyChanged;
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if ((!flag))
+                if ((!constructed))
                 {
                     Dispose( true );
                 }
@@ -163,7 +163,7 @@ namespace EoCPlugin
         public MPersuasionResultNode(MDialog diag, String name, bool loadedFromSerializedState)
             : base(name)
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 // The properties get the dialog both at construction and as ParentDialog before
@@ -178,11 +178,11 @@ namespace EoCPlugin
                 Color = Color.PapayaWhip;
                 // Subscribed last, so no change events fire during setup.
                 prop.DialogPropertyChanged += OnDialogPropertyChanged;
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if ((!flag))
+                if ((!constructed))
                 {
                     Dispose( true );
                 }

@@ -315,13 +315,13 @@ namespace EoCPlugin
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        protected virtual void raise_DialogPropertyChanged(object value0, DialogPropertyChangedEventArgs value1)
+        protected virtual void raise_DialogPropertyChanged(object sender, DialogPropertyChangedEventArgs e)
         {
             // Copy to a local so the null check and the call use the same delegate.
             DialogPropertyChangedEventHandler handler = DialogPropertyChangedEvent;
             if(handler != null)
             {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
 

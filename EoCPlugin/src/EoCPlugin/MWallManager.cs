@@ -79,32 +79,32 @@ namespace EoCPlugin
             // selected.
             foreach (MWallPiece piece in wall.GetPieces())
             {
-                int num = m_SelectedWallPieces.IndexOf(piece);
-                if (num >= 0)
+                int index = m_SelectedWallPieces.IndexOf(piece);
+                if (index >= 0)
                 {
                     piece.Deselect();
-                    m_SelectedWallPieces.RemoveAt(num);
+                    m_SelectedWallPieces.RemoveAt(index);
                 }
             }
         }
 
         public virtual void DeselectWallPiece(MWallPiece piece)
         {
-            int num = m_SelectedWallPieces.IndexOf(piece);
-            if (num >= 0)
+            int index = m_SelectedWallPieces.IndexOf(piece);
+            if (index >= 0)
             {
                 piece.Deselect();
-                m_SelectedWallPieces.RemoveAt(num);
+                m_SelectedWallPieces.RemoveAt(index);
             }
         }
 
         public virtual void DeselectIntersection(MWallIntersection intersection)
         {
-            int num = m_SelectedWallIntersections.IndexOf(intersection);
-            if (num >= 0)
+            int index = m_SelectedWallIntersections.IndexOf(intersection);
+            if (index >= 0)
             {
                 intersection.Deselect();
-                m_SelectedWallIntersections.RemoveAt(num);
+                m_SelectedWallIntersections.RemoveAt(index);
             }
         }
 

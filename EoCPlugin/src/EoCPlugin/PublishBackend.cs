@@ -63,8 +63,8 @@ namespace EoCPlugin
         {
             // Scales the packed size by the reported fraction and truncates it, e.g. 12.5 and 0.39
             // give 4.875, which becomes 4. Needs m_ProgressHook set by StartToPublish.
-            int num = (int)((double)m_PackedFileSize * (double)percentage);
-            m_ProgressHook.SetCurrentProgress(num, 0, num);
+            int progress = (int)((double)m_PackedFileSize * (double)percentage);
+            m_ProgressHook.SetCurrentProgress(progress, 0, progress);
         }
 
         public unsafe void OnUGCFileCallback(net.UGCFile* file, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool succes)

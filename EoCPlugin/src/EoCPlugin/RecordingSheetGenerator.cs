@@ -197,13 +197,13 @@ namespace EoCPlugin
         }
 
         /// <summary>
-        /// Compares an existing exported row (node1) with a freshly built row (node2) and writes
+        /// Compares an existing exported row (exportedRow) with a freshly built row (newRow) and writes
         /// the kind of change to diff. The caller must not pass SpeakersChanged in, or the check
         /// before the speakers comparison reports a change that was never found.
         /// </summary>
-        private static bool AreRowsEqual(XmlNode node1, XmlNode node2, ref RowDiff diff)
+        private static bool AreRowsEqual(XmlNode exportedRow, XmlNode newRow, ref RowDiff diff)
         {
-            if (node1.ChildNodes.Count < 6 || node2.ChildNodes.Count < 6)
+            if (exportedRow.ChildNodes.Count < 6 || newRow.ChildNodes.Count < 6)
             {
                 diff = RowDiff.New;
                 return false;
@@ -211,7 +211,7 @@ namespace EoCPlugin
             // Any difference in columns 0 to 3 counts as a new line, not as an edit.
             for (int i = 0; i < 4; i++)
             {
-                if (node1.ChildNodes[i].FirstChild.InnerText != node2.ChildNodes[i].FirstChild.InnerText)
+                if (exportedRow.ChildNodes[i].FirstChild.InnerText != newRow.ChildNodes[i].FirstChild.InnerText)
                 {
                     diff = RowDiff.New;
                     return false;
@@ -220,25 +220,22 @@ namespace EoCPlugin
             // Column 7 of the exported row holds the status from the last export. "New" and "Text
             // changed" carry over, so a line that has not been recorded yet stays flagged even
             // when nothing differs now.
-            if (node1.ChildNodes.Count >= 8)
+            if (exportedRow.ChildNodes.Count >= 8)
             {
-                string innerText = node1.ChildNodes[7].FirstChild.InnerText;
+                string innerText = exportedRow.ChildNodes[7].FirstChild.InnerText;
                 if (!string.IsNullOrEmpty(innerText))
                 {
-                    bool flag = innerText == "New";
-                    if (flag)
+                    if (innerText == "New")
                     {
                         diff = RowDiff.New;
                         return false;
                     }
-                    bool flag2 = innerText == "Text changed";
-                    if (flag2)
+                    if (innerText == "Text changed")
                     {
                         diff = RowDiff.TextChanged;
                         return false;
                     }
-                    bool flag3 = innerText == "Speakers changed";
-                    if (flag3)
+                    if (innerText == "Speakers changed")
                     {
                         diff = RowDiff.SpeakersChanged;
                     }
@@ -246,7 +243,7 @@ namespace EoCPlugin
             }
             // A text change in column 5 outranks a carried-over "Speakers changed", so the check
             // order sets which flag wins.
-            if (node1.ChildNodes[5].FirstChild.InnerText != node2.ChildNodes[5].FirstChild.InnerText)
+            if (exportedRow.ChildNodes[5].FirstChild.InnerText != newRow.ChildNodes[5].FirstChild.InnerText)
             {
                 diff = RowDiff.TextChanged;
                 return false;
@@ -255,7 +252,7 @@ namespace EoCPlugin
             {
                 return false;
             }
-            if (node1.ChildNodes[4].FirstChild.InnerText != node2.ChildNodes[4].FirstChild.InnerText)
+            if (exportedRow.ChildNodes[4].FirstChild.InnerText != newRow.ChildNodes[4].FirstChild.InnerText)
             {
                 diff = RowDiff.SpeakersChanged;
                 return false;

@@ -75,22 +75,22 @@ namespace EoCPlugin
         {
             MScript other;
             m_Data = new MScriptList();
-            foreach (MScript local in assigned)
+            foreach (MScript script in assigned)
             {
-                other = MScript.Create(local.ResourceID);
-                other.Parameters.OverrideParams(local.Parameters);
+                other = MScript.Create(script.ResourceID);
+                other.Parameters.OverrideParams(script.Parameters);
                 m_Data.Add(other);
-                ListViewItem item1 = lstAssigned.Items.Add(editor.GetDisplayText(local.ResourceID));
-                item1.SubItems.Add(local.ResourceID);
+                ListViewItem item = lstAssigned.Items.Add(editor.GetDisplayText(script.ResourceID));
+                item.SubItems.Add(script.ResourceID);
             }
             // Available names already in the assigned list are skipped by exact, case-sensitive
             // ResourceID match.
             foreach (string str in available)
             {
                 bool isAssigned = false;
-                foreach (MScript local2 in assigned)
+                foreach (MScript script in assigned)
                 {
-                    if (str == local2.ResourceID)
+                    if (str == script.ResourceID)
                     {
                         isAssigned = true;
                         break;

@@ -64,15 +64,15 @@ namespace KeywordPlugin
         {
             // If the constructor throws before the flag is set, the finally block disposes the
             // half-built control instead of leaking its handle.
-            var flag = false;
+            var constructed = false;
             try
             {
                 m_SpeakerList = new DortaLor.MSpeakerList();
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                     Dispose(true);
             }
         }
@@ -110,7 +110,7 @@ namespace KeywordPlugin
 
         public KeywordCharacterDialog()
         {
-            var flag = false;
+            var constructed = false;
             try
             {
                 InitializeComponent();
@@ -148,11 +148,11 @@ namespace KeywordPlugin
                     ++row;
                 }
 
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                     Dispose(true);
             }
         }
@@ -173,9 +173,9 @@ namespace KeywordPlugin
             m_TextBoxs[(int)index].Speakers = names;
         }
 
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool flag)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 try
                 {
@@ -248,7 +248,7 @@ namespace KeywordPlugin
 
         public KeywordChooseNodeDialog(List<string> nodes)
         {
-            var flag = false;
+            var constructed = false;
             try
             {
                 InitializeComponent();
@@ -259,11 +259,11 @@ namespace KeywordPlugin
                 {
                     nodesBox.Items.Add(node);
                 }
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                     Dispose(true);
             }
         }
@@ -283,9 +283,9 @@ namespace KeywordPlugin
             return nodeList;
         }
 
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool flag)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 try
                 {
@@ -411,7 +411,7 @@ namespace KeywordPlugin
             m_Config = config;
             // Canceled stays true unless Save is pressed.
             m_Cancel = true;
-            var flag = false;
+            var constructed = false;
             try
             {
                 InitializeComponent();
@@ -423,11 +423,11 @@ namespace KeywordPlugin
                 // Setting Checked to false on one radio button does not check the other one. The
                 // expand button has to be set explicitly.
                 radio_Expand.Checked = !radio_Collapse.Checked;
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                     Dispose(true);
             }
         }
@@ -442,9 +442,9 @@ namespace KeywordPlugin
             return m_Cancel;
         }
 
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool flag)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 try
                 {

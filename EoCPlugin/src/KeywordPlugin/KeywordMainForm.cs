@@ -169,16 +169,16 @@ namespace KeywordPlugin
         private string GetTooltip(Scintilla scintilla)
         {
             int currentLine;
-            string text = scintilla.GetCurrentLine(out currentLine);
+            string lineText = scintilla.GetCurrentLine(out currentLine);
             string Separators = "() ,\t\r\n";
             // This takes the word after the first separator. Example: "CONDITION IsFoo(x)" gives
-            // num = 10, num2 = 15, key "IsFoo". With no separator, IndexOfAny returns -1, so num
+            // keyStart = 10, keyEnd = 15, key "IsFoo". With no separator, IndexOfAny returns -1, so keyStart
             // is 0 and the whole line is used.
-            int num = text.IndexOfAny(Separators.ToCharArray()) + 1;
-            int num2 = text.IndexOfAny(Separators.ToCharArray(), num);
-            // With no second separator, num2 is -1 and the rest of the line from num becomes the
+            int keyStart = lineText.IndexOfAny(Separators.ToCharArray()) + 1;
+            int keyEnd = lineText.IndexOfAny(Separators.ToCharArray(), keyStart);
+            // With no second separator, keyEnd is -1 and the rest of the line from keyStart becomes the
             // key.
-            string key = ((num2 <= 0) ? text.Substring(num) : text.Substring(num, num2 - num));
+            string key = ((keyEnd <= 0) ? lineText.Substring(keyStart) : lineText.Substring(keyStart, keyEnd - keyStart));
             if (m_Functions.ContainsKey(key))
             {
                 return m_Functions[key];
@@ -234,48 +234,48 @@ namespace KeywordPlugin
             m_Config.m_DefaultCollapsedNodes = true;
             // The config file lives next to the executable. If it is missing, it is written once
             // using the defaults set above.
-            string text = Path.Combine(Application.StartupPath, "KeywordEditor.cfg");
-            if (!File.Exists(text))
+            string configPath = Path.Combine(Application.StartupPath, "KeywordEditor.cfg");
+            if (!File.Exists(configPath))
             {
                 SaveConfig();
             }
             else
             {
-                StreamReader streamReader = new StreamReader(text);
-                string text2;
+                StreamReader streamReader = new StreamReader(configPath);
+                string line;
                 // Each line is matched by key prefix. The Substring length skips the key and one
                 // space, matching the "key value" lines that SaveConfig writes. Example: "datapath
                 // X" gives "X".
-                while ((text2 = streamReader.ReadLine()) != null)
+                while ((line = streamReader.ReadLine()) != null)
                 {
-                    if (text2.StartsWith("datapath"))
+                    if (line.StartsWith("datapath"))
                     {
-                        m_Config.m_Datapath = text2.Substring(9);
+                        m_Config.m_Datapath = line.Substring(9);
                         continue;
                     }
-                    if (text2.StartsWith("global"))
+                    if (line.StartsWith("global"))
                     {
-                        m_Config.m_GlobalDialog = text2.Substring(7);
+                        m_Config.m_GlobalDialog = line.Substring(7);
                         continue;
                     }
-                    if (text2.StartsWith("story"))
+                    if (line.StartsWith("story"))
                     {
-                        m_Config.m_StoryDialog = text2.Substring(6);
+                        m_Config.m_StoryDialog = line.Substring(6);
                         continue;
                     }
-                    if (text2.StartsWith("source"))
+                    if (line.StartsWith("source"))
                     {
-                        m_Config.m_SourcePath = text2.Substring(7);
+                        m_Config.m_SourcePath = line.Substring(7);
                         continue;
                     }
-                    if (text2.StartsWith("collapseNodes"))
+                    if (line.StartsWith("collapseNodes"))
                     {
-                        m_Config.m_DefaultCollapsedNodes = Convert.ToBoolean(text2.Substring(14));
+                        m_Config.m_DefaultCollapsedNodes = Convert.ToBoolean(line.Substring(14));
                         continue;
                     }
-                    if (text2.StartsWith("preloadNodes"))
+                    if (line.StartsWith("preloadNodes"))
                     {
-                        m_Config.m_DefaultCollapsedNodes = Convert.ToBoolean(text2.Substring(13));
+                        m_Config.m_DefaultCollapsedNodes = Convert.ToBoolean(line.Substring(13));
                     }
                 }
                 streamReader.Close();
@@ -293,12 +293,12 @@ namespace KeywordPlugin
             }
             // The clicked item's position is used as an index into m_RecentFiles. The drop-down
             // must hold exactly those files, in list order, with nothing before them.
-            int num = tsmiRecentFiles.DropDownItems.IndexOf(toolStripMenuItem);
-            if (num < 0)
+            int index = tsmiRecentFiles.DropDownItems.IndexOf(toolStripMenuItem);
+            if (index < 0)
             {
                 return;
             }
-            string fileName = m_RecentFiles[num];
+            string fileName = m_RecentFiles[index];
             DoOpenFile(fileName);
         }
 
@@ -308,10 +308,10 @@ namespace KeywordPlugin
         /// </summary>
         private void AddRecentFile(string fileName)
         {
-            int num = m_RecentFiles.IndexOf(fileName);
-            if (num >= 0)
+            int index = m_RecentFiles.IndexOf(fileName);
+            if (index >= 0)
             {
-                m_RecentFiles.RemoveAt(num);
+                m_RecentFiles.RemoveAt(index);
             }
             m_RecentFiles.Insert(0, fileName);
             // The list is capped at 10 entries. Inserting an eleventh drops the oldest, at index
@@ -340,27 +340,27 @@ namespace KeywordPlugin
             // null-terminated sbyte string.
             for (sbyte* val = *definitions; val != null; val = *(++definitions))
             {
-                string text = new string(val);
+                string definition = new string(val);
                 // CHECK lines are skipped. Of the rest, only those starting with CONDITION or
                 // ACTION are kept. The name is cut out with the same rule GetTooltip uses, so
                 // tooltips match these keys.
-                if (!text.StartsWith("CHECK"))
+                if (!definition.StartsWith("CHECK"))
                 {
                     string Separators = "() ,\t\r\n";
-                    int num = text.IndexOfAny(Separators.ToCharArray()) + 1;
-                    int num2 = text.IndexOfAny(Separators.ToCharArray(), num);
-                    string name = ((num2 <= 0) ? text.Substring(num) : text.Substring(num, num2 - num));
-                    if (text.StartsWith("CONDITION"))
+                    int nameStart = definition.IndexOfAny(Separators.ToCharArray()) + 1;
+                    int nameEnd = definition.IndexOfAny(Separators.ToCharArray(), nameStart);
+                    string name = ((nameEnd <= 0) ? definition.Substring(nameStart) : definition.Substring(nameStart, nameEnd - nameStart));
+                    if (definition.StartsWith("CONDITION"))
                     {
                         m_Conditions.Add(name);
                         // Dictionary.Add throws on a name that is already present, so two
                         // definitions with the same name stop the fill at that point.
-                        m_Functions.Add(name, text);
+                        m_Functions.Add(name, definition);
                     }
-                    else if (text.StartsWith("ACTION"))
+                    else if (definition.StartsWith("ACTION"))
                     {
                         m_Actions.Add(name);
-                        m_Functions.Add(name, text);
+                        m_Functions.Add(name, definition);
                     }
                 }
             }
@@ -372,26 +372,26 @@ namespace KeywordPlugin
             {
                 // The node is moved one step per iteration, so a drag from 2 to 5 means three
                 // MoveDown calls.
-                int num = newIndex - oldIndex;
-                if (num > 0)
+                int steps = newIndex - oldIndex;
+                if (steps > 0)
                 {
-                    while (num > 0)
+                    while (steps > 0)
                     {
                         MoveDown(child.GetTextForm());
-                        num--;
+                        steps--;
                     }
                     return;
                 }
                 // When the new index equals the old one, nothing moves.
-                if (num >= 0)
+                if (steps >= 0)
                 {
                     return;
                 }
-                int num2 = -num;
-                while (num2 > 0)
+                int stepsUp = -steps;
+                while (stepsUp > 0)
                 {
                     MoveUp(child.GetTextForm());
-                    num2--;
+                    stepsUp--;
                 }
             }
             else
@@ -400,14 +400,14 @@ namespace KeywordPlugin
                 {
                     return;
                 }
-                int num = newIndex - oldIndex;
+                int steps = newIndex - oldIndex;
                 List<KeywordTextForm> value;
-                if (num > 0)
+                if (steps > 0)
                 {
-                    while (num > 0)
+                    while (steps > 0)
                     {
                         KeywordDialogExtension.MoveNodeDown(m_Dialog, parent.GetKeywordNode());
-                        num--;
+                        steps--;
                     }
                     // m_PreloadedTextForms must stay in the same order as the dialog's nodes. It
                     // gets the same single move as the tree node.
@@ -416,15 +416,15 @@ namespace KeywordPlugin
                     m_PreloadedTextForms.Insert(newIndex, list);
                     return;
                 }
-                if (num >= 0)
+                if (steps >= 0)
                 {
                     return;
                 }
-                int num2 = -num;
-                while (num2 > 0)
+                int stepsUp = -steps;
+                while (stepsUp > 0)
                 {
                     KeywordDialogExtension.MoveNodeUp(m_Dialog, parent.GetKeywordNode());
-                    num2--;
+                    stepsUp--;
                 }
                 value = m_PreloadedTextForms[oldIndex];
                 m_PreloadedTextForms.RemoveAt(oldIndex);

@@ -64,7 +64,7 @@ namespace EoCPlugin.JournalDataModel
         {
             // Each read returns the current value and increments it, e.g. 0, then 1, then 2, so
             // reading it only to inspect it uses up an index.
-            get { uint local = m_NextQuestIndex; m_NextQuestIndex = local + 1U; return local; }
+            get { uint index = m_NextQuestIndex; m_NextQuestIndex = index + 1U; return index; }
         }
 
         /// <summary>
