@@ -40,12 +40,12 @@ namespace EoCPlugin
 		/// </summary>
 		public static void Run(WwiseThreadSharedInputData data)
 		{
-			WwiseThreadLocalInputData local = data.CreateThreadLocalData();
+			WwiseThreadLocalInputData threadData = data.CreateThreadLocalData();
 			for (int i = 0; i < data.Count; i++)
 			{
-				local.Execute(0, i);
+				threadData.Execute(0, i);
 			}
-			data.OnThreadFinished(local);
+			data.OnThreadFinished(threadData);
 			data.OnComplete();
 		}
 

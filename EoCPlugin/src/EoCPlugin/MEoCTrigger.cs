@@ -132,28 +132,28 @@ namespace EoCPlugin
         // The template's physics data is swapped first, because the factories below build the
         // game-side physics from the template.
         triggerTemplate->ChangeTriggerPhysicsType(physicsType);
-        GameObjects.Trigger* mygameobject = (GameObjects.Trigger*)GetClientGameObject();
-        GameObjects.Trigger* mygameobject2 = (GameObjects.Trigger*)GetServerGameObject();
+        GameObjects.Trigger* clientTrigger = (GameObjects.Trigger*)GetClientGameObject();
+        GameObjects.Trigger* serverTrigger = (GameObjects.Trigger*)GetServerGameObject();
 
-        if (mygameobject != null)
+        if (clientTrigger != null)
         { // for the client
           // Client physics are rebuilt, then bound as a dynamic area and the bounds refreshed, so
           // the marker matches the new shape.
-          NativeGlobals.ClientTriggerFactory->CreateTriggerPhysics(mygameobject, triggerTemplate);
+          NativeGlobals.ClientTriggerFactory->CreateTriggerPhysics(clientTrigger, triggerTemplate);
           mon.EoCTriggerVisualizer* triggerVisualizer = NativeGlobals.TriggerVisualizer;
-          triggerVisualizer->BindDynamicAreaTrigger(mygameobject);
-          triggerVisualizer->UpdateBoundingBox(mygameobject);
+          triggerVisualizer->BindDynamicAreaTrigger(clientTrigger);
+          triggerVisualizer->UpdateBoundingBox(clientTrigger);
         }
 
         // including server-changes in Editor-Mode
-        if (mygameobject2 != null)
+        if (serverTrigger != null)
         {
-          NativeGlobals.ServerTriggerFactory->CreateTriggerPhysics(mygameobject2, triggerTemplate);
+          NativeGlobals.ServerTriggerFactory->CreateTriggerPhysics(serverTrigger, triggerTemplate);
           mon.EoCTriggerVisualizer* triggerVisualizer = NativeGlobals.TriggerVisualizer;
           // The server trigger is unbound before it is bound again, so the visualizer picks up the
           // rebuilt physics instead of keeping the old binding.
-          triggerVisualizer->UnbindAreaTrigger(mygameobject2);
-          triggerVisualizer->BindAreaTrigger(mygameobject2);
+          triggerVisualizer->UnbindAreaTrigger(serverTrigger);
+          triggerVisualizer->BindAreaTrigger(serverTrigger);
         }
 
         NotifyPropertyChanged("PhysicsType", curValue);
@@ -205,18 +205,18 @@ namespace EoCPlugin
           data->Radius = value;
 
           // for client
-          GameObjects.Trigger* mygameobject = (GameObjects.Trigger*)GetClientGameObject();
-          GameObjects.Trigger* mygameobject2 = (GameObjects.Trigger*)GetServerGameObject();
+          GameObjects.Trigger* clientTrigger = (GameObjects.Trigger*)GetClientGameObject();
+          GameObjects.Trigger* serverTrigger = (GameObjects.Trigger*)GetServerGameObject();
           // Both sides are updated, as with Height.
-          if (mygameobject != null)
+          if (clientTrigger != null)
           { // for the client
-            GameObjects.SphereTriggerPhysics* trigger =(GameObjects.SphereTriggerPhysics*)mygameobject->AreaTRG;
+            GameObjects.SphereTriggerPhysics* trigger =(GameObjects.SphereTriggerPhysics*)clientTrigger->AreaTRG;
             trigger->SetRadius(value);
           }
           // including server-changes in Editor-Mode
-          if (mygameobject2 != null)
+          if (serverTrigger != null)
           {
-            GameObjects.SphereTriggerPhysics* trigger = (GameObjects.SphereTriggerPhysics*)mygameobject2->AreaTRG;
+            GameObjects.SphereTriggerPhysics* trigger = (GameObjects.SphereTriggerPhysics*)serverTrigger->AreaTRG;
             trigger->SetRadius(value);
           }
 
@@ -345,11 +345,11 @@ namespace EoCPlugin
           data->Height = value;
 
           // for client
-          GameObjects.Trigger* mygameobject = (GameObjects.Trigger*)GetClientGameObject();
-          GameObjects.Trigger* mygameobject2 = (GameObjects.Trigger*)GetServerGameObject();
-          if (mygameobject != null)
+          GameObjects.Trigger* clientTrigger = (GameObjects.Trigger*)GetClientGameObject();
+          GameObjects.Trigger* serverTrigger = (GameObjects.Trigger*)GetServerGameObject();
+          if (clientTrigger != null)
           { // for the client
-            GameObjects.PolyTriggerPhysics* trigger =(GameObjects.PolyTriggerPhysics*)mygameobject->AreaTRG;
+            GameObjects.PolyTriggerPhysics* trigger =(GameObjects.PolyTriggerPhysics*)clientTrigger->AreaTRG;
             // Area trigger physics may be absent, so a null check guards the height update on each
             // side.
             if (trigger != null)
@@ -358,9 +358,9 @@ namespace EoCPlugin
             }
           }
           // including server-changes in Editor-Mode
-          if (mygameobject2 != null)
+          if (serverTrigger != null)
           {
-            GameObjects.PolyTriggerPhysics* trigger = (GameObjects.PolyTriggerPhysics*)mygameobject2->AreaTRG;
+            GameObjects.PolyTriggerPhysics* trigger = (GameObjects.PolyTriggerPhysics*)serverTrigger->AreaTRG;
             if (trigger != null)
             {
               trigger->SetHeight(value);
@@ -544,26 +544,26 @@ namespace EoCPlugin
     public override void CopyFrom(MGameObjectTemplate temp)
     {
       base.CopyFrom(temp);
-      MEoCTrigger temp2 = temp as MEoCTrigger;
-      if (temp2 != null)
+      MEoCTrigger sourceTrigger = temp as MEoCTrigger;
+      if (sourceTrigger != null)
       {
-        Global = temp2.Global;
-        TriggerType = temp2.TriggerType;
-        PhysicsType = temp2.PhysicsType;
-        Color = temp2.Color;
+        Global = sourceTrigger.Global;
+        TriggerType = sourceTrigger.TriggerType;
+        PhysicsType = sourceTrigger.PhysicsType;
+        Color = sourceTrigger.Color;
 
         // Type-physics-specifics
         switch (PhysicsType)
         {
           case ETriggerPhysicsType.Sphere:
-            Radius = temp2.Radius;
+            Radius = sourceTrigger.Radius;
             break;
           case ETriggerPhysicsType.Box:
-            Extents = temp2.Extents;
+            Extents = sourceTrigger.Extents;
             break;
           case ETriggerPhysicsType.Polygon:
-            Points = temp2.Points;
-            TriggerHeight = temp2.TriggerHeight;
+            Points = sourceTrigger.Points;
+            TriggerHeight = sourceTrigger.TriggerHeight;
             break;
         }
 
@@ -571,45 +571,45 @@ namespace EoCPlugin
         switch (TriggerType)
         {
           case ETriggerType.Kill:
-              Player = temp2.Player;
+              Player = sourceTrigger.Player;
               break;
           case ETriggerType.Start:
-            Damage = temp2.Damage;
+            Damage = sourceTrigger.Damage;
             break;
           case ETriggerType.Atmosphere:
-            Atmosphere = temp2.Atmosphere;
-            FadeTime = temp2.FadeTime;
+            Atmosphere = sourceTrigger.Atmosphere;
+            FadeTime = sourceTrigger.FadeTime;
             break;
           case ETriggerType.PointSound:
             break;
           case ETriggerType.PointSoundDummy:
-            SoundResource = temp2.SoundResource;
-            AttenuationScale = temp2.AttenuationScale;
+            SoundResource = sourceTrigger.SoundResource;
+            AttenuationScale = sourceTrigger.AttenuationScale;
             break;
           case ETriggerType.SoundVolume:
-            PointSound = temp2.PointSound;
+            PointSound = sourceTrigger.PointSound;
             break;
           case ETriggerType.Region:
-            MusicResource = temp2.MusicResource;
-            AmbientResource = temp2.AmbientResource;
-            Occlusion = temp2.Occlusion;
-            AuxBus1 = temp2.AuxBus1;
-            AuxBus2 = temp2.AuxBus2;
-            AuxBus3 = temp2.AuxBus3;
+            MusicResource = sourceTrigger.MusicResource;
+            AmbientResource = sourceTrigger.AmbientResource;
+            Occlusion = sourceTrigger.Occlusion;
+            AuxBus1 = sourceTrigger.AuxBus1;
+            AuxBus2 = sourceTrigger.AuxBus2;
+            AuxBus3 = sourceTrigger.AuxBus3;
             break;
           case ETriggerType.Event:
-            Region = temp2.Region;
-            ShroudGen = temp2.ShroudGen;
-            CameraLock = temp2.CameraLock;
+            Region = sourceTrigger.Region;
+            ShroudGen = sourceTrigger.ShroudGen;
+            CameraLock = sourceTrigger.CameraLock;
             break;
           case ETriggerType.PhantomCamera:
             break;
           case ETriggerType.Event2:
-            EnterEvent = temp2.EnterEvent;
-            LeaveEvent = temp2.LeaveEvent;
+            EnterEvent = sourceTrigger.EnterEvent;
+            LeaveEvent = sourceTrigger.LeaveEvent;
             break;
           case ETriggerType.Spectator:
-            FOV = temp2.FOV;
+            FOV = sourceTrigger.FOV;
             break;
         }
       }

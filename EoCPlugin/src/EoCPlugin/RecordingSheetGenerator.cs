@@ -97,26 +97,26 @@ namespace EoCPlugin
 
         private static XmlNode CreateCell(XmlDocument doc, int value)
         {
-            XmlNode xmlNode = doc.CreateNode(XmlNodeType.Element, "Cell", "");
-            XmlNode xmlNode2 = doc.CreateNode(XmlNodeType.Element, "Data", "");
+            XmlNode cell = doc.CreateNode(XmlNodeType.Element, "Cell", "");
+            XmlNode data = doc.CreateNode(XmlNodeType.Element, "Data", "");
             XmlAttribute xmlAttribute = doc.CreateAttribute("Type", NameSpaceSS);
             xmlAttribute.Value = "Number";
-            xmlNode2.Attributes.Append(xmlAttribute);
-            xmlNode2.InnerText = Convert.ToString(value);
-            xmlNode.AppendChild(xmlNode2);
-            return xmlNode;
+            data.Attributes.Append(xmlAttribute);
+            data.InnerText = Convert.ToString(value);
+            cell.AppendChild(data);
+            return cell;
         }
 
         private static XmlNode CreateCell(XmlDocument doc, string value)
         {
-            XmlNode xmlNode = doc.CreateNode(XmlNodeType.Element, "Cell", "");
-            XmlNode xmlNode2 = doc.CreateNode(XmlNodeType.Element, "Data", "");
+            XmlNode cell = doc.CreateNode(XmlNodeType.Element, "Cell", "");
+            XmlNode data = doc.CreateNode(XmlNodeType.Element, "Data", "");
             XmlAttribute xmlAttribute = doc.CreateAttribute("Type", NameSpaceSS);
             xmlAttribute.Value = "String";
-            xmlNode2.Attributes.Append(xmlAttribute);
-            xmlNode2.InnerText = value;
-            xmlNode.AppendChild(xmlNode2);
-            return xmlNode;
+            data.Attributes.Append(xmlAttribute);
+            data.InnerText = value;
+            cell.AppendChild(data);
+            return cell;
         }
 
         private static void AddAttribute(XmlDocument doc, XmlNode node, string attribName, string value, string ns)
@@ -186,10 +186,10 @@ namespace EoCPlugin
                 }
                 else
                 {
-                    XmlNode xmlNode2 = FindRowWithAudioID(xmlNode.ChildNodes, context, id);
-                    if (xmlNode2 != null)
+                    XmlNode row = FindRowWithAudioID(xmlNode.ChildNodes, context, id);
+                    if (row != null)
                     {
-                        return xmlNode2;
+                        return row;
                     }
                 }
             }
