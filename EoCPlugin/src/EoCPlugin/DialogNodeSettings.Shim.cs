@@ -50,7 +50,7 @@ namespace EoCPlugin
 		{
 			string text = "";
 			// Emotion values from 7 upward are reported as invalid.
-			if (Emotion >= 7)
+			if (Emotion >= MEmotionTypeConverter.EmotionCount)
 			{
 				if (text.Length != 0)
 				{

@@ -282,8 +282,8 @@ namespace EoCPlugin
 
             m_tbPatchesWidth.Text = w + "";
             m_tbPatchesHeight.Text = h + "";
-            m_tbMetersWidth.Text = (w * 64) + "";
-            m_tbMetersHeight.Text = (h * 64) + "";
+            m_tbMetersWidth.Text = (w * PatchMeters) + "";
+            m_tbMetersHeight.Text = (h * PatchMeters) + "";
         }
 
         /// <summary>
@@ -305,8 +305,8 @@ namespace EoCPlugin
 
             // Ceiling counts a partly covered patch as a whole patch, so 65 m or more shows 2
             // patches.
-            float pw = (float)Math.Ceiling(w * (1.0f / 64.0f));
-            float ph = (float)Math.Ceiling(h * (1.0f / 64.0f));
+            float pw = (float)Math.Ceiling(w * (1.0f / PatchMeters));
+            float ph = (float)Math.Ceiling(h * (1.0f / PatchMeters));
 
             m_tbPatchesWidth.Text = (int)pw + "";
             m_tbPatchesHeight.Text = (int)ph + "";
