@@ -637,7 +637,7 @@ namespace EoCPlugin
             progressDialog.Reset();
             // The title uses the enum member name, so renaming an EAiTask member changes the text
             // the user sees.
-            progressDialog.Title = "AiGrid - " + ((EAiTask)task).ToString();
+            progressDialog.Title = "AiGrid - " + task.ToString();
             progressDialog.CancelEnabled = true;
             // Must be true before CancelAsync is called below, or CancelAsync throws
             // InvalidOperationException.

@@ -227,7 +227,7 @@ namespace EoCPlugin
                     // Preallocates for about 120000 speakers to avoid repeated growth on large
                     // modules.
                     var speakers = new List<string>(120000);
-                    ls.Module* module = ls.Globals.GetCurrentModule((ls.ModManager*)FrameworkPlugin.ModManager);
+                    ls.Module* module = ls.Globals.GetCurrentModule(FrameworkPlugin.ModManager);
                     // A default CancellationToken never cancels, so the gathering itself cannot be
                     // stopped; the token is only checked in the loop below.
                     GetSpeakerLocationsForModule(module, new System.Threading.CancellationToken(), speakers);

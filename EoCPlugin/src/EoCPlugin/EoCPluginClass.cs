@@ -155,7 +155,7 @@ namespace EoCPlugin
             }
             // The app reports that it stopped on a later turn of the main loop, after the caller
             // (the window's close handshake) has returned.
-            ToolFramework.Instance.InvokeMainThread((Action)(() => Raise(AppStopped)));
+            ToolFramework.Instance.InvokeMainThread(() => Raise(AppStopped));
         }
 
         public void StartLoading([MarshalAs(UnmanagedType.U1)] bool claimWorkerTicket)

@@ -289,7 +289,7 @@ namespace EoCPlugin
                     // Stays null unless the picked entity is an MGameObjectTemplate whose client
                     // template resolves to a level template.
                     ls.LevelTemplate* pLevelTemplate = got != null ?
-                        Module1.GetLevelTemplate( (ls.GameObjectTemplate*)got.GetClientTemplate() ) : null;
+                        Module1.GetLevelTemplate( got.GetClientTemplate() ) : null;
 
                     MLevelTemplate lt = ent as MLevelTemplate;
 

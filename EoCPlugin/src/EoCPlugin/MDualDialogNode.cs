@@ -52,7 +52,7 @@ namespace EoCPlugin
     [Serializable]
     public partial class MDualDialogProperties: MBaseDialogNodeProperties
     {
-        protected MDualDialogProperties(MDualDialogProperties other) : base((MBaseDialogNodeProperties)other)
+        protected MDualDialogProperties(MDualDialogProperties other) : base(other)
         {
         }
 
@@ -197,7 +197,7 @@ namespace EoCPlugin
         {
         }
 
-        public MDualDialogNode(MDualDialogNode src) : base((MDialogNode)src)
+        public MDualDialogNode(MDualDialogNode src) : base(src)
         {
             bool bRequestClear = false;
             try

@@ -143,7 +143,7 @@ namespace EoCPlugin
 		public override unsafe bool Global
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
-			get { return Module1.agra((ls.GameObjectTemplate*)GetClientTemplate()); }
+			get { return Module1.agra(GetClientTemplate()); }
 		}
 
 		[DisplayName("Attached To Scene")]
@@ -166,7 +166,7 @@ namespace EoCPlugin
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
 			{
-				ls.IGameObject* obj = (ls.IGameObject*)GetServerGameObject();
+				ls.IGameObject* obj = GetServerGameObject();
 	
 				if (obj != null)
 				{
@@ -202,7 +202,7 @@ namespace EoCPlugin
 
 						if (editableObject != null)
 						{
-							var pathName = (Path)((EditableObject)editableObject).FileName;
+							var pathName = (Path)editableObject.FileName;
 							extraFiles.Add(pathName);
 							return extraFiles;
 						}
@@ -250,7 +250,7 @@ namespace EoCPlugin
 		public override unsafe bool ShadowProxy
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
-			get { return Module1.aghz((ls.GameObjectTemplate*)GetClientTemplate()); }
+			get { return Module1.aghz(GetClientTemplate()); }
 			[param: MarshalAs(UnmanagedType.U1)]
 			set { base.ShadowProxy = value; }
 		}
@@ -259,7 +259,7 @@ namespace EoCPlugin
 		public override unsafe bool AllowReceiveDecalWhenAnimated
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
-			get { return Module1.aghy((ls.GameObjectTemplate*)GetClientTemplate()); }
+			get { return Module1.aghy(GetClientTemplate()); }
 			[param: MarshalAs(UnmanagedType.U1)]
 			set { base.AllowReceiveDecalWhenAnimated = value; }
 		}
@@ -283,7 +283,7 @@ namespace EoCPlugin
 		{
 			get
 			{
-				var tTemplate = Module1.aibg((ls.TriggerTemplate*)GetClientTriggerTemplate());
+				var tTemplate = Module1.aibg(GetClientTriggerTemplate());
 				return new string(Module1.agij(tTemplate));
 			}
 		}
@@ -295,7 +295,7 @@ namespace EoCPlugin
 			{
 				// The list icon follows the same grouping as the marker model, with Box, unknown
 				// shapes and unknown types all sharing icon 14.
-				switch ((ETriggerType)TriggerType) 
+				switch (TriggerType) 
 				{
 					case ETriggerType.Point:
 						return 25;
@@ -372,9 +372,9 @@ namespace EoCPlugin
 			// otherwise.
 			var obj = GetServerGameObject();
 			if (obj != null)
-				return (ls.IGameObject*)obj;
+				return obj;
 
-			return (ls.IGameObject*)GetClientGameObject();
+			return GetClientGameObject();
 		}
 
 		public override unsafe ISelectable Clone([MarshalAs(UnmanagedType.U1)] bool bUpdateView)
@@ -386,7 +386,7 @@ namespace EoCPlugin
 			{
 				// A nonzero value from the template sends cloning through the trigger manager;
 				// otherwise the plain object clone is used.
-				if ((int)Module1.aibd((ls.TriggerTemplate*)GetTriggerTemplate()) != 0)
+				if (Module1.aibd((ls.TriggerTemplate*)GetTriggerTemplate()) != 0)
 					clone = MTriggerManager.Instance.CloneTrigger(this, bUpdateView);
 				else
 					clone = base.Clone(bUpdateView);

@@ -63,12 +63,12 @@ namespace EoCPlugin
 
 		public override unsafe void UpdateTriggerVisuals(bool forceShow)
 		{
-			ls.IGameObject* serverObject = (ls.IGameObject*)GetServerGameObject();
+			ls.IGameObject* serverObject = GetServerGameObject();
 			if (serverObject != null)
 			{
 				MEoCPluginWrap.UpdateTriggerVisual(MEoCPluginWrap.DebugLib, (ls.Trigger*)serverObject);
 			}
-			ls.IGameObject* clientObject = (ls.IGameObject*)GetClientGameObject();
+			ls.IGameObject* clientObject = GetClientGameObject();
 			if (clientObject != null)
 			{
 				MEoCPluginWrap.UpdateClientTriggerVisual(MEoCPluginWrap.DebugLib, (ls.Trigger*)clientObject);
@@ -169,11 +169,11 @@ namespace EoCPlugin
 
 			// The list holds every kind and shape category except this trigger's own kind and
 			// shape, so only categories of other kinds and shapes remain as unwanted ones.
-			string ownType = "TriggerType: " + ((ETriggerType)TriggerType).ToString();
+			string ownType = "TriggerType: " + TriggerType.ToString();
 			categoryList.Remove(ownType);
 
 
-			categoryList.Remove("TriggerPhysics: " + ((ETriggerPhysicsType)PhysicsType).ToString());		
+			categoryList.Remove("TriggerPhysics: " + PhysicsType.ToString());		
 
 			foreach (Attribute attr in attributes)
 			{

@@ -53,7 +53,7 @@ namespace EoCPlugin
                         MGameObjectTemplate temp = e as MGameObjectTemplate;
                         if (null != temp)
                         {
-                            GameObjectTemplate* gotemp = (GameObjectTemplate*)temp.GetClientTemplate();
+                            GameObjectTemplate* gotemp = temp.GetClientTemplate();
                             // Templates are matched by native pointer identity, not by name, so
                             // only objects whose client template points at this exact level are
                             // affected.
@@ -293,7 +293,7 @@ namespace EoCPlugin
                     MGameObjectTemplate temp = e as MGameObjectTemplate;
                     if (null != temp)
                     {
-                        GameObjectTemplate* gotemp = (GameObjectTemplate*)temp.GetClientTemplate();
+                        GameObjectTemplate* gotemp = temp.GetClientTemplate();
                         if ((IntPtr)GameObjectTemplate.GetLevelTemplate(gotemp) == (IntPtr)level)
                         {
                             temp.SetSelected(selected);

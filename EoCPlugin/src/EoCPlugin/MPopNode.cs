@@ -21,7 +21,7 @@ namespace EoCPlugin
         /// Copy constructor. The base copies Properties. Change events are forwarded only when they
         /// are MPopProperties. If this block throws before finishing, the base is disposed.
         /// </summary>
-        public MPopNode(MPopNode src) : base((MDialogNode)src)
+        public MPopNode(MPopNode src) : base(src)
         {
             bool bRequestClear = false;
             try

@@ -130,28 +130,28 @@ namespace EoCPlugin
             if (!String.IsNullOrEmpty(BeamFX))
             {
                 // An id is compared with the resource GUID as a string, so a match needs the exact
-                // same text form; a resource that is not an EditableObject throws at the cast.
-                if (BeamFX == ((EditableObject)resource).GUID.ToString())
+                // same text form.
+                if (BeamFX == resource.GUID.ToString())
                     ReportResourceDependency(ref references);
             }
             if (!String.IsNullOrEmpty(ImpactFX))
             {
-                if (ImpactFX == ((EditableObject)resource).GUID.ToString())
+                if (ImpactFX == resource.GUID.ToString())
                     ReportResourceDependency(ref references);
             }
             if (!String.IsNullOrEmpty(TrailFX))
             {
-                if (TrailFX == ((EditableObject)resource).GUID.ToString())
+                if (TrailFX == resource.GUID.ToString())
                     ReportResourceDependency(ref references);
             }
             if (!String.IsNullOrEmpty(PreviewPathImpactFX))
             {
-                if (PreviewPathImpactFX == ((EditableObject)resource).GUID.ToString())
+                if (PreviewPathImpactFX == resource.GUID.ToString())
                     ReportResourceDependency(ref references);
             }
             if (!String.IsNullOrEmpty(PreviewPathMaterial))
             {
-                if (PreviewPathMaterial == ((EditableObject)resource).GUID.ToString())
+                if (PreviewPathMaterial == resource.GUID.ToString())
                     ReportResourceDependency(ref references);
             }
             // A resource matching several fields is reported once for each match, followed by

@@ -73,7 +73,7 @@ namespace EoCPlugin
         {
             get
             {
-                return (new string((sbyte*)((GetProjectileTemplate())->CastBone.c_str())));
+                return (new string((GetProjectileTemplate())->CastBone.c_str()));
             }
             set
             {
@@ -81,7 +81,7 @@ namespace EoCPlugin
                 string castBone = CastBone;
                  // Converts the managed string into a char pointer that Assign copies into the
                  // native string.
-                 context = (sbyte*)new MStringConverter(value).GetChar();
+                 context = new MStringConverter(value).GetChar();
                 (GetProjectileTemplate())->CastBone.Assign(context);
                 NotifyPropertyChanged("CastBone", castBone);
             }
@@ -93,7 +93,7 @@ namespace EoCPlugin
         {
             get
             {
-                return new string((sbyte*)((GetProjectileTemplate())->ImpactFX.Str));
+                return new string((GetProjectileTemplate())->ImpactFX.Str);
             }
             set
             {
@@ -109,7 +109,7 @@ namespace EoCPlugin
         {
             get
             {
-                return new string((sbyte*)((GetProjectileTemplate())->TrailFX.Str));
+                return new string((GetProjectileTemplate())->TrailFX.Str);
             }
             set
             {
@@ -125,7 +125,7 @@ namespace EoCPlugin
         {
             get
             {
-                return new string((sbyte*)((GetProjectileTemplate())->BeamFX.Str));
+                return new string((GetProjectileTemplate())->BeamFX.Str);
             }
             set
             {
@@ -141,7 +141,7 @@ namespace EoCPlugin
         {
             get
             {
-                return new string((sbyte*)((GetProjectileTemplate())->PreviewPathMaterial.Str));
+                return new string((GetProjectileTemplate())->PreviewPathMaterial.Str);
             }
             set
             {

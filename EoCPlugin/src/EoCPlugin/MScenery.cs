@@ -192,7 +192,7 @@ namespace EoCPlugin
             // format that Guid.ToString produces.
             if (resource.GetType() == typeof(VisualResource) || resource.GetType() == typeof(EffectResource))
 			{
-				string resGUID = ((EditableObject)resource).GUID.ToString();
+				string resGUID = resource.GUID.ToString();
 
 				if (VisualResourceID == resGUID)
 				{
@@ -201,7 +201,7 @@ namespace EoCPlugin
 			}
 			else if (resource.GetType() == typeof(PhysicsResource))
 			{
-				string resGUID = ((EditableObject)resource).GUID.ToString();
+				string resGUID = resource.GUID.ToString();
 
 				if (PhysicsResourceID == resGUID)
 				{
@@ -210,7 +210,7 @@ namespace EoCPlugin
 			}
 			else if (resource.GetType() == typeof(SoundResource))
 			{
-				string resGUID = ((EditableObject)resource).GUID.ToString();
+				string resGUID = resource.GUID.ToString();
 				// A sound resource counts as referenced when it is used as either the loop sound
 				// or the init event.
 				if (LoopSound == resGUID || SoundInitEvent == resGUID)

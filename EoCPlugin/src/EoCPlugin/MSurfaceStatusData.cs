@@ -94,7 +94,7 @@ namespace EoCPlugin
             set
             {
                 // For example, 25 is stored as 0.25.
-                this.m_Chance = ((float)value / 100.0f);
+                this.m_Chance = (value / 100.0f);
             }
         }
         
@@ -111,7 +111,7 @@ namespace EoCPlugin
             set
             {
                 // For example, 2 turns is stored as 12.0.
-                this.m_Duration = (float)value * 6.0f;
+                this.m_Duration = value * 6.0f;
             }
         }
 

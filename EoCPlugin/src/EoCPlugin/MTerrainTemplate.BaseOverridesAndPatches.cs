@@ -183,7 +183,7 @@ namespace EoCPlugin
 				Guid resGUID;
 				if (Guid.TryParse(TerrainMaterial, out resGUID))
 				{
-					if (resGUID == ((EditableObject)resource).GUID)
+					if (resGUID == resource.GUID)
 					{
 						ReportResourceDependency(ref references);
 					}
@@ -195,7 +195,7 @@ namespace EoCPlugin
 				{
                     if (Guid.TryParse(layerSettings[i].ToString(), out resGUID))
                     {
-                        if (resGUID == ((EditableObject)resource).GUID)
+                        if (resGUID == resource.GUID)
                         {
                             ReportResourceDependency(ref references);
                         }

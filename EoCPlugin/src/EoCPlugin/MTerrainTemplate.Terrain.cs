@@ -32,7 +32,7 @@ namespace EoCPlugin
         /// </summary>
         public string GetBaseFileName()
         {
-            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName((string)FileName) ?? string.Empty, GUID.ToString());
+            return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(FileName) ?? string.Empty, GUID.ToString());
         }
 
         public Path GetPatchFileName(int patchId)

@@ -272,7 +272,7 @@ namespace EoCPlugin
         {
             // ICloneable requires an object result. The copy is deep because Clone_Internal clones
             // each event.
-            return (object)this.Clone_Internal();
+            return this.Clone_Internal();
         }
         #endregion
     }

@@ -63,7 +63,7 @@ namespace EoCPlugin
         {
             // Scales the packed size by the reported fraction and truncates it, e.g. 12.5 and 0.39
             // give 4.875, which becomes 4. Needs m_ProgressHook set by StartToPublish.
-            int progress = (int)((double)m_PackedFileSize * (double)percentage);
+            int progress = (int)((double)m_PackedFileSize * percentage);
             m_ProgressHook.SetCurrentProgress(progress, 0, progress);
         }
 

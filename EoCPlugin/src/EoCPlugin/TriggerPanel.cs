@@ -141,7 +141,7 @@ namespace EoCPlugin
         public void UnregisterInteractionModes()
         {
             AlnoTix.InteractionModeService interactionModeService = (AlnoTix.InteractionModeService)AlnoTix.ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(AlnoTix.InteractionModeService));
-            interactionModeService.Unregister((System.Collections.Generic.ICollection<AlnoTix.IInteractionMode>)m_IModes);
+            interactionModeService.Unregister(m_IModes);
         }
 
 

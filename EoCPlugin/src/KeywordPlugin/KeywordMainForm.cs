@@ -105,17 +105,17 @@ namespace KeywordPlugin
             if (this.m_Dialog != null)
             {
                 this.m_Dialog->Destroy();
-                GameMemoryManager.Instance.GetMemoryManager().Free((void*)this.m_Dialog);
+                GameMemoryManager.Instance.GetMemoryManager().Free(this.m_Dialog);
             }
             if (this.m_GlobalDialog != null)
             {
                 this.m_GlobalDialog->Destroy();
-                GameMemoryManager.Instance.GetMemoryManager().Free((void*)this.m_GlobalDialog);
+                GameMemoryManager.Instance.GetMemoryManager().Free(this.m_GlobalDialog);
             }
             if (this.m_StoryDialog != null)
             {
                 this.m_StoryDialog->Destroy();
-                GameMemoryManager.Instance.GetMemoryManager().Free((void*)this.m_StoryDialog);
+                GameMemoryManager.Instance.GetMemoryManager().Free(this.m_StoryDialog);
             }
         }
 

@@ -100,7 +100,7 @@ namespace wxml
 		[System.Runtime.CompilerServices.SpecialName]
 		protected void raise_OnProgressChanged(object sender, EventArgs e)
 		{
-			((EventHandler)OnProgressChangedEvent)?.Invoke(sender, e);
+			OnProgressChangedEvent?.Invoke(sender, e);
 		}
 	}
 	public class WwiseFileGeneratorLog
@@ -136,7 +136,7 @@ namespace wxml
 		[System.Runtime.CompilerServices.SpecialName]
 		protected void raise_OnLogEntry(EWwiseGeneratorLogSeverity severity, string msg)
 		{
-			((WwiseLogEntryDelegate)OnLogEntryEvent)?.Invoke(severity, msg);
+			OnLogEntryEvent?.Invoke(severity, msg);
 		}
 	}
 	public class WwiseFileGeneratorDesc
