@@ -269,8 +269,6 @@ namespace EoCPlugin
             if (IsPatchCheckingOut(patch))
                 return true;
 
-            uint patchId = patch->PatchID;
-
             // Also register in queue
             List<Path> extraFilesToCheckout = new List<Path>();
 

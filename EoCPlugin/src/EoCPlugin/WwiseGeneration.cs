@@ -248,7 +248,6 @@ namespace EoCPlugin.WwiseGeneration
         {
             List<DialogWwiseLine> existingLines = null;
             var line = m_Data.m_Desc.m_VoicedLines[listIndex];
-            existingLines = null;
 
             // A null m_SpeakerID makes the dictionary lookup throw.
             if (!m_Output.TryGetValue(line.m_SpeakerID, out existingLines))
@@ -285,8 +284,6 @@ namespace EoCPlugin.WwiseGeneration
 
             foreach (var kv in ((WwiseParseInputThreadLocalData)data).m_Output)
             {
-                existingLines = null;
-
                 if (!m_Output.TryGetValue(kv.Key, out existingLines))
                 {
                     m_Output[kv.Key] = kv.Value;
