@@ -9,39 +9,39 @@ using EoCPlugin;
 internal unsafe partial class Module1
 {
 	/// <summary>A copy of a native dialog node.</summary>
-	internal static LSDialogs.DialogNode* aikq(LSDialogs.DialogNode* node)
+	internal static LSDialogs.DialogNode* CloneDialogNode(LSDialogs.DialogNode* node)
 	{
 		return LSDialogs.DialogNode.Clone(node);
 	}
 
-	internal static ls.FixedString* ahjr(LSDialogs.DialogNode* node)
+	internal static ls.FixedString* GetNodeUUID(LSDialogs.DialogNode* node)
 	{
 		return &node->m_UUID;
 	}
 
-	internal static ls.FixedString* aikm(LSDialogs.DialogNode* node)
+	internal static ls.FixedString* GetNodeConstructionInfo(LSDialogs.DialogNode* node)
 	{
 		return &node->m_ConstructionInfo;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool aikl(LSDialogs.DialogNode* node)
+	internal static bool IsNodeExclusive(LSDialogs.DialogNode* node)
 	{
 		return node->m_Exclusive != 0;
 	}
 
-	internal static void aiko(LSDialogs.DialogNode* node, [MarshalAs(UnmanagedType.U1)] bool exclusive)
+	internal static void SetNodeExclusive(LSDialogs.DialogNode* node, [MarshalAs(UnmanagedType.U1)] bool exclusive)
 	{
 		node->m_Exclusive = (byte)(exclusive ? 1 : 0);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool aikk(LSDialogs.DialogNode* node)
+	internal static bool IsNodeOptional(LSDialogs.DialogNode* node)
 	{
 		return node->m_Optional != 0;
 	}
 
-	internal static void aikn(LSDialogs.DialogNode* node, [MarshalAs(UnmanagedType.U1)] bool optional)
+	internal static void SetNodeOptional(LSDialogs.DialogNode* node, [MarshalAs(UnmanagedType.U1)] bool optional)
 	{
 		node->m_Optional = (byte)(optional ? 1 : 0);
 	}
@@ -70,7 +70,7 @@ internal unsafe partial class Module1
 
 	internal static sbyte* GetStringData(ls.FixedString* value)
 	{
-		return agij(value);
+		return GetFixedStringChars(value);
 	}
 
 	/// <summary>

@@ -389,15 +389,15 @@ internal partial class Module1 {
 	/// </summary>
 	internal static unsafe void UpdatePointSoundDummyPositions(GameObjects.FixedString* id) {
 		EoCPlugin.MTriggerManager triggerManager = EoCPlugin.MTriggerManager.Instance;
-		ecl.Level* level = hhz(cdm);
+		ecl.Level* level = hhz(Client);
 		if (level != null) {
 			GameObjects.LocalTemplateManager* templateManager = ihx((GameObjects.Level*)level);
 			ecl.EoCTriggerFactory* factory = dkc;
 			bool isEmpty;
-			// An id whose first int equals eie counts as empty without calling hwq; any other id
-			// is empty when hwq returns 0.
+			// An id whose first int equals eie counts as empty without calling GetFixedStringLength; any other id
+			// is empty when GetFixedStringLength returns 0.
 			if (*(int*)id != *(int*)eie) {
-				isEmpty = hwq(id) == 0u;
+				isEmpty = GetFixedStringLength(id) == 0u;
 			} else {
 				isEmpty = true;
 			}

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 // The members of the native glue (Module1*.cs, kept out of the build) that the plugin's own code
-// calls, and the engine calls it makes under their glue names. They work on the engine stand-in.
+// calls, and the engine calls it makes. They work on the engine stand-in.
 internal unsafe partial class Module1
 {
 	internal static uint WrapIndex(uint index, int mod, uint max)
@@ -23,7 +23,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The game client.
 	/// </summary>
-	internal static ecl.EocClient* cdm
+	internal static ecl.EocClient* Client
 	{
 		get { return ecl.Globals.Client; }
 	}
@@ -31,7 +31,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The trigger visualizer.
 	/// </summary>
-	internal static mon.EoCTriggerVisualizer* hht
+	internal static mon.EoCTriggerVisualizer* TriggerVisualizer
 	{
 		get { return mon.UtilFunctions.GetEoCTriggerVisualizer(); }
 	}
@@ -55,12 +55,12 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The client's item manager.
 	/// </summary>
-	internal static ecl.ItemManager* hwh(ecl.EocClient* client)
+	internal static ecl.ItemManager* GetItemManager(ecl.EocClient* client)
 	{
 		return client->ItemManager;
 	}
 
-	internal static void hww(ecl.ItemManager* manager)
+	internal static void UnfadeActiveItems(ecl.ItemManager* manager)
 	{
 		manager->UnfadeActiveItems();
 	}
@@ -68,12 +68,12 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The client's data root (its Path is 28 bytes into the client in the native layout).
 	/// </summary>
-	internal static void* ina(ecl.EocClient* client)
+	internal static void* GetClientDataRoot(ecl.EocClient* client)
 	{
 		return (byte*)&client->DataRoot - 28;
 	}
 
-	internal static sbyte* hhw(GameObjects.Path* path)
+	internal static sbyte* GetPathData(GameObjects.Path* path)
 	{
 		return path->mData != null ? path->mData : (path->mData = (sbyte*)Marshal.StringToHGlobalAnsi(string.Empty));
 	}
@@ -85,7 +85,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The equipment stats an item template takes over from its stats; empty when it has none.
 	/// </summary>
-	internal static ls.FixedString* hoy(GameObjects.GameObjectTemplate* template)
+	internal static ls.FixedString* GetEquipmentStats(GameObjects.GameObjectTemplate* template)
 	{
 		return &((eoc.ItemTemplate*)template)->EquipmentStats;
 	}
@@ -93,22 +93,22 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The length of a fixed string.
 	/// </summary>
-	internal static uint hwq(ls.FixedString* value)
+	internal static uint GetFixedStringLength(ls.FixedString* value)
 	{
 		return value->mData == null ? 0u : (uint)new string(value->mData).Length;
 	}
 
-	internal static bool agra(ls.GameObjectTemplate* template)
+	internal static bool IsGlobal(ls.GameObjectTemplate* template)
 	{
 		return template->mGlobal;
 	}
 
-	internal static bool aghz(ls.GameObjectTemplate* template)
+	internal static bool IsShadowProxy(ls.GameObjectTemplate* template)
 	{
 		return template->mShadowProxy;
 	}
 
-	internal static bool aghy(ls.GameObjectTemplate* template)
+	internal static bool AllowsReceiveDecalWhenAnimated(ls.GameObjectTemplate* template)
 	{
 		return template->mAllowReceiveDecalWhenAnimated;
 	}
@@ -117,18 +117,18 @@ internal unsafe partial class Module1
 	/// The trigger's physics shape type (as ETriggerPhysicsType: 1 sphere, 2 box, 3 polygon); 0
 	/// when it has no shape.
 	/// </summary>
-	internal static int aibd(ls.TriggerTemplate* template)
+	internal static int GetPhysicsShapeType(ls.TriggerTemplate* template)
 	{
 		GameObjects.TriggerTemplate* trigger = (GameObjects.TriggerTemplate*)template;
 		return trigger->PhysicsData != null ? (int)trigger->PhysicsType + 1 : 0;
 	}
 
-	internal static ls.FixedString* aibg(ls.TriggerTemplate* template)
+	internal static ls.FixedString* GetGizmoVisual(ls.TriggerTemplate* template)
 	{
 		return &template->GizmoVisual;
 	}
 
-	internal static sbyte* agij(ls.FixedString* value)
+	internal static sbyte* GetFixedStringChars(ls.FixedString* value)
 	{
 		return value->mData != null ? value->mData : (value->mData = (sbyte*)Marshal.StringToHGlobalAnsi(string.Empty));
 	}
@@ -150,37 +150,37 @@ internal unsafe partial class Module1
 
 	#region Trigger visualizer
 
-	internal static void aidd(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* trigger)
+	internal static void ToggleTriggerVisual(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* trigger)
 	{
 		mon.UtilFunctions.ToggleTriggerVisual(visualizer, trigger);
 	}
 
-	internal static void agsq(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* serverTrigger)
+	internal static void BeginServerShapeEdit(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* serverTrigger)
 	{
 		mon.UtilFunctions.BeginShapeEdit(visualizer, serverTrigger);
 	}
 
-	internal static void agsp(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* clientTrigger)
+	internal static void BeginClientShapeEdit(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* clientTrigger)
 	{
 		mon.UtilFunctions.BeginShapeEdit(visualizer, clientTrigger);
 	}
 
-	internal static bool agse(mon.EoCTriggerVisualizer* visualizer)
+	internal static bool IsShapeEditing(mon.EoCTriggerVisualizer* visualizer)
 	{
 		return mon.UtilFunctions.IsShapeEditing(visualizer);
 	}
 
-	internal static void aibj(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* trigger)
+	internal static void EndShapeEditSelected(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* trigger)
 	{
 		mon.UtilFunctions.EndShapeEdit(visualizer, trigger, true);
 	}
 
-	internal static void agss(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* serverTrigger)
+	internal static void EndServerShapeEdit(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* serverTrigger)
 	{
 		mon.UtilFunctions.EndShapeEdit(visualizer, serverTrigger, false);
 	}
 
-	internal static void agsr(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* clientTrigger)
+	internal static void EndClientShapeEdit(mon.EoCTriggerVisualizer* visualizer, ls.Trigger* clientTrigger)
 	{
 		mon.UtilFunctions.EndShapeEdit(visualizer, clientTrigger, false);
 	}

@@ -37,7 +37,7 @@ namespace EoCPlugin
         {
             ecl.ItemManager* manager;
             manager = GetManager();
-            Module1.hww(manager);
+            Module1.UnfadeActiveItems(manager);
         }
 
         private MItemManager()
@@ -56,7 +56,7 @@ namespace EoCPlugin
 
 		private unsafe ecl.ItemManager* GetManager()
 		{
-			return Module1.hwh(Module1.cdm);
+			return Module1.GetItemManager(Module1.Client);
 		}
 	}
 	
@@ -98,7 +98,7 @@ namespace EoCPlugin
             if (context != null && context.Instance != null)
             {
                 MItem item = context.Instance as MItem;
-                if (!context.PropertyDescriptor.IsReadOnly && item != null && Module1.hwq(Module1.hoy((GameObjects.GameObjectTemplate*)item.GetItemTemplate())) == 0u)
+                if (!context.PropertyDescriptor.IsReadOnly && item != null && Module1.GetFixedStringLength(Module1.GetEquipmentStats((GameObjects.GameObjectTemplate*)item.GetItemTemplate())) == 0u)
                 {
                     return UITypeEditorEditStyle.Modal;
                 }
@@ -112,7 +112,7 @@ namespace EoCPlugin
 			item = context.Instance as MItem;
             // The same template check is repeated because EditValue can be called without
             // GetEditStyle being consulted first.
-            if (item != null && Module1.hwq(Module1.hoy((GameObjects.GameObjectTemplate*)item.GetItemTemplate())) == 0u)
+            if (item != null && Module1.GetFixedStringLength(Module1.GetEquipmentStats((GameObjects.GameObjectTemplate*)item.GetItemTemplate())) == 0u)
             {
                 // The dialog is modeless, so the original value is returned unchanged and any
                 // changes are applied by the dialog itself.

@@ -143,7 +143,7 @@ namespace EoCPlugin
 		public override unsafe bool Global
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
-			get { return Module1.agra(GetClientTemplate()); }
+			get { return Module1.IsGlobal(GetClientTemplate()); }
 		}
 
 		[DisplayName("Attached To Scene")]
@@ -174,11 +174,11 @@ namespace EoCPlugin
 					// visibility really changes; with no server object, only the flag is updated.
 					if (!m_Visible && value)
 					{
-						Module1.aidd(Module1.hht, (ls.Trigger*)obj);
+						Module1.ToggleTriggerVisual(Module1.TriggerVisualizer, (ls.Trigger*)obj);
 					}
 					if (m_Visible && !value)
 					{
-						Module1.aidd(Module1.hht, (ls.Trigger*)obj);
+						Module1.ToggleTriggerVisual(Module1.TriggerVisualizer, (ls.Trigger*)obj);
 					}
 				}
 
@@ -250,7 +250,7 @@ namespace EoCPlugin
 		public override unsafe bool ShadowProxy
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
-			get { return Module1.aghz(GetClientTemplate()); }
+			get { return Module1.IsShadowProxy(GetClientTemplate()); }
 			[param: MarshalAs(UnmanagedType.U1)]
 			set { base.ShadowProxy = value; }
 		}
@@ -259,7 +259,7 @@ namespace EoCPlugin
 		public override unsafe bool AllowReceiveDecalWhenAnimated
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
-			get { return Module1.aghy(GetClientTemplate()); }
+			get { return Module1.AllowsReceiveDecalWhenAnimated(GetClientTemplate()); }
 			[param: MarshalAs(UnmanagedType.U1)]
 			set { base.AllowReceiveDecalWhenAnimated = value; }
 		}
@@ -283,8 +283,8 @@ namespace EoCPlugin
 		{
 			get
 			{
-				var tTemplate = Module1.aibg(GetClientTriggerTemplate());
-				return new string(Module1.agij(tTemplate));
+				var tTemplate = Module1.GetGizmoVisual(GetClientTriggerTemplate());
+				return new string(Module1.GetFixedStringChars(tTemplate));
 			}
 		}
 
@@ -386,7 +386,7 @@ namespace EoCPlugin
 			{
 				// A nonzero value from the template sends cloning through the trigger manager;
 				// otherwise the plain object clone is used.
-				if (Module1.aibd((ls.TriggerTemplate*)GetTriggerTemplate()) != 0)
+				if (Module1.GetPhysicsShapeType((ls.TriggerTemplate*)GetTriggerTemplate()) != 0)
 					clone = MTriggerManager.Instance.CloneTrigger(this, bUpdateView);
 				else
 					clone = base.Clone(bUpdateView);
@@ -458,32 +458,32 @@ namespace EoCPlugin
 
 			// The server object takes priority; with neither object present, nothing happens.
 			if (sroot != null)
-				Module1.agsq(Module1.hht, sroot);
+				Module1.BeginServerShapeEdit(Module1.TriggerVisualizer, sroot);
 			else if (croot != null)
-				Module1.agsp(Module1.hht, croot);
+				Module1.BeginClientShapeEdit(Module1.TriggerVisualizer, croot);
 		}
 
 		public override unsafe void StopShapeEdit()
 		{
 			// Shape editing is ended only when the first check passes; the object then goes back
 			// to selected or unselected display depending on its current selection.
-			if (Module1.agse(Module1.hht))
+			if (Module1.IsShapeEditing(Module1.TriggerVisualizer))
 			{
 				var croot = (ls.Trigger*)GetClientGameObject();
 				var sroot = (ls.Trigger*)GetServerGameObject();
 				if (sroot != null)
 				{
 					if (IsSelected)
-						Module1.aibj(Module1.hht, sroot);
+						Module1.EndShapeEditSelected(Module1.TriggerVisualizer, sroot);
 					else
-						Module1.agss(Module1.hht, sroot);
+						Module1.EndServerShapeEdit(Module1.TriggerVisualizer, sroot);
 				}
 				else if (croot != null)
 				{
 					if (IsSelected)
-						Module1.aibj(Module1.hht, croot);
+						Module1.EndShapeEditSelected(Module1.TriggerVisualizer, croot);
 					else
-						Module1.agsr(Module1.hht, croot);
+						Module1.EndClientShapeEdit(Module1.TriggerVisualizer, croot);
 				}
 			}
 		}

@@ -89,7 +89,7 @@ namespace EoCPlugin
             this.m_Parent = other.m_Parent;
             this.m_ParentDialog = other.m_ParentDialog;
             if(other.m_DialogNode != null)
-                this.m_DialogNode = Module1.aikq(other.m_DialogNode);
+                this.m_DialogNode = Module1.CloneDialogNode(other.m_DialogNode);
             else
                 this.m_DialogNode = null;
             this.m_FlagsChecked = (MFlagCollection)other.m_FlagsChecked.Clone();
@@ -169,7 +169,7 @@ namespace EoCPlugin
             get {
                 DialogNode *node = m_DialogNode;
                 if(node != null)
-                    return new string(Module1.agij(Module1.ahjr(node)));
+                    return new string(Module1.GetFixedStringChars(Module1.GetNodeUUID(node)));
 
                 return "";
             }
@@ -280,7 +280,7 @@ namespace EoCPlugin
             get {
                 DialogNode* node = this.m_DialogNode;
                 if(node != null)
-                    return new string(Module1.agij(Module1.aikm(node)));
+                    return new string(Module1.GetFixedStringChars(Module1.GetNodeConstructionInfo(node)));
                 else
                     return "";
             }
@@ -356,7 +356,7 @@ namespace EoCPlugin
             get {
                 DialogNode *node = m_DialogNode;
                 if(node != null)
-                    return Module1.aikl(node);
+                    return Module1.IsNodeExclusive(node);
                 else
                     return false;
             }
@@ -367,7 +367,7 @@ namespace EoCPlugin
                     // The event carries the old value, so it must be raised before the native
                     // write.
                     raise_DialogPropertyChanged(this, new DialogPropertyChangedEventArgs("Exclusive", Exclusive, value));
-                    Module1.aiko(m_DialogNode, value);
+                    Module1.SetNodeExclusive(m_DialogNode, value);
                     // The border colour shows the state: light gray for exclusive, black for
                     // plain. ParentDialogNode must already be attached.
                     if(value)
@@ -391,7 +391,7 @@ namespace EoCPlugin
             get {
                 DialogNode *node = m_DialogNode;
                 if(node != null)
-                    return Module1.aikk(node);
+                    return Module1.IsNodeOptional(node);
 
                 return false;
             }
@@ -400,7 +400,7 @@ namespace EoCPlugin
                 if(m_DialogNode != null)
                 {
                     raise_DialogPropertyChanged(this, new DialogPropertyChangedEventArgs("Optional", Optional, value));
-                    Module1.aikn(m_DialogNode, value);
+                    Module1.SetNodeOptional(m_DialogNode, value);
                     if(value)
                     {
                         if(Exclusive)

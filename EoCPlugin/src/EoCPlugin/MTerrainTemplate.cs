@@ -137,7 +137,7 @@ namespace EoCPlugin
 
       // The live terrain object is removed before the template entry, so it does not outlive the
       // template it refers to.
-      GameObjects.Ext.RemoveTerrainObject(GameObjects.Ext.GetLoadedTerrainManager(Module1.cdm), (GameObjects.TerrainObject*)pGameObject);
+      GameObjects.Ext.RemoveTerrainObject(GameObjects.Ext.GetLoadedTerrainManager(Module1.Client), (GameObjects.TerrainObject*)pGameObject);
       GameObjects.Ext.RemoveGameObjectTemplateEntry((GameObjects.LocalTemplateManager*)FrameworkPlugin.TemplateManager.GetLocalTemplateManager(), GameObjects.Ext.ToGameObjectTemplate((GameObjects.GameObjectTemplate*)GetTemplate()));
       return true;
     }

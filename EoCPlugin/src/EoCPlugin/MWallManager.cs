@@ -202,7 +202,7 @@ namespace EoCPlugin
 
         public override bool HasLocals => true;
 
-        public override unsafe string DataRoot => new(Module1.hhw((GameObjects.Path*)((nint)Module1.ina(Module1.cdm) + 28)));
+        public override unsafe string DataRoot => new(Module1.GetPathData((GameObjects.Path*)((nint)Module1.GetClientDataRoot(Module1.Client) + 28)));
 
         private MWallManager()
         {
