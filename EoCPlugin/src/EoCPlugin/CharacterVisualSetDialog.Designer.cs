@@ -542,7 +542,7 @@ namespace EoCPlugin
 		/// <summary>
 		/// Frees the engine copies when the window goes.
 		/// </summary>
-		private void iwt()
+		private void DisposeCore()
 		{
 			if (components != null)
 			{

@@ -622,11 +622,11 @@ namespace EoCPlugin
 		{
 			if (disposing)
 			{
-				// On explicit disposal iwt runs first, and the finally block ensures the base form
-				// is disposed even if iwt throws.
+				// On explicit disposal DisposeCore runs first, and the finally block ensures the base form
+				// is disposed even if DisposeCore throws.
 				try
 				{
-					this.iwt();
+					this.DisposeCore();
 					return;
 				}
 				finally
