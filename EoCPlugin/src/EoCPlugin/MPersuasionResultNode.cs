@@ -105,7 +105,7 @@ namespace EoCPlugin
                 try
                 {
                     //Dispose of managed resources.
-                    amfv();
+                    DisposeCore();
                 }
                 finally
                 {

@@ -39,7 +39,7 @@ namespace EoCPlugin
             info.AddValue("Success", Success);
         }
 
-        private void amfv()
+        private void DisposeCore()
         {
         }
     }

@@ -117,7 +117,7 @@ namespace EoCPlugin
         {
         }
 
-        private unsafe void amkh()
+        private unsafe void DisposeCore()
         {
             m_DialogNode = null;
         }

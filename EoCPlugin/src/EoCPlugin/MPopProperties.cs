@@ -468,7 +468,7 @@ namespace EoCPlugin
 										bool disposing)
         {
             if(disposing)
-                amkh();
+                DisposeCore();
         }
 
         /// <summary>

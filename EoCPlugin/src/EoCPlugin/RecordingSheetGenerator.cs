@@ -77,7 +77,7 @@ namespace EoCPlugin
             doc.Save(path);
         }
 
-        private void jay()
+        private void DisposeCore()
         {
         }
 

@@ -379,7 +379,7 @@ namespace EoCPlugin
 		}
 
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
-		private void ize()
+		private void DisposeCore()
 		{
 			// Drops this panel from the main panel's registry so the path can be opened again in a
 			// new panel.
@@ -664,7 +664,7 @@ namespace EoCPlugin
 			{
 				try
 				{
-					ize();
+					DisposeCore();
 				}
 				finally
 				{

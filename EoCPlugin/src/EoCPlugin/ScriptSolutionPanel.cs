@@ -45,7 +45,7 @@ namespace EoCPlugin
 		/// released.
 		/// </summary>
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
-		private void izf()
+		private void DisposeCore()
 		{
 			m_Main.RemoveSolutionView();
 
@@ -323,7 +323,7 @@ namespace EoCPlugin
 			{
 				try
 				{
-					izf();
+					DisposeCore();
 				}
 				finally
 				{
