@@ -255,9 +255,9 @@ namespace EoCPlugin
                 //If the terrain id is not defined,
                 //it means that unrenderableVersion checked out,
                 //Request terrain checkout again.
-                System.Collections.Generic.List<AlnoTix.Entity> lstBox = new System.Collections.Generic.List<AlnoTix.Entity>(1);
-                lstBox.Add(this);
-                AlnoTix.ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>().GetPlugin<IVersionControlPlugin>().CheckOutEntities(lstBox);
+                System.Collections.Generic.List<AlnoTix.Entity> entitiesToCheckOut = new System.Collections.Generic.List<AlnoTix.Entity>(1);
+                entitiesToCheckOut.Add(this);
+                AlnoTix.ToolFramework.Instance.ServiceManagerInstance.GetService<PluginService>().GetPlugin<IVersionControlPlugin>().CheckOutEntities(entitiesToCheckOut);
 
                 //Return
                 return false;
