@@ -570,11 +570,11 @@ namespace DortaLor
         }
         
         [HandleProcessCorruptedStateExceptions()]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Native cleanup runs only on an explicit Dispose, and base.Dispose runs in finally so
             // the control is disposed even if that cleanup throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

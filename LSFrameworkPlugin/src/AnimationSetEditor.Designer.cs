@@ -6,9 +6,9 @@ namespace DortaLor
 	
 	public partial class AnimationSetEditor : UserControl
 	{
-		protected override void Dispose(bool A_0)
+		protected override void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

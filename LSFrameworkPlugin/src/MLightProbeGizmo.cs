@@ -34,11 +34,11 @@ namespace DortaLor
         public override string Name => "LightProbe Gizmo";
 
         [HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// Managed cleanup runs only on explicit disposal; the finally block ensures base
 			// disposal still happens if it throws.
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{
