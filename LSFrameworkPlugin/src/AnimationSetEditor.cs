@@ -375,11 +375,11 @@ namespace DortaLor
 			// names the resolver gives them.
 			animationSubSet.m_Form.AnimationList.Columns[0].ReadOnly = !desc.Custom;
 			animationSubSet.m_StartIndex = 0u;
-			bool flag = false;
+			bool anyMatched = false;
 			animationSubSet.m_Form.AnimationList.SuspendLayout();
 			foreach (AnimationDescription animationDescription in this.m_AnimationSetResolver.GetAnimationSubSetAnimations(this.m_AnimationSetType.Text, desc.Name, desc.ID))
 			{
-				bool flag2 = false;
+				bool matched = false;
 				List<AnimationSetAnimationDesc> list = null;
 				if (this.m_AnimationSet.Animations.TryGetValue(desc.ID, out list))
 				{
@@ -391,12 +391,12 @@ namespace DortaLor
 							// Records which sub-set description the stored animation was matched
 							// against.
 							animationSetAnimationDesc.SubSet = desc;
-							flag2 = true;
-							flag = true;
+							matched = true;
+							anyMatched = true;
 							break;
 						}
 					}
-					if (flag2)
+					if (matched)
 					{
 						continue;
 					}
@@ -405,7 +405,7 @@ namespace DortaLor
 			}
 			animationSubSet.m_Form.AnimationList.ResumeLayout();
 			animationSubSet.m_Form.ResumeLayout();
-			if (flag || !ignoreIfNoAnims)
+			if (anyMatched || !ignoreIfNoAnims)
 			{
 				this.m_SubSets.Add(desc.Name, animationSubSet);
 			}

@@ -130,29 +130,29 @@ namespace DortaLor
         [return: MarshalAs(UnmanagedType.U1)]
         private bool Assign(TextureResource texture)
         {
-            var bindedText = BindedTexture;
+            var boundTexture = BindedTexture;
             // Reads texture.IsCube, so texture must not be null; both callers check this first.
-            if (bindedText != null && bindedText.IsCube != texture.IsCube)
+            if (boundTexture != null && boundTexture.IsCube != texture.IsCube)
             {
-                string str2;
-                string str;
-                if (bindedText.IsCube)
+                string boundKind;
+                string newKind;
+                if (boundTexture.IsCube)
                 {
-                    str2 = "Cube Texture";
+                    boundKind = "Cube Texture";
                 }
                 else
                 {
-                    str2 = "2D Texture";
+                    boundKind = "2D Texture";
                 }
                 if (texture.IsCube)
                 {
-                    str = "Cube Texture";
+                    newKind = "Cube Texture";
                 }
                 else
                 {
-                    str = "2D Texture";
+                    newKind = "2D Texture";
                 }
-                MessageBox.Show("Can not use a " + str + " for a parameter that uses a " + str2 + "!", "Wrong Texture type!");
+                MessageBox.Show("Can not use a " + newKind + " for a parameter that uses a " + boundKind + "!", "Wrong Texture type!");
                 return false;
             }
             m_Label.Text = texture.TextureName;

@@ -298,8 +298,8 @@ namespace DortaLor
 				{
 					do
 					{
-						string text = parts[setIndex];
-						if (text == "*")
+						string visualPart = parts[setIndex];
+						if (visualPart == "*")
 						{
 							SetVisualUnassigned(setIndex, true);
 						}
@@ -307,7 +307,7 @@ namespace DortaLor
 						{
 							// Every part was checked above to be "*" or a whole number that fits
 							// in an int, so Convert.ToInt32 does not throw here.
-							int visualIndex = Convert.ToInt32(text, 10);
+							int visualIndex = Convert.ToInt32(visualPart, 10);
 							VisualSetTypeContext visualSetTypeContext = VisualContexts[setIndex];
 							// An index past the end of the list falls back to 0 rather than being
 							// rejected.
@@ -330,14 +330,14 @@ namespace DortaLor
 					do
 					{
 						uint partIndex = VisualSetTypeMax + colorIndex;
-						string text2 = parts[partIndex];
-						if (text2 == "*")
+						string colorPart = parts[partIndex];
+						if (colorPart == "*")
 						{
 							SetColorUnassigned(colorIndex, true);
 						}
 						else
 						{
-							int color = Convert.ToInt32(text2, 10);
+							int color = Convert.ToInt32(colorPart, 10);
 							VisualSetColorContext visualSetColorContext = ColorContexts[(int)colorIndex];
 							if (color < visualSetColorContext.m_DataGrid.RowCount)
 							{
