@@ -53,8 +53,7 @@ namespace DortaLor
         {
             get
             {
-                bool flag1 = this.m_Value;
-                return flag1.ToString();
+                return this.m_Value.ToString();
             }
         }
 
@@ -123,8 +122,7 @@ namespace DortaLor
         {
             get
             {
-                int num1 = this.m_Value;
-                return num1.ToString();
+                return this.m_Value.ToString();
             }
         }
 
@@ -185,21 +183,20 @@ namespace DortaLor
         {
             get
             {
-                string text1;
+                string format;
                 // Values of magnitude 1000 or more show one decimal and smaller ones show two. For
                 // example, 1234.56 gives "1234.6" and 3.14159 gives "3.14".
                 if (Math.Abs(this.m_Value) >= 1000f)
                 {
-                    text1 = "0.0";
+                    format = "0.0";
                 }
                 else
                 {
-                    text1 = "0.00";
+                    format = "0.00";
                 }
-                float num1 = this.m_Value;
                 // This uses GlobalizationHelper's number format rather than the thread culture, so
                 // the decimal separator does not follow the user's settings.
-                return num1.ToString(text1, GlobalizationHelper.NumberFormatInfo);
+                return this.m_Value.ToString(format, GlobalizationHelper.NumberFormatInfo);
             }
         }
 
@@ -293,10 +290,7 @@ namespace DortaLor
         {
             get
             {
-                float num2;
-                float num3 = this.m_Value.Z;
-                num2 = this.m_Value.Y;
-                return (this.m_Value.X.ToString() + " " + num2.ToString() + " " + num3.ToString());
+                return (this.m_Value.X.ToString() + " " + this.m_Value.Y.ToString() + " " + this.m_Value.Z.ToString());
             }
         }
 
@@ -389,10 +383,7 @@ namespace DortaLor
         {
             get
             {
-                float num2;
-                float num3 = this.m_Value.Z;
-                num2 = this.m_Value.Y;
-                return (this.m_Value.X.ToString() + " " + num2.ToString() + " " + num3.ToString());
+                return (this.m_Value.X.ToString() + " " + this.m_Value.Y.ToString() + " " + this.m_Value.Z.ToString());
             }
         }
 

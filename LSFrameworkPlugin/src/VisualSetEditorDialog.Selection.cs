@@ -35,14 +35,14 @@ namespace DortaLor
 				((Form)m_PreviewPanel).TopMost = false;
 				((AlnoTix.DockContent)m_PreviewPanel).Show();
 				m_AnimationDropDown = new ToolStripComboBox();
-				m_PreviewPanel.ActualPanel.ToolStrip.Items.Add((ToolStripItem)(object)m_AnimationDropDown);
+				m_PreviewPanel.ActualPanel.ToolStrip.Items.Add(m_AnimationDropDown);
 				m_AnimationDropDown.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
 				m_AnimationDropDown.AutoCompleteSource = AutoCompleteSource.ListItems;
 				m_AnimationDropDown.Width = 350;
 				ToolStripButton playAnimationButton = new ToolStripButton("Play Animation");
-				m_PreviewPanel.ActualPanel.ToolStrip.Items.Add((ToolStripItem)(object)playAnimationButton);
-				((ToolStripItem)playAnimationButton).Click += PlayAnimation_Click;
-				m_PreviewPanel.ActualPanel.ToolStrip.Items.Add((ToolStripItem)(object)new ToolStripSeparator());
+				m_PreviewPanel.ActualPanel.ToolStrip.Items.Add(playAnimationButton);
+				playAnimationButton.Click += PlayAnimation_Click;
+				m_PreviewPanel.ActualPanel.ToolStrip.Items.Add(new ToolStripSeparator());
 				// The resource text box and browse button are added only when a preview exists and
 				// the selector is requested.
 				if (withVisualResourceSelector)
@@ -51,13 +51,12 @@ namespace DortaLor
 					m_PreviewResourceTextBox.AutoSize = false;
 					m_PreviewResourceTextBox.Width = 260;
 					((ToolStripControlHost)m_PreviewResourceTextBox).Text = string.Empty;
-					m_PreviewPanel.ActualPanel.ToolStrip.Items.Add((ToolStripItem)(object)m_PreviewResourceTextBox);
+					m_PreviewPanel.ActualPanel.ToolStrip.Items.Add(m_PreviewResourceTextBox);
 					ToolStripButton resourcesButton = new ToolStripButton();
 					resourcesButton.Image = (Image)new ComponentResourceManager(typeof(VisualSetEditorDialog)).GetObject("btnResources.Image");
-					Size size = new Size(29, 26);
-					resourcesButton.Size = size;
-					((ToolStripItem)resourcesButton).Click += btnResources_Click;
-					m_PreviewPanel.ActualPanel.ToolStrip.Items.Add((ToolStripItem)(object)resourcesButton);
+					resourcesButton.Size = new Size(29, 26);
+					resourcesButton.Click += btnResources_Click;
+					m_PreviewPanel.ActualPanel.ToolStrip.Items.Add(resourcesButton);
 				}
 				((Control)m_PreviewPanelPanel).ResumeLayout(true);
 				((Control)m_PreviewPanel).ResumeLayout(true);
@@ -290,7 +289,7 @@ namespace DortaLor
 				'-'
 			});
 			uint expectedCount = VisualSetColorMax + VisualSetTypeMax;
-			if ((long)parts.Length == (long)(ulong)expectedCount && Array.TrueForAll(parts, p => p == "*" || int.TryParse(p, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out _)))
+			if (parts.Length == expectedCount && Array.TrueForAll(parts, p => p == "*" || int.TryParse(p, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out _)))
 			{
 				ResetVisualSet();
 				uint setIndex = 0u;
@@ -494,30 +493,22 @@ namespace DortaLor
 						if (index < count)
 						{
 							visualSetColorContext.m_SelectedColorText.Text = visualSetColorContext.m_DataGrid.Rows[(int)index].Cells[0].Value.ToString();
-							Color color2 = visualSetColorContext.m_List[(int)index];
-							Color color3 = visualSetColorContext.m_List[(int)index];
-							Color color4 = visualSetColorContext.m_List[(int)index];
+							Color storedColor = visualSetColorContext.m_List[(int)index];
 							// Copies only RGB so the text box background stays opaque whatever
 							// alpha the stored colour has.
-							Color backColor2 = Color.FromArgb(color2.R, color3.G, color4.B);
-							TextBoxBase selectedColorText = visualSetColorContext.m_SelectedColorText;
-							((Control)selectedColorText).BackColor = backColor2;
+							visualSetColorContext.m_SelectedColorText.BackColor = Color.FromArgb(storedColor.R, storedColor.G, storedColor.B);
 						}
 						else
 						{
 							visualSetColorContext.m_SelectedColorText.Text = "Out of bounds";
-							Color magenta2 = Color.Magenta;
-							TextBoxBase selectedColorText2 = visualSetColorContext.m_SelectedColorText;
-							((Control)selectedColorText2).BackColor = magenta2;
+							visualSetColorContext.m_SelectedColorText.BackColor = Color.Magenta;
 						}
 					}
 					else
 					{
 						visualSetColorContext.m_ClearRandomButton.Enabled = false;
 						visualSetColorContext.m_SelectedColorText.Text = "Unassigned";
-						Color magenta3 = Color.Magenta;
-						TextBoxBase selectedColorText3 = visualSetColorContext.m_SelectedColorText;
-						((Control)selectedColorText3).BackColor = magenta3;
+						visualSetColorContext.m_SelectedColorText.BackColor = Color.Magenta;
 					}
 				}
 				else
@@ -527,9 +518,7 @@ namespace DortaLor
 					visualSetColorContext.m_ClearRandomButton.Enabled = false;
 					visualSetColorContext.m_RandIndexButton.Enabled = false;
 					visualSetColorContext.m_SelectedColorText.Text = "None";
-					Color magenta = Color.Magenta;
-					TextBoxBase selectedColorText4 = visualSetColorContext.m_SelectedColorText;
-					((Control)selectedColorText4).BackColor = magenta;
+					visualSetColorContext.m_SelectedColorText.BackColor = Color.Magenta;
 				}
 			}
 			catch (Exception ex)
