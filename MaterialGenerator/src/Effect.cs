@@ -1831,30 +1831,30 @@ namespace MaterialGenerator
                 if (m_VertexTexCoords[index] == null)
                 {
                     ShaderVariable localDecalPosition = AddVertexDecalSpacePosition();
-                    ShaderVariable localDecalPosition2 = VMain.Mask(localDecalPosition, Components.X, Components.Y, Components.None, Components.None);
+                    ShaderVariable decalPositionXY = VMain.Mask(localDecalPosition, Components.X, Components.Y, Components.None, Components.None);
                     ShaderVariable decalDimensions = AddVertexDecalDimensions();
-                    ShaderVariable decalDimensions2 = VMain.Mask(decalDimensions, Components.X, Components.Y, Components.None, Components.None);
+                    ShaderVariable decalDimensionsXY = VMain.Mask(decalDimensions, Components.X, Components.Y, Components.None, Components.None);
                     ShaderVariable tilingAndOffset = AddVertexDecalTilingAndOffset();
                     ShaderVariable tiling = VMain.Mask(tilingAndOffset, Components.X, Components.Y, Components.None, Components.None);
                     ShaderVariable offset = VMain.Mask(tilingAndOffset, Components.Z, Components.W, Components.None, Components.None);
                     VMain.AddCommentLine("Decal UV Calculation");
 
                     //calculate unit texcoords
-                    ShaderVariable text2 = VMain.Divide(localDecalPosition2, decalDimensions2);
-                    text2 = VMain.Add(text2, VMain.CreateFloat(0.5f));
-                    ShaderVariable unitTexCoords = VMain.DeclareVariable(text2.Type, "unitTexCoords");
+                    ShaderVariable expression = VMain.Divide(decalPositionXY, decalDimensionsXY);
+                    expression = VMain.Add(expression, VMain.CreateFloat(0.5f));
+                    ShaderVariable unitTexCoords = VMain.DeclareVariable(expression.Type, "unitTexCoords");
                     ShaderVariable unitTexCoordsNoDef = new ShaderVariable(unitTexCoords.Type, unitTexCoords.Code);
-                    VMain.AddCodeLine(VMain.Equalize(unitTexCoordsNoDef, text2).Code);
+                    VMain.AddCodeLine(VMain.Equalize(unitTexCoordsNoDef, expression).Code);
                     ShaderVariable texy = VMain.Mask(unitTexCoords, Components.Y, Components.None, Components.None, Components.None);
-                    text2 = VMain.Subtract(VMain.CreateFloat(1.0f), texy);
-                    VMain.AddCodeLine(VMain.Equalize(texy, text2).Code);
+                    expression = VMain.Subtract(VMain.CreateFloat(1.0f), texy);
+                    VMain.AddCodeLine(VMain.Equalize(texy, expression).Code);
 
                     //calculate tiled texcoords to be used inside pixel shader
-                    text2 = VMain.Multiply(unitTexCoords, tiling);
-                    text2 = VMain.Add(text2, offset);
-                    m_VertexTexCoords[index] = VMain.DeclareVariable(text2.Type, "texCoords"); 
+                    expression = VMain.Multiply(unitTexCoords, tiling);
+                    expression = VMain.Add(expression, offset);
+                    m_VertexTexCoords[index] = VMain.DeclareVariable(expression.Type, "texCoords"); 
                     unitTexCoordsNoDef = new ShaderVariable(m_VertexTexCoords[index].Type, m_VertexTexCoords[index].Code);
-                    VMain.AddCodeLine(VMain.Equalize(unitTexCoordsNoDef, text2).Code);
+                    VMain.AddCodeLine(VMain.Equalize(unitTexCoordsNoDef, expression).Code);
 
                     VMain.AddEmptyLine();
                 }
