@@ -31,9 +31,9 @@ namespace DortaLor
 				// The preview is docked as a document inside its own host panel so it fills that
 				// area instead of floating.
 				m_PreviewPanel.DockPanel = m_PreviewPanelPanel;
-				((AlnoTix.DockContent)m_PreviewPanel).DockState = DockState.Document;
-				((Form)m_PreviewPanel).TopMost = false;
-				((AlnoTix.DockContent)m_PreviewPanel).Show();
+				m_PreviewPanel.DockState = DockState.Document;
+				m_PreviewPanel.TopMost = false;
+				m_PreviewPanel.Show();
 				m_AnimationDropDown = new ToolStripComboBox();
 				m_PreviewPanel.ActualPanel.ToolStrip.Items.Add(m_AnimationDropDown);
 				m_AnimationDropDown.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
