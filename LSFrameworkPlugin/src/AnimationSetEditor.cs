@@ -186,11 +186,11 @@ namespace DortaLor
 		
 		private void OnRemoveAnimationSubSet(object sender, EventArgs e)
 		{
-			int num = this.m_SubSetTabs.SelectedIndex;
+			int selectedIndex = this.m_SubSetTabs.SelectedIndex;
 			// SelectedIndex is -1 when there are no tabs, and the tab index may not line up with
 			// the sub-set count. The sub-set itself is looked up by the tab's text, which is its
 			// name.
-			if (0 <= num && num < this.m_SubSets.Count)
+			if (0 <= selectedIndex && selectedIndex < this.m_SubSets.Count)
 			{
 				AnimationSetEditor.AnimationSubSet animationSubSet = this.m_SubSets[this.m_SubSetTabs.SelectedTab.Text];
 				// Only sub-sets whose description is Optional can be removed. The user must answer
@@ -208,8 +208,8 @@ namespace DortaLor
 		private void OnActiveSubSetChanged(object sender, EventArgs e)
 		{
 			bool enabled = false;
-			int num = this.m_SubSetTabs.SelectedIndex;
-			if (0 <= num && num < this.m_SubSets.Count)
+			int selectedIndex = this.m_SubSetTabs.SelectedIndex;
+			if (0 <= selectedIndex && selectedIndex < this.m_SubSets.Count)
 			{
 				bool canRemove = this.m_SubSets[this.m_SubSetTabs.SelectedTab.Text].m_CanRemove;
 				// Remove stays disabled in read-only mode, even for optional sub-sets.
@@ -312,8 +312,8 @@ namespace DortaLor
 		
 		private void OnClearAnimationSubSet(object sender, EventArgs e)
 		{
-			int num = this.m_SubSetTabs.SelectedIndex;
-			if (0 <= num && num < this.m_SubSets.Count)
+			int selectedIndex = this.m_SubSetTabs.SelectedIndex;
+			if (0 <= selectedIndex && selectedIndex < this.m_SubSets.Count)
 			{
 				AnimationSetEditor.AnimationSubSet animationSubSet = this.m_SubSets[this.m_SubSetTabs.SelectedTab.Text];
 				if (MessageBox.Show(this, "Are you sure you want to clear " + animationSubSet.m_Name + "?", "Are you sure?", MessageBoxButtons.YesNoCancel) == DialogResult.Yes)
@@ -488,12 +488,12 @@ namespace DortaLor
 			/// </summary>
 			public virtual int CompareTo(AnimationSetEditor.AnimationSubSet other)
 			{
-				int num = this.m_Type.CompareTo(other.m_Type);
-				if (num == 0)
+				int order = this.m_Type.CompareTo(other.m_Type);
+				if (order == 0)
 				{
-					num = this.m_StartIndex.CompareTo(other.m_StartIndex);
+					order = this.m_StartIndex.CompareTo(other.m_StartIndex);
 				}
-				return num;
+				return order;
 			}
 			
 			public AnimationSubSetEditor m_Form = null;

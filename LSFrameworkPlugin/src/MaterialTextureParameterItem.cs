@@ -181,18 +181,18 @@ namespace DortaLor
 
         private void OnTextBoxLeave(object sender, EventArgs e)
         {
-            bool flag = false;
+            bool assigned = false;
             Guid result = new Guid();
             if (!string.IsNullOrEmpty(m_TextBox.Text) && Guid.TryParse(m_TextBox.Text, out result))
             {
                 TextureResource texture = ResourceManager.Instance.ResourceBank.GetResource(result) as TextureResource;
                 if (texture != null && Assign(texture))
                 {
-                    flag = true;
+                    assigned = true;
                 }
                 // Any failure below, whether bad text, an unknown GUID, a non-texture or a
                 // rejected type, clears both box and label.
-                if (flag)
+                if (assigned)
                 {
                     return;
                 }

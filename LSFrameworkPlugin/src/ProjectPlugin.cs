@@ -144,17 +144,17 @@ namespace DortaLor
                 if (pMan != null)
                 {
                     List<MProject> projs = pMan.GetAvailableProjects();
-                    bool b = false;
+                    bool found = false;
                     // The loop does not stop at the first match; finding any matching name is
                     // enough to set the flag.
                     foreach (MProject p in projs)
                     {
                         if (p.GetName().Equals(projectPath))
                         {
-                            b = true;
+                            found = true;
                         }
                     }
-                    if (b)
+                    if (found)
                     {
                         m_OpenRequested = true;
                         m_NameRequested = projectPath;

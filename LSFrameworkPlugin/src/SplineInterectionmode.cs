@@ -130,13 +130,13 @@ namespace DortaLor
                 MSplineGizmo gizmo = selectedSpline.GetGizmo();
                 if (pos.IsValid && gizmo != null)
                 {
-                    int num = FindBestInsertionIndex(pos);
-                    if (num != -1)
+                    int insertionIndex = FindBestInsertionIndex(pos);
+                    if (insertionIndex != -1)
                     {
-                        // The highlight covers the segment from num to the next node, wrapping to
-                        // node 0 after the last. Example: with 5 nodes and num 4, nodes 4 and 0
-                        // are highlighted.
-                        gizmo.HighlightClosest(num, (int)(ulong)((long)(num + 1) % (long)selectedSpline.GetSplineTemplate()->Nodes.Size));
+                        // The highlight covers the segment from insertionIndex to the next node, wrapping
+                        // to node 0 after the last. Example: with 5 nodes and insertionIndex 4, nodes 4
+                        // and 0 are highlighted.
+                        gizmo.HighlightClosest(insertionIndex, (int)(ulong)((long)(insertionIndex + 1) % (long)selectedSpline.GetSplineTemplate()->Nodes.Size));
                     }
                 }
             }

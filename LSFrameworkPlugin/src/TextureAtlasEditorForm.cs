@@ -397,20 +397,20 @@ namespace DortaLor
             }
             else
             {
-                string str;
+                string prefix;
                 if (this.m_ReadOnly)
                 {
-                    str = "*READONLY* ";
+                    prefix = "*READONLY* ";
                 }
                 else if (this.m_TextureAtlasDirty == flag)
                 {
-                    str = "*EDIT* ";
+                    prefix = "*EDIT* ";
                 }
                 else
                 {
-                    str = "";
+                    prefix = "";
                 }
-                this.Text = str + this.m_LsxFilePath;
+                this.Text = prefix + this.m_LsxFilePath;
             }
         }
 

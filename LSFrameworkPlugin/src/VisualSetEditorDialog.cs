@@ -277,16 +277,16 @@ namespace DortaLor
             this.m_PreviewPanel = null;
             // The flag is set only after both initialization steps finish, so a throw from either
             // one disposes the partly built control before the exception leaves the constructor.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 this.InitializeWinformContent(withPreview,withVisualResourceSelector);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     // base.Dispose(true) is called directly, bypassing this class's override and
                     // with it ReleaseResources.
@@ -310,16 +310,16 @@ namespace DortaLor
             this.m_NeedsValidation = false;
             this.m_PreviewResourceOriginalText = System.String.Empty;
             this.m_PreviewPanel = null;
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 this.InitializeWinformContent(withPreview,withVisualResourceSelector);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     // Same cleanup as the other constructor: a failed initialization disposes the
                     // base control and skips ReleaseResources.
