@@ -318,9 +318,8 @@ namespace DortaLor
 				AnimationSetEditor.AnimationSubSet animationSubSet = this.m_SubSets[this.m_SubSetTabs.SelectedTab.Text];
 				if (MessageBox.Show(this, "Are you sure you want to clear " + animationSubSet.m_Name + "?", "Are you sure?", MessageBoxButtons.YesNoCancel) == DialogResult.Yes)
 				{
-					foreach (object obj in animationSubSet.m_Form.AnimationList.Rows)
+					foreach (DataGridViewRow dataGridViewRow in animationSubSet.m_Form.AnimationList.Rows)
 					{
-						DataGridViewRow dataGridViewRow = (DataGridViewRow)obj;
 						dataGridViewRow.Cells[1].Value = null;
 					}
 					this.SetDirty(true);
@@ -431,12 +430,11 @@ namespace DortaLor
 				animationResource = null;
 			}
 			DataGridViewRowCollection rows = subSet.m_Form.AnimationList.Rows;
-			foreach (object obj in rows)
+			foreach (DataGridViewRow row in rows)
 			{
-				DataGridViewRow dataGridViewRow2 = (DataGridViewRow)obj;
-				if (dataGridViewRow2.Cells[0].Value != null && (string)dataGridViewRow2.Cells[0].Value == simpleName.GetValue())
+				if (row.Cells[0].Value != null && (string)row.Cells[0].Value == simpleName.GetValue())
 				{
-					dataGridViewRow = dataGridViewRow2;
+					dataGridViewRow = row;
 					break;
 				}
 			}

@@ -390,7 +390,6 @@ namespace DortaLor
         /// </summary>
         private void UpdateCaption()
         {
-            bool flag = true;
             if (this.m_LsxFilePath == "")
             {
                 this.Text = "Editor";
@@ -402,7 +401,7 @@ namespace DortaLor
                 {
                     prefix = "*READONLY* ";
                 }
-                else if (this.m_TextureAtlasDirty == flag)
+                else if (this.m_TextureAtlasDirty)
                 {
                     prefix = "*EDIT* ";
                 }
