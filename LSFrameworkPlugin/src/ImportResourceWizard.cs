@@ -196,8 +196,7 @@ namespace DortaLor
                 {
                     // An unknown package name is shown in red and the dialog stays open; the
                     // colour is reset as soon as the package text changes.
-                    Color c1 = Color.Red;
-                    cbPackage.ForeColor = c1;
+                    cbPackage.ForeColor = Color.Red;
                     this.DialogResult = System.Windows.Forms.DialogResult.None;
                 }
             }
@@ -244,8 +243,7 @@ namespace DortaLor
         {
             // This handler serves both the package box and the name box, so both OK buttons are
             // enabled only while a package and a name are both filled in.
-            Color c1 = SystemColors.ControlText;
-            cbPackage.ForeColor = c1;
+            cbPackage.ForeColor = SystemColors.ControlText;
             bool b1;
 
             // An empty name with a package chosen, or a chosen package with the name cleared,

@@ -100,10 +100,9 @@ namespace DortaLor
 			Size neededSize = new Size(minSize.Width, height + SystemInformation.CaptionHeight + 40);
 			this.MinimumSize = neededSize;
 
-			Size size2 = MinimumSize;
 			// Setting Height to the new minimum makes the form open at exactly the fitted size
 			// rather than its designer size.
-			this.Height = size2.Height;
+			this.Height = MinimumSize.Height;
 		}
 
 		/// <summary>
