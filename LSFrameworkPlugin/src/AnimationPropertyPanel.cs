@@ -47,8 +47,8 @@ namespace DortaLor
 				// ComplexName must be a GUID string; new Guid throws FormatException for any other
 				// value.
 				string guid = animation.ComplexName;
-				System.Guid g2 = new System.Guid(guid);
-				object asset = ResourceManager.Instance.GetResource(g2);
+				System.Guid resourceGuid = new System.Guid(guid);
+				object asset = ResourceManager.Instance.GetResource(resourceGuid);
 				// The as cast gives null when the asset is not an AnimationResource, which leaves
 				// the bottom grid empty.
 				AnimationResource animResource = asset as AnimationResource;

@@ -244,33 +244,33 @@ namespace DortaLor
             // This handler serves both the package box and the name box, so both OK buttons are
             // enabled only while a package and a name are both filled in.
             cbPackage.ForeColor = SystemColors.ControlText;
-            bool b1;
+            bool okEnabled;
 
             // An empty name with a package chosen, or a chosen package with the name cleared,
             // keeps the buttons disabled.
             if (!string.IsNullOrEmpty(cbPackage.Text) && !string.IsNullOrEmpty(txtName.Text))
             {
-                b1 = true;
+                okEnabled = true;
             }
             else
             {
-                b1 = false;
+                okEnabled = false;
             }
 
-            btnOK.Enabled = b1;
+            btnOK.Enabled = okEnabled;
 
-            bool b2;
+            bool okForAllEnabled;
 
             if (!string.IsNullOrEmpty(cbPackage.Text) && !string.IsNullOrEmpty(txtName.Text))
             {
-                b2 = true;
+                okForAllEnabled = true;
             }
             else
             {
-                b2 = false;
+                okForAllEnabled = false;
             }
 
-            btnOKForAll.Enabled = b2;
+            btnOKForAll.Enabled = okForAllEnabled;
         }
 
         /// <summary>
