@@ -83,14 +83,14 @@ namespace DortaLor
         }
         
         [SpecialName()]
-        protected void raise_TransitionOffsetUpdated(object value0, OffsetUpdatedEventArgs value1)
+        protected void raise_TransitionOffsetUpdated(object sender, OffsetUpdatedEventArgs e)
         {
             // The delegate is copied first so a handler removed on another thread between the
             // check and the call cannot cause a null call.
             EventHandler<OffsetUpdatedEventArgs> handler = this.m_TransitionOffsetUpdated;
             if ((handler != null))
             {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
         
@@ -109,12 +109,12 @@ namespace DortaLor
         }
         
         [SpecialName()]
-        protected void raise_AnimationOffsetUpdated(object value0, OffsetUpdatedEventArgs value1)
+        protected void raise_AnimationOffsetUpdated(object sender, OffsetUpdatedEventArgs e)
         {
             EventHandler<OffsetUpdatedEventArgs> handler = this.m_AnimationOffsetUpdated;
             if ((handler != null))
             {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
         
@@ -133,12 +133,12 @@ namespace DortaLor
         }
         
         [SpecialName()]
-        protected void raise_NewAnimationSet(object value0, NewAnimationSetEventArgs value1)
+        protected void raise_NewAnimationSet(object sender, NewAnimationSetEventArgs e)
         {
             EventHandler<NewAnimationSetEventArgs> handler = this.m_NewAnimationSet;
             if ((handler != null))
             {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
         
@@ -157,12 +157,12 @@ namespace DortaLor
         }
         
         [SpecialName()]
-        protected void raise_VisualUnloading(object value0, EventArgs value1)
+        protected void raise_VisualUnloading(object sender, EventArgs e)
         {
             EventHandler handler = this.m_VisualUnloading;
             if ((handler != null))
             {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
         

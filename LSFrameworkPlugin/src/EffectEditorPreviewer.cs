@@ -189,32 +189,32 @@ namespace DortaLor
 
         #region Events
         public event EventHandler EffectStateChanged;
-        protected void raise_EffectStateChanged(object value0, EventArgs value1)
+        protected void raise_EffectStateChanged(object sender, EventArgs e)
         {
             EventHandler eh = this.EffectStateChanged;
             if (eh != null)
             {
-                eh(value0, value1);
+                eh(sender, e);
             }
         }
 
         public event EventHandler EffectUpdate;
-        protected void raise_EffectUpdate(object value0, EventArgs value1)
+        protected void raise_EffectUpdate(object sender, EventArgs e)
         {
             EventHandler eh = this.EffectUpdate;
             if (eh != null)
             {
-                eh(value0, value1);
+                eh(sender, e);
             }
         }
 
         public event EventHandler EffectPlayingSpeedChanged;
-        protected void raise_EffectPlayingSpeedChanged(object value0, EventArgs value1)
+        protected void raise_EffectPlayingSpeedChanged(object sender, EventArgs e)
         {
             EventHandler eh = this.EffectPlayingSpeedChanged;
             if (eh != null)
             {
-                eh(value0, value1);
+                eh(sender, e);
             }
         }
         #endregion

@@ -14,12 +14,12 @@ namespace DortaLor
     {
         #region Events
         public event EventHandler OnEffectChanged;
-        protected void raise_OnEffectChanged(object value0, EventArgs value1)
+        protected void raise_OnEffectChanged(object sender, EventArgs e)
         {
             var eh = OnEffectChanged;
             if (eh != null)
             {
-                eh(value0, value1);
+                eh(sender, e);
             }
         }
 

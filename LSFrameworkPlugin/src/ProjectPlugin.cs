@@ -294,11 +294,11 @@ namespace DortaLor
         /// <summary>
         /// Checks for null subscribers so the event can be raised when nobody has subscribed.
         /// </summary>
-        protected void raise_ProjectCreated(object value0, System.EventArgs value1)
+        protected void raise_ProjectCreated(object sender, System.EventArgs e)
         {
             if (ProjectCreated != null)
             {
-                ProjectCreated(value0, value1);
+                ProjectCreated(sender, e);
             }
         }
 
@@ -306,11 +306,11 @@ namespace DortaLor
 
         #region ProjectImported Signal
 
-        protected void raise_ProjectImported(object value0, ProjectImportedEventArgs value1)
+        protected void raise_ProjectImported(object sender, ProjectImportedEventArgs e)
         {
             if (ProjectImported != null)
             {
-                ProjectImported(value0, value1);
+                ProjectImported(sender, e);
             }
         }
 
@@ -318,11 +318,11 @@ namespace DortaLor
 
         #region ProjectLoading Signal
 
-        protected void raise_ProjectLoading(object value0, System.EventArgs value1)
+        protected void raise_ProjectLoading(object sender, System.EventArgs e)
         {
             if (ProjectLoading != null)
             {
-                ProjectLoading(value0, value1);
+                ProjectLoading(sender, e);
             }
         }
 

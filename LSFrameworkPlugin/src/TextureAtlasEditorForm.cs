@@ -325,14 +325,14 @@ namespace DortaLor
             }
         }
 
-        protected void raise_OnAtlasLoaded(TextureAtlasEditorForm value0, string value1)
+        protected void raise_OnAtlasLoaded(TextureAtlasEditorForm editor, string fileName)
         {
             // The delegate is copied to a local first, so an unsubscribe made between the null
             // check and the call cannot make the call hit null.
             AtlasLoadedEventHandler handler = this.m_OnAtlasLoaded;
             if (handler != null)
             {
-                handler(value0, value1);
+                handler(editor, fileName);
             }
         }
 
@@ -350,12 +350,12 @@ namespace DortaLor
             }
         }
 
-        protected void raise_OnAtlasUnloaded(TextureAtlasEditorForm value0, string value1)
+        protected void raise_OnAtlasUnloaded(TextureAtlasEditorForm editor, string fileName)
         {
             AtlasUnloadedEventHandler handler = this.m_OnAtlasUnloaded;
             if (handler != null)
             {
-                handler(value0, value1);
+                handler(editor, fileName);
             }
         }
 
