@@ -44,8 +44,8 @@ namespace DortaLor
             this.m_Value = false;
             if (this.m_Variant != null)
             {
-                bool* pointer1 = GenomeVariantHelper.GetBool(this.m_Variant);
-                this.m_Value = *(pointer1);
+                bool* valuePointer = GenomeVariantHelper.GetBool(this.m_Variant);
+                this.m_Value = *(valuePointer);
             }
         }
 
@@ -113,8 +113,8 @@ namespace DortaLor
             this.m_Value = 0;
             if (this.m_Variant != null)
             {
-                int* pointer1 = GenomeVariantHelper.GetInt(this.m_Variant);
-                this.m_Value = *(pointer1);
+                int* valuePointer = GenomeVariantHelper.GetInt(this.m_Variant);
+                this.m_Value = *(valuePointer);
             }
         }
 
@@ -174,8 +174,8 @@ namespace DortaLor
             this.m_Value = 0f;
             if (this.m_Variant != null)
             {
-                float* singlePointer1 = GenomeVariantHelper.GetFloat(this.m_Variant);
-                this.m_Value = *(singlePointer1);
+                float* valuePointer = GenomeVariantHelper.GetFloat(this.m_Variant);
+                this.m_Value = *(valuePointer);
             }
         }
 

@@ -91,14 +91,14 @@ namespace DortaLor
 
 			if (null != prop)
 			{
-				object value0 = prop.GetValue(this, null);
+				object oldValue = prop.GetValue(this, null);
 
 				ColorDialog colDialog = new ColorDialog();
 				// The property's getter must return System.Drawing.Color, or this cast throws
 				// InvalidCastException. Only the colour properties in this class qualify, and all
 				// of them are get-only, so the write-back happens through PropertyOperation rather
 				// than through a setter here.
-				colDialog.Color = (Color)value0;
+				colDialog.Color = (Color)oldValue;
 				colDialog.AllowFullOpen = true;
 				colDialog.FullOpen = true;
 				colDialog.AnyColor = true;
@@ -113,14 +113,14 @@ namespace DortaLor
 					// Color.Equals compares the ARGB value and also whether the colour is named or
 					// known. A colour read back through FromArgb is never named, so an unchanged
 					// pick compares equal here and no command is recorded.
-					if (!value.Equals(value0))
+					if (!value.Equals(oldValue))
 					{
 						CommandService cs = (CommandService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(CommandService));
 						// StartCommand, AddOperationToCurrentCommand and StopCommand must run in
 						// this order, so that the operation lands inside this command and undo
 						// treats it as one step.
 						cs.StartCommand(new PropertyCommand(propertyName));
-						cs.AddOperationToCurrentCommand(new AtmosphereOperation(this, propertyName, value, value0));
+						cs.AddOperationToCurrentCommand(new AtmosphereOperation(this, propertyName, value, oldValue));
 						cs.StopCommand();
 
 						// Only one save task is ever registered, however many edits are made; see

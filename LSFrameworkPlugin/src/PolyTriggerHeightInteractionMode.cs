@@ -136,20 +136,20 @@ namespace DortaLor
                 dir = new Vector2(cross.X, cross.Y);
             }
 
-            double y2 = m_MousePosition.Y;
-            double x2 = m_MousePosition.X;
+            double mouseY = m_MousePosition.Y;
+            double mouseX = m_MousePosition.X;
             // Maps pixels to the -1..1 range with Y flipped, for example x 400 of width 800 gives
             // 0 and y 0 gives 1.
-            Vector2 curPos = new Vector2((float)(x2 / (double)dims.X * 2.0 - 1.0), (float)(-(y2 / (double)dims.Y * 2.0 - 1.0)));
+            Vector2 curPos = new Vector2((float)(mouseX / (double)dims.X * 2.0 - 1.0), (float)(-(mouseY / (double)dims.Y * 2.0 - 1.0)));
 
             double dirLen = dir.Length;
             // When the upward direction is shorter than one pixel on screen, there is no usable drag direction.
             if (!(dirLen >= 2.0 / (double)dims.Y))
                 return;
 
-            double y3 = m_PreviousMousePosition.Y;
-            double x3 = m_PreviousMousePosition.X;
-            Vector2 prevPos = new Vector2((float)(x3 / (double)dims.X * 2.0 - 1.0), (float)(-(y3 / (double)dims.Y * 2.0 - 1.0)));
+            double previousMouseY = m_PreviousMousePosition.Y;
+            double previousMouseX = m_PreviousMousePosition.X;
+            Vector2 prevPos = new Vector2((float)(previousMouseX / (double)dims.X * 2.0 - 1.0), (float)(-(previousMouseY / (double)dims.Y * 2.0 - 1.0)));
 
             // Mouse motion projected onto the up direction, then divided by its length twice: once
             // to project and once to turn screen units into world height.
