@@ -63,7 +63,7 @@ internal partial class Module1
                 contentDirPath = dir.Replace(@"Public\Main\Resources", @"Public\Main\Content");
                 // Only the last occurrence of basename (the package folder itself) is renamed.
                 int baseIndex = contentDirPath.LastIndexOf(basename);
-                contentDirPath = contentDirPath.Substring(0, baseIndex) + "[PAK]_" + pakname + contentDirPath.Substring(baseIndex + basename.Length);
+                contentDirPath = contentDirPath.Substring(0, baseIndex) + ResourcePackage.FolderPrefix + pakname + contentDirPath.Substring(baseIndex + basename.Length);
                 if (!Directory.Exists(contentDirPath))
                     Directory.CreateDirectory(contentDirPath);
                 contentFilePath = contentDirPath + @"\" + pakname + ".lsb";
