@@ -146,8 +146,8 @@ namespace MaterialGenerator
         private ShaderVariable m_VertexDecalTilingAndOffset;
         private ShaderVariable m_PixelDecalTilingAndOffset;
 
-        private ShaderVariable[] m_VertexTexCoords = new ShaderVariable[4];
-        private ShaderVariable[] m_PixelTexCoords = new ShaderVariable[4];
+        private ShaderVariable[] m_VertexTexCoords = new ShaderVariable[Material.MAX_TEXCOORD_COUNT];
+        private ShaderVariable[] m_PixelTexCoords = new ShaderVariable[Material.MAX_TEXCOORD_COUNT];
 
         private ShaderVariable m_VertexInstanceID;
         private ShaderVariable m_VertexRandomData;
