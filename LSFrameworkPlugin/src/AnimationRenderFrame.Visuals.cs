@@ -43,8 +43,8 @@ namespace DortaLor
                 return;
 
             m_ActiveVisual = ls.Globals.Visual_Create(m_VisualResource.GUID.ToString());
-            Module1.nqh(m_ActiveVisual, m_ShowMesh);
-            Module1.nqd(m_ActiveVisual, m_PlayerPaused ? 0.0f : m_PlayerSpeed);
+            Module1.Visual_SetMeshVisible(m_ActiveVisual, m_ShowMesh);
+            Module1.Visual_SetAnimationSpeed(m_ActiveVisual, m_PlayerPaused ? 0.0f : m_PlayerSpeed);
             if (m_ShowSkeleton)
                 ActivateSkeletonVisual();
             if (m_ShowGrid)
@@ -123,7 +123,7 @@ namespace DortaLor
             m_PlayerDuration = 0;
             if (m_ActiveVisual == null)
                 return;
-            float speed = Module1.nqf(m_ActiveVisual);
+            float speed = Module1.Visual_GetAnimationSpeed(m_ActiveVisual);
             if (speed <= 0.0f)
                 return;
             double duration = ls.Globals.Visual_GetAnimationDuration(m_ActiveVisual) / speed - offset;

@@ -224,7 +224,7 @@ namespace DortaLor
                 // running transition is dropped so the new track starts clean.
                 this.m_PlayerRestartRequested = true;
                 this.m_TransitionStart = 0;
-                Module1.nqc(visual);
+                Module1.Visual_RestartAnimation(visual);
             }
         }
         
@@ -235,7 +235,7 @@ namespace DortaLor
             ls.Visual* visual = this.m_ActiveVisual;
             // No visual counts as paused, the same as a speed of zero.
             if (((visual != null) 
-                        && (Module1.nqf(visual) 
+                        && (Module1.Visual_GetAnimationSpeed(visual) 
                         != 0f)))
             {
                 paused = false;
@@ -255,7 +255,7 @@ namespace DortaLor
                 ls.Visual* visual = this.m_ActiveVisual;
                 if ((visual != null))
                 {
-                    return Module1.npp(visual);
+                    return Module1.Visual_HasSkeleton(visual);
                 }
                 return false;
             }
@@ -341,7 +341,7 @@ namespace DortaLor
                     ls.Visual* visual = this.m_ActiveVisual;
                     if ((visual != null))
                     {
-                        Module1.nqh(visual, value);
+                        Module1.Visual_SetMeshVisible(visual, value);
                     }
                     this.m_ShowMesh = value;
                 }
@@ -377,7 +377,7 @@ namespace DortaLor
             ls.Visual* visual = this.m_ActiveVisual;
             if ((visual != null))
             {
-                Module1.nqd(visual, speed);
+                Module1.Visual_SetAnimationSpeed(visual, speed);
                 this.SetPlayerDurationFromActiveVisual(0f);
             }
         }

@@ -7,7 +7,7 @@ namespace DortaLor
         /// <summary>
         /// Starts the visual's animation again from its start.
         /// </summary>
-        internal static void nqc(ls.Visual* visual)
+        internal static void Visual_RestartAnimation(ls.Visual* visual)
         {
             ls.Globals.Visual_RestartAnimation(visual);
         }
@@ -15,7 +15,7 @@ namespace DortaLor
         /// <summary>
         /// Sets the visual's animation speed (0 pauses it).
         /// </summary>
-        internal static void nqd(ls.Visual* visual, float speed)
+        internal static void Visual_SetAnimationSpeed(ls.Visual* visual, float speed)
         {
             ls.Globals.Visual_SetAnimationSpeed(visual, speed);
         }
@@ -23,7 +23,7 @@ namespace DortaLor
         /// <summary>
         /// The visual's animation speed.
         /// </summary>
-        internal static float nqf(ls.Visual* visual)
+        internal static float Visual_GetAnimationSpeed(ls.Visual* visual)
         {
             return ls.Globals.Visual_GetAnimationSpeed(visual);
         }
@@ -31,7 +31,7 @@ namespace DortaLor
         /// <summary>
         /// Shows or hides the visual's mesh.
         /// </summary>
-        internal static void nqh(ls.Visual* visual, bool visible)
+        internal static void Visual_SetMeshVisible(ls.Visual* visual, bool visible)
         {
             ls.Globals.Visual_SetMeshVisible(visual, visible);
         }
@@ -39,7 +39,7 @@ namespace DortaLor
         /// <summary>
         /// Whether the visual has a skeleton.
         /// </summary>
-        internal static bool npp(ls.Visual* visual)
+        internal static bool Visual_HasSkeleton(ls.Visual* visual)
         {
             return ls.Globals.Visual_HasSkeleton(visual);
         }
