@@ -133,7 +133,7 @@ namespace DortaLor
         /// <summary>
         /// Frees the visuals before the frame's scene goes.
         /// </summary>
-        private void quj()
+        private void ReleaseVisuals()
         {
             RemoveGridVisual();
             RemoveActiveVisual();

@@ -578,7 +578,7 @@ namespace DortaLor
             {
                 try
                 {
-                    this.quj();
+                    this.ReleaseVisuals();
                 }
                 finally
                 {
