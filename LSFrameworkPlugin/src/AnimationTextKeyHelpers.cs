@@ -17,7 +17,7 @@ namespace DortaLor
                 case MAnimationTextkeyEventType.Default:
                     {
                         // Default events carry no extra data; only the key type is set.
-                        Module1.eoi(nativeKey, ls.TextKeyType.TEXTKEYTYPE_DEFAULT);
+                        Module1.TextKey_SetType(nativeKey, ls.TextKeyType.TEXTKEYTYPE_DEFAULT);
                     }
                     break;
                 case MAnimationTextkeyEventType.Sound:
@@ -46,7 +46,7 @@ namespace DortaLor
         static unsafe public MAnimationEventProperties GenerateManagedProperties(ls.TextKeyEvent* nativeKey)
         {
             // Unknown native key types yield null, so callers must handle a missing result.
-            switch (Module1.dng(nativeKey))
+            switch (Module1.TextKey_GetType(nativeKey))
             {
                 case ls.TextKeyType.TEXTKEYTYPE_DEFAULT:
                     {
@@ -56,10 +56,10 @@ namespace DortaLor
                     {
                         // The type-specific block is read as the sound layout only after the
                         // switch has confirmed the sound type.
-                        ls.TextKeySoundTypeProperties* specialKey = (ls.TextKeySoundTypeProperties*)Module1.dnf(nativeKey);
+                        ls.TextKeySoundTypeProperties* specialKey = (ls.TextKeySoundTypeProperties*)Module1.TextKey_GetProperties(nativeKey);
 
                         AnimationSoundEventProperties eventData = new AnimationSoundEventProperties();
-                        eventData.SoundResource = (string)new string(Module1.dgz(&specialKey->Event));
+                        eventData.SoundResource = (string)new string(Module1.String_CStr(&specialKey->Event));
                         return eventData;                        
                     }
                 case ls.TextKeyType.TEXTKEYTYPE_EFFECT:
@@ -79,7 +79,7 @@ namespace DortaLor
 
         static unsafe private void FillInNativePropertiesDefault(MAnimationEventProperties managedProperties, ls.TextKeyEvent* nativeKey)
         {
-            Module1.eoi(nativeKey, ls.TextKeyType.TEXTKEYTYPE_DEFAULT);
+            Module1.TextKey_SetType(nativeKey, ls.TextKeyType.TEXTKEYTYPE_DEFAULT);
         }
 
         static unsafe private MAnimationEventProperties GenerateManagedPropertiesDefault(ls.TextKeyEvent* nativeKey)
@@ -91,38 +91,38 @@ namespace DortaLor
 
         static unsafe private MAnimationEventProperties GenerateManagedPropertiesSound(ls.TextKeyEvent* nativeKey)
         {
-            ls.TextKeySoundTypeProperties* specialKey = (ls.TextKeySoundTypeProperties*)Module1.dnf(nativeKey);
+            ls.TextKeySoundTypeProperties* specialKey = (ls.TextKeySoundTypeProperties*)Module1.TextKey_GetProperties(nativeKey);
 
             AnimationSoundEventProperties eventData = new AnimationSoundEventProperties();
-            eventData.SoundResource = (string)new string(Module1.dgz(&specialKey->Event));
+            eventData.SoundResource = (string)new string(Module1.String_CStr(&specialKey->Event));
             return eventData;            
         }
 
         static unsafe private MAnimationEventProperties GenerateManagedPropertiesEffect(ls.TextKeyEvent* nativeKey)
         {
-            ls.TextKeyEffectTypeProperties* specialKey = (ls.TextKeyEffectTypeProperties*)Module1.dnf(nativeKey);
+            ls.TextKeyEffectTypeProperties* specialKey = (ls.TextKeyEffectTypeProperties*)Module1.TextKey_GetProperties(nativeKey);
 
             AnimationEffectEventProperties eventData = new AnimationEffectEventProperties();
-            eventData.Effect = (string)new string(Module1.dgz(&specialKey->EffectResource));
-            eventData.Bone = (string)new string(Module1.dgz(&specialKey->Bone));
+            eventData.Effect = (string)new string(Module1.String_CStr(&specialKey->EffectResource));
+            eventData.Bone = (string)new string(Module1.String_CStr(&specialKey->Bone));
             // The native field is turned into a bool; any non-zero value gives true.
-            eventData.HardAttach = Convert.ToBoolean(Module1.e1d(specialKey));
+            eventData.HardAttach = Convert.ToBoolean(Module1.TextKeyEffect_GetHardAttach(specialKey));
             return eventData;
         }
 
         static unsafe private MAnimationEventProperties GenerateManagedPropertiesFootStep(ls.TextKeyEvent* nativeKey)
         {
-            ls.TextKeyFootStepTypeProperties* specialKey = (ls.TextKeyFootStepTypeProperties*)Module1.dnf(nativeKey);
+            ls.TextKeyFootStepTypeProperties* specialKey = (ls.TextKeyFootStepTypeProperties*)Module1.TextKey_GetProperties(nativeKey);
 
             AnimationFootStepEventProperties eventData = new AnimationFootStepEventProperties();
-            eventData.Bone = (string)new string(Module1.dgz(&specialKey->Bone));
+            eventData.Bone = (string)new string(Module1.String_CStr(&specialKey->Bone));
             // The native major footstep flag is mapped onto IsFootSlide.
             eventData.IsFootSlide = Convert.ToBoolean(specialKey->MajorFootStep);
-            eventData.SoundResource = (string)new string(Module1.dgz(&specialKey->Event));
+            eventData.SoundResource = (string)new string(Module1.String_CStr(&specialKey->Event));
             // The effect specs are read with a different string accessor than the resource names
             // above.
-            eventData.Effect = (string)new string(Module1.dnu(&specialKey->EffectSpec));
-            eventData.HearingEffect = (string)new string(Module1.dnu(&specialKey->EffectSpecHeard));
+            eventData.Effect = (string)new string(Module1.String_CStrOrEmpty(&specialKey->EffectSpec));
+            eventData.HearingEffect = (string)new string(Module1.String_CStrOrEmpty(&specialKey->EffectSpecHeard));
             return eventData;                                  
         }
     }

@@ -7,7 +7,7 @@ namespace DortaLor
         /// <summary>
         /// Sets the key's type (with a new, empty properties block).
         /// </summary>
-        internal static void eoi(ls.TextKeyEvent* key, ls.TextKeyType type)
+        internal static void TextKey_SetType(ls.TextKeyEvent* key, ls.TextKeyType type)
         {
             key->SetType(type);
         }
@@ -15,7 +15,7 @@ namespace DortaLor
         /// <summary>
         /// The key's type.
         /// </summary>
-        internal static ls.TextKeyType dng(ls.TextKeyEvent* key)
+        internal static ls.TextKeyType TextKey_GetType(ls.TextKeyEvent* key)
         {
             return key->mType;
         }
@@ -23,7 +23,7 @@ namespace DortaLor
         /// <summary>
         /// The key's properties block, laid out by its type.
         /// </summary>
-        internal static void* dnf(ls.TextKeyEvent* key)
+        internal static void* TextKey_GetProperties(ls.TextKeyEvent* key)
         {
             return key->mProperties;
         }
@@ -31,7 +31,7 @@ namespace DortaLor
         /// <summary>
         /// The text of a native string.
         /// </summary>
-        internal static sbyte* dgz(ls.STDString* value)
+        internal static sbyte* String_CStr(ls.STDString* value)
         {
             return value->c_str();
         }
@@ -39,7 +39,7 @@ namespace DortaLor
         /// <summary>
         /// The text of a fixed (pooled) string; empty when unset.
         /// </summary>
-        internal static sbyte* dnu(ls.FixedString* value)
+        internal static sbyte* String_CStrOrEmpty(ls.FixedString* value)
         {
             if (value->mData == null)
                 value->Set(string.Empty);
@@ -49,7 +49,7 @@ namespace DortaLor
         /// <summary>
         /// Whether the effect follows the bone (non-zero = yes).
         /// </summary>
-        internal static byte e1d(ls.TextKeyEffectTypeProperties* properties)
+        internal static byte TextKeyEffect_GetHardAttach(ls.TextKeyEffectTypeProperties* properties)
         {
             return properties->HardAttach;
         }
