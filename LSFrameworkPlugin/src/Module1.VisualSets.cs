@@ -46,7 +46,7 @@ namespace DortaLor
         /// <summary>
         /// Marks the visual slot unassigned.
         /// </summary>
-        internal static void prb(ls.VisualSetIndices* indices, EVisualSetVisualIndex slot)
+        internal static void VisualSetIndices_SetVisualUnassigned(ls.VisualSetIndices* indices, EVisualSetVisualIndex slot)
         {
             indices->mVisualUnassigned[(int)slot] = 1;
         }
@@ -54,7 +54,7 @@ namespace DortaLor
         /// <summary>
         /// Marks the colour slot unassigned.
         /// </summary>
-        internal static void pqz(ls.VisualSetIndices* indices, EVisualSetColorIndex slot)
+        internal static void VisualSetIndices_SetColorUnassigned(ls.VisualSetIndices* indices, EVisualSetColorIndex slot)
         {
             indices->mColorUnassigned[(int)slot] = 1;
         }
@@ -62,7 +62,7 @@ namespace DortaLor
         /// <summary>
         /// The entry the visual slot shows.
         /// </summary>
-        internal static uint pqw(ls.VisualSetIndices* indices, EVisualSetVisualIndex slot)
+        internal static uint VisualSetIndices_GetVisualIndex(ls.VisualSetIndices* indices, EVisualSetVisualIndex slot)
         {
             return indices->mVisualIndex[(int)slot];
         }
@@ -70,7 +70,7 @@ namespace DortaLor
         /// <summary>
         /// The entry the colour slot shows.
         /// </summary>
-        internal static uint pqu(ls.VisualSetIndices* indices, EVisualSetColorIndex slot)
+        internal static uint VisualSetIndices_GetColorIndex(ls.VisualSetIndices* indices, EVisualSetColorIndex slot)
         {
             return indices->mColorIndex[(int)slot];
         }
@@ -78,7 +78,7 @@ namespace DortaLor
         /// <summary>
         /// Shows the set on the visual with the indices.
         /// </summary>
-        internal static void oak(ls.VisualSet* set, ls.Visual* visual, ls.VisualSetIndices* indices, string debugName, bool force)
+        internal static void VisualSet_Apply(ls.VisualSet* set, ls.Visual* visual, ls.VisualSetIndices* indices, string debugName, bool force)
         {
             ls.Globals.VisualSet_Apply(set, visual, indices, debugName, force);
         }

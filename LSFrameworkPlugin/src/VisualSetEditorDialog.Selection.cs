@@ -176,7 +176,7 @@ namespace DortaLor
 				if (unassigned)
 				{
 					UpdateVisualIndex(setIndex);
-					Module1.prb(m_Data.InternalVisualSetIndices, (EVisualSetVisualIndex)(byte)setIndex);
+					Module1.VisualSetIndices_SetVisualUnassigned(m_Data.InternalVisualSetIndices, (EVisualSetVisualIndex)(byte)setIndex);
 				}
 				else
 				{
@@ -231,7 +231,7 @@ namespace DortaLor
 				if (unassigned)
 				{
 					UpdateColorIndex(colorIndex);
-					Module1.pqz(m_Data.InternalVisualSetIndices, (EVisualSetColorIndex)(byte)colorIndex);
+					Module1.VisualSetIndices_SetColorUnassigned(m_Data.InternalVisualSetIndices, (EVisualSetColorIndex)(byte)colorIndex);
 				}
 				else
 				{
@@ -428,7 +428,7 @@ namespace DortaLor
 			if (!m_VisualSetApplied && m_Visual != null)
 			{
 				m_VisualSetApplied = true;
-				Module1.oak(m_Data.InternalVisualSet, m_Visual, m_Data.InternalVisualSetIndices, m_Data.DebugName, true);
+				Module1.VisualSet_Apply(m_Data.InternalVisualSet, m_Visual, m_Data.InternalVisualSetIndices, m_Data.DebugName, true);
 			}
 		}
 
@@ -446,7 +446,7 @@ namespace DortaLor
 					visualSetTypeContext.m_ClearRandomButton.Enabled = true;
 					// The label shows the index held in the internal indices, which can differ
 					// from the stored list index, hence the bounds check.
-					uint index = Module1.pqw(m_Data.InternalVisualSetIndices, (EVisualSetVisualIndex)(byte)visualSet);
+					uint index = Module1.VisualSetIndices_GetVisualIndex(m_Data.InternalVisualSetIndices, (EVisualSetVisualIndex)(byte)visualSet);
 					if (index < (uint)visualSetTypeContext.m_ListBox.Items.Count)
 					{
 						visualSetTypeContext.m_RandomIndexText.Text = visualSetTypeContext.m_ListBox.Items[(int)index].ToString();
@@ -486,7 +486,7 @@ namespace DortaLor
 					if (!unassigned)
 					{
 						visualSetColorContext.m_ClearRandomButton.Enabled = true;
-						uint index = Module1.pqu(m_Data.InternalVisualSetIndices, (EVisualSetColorIndex)(byte)color);
+						uint index = Module1.VisualSetIndices_GetColorIndex(m_Data.InternalVisualSetIndices, (EVisualSetColorIndex)(byte)color);
 						// The index is checked against the grid row count but also used to read
 						// m_List, so both must hold the same number of entries.
 						uint count = (uint)visualSetColorContext.m_DataGrid.Rows.Count;
