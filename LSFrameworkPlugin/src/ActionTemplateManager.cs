@@ -24,10 +24,10 @@ namespace DortaLor
         /// </summary>
         public static unsafe string DefaultActionTemplateFolder()
         {
-            ls.Module* module = Module1.dhf( FrameworkPlugin.ModManager );
+            ls.Module* module = Module1.ModuleManager_GetCurrentModule( FrameworkPlugin.ModManager );
             
             string actionTemplateFolder = @"Public\";
-            actionTemplateFolder += new string( Module1.dhe( Module1.dhd(Module1.dhc(module)) ) );
+            actionTemplateFolder += new string( Module1.WString_CStr( Module1.ModuleSettings_GetDirectory(Module1.Module_GetSettings(module)) ) );
             return actionTemplateFolder + @"\ActionTemplates";
         }
 

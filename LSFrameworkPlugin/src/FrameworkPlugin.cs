@@ -87,7 +87,7 @@ namespace DortaLor
         /// </summary>
         public override unsafe void OnModuleLoaded(object sender, EventArgs e)
         {
-            Module1.dqc(s_ModManager);
+            Module1.ReloadRootTemplates(s_ModManager);
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace DortaLor
             string level = ToolFramework.Instance.Game != null ? ToolFramework.Instance.Game.CurrentLevel : null;
             string bank = MGameObjectController.GetLevelTemplateBank(level);
             ToolFramework.Instance.LevelDataPath = bank != null ? System.IO.Path.GetDirectoryName(bank) : null;
-            Module1.dqc(s_ModManager);
+            Module1.ReloadRootTemplates(s_ModManager);
             MGameObjectController.LoadLevel(level);
         }
 

@@ -111,7 +111,7 @@ namespace DortaLor
         /// <summary>
         /// The loaded module of the module manager.
         /// </summary>
-        internal static ls.Module* dhf(ls.ModManager* manager)
+        internal static ls.Module* ModuleManager_GetCurrentModule(ls.ModManager* manager)
         {
             return ls.Globals.GetCurrentModule(manager);
         }
@@ -119,17 +119,17 @@ namespace DortaLor
         /// <summary>
         /// The settings of a module; the stand-in keeps them in the module itself.
         /// </summary>
-        internal static ls.Module* dhc(ls.Module* module)
+        internal static ls.Module* Module_GetSettings(ls.Module* module)
         {
             return module;
         }
 
-        internal static ls.STDWString* dhd(ls.Module* settings)
+        internal static ls.STDWString* ModuleSettings_GetDirectory(ls.Module* settings)
         {
             return &settings->mFolder;
         }
 
-        internal static char* dhe(ls.STDWString* str)
+        internal static char* WString_CStr(ls.STDWString* str)
         {
             return String_CStr(str);
         }
@@ -137,7 +137,7 @@ namespace DortaLor
         /// <summary>
         /// The engine's core, which holds the localization roots.
         /// </summary>
-        internal static void* erj()
+        internal static void* GetCore()
         {
             return null;
         }
@@ -147,7 +147,7 @@ namespace DortaLor
         /// entries 56 bytes apart. The stand-in's roots are the Localization folders of the loaded
         /// modules; its base is 0, so an entry is its offset from the first.
         /// </summary>
-        internal static ls.kr* ere(void* core)
+        internal static ls.kr* Core_GetLocalizationRoots(void* core)
         {
             foreach (IntPtr root in s_LocalizationRoots)
                 Marshal.FreeHGlobal(root);
@@ -168,7 +168,7 @@ namespace DortaLor
         /// <summary>
         /// The path of a localization root entry.
         /// </summary>
-        internal static char* dgm(int entry)
+        internal static char* LocalizationRoot_Path(int entry)
         {
             return (char*)s_LocalizationRoots[entry / 56];
         }
@@ -176,7 +176,7 @@ namespace DortaLor
         /// <summary>
         /// The engine's action template manager.
         /// </summary>
-        internal static void* dhj()
+        internal static void* GetActionTemplateManager()
         {
             return null;
         }
@@ -184,14 +184,14 @@ namespace DortaLor
         /// <summary>
         /// Reloads the engine's action templates; the stand-in keeps none.
         /// </summary>
-        internal static void dqd(void* actionTemplateManager)
+        internal static void ActionTemplateManager_Reload(void* actionTemplateManager)
         {
         }
 
         /// <summary>
         /// Reloads the root templates of the loaded module into the framework's template manager.
         /// </summary>
-        internal static void dqc(ls.ModManager* manager)
+        internal static void ReloadRootTemplates(ls.ModManager* manager)
         {
             FrameworkPlugin.TemplateManager.LoadRootTemplates();
         }

@@ -323,8 +323,8 @@ namespace DortaLor
                 }
             }
 
-            Module1.dqd( Module1.dhj() );
-            Module1.dqc( FrameworkPlugin.ModManager );
+            Module1.ActionTemplateManager_Reload( Module1.GetActionTemplateManager() );
+            Module1.ReloadRootTemplates( FrameworkPlugin.ModManager );
 
             // The dialog appears only when at least one file was opened for writing.
             if (updatedFiles.Count > 0)
@@ -373,8 +373,8 @@ namespace DortaLor
                 System.Windows.Forms.MessageBox.Show(outlist);
             }
 
-            Module1.dqd( Module1.dhj() );
-            Module1.dqc( FrameworkPlugin.ModManager );
+            Module1.ActionTemplateManager_Reload( Module1.GetActionTemplateManager() );
+            Module1.ReloadRootTemplates( FrameworkPlugin.ModManager );
         }
 
         

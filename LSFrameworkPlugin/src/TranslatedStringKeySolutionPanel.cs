@@ -52,8 +52,8 @@ namespace DortaLor
         /// </summary>
         public unsafe void RefreshTree()
         {
-            var pCore = Module1.erj();
-            ls.kr* map = Module1.ere(pCore);
+            var pCore = Module1.GetCore();
+            ls.kr* map = Module1.Core_GetLocalizationRoots(pCore);
             UInt32 count = (uint)*(int*)((IntPtr)map + 12);
             // Cleared first so repeated refreshes do not duplicate nodes.
             tree.Nodes.Clear();
@@ -65,7 +65,7 @@ namespace DortaLor
                 uint remaining = count;
                 do
                 {
-                    String pszPath = new String(Module1.dgm(offset + *(int*)pK));
+                    String pszPath = new String(Module1.LocalizationRoot_Path(offset + *(int*)pK));
                     AddToTreeView(tree.Nodes, pszPath);
                     offset += 56;
                     remaining--;
