@@ -59,7 +59,7 @@ namespace DortaLor
                         ls.TextKeySoundTypeProperties* specialKey = (ls.TextKeySoundTypeProperties*)Module1.TextKey_GetProperties(nativeKey);
 
                         AnimationSoundEventProperties eventData = new AnimationSoundEventProperties();
-                        eventData.SoundResource = (string)new string(Module1.String_CStr(&specialKey->Event));
+                        eventData.SoundResource = new string(Module1.String_CStr(&specialKey->Event));
                         return eventData;                        
                     }
                 case ls.TextKeyType.TEXTKEYTYPE_EFFECT:
@@ -94,7 +94,7 @@ namespace DortaLor
             ls.TextKeySoundTypeProperties* specialKey = (ls.TextKeySoundTypeProperties*)Module1.TextKey_GetProperties(nativeKey);
 
             AnimationSoundEventProperties eventData = new AnimationSoundEventProperties();
-            eventData.SoundResource = (string)new string(Module1.String_CStr(&specialKey->Event));
+            eventData.SoundResource = new string(Module1.String_CStr(&specialKey->Event));
             return eventData;            
         }
 
@@ -103,8 +103,8 @@ namespace DortaLor
             ls.TextKeyEffectTypeProperties* specialKey = (ls.TextKeyEffectTypeProperties*)Module1.TextKey_GetProperties(nativeKey);
 
             AnimationEffectEventProperties eventData = new AnimationEffectEventProperties();
-            eventData.Effect = (string)new string(Module1.String_CStr(&specialKey->EffectResource));
-            eventData.Bone = (string)new string(Module1.String_CStr(&specialKey->Bone));
+            eventData.Effect = new string(Module1.String_CStr(&specialKey->EffectResource));
+            eventData.Bone = new string(Module1.String_CStr(&specialKey->Bone));
             // The native field is turned into a bool; any non-zero value gives true.
             eventData.HardAttach = Convert.ToBoolean(Module1.TextKeyEffect_GetHardAttach(specialKey));
             return eventData;
@@ -115,14 +115,14 @@ namespace DortaLor
             ls.TextKeyFootStepTypeProperties* specialKey = (ls.TextKeyFootStepTypeProperties*)Module1.TextKey_GetProperties(nativeKey);
 
             AnimationFootStepEventProperties eventData = new AnimationFootStepEventProperties();
-            eventData.Bone = (string)new string(Module1.String_CStr(&specialKey->Bone));
+            eventData.Bone = new string(Module1.String_CStr(&specialKey->Bone));
             // The native major footstep flag is mapped onto IsFootSlide.
             eventData.IsFootSlide = Convert.ToBoolean(specialKey->MajorFootStep);
-            eventData.SoundResource = (string)new string(Module1.String_CStr(&specialKey->Event));
+            eventData.SoundResource = new string(Module1.String_CStr(&specialKey->Event));
             // The effect specs are read with a different string accessor than the resource names
             // above.
-            eventData.Effect = (string)new string(Module1.String_CStrOrEmpty(&specialKey->EffectSpec));
-            eventData.HearingEffect = (string)new string(Module1.String_CStrOrEmpty(&specialKey->EffectSpecHeard));
+            eventData.Effect = new string(Module1.String_CStrOrEmpty(&specialKey->EffectSpec));
+            eventData.HearingEffect = new string(Module1.String_CStrOrEmpty(&specialKey->EffectSpecHeard));
             return eventData;                                  
         }
     }
