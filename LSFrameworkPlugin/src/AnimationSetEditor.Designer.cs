@@ -65,7 +65,7 @@ namespace DortaLor
 			this.m_ClearSubSet.Name = "m_ClearSubSet";
 			this.m_ClearSubSet.Size = new Size(94, 28);
 			this.m_ClearSubSet.TabIndex = 16;
-			((ButtonBase)this.m_ClearSubSet).Text = "Clear";
+			this.m_ClearSubSet.Text = "Clear";
 			this.m_ClearSubSet.UseVisualStyleBackColor = true;
 			this.m_ClearSubSet.Click += new EventHandler(this.OnClearAnimationSubSet);
 			this.m_RemoveSubSet.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
@@ -74,7 +74,7 @@ namespace DortaLor
 			this.m_RemoveSubSet.Name = "m_RemoveSubSet";
 			this.m_RemoveSubSet.Size = new Size(94, 28);
 			this.m_RemoveSubSet.TabIndex = 16;
-			((ButtonBase)this.m_RemoveSubSet).Text = "Remove";
+			this.m_RemoveSubSet.Text = "Remove";
 			this.m_RemoveSubSet.UseVisualStyleBackColor = true;
 			this.m_RemoveSubSet.Click += new EventHandler(this.OnRemoveAnimationSubSet);
 			this.m_BtnAddSubSet.Anchor = (AnchorStyles.Left | AnchorStyles.Bottom);
@@ -83,7 +83,7 @@ namespace DortaLor
 			this.m_BtnAddSubSet.Name = "m_BtnAddSubSet";
 			this.m_BtnAddSubSet.Size = new Size(73, 28);
 			this.m_BtnAddSubSet.TabIndex = 18;
-			((ButtonBase)this.m_BtnAddSubSet).Text = "Add";
+			this.m_BtnAddSubSet.Text = "Add";
 			this.m_BtnAddSubSet.UseVisualStyleBackColor = true;
 			this.m_BtnAddSubSet.Click += new EventHandler(this.OnAddAnimationSubSet);
 			this.m_SubSetType.Anchor = (AnchorStyles.Left | AnchorStyles.Bottom);
@@ -126,7 +126,7 @@ namespace DortaLor
 			this.m_BtnOpenTransAndTextkey.Name = "m_BtnOpenTransAndTextkey";
 			this.m_BtnOpenTransAndTextkey.Size = new Size(743, 28);
 			this.m_BtnOpenTransAndTextkey.TabIndex = 3;
-			((ButtonBase)this.m_BtnOpenTransAndTextkey).Text = "Text Keys";
+			this.m_BtnOpenTransAndTextkey.Text = "Text Keys";
 			this.m_BtnOpenTransAndTextkey.UseVisualStyleBackColor = true;
 			this.m_BtnOpenTransAndTextkey.Click += new EventHandler(this.OnEditTextKeyClicked);
 			this.m_AnimationSetType.Anchor = (AnchorStyles.Right | AnchorStyles.Top);
@@ -149,7 +149,7 @@ namespace DortaLor
 			this.m_BtnExtractAnimationResource.Name = "m_BtnExtractAnimationResource";
 			this.m_BtnExtractAnimationResource.Size = new Size(64, 26);
 			this.m_BtnExtractAnimationResource.TabIndex = 18;
-			((ButtonBase)this.m_BtnExtractAnimationResource).Text = "Extract";
+			this.m_BtnExtractAnimationResource.Text = "Extract";
 			this.m_BtnExtractAnimationResource.UseVisualStyleBackColor = true;
 			this.m_BtnExtractAnimationResource.Visible = false;
 			this.m_BtnExtractAnimationResource.Click += new EventHandler(this.OnExtractAnimationSetResource);
