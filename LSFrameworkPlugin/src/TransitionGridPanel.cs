@@ -289,9 +289,9 @@ namespace DortaLor
         /// <summary>
         /// Called whenever a cell is clicked.
         /// </summary>
-        /// <param name="__unnamed000">Unnamed0.</param>
+        /// <param name="sender">The sender.</param>
         /// <param name="e">DataGridViewCellEventArgs.</param>
-        private void DataGridView_CellClick( object __unnamed000, System.Windows.Forms.DataGridViewCellEventArgs e )
+        private void DataGridView_CellClick( object sender, System.Windows.Forms.DataGridViewCellEventArgs e )
         {
             if( null != dataGridView )
             {
@@ -434,9 +434,9 @@ namespace DortaLor
         /// <summary>
         /// Called after a cell is edited.
         /// </summary>
-        /// <param name="__unnamed000">Unnamed0.</param>
+        /// <param name="sender">The sender.</param>
         /// <param name="e">DataGridViewCellEventArgs.</param>
-        private void DataGridView_CellEndEdit( object __unnamed000, System.Windows.Forms.DataGridViewCellEventArgs e )
+        private void DataGridView_CellEndEdit( object sender, System.Windows.Forms.DataGridViewCellEventArgs e )
         {
             // The negative-index guard drops events raised for header cells.
             if( null != e && e.RowIndex >= 0 && e.ColumnIndex >= 0 )
@@ -502,9 +502,9 @@ namespace DortaLor
         /// <summary>
         /// Hides the annoying display.
         /// </summary>
-        /// <param name="__unnamed000">Unnamed0.</param>
+        /// <param name="sender">The sender.</param>
         /// <param name="error">DataGridViewDataErrorEventArgs</param>
-        private void DataGridView_DataError( Object __unnamed000, DataGridViewDataErrorEventArgs error )
+        private void DataGridView_DataError( Object sender, DataGridViewDataErrorEventArgs error )
         {
             if( null != error.Exception as System.Data.ConstraintException )
             {
@@ -520,7 +520,7 @@ namespace DortaLor
         {
         }
 
-        private void ComboBox1_SelectionChangeCommitted( object sender, EventArgs __unnamed001 )
+        private void ComboBox1_SelectionChangeCommitted( object sender, EventArgs e )
         {
             var control = dataGridView;
             if( null != control )
