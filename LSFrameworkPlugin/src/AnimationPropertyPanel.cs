@@ -38,7 +38,7 @@ namespace DortaLor
 		{
 			if (propertyGrid1 != null)
 			{
-				propertyGrid1.SelectedObject = (object)animation;
+				propertyGrid1.SelectedObject = animation;
 				Text = "Animation Properties";
 			}
 
@@ -64,7 +64,7 @@ namespace DortaLor
 		{
 			if (propertyGrid1 != null)
 			{
-				propertyGrid1.SelectedObject = (object)transition;
+				propertyGrid1.SelectedObject = transition;
 				Text = "Transition Properties";
 			}
 			// The bottom grid is cleared only for null; otherwise it keeps the last animation's
@@ -79,7 +79,7 @@ namespace DortaLor
 		{
 			if (propertyGrid1 != null)
 			{
-				propertyGrid1.SelectedObject = (object)transition;
+				propertyGrid1.SelectedObject = transition;
 				Text = "Textkey Properties";
 			}
 			if (transition == null && propertyGrid2 != null)
