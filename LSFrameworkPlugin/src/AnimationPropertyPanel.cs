@@ -75,14 +75,14 @@ namespace DortaLor
 			}
 		}
 		
-		public void	InspectTextKey(AnimationPreviewTextkeyControl transition)
+		public void	InspectTextKey(AnimationPreviewTextkeyControl textKey)
 		{
 			if (propertyGrid1 != null)
 			{
-				propertyGrid1.SelectedObject = transition;
+				propertyGrid1.SelectedObject = textKey;
 				Text = "Textkey Properties";
 			}
-			if (transition == null && propertyGrid2 != null)
+			if (textKey == null && propertyGrid2 != null)
 			{
 				propertyGrid2.SelectedObject = null;
 			}
