@@ -355,10 +355,10 @@ namespace DortaLor
             // the current visual as it is.
             if (((selectedResources != null) 
                         && ((selectedResources.Count == 1) 
-                        && (((object)selectedResources[0]).GetType() == typeof(VisualResource)))))
+                        && (selectedResources[0].GetType() == typeof(VisualResource)))))
             {
                 this.UnloadActiveVisualInternal();
-                this.m_VisualResource = ((VisualResource)((object)selectedResources[0]));
+                this.m_VisualResource = ((VisualResource)selectedResources[0]);
                 this.LoadActiveVisualInternal();
             }
         }
