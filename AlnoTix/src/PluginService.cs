@@ -30,15 +30,11 @@ namespace AlnoTix
         {
             // All plugins are started even after one fails, because & does not short-circuit; the
             // result is true only if every Start succeeded.
-            bool result;
-            IPlugin current = null;
-            bool flag2 = true;
+            bool result = true;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                flag2 = flag2 & current.Start();
+                result = result & plugin.Start();
             }
-            result = flag2;
             return result;
         }
 
@@ -47,24 +43,19 @@ namespace AlnoTix
         {
             // Stopping removes every plugin, so they must be added again before another Start.
             this.RemoveAll();
-            bool flag = true;
-            return flag;
+            return true;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool AutoSave(string path, AutoSavePlugin plugin)
         {
-            bool result;
-            IPlugin current = null;
-            bool flag2 = true;
+            bool result = true;
             // Every plugin gets the chance to save; the result is true only if all of them report
             // success.
-            foreach (IPlugin plugin2 in this.m_plugins)
+            foreach (IPlugin registeredPlugin in this.m_plugins)
             {
-                current = plugin2;
-                flag2 = flag2 & current.AutoSave(path, plugin);
+                result = result & registeredPlugin.AutoSave(path, plugin);
             }
-            result = flag2;
             return result;
         }
 
@@ -76,41 +67,33 @@ namespace AlnoTix
 
         public virtual void OnGameStarted(object sender, EventArgs e)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.OnGameStarted(sender, e);
+                plugin.OnGameStarted(sender, e);
             }
         }
 
         public virtual void OnGameExits(object sender, EventArgs e)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.OnGameExits(sender, e);
+                plugin.OnGameExits(sender, e);
             }
         }
 
         public virtual void OnGamePaused(object sender, EventArgs e)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.OnGamePaused(sender, e);
+                plugin.OnGamePaused(sender, e);
             }
         }
 
         public virtual void OnGameUnpaused(object sender, EventArgs e)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.OnGameUnpaused(sender, e);
+                plugin.OnGameUnpaused(sender, e);
             }
         }
 
@@ -162,11 +145,9 @@ namespace AlnoTix
             // If the framework or its service manager is absent, or no CommandService is
             // registered, service is null and this call throws.
             service.BlockCommands();
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.OnLevelLoaded(sender, e);
+                plugin.OnLevelLoaded(sender, e);
             }
             // Not reached if a plugin throws, which leaves commands blocked.
             service.UnBlockCommands();
@@ -174,40 +155,32 @@ namespace AlnoTix
 
         public virtual void OnLevelUnloaded(object sender, EventArgs e)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.OnLevelUnloaded(sender, e);
+                plugin.OnLevelUnloaded(sender, e);
             }
         }
 
         public virtual void OnModuleLoaded(object sender, EventArgs e)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.OnModuleLoaded(sender, e);
+                plugin.OnModuleLoaded(sender, e);
             }
         }
         public virtual void OnModuleUnloaded(object sender, EventArgs e)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.OnModuleUnloaded(sender, e);
+                plugin.OnModuleUnloaded(sender, e);
             }
         }
 
         public virtual void OnDrawDebug(object sender, EventArgs e)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.OnDrawDebug(sender, e);
+                plugin.OnDrawDebug(sender, e);
             }
         }
 
@@ -221,11 +194,9 @@ namespace AlnoTix
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool MouseUp(object sender, MouseEventArgs eventArgs)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                if (current.MouseUp(sender, eventArgs))
+                if (plugin.MouseUp(sender, eventArgs))
                     return true;
             }
             return false;
@@ -233,22 +204,18 @@ namespace AlnoTix
 
         public virtual void MouseDrag(object sender, DragEventArgs eventArgs)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.MouseDrag(sender, eventArgs);
+                plugin.MouseDrag(sender, eventArgs);
             }
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool MouseMove(object sender, MouseEventArgs eventArgs)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                if (current.MouseMove(sender, eventArgs))
+                if (plugin.MouseMove(sender, eventArgs))
                     return true;
             }
             return false;
@@ -257,11 +224,9 @@ namespace AlnoTix
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool MouseDown(object sender, MouseEventArgs eventArgs)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                if (current.MouseDown(sender, eventArgs))
+                if (plugin.MouseDown(sender, eventArgs))
                     return true;
             }
             return false;
@@ -269,11 +234,9 @@ namespace AlnoTix
 
         public virtual void MouseWheel(object sender, MouseEventArgs eventArgs)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.MouseWheel(sender, eventArgs);
+                plugin.MouseWheel(sender, eventArgs);
             }
         }
 
@@ -287,51 +250,41 @@ namespace AlnoTix
 
         public virtual void DragDrop(object sender, DragEventArgs eventArgs)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.DragDrop(sender, eventArgs);
+                plugin.DragDrop(sender, eventArgs);
             }
         }
 
         public virtual void KeyDown(object sender, KeyEventArgs eventArgs)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.KeyDown(sender, eventArgs);
+                plugin.KeyDown(sender, eventArgs);
             }
         }
 
         public virtual void KeyUp(object sender, KeyEventArgs eventArgs)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.KeyUp(sender, eventArgs);
+                plugin.KeyUp(sender, eventArgs);
             }
         }
 
         public virtual void KeyPress(object sender, KeyPressEventArgs eventArgs)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.KeyPress(sender, eventArgs);
+                plugin.KeyPress(sender, eventArgs);
             }
         }
 
         public virtual void DoubleClick(object sender, MouseEventArgs e)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                current.DoubleClick(sender, e);
+                plugin.DoubleClick(sender, e);
             }
         }
         #endregion
@@ -367,10 +320,8 @@ namespace AlnoTix
         /// </summary>
         public void FindReferences(IResource resource, List<string> out_Feedback)
         {
-            IPlugin plugin = null;
-            foreach (IPlugin plugin2 in this.m_plugins)
+            foreach (IPlugin plugin in this.m_plugins)
             {
-                plugin = plugin2;
                 plugin.FindReferences(resource, out_Feedback);
             }
         }
@@ -417,22 +368,17 @@ namespace AlnoTix
         public bool AddPlugin(IPlugin plugin)
         {
             // Refuses a plugin already present by reference, so each instance is initialized once.
-            bool result;
-            IPlugin current = null;
-            foreach (IPlugin plugin2 in this.m_plugins)
+            foreach (IPlugin added in this.m_plugins)
             {
-                current = plugin2;
-                if (current == plugin)
+                if (added == plugin)
                 {
-                    result = false;
-                    return result;
+                    return false;
                 }
             }
             // The result of Init is ignored; the plugin is added even when it reports failure.
             plugin.Init();
             this.m_plugins.Add(plugin);
-            result = true;
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -443,12 +389,10 @@ namespace AlnoTix
         [return: MarshalAs(UnmanagedType.U1)]
         public bool RemovePlugin(IPlugin plugin)
         {
-            bool result;
             // Removed even if Stop fails; the returned value only reports the Stop result.
-            bool flag = plugin.Stop();
+            bool stopped = plugin.Stop();
             this.m_plugins.Remove(plugin);
-            result = flag;
-            return result;
+            return stopped;
         }
 
         /// <summary>
@@ -476,13 +420,11 @@ namespace AlnoTix
         /// <returns>IPlugin</returns>
         public IPlugin GetPlugin(Type pluginType)
         {
-            IPlugin current = null;
             foreach (IPlugin plugin in this.m_plugins)
             {
-                current = plugin;
-                if (current.GetType() == pluginType || (pluginType.IsInterface && pluginType.IsInstanceOfType(current)))
+                if (plugin.GetType() == pluginType || (pluginType.IsInterface && pluginType.IsInstanceOfType(plugin)))
                 {
-                    return current;
+                    return plugin;
                 }
             }
             return null;
