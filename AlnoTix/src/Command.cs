@@ -40,14 +40,12 @@ namespace AlnoTix
         /// </summary>
         public IOperation GetOperation(string identifier)
         {
-            IOperation current = null;
             foreach (IOperation item in this.m_operations)
             {
-                current = item;
                 // CompareTo is culture-sensitive, and a null Identifier on an item throws here.
-                if (current.Identifier.CompareTo(identifier) == 0)
+                if (item.Identifier.CompareTo(identifier) == 0)
                 {
-                    return current;
+                    return item;
                 }
             }
             return null;
@@ -58,11 +56,10 @@ namespace AlnoTix
         /// </summary>
         public void RemoveOperation(string identifier)
         {
-            IOperation current = null;
-            current = this.GetOperation(identifier);
-            if (current != null)
+            IOperation operation = this.GetOperation(identifier);
+            if (operation != null)
             {
-                this.m_operations.Remove(current);
+                this.m_operations.Remove(operation);
             }
         }
 
@@ -89,12 +86,10 @@ namespace AlnoTix
         /// </summary>
         public void Redo()
         {
-            IOperation current = null;
             // Forward order replays the operations as they were first applied.
             foreach (IOperation operation in this.m_operations)
             {
-                current = operation;
-                current.Redo();
+                operation.Redo();
             }
         }
 
@@ -103,11 +98,9 @@ namespace AlnoTix
         /// </summary>
         public void Finish()
         {
-            IOperation current = null;
             foreach (IOperation operation in this.m_operations)
             {
-                current = operation;
-                current.Finish();
+                operation.Finish();
             }
         }
     }

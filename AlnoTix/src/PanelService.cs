@@ -401,13 +401,11 @@ namespace AlnoTix
         /// </summary>
         public WeifenLuo.WinFormsUI.Docking.IDockContent GetContentFromPersistString(string persistString)
         {
-            IDockContent temp = null;
             foreach (IDockContent panel in m_panels)
             {
-                temp = panel;
-                if (temp.GetType().ToString() == persistString)
+                if (panel.GetType().ToString() == persistString)
                 {
-                    return temp;
+                    return panel;
                 }
             }
 

@@ -31,12 +31,10 @@ namespace AlnoTix
         /// </summary>
         public void StartServices()
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.AddMenuItem();
-                current.Start();
+                service.AddMenuItem();
+                service.Start();
             }
         }
 
@@ -59,13 +57,11 @@ namespace AlnoTix
         /// </summary>
         public IService GetService(string name)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                if (string.Compare(current.Name, name) == 0)
+                if (string.Compare(service.Name, name) == 0)
                 {
-                    return current;
+                    return service;
                 }
             }
             return null;
@@ -78,13 +74,11 @@ namespace AlnoTix
         /// <returns>IService if present or else null</returns>
         public IService GetService(Type type)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                if (current.GetType() == type)
+                if (service.GetType() == type)
                 {
-                    return current;
+                    return service;
                 }
             }
             return null;
@@ -101,21 +95,17 @@ namespace AlnoTix
 
         public void OnGameStarted(object sender, EventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.OnGameStarted(sender, e);
+                service.OnGameStarted(sender, e);
             }
         }
 
         public void OnGameExits(object sender, EventArgs e)
         {
-            IService current = null;
-            foreach (IService current2 in this.m_Services)
+            foreach (IService service in this.m_Services)
             {
-                current = current2;
-                current.OnGameExits(sender, e);
+                service.OnGameExits(sender, e);
             }
         }
 
@@ -125,12 +115,10 @@ namespace AlnoTix
         /// </summary>
         public void OnGamePaused(object sender, EventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.OnGamePaused(sender, e);
-                current.EnableUI();
+                service.OnGamePaused(sender, e);
+                service.EnableUI();
             }
         }
 
@@ -139,12 +127,10 @@ namespace AlnoTix
         /// </summary>
         public void OnGameUnPaused(object sender, EventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.OnGameUnpaused(sender, e);
-                current.DisableUI();
+                service.OnGameUnpaused(sender, e);
+                service.DisableUI();
             }
         }
 
@@ -170,13 +156,11 @@ namespace AlnoTix
         /// </summary>
         public void OnLevelLoaded(object sender, EventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.EnableUI();
-                current.LoadLayout(sender, e);
-                current.OnLevelLoaded(sender, e);
+                service.EnableUI();
+                service.LoadLayout(sender, e);
+                service.OnLevelLoaded(sender, e);
             }
         }
 
@@ -201,32 +185,26 @@ namespace AlnoTix
         /// </summary>
         public void OnLevelUnloaded(object sender, EventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.DisableUI();
-                current.OnLevelUnloaded(sender, e);
+                service.DisableUI();
+                service.OnLevelUnloaded(sender, e);
             }
         }
 
         public void OnModuleLoaded(object sender, EventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.OnModuleLoaded(sender, e);
+                service.OnModuleLoaded(sender, e);
             }
         }
 
         public void OnModuleUnloaded(object sender, EventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.OnModuleUnloaded(sender, e);
+                service.OnModuleUnloaded(sender, e);
             }
         }
         /// <summary>
@@ -234,11 +212,9 @@ namespace AlnoTix
         /// </summary>
         public void MouseUp(object sender, System.Windows.Forms.MouseEventArgs eventArgs)
         {
-            IService current = null;
             foreach (var service in this.m_Services)
             {
-                current = service;
-                if (current.MouseUp(sender, eventArgs))
+                if (service.MouseUp(sender, eventArgs))
                     break;
             }
         }
@@ -248,11 +224,9 @@ namespace AlnoTix
         /// </summary>
         public void MouseDrag(object sender, System.Windows.Forms.DragEventArgs eventArgs)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.MouseDrag(sender, eventArgs);
+                service.MouseDrag(sender, eventArgs);
             }
         }
 
@@ -261,11 +235,9 @@ namespace AlnoTix
         /// </summary>
         public void MouseMove(object sender, System.Windows.Forms.MouseEventArgs eventArgs)
         {
-            IService current = null;
             foreach (var service in this.m_Services)
             {
-                current = service;
-                if (current.MouseMove(sender, eventArgs))
+                if (service.MouseMove(sender, eventArgs))
                     break;
             }
         }
@@ -275,11 +247,9 @@ namespace AlnoTix
         /// </summary>
         public void MouseDown(object sender, System.Windows.Forms.MouseEventArgs eventArgs)
         {
-            IService current = null;
             foreach (var service in this.m_Services)
             {
-                current = service;
-                if (current.MouseDown(sender, eventArgs))
+                if (service.MouseDown(sender, eventArgs))
                     break;
             }
         }
@@ -289,11 +259,9 @@ namespace AlnoTix
         /// </summary>
         public void MouseWheel(object sender, System.Windows.Forms.MouseEventArgs eventArgs)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.MouseWheel(sender, eventArgs);
+                service.MouseWheel(sender, eventArgs);
             }
         }
 
@@ -324,71 +292,57 @@ namespace AlnoTix
         /// </summary>
         public void DragDrop(object sender, System.Windows.Forms.DragEventArgs eventArgs)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.DragDrop(sender, eventArgs);
+                service.DragDrop(sender, eventArgs);
             }
         }
 
         public void KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.KeyDown(sender, e);
+                service.KeyDown(sender, e);
             }
         }
 
         public void KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.KeyUp(sender, e);
+                service.KeyUp(sender, e);
             }
         }
 
         public void KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.KeyPress(sender, e);
+                service.KeyPress(sender, e);
             }
         }
 
         public void DoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.DoubleClick(sender, e);
+                service.DoubleClick(sender, e);
             }
         }
 
         public void SaveLayout(object sender, EventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.SaveLayout(sender, e);
+                service.SaveLayout(sender, e);
             }
         }
 
         public void LoadLayout(object sender, EventArgs e)
         {
-            IService current = null;
             foreach (IService service in this.m_Services)
             {
-                current = service;
-                current.LoadLayout(sender, e);
+                service.LoadLayout(sender, e);
             }
         }
     }
