@@ -340,8 +340,7 @@ namespace AlnoTix
 		{
 			ToolFramework.Instance.AutoSaveInterval = autoSaveInterval;
 			
-			bool returnValue = true;
-			return returnValue;
+			return true;
 		}
 		#endregion
 		
@@ -351,9 +350,7 @@ namespace AlnoTix
 		/// </summary>
 		private double GetAutoSaveInterval()
 		{
-			double returnValue	= (double)ToolFramework.Instance.AutoSaveInterval;
-			
-			return returnValue;
+			return ToolFramework.Instance.AutoSaveInterval;
 		}
 		#endregion
 		
@@ -365,8 +362,7 @@ namespace AlnoTix
 		{
 			ToolFramework.Instance.AutoSaveCount = autoSaveCount;
 			
-			bool returnValue = true;
-			return returnValue;
+			return true;
 		}
 		#endregion
 		
@@ -376,9 +372,7 @@ namespace AlnoTix
 		/// </summary>
 		private int GetAutoSaveCount()
 		{
-			int returnValue = (int)ToolFramework.Instance.AutoSaveCount;
-			
-			return returnValue;
+			return ToolFramework.Instance.AutoSaveCount;
 		}
 		#endregion
 		
@@ -411,8 +405,7 @@ namespace AlnoTix
 		{
 			ToolFramework.Instance.AutoSaveEditorToGame = autoSaveEditorToGame;
 			
-			bool returnValue = true;
-			return returnValue;
+			return true;
 		}
 		#endregion
 		
@@ -422,8 +415,7 @@ namespace AlnoTix
 		/// </summary>
 		private bool GetAutoSaveEditorToGame()
 		{
-			bool returnValue = ToolFramework.Instance.AutoSaveEditorToGame;
-			return returnValue;
+			return ToolFramework.Instance.AutoSaveEditorToGame;
 		}
 		#endregion
 		

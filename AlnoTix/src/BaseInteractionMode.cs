@@ -33,8 +33,7 @@ namespace AlnoTix
     {
       get
       {
-        bool _return_value_ = m_Active;
-        return _return_value_;
+        return m_Active;
       }
     }
 
@@ -42,8 +41,7 @@ namespace AlnoTix
     {
       get
       {
-        object _return_value_ = m_senderToListenTo;
-        return _return_value_;
+        return m_senderToListenTo;
       }
     }
 
@@ -51,8 +49,7 @@ namespace AlnoTix
     {
       get
       {
-        System.Drawing.Image _return_value_ = m_Icon;
-        return _return_value_;
+        return m_Icon;
       }
       set
       {
@@ -102,8 +99,7 @@ namespace AlnoTix
     {
       get
       {
-        string _return_value_ = "No tooltip specified!";
-        return _return_value_;
+        return "No tooltip specified!";
       }
     }
 
@@ -114,8 +110,7 @@ namespace AlnoTix
     {
       get
       {
-        object _return_value_ = null;
-        return _return_value_;
+        return null;
       }
     }
 
@@ -123,8 +118,7 @@ namespace AlnoTix
     {
       get
       {
-        InteractionModeButton _return_value_ = m_Button;
-        return _return_value_;
+        return m_Button;
       }
       set
       {  
@@ -202,8 +196,7 @@ namespace AlnoTix
     { 
       m_Button.Checked = true;
       m_Active = true;
-      bool _return_value_ = true;
-      return _return_value_;
+      return true;
     }
 
     /// <summary>
@@ -213,14 +206,12 @@ namespace AlnoTix
     { 
       m_Button.Checked = false;
       m_Active = false;
-      bool _return_value_ = true;
-      return _return_value_;
+      return true;
     }
       
     public virtual bool RequestActivated ()
     {
-      bool _return_value_ = false;
-      return _return_value_;
+      return false;
     }
   }
 }

@@ -112,8 +112,7 @@ namespace AlnoTix
             // must run before anything raises CommandsUpdated.
             CommandsUpdated += UpdateButtons;
 
-            bool result = true;
-            return result;
+            return true;
         }
 
         public virtual Boolean Start()
@@ -169,14 +168,12 @@ namespace AlnoTix
             shortcutService.RegisterShortcut(controlScheme.Undo, this.Undo);
             shortcutService.RegisterShortcut(controlScheme.Redo, this.Redo);
            
-            bool result = true;
-            return result;
+            return true;
         }
 
         public virtual Boolean Stop()
         {
-            bool result = true;
-            return result;
+            return true;
         }
 
         #endregion
@@ -251,8 +248,7 @@ namespace AlnoTix
 
         public virtual Boolean MouseUp(object a, MouseEventArgs b)
         {
-            Boolean result = false;
-            return result;
+            return false;
         }
 
         public virtual void MouseDrag(object a, DragEventArgs b)
@@ -261,14 +257,12 @@ namespace AlnoTix
 
         public virtual Boolean MouseMove(object a, MouseEventArgs b)
         {
-            Boolean result = false;
-            return result;
+            return false;
         }
 
         public virtual Boolean MouseDown(object a, MouseEventArgs b)
         {
-            Boolean result = false;
-            return result;
+            return false;
         }
 
         public virtual void MouseWheel(object a, MouseEventArgs b)
@@ -453,8 +447,7 @@ namespace AlnoTix
 
         public Command GetCurrentActiveCommand()
         {
-            Command result = m_currentCommand;
-            return result;
+            return m_currentCommand;
         }
 
         public void DeleteLastAddedOperation()
@@ -625,8 +618,7 @@ namespace AlnoTix
         /// <returns></returns>
         public Boolean ExecutingCommand()
         {
-            Boolean result = m_ExecutingCommand;
-            return result;
+            return m_ExecutingCommand;
         }
 
         /// <summary>

@@ -35,8 +35,7 @@ namespace AlnoTix
         {
             get
             {
-                Type result = this.m_PropertyInfo.PropertyType;
-                return result;
+                return this.m_PropertyInfo.PropertyType;
             }
         }
 
@@ -73,8 +72,7 @@ namespace AlnoTix
         {
             get
             {
-                bool result = !m_PropertyInfo.CanWrite;
-                return result;
+                return !m_PropertyInfo.CanWrite;
             }
         }
 
@@ -85,8 +83,7 @@ namespace AlnoTix
         {
             get
             {
-                Type result = null;
-                return result;
+                return null;
             }
         }
 
@@ -96,8 +93,7 @@ namespace AlnoTix
         /// </summary>
         public override bool CanResetValue(object component)
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
         public override void ResetValue(object component)
@@ -106,8 +102,7 @@ namespace AlnoTix
 
         public override bool ShouldSerializeValue(object component)
         {
-            bool result = false;
-            return result;
+            return false;
         }
     }
 }

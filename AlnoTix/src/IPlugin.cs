@@ -33,8 +33,7 @@ namespace AlnoTix
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool AutoSave(string path, AutoSavePlugin plugin)
         {
-            bool flag = false;
-            return flag;
+            return false;
         }
 
         #region Event Methods
@@ -104,8 +103,7 @@ namespace AlnoTix
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool MouseUp(object sender, MouseEventArgs eventArgs)
         {
-            bool flag = false;
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -121,8 +119,7 @@ namespace AlnoTix
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool MouseMove(object sender, MouseEventArgs eventArgs)
         {
-            bool flag = false;
-            return flag;
+            return false;
         }
 
         /// <summary>
@@ -131,8 +128,7 @@ namespace AlnoTix
         [return: MarshalAs(UnmanagedType.U1)]
         public virtual bool MouseDown(object sender, MouseEventArgs eventArgs)
         {
-            bool flag = false;
-            return flag;
+            return false;
         }
 
         /// <summary>

@@ -91,8 +91,7 @@ namespace AlnoTix
     {
       get
       {
-        string _return_value_ = "InteractionModeService";
-        return _return_value_;
+        return "InteractionModeService";
       }
     }
     
@@ -100,8 +99,7 @@ namespace AlnoTix
     {
       get
       {
-        IInteractionMode _return_value_ = m_interactionMode;
-        return _return_value_;
+        return m_interactionMode;
       }
     }
     
@@ -109,16 +107,14 @@ namespace AlnoTix
     {
       get
       {
-        IInteractionMode _return_value_ = m_previousInteractionMode;
-        return _return_value_;
+        return m_previousInteractionMode;
       }
     }
     
     public virtual bool Initialize()
     {
       m_interactionModes = new List <IInteractionMode>();
-      bool _return_value_ = true;
-      return _return_value_;
+      return true;
     }
     
     /// <summary>
@@ -129,14 +125,12 @@ namespace AlnoTix
     {
       // Create the settings button.
       CreateOptionPanelButton();
-      bool _return_value_ = true;
-      return _return_value_;
+      return true;
     }
     
     public virtual bool Stop()
     {
-      bool _return_value_ = true;
-      return _return_value_;
+      return true;
     }
 
     public virtual void AddMenuItem()
@@ -320,8 +314,7 @@ namespace AlnoTix
 
     public IInteractionMode GetDefaultInteractionMode ()
     {
-      IInteractionMode _return_value_ = m_defaultInteractionMode;
-      return _return_value_;
+      return m_defaultInteractionMode;
     }
 
     /// <summary>

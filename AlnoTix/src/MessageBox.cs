@@ -18,8 +18,7 @@ namespace AlnoTix
         {
             get
             {
-                Message result = m_message;
-                return result;
+                return m_message;
             }
         }
     }
@@ -40,8 +39,7 @@ namespace AlnoTix
         {
             get
             {
-                DebugMessage result = m_message;
-                return result;
+                return m_message;
             }
         }
     }

@@ -13,8 +13,7 @@ namespace AlnoTix
     {
       get
       {
-        bool _return_value_ = ToolFramework.Instance.CurrentControlScheme.SnapToFloor;
-        return _return_value_;
+        return ToolFramework.Instance.CurrentControlScheme.SnapToFloor;
       }
       set
       { 
@@ -31,8 +30,7 @@ namespace AlnoTix
     {
       get
       {
-        AlnoTix.CoordinateSystem _return_value_ = ToolFramework.Instance.CoordinateSystemProperty;
-        return _return_value_;
+        return ToolFramework.Instance.CoordinateSystemProperty;
       }
       set
       {
@@ -47,8 +45,7 @@ namespace AlnoTix
     {
       get
       {
-        bool _return_value_ = ToolFramework.Instance.CurrentControlScheme.SnapToGrid;
-        return _return_value_;
+        return ToolFramework.Instance.CurrentControlScheme.SnapToGrid;
       }
       set
       { 
@@ -63,8 +60,7 @@ namespace AlnoTix
     {
       get
       {
-        bool _return_value_ = ToolFramework.Instance.CurrentControlScheme.UseHexGrid;
-        return _return_value_;
+        return ToolFramework.Instance.CurrentControlScheme.UseHexGrid;
       }
       set
       { 
@@ -81,8 +77,7 @@ namespace AlnoTix
     {
       get
       {
-        float _return_value_ = ToolFramework.Instance.CurrentControlScheme.GridSize;
-        return _return_value_;
+        return ToolFramework.Instance.CurrentControlScheme.GridSize;
       }
       set
       {
