@@ -186,19 +186,19 @@ namespace AlnoTix
         {
         }
 
-        public virtual void OnGameStarted(object a, EventArgs b)
+        public virtual void OnGameStarted(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnGameExits(object a, EventArgs b)
+        public virtual void OnGameExits(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnGamePaused(object a, EventArgs b)
+        public virtual void OnGamePaused(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnGameUnpaused(object a, EventArgs b)
+        public virtual void OnGameUnpaused(object sender, EventArgs e)
         {
         }
 
@@ -206,9 +206,9 @@ namespace AlnoTix
         /// this function will get called when a level gets loaded, we currenlty use
         /// this change to the level to delete all transaction files
         /// </summary>
-        /// <param name="a"></param>
-        /// <param name="b"></param>
-        public virtual void OnLevelLoaded(object a, EventArgs b)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public virtual void OnLevelLoaded(object sender, EventArgs e)
         {
             string path = null;
             // EditorDataPath is joined by plain concatenation, so it has to end with a path
@@ -227,9 +227,9 @@ namespace AlnoTix
         /// this function will get called when a level gets unloaded, we currenlty use
         /// this change to the level to reset our undo/redo stacks
         /// </summary>
-        /// <param name="a"></param>
-        /// <param name="b"></param>
-        public virtual void OnLevelUnloaded(object a, EventArgs b)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public virtual void OnLevelUnloaded(object sender, EventArgs e)
         {
 
             // Clear runs before the flag is reset, so listeners receive an empty history while the
@@ -238,62 +238,62 @@ namespace AlnoTix
             m_LevelLoaded = false;
         }
 
-        public virtual void OnModuleLoaded(object a, EventArgs b)
+        public virtual void OnModuleLoaded(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnModuleUnloaded(object a, EventArgs b)
+        public virtual void OnModuleUnloaded(object sender, EventArgs e)
         {
         }
 
-        public virtual Boolean MouseUp(object a, MouseEventArgs b)
-        {
-            return false;
-        }
-
-        public virtual void MouseDrag(object a, DragEventArgs b)
-        {
-        }
-
-        public virtual Boolean MouseMove(object a, MouseEventArgs b)
+        public virtual Boolean MouseUp(object sender, MouseEventArgs e)
         {
             return false;
         }
 
-        public virtual Boolean MouseDown(object a, MouseEventArgs b)
+        public virtual void MouseDrag(object sender, DragEventArgs e)
+        {
+        }
+
+        public virtual Boolean MouseMove(object sender, MouseEventArgs e)
         {
             return false;
         }
 
-        public virtual void MouseWheel(object a, MouseEventArgs b)
+        public virtual Boolean MouseDown(object sender, MouseEventArgs e)
+        {
+            return false;
+        }
+
+        public virtual void MouseWheel(object sender, MouseEventArgs e)
         {
         }
 
-        public virtual void DragDrop(object a, DragEventArgs b)
+        public virtual void DragDrop(object sender, DragEventArgs e)
         {
         }
 
-        public virtual void KeyDown(object a, KeyEventArgs b)
+        public virtual void KeyDown(object sender, KeyEventArgs e)
         {
         }
 
-        public virtual void KeyUp(object a, KeyEventArgs b)
+        public virtual void KeyUp(object sender, KeyEventArgs e)
         {
         }
 
-        public virtual void KeyPress(object a, KeyPressEventArgs b)
+        public virtual void KeyPress(object sender, KeyPressEventArgs e)
         {
         }
 
-        public virtual void SaveLayout(object a, EventArgs b)
+        public virtual void SaveLayout(object sender, EventArgs e)
         {
         }
 
-        public virtual void LoadLayout(object a, EventArgs b)
+        public virtual void LoadLayout(object sender, EventArgs e)
         {
         }
 
-        public virtual void DoubleClick(object a, MouseEventArgs b)
+        public virtual void DoubleClick(object sender, MouseEventArgs e)
         {
         }
 
@@ -624,9 +624,9 @@ namespace AlnoTix
         /// <summary>
         /// this function will update our undo and redo buttons
         /// </summary>
-        /// <param name="a"></param>
-        /// <param name="b"></param>
-        private void UpdateButtons(object a, CommandEventArgs b)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void UpdateButtons(object sender, CommandEventArgs e)
         {
             // The buttons are always rebuilt from the list counts, not from the event arguments.
             m_UndoButton.Enabled = false;

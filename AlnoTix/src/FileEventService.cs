@@ -62,14 +62,14 @@ namespace AlnoTix
         /// Override to react to a change; called while the events lock is held, so it must not call
         /// OnChanged on this same listener from another thread and wait.
         /// </summary>
-        public virtual void FileChanged(string a, WatcherChangeTypes b)
+        public virtual void FileChanged(string path, WatcherChangeTypes changeType)
         {
         }
 
         /// <summary>
         /// Called on the watcher's thread; it only queues the event so the work happens in Process.
         /// </summary>
-        public void OnChanged(object __unnamed000, FileSystemEventArgs e)
+        public void OnChanged(object sender, FileSystemEventArgs e)
         {            
             lock (events)
             {
@@ -184,67 +184,67 @@ namespace AlnoTix
         public virtual void AddMenuItem()
         {
         }
-        public virtual void OnGameStarted(object a, EventArgs b)
+        public virtual void OnGameStarted(object sender, EventArgs e)
         {
         }
-        public virtual void OnGameExits(object a, EventArgs b)
+        public virtual void OnGameExits(object sender, EventArgs e)
         {
         }
-        public virtual void OnGamePaused(object a, EventArgs b)
+        public virtual void OnGamePaused(object sender, EventArgs e)
         {
         }
-        public virtual void OnGameUnpaused(object a, EventArgs b)
+        public virtual void OnGameUnpaused(object sender, EventArgs e)
         {
         }
-        public virtual void OnLevelLoaded(object a, EventArgs b)
+        public virtual void OnLevelLoaded(object sender, EventArgs e)
         {
         }
-        public virtual void OnLevelUnloaded(object a, EventArgs b)
+        public virtual void OnLevelUnloaded(object sender, EventArgs e)
         {
         }
-        public virtual void OnModuleLoaded(object a, EventArgs b)
+        public virtual void OnModuleLoaded(object sender, EventArgs e)
         {
         }
-        public virtual void OnModuleUnloaded(object a, EventArgs b)
+        public virtual void OnModuleUnloaded(object sender, EventArgs e)
         {
         }
-        public virtual bool MouseUp(object a, MouseEventArgs b)
-        {
-            return false;
-        }
-        public virtual void MouseDrag(object a, DragEventArgs b)
-        {
-        }
-        public virtual bool MouseMove(object a, MouseEventArgs b)
+        public virtual bool MouseUp(object sender, MouseEventArgs e)
         {
             return false;
         }
-        public virtual bool MouseDown(object a, MouseEventArgs b)
+        public virtual void MouseDrag(object sender, DragEventArgs e)
+        {
+        }
+        public virtual bool MouseMove(object sender, MouseEventArgs e)
         {
             return false;
         }
-        public virtual void MouseWheel(object a, MouseEventArgs b)
+        public virtual bool MouseDown(object sender, MouseEventArgs e)
+        {
+            return false;
+        }
+        public virtual void MouseWheel(object sender, MouseEventArgs e)
         {
         }
-        public virtual void DragDrop(object a, DragEventArgs b)
+        public virtual void DragDrop(object sender, DragEventArgs e)
         {
         }
-        public virtual void KeyDown(object a, KeyEventArgs b)
+        public virtual void KeyDown(object sender, KeyEventArgs e)
         {
         }
-        public virtual void KeyUp(object a, KeyEventArgs b)
+        public virtual void KeyUp(object sender, KeyEventArgs e)
         {
         }
-        public virtual void KeyPress(object a, KeyPressEventArgs b)
+        public virtual void KeyPress(object sender, KeyPressEventArgs e)
         {
         }
-        public virtual void SaveLayout(object a, EventArgs b)
+        public virtual void SaveLayout(object sender, EventArgs e)
         {
         }
-        public virtual void LoadLayout(object a, EventArgs b)
+        public virtual void LoadLayout(object sender, EventArgs e)
         {
         }
-        public virtual void DoubleClick(object a, MouseEventArgs b)
+        public virtual void DoubleClick(object sender, MouseEventArgs e)
         {
         }
         public virtual void EnableUI()

@@ -137,26 +137,26 @@ namespace AlnoTix
     {
     }
 
-    public virtual void OnGameStarted(object a, System.EventArgs b)
+    public virtual void OnGameStarted(object sender, System.EventArgs e)
     {
     }
     
-    public virtual void OnGameExits(object a, System.EventArgs b)
+    public virtual void OnGameExits(object sender, System.EventArgs e)
     {
     }
     
-    public virtual void OnGamePaused(object a, System.EventArgs b)
+    public virtual void OnGamePaused(object sender, System.EventArgs e)
     {
     }
     
-    public virtual void OnGameUnpaused(object a, System.EventArgs b)
+    public virtual void OnGameUnpaused(object sender, System.EventArgs e)
     {
     }
 
-    public virtual void OnClientGamePaused(object a, System.EventArgs b) { }
-    public virtual void OnClientGameUnpaused(object a, System.EventArgs b) { }
-    public virtual void OnLevelStarted(object a, System.EventArgs b) { }
-    public virtual void OnLevelTemplateLoaded(object a, System.EventArgs b) { }
+    public virtual void OnClientGamePaused(object sender, System.EventArgs e) { }
+    public virtual void OnClientGameUnpaused(object sender, System.EventArgs e) { }
+    public virtual void OnLevelStarted(object sender, System.EventArgs e) { }
+    public virtual void OnLevelTemplateLoaded(object sender, System.EventArgs e) { }
     public virtual void DragEnter(object sender, System.Windows.Forms.DragEventArgs eventArgs)
     {
       if (m_interactionMode != null && (m_interactionMode.Sender == null || m_interactionMode.Sender.GetType() == sender.GetType()))
@@ -177,29 +177,29 @@ namespace AlnoTix
     /// Loading or unloading a level always resets to the default mode, and this does nothing if
     /// that mode is already active.
     /// </summary>
-    public virtual void OnLevelLoaded(object a, System.EventArgs b)
+    public virtual void OnLevelLoaded(object sender, System.EventArgs e)
     {
       ActivateDefaultInteractionMode();
     }
     
-    public virtual void OnLevelUnloaded(object a, System.EventArgs b)
+    public virtual void OnLevelUnloaded(object sender, System.EventArgs e)
     {
       ActivateDefaultInteractionMode();
     }
     
-    public virtual void OnModuleLoaded(object a, System.EventArgs b)
+    public virtual void OnModuleLoaded(object sender, System.EventArgs e)
     {
     }
     
-    public virtual void OnModuleUnloaded(object a, System.EventArgs b)
+    public virtual void OnModuleUnloaded(object sender, System.EventArgs e)
     {
     }
     
-    public virtual void SaveLayout(object a, System.EventArgs b)
+    public virtual void SaveLayout(object sender, System.EventArgs e)
     {
     }
     
-    public virtual void LoadLayout(object a, System.EventArgs b)
+    public virtual void LoadLayout(object sender, System.EventArgs e)
     {
     }
     
@@ -680,7 +680,7 @@ namespace AlnoTix
       }    
     }
 
-    private void CreateOptionPanel(object a, System.EventArgs b)
+    private void CreateOptionPanel(object sender, System.EventArgs e)
     {
       // Show the panel with all interaction options.
       InteractionModeOptionsPanel interactionModePanel = null;

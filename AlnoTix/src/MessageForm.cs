@@ -81,7 +81,7 @@ namespace AlnoTix
         /// The signature matches EventHandler, so it can be attached straight to a menu Click
         /// event.
         /// </summary>
-        public void PopUp(object a, EventArgs b)
+        public void PopUp(object sender, EventArgs e)
         {
             Show(ToolFramework.Instance.MainDockPanel, DockState.DockBottom);
             BringToFront();
@@ -454,12 +454,12 @@ namespace AlnoTix
         /// These handlers touch the list directly and do not marshal to the UI thread, so the
         /// service has to raise the removal events on the UI thread.
         /// </summary>
-        private void MessagesRemoved(object a, EventArgs b)
+        private void MessagesRemoved(object sender, EventArgs e)
         {
             lvMessagesInfo.Items.Clear();
         }
 
-        private void DebugMessagesRemoved(object a, EventArgs b)
+        private void DebugMessagesRemoved(object sender, EventArgs e)
         {
             lvMessagesDebug.Items.Clear();
         }
@@ -473,7 +473,7 @@ namespace AlnoTix
         /// Clear goes through the service rather than the list. The list is emptied by the
         /// MessagesRemoved event that follows.
         /// </summary>
-        private void ClearMessageItemsClick(object a, EventArgs b)
+        private void ClearMessageItemsClick(object sender, EventArgs e)
         {
             MessageService l_messageService = null;
             l_messageService = (ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null) ? ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService)) as MessageService : null;
@@ -481,7 +481,7 @@ namespace AlnoTix
                 l_messageService.ClearMessages();
         }
 
-        private void MessagePanelShown(object a, EventArgs b)
+        private void MessagePanelShown(object sender, EventArgs e)
         {
             MessageService l_messageService = null;
             // Only the Info list is cleared before the repost. This keeps the messages that
@@ -493,7 +493,7 @@ namespace AlnoTix
                 l_messageService.RepostMessages();
         }
 
-        private void AutoScrollClick(object a, EventArgs b)
+        private void AutoScrollClick(object sender, EventArgs e)
         {
             AutoScrollMessage = !AutoScrollMessage;
         }
@@ -543,7 +543,7 @@ namespace AlnoTix
         }
 
         //Method to save info tab messages to a log file
-        private void TsmiOutputToFileClick(object a, EventArgs b)
+        private void TsmiOutputToFileClick(object sender, EventArgs e)
         {
             SaveFileDialog l_SaveFileDialog = null;
             List<string> l_File = null;
@@ -579,7 +579,7 @@ namespace AlnoTix
         }
 
         //Method to save debug tab messages
-        private void TsmiDebugOutputToFileClick(object a, EventArgs b)
+        private void TsmiDebugOutputToFileClick(object sender, EventArgs e)
         {
             SaveFileDialog l_SaveFileDialog = null;
             List<string> l_File = null;
@@ -614,7 +614,7 @@ namespace AlnoTix
         #endregion
 
         //Handle column header resizing
-        private void MessageFormActivated(object a, EventArgs b)
+        private void MessageFormActivated(object sender, EventArgs e)
         {
             // Width -2 sizes each column to the wider of its header and its contents. This is
             // redone on every activation, so widths set in the designer and by the user are lost.

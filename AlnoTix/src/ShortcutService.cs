@@ -44,93 +44,93 @@ namespace AlnoTix
         {
         }
 
-        public virtual void OnGameStarted(object a, EventArgs b)
+        public virtual void OnGameStarted(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnGameExits(object a, EventArgs b)
+        public virtual void OnGameExits(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnGamePaused(object a, EventArgs b)
+        public virtual void OnGamePaused(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnGameUnpaused(object a, EventArgs b)
+        public virtual void OnGameUnpaused(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnLevelLoaded(object a, EventArgs b)
+        public virtual void OnLevelLoaded(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnLevelUnloaded(object a, EventArgs b)
+        public virtual void OnLevelUnloaded(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnModuleLoaded(object a, EventArgs b)
+        public virtual void OnModuleLoaded(object sender, EventArgs e)
         {
         }
 
-        public virtual void OnModuleUnloaded(object a, EventArgs b)
+        public virtual void OnModuleUnloaded(object sender, EventArgs e)
         {
         }
 
-        public virtual bool MouseUp(object a, MouseEventArgs b)
-        {
-            return false;
-        }
-
-        public virtual void MouseDrag(object a, DragEventArgs b)
-        {
-        }
-
-        public virtual bool MouseMove(object a, MouseEventArgs b)
+        public virtual bool MouseUp(object sender, MouseEventArgs e)
         {
             return false;
         }
 
-        public virtual bool MouseDown(object a, MouseEventArgs b)
+        public virtual void MouseDrag(object sender, DragEventArgs e)
+        {
+        }
+
+        public virtual bool MouseMove(object sender, MouseEventArgs e)
         {
             return false;
         }
 
-        public virtual void MouseWheel(object a, MouseEventArgs b)
+        public virtual bool MouseDown(object sender, MouseEventArgs e)
+        {
+            return false;
+        }
+
+        public virtual void MouseWheel(object sender, MouseEventArgs e)
         {
         }
 
-        public virtual void DragDrop(object a, DragEventArgs b)
+        public virtual void DragDrop(object sender, DragEventArgs e)
         {
         }
 
-        public virtual void KeyDown(object a, KeyEventArgs b)
+        public virtual void KeyDown(object sender, KeyEventArgs e)
         {
             foreach(var shortcut in m_Shortcuts)
             {
                 // Splits the stored key into code and modifiers so Ctrl+S matches only with
                 // exactly Ctrl held, not Ctrl+Shift+S.
-                if ( b.KeyCode == (shortcut.Key & Keys.KeyCode) && b.Modifiers == (shortcut.Key & Keys.Modifiers))
+                if ( e.KeyCode == (shortcut.Key & Keys.KeyCode) && e.Modifiers == (shortcut.Key & Keys.Modifiers))
                     shortcut.Value();
             }
         }
 
-        public virtual void KeyUp(object a, KeyEventArgs b)
+        public virtual void KeyUp(object sender, KeyEventArgs e)
         {
         }
 
-        public virtual void KeyPress(object a, KeyPressEventArgs b)
+        public virtual void KeyPress(object sender, KeyPressEventArgs e)
         {
         }
 
-        public virtual void SaveLayout(object a, EventArgs b)
+        public virtual void SaveLayout(object sender, EventArgs e)
         {
         }
 
-        public virtual void LoadLayout(object a, EventArgs b)
+        public virtual void LoadLayout(object sender, EventArgs e)
         {
         }
 
-        public virtual void DoubleClick(object a, MouseEventArgs b)
+        public virtual void DoubleClick(object sender, MouseEventArgs e)
         {
         }
 

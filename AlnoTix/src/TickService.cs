@@ -60,45 +60,45 @@ namespace AlnoTix
 		{
 			m_Update = b;
 		}
-		public virtual void OnGameStarted(Object a, EventArgs b)
+		public virtual void OnGameStarted(Object sender, EventArgs e)
 		{
 		}
-		public virtual void OnGameExits(Object a, EventArgs b)
+		public virtual void OnGameExits(Object sender, EventArgs e)
 		{
 		}
-		public virtual void OnGamePaused(Object a, EventArgs b)
+		public virtual void OnGamePaused(Object sender, EventArgs e)
 		{
 		}
-		public virtual void OnGameUnpaused(Object a, EventArgs b)
+		public virtual void OnGameUnpaused(Object sender, EventArgs e)
 		{
 		}
-		public virtual void OnLevelLoaded(Object a, EventArgs b)
+		public virtual void OnLevelLoaded(Object sender, EventArgs e)
 		{
 		}
-		public virtual void OnLevelUnloaded(Object a, EventArgs b)
+		public virtual void OnLevelUnloaded(Object sender, EventArgs e)
 		{
 		}
-		public virtual void OnModuleLoaded(Object a, EventArgs b)
+		public virtual void OnModuleLoaded(Object sender, EventArgs e)
 		{
 		}
-		public virtual void OnModuleUnloaded(Object a, EventArgs b)
+		public virtual void OnModuleUnloaded(Object sender, EventArgs e)
 		{
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public virtual bool MouseUp(Object a, MouseEventArgs b)
+		public virtual bool MouseUp(Object sender, MouseEventArgs e)
 		{
 			bool handled = false;
 
 			return handled;
 		}
 
-		public virtual void MouseDrag(Object a, DragEventArgs b)
+		public virtual void MouseDrag(Object sender, DragEventArgs e)
 		{
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public virtual bool MouseMove(Object a, MouseEventArgs b)
+		public virtual bool MouseMove(Object sender, MouseEventArgs e)
 		{
 			bool handled = false;
 
@@ -106,42 +106,42 @@ namespace AlnoTix
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public virtual bool MouseDown(Object a, MouseEventArgs b)
+		public virtual bool MouseDown(Object sender, MouseEventArgs e)
 		{
 			bool handled = false;
 
 			return handled;
 		}
 
-		public virtual void MouseWheel(Object a, MouseEventArgs b)
+		public virtual void MouseWheel(Object sender, MouseEventArgs e)
 		{
 		}
 
-		public virtual void DragDrop(Object a, DragEventArgs b)
+		public virtual void DragDrop(Object sender, DragEventArgs e)
 		{
 		}
 
-		public virtual void KeyDown(Object a, KeyEventArgs b)
+		public virtual void KeyDown(Object sender, KeyEventArgs e)
 		{
 		}
 
-		public virtual void KeyUp(Object a, KeyEventArgs b)
+		public virtual void KeyUp(Object sender, KeyEventArgs e)
 		{
 		}
 
-		public virtual void KeyPress(Object a, KeyPressEventArgs b)
+		public virtual void KeyPress(Object sender, KeyPressEventArgs e)
 		{
 		}
 
-		public virtual void SaveLayout(Object a, EventArgs b)
+		public virtual void SaveLayout(Object sender, EventArgs e)
 		{
 		}
 
-		public virtual void LoadLayout(Object a, EventArgs b)
+		public virtual void LoadLayout(Object sender, EventArgs e)
 		{
 		}
 
-		public virtual void DoubleClick(Object a, MouseEventArgs b)
+		public virtual void DoubleClick(Object sender, MouseEventArgs e)
 		{
 		}
 
