@@ -31,9 +31,9 @@ namespace ElmeLio
 				// An attribute with a null name never matches, whatever its type.
 				if ((IntPtr) pName != IntPtr.Zero)
 				{
-					bRet = (value == (int) ls.FileNode.GetAttrType(pAttr) ? true : false);
+					bRet = value == ls.FileNode.GetAttrType(pAttr);
 				}
-				return (bool) bRet;
+				return bRet;
 			}
 		}
 
@@ -145,8 +145,7 @@ namespace ElmeLio
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool retVal = m_Dirty;
-				return retVal;
+				return m_Dirty;
 			}
 
 			[param: MarshalAs(UnmanagedType.U1)]
@@ -160,7 +159,7 @@ namespace ElmeLio
 		{
 			if (m_Serializer != null)
 			{
-				void* dummy = ls.File.dtor(m_Serializer, 1u);
+				ls.File.dtor(m_Serializer, 1u);
 			}
 			
 			// Nulling the pointer after the release makes a second Dispose skip the native call,
