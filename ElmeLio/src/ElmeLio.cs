@@ -87,9 +87,9 @@ namespace ElmeLio
 			return m_WrappedFileNodePtr;
 		}
 		
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (b)
+			if (disposing)
 			{
 				dTor();
 			}
@@ -169,9 +169,9 @@ namespace ElmeLio
 			m_NameCounter = 0;
 		}
 		
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (b)
+			if (disposing)
 			{
 				ClearMembers();
 			}
