@@ -27,7 +27,7 @@ namespace GraphLibrary.MVVM.ViewModels.GraphItems
             {
                 // Width is clamped to at least 200, so smaller values from the model or the UI are
                 // raised to 200.
-                float modifiedValue = Math.Max(value, 200);
+                float modifiedValue = Math.Max(value, CommentGraphItem.MinWidth);
                 if (width.Equals(modifiedValue)) return;
                 // Unlike the base setter, this one does not write to the model; CommitChanges
                 // sends the size as a command instead.
@@ -41,7 +41,7 @@ namespace GraphLibrary.MVVM.ViewModels.GraphItems
             get { return height; }
             set
             {
-                float modifiedValue = Math.Max(value, 200);
+                float modifiedValue = Math.Max(value, CommentGraphItem.MinHeight);
                 if (height.Equals(modifiedValue)) return;
                 height = modifiedValue;
                 OnPropertyChanged("Height");
