@@ -46,7 +46,7 @@ namespace AlnoTix
 
 		public override object Options
 		{
-			get { return (CreateOptions) m_Options; }
+			get { return m_Options; }
 		}
 
 		public override string ToolTip

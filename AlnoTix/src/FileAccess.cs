@@ -194,7 +194,7 @@ namespace AlnoTix
 
             if (rights == EFileRights.Write)
             {
-                p4 = P4Gateway.Instance as P4Gateway;
+                p4 = P4Gateway.Instance;
                 if (p4.Enabled == true)
                 {
                     p4Stats = new P4.P4FileStats();
@@ -321,7 +321,7 @@ namespace AlnoTix
 
             if (m_OpenFiles.ContainsKey(fileNameCheck))
             {
-                p4 = P4Gateway.Instance as P4Gateway;
+                p4 = P4Gateway.Instance;
                 if (p4.Enabled == true)
                 {
                     // Only files this class opened with Write get reverted when they are in the
@@ -405,7 +405,7 @@ namespace AlnoTix
                 CloseFile(fileNameCheck);
             }
 
-            p4 = P4Gateway.Instance as P4Gateway;
+            p4 = P4Gateway.Instance;
 
             if (p4.Enabled == true)
             {
@@ -555,7 +555,7 @@ namespace AlnoTix
 
             if (rights == EFileRights.Write )
             {
-                p4 = P4Gateway.Instance as P4Gateway;
+                p4 = P4Gateway.Instance;
 
                 if (p4.Enabled == true)
                 {
@@ -684,7 +684,7 @@ namespace AlnoTix
                 }
             }
 
-            p4 = P4Gateway.Instance as P4Gateway;
+            p4 = P4Gateway.Instance;
             // A file not yet in the depot, including one not yet on disk, is added before saving.
             if (p4.Enabled == true && !p4.IsInDepot(fileNameCheck) && !p4.AddFileToDepot(fileNameCheck, exclusive))
             {
@@ -762,7 +762,7 @@ namespace AlnoTix
 
             if (m_OpenFiles.ContainsKey(fileNameCheck))
             {
-                p4 = P4Gateway.Instance as P4Gateway;
+                p4 = P4Gateway.Instance;
                 if (p4.Enabled == true)
                 {
                     p4.OpenForEdit(fileNameCheck);

@@ -522,7 +522,7 @@ namespace AlnoTix
 			{
 				InteractionModeService service = ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(InteractionModeService)) as InteractionModeService;
 				SelectInteractionMode select = service.GetDefaultInteractionMode() as SelectInteractionMode;
-				((LookInteractionMode)select).KeyUp(sender, e);
+				select.KeyUp(sender, e);
 			}
 		}
 

@@ -36,7 +36,7 @@ namespace AlnoTix
             // double free.
             if (this.m_UnmanagedString != null)
             {
-                IntPtr cb = new IntPtr((void*)this.m_UnmanagedString);
+                IntPtr cb = new IntPtr(this.m_UnmanagedString);
                 Marshal.FreeHGlobal(cb);
 
                 this.m_UnmanagedString = null;
@@ -106,7 +106,7 @@ namespace AlnoTix
             // Same guard as the narrow version: freeing twice is avoided by nulling below.
             if (this.m_UnmanagedString != null)
             {
-                IntPtr cb = new IntPtr((void*)this.m_UnmanagedString);
+                IntPtr cb = new IntPtr(this.m_UnmanagedString);
                 Marshal.FreeHGlobal(cb);
 
                 this.m_UnmanagedString = null;

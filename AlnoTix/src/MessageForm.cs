@@ -569,7 +569,7 @@ namespace AlnoTix
                     foreach (Message l_message in l_messageService.GetMessages())
                     {
                         //Format the string in plain text
-                        l_File.Add(l_message.time + ": " + ((EMessageType)l_message.messageType).ToString() + " - " + l_message.text);
+                        l_File.Add(l_message.time + ": " + l_message.messageType.ToString() + " - " + l_message.text);
                     }
 
                     //Write every single item the output file
@@ -604,7 +604,7 @@ namespace AlnoTix
                     foreach (DebugMessage l_message in l_messageService.GetDebugMessages())
                     {
                         //Format the string in plain text
-                        l_File.Add(l_message.time + ": " + ((EMessageType)l_message.messageType).ToString() + " - " + l_message.text + " - " + l_message.file + " - " + l_message.funct + " - " + l_message.line);
+                        l_File.Add(l_message.time + ": " + l_message.messageType.ToString() + " - " + l_message.text + " - " + l_message.file + " - " + l_message.funct + " - " + l_message.line);
                     }
                     //Write every single item the output file
                     File.WriteAllLines(l_SaveFileDialog.FileName, l_File.ToArray());

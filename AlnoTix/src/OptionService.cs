@@ -90,7 +90,7 @@ namespace AlnoTix
             // stops the rest from being saved.
             foreach (ISettingsObject l_propObj in m_PropertyGridObjects)
             {
-                l_isettingsObject = l_propObj as ISettingsObject;
+                l_isettingsObject = l_propObj;
                 l_isettingsObject.Save();
             }
         }

@@ -10,7 +10,7 @@ namespace AlnoTix
 
         protected override bool Execute()
         {
-            EntityPanel panel = m_Panel as EntityPanel;
+            EntityPanel panel = m_Panel;
 
             // Reports success when there is no entity panel, so the save chain is not stopped.
             return (panel != null) ? panel.SavePalettes() : true;

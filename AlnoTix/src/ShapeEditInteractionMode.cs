@@ -186,7 +186,7 @@ namespace AlnoTix
 			}
 			else
 			{
-				((LookInteractionMode)(((InteractionModeService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(InteractionModeService))).GetDefaultInteractionMode() as SelectInteractionMode)).KeyUp(sender, e);
+				(((InteractionModeService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(InteractionModeService))).GetDefaultInteractionMode() as SelectInteractionMode).KeyUp(sender, e);
 			}
 		}
 
@@ -245,7 +245,7 @@ namespace AlnoTix
 				if (bActivated == false)
 				{
 					((InteractionModeService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(InteractionModeService))).ActivatePreviousInteractionMode();
-					((EditorFramework.MVVM.ViewModels.ToolItemViewModel)Button).Enabled = false;
+					Button.Enabled = false;
 				}
 
 				// Recorded after switching so later input routes to the new type's sub-mode.

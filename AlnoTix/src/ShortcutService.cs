@@ -158,7 +158,7 @@ namespace AlnoTix
                     errorService = null;
                 }
                 
-                errorService.Msg("Shortcut '" + (Keys)key + "' already registered");
+                errorService.Msg("Shortcut '" + key + "' already registered");
             }
             else
             {

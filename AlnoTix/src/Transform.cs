@@ -31,14 +31,14 @@ namespace AlnoTix
         {
             m_Rotate = rotate;
             m_Translate = Vector3.Zero;
-            m_Scale = (float)(1);
+            m_Scale = 1;
         }
         
 		public Transform(Vector3 translate)
         {
             m_Rotate = Matrix3.Identity;
             m_Translate = translate;
-            m_Scale = (float)(1);
+            m_Scale = 1;
         }
 		public Transform(float scale)
         {
@@ -50,7 +50,7 @@ namespace AlnoTix
         {
             m_Rotate = Matrix3.Identity;
             m_Translate = Vector3.Zero;
-            m_Scale = (float)(1);
+            m_Scale = 1;
         }
      
 		public float Scale{

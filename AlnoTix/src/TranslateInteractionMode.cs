@@ -406,7 +406,7 @@ namespace AlnoTix
 				InteractionModeService interactionModeService = (InteractionModeService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(InteractionModeService));
 				SelectInteractionMode defaultInteractionMode =
 					interactionModeService.GetDefaultInteractionMode() as SelectInteractionMode;
-				((LookInteractionMode)defaultInteractionMode).KeyUp(sender, e);
+				defaultInteractionMode.KeyUp(sender, e);
 			}
 		}
 
