@@ -101,7 +101,7 @@ namespace Glasses
         public unsafe void Show()
         {
             Module1.ShowWindow((HWND__*)m_Handle.ToPointer(), 3);
-            Module1.UpdateWindow((HWND__*)(void*)m_Handle.ToPointer());
+            Module1.UpdateWindow((HWND__*)m_Handle.ToPointer());
         }
 
         /// <summary>
