@@ -36,8 +36,8 @@ namespace AlnoTix
             // double free.
             if (this.m_UnmanagedString != null)
             {
-                IntPtr cb = new IntPtr(this.m_UnmanagedString);
-                Marshal.FreeHGlobal(cb);
+                IntPtr block = new IntPtr(this.m_UnmanagedString);
+                Marshal.FreeHGlobal(block);
 
                 this.m_UnmanagedString = null;
             }
@@ -106,8 +106,8 @@ namespace AlnoTix
             // Same guard as the narrow version: freeing twice is avoided by nulling below.
             if (this.m_UnmanagedString != null)
             {
-                IntPtr cb = new IntPtr(this.m_UnmanagedString);
-                Marshal.FreeHGlobal(cb);
+                IntPtr block = new IntPtr(this.m_UnmanagedString);
+                Marshal.FreeHGlobal(block);
 
                 this.m_UnmanagedString = null;
             }
