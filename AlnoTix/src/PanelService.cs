@@ -203,12 +203,7 @@ namespace AlnoTix
         /// </summary>
         public virtual void LoadLayout(object sender, EventArgs e)
         {
-            WeifenLuo.WinFormsUI.Docking.DockContent panel;
-            WeifenLuo.WinFormsUI.Docking.DockContent test;
             List<WeifenLuo.WinFormsUI.Docking.DockContent> contents = null;
-            
-            test = null;
-            panel = null;
 
             if (m_Docking != null)
             {

@@ -392,7 +392,7 @@ namespace AlnoTix
             int i;
             CommandService commandService, commandService2 = null;
             SelectOperation selOp, clearOp;
-            SelectionSet selectedObjects, oldSelection = null, selection = null;
+            SelectionSet oldSelection = null, selection = null;
             PickResult result = null;
             item = null;
             oldSelection = null;
