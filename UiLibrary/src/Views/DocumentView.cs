@@ -31,8 +31,8 @@ namespace UiLibrary.Views
             if(document == null) { throw new ArgumentNullException("document"); }
             try
             {
-                using (var family1 = new FontFamily("Segoe UI"))
-                    Font = new Font(family1, 9);
+                using (var family = new FontFamily("Segoe UI"))
+                    Font = new Font(family, 9);
             }
             catch (ArgumentException ex)
             {
