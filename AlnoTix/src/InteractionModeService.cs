@@ -224,7 +224,7 @@ namespace AlnoTix
       }
 
       // Check the keyboard state.
-      Int32 anyKeyDown = Module1.GetKeyboardState(((IntPtr)(m_Keys)));
+      Int32 stateRead = Module1.GetKeyboardState(((IntPtr)(m_Keys)));
 
       // Iterate over all forms of the application.
       System.Windows.Forms.FormCollection openForms = Application.OpenForms;
@@ -236,9 +236,9 @@ namespace AlnoTix
         Form form = (Form)enumerator.Current;
         if ((form != null) && (form.ContainsFocus))
         {
-          // anyKeyDown is the success result of GetKeyboardState, not a key test. A failed read
+          // stateRead is the success result of GetKeyboardState, not a key test. A failed read
           // skips ProcessKeys for this frame.
-          if (anyKeyDown != 0)
+          if (stateRead != 0)
           {
             ProcessKeys(form, m_Keys, (float) (deltaTime));
           }
