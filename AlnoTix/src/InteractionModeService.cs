@@ -240,7 +240,7 @@ namespace AlnoTix
           // skips ProcessKeys for this frame.
           if (stateRead != 0)
           {
-            ProcessKeys(form, m_Keys, (float) (deltaTime));
+            ProcessKeys(form, m_Keys, deltaTime);
           }
 
           break;
