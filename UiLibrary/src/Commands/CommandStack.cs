@@ -188,8 +188,6 @@ namespace UiLibrary.Commands
             }
             FlushAboveMarker();
             command.Do();
-            // c is the same list as commands, not a copy.
-            var c = commands;
             // A command of the same type as the current top absorbs it as a child, so repeated
             // actions undo as one step; the top is read only after FlushAboveMarker, so it is the
             // last applied command.
@@ -201,9 +199,9 @@ namespace UiLibrary.Commands
                 {
                     modifiedAnchor = -1;
                 }
-                c.RemoveAt(stackMarker);
+                commands.RemoveAt(stackMarker);
             }
-            c.Add(command);
+            commands.Add(command);
             stackMarker = commands.Count - 1;
             NotifyModifiedStatusChanged(command.Significant);
         }
