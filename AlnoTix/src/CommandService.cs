@@ -320,9 +320,9 @@ namespace AlnoTix
             // anything it had collected is dropped without reaching the undo list.
             if (m_currentCommand != null)
             {
-                MessageService m_Service;
-                m_Service = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));
-                m_Service.PostErrorMessage("Started a command while there is still one active");
+                MessageService messageService;
+                messageService = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));
+                messageService.PostErrorMessage("Started a command while there is still one active");
             }
             // Any new edit makes the redo history invalid, so it is discarded as soon as a command
             // starts.
@@ -341,9 +341,9 @@ namespace AlnoTix
 
             if (m_currentCommand == null)
             {
-                MessageService m_Service;
-                m_Service = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));
-                m_Service.PostErrorMessage("Stopped a command while there is no active command");
+                MessageService messageService;
+                messageService = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));
+                messageService.PostErrorMessage("Stopped a command while there is no active command");
                 return;
             }
 
@@ -436,9 +436,9 @@ namespace AlnoTix
             }
             if (m_currentCommand == null)
             {
-                MessageService m_Service;
-                m_Service = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));
-                m_Service.PostErrorMessage("You are trying to add an operation to a command that doesn't exist");
+                MessageService messageService;
+                messageService = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));
+                messageService.PostErrorMessage("You are trying to add an operation to a command that doesn't exist");
                 return;
             }
             m_currentCommand.AddOperation(operation);
@@ -469,18 +469,18 @@ namespace AlnoTix
 
         private void CreateCommandStackPanel(object sender, EventArgs e)
         {
-            PanelService m_PanelService = null;
+            PanelService panelService = null;
 
             CommandStackForm f = null;
             // The null checks let the click handler do nothing when the framework or its service
             // manager is not available.
             if (ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null)
             {
-                m_PanelService = (PanelService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(PanelService));
+                panelService = (PanelService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(PanelService));
             }
-            if (m_PanelService != null)
+            if (panelService != null)
             {
-                f = (CommandStackForm)m_PanelService.GetPanel("CommandStack");
+                f = (CommandStackForm)panelService.GetPanel("CommandStack");
                 if (f != null)
                 {
                     // The panel is always shown floating over the main dock panel, whatever dock
@@ -539,7 +539,7 @@ namespace AlnoTix
 
             // This is true only when this call started the command itself, so a command opened by
             // a caller stays open for further operations.
-            Boolean m_CreatedCommand = false;
+            Boolean createdCommand = false;
             PropertyInfo oldPropertyInfo = null;
             object oldValue = null;
 
@@ -570,7 +570,7 @@ namespace AlnoTix
                         if (m_currentCommand == null)
                         {
                             StartCommand(new EntityPropertyCommand(e.m_PropertyName, e.m_Source.ToString()));
-                            m_CreatedCommand = true;
+                            createdCommand = true;
                         }
                         // The property already holds the new value here, so the value read is the
                         // redo value, while e.m_OldValue is the undo value.
@@ -581,16 +581,16 @@ namespace AlnoTix
                         // current value read from the object as the redo value.
                         m_currentCommand.RemoveOperation(op.Identifier);
                         AddOperationToCurrentCommand(op);
-                        if (m_CreatedCommand)
+                        if (createdCommand)
                         {
                             StopCommand();
                         }
                     }
                     else
                     {
-                        MessageService m_Service;
-                        m_Service = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));
-                        m_Service.PostErrorMessage("Property '" + e.m_PropertyName + "' of object '" + e.m_Source.ToString() + "' not found!");
+                        MessageService messageService;
+                        messageService = (MessageService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(MessageService));
+                        messageService.PostErrorMessage("Property '" + e.m_PropertyName + "' of object '" + e.m_Source.ToString() + "' not found!");
 
                         ErrorService logService;
                         logService = (ErrorService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(ErrorService));
