@@ -117,7 +117,7 @@ namespace AlnoTix
 
         public virtual Boolean Start()
         {
-            Assembly a = null;
+            Assembly assembly = null;
             ResourceManager rm = null;
             ToolBarService toolbar = null;
             PanelService panelService = null;
@@ -125,8 +125,8 @@ namespace AlnoTix
             ShortcutService shortcutService = null;
             IControlScheme controlScheme = null;
 
-            a = Assembly.GetExecutingAssembly();
-            rm = new ResourceManager("AlnoTix.Icons", a);
+            assembly = Assembly.GetExecutingAssembly();
+            rm = new ResourceManager("AlnoTix.Icons", assembly);
 
             m_UndoButton = new ToolStripButton();
             m_UndoButton.Image = (Bitmap)rm.GetObject("Undo");
