@@ -315,7 +315,7 @@ namespace AlnoTix
             // PeekMessageW is called with no remove flag, so it only looks at the queue and never
             // takes a message off it. A return of zero means the queue is empty and the
             // application is idle.
-            get { return PeekMessageW(s_msg, 0, 0, 0, 0) == 0 ? true : false; }
+            get { return PeekMessageW(s_msg, 0, 0, 0, 0) == 0; }
         }
 
         public uint MaxCommandHistory

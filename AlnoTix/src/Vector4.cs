@@ -325,12 +325,12 @@ namespace AlnoTix
         /// </summary>
         public static bool operator ==(Vector4 a, Vector4 b)
         {
-            return (a.x == b.x && a.y == b.y && a.z == b.z && a.w == b.w) ? true : false;
+            return a.x == b.x && a.y == b.y && a.z == b.z && a.w == b.w;
         }
 
         public static bool operator !=(Vector4 a, Vector4 b)
         {
-            return !(a.x == b.x && a.y == b.y && a.z == b.z && a.w == b.w) ? true : false;
+            return !(a.x == b.x && a.y == b.y && a.z == b.z && a.w == b.w);
         }
 
         /// <summary>
