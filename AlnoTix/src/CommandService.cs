@@ -471,7 +471,7 @@ namespace AlnoTix
         {
             PanelService panelService = null;
 
-            CommandStackForm f = null;
+            CommandStackForm commandStackPanel = null;
             // The null checks let the click handler do nothing when the framework or its service
             // manager is not available.
             if (ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null)
@@ -480,13 +480,13 @@ namespace AlnoTix
             }
             if (panelService != null)
             {
-                f = (CommandStackForm)panelService.GetPanel("CommandStack");
-                if (f != null)
+                commandStackPanel = (CommandStackForm)panelService.GetPanel("CommandStack");
+                if (commandStackPanel != null)
                 {
                     // The panel is always shown floating over the main dock panel, whatever dock
                     // state it had before.
-                    f.Show(ToolFramework.Instance.MainDockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Float);
-                    f.BringToFront();
+                    commandStackPanel.Show(ToolFramework.Instance.MainDockPanel, WeifenLuo.WinFormsUI.Docking.DockState.Float);
+                    commandStackPanel.BringToFront();
                 }
             }
         }

@@ -203,11 +203,11 @@ namespace AlnoTix
                 progressBar1.PerformStep();
             }
 
-            SideBarService p = null;
+            SideBarService sideBarService = null;
             if (ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null)
-                p = (SideBarService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(SideBarService));
+                sideBarService = (SideBarService)ToolFramework.Instance.ServiceManagerInstance.GetService(typeof(SideBarService));
             // Lets the side bar service add to or replace the set by ref before it is applied.
-            p.CallSelectObjectsWithProperty(this, m_PropertyEnum.Property.Name, m_PropertyEnum.Property.Value.GetValue(),
+            sideBarService.CallSelectObjectsWithProperty(this, m_PropertyEnum.Property.Name, m_PropertyEnum.Property.Value.GetValue(),
                 cbSameValue.Checked, ref ss);
 
             // The current selection is replaced rather than extended.
