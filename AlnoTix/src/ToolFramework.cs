@@ -538,7 +538,7 @@ namespace AlnoTix
             item.Name = "Exit";
             item.Text = "Exit";
             // The Alt+F4 shortcut goes to this handler so that the cleanup above runs.
-            item.ShortcutKeys = ((Keys)((System.Windows.Forms.Keys.F4 | System.Windows.Forms.Keys.Alt)));
+            item.ShortcutKeys = System.Windows.Forms.Keys.F4 | System.Windows.Forms.Keys.Alt;
             item.ShowShortcutKeys = true;
             item.Click += new System.EventHandler(this.Exit);
             menuBar.AddSubMenuItem("File", item);
