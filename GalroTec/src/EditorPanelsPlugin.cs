@@ -41,7 +41,7 @@ namespace GalroTec
 
                 resourcePanel.Name = "Resource usage";
                 resourcePanel.Text = "Resource usage";
-                resourcePanel.ShortcutKeys = ((Keys)((Keys.U | Keys.Control)));
+                resourcePanel.ShortcutKeys = Keys.U | Keys.Control;
                 resourcePanel.ShowShortcutKeys = true;
 
                 // The handler looks the panel up again on every click, so closing and reopening
