@@ -87,9 +87,9 @@ namespace Glasses
             Module1.SetUnhandledExceptionFilter(m_ueHandler);
         }
 
-        private static unsafe int NativeVectoredExceptionHandler(_EXCEPTION_POINTERS* ExceptionInfo)
+        private static unsafe int NativeVectoredExceptionHandler(_EXCEPTION_POINTERS* exceptionInfo)
         {
-            return Module1.NativeUnhandledExceptionHandler(ExceptionInfo);
+            return Module1.NativeUnhandledExceptionHandler(exceptionInfo);
         }
 
         /// <summary>
