@@ -167,20 +167,17 @@ namespace AlnoTix
 
 		public virtual ISelectable Clone(bool bUpdateView)
 		{
-            ISelectable selectionSet = new SelectionSet( this );
-            return selectionSet;
+            return new SelectionSet( this );
         }
 
 		public virtual IEnumerator<ISelectable> GetEnumerator()
 		{
-            IEnumerator<ISelectable> ienum = this.m_SelectedObjects.GetEnumerator();
-            return ienum;
+            return this.m_SelectedObjects.GetEnumerator();
         }
 
 		public virtual System.Collections.IEnumerator GetEnumerator2()
 		{
-            System.Collections.IEnumerator ienum = this.m_SelectedObjects.GetEnumerator();
-            return ienum;
+            return this.m_SelectedObjects.GetEnumerator();
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
@@ -190,8 +187,7 @@ namespace AlnoTix
 
 		public bool Contains(ISelectable item)
 		{
-            bool bContains = this.m_SelectedObjects.Contains( item );
-            return bContains;
+            return this.m_SelectedObjects.Contains( item );
         }
 
 		public virtual void SetSelected(bool selected)
