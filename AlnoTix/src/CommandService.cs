@@ -27,8 +27,7 @@ namespace AlnoTix
         {
             get
             {
-                String name = "CommandService";
-                return name;
+                return "CommandService";
             }
         }
 
@@ -72,8 +71,7 @@ namespace AlnoTix
         {
             get
             {
-                int val = 10;
-                return val;
+                return 10;
             }
         }
 

@@ -56,8 +56,7 @@ namespace AlnoTix
 		public float Scale{
 			get
 			{
-				float scale = m_Scale;
-				return scale;
+				return m_Scale;
 			}
 			set
 			{
@@ -67,8 +66,7 @@ namespace AlnoTix
 		public Vector3 Translate{
 			get
 			{
-				Vector3 translate = m_Translate;
-				return translate;
+				return m_Translate;
 			}
 			set
 			{
@@ -77,8 +75,7 @@ namespace AlnoTix
 		}
 		public Matrix3 Rotate{
 			get{
-				Matrix3 rotate = m_Rotate;
-				return rotate;
+				return m_Rotate;
 			}
 			set{
 			m_Rotate = value;
