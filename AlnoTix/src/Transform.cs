@@ -86,8 +86,7 @@ namespace AlnoTix
         /// </summary>
         public static Vector3 operator * (Transform a, Vector3 b)
         {
-            Vector3 result = a.m_Rotate.Mul(b) * a.m_Scale + a.m_Translate ;
-            return result;
+            return a.m_Rotate.Mul(b) * a.m_Scale + a.m_Translate;
         }
 
         /// <summary>
@@ -97,8 +96,7 @@ namespace AlnoTix
         /// </summary>
         public static Transform operator * (Transform a, Transform b)
         {
-            Transform result = null;
-            result = new Transform();
+            Transform result = new Transform();
             result.m_Scale = (float)(((double)a.m_Scale)*((double)b.m_Scale));
             result.m_Rotate = a.m_Rotate * b.m_Rotate;
             result.m_Translate = a.m_Translate + a.m_Scale*a.m_Rotate.Mul(b.m_Translate);
@@ -111,8 +109,7 @@ namespace AlnoTix
 		/// </summary>
 		public Transform GetInverse()
         {
-            Transform result = null;
-            result = new Transform();
+            Transform result = new Transform();
             result.m_Rotate = Matrix3.Transpose(m_Rotate);
             result.m_Scale = (float)(1/((double)m_Scale));
             // t' = -(1/s) * Rᵀ * t, so GetInverse() * this maps every point back to itself.
