@@ -355,108 +355,108 @@ namespace AlnoTix
 			{
 				if (OverrideCamera != null && m_EditGizmo.Hidden == false)
 				{
-					var _ray = OverrideCamera.WindowPointToRayInWindow(e.X, e.Y, m_senderToListenTo);
+					var ray = OverrideCamera.WindowPointToRayInWindow(e.X, e.Y, m_senderToListenTo);
 
-					EGizmoAxis _newEditAxis = m_EditGizmo.PickAxis(_ray);
-					EGizmoAxis _currentEditAxis = m_CurrentEditAxis;
-					if (  _newEditAxis != _currentEditAxis)
+					EGizmoAxis newEditAxis = m_EditGizmo.PickAxis(ray);
+					EGizmoAxis currentEditAxis = m_CurrentEditAxis;
+					if (  newEditAxis != currentEditAxis)
 					{
-						if  (_newEditAxis == EGizmoAxis.NOAXIS)
+						if  (newEditAxis == EGizmoAxis.NOAXIS)
 						{
-							m_EditGizmo.HighlightAxis(_currentEditAxis, false);
-							_currentEditAxis = m_CurrentEditAxis;
+							m_EditGizmo.HighlightAxis(currentEditAxis, false);
+							currentEditAxis = m_CurrentEditAxis;
 							// The selected axis keeps its shape highlight so the last clicked
 							// handle stays marked while hovering elsewhere.
-							if (  _currentEditAxis != m_SelectedEditAxis)
+							if (  currentEditAxis != m_SelectedEditAxis)
 							{
-								m_ShapeGizmo.HighlightAxis(_currentEditAxis, false);
+								m_ShapeGizmo.HighlightAxis(currentEditAxis, false);
 							}
 							m_CurrentEditAxis = EGizmoAxis.NOAXIS;
 						}
-						else if (_currentEditAxis == EGizmoAxis.NOAXIS)
+						else if (currentEditAxis == EGizmoAxis.NOAXIS)
 						{
-							m_EditGizmo.HighlightAxis(_newEditAxis, true);
+							m_EditGizmo.HighlightAxis(newEditAxis, true);
 						}
 						else
 						{
-							m_EditGizmo.HighlightAxis(_currentEditAxis, false);
-							_currentEditAxis = m_CurrentEditAxis;
-							if (  _currentEditAxis != m_SelectedEditAxis)
+							m_EditGizmo.HighlightAxis(currentEditAxis, false);
+							currentEditAxis = m_CurrentEditAxis;
+							if (  currentEditAxis != m_SelectedEditAxis)
 							{
-								m_ShapeGizmo.HighlightAxis(_currentEditAxis, false);
+								m_ShapeGizmo.HighlightAxis(currentEditAxis, false);
 							}
 							m_CurrentEditAxis = EGizmoAxis.NOAXIS;
-							m_EditGizmo.HighlightAxis(_newEditAxis, true);
+							m_EditGizmo.HighlightAxis(newEditAxis, true);
 						}
-						m_CurrentEditAxis = _newEditAxis;
+						m_CurrentEditAxis = newEditAxis;
 					}
-					if (_newEditAxis == EGizmoAxis.NOAXIS )
+					if (newEditAxis == EGizmoAxis.NOAXIS )
 					{
-						EGizmoAxis _newShapeAxis = m_ShapeGizmo.PickAxis(_ray);
+						EGizmoAxis newShapeAxis = m_ShapeGizmo.PickAxis(ray);
 						// Read again after the block above, which may already have set the field
 						// to the new edit axis or to NOAXIS.
-						EGizmoAxis _currentShapeAxis = m_CurrentEditAxis;
-						if (  _newShapeAxis != _currentShapeAxis)
+						EGizmoAxis currentShapeAxis = m_CurrentEditAxis;
+						if (  newShapeAxis != currentShapeAxis)
 						{ 
-							if  (_newShapeAxis == EGizmoAxis.NOAXIS)
+							if  (newShapeAxis == EGizmoAxis.NOAXIS)
 							{
-								if ( _currentShapeAxis != m_SelectedEditAxis )
+								if ( currentShapeAxis != m_SelectedEditAxis )
 								{
-									m_ShapeGizmo.HighlightAxis(_currentShapeAxis, false);
+									m_ShapeGizmo.HighlightAxis(currentShapeAxis, false);
 								}
 								m_EditGizmo.HighlightAxis(m_CurrentEditAxis, false);
 								m_CurrentEditAxis = EGizmoAxis.NOAXIS;
 							}
-							else if (_currentShapeAxis == EGizmoAxis.NOAXIS)
+							else if (currentShapeAxis == EGizmoAxis.NOAXIS)
 							{
-								m_ShapeGizmo.HighlightAxis(_newShapeAxis, true);
+								m_ShapeGizmo.HighlightAxis(newShapeAxis, true);
 							}
 							else
 							{
-								if ( _currentShapeAxis != m_SelectedEditAxis )
+								if ( currentShapeAxis != m_SelectedEditAxis )
 								{
-									m_ShapeGizmo.HighlightAxis(_currentShapeAxis, false);
+									m_ShapeGizmo.HighlightAxis(currentShapeAxis, false);
 								}
 								m_EditGizmo.HighlightAxis(m_CurrentEditAxis, false);
 								m_CurrentEditAxis = EGizmoAxis.NOAXIS;
-								m_ShapeGizmo.HighlightAxis(_newShapeAxis, true);
+								m_ShapeGizmo.HighlightAxis(newShapeAxis, true);
 							}
-							m_CurrentEditAxis = _newShapeAxis;
+							m_CurrentEditAxis = newShapeAxis;
 						}
 					}
 				}
 				else if (OverrideCamera != null && m_ShapeGizmo.Hidden == false)
 				{
-					var _ray = OverrideCamera.WindowPointToRayInWindow(e.X, e.Y, m_senderToListenTo);
+					var ray = OverrideCamera.WindowPointToRayInWindow(e.X, e.Y, m_senderToListenTo);
 
-					EGizmoAxis _newShapeAxis = m_ShapeGizmo.PickAxis(_ray);
-					EGizmoAxis _currentShapeAxis = m_CurrentEditAxis;
-					if (  _newShapeAxis != _currentShapeAxis)
+					EGizmoAxis newShapeAxis = m_ShapeGizmo.PickAxis(ray);
+					EGizmoAxis currentShapeAxis = m_CurrentEditAxis;
+					if (  newShapeAxis != currentShapeAxis)
 					{ 
-						if  (_newShapeAxis == EGizmoAxis.NOAXIS)
+						if  (newShapeAxis == EGizmoAxis.NOAXIS)
 						{
-							if ( _currentShapeAxis != m_SelectedEditAxis )
+							if ( currentShapeAxis != m_SelectedEditAxis )
 							{
-								m_ShapeGizmo.HighlightAxis(_currentShapeAxis, false);
+								m_ShapeGizmo.HighlightAxis(currentShapeAxis, false);
 							}
 							m_EditGizmo.HighlightAxis(m_CurrentEditAxis, false);
 							m_CurrentEditAxis = EGizmoAxis.NOAXIS;
 						}
-						else if (_currentShapeAxis == EGizmoAxis.NOAXIS)
+						else if (currentShapeAxis == EGizmoAxis.NOAXIS)
 						{
-							m_ShapeGizmo.HighlightAxis(_newShapeAxis, true);
+							m_ShapeGizmo.HighlightAxis(newShapeAxis, true);
 						}
 						else
 						{
-							if ( _currentShapeAxis != m_SelectedEditAxis )
+							if ( currentShapeAxis != m_SelectedEditAxis )
 							{
-								m_ShapeGizmo.HighlightAxis(_currentShapeAxis, false);
+								m_ShapeGizmo.HighlightAxis(currentShapeAxis, false);
 							}
 							m_EditGizmo.HighlightAxis(m_CurrentEditAxis, false);
 							m_CurrentEditAxis = EGizmoAxis.NOAXIS;
-							m_ShapeGizmo.HighlightAxis(_newShapeAxis, true);
+							m_ShapeGizmo.HighlightAxis(newShapeAxis, true);
 						}
-						m_CurrentEditAxis = _newShapeAxis;
+						m_CurrentEditAxis = newShapeAxis;
 					}
 				}
 				else

@@ -38,19 +38,19 @@ namespace AlnoTix
             get { return m_Button; }
         }
 
-        protected void Btn_CheckedChanged(System.Object sender, System.EventArgs unnamed001)
+        protected void Btn_CheckedChanged(System.Object sender, System.EventArgs e)
     {
-        Boolean _oldEnabledState = Enabled;
+        Boolean oldEnabledState = Enabled;
  	    // Filter is enabled when the button is unchecked; the change event is raised only when the
  	    // state really flips.
  	    Enabled = !(sender as ToolStripButton).Checked;
-        if (_oldEnabledState != Enabled)
+        if (oldEnabledState != Enabled)
         {
             raise_FilterStateChanged(this, new System.EventArgs());
         }
     }
 
-    protected void Btn_CheckedClicked(System.Object sender, System.EventArgs unnamed001)
+    protected void Btn_CheckedClicked(System.Object sender, System.EventArgs e)
     {
         // A right click also fires Click; the MouseDown handler has already set the state.
         if (m_RightMouseDown)

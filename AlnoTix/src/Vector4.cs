@@ -452,15 +452,15 @@ namespace AlnoTix
         /// </summary>
         public Vector3 ToVector3()
         {
-            Vector3 _v;
-            _v = null;
+            Vector3 result;
+            result = null;
             if (w != 0)
             {
-                _v = new Vector3();
-                _v.X = x / w;
-                _v.Y = y / w;
-                _v.Z = z / w;
-                return _v;
+                result = new Vector3();
+                result.X = x / w;
+                result.Y = y / w;
+                result.Z = z / w;
+                return result;
             }
             else
                 return new Vector3(this.x, this.y, this.z);
