@@ -325,9 +325,8 @@ namespace AlnoTix
 								||	m_CurrentEditAxis > EGizmoAxis.LASTMOVEAXIS)
 							{
 								m_ShapeGizmo.HighlightAxis(m_SelectedEditAxis, false);
-								EGizmoAxis temp = m_CurrentEditAxis;
-								m_SelectedEditAxis = temp;
-								m_ShapeGizmo.HighlightAxis(temp, true);
+								m_SelectedEditAxis = m_CurrentEditAxis;
+								m_ShapeGizmo.HighlightAxis(m_CurrentEditAxis, true);
 							}
 
 							break;

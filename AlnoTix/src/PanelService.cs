@@ -58,10 +58,8 @@ namespace AlnoTix
         public virtual bool Stop()
         {
             m_Stopping = true;
-            WeifenLuo.WinFormsUI.Docking.DockContent panel = null;
-            foreach (WeifenLuo.WinFormsUI.Docking.DockContent temp in m_panels)
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in m_panels)
             {
-                panel = temp;
                 if (panel != null)
                 {
                     panel.Dispose();
@@ -282,10 +280,8 @@ namespace AlnoTix
         /// </summary>
         public virtual void EnableUI()
         {
-            WeifenLuo.WinFormsUI.Docking.DockContent panel = null;
-            foreach (WeifenLuo.WinFormsUI.Docking.DockContent temp in m_panels)
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in m_panels)
             {
-                panel = temp;
                 if (panel != null)
                 {
                     if (panel.IsHidden == false)
@@ -298,10 +294,8 @@ namespace AlnoTix
 
         public virtual void DisableUI()
         {
-            WeifenLuo.WinFormsUI.Docking.DockContent panel = null;
-            foreach (WeifenLuo.WinFormsUI.Docking.DockContent temp in m_panels)
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in m_panels)
             {
-                panel = temp;
                 if (panel != null)
                 {
                     if (panel.IsHidden == false)
