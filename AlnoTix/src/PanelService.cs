@@ -314,11 +314,9 @@ namespace AlnoTix
         {
             bool found = false;
 
-            WeifenLuo.WinFormsUI.Docking.DockContent temp = null;
-            foreach (WeifenLuo.WinFormsUI.Docking.DockContent iter in m_panels)
+            foreach (WeifenLuo.WinFormsUI.Docking.DockContent existing in m_panels)
             {
-                temp = iter;
-                if (temp.GetType() == panel.GetType())
+                if (existing.GetType() == panel.GetType())
                 {
                     found = true;
                     break;
@@ -338,14 +336,12 @@ namespace AlnoTix
 
         public WeifenLuo.WinFormsUI.Docking.DockContent GetPanel(string name)
         {
-            WeifenLuo.WinFormsUI.Docking.DockContent temp = null;
             foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in m_panels)
             {
-                temp = panel;
                 // Ordinal-culture comparison via CompareTo; the first panel with that name wins.
-                if (temp.Name.CompareTo(name) == 0)
+                if (panel.Name.CompareTo(name) == 0)
                 {
-                    return temp;
+                    return panel;
                 }
             }
             return null;
@@ -353,13 +349,11 @@ namespace AlnoTix
 
         public WeifenLuo.WinFormsUI.Docking.DockContent GetPanel(System.Type type)
         {
-            WeifenLuo.WinFormsUI.Docking.DockContent temp = null;
             foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in m_panels)
             {
-                temp = panel;
-                if (temp.GetType() == type)
+                if (panel.GetType() == type)
                 {
-                    return temp;
+                    return panel;
                 }
             }
             return null;
@@ -371,14 +365,12 @@ namespace AlnoTix
         /// </summary>
         public void RemovePanel(string name)
         {
-            WeifenLuo.WinFormsUI.Docking.DockContent temp = null;
             foreach (WeifenLuo.WinFormsUI.Docking.DockContent panel in m_panels)
             {
-                temp = panel;
-                if (temp.Name.CompareTo(name) == 0)
+                if (panel.Name.CompareTo(name) == 0)
                 {
-                    temp.Hide();
-                    m_panels.Remove(temp);
+                    panel.Hide();
+                    m_panels.Remove(panel);
                     break;
                 }
             }
