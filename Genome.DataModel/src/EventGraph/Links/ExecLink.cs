@@ -1,21 +1,43 @@
 using BelraLor.Graph;
+using Genome.DataModel.EventGraph.Nodes.Events;
+using Genome.DataModel.EventGraph.Sockets;
 
 namespace Genome.DataModel.EventGraph.Links
 {
     /// <summary>
-    /// Класс, описывающий исполняемую связь между нодами.
+    /// Link type for execution flow; Begin and End are re-typed with casts, which throw if the base
+    /// link holds some other socket type.
     /// </summary>
-    public sealed class ExecLink : Connection
+    public class ExecLink : Link
     {
-        #region Методы
+        public new ExecOutputSocket Begin
+        {
+            get { return (ExecOutputSocket)base.Begin; }
+            set { base.Begin = value; }
+        }
 
-        #endregion
+        public new ExecInputSocket End
+        {
+            get { return (ExecInputSocket)base.End; }
+            set { base.End = value; }
+        }
 
-        #region Конструкторы
+        public ExecLink(BelraLor.Graph.Graph graph) 
+            : base(graph)
+        {
+        }
 
-        public ExecLink(Graph graph) : base(graph)
-        {}
+        /// <summary>
+        /// Copy constructor used by Clone.
+        /// </summary>
+        public ExecLink(ExecLink link)
+            : base(link)
+        {
+        }
 
-        #endregion
+        public override Connection Clone()
+        {
+            return new ExecLink(this);
+        }
     }
 }
