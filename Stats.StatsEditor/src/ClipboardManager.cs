@@ -102,43 +102,43 @@ namespace Stats.StatsEditor
 					TextReader textReader = new StringReader(text);
 					try
 					{
-						string text2 = textReader.ReadLine();
+						string rowText = textReader.ReadLine();
 						// Cells map to fields by position, in Index order of the non-internal
 						// fields. Extra cells beyond the field count are ignored, and a short row
 						// leaves its trailing fields untouched.
-						List<StatObjectFieldDefinition> list = (from item in statObjectDefinition.Container.Items.Values
+						List<StatObjectFieldDefinition> fieldDefinitions = (from item in statObjectDefinition.Container.Items.Values
 																where !item.IsInternal
 																orderby item.Index
 																select item).ToList();
-						uint num = 0u;
+						uint rowIndex = 0u;
 						// The first empty line ends the paste, so rows after a blank line are
 						// never read. ReadLine returns null at the end of the text, which also
 						// stops the loop.
-						while (!string.IsNullOrEmpty(text2))
+						while (!string.IsNullOrEmpty(rowText))
 						{
-							string[] array = text2.Split(new char[]
+							string[] cells = rowText.Split(new char[]
 							{
 								'\t'
 							});
 							StatObject statObject = statObjectDefinition.Create();
 							// Indexes count from 0 in row order. The parent lookup for sub-stats
 							// depends on this ordering.
-							statObject.Index = num++;
+							statObject.Index = rowIndex++;
 							statObject.VisibleIndex = statObject.Index;
-							for (int i = 0; i < Math.Min(array.Length, list.Count); i++)
+							for (int i = 0; i < Math.Min(cells.Length, fieldDefinitions.Count); i++)
 							{
-								string text3 = array[i];
+								string cellText = cells[i];
 								// Empty cells leave the field at its default. The one exception is
 								// the name cell where sub-stats are allowed, because an empty name
 								// there marks the row as a sub-stat.
-								if (!string.IsNullOrEmpty(text3) || (statObjectDefinition.CanHaveSubStats && list[i] is NameStatObjectFieldDefinition))
+								if (!string.IsNullOrEmpty(cellText) || (statObjectDefinition.CanHaveSubStats && fieldDefinitions[i] is NameStatObjectFieldDefinition))
 								{
 									StatObjectField statObjectField;
-									if (statObject.Container.Items.TryGetValue(list[i].Name, out statObjectField))
+									if (statObject.Container.Items.TryGetValue(fieldDefinitions[i].Name, out statObjectField))
 									{
 										// The empty-inherited marker clears the inherited value
 										// instead of being stored as text.
-										if (statObjectField.HasInhertitableValues && text3 == StatObjectField.EmptyInheritedFieldValue)
+										if (statObjectField.HasInhertitableValues && cellText == StatObjectField.EmptyInheritedFieldValue)
 										{
 											statObjectField.IsInheritedValueCleared = true;
 										}
@@ -146,106 +146,106 @@ namespace Stats.StatsEditor
 										{
 											if (statObjectField is NameStatObjectField)
 											{
-												if (string.IsNullOrEmpty(text3))
+												if (string.IsNullOrEmpty(cellText))
 												{
 													statObject.IsSubStat = true;
 													// The parent is the last non-sub-stat row added so
 													// far by Index. A sub-stat row therefore binds to
 													// the nearest earlier named row, and paste order
 													// decides the parent.
-													StatObject statObject2 = (from item in stats.Container.NonEmptyStatObjects
+													StatObject parentStat = (from item in stats.Container.NonEmptyStatObjects
 																			  where !item.IsSubStat
 																			  orderby item.Index
 																			  select item).LastOrDefault<StatObject>();
-													if (statObject2 == null)
+													if (parentStat == null)
 													{
 														ToolFramework.Instance.MessageService.PostErrorMessage("Cannot find parent stat for entity with empty name cell");
 													}
 													else
 													{
-														statObject.BaseClass = statObject2;
+														statObject.BaseClass = parentStat;
 														((NameStatObjectField)statObjectField).StatObjectName = NextNameGeneratorHelper.CreateNextName((from subStat in stats.Container.Items.Values
-																																						where subStat.IsSubStat && subStat.BaseClass == statObject2
-																																						select subStat.Name).ToList<string>(), statObject2.Name + "_substat_");
+																																						where subStat.IsSubStat && subStat.BaseClass == parentStat
+																																						select subStat.Name).ToList<string>(), parentStat.Name + "_substat_");
 													}
 												}
 												else
 												{
-													((NameStatObjectField)statObjectField).StatObjectName = AdjustValueToFieldLength(text3, 100);
+													((NameStatObjectField)statObjectField).StatObjectName = AdjustValueToFieldLength(cellText, 100);
 												}
 											}
 											else
 											{
 												if (statObjectField is BaseClassStatObjectField)
 												{
-													((BaseClassStatObjectField)statObjectField).BaseClassName = AdjustValueToFieldLength(text3, 100);
+													((BaseClassStatObjectField)statObjectField).BaseClassName = AdjustValueToFieldLength(cellText, 100);
 												}
 												else
 												{
 													if (statObjectField is RootTemplateStatObjectField)
 													{
-														Guid value;
-														if (Guid.TryParse(text3, out value))
+														Guid guid;
+														if (Guid.TryParse(cellText, out guid))
 														{
-															((RootTemplateStatObjectField)statObjectField).Id = new Guid?(value);
+															((RootTemplateStatObjectField)statObjectField).Id = new Guid?(guid);
 														}
 														else
 														{
-															ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as GUID string", text3));
+															ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as GUID string", cellText));
 														}
 													}
 													else
 													{
 														if (statObjectField is StringStatObjectField)
 														{
-															((StringStatObjectField)statObjectField).Value = AdjustValueToFieldLength(text3, 2048);
+															((StringStatObjectField)statObjectField).Value = AdjustValueToFieldLength(cellText, 2048);
 														}
 														else
 														{
 															if (statObjectField is IntegerStatObjectField)
 															{
-																int value2;
+																int intValue;
 																// TryParse with no culture argument uses the current
 																// culture's number format.
-																if (int.TryParse(text3, out value2))
+																if (int.TryParse(cellText, out intValue))
 																{
-																	((IntegerStatObjectField)statObjectField).Value = new int?(value2);
+																	((IntegerStatObjectField)statObjectField).Value = new int?(intValue);
 																}
 																else
 																{
-																	ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as integer value", text3));
+																	ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as integer value", cellText));
 																}
 															}
 															else
 															{
 																if (statObjectField is FloatStatObjectField)
 																{
-																	double value3;
+																	double floatValue;
 																	// The decimal separator follows the current culture,
 																	// so "1.5" may fail where a comma is expected.
-																	if (double.TryParse(text3, out value3))
+																	if (double.TryParse(cellText, out floatValue))
 																	{
-																		((FloatStatObjectField)statObjectField).Value = new double?(value3);
+																		((FloatStatObjectField)statObjectField).Value = new double?(floatValue);
 																	}
 																	else
 																	{
-																		ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as float value", text3));
+																		ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as float value", cellText));
 																	}
 																}
 																else
 																{
 																	if (statObjectField is TranslatedStringStatObjectField)
 																	{
-																		((TranslatedStringStatObjectField)statObjectField).Value = AdjustValueToFieldLength(text3, 2048);
+																		((TranslatedStringStatObjectField)statObjectField).Value = AdjustValueToFieldLength(cellText, 2048);
 																	}
 																	else
 																	{
 																		if (statObjectField is EnumerationStatObjectField)
 																		{
 																			EnumerationStatObjectField enumerationStatObjectField = (EnumerationStatObjectField)statObjectField;
-																			EnumerationStatObjectFieldDefinition enumerationStatObjectFieldDefinition = (EnumerationStatObjectFieldDefinition)list[i];
+																			EnumerationStatObjectFieldDefinition enumerationStatObjectFieldDefinition = (EnumerationStatObjectFieldDefinition)fieldDefinitions[i];
 																			EnumerationItem enumerationItem = (from item in enumerationStatObjectFieldDefinition.Enumeration.Items.Items
-																											   where item.Value == text3
+																											   where item.Value == cellText
 																											   select item).FirstOrDefault<EnumerationItem>();
 																			if (enumerationItem != null)
 																			{
@@ -253,7 +253,7 @@ namespace Stats.StatsEditor
 																			}
 																			else
 																			{
-																				ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as enumeration item of {1} enum", text3, enumerationStatObjectFieldDefinition.Enumeration.Name));
+																				ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as enumeration item of {1} enum", cellText, enumerationStatObjectFieldDefinition.Enumeration.Name));
 																			}
 																		}
 																		else
@@ -261,10 +261,10 @@ namespace Stats.StatsEditor
 																			if (statObjectField is EnumerationListStatObjectField)
 																			{
 																				EnumerationListStatObjectField enumerationListStatObjectField = (EnumerationListStatObjectField)statObjectField;
-																				if (!enumerationListStatObjectField.TryParse(text3))
+																				if (!enumerationListStatObjectField.TryParse(cellText))
 																				{
 																					EnumerationListStatObjectFieldDefinition enumerationListStatObjectFieldDefinition = (EnumerationListStatObjectFieldDefinition)enumerationListStatObjectField.StatObjectFieldDefinition;
-																					ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as enumeration item list of {1} enum", text3, enumerationListStatObjectFieldDefinition.Enumeration.Name));
+																					ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as enumeration item list of {1} enum", cellText, enumerationListStatObjectFieldDefinition.Enumeration.Name));
 																				}
 																			}
 																			else
@@ -274,14 +274,14 @@ namespace Stats.StatsEditor
 																					// The name must resolve to an existing stat, base
 																					// stats included; otherwise the field keeps its
 																					// previous value.
-																					MStatsObject mStatsObject = MStatsManager.Instance.FindStatsObjectIncludingBase(text3);
+																					MStatsObject mStatsObject = MStatsManager.Instance.FindStatsObjectIncludingBase(cellText);
 																					if (mStatsObject != null)
 																					{
-																						((StatReferenceStatObjectField)statObjectField).StatObjectName = text3;
+																						((StatReferenceStatObjectField)statObjectField).StatObjectName = cellText;
 																					}
 																					else
 																					{
-																						ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as stat reference. Stat object with name '{1}' doesn't exist", text3, text3));
+																						ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as stat reference. Stat object with name '{1}' doesn't exist", cellText, cellText));
 																					}
 																				}
 																				else
@@ -291,10 +291,10 @@ namespace Stats.StatsEditor
 																						// A missing "#" is added, so "FF0000" becomes
 																						// "#FF0000". The converted Color is stored through
 																						// ToString, which gives "#FFFF0000" for that input.
-																						string text4 = text3.StartsWith("#") ? text3 : string.Format("#{0}", text3);
+																						string colorText = cellText.StartsWith("#") ? cellText : string.Format("#{0}", cellText);
 																						try
 																						{
-																							((ColorStatObjectField)statObjectField).Value = System.Windows.Media.ColorConverter.ConvertFromString(text4).ToString();
+																							((ColorStatObjectField)statObjectField).Value = System.Windows.Media.ColorConverter.ConvertFromString(colorText).ToString();
 																							// The continue moves straight to the next cell, so a
 																							// colour cell never reaches the comment-field check
 																							// below, whether it converted or not.
@@ -302,13 +302,13 @@ namespace Stats.StatsEditor
 																						}
 																						catch (Exception)
 																						{
-																							ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as color.", text3));
+																							ToolFramework.Instance.MessageService.PostErrorMessage(string.Format("The cell content {0} cannot be interpret as color.", cellText));
 																							continue;
 																						}
 																					}
 																					if (statObjectField is CommentStatObjectField)
 																					{
-																						((CommentStatObjectField)statObjectField).Value = AdjustValueToFieldLength(text3, 2048);
+																						((CommentStatObjectField)statObjectField).Value = AdjustValueToFieldLength(cellText, 2048);
 																					}
 																				}
 																			}
@@ -333,7 +333,7 @@ namespace Stats.StatsEditor
 								stats.Container.Items.Add(statObject.Name, statObject);
 								statObject.Owner = stats.Container;
 							}
-							text2 = textReader.ReadLine();
+							rowText = textReader.ReadLine();
 						}
 					}
 					catch (Exception ex)
@@ -372,10 +372,10 @@ namespace Stats.StatsEditor
 
 		public void Copy(StatObjectDefinition definition, IEnumerable<StatObject> statItems)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			TextWriter textWriter = new StringWriter(stringBuilder);
-			StringBuilder stringBuilder2 = new StringBuilder();
-			TextWriter textWriter2 = new StringWriter(stringBuilder2);
+			StringBuilder xmlBuilder = new StringBuilder();
+			TextWriter xmlWriter = new StringWriter(xmlBuilder);
+			StringBuilder excelBuilder = new StringBuilder();
+			TextWriter excelWriter = new StringWriter(excelBuilder);
 			try
 			{
 				Stats.StatsDataModel.Stats.Stats stats = new Stats.StatsDataModel.Stats.Stats(null)
@@ -386,10 +386,10 @@ namespace Stats.StatsEditor
 				{
 					stats.Container.Items.Add(item.Name, item);
 				});
-				stats.Save().Save(textWriter);
-				new StatsToExcelCompiler(stats, SettingsManager.Instance.UserConfig.CopyFieldNames).Compile(textWriter2);
-				string data = stringBuilder.ToString();
-				string text = stringBuilder2.ToString();
+				stats.Save().Save(xmlWriter);
+				new StatsToExcelCompiler(stats, SettingsManager.Instance.UserConfig.CopyFieldNames).Compile(excelWriter);
+				string data = xmlBuilder.ToString();
+				string text = excelBuilder.ToString();
 				DataObject dataObject = new DataObject();
 				// Both formats hold the same records, so a paste back into the editor can use
 				// either one.
@@ -405,13 +405,13 @@ namespace Stats.StatsEditor
 			}
 			finally
 			{
-				if (textWriter != null)
+				if (xmlWriter != null)
 				{
-					textWriter.Dispose();
+					xmlWriter.Dispose();
 				}
-				if (textWriter2 != null)
+				if (excelWriter != null)
 				{
-					textWriter2.Dispose();
+					excelWriter.Dispose();
 				}
 			}
 		}

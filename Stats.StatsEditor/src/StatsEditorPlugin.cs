@@ -123,7 +123,7 @@ namespace Stats.StatsEditor
             }
         }
 
-        public override void OnModuleLoaded(object A_0, EventArgs A_1)
+        public override void OnModuleLoaded(object sender, EventArgs e)
         {
             StatEditorViewModel?.ReloadProjects();
         }
