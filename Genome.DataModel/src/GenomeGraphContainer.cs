@@ -37,7 +37,7 @@ namespace Genome.DataModel
         {
             get
             {
-                return Children.SelectMany(g => g.ThisAndDescendants.Select(g1 => (GenomeGraph)g1)).ToList();
+                return Children.SelectMany(g => g.ThisAndDescendants.Select(descendant => (GenomeGraph)descendant)).ToList();
             }
         }
 

@@ -97,12 +97,12 @@ namespace Genome.DataModel
                 return new GraphItemDescriptor(name, nameType, category, variable);
             }
 
-            string name0 = string.Format("Get {0}", variable.Name.SeparateBySpaces());
-            // Same lookup restricted to get node types. An unmapped variable type makes nameType0
+            string getterName = string.Format("Get {0}", variable.Name.SeparateBySpaces());
+            // Same lookup restricted to get node types. An unmapped variable type makes getterNodeType
             // null, and the category lookup below throws.
-            Type nameType0 = GetSetNodeTypeToVariableTypeMap.FirstOrDefault(mapEntry => mapEntry.Value == variable.GetType() && typeof(Genome.DataModel.CommonGraph.Nodes.Variables.GetNode).IsAssignableFrom(mapEntry.Key)).Key;
-            string category0 = GetNodeDescriptorCategory(nameType0);
-            return new GraphItemDescriptor(name0, nameType0, category0, variable);
+            Type getterNodeType = GetSetNodeTypeToVariableTypeMap.FirstOrDefault(mapEntry => mapEntry.Value == variable.GetType() && typeof(Genome.DataModel.CommonGraph.Nodes.Variables.GetNode).IsAssignableFrom(mapEntry.Key)).Key;
+            string getterCategory = GetNodeDescriptorCategory(getterNodeType);
+            return new GraphItemDescriptor(getterName, getterNodeType, getterCategory, variable);
         }
 
         /// <summary>Returns an enumerable of all applicable contexts for a specific graph item type.</summary>

@@ -192,8 +192,8 @@ namespace Genome.DataModel.AnimGraph.Nodes.Blends
                 return BlendTimes[index];
             }
 
-            int index2 = BlendTimes.IndexOf((FloatInputSocket)socket);
-            return BlendPoses[index2];
+            int timeIndex = BlendTimes.IndexOf((FloatInputSocket)socket);
+            return BlendPoses[timeIndex];
         }
 
         /// <summary>

@@ -269,8 +269,8 @@ namespace Genome.DataModel.AnimGraph.Nodes.Blends
                 return BlendWeights[index];
             }
 
-            int index2 = BlendWeights.IndexOf((FloatInputSocket)socket);
-            return BlendPoses[index2];
+            int weightIndex = BlendWeights.IndexOf((FloatInputSocket)socket);
+            return BlendPoses[weightIndex];
         }
 
         public bool CanRemoveSocket(Socket socket)
