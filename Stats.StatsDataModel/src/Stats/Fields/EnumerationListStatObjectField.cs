@@ -89,12 +89,12 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute xAttribute = item.Attribute((XName)"enumeration_type_name");
-				if (xAttribute == null)
+				XAttribute enumerationTypeAttribute = item.Attribute((XName)"enumeration_type_name");
+				if (enumerationTypeAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because enumeration type name attribute is missing");
 				}
-				if (Enumeration.Name != xAttribute.Value)
+				if (Enumeration.Name != enumerationTypeAttribute.Value)
 				{
 					throw new InvalidDataException("Cannot load stats because enumeration type name attribute is invalid");
 				}

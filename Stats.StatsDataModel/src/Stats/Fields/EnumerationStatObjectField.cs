@@ -69,23 +69,23 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute xAttribute = item.Attribute((XName)enumerationTypeNameTag);
-				if (xAttribute == null)
+				XAttribute enumerationTypeAttribute = item.Attribute((XName)enumerationTypeNameTag);
+				if (enumerationTypeAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because enumeration type name attribute is missing");
 				}
 				// The name must match, so indexes saved for one enumeration are not read against
 				// another.
-				if (Enumeration.Name != xAttribute.Value)
+				if (Enumeration.Name != enumerationTypeAttribute.Value)
 				{
 					throw new InvalidDataException("Cannot load stats because enumeration type name attribute is invalid");
 				}
-				XAttribute xAttribute2 = item.Attribute((XName)valueTag);
-				if (xAttribute2 == null)
+				XAttribute valueAttribute = item.Attribute((XName)valueTag);
+				if (valueAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because value attribute is missing");
 				}
-				if (!int.TryParse(xAttribute2.Value, out var result))
+				if (!int.TryParse(valueAttribute.Value, out var result))
 				{
 					throw new InvalidDataException("Cannot load stats because enumeration index is invalid");
 				}

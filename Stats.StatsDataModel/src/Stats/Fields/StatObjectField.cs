@@ -76,27 +76,27 @@ namespace Stats.StatsDataModel.Stats.Fields
 			{
 				throw new InvalidDataException("Cannot load stats because item is invalid");
 			}
-			XAttribute xAttribute = item.Attribute((XName)NameTag);
-			if (xAttribute == null)
+			XAttribute nameAttribute = item.Attribute((XName)NameTag);
+			if (nameAttribute == null)
 			{
 				throw new InvalidDataException("Cannot load stats because name attribute is missing");
 			}
-			Name = xAttribute.Value;
-			XAttribute xAttribute2 = item.Attribute((XName)DefinitionTypeTag);
-			if (xAttribute2 == null)
+			Name = nameAttribute.Value;
+			XAttribute typeAttribute = item.Attribute((XName)DefinitionTypeTag);
+			if (typeAttribute == null)
 			{
 				throw new InvalidDataException("Cannot load stats because type attribute is missing");
 			}
 			// The type attribute must equal the definition class name, so a field saved under one
 			// definition type can't load into another.
-			if (xAttribute2.Value != StatObjectFieldDefinition.GetType().Name)
+			if (typeAttribute.Value != StatObjectFieldDefinition.GetType().Name)
 			{
 				throw new InvalidDataException("Cannot load stats because type attribute is invalid");
 			}
-			XAttribute xAttribute3 = item.Attribute((XName)IsInheritedValueClearedTag);
+			XAttribute clearedAttribute = item.Attribute((XName)IsInheritedValueClearedTag);
 			// A missing attribute means false, but a value that is not "true" or "false" makes
 			// bool.Parse throw.
-			IsInheritedValueCleared = xAttribute3 != null && bool.Parse(xAttribute3.Value);
+			IsInheritedValueCleared = clearedAttribute != null && bool.Parse(clearedAttribute.Value);
 			Color = item.Attribute((XName)colorTag)?.Value ?? string.Empty;
 			return this;
 		}
