@@ -53,14 +53,11 @@ namespace Stats.StatsDataModel.Stats.Fields
 			// and clears the list.
 			IEnumerable<EnumerationItem> enumerable = stringValue.Split(new char[1] { Separator }).Where((string item) => !string.IsNullOrWhiteSpace(item)).Select(delegate(string value)
 			{
-				IEnumerable<EnumerationItem> items = Enumeration.Items.Items;
-				Func<EnumerationItem, bool> predicate = (EnumerationItem item) => item.Value == value.Trim();
-				return items.FirstOrDefault(predicate);
+				return Enumeration.Items.Items.FirstOrDefault((EnumerationItem item) => item.Value == value.Trim());
 			});
-			Func<EnumerationItem, bool> predicate2 = (EnumerationItem item) => item == null;
 			// Any unknown value rejects the whole input and leaves Items untouched. The query runs
 			// again below, so Items is filled from a second lookup.
-			if (enumerable.Any(predicate2))
+			if (enumerable.Any((EnumerationItem item) => item == null))
 			{
 				return false;
 			}
@@ -89,7 +86,7 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute enumerationTypeAttribute = item.Attribute((XName)"enumeration_type_name");
+				XAttribute enumerationTypeAttribute = item.Attribute(enumerationTypeNameTag);
 				if (enumerationTypeAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because enumeration type name attribute is missing");
@@ -98,7 +95,7 @@ namespace Stats.StatsDataModel.Stats.Fields
 				{
 					throw new InvalidDataException("Cannot load stats because enumeration type name attribute is invalid");
 				}
-				XAttribute value = item.Attribute((XName)valueTag);
+				XAttribute value = item.Attribute(valueTag);
 				if (value == null)
 				{
 					throw new InvalidDataException("Cannot load stats because value attribute is missing");

@@ -69,7 +69,7 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute enumerationTypeAttribute = item.Attribute((XName)enumerationTypeNameTag);
+				XAttribute enumerationTypeAttribute = item.Attribute(enumerationTypeNameTag);
 				if (enumerationTypeAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because enumeration type name attribute is missing");
@@ -80,7 +80,7 @@ namespace Stats.StatsDataModel.Stats.Fields
 				{
 					throw new InvalidDataException("Cannot load stats because enumeration type name attribute is invalid");
 				}
-				XAttribute valueAttribute = item.Attribute((XName)valueTag);
+				XAttribute valueAttribute = item.Attribute(valueTag);
 				if (valueAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because value attribute is missing");
@@ -106,12 +106,9 @@ namespace Stats.StatsDataModel.Stats.Fields
 				return null;
 			}
 			XElement xElement = base.Save();
-			XElement xElement2 = xElement;
-			XName name = valueTag;
-			EnumerationItem value = Value;
 			// With no item selected, only a cleared inherited value reaches this point, and the
 			// index is written as an empty string.
-			xElement2.Add(new XAttribute(name, value?.Index.ToString() ?? string.Empty), new XAttribute(enumerationTypeNameTag, Enumeration.Name));
+			xElement.Add(new XAttribute(valueTag, Value?.Index.ToString() ?? string.Empty), new XAttribute(enumerationTypeNameTag, Enumeration.Name));
 			return xElement;
 		}
 

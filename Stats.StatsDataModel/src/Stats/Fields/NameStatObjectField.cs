@@ -63,7 +63,7 @@ namespace Stats.StatsDataModel.Stats.Fields
 		public override StatObjectField Load(XElement item)
 		{
 			base.Load(item);
-			XAttribute xAttribute = item.Attribute((XName)valueTag);
+			XAttribute xAttribute = item.Attribute(valueTag);
 			if (xAttribute == null)
 			{
 				throw new InvalidDataException("Cannot load stats because value attribute is missing");

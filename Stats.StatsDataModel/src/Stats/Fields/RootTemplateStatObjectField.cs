@@ -41,7 +41,7 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute xAttribute = item.Attribute((XName)valueTag);
+				XAttribute xAttribute = item.Attribute(valueTag);
 				if (xAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because value attribute is missing");

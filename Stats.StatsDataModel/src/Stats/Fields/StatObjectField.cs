@@ -76,13 +76,13 @@ namespace Stats.StatsDataModel.Stats.Fields
 			{
 				throw new InvalidDataException("Cannot load stats because item is invalid");
 			}
-			XAttribute nameAttribute = item.Attribute((XName)NameTag);
+			XAttribute nameAttribute = item.Attribute(NameTag);
 			if (nameAttribute == null)
 			{
 				throw new InvalidDataException("Cannot load stats because name attribute is missing");
 			}
 			Name = nameAttribute.Value;
-			XAttribute typeAttribute = item.Attribute((XName)DefinitionTypeTag);
+			XAttribute typeAttribute = item.Attribute(DefinitionTypeTag);
 			if (typeAttribute == null)
 			{
 				throw new InvalidDataException("Cannot load stats because type attribute is missing");
@@ -93,17 +93,17 @@ namespace Stats.StatsDataModel.Stats.Fields
 			{
 				throw new InvalidDataException("Cannot load stats because type attribute is invalid");
 			}
-			XAttribute clearedAttribute = item.Attribute((XName)IsInheritedValueClearedTag);
+			XAttribute clearedAttribute = item.Attribute(IsInheritedValueClearedTag);
 			// A missing attribute means false, but a value that is not "true" or "false" makes
 			// bool.Parse throw.
 			IsInheritedValueCleared = clearedAttribute != null && bool.Parse(clearedAttribute.Value);
-			Color = item.Attribute((XName)colorTag)?.Value ?? string.Empty;
+			Color = item.Attribute(colorTag)?.Value ?? string.Empty;
 			return this;
 		}
 
 		public virtual XElement Save()
 		{
-			XElement xElement = new XElement((XName)Tag, new object[2]
+			XElement xElement = new XElement(Tag, new object[2]
 			{
 				new XAttribute(NameTag, Name),
 				new XAttribute(DefinitionTypeTag, StatObjectFieldDefinition.GetType().Name)

@@ -65,8 +65,8 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute keyAttribute = item.Attribute((XName)keyTag);
-				XAttribute valueAttribute = item.Attribute((XName)valueTag);
+				XAttribute keyAttribute = item.Attribute(keyTag);
+				XAttribute valueAttribute = item.Attribute(valueTag);
 				if (keyAttribute == null || valueAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because key or value attribute is missing");
