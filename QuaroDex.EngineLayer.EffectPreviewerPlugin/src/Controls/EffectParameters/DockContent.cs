@@ -160,11 +160,11 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters {
         #region Private
 
         private void UpdateLayout() {
-            var y1 = splitter.SplitterDistance - splitter.SplitterWidth / 2;
-            var width = ClientRectangle.Width - 19 - splitter.SplitterWidth - splitter.SplitterWidth / 2 - y1;
+            var namesWidth = splitter.SplitterDistance - splitter.SplitterWidth / 2;
+            var width = ClientRectangle.Width - 19 - splitter.SplitterWidth - splitter.SplitterWidth / 2 - namesWidth;
             namesList.Left = splitter.Panel1.ClientRectangle.Left + 3;
             namesList.Top = 0;
-            namesList.Width = y1;
+            namesList.Width = namesWidth;
             namesList.Height = splitter.Panel1.ClientRectangle.Height;
             valuesList.Left = splitter.Panel2.ClientRectangle.Left;
             valuesList.Top = 0;
@@ -329,20 +329,20 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters {
         }
 
         private void UpdateLayout() {
-            var num1 = View != null ? View.ExpandableListScrollOffset : 0;
-            var num2 = ClientRectangle.Top - num1;
+            var scrollOffset = View != null ? View.ExpandableListScrollOffset : 0;
+            var top = ClientRectangle.Top - scrollOffset;
             var first = true;
             items.ForEach(item => {
                 if (item.IsComponent) {
                     if (!first) {
-                        num2 += 5;
+                        top += 5;
                     } else {
                         first = false;
                     }
                 }
 
-                item.Bounds = new Rectangle(ClientRectangle.Left + 3, num2, ClientRectangle.Width - 3 - 3, 18);
-                num2 += 19;
+                item.Bounds = new Rectangle(ClientRectangle.Left + 3, top, ClientRectangle.Width - 3 - 3, 18);
+                top += 19;
             });
         }
 
