@@ -34,7 +34,7 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters {
             Controls.Add(splitter);
             splitter.Panel1MinSize = 0x28;
             splitter.Panel2MinSize = 0x3b;
-            splitter.SplitterDistance = splitter.Width - 80 - 19;
+            splitter.SplitterDistance = splitter.Width - ValuesListDesirableWidth - ScrollBarWidth;
             splitter.SplitterWidth = 4;
             splitter.Panel1.BackColor = StyleManager.CurrentStyle.EffectBackColor;
             splitter.Panel2.BackColor = StyleManager.CurrentStyle.EffectEditorBackColor;
@@ -111,7 +111,7 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters {
         }
 
         protected override void OnShown(EventArgs e) {
-            splitter.SplitterDistance = splitter.Width - 80 - 19;
+            splitter.SplitterDistance = splitter.Width - ValuesListDesirableWidth - ScrollBarWidth;
             UpdateControl();
             base.OnShown(e);
         }
@@ -161,8 +161,8 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters {
 
         private void UpdateLayout() {
             var namesWidth = splitter.SplitterDistance - splitter.SplitterWidth / 2;
-            var width = ClientRectangle.Width - 19 - splitter.SplitterWidth - splitter.SplitterWidth / 2 - namesWidth;
-            namesList.Left = splitter.Panel1.ClientRectangle.Left + 3;
+            var width = ClientRectangle.Width - ScrollBarWidth - splitter.SplitterWidth - splitter.SplitterWidth / 2 - namesWidth;
+            namesList.Left = splitter.Panel1.ClientRectangle.Left + NamesLeftOffset;
             namesList.Top = 0;
             namesList.Width = namesWidth;
             namesList.Height = splitter.Panel1.ClientRectangle.Height;
@@ -170,9 +170,9 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters {
             valuesList.Top = 0;
             valuesList.Width = width;
             valuesList.Height = splitter.Panel2.ClientRectangle.Height;
-            scrollBar.Left = splitter.Panel2.ClientRectangle.Right - 19;
+            scrollBar.Left = splitter.Panel2.ClientRectangle.Right - ScrollBarWidth;
             scrollBar.Top = 0;
-            scrollBar.Width = 19;
+            scrollBar.Width = ScrollBarWidth;
             scrollBar.Height = splitter.Panel2.ClientRectangle.Height;
             if (namesList.ClientSize.Height < namesList.ContentHeight) {
                 scrollBar.Enabled = true;
@@ -335,20 +335,20 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters {
             items.ForEach(item => {
                 if (item.IsComponent) {
                     if (!first) {
-                        top += 5;
+                        top += ValueListItemBottomOffset;
                     } else {
                         first = false;
                     }
                 }
 
-                item.Bounds = new Rectangle(ClientRectangle.Left + 3, top, ClientRectangle.Width - 3 - 3, 18);
+                item.Bounds = new Rectangle(ClientRectangle.Left + LeftMargin, top, ClientRectangle.Width - LeftMargin - RightMargin, ItemHeight);
                 top += 19;
             });
         }
 
         private void ClearAllControls() {
             foreach (var control in Controls.Cast<Control>().ToArray()) {
-                ((Control) control).Dispose();
+                control.Dispose();
             }
 
             Controls.Clear();
