@@ -113,7 +113,7 @@ namespace QuaroDex.DataLayer.Module
                     pair =>
                     pair.Value.IsEnabledForComponent(Component.Name) && pair.Value.Required &&
                     pair.Value.CanCreateModule(Component) &&
-                    ModulesWithId.All(pair2 => pair2.Key != pair.Value.Id)).Select(
+                    ModulesWithId.All(existing => existing.Key != pair.Value.Id)).Select(
                         pair =>
                         new KeyValuePair<Guid, Module>(
                             pair.Value.Id, pair.Value.CreateModule(this.Component).InitializeAttributes())));

@@ -42,11 +42,11 @@ namespace QuaroDex.DataLayer.Module
             get
             {
                 var allAttributeDefinitions = new List<ModuleAttributeDefinition>();
-                foreach (Dictionary<Guid, ModuleAttributeDefinition> current in ModuleAttributeDefinitions.Values)
+                foreach (Dictionary<Guid, ModuleAttributeDefinition> definitionsById in ModuleAttributeDefinitions.Values)
                 {
-                    foreach (ModuleAttributeDefinition current2 in current.Values)
+                    foreach (ModuleAttributeDefinition attributeDefinition in definitionsById.Values)
                     {
-                        allAttributeDefinitions.Add(current2);
+                        allAttributeDefinitions.Add(attributeDefinition);
                     }
                 }
                 return allAttributeDefinitions;

@@ -54,7 +54,7 @@ namespace QuaroDex.DataLayer.Property.Data
         public override string ToString()
         {
             // Aggregate is seeded with an empty string, so no channels yields an empty string.
-            return Channels.Select(c => c.ToString()).Aggregate(String.Empty, (str1, str2) => str1 + str2) ?? String.Empty;
+            return Channels.Select(c => c.ToString()).Aggregate(String.Empty, (text, channelText) => text + channelText) ?? String.Empty;
         }
 
         public override bool Equals(object obj)
