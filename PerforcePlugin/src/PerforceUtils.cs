@@ -131,14 +131,14 @@ namespace PerforcePlugin
 				return new List<BelraLor.VersionControl.FileVersionInfo>();
 			}
             List<BelraLor.VersionControl.FileVersionInfo> versions = new List<BelraLor.VersionControl.FileVersionInfo>();
-            foreach (var h1 in history)
+            foreach (var revision in history)
             {
                 FileVersionInfo ver = new FileVersionInfo();
-                ver.ChangelistId = h1.ChangelistId;
-                ver.Description = h1.Description;
-                ver.SubmitDate = h1.Date;
-                ver.SubmittedBy = h1.UserName;
-                ver.VersionNumber = h1.Revision;
+                ver.ChangelistId = revision.ChangelistId;
+                ver.Description = revision.Description;
+                ver.SubmitDate = revision.Date;
+                ver.SubmittedBy = revision.UserName;
+                ver.VersionNumber = revision.Revision;
                 versions.Add(ver);
             }
             return versions;
