@@ -276,10 +276,10 @@ namespace WorldOutlinerPlugin.WorldOutliner.Commands
                                 {
                                     // Points are removed on a reversed copy, last first, so the
                                     // stored order stays intact for re-adding.
-                                    var sps2 = sps.ToList();
-                                    sps2.Reverse();
+                                    var reversedPoints = sps.ToList();
+                                    reversedPoints.Reverse();
 
-                                    sps2.ForEach(sp => sp.RemoveFromSpline());
+                                    reversedPoints.ForEach(sp => sp.RemoveFromSpline());
                                 }
 
                                 MLayerManager.Instance.RemoveTemplate(entity as MGameObjectTemplate);
