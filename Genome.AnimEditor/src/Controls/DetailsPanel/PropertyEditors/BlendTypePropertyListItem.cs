@@ -15,7 +15,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 		{
 			get
 			{
-				return (BlendTypeProperty)(object)property;
+				return (BlendTypeProperty)property;
 			}
 		}
 

@@ -113,7 +113,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 			this.comboBox.LostFocus -= new EventHandler(this.LostFocus);
 			// No selection means nothing is committed, but the combo box is still removed.
 			if (this.comboBox.SelectedItem != null)
-				this.OnValueCommited((object) ((EnumerationProperty.Item) this.comboBox.SelectedItem).Value);
+				this.OnValueCommited(((EnumerationProperty.Item) this.comboBox.SelectedItem).Value);
 			this.DeleteComboBox();
 		}
 

@@ -20,7 +20,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 
         protected override void OnValueCommited(object value)
         {
-            ShortNameReferenceProperty shortNameProperty = (ShortNameReferenceProperty)(object)property;
+            ShortNameReferenceProperty shortNameProperty = (ShortNameReferenceProperty)property;
             DataModel.ShortNames.ShortNameReference newReference = (DataModel.ShortNames.ShortNameReference)value;
             // Compares references, not values, so a null pick or re-selecting the current instance
             // issues no command; only a different instance goes through the undoable command.

@@ -20,7 +20,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 
         protected override void OnValueCommited(object value)
         {
-            ShortNameProperty shortNameProperty = (ShortNameProperty)(object)property;
+            ShortNameProperty shortNameProperty = (ShortNameProperty)property;
             DataModel.ShortNames.ShortName newRelation = (DataModel.ShortNames.ShortName)value;
             // Identity comparison through object: a null pick is ignored, and picking the current
             // instance issues no command.
