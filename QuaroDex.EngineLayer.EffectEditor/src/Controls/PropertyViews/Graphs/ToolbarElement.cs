@@ -174,7 +174,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                     {
                         // Assumes the plot is hosted directly in an AttributeList; any other host
                         // makes this cast throw.
-                        AttributeList editor = (AttributeList)(object)Parent.Parent;
+                        AttributeList editor = (AttributeList)Parent.Parent;
                         editor.EffectView.EffectDoc.Commands.Do(
                             new ChangeKeyFrameTimeAndValue(Parent.SelectedChannel, Parent.SelectedKeyFrame, time, Parent.SelectedKeyFrame.Value));
                     }
@@ -204,7 +204,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                     value = MathHelper.Clamp(value, Parent.MinValue, Parent.MaxValue);
                     if (!MathHelper.FloatEqual(value, Parent.SelectedKeyFrame.Value, 0.00001f))
                     {
-                        AttributeList editor = (AttributeList)(object)Parent.Parent;
+                        AttributeList editor = (AttributeList)Parent.Parent;
                         editor.EffectView.EffectDoc.Commands.Do(
                             new ChangeKeyFrameTimeAndValue(Parent.SelectedChannel, Parent.SelectedKeyFrame, Parent.SelectedKeyFrame.Time, value));
                     }
@@ -273,7 +273,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                     if (!MathHelper.FloatEqual(direction.X, prevKeyFrame.Time, 0.001f)
                         || !MathHelper.FloatEqual(direction.Y, prevKeyFrame.Value, 0.001f))
                     {
-                        AttributeList editor = (AttributeList)(object)Parent.Parent;
+                        AttributeList editor = (AttributeList)Parent.Parent;
                         editor.EffectView.EffectDoc.Commands.Do(
                             new ChangeKeyFrameTimeAndValue(rampChannel, prevKeyFrame, direction.X, direction.Y));
                     }
@@ -388,7 +388,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             {
                 throw new System.NullReferenceException("Parent.SelectedChannel");
             }
-            AttributeList editor = (AttributeList)(object)Parent.Parent;
+            AttributeList editor = (AttributeList)Parent.Parent;
             editor.EffectView.EffectDoc.Commands.Do(
                 new ChangeRampChannelTypeCommand(Parent.SelectedChannel, RampChannelType.Linear));
         }
@@ -398,7 +398,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             {
                 throw new System.NullReferenceException("Parent.SelectedChannel");
             }
-            AttributeList editor = (AttributeList)(object)Parent.Parent;
+            AttributeList editor = (AttributeList)Parent.Parent;
             editor.EffectView.EffectDoc.Commands.Do(
                 new ChangeRampChannelTypeCommand(Parent.SelectedChannel, RampChannelType.Spline));
         }
@@ -408,7 +408,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             {
                 throw new System.NullReferenceException("Parent.SelectedChannel");
             }
-            AttributeList editor = (AttributeList)(object)Parent.Parent;
+            AttributeList editor = (AttributeList)Parent.Parent;
             editor.EffectView.EffectDoc.Commands.Do(
                 new ChangeRampChannelTypeCommand(Parent.SelectedChannel, RampChannelType.FreeTangentSpline));
         }
