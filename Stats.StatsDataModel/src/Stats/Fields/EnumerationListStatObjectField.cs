@@ -51,18 +51,18 @@ namespace Stats.StatsDataModel.Stats.Fields
 		{
 			// Blank pieces are dropped, so "a;;b" and "" parse. An empty string parses to no items
 			// and clears the list.
-			IEnumerable<EnumerationItem> enumerable = stringValue.Split(new char[1] { Separator }).Where((string item) => !string.IsNullOrWhiteSpace(item)).Select(delegate(string value)
+			IEnumerable<EnumerationItem> parsedItems = stringValue.Split(new char[1] { Separator }).Where((string item) => !string.IsNullOrWhiteSpace(item)).Select(delegate(string value)
 			{
 				return Enumeration.Items.Items.FirstOrDefault((EnumerationItem item) => item.Value == value.Trim());
 			});
 			// Any unknown value rejects the whole input and leaves Items untouched. The query runs
 			// again below, so Items is filled from a second lookup.
-			if (enumerable.Any((EnumerationItem item) => item == null))
+			if (parsedItems.Any((EnumerationItem item) => item == null))
 			{
 				return false;
 			}
 			Items.Clear();
-			Items.AddRange(enumerable);
+			Items.AddRange(parsedItems);
 			return true;
 		}
 

@@ -53,8 +53,8 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute xAttribute = item.Attribute(valueTag);
-				if (xAttribute == null)
+				XAttribute valueAttribute = item.Attribute(valueTag);
+				if (valueAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because value attribute is missing");
 				}
@@ -62,7 +62,7 @@ namespace Stats.StatsDataModel.Stats.Fields
 				NumberStyles @float = NumberStyles.Float;
 				// Unlike the integer field, an empty value attribute fails to parse here and
 				// throws.
-				Value = (double.TryParse(xAttribute.Value, @float, CultureInfo.InvariantCulture, out result) ? new double?(result) : throw new InvalidDataException("Cannot load stats because value attribute is invalid"));
+				Value = (double.TryParse(valueAttribute.Value, @float, CultureInfo.InvariantCulture, out result) ? new double?(result) : throw new InvalidDataException("Cannot load stats because value attribute is invalid"));
 			}
 			return this;
 		}

@@ -55,16 +55,16 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute xAttribute = item.Attribute(valueTag);
-				if (xAttribute == null)
+				XAttribute valueAttribute = item.Attribute(valueTag);
+				if (valueAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because value attribute is missing");
 				}
 				// An empty attribute, as Save writes when the value is cleared, leaves Value null
 				// instead of failing.
-				if (!string.IsNullOrEmpty(xAttribute.Value))
+				if (!string.IsNullOrEmpty(valueAttribute.Value))
 				{
-					int num = int.TryParse(xAttribute.Value, out var result) ? result : throw new InvalidDataException("Cannot load stats because value attribute is invalid");
+					int num = int.TryParse(valueAttribute.Value, out var result) ? result : throw new InvalidDataException("Cannot load stats because value attribute is invalid");
 					Value = num;
 				}
 			}

@@ -63,18 +63,18 @@ namespace Stats.StatsDataModel.Stats.Fields
 		public override StatObjectField Load(XElement item)
 		{
 			base.Load(item);
-			XAttribute xAttribute = item.Attribute(valueTag);
-			if (xAttribute == null)
+			XAttribute valueAttribute = item.Attribute(valueTag);
+			if (valueAttribute == null)
 			{
 				throw new InvalidDataException("Cannot load stats because value attribute is missing");
 			}
 			// A name is required, so empty attributes are rejected even though Clear and TryParse
 			// can leave the name empty.
-			if (string.IsNullOrEmpty(xAttribute.Value))
+			if (string.IsNullOrEmpty(valueAttribute.Value))
 			{
 				throw new InvalidDataException("Cannot load stats because value attribute is empty");
 			}
-			StatObjectName = xAttribute.Value;
+			StatObjectName = valueAttribute.Value;
 			return this;
 		}
 

@@ -41,16 +41,16 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute xAttribute = item.Attribute(valueTag);
-				if (xAttribute == null)
+				XAttribute valueAttribute = item.Attribute(valueTag);
+				if (valueAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because value attribute is missing");
 				}
 				// An empty attribute leaves Id null, matching what Save writes for a cleared
 				// value.
-				if (!string.IsNullOrEmpty(xAttribute.Value))
+				if (!string.IsNullOrEmpty(valueAttribute.Value))
 				{
-					Id = (Guid.TryParse(xAttribute.Value, out var result) ? result : throw new InvalidDataException("Cannot load stats because value attribute is invalid"));
+					Id = (Guid.TryParse(valueAttribute.Value, out var result) ? result : throw new InvalidDataException("Cannot load stats because value attribute is invalid"));
 				}
 			}
 			return this;

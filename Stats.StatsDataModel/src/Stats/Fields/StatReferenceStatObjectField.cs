@@ -40,12 +40,12 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute xAttribute = item.Attribute(valueTag);
-				if (xAttribute == null)
+				XAttribute valueAttribute = item.Attribute(valueTag);
+				if (valueAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because value attribute is missing");
 				}
-				StatObjectName = xAttribute.Value;
+				StatObjectName = valueAttribute.Value;
 			}
 			return this;
 		}

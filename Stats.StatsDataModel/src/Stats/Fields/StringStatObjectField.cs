@@ -40,12 +40,12 @@ namespace Stats.StatsDataModel.Stats.Fields
 			base.Load(item);
 			if (!IsInheritedValueCleared)
 			{
-				XAttribute xAttribute = item.Attribute(valueTag);
-				if (xAttribute == null)
+				XAttribute valueAttribute = item.Attribute(valueTag);
+				if (valueAttribute == null)
 				{
 					throw new InvalidDataException("Cannot load stats because value attribute is missing");
 				}
-				Value = xAttribute.Value;
+				Value = valueAttribute.Value;
 			}
 			return this;
 		}
