@@ -59,10 +59,9 @@ namespace Stats.StatsDataModel.Stats.Fields
 					throw new InvalidDataException("Cannot load stats because value attribute is missing");
 				}
 				double result = 0.0;
-				NumberStyles @float = NumberStyles.Float;
 				// Unlike the integer field, an empty value attribute fails to parse here and
 				// throws.
-				Value = (double.TryParse(valueAttribute.Value, @float, CultureInfo.InvariantCulture, out result) ? new double?(result) : throw new InvalidDataException("Cannot load stats because value attribute is invalid"));
+				Value = (double.TryParse(valueAttribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? new double?(result) : throw new InvalidDataException("Cannot load stats because value attribute is invalid"));
 			}
 			return this;
 		}

@@ -64,8 +64,7 @@ namespace Stats.StatsDataModel.Stats.Fields
 				// instead of failing.
 				if (!string.IsNullOrEmpty(valueAttribute.Value))
 				{
-					int num = int.TryParse(valueAttribute.Value, out var result) ? result : throw new InvalidDataException("Cannot load stats because value attribute is invalid");
-					Value = num;
+					Value = int.TryParse(valueAttribute.Value, out var result) ? result : throw new InvalidDataException("Cannot load stats because value attribute is invalid");
 				}
 			}
 			return this;
