@@ -65,9 +65,9 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters {
         #region Public
 
         public void MouseWheelHandler(Point clientPoint, int delta) {
-            var num = delta < 0 ? 57 : -57;
+            var scrollStep = delta < 0 ? 57 : -57;
             if (namesList.ClientSize.Height < namesList.ContentHeight) {
-                ScrollOffset = MathHelper.Clamp(ScrollOffset + num, 0, namesList.ContentHeight - namesList.ClientSize.Height + 2);
+                ScrollOffset = MathHelper.Clamp(ScrollOffset + scrollStep, 0, namesList.ContentHeight - namesList.ClientSize.Height + 2);
             }
         }
 
