@@ -92,7 +92,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls
 				return itemsAllowedInScroll.Sum(m => m.Bounds.Height) +
 					   (itemsAllowedInScroll.Count - 1) + // size of spaces between elements
 					   (itemsAllowedInScroll.Count(m => m.Border == ExpandableListItem.BorderStyle.Top) - 1) * 5 + // earlier calculation contain +1 for first encountered module, so subtract 1 and multiply by border length
-					   3; // top offset
+					   TopOffset; // top offset
 			}
 		}
 

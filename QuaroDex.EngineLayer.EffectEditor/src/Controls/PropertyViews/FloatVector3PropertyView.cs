@@ -152,7 +152,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
 				{
 					// Labels repeat every IconWidth + TextWidth = 68 px, so X is at +4, Y at +72
 					// and Z at +140 from the row's left edge.
-					Rectangle iconBounds = new Rectangle(new Point(this.Bounds.X + 4, this.Bounds.Y + 2), new Size(IconWidth, 14));
+					Rectangle iconBounds = new Rectangle(new Point(this.Bounds.X + LeftOffset, this.Bounds.Y + VerticalOffset), new Size(IconWidth, 14));
 					graphics.FillRectangle(brush, iconBounds);
 					graphics.DrawString("X", font, textBrush, iconBounds, sf);
 				}
@@ -160,7 +160,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
 				// Y.
 				using (Brush brush = new SolidBrush(Color.FromArgb(59, 95, 44)))
 				{
-					Rectangle iconBounds = new Rectangle(new Point(this.Bounds.X + 4 + IconWidth + TextWidth, this.Bounds.Y + 2), new Size(IconWidth, 14));
+					Rectangle iconBounds = new Rectangle(new Point(this.Bounds.X + LeftOffset + IconWidth + TextWidth, this.Bounds.Y + VerticalOffset), new Size(IconWidth, 14));
 					graphics.FillRectangle(brush, iconBounds);
 					graphics.DrawString("Y", font, textBrush, iconBounds, sf);
 				}
@@ -168,7 +168,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
 				// Z.
 				using (Brush brush = new SolidBrush(Color.FromArgb(44, 53, 95)))
 				{
-					Rectangle iconBounds = new Rectangle(new Point(this.Bounds.X + 4 + (IconWidth+TextWidth) * 2, this.Bounds.Y + 2), new Size(IconWidth, 14));
+					Rectangle iconBounds = new Rectangle(new Point(this.Bounds.X + LeftOffset + (IconWidth+TextWidth) * 2, this.Bounds.Y + VerticalOffset), new Size(IconWidth, 14));
 					graphics.FillRectangle(brush, iconBounds);
 					graphics.DrawString("Z", font, textBrush, iconBounds, sf);
 				}
