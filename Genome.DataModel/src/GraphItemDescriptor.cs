@@ -22,22 +22,22 @@ namespace Genome.DataModel
         public readonly Guid UnderlyingDependenceSourceId;
 
         public GraphItemDescriptor(string name, System.Type type, string category)
-            : this(name, type, category, (Variable)null, (CachedPose)null, Guid.Empty, Guid.Empty)
+            : this(name, type, category, null, null, Guid.Empty, Guid.Empty)
         {
         }
 
         public GraphItemDescriptor(string name, System.Type type, string category, Variable variable)
-            : this(name, type, category, variable, (CachedPose)null, Guid.Empty, Guid.Empty)
+            : this(name, type, category, variable, null, Guid.Empty, Guid.Empty)
         {
         }
 
         public GraphItemDescriptor(string name, System.Type type, string category, CachedPose pose)
-            : this(name, type, category, (Variable)null, pose, Guid.Empty, Guid.Empty)
+            : this(name, type, category, null, pose, Guid.Empty, Guid.Empty)
         {
         }
 
         public GraphItemDescriptor(string name, System.Type type, string category, Guid dependenceSourceId) 
-            : this(name, type, category, (Variable)null, (CachedPose)null, Guid.Empty, dependenceSourceId)
+            : this(name, type, category, null, null, Guid.Empty, dependenceSourceId)
         {
         }
 
@@ -48,7 +48,7 @@ namespace Genome.DataModel
         public static GraphItemDescriptor CreateAnimationItemDescriptor(string name, System.Type type, string category,
                                                                         Guid animationShortNameId)
         {
-            return new GraphItemDescriptor(name, type, category, (Variable) null, (CachedPose) null, animationShortNameId, Guid.Empty);
+            return new GraphItemDescriptor(name, type, category, null, null, animationShortNameId, Guid.Empty);
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace Genome.DataModel.CommonGraph.Nodes
 		{
 			// A new socket's index equals the current count. With three parameters the new role
 			// ends in " 3".
-			return CreateInputSocket(parameterTag + Parameters.Count) as InputSocket;
+			return CreateInputSocket(parameterTag + Parameters.Count);
 		}
 
 		public override void UpdateInputSockets()

@@ -119,7 +119,7 @@ namespace Genome.DataModel.AnimGraph.Nodes.Blends
             // category rather than a new one.
             AttachPropertiesToNode();
 
-            foreach (LayerCategoryProperty layerCategoryProperty in ((Entity)LayerSetupCategory).PropertyContainer.Properties.OfType<LayerCategoryProperty>())
+            foreach (LayerCategoryProperty layerCategoryProperty in LayerSetupCategory.PropertyContainer.Properties.OfType<LayerCategoryProperty>())
             {
                 // A layer whose Id is not among the source's blend poses makes the dictionary
                 // throw.

@@ -73,7 +73,7 @@ namespace Genome.DataModel.EventGraph.Nodes.Events
             {
                 // Looks up the description by the first space-separated word of the role; returns
                 // null if the resource manager or the key is missing.
-                return SocketsTextDescriptions.ResourceManager?.GetString((s.FullRole.Split(' ') as string[])[0]);
+                return SocketsTextDescriptions.ResourceManager?.GetString(s.FullRole.Split(' ')[0]);
             }
 
             return base.GetSocketDescription(s);
