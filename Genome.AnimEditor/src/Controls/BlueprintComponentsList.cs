@@ -379,7 +379,7 @@ namespace Genome.AnimEditor.Controls
 
         private Point lastMouseClickedPosition;
 
-        public BaseAnimationBlueprintDocument Document => (ActiveView as BaseAnimationBlueprintView)?.WorkingDocument as BaseAnimationBlueprintDocument;
+        public BaseAnimationBlueprintDocument Document => ActiveView?.WorkingDocument as BaseAnimationBlueprintDocument;
         public BaseAnimationBlueprintView ActiveView { get; set; }
         public bool IsReadOnly => !(Document is AnimationBlueprintDocument);
         public string SearchText { get; set; } = string.Empty;

@@ -214,7 +214,7 @@ namespace Genome.AnimEditor.Controls
 			{
 				scrollBar.Enabled = true;
 				scrollBar.Maximum = itemCountCanBeHidden;
-				scrollBar.LargeChange = (int)( libraryList.ClientSize.Height / ItemHeightWithSeparator );
+				scrollBar.LargeChange = libraryList.ClientSize.Height / ItemHeightWithSeparator;
 				scrollBar.ContentSize = libraryList.ContentHeight;
 				scrollBarTablePanel.Visible = true;
 			}

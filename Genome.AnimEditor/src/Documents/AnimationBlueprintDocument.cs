@@ -292,7 +292,7 @@ namespace Genome.AnimEditor.Documents
 		/// </summary>
 		public void RenameGraph(GenomeGraph graph, string newName)
 		{
-			GraphItem owner = graph.Owner as GraphItem;
+			GraphItem owner = graph.Owner;
 			if (!graph.CanBeRenamed || owner == null || !owner.IsNameValid(newName))
 			{
 				ToolFramework.Instance.MessageService?.PostWarningMessage($"[Genome] Graph can't be renamed to \"{newName}\".");
@@ -311,7 +311,7 @@ namespace Genome.AnimEditor.Documents
 		/// </summary>
 		public void DeleteGraph(GenomeGraph graph)
 		{
-			GraphItem owner = graph.Owner as GraphItem;
+			GraphItem owner = graph.Owner;
 			if (owner == null || !owner.CanBeDeleted)
 			{
 				ToolFramework.Instance.MessageService?.PostWarningMessage($"[Genome] Graph {graph.Name} can't be deleted.");

@@ -50,7 +50,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 		public override void OnClick(Point location)
 		{
 			this.CreateControl();
-			this.parent.ShowControl((Control) this.comboBox);
+			this.parent.ShowControl(this.comboBox);
 			this.comboBox.LostFocus += new EventHandler(this.LostFocus);
 			// Opens the list at once, so one click shows the choices.
 			this.comboBox.DroppedDown = true;
@@ -87,7 +87,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 			this.comboBox.AutoSize = false;
 			this.comboBox.DisplayMember = "Name";
 			this.comboBox.ValueMember = "Value";
-			this.comboBox.Items.AddRange((object[]) Enumerable.ToArray<object>(Enumerable.Cast<object>((System.Collections.IEnumerable) this.enumerationProperty.Items)));
+			this.comboBox.Items.AddRange(Enumerable.ToArray<object>(Enumerable.Cast<object>(this.enumerationProperty.Items)));
 			this.comboBox.SelectedIndex = this.enumerationProperty.SelectedIndex;
 			this.comboBox.Focus();
 			this.comboBox.DropDownClosed += new EventHandler(this.ComboBoxOnDropDownClosed);
@@ -139,7 +139,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 			this.comboBox.LostFocus -= new EventHandler(this.LostFocus);
 			this.comboBox.DrawItem -= new DrawItemEventHandler(this.ComboBoxOnDrawItem);
 			this.comboBox.DropDownClosed -= new EventHandler(this.ComboBoxOnDropDownClosed);
-			this.parent.RemoveControl((Control) this.comboBox);
+			this.parent.RemoveControl(this.comboBox);
 			this.comboBox = null;
 		}
 
@@ -148,7 +148,7 @@ namespace Genome.AnimEditor.Controls.DetailsPanel.PropertyEditors
 			base.Draw(graphics);
 			if (this.ReadOnly)
 				return;
-			graphics.DrawImage((Image) Resources.DownArrow, new Point(this.Bounds.Width - Resources.DownArrow.Width, this.Bounds.Top));
+			graphics.DrawImage(Resources.DownArrow, new Point(this.Bounds.Width - Resources.DownArrow.Width, this.Bounds.Top));
 		}
 	}
 }

@@ -86,7 +86,7 @@ namespace Genome.AnimEditor.MVVM.ViewModels.EventGraph.Nodes.Events
             // to the undo history.
             if (this.GraphItemModel.EventValue != this.EventValue)
             {
-                ((BaseGraphViewModel)this.GraphViewModel).Document.Commands.Do(
+                this.GraphViewModel.Document.Commands.Do(
                     new ChangeGameplayEventNodeEventValueCommand(this.GraphItemModel, this.EventValue));
             }
  	        // The base commit runs after the event command, so both land in the same commit pass.

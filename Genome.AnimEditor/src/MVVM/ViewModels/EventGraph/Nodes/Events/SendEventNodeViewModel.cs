@@ -94,7 +94,7 @@ namespace Genome.AnimEditor.MVVM.ViewModels.EventGraph.Nodes.Events
             // Skipping equal values keeps empty commits out of the undo stack.
             if (GraphItemModel.EventValue != EventValue)
             {
-                ((BaseGraphViewModel)GraphViewModel).Document.Commands.Do(
+                GraphViewModel.Document.Commands.Do(
                     new ChangeSendEventNodeEventValueCommand(GraphItemModel, EventValue));
             }
 
