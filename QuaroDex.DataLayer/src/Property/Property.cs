@@ -329,7 +329,7 @@ namespace QuaroDex.DataLayer.Property
 				if (this.dataStore.ContainsKey(Guid.Empty))
 				{
 					// Clone the data from the default platform ( which is the empty guid )
-					Data.PropertyData pd = ((Data.PropertyData)this.dataStore[Guid.Empty][Guid.Empty]).Clone(this);
+					Data.PropertyData pd = this.dataStore[Guid.Empty][Guid.Empty].Clone(this);
 					levelOfDetailData.Add(Guid.Empty, pd);
 				}
 				else
