@@ -56,7 +56,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
             Color tmpColor = Color.FromArgb(255, colorKeyFrame.ValueColor);
             // The alpha comes from the key frame's Value cast to a byte, so the colour's own alpha
             // is replaced.
-            colorKeyFrame.ValueColor = Color.FromArgb((byte)((KeyFrame)colorKeyFrame).Value, color);
+            colorKeyFrame.ValueColor = Color.FromArgb((byte)colorKeyFrame.Value, color);
             color = tmpColor;
         }
         #endregion

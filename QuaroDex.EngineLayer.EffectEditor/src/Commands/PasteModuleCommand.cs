@@ -85,7 +85,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
         /// </summary>
         private void PasteModule()
         {
-            ((ComponentBase)this.component).Modules.ModulesWithId.Add(new KeyValuePair<Guid, Module>(this.module.Id, this.module));
+            this.component.Modules.ModulesWithId.Add(new KeyValuePair<Guid, Module>(this.module.Id, this.module));
 
             // A muted module keeps the component's default values, so its stored values are only
             // pushed into the component when it is not muted.
@@ -108,7 +108,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Commands
                 this.module.RestoreDefaultPropertiesInComponent();
             }
 
-            ((ComponentBase)this.component).Modules.ModulesWithId.RemoveAll(pair => pair.Value == this.module);
+            this.component.Modules.ModulesWithId.RemoveAll(pair => pair.Value == this.module);
         }
 
         #endregion

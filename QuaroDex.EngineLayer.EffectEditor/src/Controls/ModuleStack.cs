@@ -49,7 +49,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls
 					{
 						return view;
 					}
-					parentControl = (Control)parentControl.Parent;
+					parentControl = parentControl.Parent;
 				}
 				// Returns null when the control is not yet placed inside a ScrollableDocumentView;
 				// callers using View directly then fail.

@@ -209,7 +209,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
                 // step.
                 if (data.Value != value)
                 {
-                    ((UiLibrary.Views.DocumentView)this.container.View).WorkingDocument.Commands.Do(new QuaroDex.EngineLayer.EffectEditor.Commands.ModifyModuleAttributeFloatValueCommand(this.CurrentModuleAttribute,
+                    this.container.View.WorkingDocument.Commands.Do(new QuaroDex.EngineLayer.EffectEditor.Commands.ModifyModuleAttributeFloatValueCommand(this.CurrentModuleAttribute,
                         value));
                 }
             }

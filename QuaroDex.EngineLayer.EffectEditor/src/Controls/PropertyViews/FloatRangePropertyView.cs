@@ -271,7 +271,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
 				// no undo step.
 				if (values[0] != data.Lower || values[1] != data.Upper)
 				{
-					((this.container.View) as UiLibrary.Views.DocumentView).WorkingDocument.Commands.Do(new ModifyModuleAttributeFloatRangeValueCommand(this.CurrentModuleAttribute, values));
+					this.container.View.WorkingDocument.Commands.Do(new ModifyModuleAttributeFloatRangeValueCommand(this.CurrentModuleAttribute, values));
 				}
 			}
 

@@ -288,7 +288,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
 				// clamping is done for vectors.
 				if ((int) this.control.Tag == 0 && data.X != value || (int) this.control.Tag == 1 && data.Y != value || (int) this.control.Tag == 2 && data.Z != value)
 				{
-					((this.container.View) as UiLibrary.Views.DocumentView).WorkingDocument.Commands.Do(new ModifyModuleAttributeVector3ValueCommand(this.CurrentModuleAttribute, value, (int) this.control.Tag));
+					this.container.View.WorkingDocument.Commands.Do(new ModifyModuleAttributeVector3ValueCommand(this.CurrentModuleAttribute, value, (int) this.control.Tag));
 				}
 			}
 

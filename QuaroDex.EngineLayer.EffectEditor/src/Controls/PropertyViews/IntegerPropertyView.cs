@@ -169,7 +169,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
 				// no undo step.
 				if (data.Value != value)
 				{
-					((this.container.View) as UiLibrary.Views.DocumentView).WorkingDocument.Commands.Do(new ModifyModuleAttributeIntegerValueCommand(this.CurrentModuleAttribute, value));
+					this.container.View.WorkingDocument.Commands.Do(new ModifyModuleAttributeIntegerValueCommand(this.CurrentModuleAttribute, value));
 				}
 			}
 

@@ -60,7 +60,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
             // value counts as on, so a stored 5 is replaced by 0.
             IntegerPropertyData data = this.CurrentModuleAttribute.Property.GetData(PlatformManager.DefaultPlatform.Id, LodCategory.DefaultLevelOfDetailsId) as IntegerPropertyData;
 
-            ((DocumentView)this.container.View).WorkingDocument.Commands.Do(new ModifyModuleAttributeIntegerValueCommand(this.CurrentModuleAttribute, data.Value == 0 ? 1 : 0));
+            this.container.View.WorkingDocument.Commands.Do(new ModifyModuleAttributeIntegerValueCommand(this.CurrentModuleAttribute, data.Value == 0 ? 1 : 0));
 
             base.OnClick(location);
         }

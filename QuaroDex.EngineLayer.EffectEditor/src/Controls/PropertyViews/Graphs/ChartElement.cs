@@ -693,10 +693,10 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                     Vector2 verticalDir = new Vector2(0, -1);
                     // A drag exactly opposite the allowed direction, with no vertical part, gives
                     // a sign of 0 and places the handle on the key.
-                    m_DraggedControlPoint.ViewLocation = plotpoint + verticalDir * (float)Math.Sign(verticalDir.Dot(newTangent)) * length;
+                    m_DraggedControlPoint.ViewLocation = plotpoint + verticalDir * Math.Sign(verticalDir.Dot(newTangent)) * length;
                     if (m_LinkedControlPoint != null)
                     {
-                        m_LinkedControlPoint.ViewLocation = plotpoint - verticalDir * (float)Math.Sign(verticalDir.Dot(newTangent)) * length;
+                        m_LinkedControlPoint.ViewLocation = plotpoint - verticalDir * Math.Sign(verticalDir.Dot(newTangent)) * length;
                     }
                 }
 

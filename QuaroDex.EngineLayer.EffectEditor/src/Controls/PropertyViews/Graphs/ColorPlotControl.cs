@@ -232,7 +232,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                         v = MathHelper.Clamp(v, (int)Parent.Parent.DefaultMinValue, (int)Parent.Parent.DefaultMaxValue);
                         // An edit that leaves the value unchanged pushes no command onto the undo
                         // stack.
-                        if (!MathHelper.FloatEqual((float)v, KeyFrame.Value, 0.00001f))
+                        if (!MathHelper.FloatEqual(v, KeyFrame.Value, 0.00001f))
                             ((AttributeList)Parent.Parent.Parent).EffectView.EffectDoc.Commands.Do(new ChangeKeyFrameTimeAndValue(Parent.Parent.SelectedChannel, KeyFrame, t, v));
                     }
                 }

@@ -868,13 +868,13 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
 			// startTime is the visible left-edge time rounded down to a whole time unit, so major
 			// lines fall on whole units.
 			float startTime = (float)(Math.Floor((MinTime - Data.OffsetX - dragOffsetX) / unitTimeLength) * unitTimeLength);
-			float subGridLineTimeLength = unitTimeLength / (float)numberOfMinorGridLinesPerMajorGridLine;
+			float subGridLineTimeLength = unitTimeLength / numberOfMinorGridLinesPerMajorGridLine;
 			int subGridLineCounter = 0;
 			int subGridLineCount = (int)Math.Round(timeDelta / subGridLineTimeLength);
 			// This is the pixel spacing between minor lines at the current zoom, with a floor of 1
 			// px. The loop below ends only once posX passes the right edge, so this floor is what
 			// guarantees the loop stops.
-			float subOffsetX = Math.Max(ChartArea.Width * FixedFunctionPropertyData.ScaleRatios[Data.ScaleFactor] / (float)subGridLineCount, 1.0f);
+			float subOffsetX = Math.Max(ChartArea.Width * FixedFunctionPropertyData.ScaleRatios[Data.ScaleFactor] / subGridLineCount, 1.0f);
 			int xSubStart = (int)Math.Round(startTime / subGridLineTimeLength);
 			for (int i = xSubStart; ; i += 1)
 			{
@@ -1169,7 +1169,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
 			{
 				float timeDelta = MaxTime - MinTime;
 				float unitTimeLength = TimelineHelper.GetUnitTimeLength(timeDivision);
-				float subGridLineTimeLength = unitTimeLength / (float)numberOfMinorGridLinesPerMajorGridLine;
+				float subGridLineTimeLength = unitTimeLength / numberOfMinorGridLinesPerMajorGridLine;
 				int subGridLineCount = (int)Math.Round(timeDelta / subGridLineTimeLength);
 
 				float startTime = (float)(Math.Floor((MinTime - Data.OffsetX - dragOffsetX) / unitTimeLength) * unitTimeLength);
