@@ -30,7 +30,7 @@ namespace Stats.StatsCompiler.StatObject
         {
             // do this first, to set baseclass ValueAsString
             string skillTypeName = statObject.Definition.Name;
-            var nameItem = statObject.Container.Items["Name"] as StatObjectField;
+            var nameItem = statObject.Container.Items["Name"];
             // The name is written first, passing the skill type name, so the header precedes every
             // data line.
             new NameStatObjectFieldCompiler(nameItem).Compile(streamWriter, skillTypeName);
