@@ -14,7 +14,7 @@ namespace Stats.StatsEditor.Commands
         private string newValue;
 
         public ChangeBaseClassStatObjectFieldValueCommand(BaseClassStatObjectField statObjectField, string baseClassName)
-            : base($@"Change {((StatObjectField)statObjectField).Name} value")
+            : base($@"Change {statObjectField.Name} value")
         {
             if (statObjectField == null)
             {

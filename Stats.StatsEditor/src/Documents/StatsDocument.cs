@@ -411,8 +411,8 @@ namespace Stats.StatsEditor.Documents
                 {
                     // Spreadsheet rows are placed right after the current row, or from 0 when
                     // there is none; Index and VisibleIndex are advanced together, one per row.
-                    uint pasteIndex = (uint) (Stats.CurrentStatObject != null ? Stats.CurrentStatObject.Index + 1 : 0);
-                    uint pasteVisibleIndex = (uint) (Stats.CurrentStatObject != null ? Stats.CurrentStatObject.VisibleIndex + 1 : 0);
+                    uint pasteIndex = Stats.CurrentStatObject != null ? Stats.CurrentStatObject.Index + 1 : 0;
+                    uint pasteVisibleIndex = Stats.CurrentStatObject != null ? Stats.CurrentStatObject.VisibleIndex + 1 : 0;
 
                     foreach (var statObject in statsForPaste)
                     {
@@ -696,8 +696,8 @@ namespace Stats.StatsEditor.Documents
         public void InsertNewAfter(int amount = 1)
         {
             StatObject lastStatObject = GetLastSelectedStatForInsertion();
-            uint pasteIndex = (uint) (lastStatObject != null ? lastStatObject.Index + 1 : 0);
-            uint pasteVisibleIndex = (uint) (lastStatObject != null ? lastStatObject.VisibleIndex + 1 : 0);
+            uint pasteIndex = lastStatObject != null ? lastStatObject.Index + 1 : 0;
+            uint pasteVisibleIndex = lastStatObject != null ? lastStatObject.VisibleIndex + 1 : 0;
             AddNewStatAtPosition(pasteIndex, pasteVisibleIndex, amount);
         }
 
