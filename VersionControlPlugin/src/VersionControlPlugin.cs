@@ -980,7 +980,7 @@ namespace VCPlugin
         /// </summary>
         private static bool AskYesNoOnUiThread(string text)
         {
-            return (MessageBoxResult)System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(() =>
+            return System.Windows.Application.Current.Dispatcher.Invoke(new Func<MessageBoxResult>(() =>
                 BelraLor.Controls.MessageBox.Show(EditorFramework.FrameworkClass.Application.EditorWindow.Handle,
                 text, "Warning", MessageBoxButton.YesNo))) == MessageBoxResult.Yes;
         }
@@ -1943,7 +1943,7 @@ namespace VCPlugin
             if (!FileAccess.Instance.IsBuildExternal)
             {
                 ToolFramework.Instance.MessageService.PostErrorMessage("Version Control: An exception has been thrown during " +
-                    actionName + ": " + ((Exception)exception).Message + "\n\nStack Trace:\n" + ((Exception)exception).StackTrace);
+                    actionName + ": " + exception.Message + "\n\nStack Trace:\n" + exception.StackTrace);
             }
         }
 
