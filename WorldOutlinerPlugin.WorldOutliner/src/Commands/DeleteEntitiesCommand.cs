@@ -67,7 +67,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.Commands
                 if (e is GameEntity ge)
                 {
                     MSpline spline = ge.ReferencedEntity as MSpline;
-                    MSplineGizmo splineGizmo = spline?.GetGizmo() as MSplineGizmo;
+                    MSplineGizmo splineGizmo = spline?.GetGizmo();
 
                     List<MSplinePointData> sps = null;
 

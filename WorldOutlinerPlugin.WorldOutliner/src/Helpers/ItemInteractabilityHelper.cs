@@ -29,7 +29,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.Helpers
                     {
                         // Entities with no live framework object are skipped silently, as are null
                         // entries.
-                        if (((EntityController)MItemManager.Instance).Objects.TryGetValue(e.Id, out AlnoTix.Entity tfEntity))
+                        if (MItemManager.Instance.Objects.TryGetValue(e.Id, out AlnoTix.Entity tfEntity))
                         {
                             GameEntity newEntity = null;
 

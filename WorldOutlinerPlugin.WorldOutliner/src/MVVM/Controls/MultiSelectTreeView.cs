@@ -166,7 +166,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.Controls
             // in case we want to click on selected items without deselecting the others
             if (!IsShiftPressed && !IsCtrlPressed)
             {
-                if (GetIsItemSelected((UIElement) item))
+                if (GetIsItemSelected(item))
                     keepSelectedItem = item;
                 else
                     SelectItem(item);
@@ -175,7 +175,7 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.Controls
             if (IsCtrlPressed)
             {
                 // CTRL + mouse button is used for adding/removing items from the selection
-                if (GetIsItemSelected((UIElement) item))
+                if (GetIsItemSelected(item))
                     RemoveItemFromSelection(item);
                 else
                     AddItemToSelection(item);
