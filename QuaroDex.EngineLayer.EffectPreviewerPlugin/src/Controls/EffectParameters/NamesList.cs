@@ -25,15 +25,15 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Controls.EffectParameters
         {
             get
             {
-                var obj = (Control)this;
-                while (obj != null)
+                var control = (Control)this;
+                while (control != null)
                 {
-                    var scrollableDocumentView = obj as ScrollableDocumentView;
+                    var scrollableDocumentView = control as ScrollableDocumentView;
                     if (scrollableDocumentView != null)
                     {
                         return scrollableDocumentView;
                     }
-                    obj = OwnerOf(obj);
+                    control = OwnerOf(control);
                 }
                 return null;
             }
