@@ -471,12 +471,12 @@ namespace WorldOutlinerPlugin.WorldOutliner.MVVM.ViewModels
 			else
 			{
 				var newList = new List<EntityViewModel>();
-				var enumerable = Children.Values.OfType<SubLayerEntityViewModel>();
+				var subLayers = Children.Values.OfType<SubLayerEntityViewModel>();
 
-				foreach (var item in enumerable)
+				foreach (var item in subLayers)
 					newList.AddRange(item.GetChildrenItems());
 
-				newList.AddRange(Children.Values.Except(enumerable));
+				newList.AddRange(Children.Values.Except(subLayers));
 
 				return newList;
 			}
