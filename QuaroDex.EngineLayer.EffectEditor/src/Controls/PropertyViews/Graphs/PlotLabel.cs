@@ -151,7 +151,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
                     this.Parent.ViewToLogical(this.Parent.DeviceToView(this.location), out t, out v);
                 }
                 // Time always shows two decimals; value uses the owning control's ValuePrecision.
-                string retString = t.ToString("N" + 2) + " / " + v.ToString("N" + this.Parent.Parent.ValuePrecision);
+                string retString = t.ToString("N" + PlotControl.TimePrecision) + " / " + v.ToString("N" + this.Parent.Parent.ValuePrecision);
                 return retString; 
             }
         }
@@ -202,7 +202,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             get
             {
                 if (this.IsInTime)
-                    return this.KeyFrame.Time.ToString("N" + 2);
+                    return this.KeyFrame.Time.ToString("N" + PlotControl.TimePrecision);
                 else
                     return this.KeyFrame.Value.ToString("N" + this.Parent.Parent.ValuePrecision);
             }

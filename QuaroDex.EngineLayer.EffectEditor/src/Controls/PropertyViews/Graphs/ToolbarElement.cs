@@ -152,7 +152,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             else
             {
                 // Time is always shown with two decimals, e.g. 0.5 becomes "0.50".
-                textBoxX.Text = Parent.SelectedKeyFrame.Time.ToString(string.Format("N{0}", 2));
+                textBoxX.Text = Parent.SelectedKeyFrame.Time.ToString(string.Format("N{0}", PlotControl.TimePrecision));
             }
         }
         /// <summary>
@@ -454,7 +454,7 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews.Graphs
             }
             else
             {
-                textBoxX.Text = Parent.SelectedKeyFrame.Time.ToString(string.Format("N{0}", 2));
+                textBoxX.Text = Parent.SelectedKeyFrame.Time.ToString(string.Format("N{0}", PlotControl.TimePrecision));
                 textBoxY.Text = Parent.SelectedKeyFrame.Value.ToString(string.Format("N{0}", Parent.ValuePrecision));
             }
         }
