@@ -183,27 +183,27 @@ namespace PerforcePlugin
                 return BelraLor.VersionControl.Changelist.InvalidChangelist;
             }
 
-            BelraLor.VersionControl.Changelist v = new BelraLor.VersionControl.Changelist(changelist.Id);
-            v.Description = changelist.Description;
-            v.IsPending = changelist.Pending;
-            v.Client = changelist.ClientId;
-            v.User = changelist.OwnerName;
-            return v;
+            BelraLor.VersionControl.Changelist converted = new BelraLor.VersionControl.Changelist(changelist.Id);
+            converted.Description = changelist.Description;
+            converted.IsPending = changelist.Pending;
+            converted.Client = changelist.ClientId;
+            converted.User = changelist.OwnerName;
+            return converted;
         }
 
         public static List<BelraLor.VersionControl.Changelist> ConvertChangelists(ICollection<Perforce.P4.Changelist> changelists)
         {
-            List<BelraLor.VersionControl.Changelist> v = new List<BelraLor.VersionControl.Changelist>();
+            List<BelraLor.VersionControl.Changelist> converted = new List<BelraLor.VersionControl.Changelist>();
             // A null input gives an empty list; null items inside it become the invalid marker.
             if(changelists == null)
             {
-                return v;
+                return converted;
             }
             foreach (var item in changelists)
             {
-                v.Add(ConvertChangelist(item));
+                converted.Add(ConvertChangelist(item));
             }
-            return v;
+            return converted;
         }
 
         public static BelraLor.VersionControl.FileType ConvertFileType(Perforce.P4.FileType fileType)
