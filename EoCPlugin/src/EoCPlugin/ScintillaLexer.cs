@@ -78,8 +78,8 @@ namespace EoCPlugin
 				m_KeywordSets[index] = new List<string>();
 				// Only a new set gets a copy of style 11. Re-filling an existing set keeps any
 				// colours already set on its style.
-				ScintillaNET.Style style2 = m_Scintilla.Styles[(int) index + 15];
-				m_Scintilla.Styles[11].CopyTo(style2);
+				ScintillaNET.Style keywordStyle = m_Scintilla.Styles[(int) index + 15];
+				m_Scintilla.Styles[11].CopyTo(keywordStyle);
 			}
 
 			if (!m_CaseSensitive)
@@ -89,10 +89,10 @@ namespace EoCPlugin
 				keywords = keywords.ToLower();
 			}
 
-			char[] c = new char[1];
-			c[0] = ' ';
+			char[] separators = new char[1];
+			separators[0] = ' ';
 			// The text is split on single spaces, so two spaces in a row add an empty entry.
-			m_KeywordSets[index].AddRange(keywords.Split(c));
+			m_KeywordSets[index].AddRange(keywords.Split(separators));
 		}
 
 		public void SetKeywords(uint index, List<string> keywords)
@@ -104,20 +104,20 @@ namespace EoCPlugin
 			else
 			{
 				m_KeywordSets[index] = new List<string>();
-				ScintillaNET.Style style2 = m_Scintilla.Styles[(int) index + 15];
-				m_Scintilla.Styles[11].CopyTo(style2);
+				ScintillaNET.Style keywordStyle = m_Scintilla.Styles[(int) index + 15];
+				m_Scintilla.Styles[11].CopyTo(keywordStyle);
 			}
 			
-			foreach (string str in keywords)
+			foreach (string keyword in keywords)
 			{
 				
 				if (m_CaseSensitive)
 				{
-					m_KeywordSets[index].Add(str);
+					m_KeywordSets[index].Add(keyword);
 				}
 				else
 				{
-					m_KeywordSets[index].Add(str.ToLower());
+					m_KeywordSets[index].Add(keyword.ToLower());
 				}
 			}
 		}
@@ -168,18 +168,18 @@ namespace EoCPlugin
 		{
 			m_Scintilla.Styles[11].FontName = "Courier New";
 			m_Scintilla.Styles[11].Size = 10f;
-			ScintillaNET.Style style2 = m_Scintilla.Styles[12];
-			m_Scintilla.Styles[11].CopyTo(style2);
-			ScintillaNET.Style style3 = m_Scintilla.Styles[13];
-			m_Scintilla.Styles[11].CopyTo(style3);
-			ScintillaNET.Style style4 = m_Scintilla.Styles[14];
-			m_Scintilla.Styles[11].CopyTo(style4);
-			Color color = Color.DarkGreen;
-			m_Scintilla.Styles[12].ForeColor = color;
-			Color color2 = Color.FromArgb(150, 0, 0);
-			m_Scintilla.Styles[13].ForeColor = color2;
-			Color color3 = Color.FromArgb(150, 100, 0);
-			m_Scintilla.Styles[14].ForeColor = color3;
+			ScintillaNET.Style commentStyle = m_Scintilla.Styles[12];
+			m_Scintilla.Styles[11].CopyTo(commentStyle);
+			ScintillaNET.Style doubleQuotedStyle = m_Scintilla.Styles[13];
+			m_Scintilla.Styles[11].CopyTo(doubleQuotedStyle);
+			ScintillaNET.Style singleQuotedStyle = m_Scintilla.Styles[14];
+			m_Scintilla.Styles[11].CopyTo(singleQuotedStyle);
+			Color commentColor = Color.DarkGreen;
+			m_Scintilla.Styles[12].ForeColor = commentColor;
+			Color doubleQuotedColor = Color.FromArgb(150, 0, 0);
+			m_Scintilla.Styles[13].ForeColor = doubleQuotedColor;
+			Color singleQuotedColor = Color.FromArgb(150, 100, 0);
+			m_Scintilla.Styles[14].ForeColor = singleQuotedColor;
 			m_LineCommentPrefix = "//";
 			m_StreamCommentPrefix = "/*";
 			m_StreamCommentSuffix = "*/";
@@ -254,23 +254,23 @@ namespace EoCPlugin
 					}
 					else if (Matches(m_StreamCommentPrefix))
 					{
-						uint num2 = (uint) m_StreamCommentPrefix.Length;
-						if (num2 > 0)
+						uint prefixLength = (uint) m_StreamCommentPrefix.Length;
+						if (prefixLength > 0)
 						{
-							((INativeScintilla) m_Scintilla).SetStyling((int) num2, 12);
+							((INativeScintilla) m_Scintilla).SetStyling((int) prefixLength, 12);
 						}
-						m_Index = m_Index + num2;
+						m_Index = m_Index + prefixLength;
 						StyleUntilMatchString(12, m_StreamCommentSuffix);
-						uint num3 = (uint) m_StreamCommentSuffix.Length;
-						if (num3 > 0)
+						uint suffixLength = (uint) m_StreamCommentSuffix.Length;
+						if (suffixLength > 0)
 						{
-							((INativeScintilla) m_Scintilla).SetStyling((int) num3, 12);
+							((INativeScintilla) m_Scintilla).SetStyling((int) suffixLength, 12);
 						}
-						m_Index = m_Index + num3;
+						m_Index = m_Index + suffixLength;
 					}
 					else
 					{
-						uint num4;
+						uint singleQuotedEnd;
 						// The loop repeats while the character before a closing quote is a
 						// backslash. In "a\"b" the quote at offset 3 follows '\', so scanning
 						// continues to offset 5.
@@ -278,15 +278,15 @@ namespace EoCPlugin
 						{
 							((INativeScintilla) m_Scintilla).SetStyling(1, 13);
 							m_Index = m_Index + 1;
-							uint num5;
+							uint doubleQuotedEnd;
 							do
 							{
 								StyleUntilMatchChar(13, "\"");
 								((INativeScintilla) m_Scintilla).SetStyling(1, 13);
-								num5 = m_Index + 1;
-								m_Index = num5;
+								doubleQuotedEnd = m_Index + 1;
+								m_Index = doubleQuotedEnd;
 							}
-							while (num5 <= m_Text.Length && m_Text[(int) num5 - 2] == '\\');
+							while (doubleQuotedEnd <= m_Text.Length && m_Text[(int) doubleQuotedEnd - 2] == '\\');
 						}
 						else if (m_Text[(int) m_Index] == '\'')
 						{
@@ -296,24 +296,24 @@ namespace EoCPlugin
 							{
 								StyleUntilMatchChar(14, "'");
 								((INativeScintilla) m_Scintilla).SetStyling(1, 14);
-								num4 = m_Index + 1;
-								m_Index = num4;
+								singleQuotedEnd = m_Index + 1;
+								m_Index = singleQuotedEnd;
 							}
-							while (num4 <= m_Text.Length && m_Text[(int) num4 - 2] == '\\');
+							while (singleQuotedEnd <= m_Text.Length && m_Text[(int) singleQuotedEnd - 2] == '\\');
 						}
 						else
 						{
 							char c = m_Text[(int) m_Index];
-							Boolean flag;
+							Boolean isWordChar;
 							if (m_WordChars.IndexOf(c) < 0)
 							{
-								flag = false;
+								isWordChar = false;
 							}
 							else
 							{
-								flag = true;
+								isWordChar = true;
 							}
-							if (flag)
+							if (isWordChar)
 							{
 								ColorWord();
 							}
@@ -337,9 +337,9 @@ namespace EoCPlugin
 		{
 			if (((INativeScintilla) m_Scintilla).GetStyleAt((int) m_StartPos - 1) == 12)
 			{
-				int num = m_Scintilla.Text.LastIndexOf(m_StreamCommentPrefix, (int) m_StartPos);
-				int num2 = m_Scintilla.Text.LastIndexOf(m_StreamCommentSuffix, (int) m_StartPos);
-				if ((num > -1 && num2 < (m_StreamCommentPrefix.Length + num)))
+				int lastPrefix = m_Scintilla.Text.LastIndexOf(m_StreamCommentPrefix, (int) m_StartPos);
+				int lastSuffix = m_Scintilla.Text.LastIndexOf(m_StreamCommentSuffix, (int) m_StartPos);
+				if ((lastPrefix > -1 && lastSuffix < (m_StreamCommentPrefix.Length + lastPrefix)))
 				{
 					StyleUntilMatchString(12, m_StreamCommentSuffix);
 					StyleString(12, (uint) m_StreamCommentSuffix.Length);
@@ -383,7 +383,7 @@ namespace EoCPlugin
 		/// </summary>
 		private void StyleUntilMatchChar(uint style, string chars)
 		{
-			uint num;
+			uint length;
 			uint index = m_Index;
 			if (m_Index < m_Text.Length)
 			{
@@ -396,13 +396,13 @@ namespace EoCPlugin
 					}
 				}
 			}
-			uint num2 = m_Index;
-			if (index != num2)
+			uint end = m_Index;
+			if (index != end)
 			{
-				num = num2 - index;
-				if (num > 0)
+				length = end - index;
+				if (length > 0)
 				{
-					((INativeScintilla) m_Scintilla).SetStyling((int) num, (int) style);
+					((INativeScintilla) m_Scintilla).SetStyling((int) length, (int) style);
 				}
 			}
 		}
@@ -412,7 +412,7 @@ namespace EoCPlugin
 		/// </summary>
 		private void StyleUntilMatchString(uint style, string chars)
 		{
-			uint num;
+			uint length;
 			uint index = m_Index;
 			if (m_Index < m_Text.Length)
 			{
@@ -425,34 +425,34 @@ namespace EoCPlugin
 					}
 				}
 			}
-			uint num2 = m_Index;
-			if (index != num2)
+			uint end = m_Index;
+			if (index != end)
 			{
-				num = num2 - index;
-				if (num > 0)
+				length = end - index;
+				if (length > 0)
 				{
-					((INativeScintilla) m_Scintilla).SetStyling((int) num, (int) style);
+					((INativeScintilla) m_Scintilla).SetStyling((int) length, (int) style);
 				}
 			}
 		}
 
-		private Boolean Matches(string str)
+		private Boolean Matches(string delimiter)
 		{
-			int num2;
+			int i;
 			// A null or empty delimiter never matches, so clearing a prefix turns that construct
 			// off.
-			if (string.IsNullOrEmpty(str))
+			if (string.IsNullOrEmpty(delimiter))
 			{
 				return false;
 			}
-			int num = (int) m_Index;
-			for (num2 = 0; num2 < str.Length; num2 = num2 + 1)
+			int textIndex = (int) m_Index;
+			for (i = 0; i < delimiter.Length; i = i + 1)
 			{
-				if ((num >= m_Text.Length) || (m_Text[num] != str[num2]))
+				if ((textIndex >= m_Text.Length) || (m_Text[textIndex] != delimiter[i]))
 				{
 					return false;
 				}
-				num = num + 1;
+				textIndex = textIndex + 1;
 			}
 			return true;
 		}
@@ -471,10 +471,10 @@ namespace EoCPlugin
 					}
 				}
 			}
-			uint num = m_Index - (uint) index;
-			if (num > 0)
+			uint length = m_Index - (uint) index;
+			if (length > 0)
 			{
-				((INativeScintilla) m_Scintilla).SetStyling((int) num, 11);
+				((INativeScintilla) m_Scintilla).SetStyling((int) length, 11);
 			}
 		}
 
@@ -490,16 +490,16 @@ namespace EoCPlugin
 				while (true)
 				{
 					char c = m_Text[(int) index];
-					Boolean flag;
+					Boolean isWordChar;
 					if (m_WordChars.IndexOf(c) < 0)
 					{
-						flag = false;
+						isWordChar = false;
 					}
 					else
 					{
-						flag = true;
+						isWordChar = true;
 					}
-					if (flag == false)
+					if (isWordChar == false)
 					{
 						break;
 					}
@@ -510,8 +510,8 @@ namespace EoCPlugin
 					}
 				}
 			}
-			uint num2 = m_Index;
-			return m_Text.Substring((int) num2, (int) (index - num2));
+			uint start = m_Index;
+			return m_Text.Substring((int) start, (int) (index - start));
 		}
 
 		private void ColorWord()
@@ -524,28 +524,28 @@ namespace EoCPlugin
 
 			// When a word appears in several sets, the style used depends on the dictionary's
 			// enumeration order.
-			foreach (uint num in m_KeywordSets.Keys)
+			foreach (uint setIndex in m_KeywordSets.Keys)
 			{
-				foreach(string str in m_KeywordSets[num])
+				foreach(string keyword in m_KeywordSets[setIndex])
 				{
-					if(str == word)
+					if(keyword == word)
 					{
 						uint length = (uint) word.Length;
 						if (length > 0)
 						{
-							((INativeScintilla) m_Scintilla).SetStyling((int) length, (int) num + (int) 15);
+							((INativeScintilla) m_Scintilla).SetStyling((int) length, (int) setIndex + (int) 15);
 						}
 						m_Index = m_Index + length;
 						return;
 					}
 				}
 			};
-			uint num3 = (uint) word.Length;
-			if (num3 > 0)
+			uint wordLength = (uint) word.Length;
+			if (wordLength > 0)
 			{
-				((INativeScintilla) m_Scintilla).SetStyling((int) num3, 11);
+				((INativeScintilla) m_Scintilla).SetStyling((int) wordLength, 11);
 			}
-			m_Index = m_Index + num3;
+			m_Index = m_Index + wordLength;
 		}
 
 		private Boolean IsWordChar(char c)
@@ -564,12 +564,12 @@ namespace EoCPlugin
 		private void CheckRegions()
 		{
 			int baseFoldLevel = m_BaseFoldLevel;
-			uint num5=0;
-			int num4 = baseFoldLevel;
-			int num = (int) m_Scintilla.Lines.Count;
-			for (num5 = 0; num5 < num; num5 = num5 + 1)
+			uint lineIndex=0;
+			int topFoldLevel = baseFoldLevel;
+			int lineCount = (int) m_Scintilla.Lines.Count;
+			for (lineIndex = 0; lineIndex < lineCount; lineIndex = lineIndex + 1)
 			{
-				Line line = m_Scintilla.Lines[(int) num5];
+				Line line = m_Scintilla.Lines[(int) lineIndex];
 				m_CurrentLine = line;
 				line.IsFoldPoint = false;
 				string text = m_CurrentLine.Text;
@@ -580,8 +580,8 @@ namespace EoCPlugin
 					if (text.StartsWith(keyword))
 					{
 						m_CurrentLine.IsFoldPoint = true;
-						m_CurrentLine.FoldLevel = num4;
-						baseFoldLevel = num4 + 1;
+						m_CurrentLine.FoldLevel = topFoldLevel;
+						baseFoldLevel = topFoldLevel + 1;
 						handled = true;
 						break;
 					}
@@ -597,14 +597,14 @@ namespace EoCPlugin
 						if (text.StartsWith(fold))
 						{
 							m_CurrentLine.IsFoldPoint = true;
-							int num2 = baseFoldLevel - 1;
-							if (num2 <= num4)
+							int siblingLevel = baseFoldLevel - 1;
+							if (siblingLevel <= topFoldLevel)
 							{
 								m_CurrentLine.FoldLevel = baseFoldLevel;
 							}
 							else
 							{
-								baseFoldLevel = num2;
+								baseFoldLevel = siblingLevel;
 								m_CurrentLine.FoldLevel = baseFoldLevel;
 							}
 							baseFoldLevel = baseFoldLevel + 1;
