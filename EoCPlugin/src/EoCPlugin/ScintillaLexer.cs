@@ -89,10 +89,8 @@ namespace EoCPlugin
 				keywords = keywords.ToLower();
 			}
 
-			char[] separators = new char[1];
-			separators[0] = ' ';
 			// The text is split on single spaces, so two spaces in a row add an empty entry.
-			m_KeywordSets[index].AddRange(keywords.Split(separators));
+			m_KeywordSets[index].AddRange(keywords.Split(' '));
 		}
 
 		public void SetKeywords(uint index, List<string> keywords)
@@ -188,9 +186,8 @@ namespace EoCPlugin
 			// '/', '-', '%' and '#' count as word characters, so "a-b" is coloured as one word.
 			m_WordChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz_1234567890-%#/";
 			m_CaseSensitive = true;
-			List<string> m = new List<string>();
-			m_KeywordsToFold = m;
-			m.Add("REACTION");
+			m_KeywordsToFold = new List<string>();
+			m_KeywordsToFold.Add("REACTION");
 			m_KeywordsToFold.Add("SCRIPTFRAME");
 			m_KeywordsToFold.Add("EVENT");
 		}
@@ -270,7 +267,6 @@ namespace EoCPlugin
 					}
 					else
 					{
-						uint singleQuotedEnd;
 						// The loop repeats while the character before a closing quote is a
 						// backslash. In "a\"b" the quote at offset 3 follows '\', so scanning
 						// continues to offset 5.
@@ -278,15 +274,13 @@ namespace EoCPlugin
 						{
 							((INativeScintilla) m_Scintilla).SetStyling(1, 13);
 							m_Index = m_Index + 1;
-							uint doubleQuotedEnd;
 							do
 							{
 								StyleUntilMatchChar(13, "\"");
 								((INativeScintilla) m_Scintilla).SetStyling(1, 13);
-								doubleQuotedEnd = m_Index + 1;
-								m_Index = doubleQuotedEnd;
+								m_Index = m_Index + 1;
 							}
-							while (doubleQuotedEnd <= m_Text.Length && m_Text[(int) doubleQuotedEnd - 2] == '\\');
+							while (m_Index <= m_Text.Length && m_Text[(int) m_Index - 2] == '\\');
 						}
 						else if (m_Text[(int) m_Index] == '\'')
 						{
@@ -296,10 +290,9 @@ namespace EoCPlugin
 							{
 								StyleUntilMatchChar(14, "'");
 								((INativeScintilla) m_Scintilla).SetStyling(1, 14);
-								singleQuotedEnd = m_Index + 1;
-								m_Index = singleQuotedEnd;
+								m_Index = m_Index + 1;
 							}
-							while (singleQuotedEnd <= m_Text.Length && m_Text[(int) singleQuotedEnd - 2] == '\\');
+							while (m_Index <= m_Text.Length && m_Text[(int) m_Index - 2] == '\\');
 						}
 						else
 						{
@@ -349,10 +342,9 @@ namespace EoCPlugin
 
 		private int Read()
 		{
-			uint index = m_Index;
-			if (index < m_Text.Length)
+			if (m_Index < m_Text.Length)
 			{
-				return m_Text[(int) index];
+				return m_Text[(int) m_Index];
 			}
 			return -1;
 		}
@@ -383,7 +375,6 @@ namespace EoCPlugin
 		/// </summary>
 		private void StyleUntilMatchChar(uint style, string chars)
 		{
-			uint length;
 			uint index = m_Index;
 			if (m_Index < m_Text.Length)
 			{
@@ -396,10 +387,9 @@ namespace EoCPlugin
 					}
 				}
 			}
-			uint end = m_Index;
-			if (index != end)
+			if (index != m_Index)
 			{
-				length = end - index;
+				uint length = m_Index - index;
 				if (length > 0)
 				{
 					((INativeScintilla) m_Scintilla).SetStyling((int) length, (int) style);
@@ -412,7 +402,6 @@ namespace EoCPlugin
 		/// </summary>
 		private void StyleUntilMatchString(uint style, string chars)
 		{
-			uint length;
 			uint index = m_Index;
 			if (m_Index < m_Text.Length)
 			{
@@ -425,10 +414,9 @@ namespace EoCPlugin
 					}
 				}
 			}
-			uint end = m_Index;
-			if (index != end)
+			if (index != m_Index)
 			{
-				length = end - index;
+				uint length = m_Index - index;
 				if (length > 0)
 				{
 					((INativeScintilla) m_Scintilla).SetStyling((int) length, (int) style);
@@ -438,7 +426,6 @@ namespace EoCPlugin
 
 		private Boolean Matches(string delimiter)
 		{
-			int i;
 			// A null or empty delimiter never matches, so clearing a prefix turns that construct
 			// off.
 			if (string.IsNullOrEmpty(delimiter))
@@ -446,7 +433,7 @@ namespace EoCPlugin
 				return false;
 			}
 			int textIndex = (int) m_Index;
-			for (i = 0; i < delimiter.Length; i = i + 1)
+			for (int i = 0; i < delimiter.Length; i = i + 1)
 			{
 				if ((textIndex >= m_Text.Length) || (m_Text[textIndex] != delimiter[i]))
 				{
@@ -510,8 +497,7 @@ namespace EoCPlugin
 					}
 				}
 			}
-			uint start = m_Index;
-			return m_Text.Substring((int) start, (int) (index - start));
+			return m_Text.Substring((int) m_Index, (int) (index - m_Index));
 		}
 
 		private void ColorWord()
@@ -564,10 +550,9 @@ namespace EoCPlugin
 		private void CheckRegions()
 		{
 			int baseFoldLevel = m_BaseFoldLevel;
-			uint lineIndex=0;
 			int topFoldLevel = baseFoldLevel;
 			int lineCount = (int) m_Scintilla.Lines.Count;
-			for (lineIndex = 0; lineIndex < lineCount; lineIndex = lineIndex + 1)
+			for (uint lineIndex = 0; lineIndex < lineCount; lineIndex = lineIndex + 1)
 			{
 				Line line = m_Scintilla.Lines[(int) lineIndex];
 				m_CurrentLine = line;
