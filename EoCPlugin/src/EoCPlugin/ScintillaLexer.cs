@@ -446,7 +446,7 @@ namespace EoCPlugin
 
 		private void StyleWhitespaces()
 		{
-			int index = (int) m_Index;
+			uint index = m_Index;
 			if (m_Index < m_Text.Length)
 			{
 				while (char.IsWhiteSpace(m_Text[(int) m_Index]))
@@ -458,7 +458,7 @@ namespace EoCPlugin
 					}
 				}
 			}
-			uint length = m_Index - (uint) index;
+			uint length = m_Index - index;
 			if (length > 0)
 			{
 				((INativeScintilla) m_Scintilla).SetStyling((int) length, 11);
@@ -519,13 +519,13 @@ namespace EoCPlugin
 						uint length = (uint) word.Length;
 						if (length > 0)
 						{
-							((INativeScintilla) m_Scintilla).SetStyling((int) length, (int) setIndex + (int) 15);
+							((INativeScintilla) m_Scintilla).SetStyling((int) length, (int) setIndex + 15);
 						}
 						m_Index = m_Index + length;
 						return;
 					}
 				}
-			};
+			}
 			uint wordLength = (uint) word.Length;
 			if (wordLength > 0)
 			{
@@ -551,7 +551,7 @@ namespace EoCPlugin
 		{
 			int baseFoldLevel = m_BaseFoldLevel;
 			int topFoldLevel = baseFoldLevel;
-			int lineCount = (int) m_Scintilla.Lines.Count;
+			int lineCount = m_Scintilla.Lines.Count;
 			for (uint lineIndex = 0; lineIndex < lineCount; lineIndex = lineIndex + 1)
 			{
 				Line line = m_Scintilla.Lines[(int) lineIndex];
