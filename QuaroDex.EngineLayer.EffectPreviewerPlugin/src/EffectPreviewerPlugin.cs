@@ -215,9 +215,9 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin
 			if ( effectResource != null )
 			{
 				// Only EffectInstanceDocument entries count. One PluginReference is added per such
-				// document.
+				// document that shows the searched resource.
 				IEnumerable<EffectInstanceDocument> effectInstanceDocuments = from document in EffectPreviewerDocumentManager.Instance.Documents
-				                                                              where (document as EffectInstanceDocument) != null
+				                                                              where (document as EffectInstanceDocument)?.EffectResourceInstance == effectResource
 				                                                              select document as EffectInstanceDocument;
 
 				foreach ( EffectInstanceDocument s in effectInstanceDocuments )

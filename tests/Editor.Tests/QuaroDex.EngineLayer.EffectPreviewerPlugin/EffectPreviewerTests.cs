@@ -147,5 +147,38 @@ namespace Editor.Tests
             using (var reopened = new DortaLor.Effect(resource))
                 Assert.Equal(0.5f, reopened.Components.Single().Modules.Single().Attributes.Single().Value);
         }
+
+        [Fact]
+        public void A_reference_search_finds_only_the_instance_documents_of_the_searched_effect()
+        {
+            // Two compiled effects, each a light.
+            foreach (var name in new[] { "Ember", "Spark" })
+            {
+                var source = (EffectDocument)EffectEditorDocumentManager.Instance.NewDocument("lsefx");
+                source.AddComponent(source.VisualEffect.PropertyDefinitionContainer.ComponentDefinition.ComponentFactories["light"], source.VisualEffect.TrackGroups[0].Tracks[0], 0f);
+                source.FileName = Path.Combine(root, name + ".lsefx");
+                Assert.True(source.Save());
+                EffectEditorDocumentManager.Instance.CloseDocument(source);
+                EffectCompiler.Instance.Compile(Path.Combine(root, name + ".lsefx"), Path.Combine(root, name + ".lsfx"));
+                ResourceManager.Instance.AddEffect(Path.Combine(root, name + ".lsfx"), "Effects", false);
+            }
+            ResourceManager.Instance.Load();
+            var effects = ResourceManager.Instance.GetResources().Values.OfType<EffectResource>().ToList();
+            var ember = effects.Single(r => r.Name == "Ember");
+            var spark = effects.Single(r => r.Name == "Spark");
+
+            // Only Ember is open in the previewer.
+            var document = (EffectInstanceDocument)EffectPreviewerDocumentManager.Instance.NewDocument("fxi");
+            document.EffectResourceInstance = ember;
+            var plugins = new PluginService();
+            plugins.AddPlugin(new QuaroDex.EngineLayer.EffectPreviewerPlugin.EffectPreviewerPlugin());
+
+            var references = new System.Collections.Generic.List<IReference>();
+            plugins.FindResourceReferences(spark, ref references);
+            Assert.Empty(references);
+            plugins.FindResourceReferences(ember, ref references);
+            Assert.Single(references);
+        }
+
     }
 }
