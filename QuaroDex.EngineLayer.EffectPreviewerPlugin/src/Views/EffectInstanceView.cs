@@ -88,7 +88,8 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Views
             EffectInstanceDoc.ModifiedStatusChanged += this.EffectInstanceDocOnModifiedStatusChanged;
 
             // Order matters. The timeline is added first and docks to the top, and the dock panel,
-            // added second, fills the remaining area below it.
+            // added second and brought to the front so that it docks last, fills the remaining
+            // area below it.
             InitializeTimeline();
             InitializeDockPanel();
 
@@ -441,6 +442,7 @@ namespace QuaroDex.EngineLayer.EffectPreviewerPlugin.Views
             AutoScaleMode = AutoScaleMode.Font;
             ClientSize = new System.Drawing.Size(694, 456);
             Controls.Add(mainDockPanel);
+            mainDockPanel.BringToFront();
 
             ResumeLayout(false);
         }

@@ -180,5 +180,18 @@ namespace Editor.Tests
             Assert.Single(references);
         }
 
+        [Fact]
+        public void The_timeline_sits_above_the_dock_panel_of_an_instance_view()
+        {
+            var document = (EffectInstanceDocument)EffectPreviewerDocumentManager.Instance.NewDocument("fxi");
+            using (var view = (EffectInstanceView)document.CreateView())
+            {
+                view.PerformLayout();
+                var timeline = view.Controls.OfType<UiLibrary.Controls.Timeline>().Single();
+                var dockPanel = view.Controls.OfType<WeifenLuo.WinFormsUI.Docking.DockPanel>().Single();
+                Assert.Equal(new System.Drawing.Rectangle(0, 0, view.ClientSize.Width, timeline.Height), timeline.Bounds);
+                Assert.Equal(System.Drawing.Rectangle.FromLTRB(0, timeline.Bottom, view.ClientSize.Width, view.ClientSize.Height), dockPanel.Bounds);
+            }
+        }
     }
 }
