@@ -956,15 +956,15 @@ namespace MaterialGenerator
 		#endregion // External Functions
 
 		/// <summary>
-		/// If all four components are X, the value is returned with "x" appended directly and no
-		/// dot. For example, Mask("v", X, X, X, X) gives "vxxxx".
+		/// If no component is set, the value is returned unchanged with no dot. For example,
+		/// Mask("v", X, X, X, X) gives "v.xxxx".
 		/// </summary>
 		public override string Mask(string value, Components c1, Components c2, Components c3, Components c4)
 		{
 			string Result = value;
 
-			// don't add the dot if we're masking on component x in all cases
-			if (c1 != Components.X || c2 != Components.X || c3 != Components.X || c4 != Components.X)
+			// don't add the dot if no component is set
+			if (c1 != Components.None || c2 != Components.None || c3 != Components.None || c4 != Components.None)
 			{
 				Result += ".";
 			}

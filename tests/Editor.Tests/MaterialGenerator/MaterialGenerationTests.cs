@@ -130,5 +130,32 @@ namespace Editor.Tests
                 Assert.Equal(before, after);
             }
         }
+
+        [Fact]
+        public void MetalBroadcastsAComponentWithASwizzle()
+        {
+            using (NodeGraph.NodeGraph graph = new NodeGraph.NodeGraph())
+            {
+                // The colour's red broadcast to four components, then its first three into the
+                // base colour.
+                MaterialNode root = new MaterialNode();
+                ConstantVector3Node color = new ConstantVector3Node { X = 1.0f, Y = 0.5f, Z = 0.25f };
+                ComponentMaskNode broadcast = new ComponentMaskNode { Component1 = Components.X, Component2 = Components.X, Component3 = Components.X, Component4 = Components.X };
+                ComponentMaskNode rgb = new ComponentMaskNode { Component4 = Components.None };
+                graph.AddNode(root);
+                graph.AddNode(color);
+                graph.AddNode(broadcast);
+                graph.AddNode(rgb);
+                Assert.NotNull(graph.Connect(color.Outputs.First(), broadcast.Inputs.First()));
+                Assert.NotNull(graph.Connect(broadcast.Outputs.First(), rgb.Inputs.First()));
+                Assert.NotNull(graph.Connect(rgb.Outputs.First(), root.GetConnector(ConnectorType.Input, "Base Color")));
+
+                MaterialBuildResult result = MaterialBuilder.Build(root, "test", new ShaderCodeGenerator[] { new MetalSLCodeGenerator() });
+
+                Assert.Empty(result.Errors.Select(e => e.ErrorMessage));
+                string metal = result.GetCode(EMaterialGeneratorType.eMatGenType_MSL_MAC, EShaderType.eShaderType_StaticForward);
+                Assert.Contains("float3(1.0f, 0.5f, 0.25f).xxxx;", metal);
+            }
+        }
     }
 }
