@@ -294,24 +294,30 @@ namespace EoCPlugin
 
                 ScriptListEditorDialog showForm = new ScriptListEditorDialog();
                 showForm.SetData(m_List, curList, this);
+                // A cancelled dialog gives the grid back the value it was given and changes no
+                // object.
                 if (showForm.ShowDialog() == DialogResult.OK)
                     curList = showForm.GetData();
+                else
+                    return value;
 
 
                 // When several objects are selected, the grid passes an array. Each MItem or
-                // MCharacter in it is given the result directly, so every selected object ends up
-                // sharing the same MScriptList instance. Objects of any other type are skipped.
+                // MCharacter in it is given its own copy of the result. Objects of any other type
+                // are skipped.
                 if (context.Instance.GetType().IsArray)
                 {
                     object[] instances = context.Instance as object[];
                     foreach (object inst in instances)
                     {
+                        MScriptList ownList = new MScriptList();
+                        ownList.AddRange(curList);
                         // An exact type check is used, so subclasses of MItem or MCharacter are
                         // not updated here.
                         if (inst.GetType() == typeof(MItem))
-                            (inst as MItem).Scripts = curList;
+                            (inst as MItem).Scripts = ownList;
                         else if (inst.GetType() == typeof(MCharacter))
-                            (inst as MCharacter).Scripts = curList;
+                            (inst as MCharacter).Scripts = ownList;
                     }
                 }
 

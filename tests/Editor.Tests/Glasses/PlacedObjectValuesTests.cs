@@ -491,6 +491,33 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void TheScriptsDialogOfSeveralObjects_CancelledLeavesTheirLists_AndOKGivesEachItsOwnList()
+        {
+            MItem sword = Place<MItem>(m_SwordRoot, new Vector3(1, 0, 0)), axe = Place<MItem>(m_SwordRoot, new Vector3(2, 0, 0));
+            MScriptList swordScripts = new MScriptList { MScript.Create(Guid.NewGuid().ToString()) };
+            MScriptList axeScripts = new MScriptList { MScript.Create(Guid.NewGuid().ToString()), MScript.Create(Guid.NewGuid().ToString()) };
+            sword.Scripts = swordScripts;
+            axe.Scripts = axeScripts;
+
+            // The row's "..." button with both selected: their lists differ, so the dialog opens
+            // with none; Cancel, then OK.
+            GridItem row = SideBarRow("Scripts", sword, axe);
+            UITypeEditor editor = (UITypeEditor)row.PropertyDescriptor.GetEditor(typeof(UITypeEditor));
+            object given = row.Value, edited = null;
+            ProjectPluginTests.Answering(dialog => dialog.Controls.OfType<Button>().Single(button => button.Name == "btnCancel").PerformClick(),
+                () => edited = editor.EditValue((ITypeDescriptorContext)row, (IServiceProvider)row, given));
+            Assert.Same(given, edited);
+            Assert.Same(swordScripts, sword.Scripts);
+            Assert.Same(axeScripts, axe.Scripts);
+
+            ProjectPluginTests.Answering(dialog => dialog.Controls.OfType<Button>().Single(button => button.Name == "btnOK").PerformClick(),
+                () => editor.EditValue((ITypeDescriptorContext)row, (IServiceProvider)row, given));
+            Assert.Empty(sword.Scripts);
+            Assert.Empty(axe.Scripts);
+            Assert.NotSame(sword.Scripts, axe.Scripts);
+        }
+
+        [Fact]
         public void ResetChosenOnACategoryRowOfTheSideBar_ChangesNothing()
         {
             MItem sword = Place<MItem>(m_SwordRoot, new Vector3(1, 0, 0));
