@@ -73,7 +73,7 @@ namespace EoCPlugin
 
         public void btn_ToggleGizmos_Click(object sender, EventArgs e)
         {
-            MGizmoManager.Instance.ToggleGizmos(EGizmoType.Grass);
+            MGizmoManager.Instance.ToggleGizmos(EGizmoType.eGizmoType_WallConstruction);
         }
 
         #region Component Designer generated code

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using AlnoTix;
 using DortaLor;
 using EoCPlugin;
@@ -134,6 +136,24 @@ namespace Editor.Tests
             Assert.Equal(new object[] { fence.GUID, "FenceA" }, new object[] { saved.GUID, saved.Name });
             Assert.Equal(new[] { new[] { pieces[0] }, new[] { pieces[2] } }, Walls(saved));
             Assert.Empty(saved.GetIntersections());
+        }
+
+        [Fact]
+        public void TheWallConstructionPanelsGizmoButton_HidesAndShowsTheWallConstructionGizmos()
+        {
+            PlaceFenceAndGate(new[] { new[] { Guid.NewGuid() } }, new[] { Guid.NewGuid() }, 5);
+            // The panel as the plugin's RegisterPanel makes it, and the gizmo button on its toolbar.
+            using (WallConstructionPanel panel = new WallConstructionPanel(MWallManager.Instance, null))
+            {
+                ToolStrip actions = (ToolStrip)typeof(EntityPanel).GetField("toolStripActions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+                ToolStripButton toggle = actions.Items.OfType<ToolStripButton>().Last();
+                bool shown = MGizmoManager.Instance.GizmosVisible(EGizmoType.eGizmoType_WallConstruction);
+                toggle.PerformClick();
+                Assert.Equal(!shown, MGizmoManager.Instance.GizmosVisible(EGizmoType.eGizmoType_WallConstruction));
+                toggle.PerformClick();
+                Assert.Equal(shown, MGizmoManager.Instance.GizmosVisible(EGizmoType.eGizmoType_WallConstruction));
+                SelectionManager.Instance.ObjectsSelected -= panel.OnSelectedWallConstructionChange;
+            }
         }
     }
 }
