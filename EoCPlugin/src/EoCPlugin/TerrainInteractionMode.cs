@@ -84,11 +84,12 @@ namespace EoCPlugin
                 if (s != null)
                 {
                     IInteractionMode curMode = s.CurrentInteractionMode;
-                    // If smoothing is already the current mode, the flag stays false so that
-                    // releasing Shift does not switch to the previous mode.
+                    // If smoothing is already the current mode, the flag is left as it is: false
+                    // when smoothing was picked without Shift, so that releasing Shift does not
+                    // switch to the previous mode, and true while a held Shift repeats its KeyDown
+                    // in the smoothing mode it switched to.
                     if (curMode != null && curMode.Name.Equals("Smooth terrain"))
                     {
-                        s_ShiftSmooth = false;
                     }
                     else
                     {
