@@ -93,10 +93,11 @@ namespace EoCPlugin
                     }
                     else
                     {
-                        // Activating "Smooth terrain" makes it the current mode. The matching
-                        // KeyUp then returns to the mode that was active before it.
+                        // Activating "Smooth terrain" makes it the current mode where there is
+                        // one. Only then does the matching KeyUp return to the mode that was
+                        // active before it.
                         s.Activate("Smooth terrain");
-                        s_ShiftSmooth = true;
+                        s_ShiftSmooth = s.CurrentInteractionMode != curMode;
                     }
                 }
             }
