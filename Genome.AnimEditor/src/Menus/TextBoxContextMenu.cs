@@ -35,10 +35,9 @@ namespace Genome.AnimEditor.Menus
 		{
 			base.OnOpening(e);
 
-			// The whole text is selected first, so the enable checks below see the full text as
-			// the selection.
+			// The box takes the focus and keeps the user's selection, which the enable checks below
+			// read.
 			target.Focus();
-			target.SelectAll();
 
 			undoMenuItem.Enabled = target.CanUndo;
 			// Cut, copy and delete need a non-empty selection.
