@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Journal.JournalEditor.MVVM.ViewModels;
 using Journal.JournalEditor.MVVM.ViewModels.Fields;
 using BelraLor.Attributes;
@@ -7,8 +8,8 @@ namespace Journal.JournalEditor.Compilers.JournalToExcelCompiler.Fields
 {
     using Common;
     /// <summary>
-    /// Writes a quest id and accepts an imported id only if it is a key of the project's quest
-    /// container.
+    /// Writes a quest id and accepts an imported id only if a category of the project's quest
+    /// container holds that quest.
     /// </summary>
     [ModelType(typeof(JournalQuestIdField))]
     public sealed class JournalQuestIdFieldToExcelCompiler : AbstractExcelCompiler
@@ -33,7 +34,7 @@ namespace Journal.JournalEditor.Compilers.JournalToExcelCompiler.Fields
             if ((Model as JournalQuestIdField) is JournalQuestIdField model)
             {
                 // An unknown quest keeps the current id and returns false.
-                if (model.Project.QuestContainer.Model.Items.ContainsKey(compiledValue))
+                if (model.Project.QuestContainer.Model.Items.Values.Any(questCategory => questCategory.Container.Items.ContainsKey(compiledValue)))
                 {
                     model.QuestID = compiledValue;
                     return true;
