@@ -142,7 +142,8 @@ namespace AlnoTix
                 panel = null;
             }
             // Removed by name, which matches the form's Name set in its designer code.
-            panel.RemovePanel("SideBarForm");
+            if (panel != null)
+                panel.RemovePanel("SideBarForm");
 
             // The form is disposed here because, with HideOnClose set, closing it never does.
             if (m_SideBarForm != null)

@@ -221,6 +221,18 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void SideBarService_Stops_WithoutAPanelService()
+        {
+            ServiceManager serviceManager = NewServiceManager();
+            SideBarService sideBar = new SideBarService();
+            serviceManager.AddService(sideBar);
+
+            // No panel service holds its form, as when Start found none.
+            Assert.True(sideBar.Stop());
+            Assert.Null(sideBar.SidebarPanel);
+        }
+
+        [Fact]
         public void CommandService_UndoRedo_AndANewCommandDropsTheRedoHistory()
         {
             ServiceManager serviceManager = NewServiceManager();
