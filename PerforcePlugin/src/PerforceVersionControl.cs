@@ -694,10 +694,10 @@ namespace PerforcePlugin
                 IList<FileSpec> files = null;
                 Changelist changelist = m_Repository.GetChangelist(changelistId);
                 
+                LockAndCheckInit();
+
                 try
                 {
-                    LockAndCheckInit();
-                    
                     if ( changelist != null )
                     {
                         SubmitCmdOptions options = new SubmitCmdOptions(SubmitFilesCmdFlags.None, changelist.Id, null, null,
@@ -725,10 +725,10 @@ namespace PerforcePlugin
             /// Tries to revert all checked out files in a changelist.
             public int RevertChangelist(int changelistId, bool unchangedOnly)
             {
+                LockAndCheckInit();
+
                 try
                 {
-                    LockAndCheckInit();
-
                     int revertedFilesCount = 0;
                     Changelist changelist = m_Repository.GetChangelist(changelistId);
                     if ( changelist != null )

@@ -163,6 +163,7 @@ namespace Editor.Tests
             Assert.False(vc.Initialize());
             Assert.False(vc.IsConnected());
             Assert.Throws<VersionControlException>(() => vc.EditFiles(0, new[] { new Path("x.txt") }, false));
+            Assert.Throws<VersionControlException>(() => vc.RevertChangelist(1, false));
         }
     }
 }
