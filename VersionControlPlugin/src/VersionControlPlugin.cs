@@ -1696,9 +1696,7 @@ namespace VCPlugin
                 }
                 catch (VersionControlException e)
                 {
-                    // This passes retVal, which is still null at this point, not the caught
-                    // exception.
-                    ExceptionHelper.HandleException(retVal, operationName);
+                    ExceptionHelper.HandleException(e, operationName);
                     if (e.IsChangelistError && !tryAgainChangelistActivated)
                     {
                         CLManager.ActivateEditorChangelist();

@@ -253,6 +253,35 @@ namespace Editor.Tests
         }
 
         /// <summary>
+        /// A failed operation is reported with its cause: adding a new file that another
+        /// workspace has open for add exclusively.
+        /// </summary>
+        [Fact]
+        public void AddingAFileAnotherWorkspaceHoldsExclusivelyReportsWhy()
+        {
+            var errors = new List<string>();
+            EventHandler<MessageEventArgs> handler = (sender, e) => { if (e.MessageInstance.messageType == EMessageType.Error) errors.Add(e.MessageInstance.text); };
+            StartPlugin(true);
+            Pump(() => m_Plugin.CLManager.GetActiveChangelistId() > 0);
+            Path level = WriteFile("new.lsx", "v1");
+            using (var other = new PerforcePlugin.PerforceVersionControl(new PerforcePlugin.PerforceConfiguration { m_Uri = m_Depot, m_User = "other", m_Password = "pw", m_WorkSpace = "ws2" }))
+            {
+                Assert.True(other.Initialize());
+                Assert.Single(other.AddFiles(Changelist.s_ChangelistIdDefault, new[] { level }, BelraLor.FileType.File, true));
+                ToolFramework.Instance.MessageService.MessageAdded += handler;
+                try
+                {
+                    Assert.Empty(m_Plugin.AddFiles(new[] { level }, false));
+                }
+                finally
+                {
+                    ToolFramework.Instance.MessageService.MessageAdded -= handler;
+                }
+            }
+            Assert.Contains(errors, m => m.Contains("can't open exclusive file already opened by other@ws2"));
+        }
+
+        /// <summary>
         /// A submitted level loaded: once the state read after the load is known, its object is
         /// locked; the side bar's check out before an edit (SelectionSet.OpenForEdit) opens the
         /// file in the changelist and the object can be edited.
