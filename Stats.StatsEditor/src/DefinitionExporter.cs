@@ -120,8 +120,8 @@ namespace Stats.StatsEditor
                         oldStats.StatObjectDefinition.Id = Guid.Parse("86ee015e-fb80-11e7-8298-1c1b0d7171d6");
                     }
 
-                    // When no definition matches the id, newStats keeps no definition and no
-                    // objects, yet it is still added and later saved over the file.
+                    // When no definition matches the id, the file is not converted and keeps its
+                    // contents.
                     if (this.m_StatsDefinition.Container.Items.TryGetValue(oldStats.StatObjectDefinition.Id, out newDefinition))
                     {
                         newStats.StatObjectDefinition = newDefinition;
@@ -148,10 +148,10 @@ namespace Stats.StatsEditor
                             }
                             newStats.Container.Items.Add(newStatObject.Name, newStatObject);
                         }
-                    }
 
-                    // Add throws if the same path is enumerated twice; keys are full file paths.
-                    convertedStats.Add(filePath, newStats);
+                        // Add throws if the same path is enumerated twice; keys are full file paths.
+                        convertedStats.Add(filePath, newStats);
+                    }
                 }
             }
             return convertedStats;

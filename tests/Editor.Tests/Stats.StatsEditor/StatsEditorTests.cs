@@ -5,6 +5,7 @@ using AlnoTix;
 using MacrosHelper = UiLibrary.MacrosHelper;
 using Stats.StatsDataModel.Preset;
 using Stats.StatsDataModel.Project;
+using Stats.StatsDataModel.Stats.Definitions;
 using Stats.StatsDataModel.Stats.Fields;
 using Stats.StatsDataModel.Stats.Filter.Operator;
 using Stats.StatsEditor;
@@ -57,6 +58,39 @@ namespace Editor.Tests
         private StatObjectFieldViewModel Cell(string stat, string field)
         {
             return new StatObjectFieldViewModel(m_Document, m_Document.Stats.Container.Items[stat].Container.Items[field]);
+        }
+
+        /// <summary>
+        /// The definitions editor's Save and Export (StatsDefinitionDocument) and a project's
+        /// import convert the stats files to the edited definitions with the definition exporter.
+        /// </summary>
+        [Fact]
+        public void ConvertingToDefinitionsWithoutATypeLeavesTheStatsFilesOfThatTypeAsTheyWere()
+        {
+            // The Character type was removed in the definitions editor.
+            var definitions = new StatsDefinition().Load(StatObjectDefinitionManager.Instance.Save().Root);
+            Assert.True(definitions.Container.Items.Remove(Guid.Parse("6a0e3c62-1d1c-4c1e-9e54-5b1b0f5b6a01")));
+            var characters = "<stats stat_object_definition_id=\"6a0e3c62-1d1c-4c1e-9e54-5b1b0f5b6a01\"><stat_objects><stat_object is_substat=\"false\"><fields>" +
+                "<field name=\"Name\" type=\"NameStatObjectFieldDefinition\" value=\"CHR_Guard\" />" +
+                "<field name=\"Level\" type=\"IntegerStatObjectFieldDefinition\" value=\"3\" />" +
+                "</fields></stat_object></stat_objects></stats>";
+            var folder = Path.Combine(Path.GetDirectoryName(m_Fixture.ModsPath), "Converted");
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Characters.stats"), characters);
+                File.WriteAllText(Path.Combine(folder, "Weapons.stats"), StatsProjectFixture.WeaponsXml);
+
+                var exporter = new DefinitionExporter(definitions);
+                exporter.SaveConvertedStats(exporter.GetStatsForNewDefinition(folder));
+
+                Assert.Equal(characters, File.ReadAllText(Path.Combine(folder, "Characters.stats")));
+                Assert.Contains("WPN_Sword_Fire", File.ReadAllText(Path.Combine(folder, "Weapons.stats")));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]
