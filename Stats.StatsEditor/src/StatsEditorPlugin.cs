@@ -308,25 +308,34 @@ namespace Stats.StatsEditor
             // one.
             StatObjectDefinitionManager.Instance.Container = new StatObjectDefinitionContainer();
 
-            // Classic enumerations replace the current ones so the classic definitions and the
-            // project's stats can be read.
-            EnumerationManager.Instance.Load(XDocument.Load(SettingsManager.Instance.EnumerationsClassicPath).Root);
-
-            using (FileStream statObjectDefinitionFile = File.Open(SettingsManager.Instance.StatObjectDefinitionsClassicPath, FileMode.Open, FileAccess.Read))
+            try
             {
-                StatObjectDefinitionManager.Instance.Load(XDocument.Load(statObjectDefinitionFile).Root);
+                // Classic enumerations replace the current ones so the classic definitions and the
+                // project's stats can be read.
+                EnumerationManager.Instance.Load(XDocument.Load(SettingsManager.Instance.EnumerationsClassicPath).Root);
+
+                using (FileStream statObjectDefinitionFile = File.Open(SettingsManager.Instance.StatObjectDefinitionsClassicPath, FileMode.Open, FileAccess.Read))
+                {
+                    StatObjectDefinitionManager.Instance.Load(XDocument.Load(statObjectDefinitionFile).Root);
+                }
+
+                DefinitionExporter myDefinitionExporter = new DefinitionExporter(statsDefinition);
+                // Reads the imported mod's Stats folder with the classic definitions loaded and builds
+                // stats in the new format.
+                var createdStats = myDefinitionExporter.GetStatsForNewDefinition(Path.Combine(args.ProjectEditorModFolder, "Stats"));
+                myDefinitionExporter.SaveConvertedStats(createdStats);
             }
-
-            DefinitionExporter myDefinitionExporter = new DefinitionExporter(statsDefinition);
-            // Reads the imported mod's Stats folder with the classic definitions loaded and builds
-            // stats in the new format.
-            var createdStats = myDefinitionExporter.GetStatsForNewDefinition(Path.Combine(args.ProjectEditorModFolder, "Stats"));
-            myDefinitionExporter.SaveConvertedStats(createdStats);
-
-            // Restore the new-format enumerations and definitions so the editor works on current
-            // data afterwards; an exception during conversion skips this.
-            SettingsManager.Instance.ReloadEnumerations();
-            SettingsManager.Instance.ReloadDefinition();
+            catch (Exception exc)
+            {
+                MessageBox.Show(exc.Message, "[ProjectImport] Error during project import");
+            }
+            finally
+            {
+                // Restore the new-format enumerations and definitions so the editor works on current
+                // data afterwards, also when the conversion failed.
+                SettingsManager.Instance.ReloadEnumerations();
+                SettingsManager.Instance.ReloadDefinition();
+            }
         }
 
         #endregion
