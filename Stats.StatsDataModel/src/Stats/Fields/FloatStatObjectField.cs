@@ -79,6 +79,12 @@ namespace Stats.StatsDataModel.Stats.Fields
 			return xElement;
 		}
 
+		protected override void Clear()
+		{
+			base.Clear();
+			Value = null;
+		}
+
 		protected override bool ShouldBeSaved()
 		{
 			if (!base.ShouldBeSaved())
