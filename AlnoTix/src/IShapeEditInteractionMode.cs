@@ -466,8 +466,8 @@ namespace AlnoTix
 			else if (OverrideCamera != null && e.Button == ControlScheme.SelectButton
 					&& m_CurrentEditAxis != EGizmoAxis.NOAXIS && m_MouseDown )
 			{
-				// The size change is applied before the command is opened, so the first step of a
-				// drag happens before any operation takes its starting state.
+				// The first step of a drag only records its starting point, so the operations
+				// opened below still take the shape's starting state.
 				this.HandleMouseMoveOnAxis(e);
 				if (m_Editing == false)
 				{
