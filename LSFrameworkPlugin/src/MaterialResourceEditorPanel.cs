@@ -171,8 +171,8 @@ namespace DortaLor
 						Guid itemGuid = new Guid(texParam.TextureResourceUUID);
 						TextureResource texResource = ResourceManager.Instance.ResourceBank.GetResource(itemGuid) as TextureResource;
 						// When the referenced texture is not in the resource bank, the row keeps
-						// empty name and UUID cells; applying then writes an empty UUID back to
-						// that parameter.
+						// an empty name cell and the parameter's UUID, so applying keeps that
+						// reference.
 						if (texResource == null)
 						{
 							object[] row;
@@ -180,7 +180,7 @@ namespace DortaLor
 							row[0] = texParam.Enabled;
 							row[1] = texParam.ParameterName;
 							row[2] = "";
-							row[3] = "";
+							row[3] = texParam.TextureResourceUUID;
 							row[4] = "<-";
 
 							dgvTexture2DParameters.Rows.Add(row);

@@ -330,6 +330,22 @@ namespace Editor.Tests
             Assert.Equal(new[] { material.GUID }, dialog.Browser.SelectedObjects.Cast<Resource>().Select(resource => resource.GUID).ToArray());
         }
 
+        [Fact]
+        public void TheMaterialEditorsOk_KeepsATextureThatTheBankDoesNotHold()
+        {
+            MaterialResource rock = (MaterialResource)Imported("RockMaterial");
+            string elsewhere = Guid.NewGuid().ToString();
+            rock.Texture2DParameters.Add(new MaterialTexture2DParameter("Diffuse", "", elsewhere));
+            ResourceDialog dialog = OpenResourcesDialog();
+            dialog.Browser.SelectPackage(m_Package);
+            Open(dialog.Browser, "RockMaterial");
+            MaterialResourceEditorPanel material = Application.OpenForms.OfType<MaterialResourceEditorPanel>().Single();
+            material.Controls.Find("materialNameTextBox", true).Single().Text = "Stone";
+            ((Button)material.Controls.Find("okButton", true).Single()).PerformClick();
+
+            Assert.Equal(elsewhere, rock.Texture2DParameters.Single().TextureResourceUUID);
+        }
+
         private Resource Imported(string name)
         {
             return ResourceManager.Instance.ResourceBank.GetPackage(m_Package).GetResources().Single(resource => resource.Name == name);
