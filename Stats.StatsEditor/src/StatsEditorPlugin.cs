@@ -269,9 +269,10 @@ namespace Stats.StatsEditor
         {
             ShowEditorForm();
 
-            // If ShowEditorForm failed, StatEditorViewModel may still be null and this call
-            // throws.
-            StatEditorViewModel.ShowStat(args.StatsObject);
+            // ShowEditorForm leaves the window null when settings loading or window creation
+            // failed; it has posted the error, and there is no editor to show the stat in.
+            if (StatsEditorWindow != null)
+                StatEditorViewModel.ShowStat(args.StatsObject);
         }
 
         private void ProjectPluginOnProjectCreated(object sender, EventArgs args)
