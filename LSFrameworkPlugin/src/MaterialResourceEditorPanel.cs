@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 
 using AlnoTix;
@@ -361,10 +362,10 @@ namespace DortaLor
 
 			double xResult, yResult, zResult, wResult;
 			bool xPass, yPass, zPass, wPass;
-			xPass = double.TryParse(values[0], out xResult);
-			yPass = double.TryParse(values[1], out yResult);
-			zPass = double.TryParse(values[2], out zResult);
-			wPass = double.TryParse(values[3], out wResult);
+			xPass = double.TryParse(values[0], NumberStyles.Float, CultureInfo.InvariantCulture, out xResult);
+			yPass = double.TryParse(values[1], NumberStyles.Float, CultureInfo.InvariantCulture, out yResult);
+			zPass = double.TryParse(values[2], NumberStyles.Float, CultureInfo.InvariantCulture, out zResult);
+			wPass = double.TryParse(values[3], NumberStyles.Float, CultureInfo.InvariantCulture, out wResult);
 
 			if (xPass && yPass && zPass && wPass)
 			{
@@ -378,10 +379,9 @@ namespace DortaLor
 
 		private string ConvertVector4ToString(Vector4 vector4)
 		{
-			// Uses the current culture's number format. In cultures whose decimal separator is a
-			// comma, "0,5, 1, 0, 1" splits into too many parts and the value cannot be parsed
-			// back.
-			return vector4.X + ", " + vector4.Y + ", " + vector4.Z + ", " + vector4.W;
+			// Uses the invariant number format, so a decimal point never clashes with the commas
+			// that separate the parts, whatever the current culture.
+			return vector4.X.ToString(CultureInfo.InvariantCulture) + ", " + vector4.Y.ToString(CultureInfo.InvariantCulture) + ", " + vector4.Z.ToString(CultureInfo.InvariantCulture) + ", " + vector4.W.ToString(CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>

@@ -346,6 +346,32 @@ namespace Editor.Tests
             Assert.Equal(elsewhere, rock.Texture2DParameters.Single().TextureResourceUUID);
         }
 
+        [Fact]
+        public void TheMaterialEditorsOk_AppliesAFractionalVectorUnderACommaDecimalCulture()
+        {
+            MaterialResource rock = (MaterialResource)Imported("RockMaterial");
+            MaterialVectorParameter tint = new MaterialVectorParameter("Tint", "", new Vector4(0.5f, 1f, 0f, 1f));
+            rock.VectorParameters.Add(tint);
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                ResourceDialog dialog = OpenResourcesDialog();
+                dialog.Browser.SelectPackage(m_Package);
+                Open(dialog.Browser, "RockMaterial");
+                MaterialResourceEditorPanel material = Application.OpenForms.OfType<MaterialResourceEditorPanel>().Single();
+                material.Controls.Find("materialNameTextBox", true).Single().Text = "Stone";
+                ((DataGridView)material.Controls.Find("dgvVectorParameters", true).Single()).Rows[0].Cells["vecOverrideCol"].Value = true;
+                ((Button)material.Controls.Find("okButton", true).Single()).PerformClick();
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.True(tint.Enabled);
+        }
+
         private Resource Imported(string name)
         {
             return ResourceManager.Instance.ResourceBank.GetPackage(m_Package).GetResources().Single(resource => resource.Name == name);
