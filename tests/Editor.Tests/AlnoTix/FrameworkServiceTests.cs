@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using AlnoTix;
 using Xunit;
@@ -382,6 +383,23 @@ namespace Editor.Tests
 
             Assert.Equal(new[] { "Warning careful", "Error broken" }, received);
             Assert.Equal("broken", messageService.GetLastMessage());
+        }
+
+        [Fact]
+        public void InteractionModeOptions_TwoModesWithSelectOptions_EachRowEditsItsOwnMode()
+        {
+            // As the options panel's per-type config control adds each mode's options.
+            var container = new EditorFramework.Config.ViewModel.PerType.ConfigTabPerTypeContainer();
+            SelectOptions select = new SelectOptions(), wall = new SelectOptions();
+            container.AddComponent(select);
+            container.AddComponent(wall);
+
+            var tab = container.Items.First(cfgTab => cfgTab.TabName == "SelectOptions");
+            var wallItems = tab.GetProperties().Cast<System.ComponentModel.PropertyDescriptor>().Last(pd => pd.Name == "Items");
+            wallItems.SetValue(tab.GetPropertyOwner(wallItems), false);
+
+            Assert.False(wall.Items);
+            Assert.True(select.Items);
         }
     }
 }

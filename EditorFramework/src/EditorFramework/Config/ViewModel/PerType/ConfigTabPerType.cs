@@ -44,8 +44,8 @@ namespace EditorFramework.Config.ViewModel.PerType
         #region Methods
 
         /// <summary>
-        /// Every descriptor on this tab belongs to Component, so the owner is the same whatever
-        /// property is asked about.
+        /// A descriptor that carries its own component is owned by it, as on a tab that several
+        /// components share; any other belongs to Component.
         /// </summary>
         public override object GetPropertyOwner(PropertyDescriptor pd)
         {
@@ -55,7 +55,7 @@ namespace EditorFramework.Config.ViewModel.PerType
                 throw new ArgumentException("pd");
             }
 
-            return Component;
+            return (pd as ComponentPropertyDescriptor)?.Component ?? Component;
         }
 
         #endregion Methods

@@ -126,7 +126,8 @@ namespace EditorFramework.Config.ViewModel.PerType
                     if (string.IsNullOrEmpty(tabName))
                     {
                         // A second component of the same type with no TabAttribute reuses the
-                        // existing tab, whose Component stays the first one added.
+                        // existing tab, whose Component stays the first one added; each descriptor
+                        // carries its own component, so the second stays editable.
                         if (!tabPerCategoryDict.TryGetValue(displayName, out ConfigTabBase configTab))
                         {
                             configTab = new ConfigTabPerType
@@ -137,7 +138,7 @@ namespace EditorFramework.Config.ViewModel.PerType
                             tabPerCategoryDict.Add(displayName, configTab);
                         }
 
-                        configTab.Items.Add(new SimplePropertyDescriptor(propertyInfo,
+                        configTab.Items.Add(new ComponentPropertyDescriptor(component, propertyInfo,
                             Attribute.GetCustomAttributes(propertyInfo)));
                     }
                     else
