@@ -1379,11 +1379,11 @@ namespace AlreRio
                                 }
 
                                 clipboardList.Clear();
-
-                                UnlockLayout();
-                                Refresh();
                             }
 						}
+
+                        UnlockLayout();
+                        Refresh();
                     }
                 }
             }

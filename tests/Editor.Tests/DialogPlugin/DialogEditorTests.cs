@@ -856,5 +856,14 @@ namespace Editor.Tests
             Assert.Equal(4, ((EoCPlugin.MPopProperties)saved.GetNodeByUUID(pop.UUID).Properties).PopCount);
             Assert.Equal("Again", FirstText(saved, pasted.OfType<MTaggedAnswerNode>().Single()));
         }
+
+        /// <summary>Ctrl+V with something else than nodes on the clipboard under their name leaves the graph's layout unlocked.</summary>
+        [Fact]
+        public void APasteOfSomethingElseThanNodesLeavesTheLayoutUnlocked()
+        {
+            Clipboard.SetDataObject(new DataObject("NodeSelection", "Greeting"));
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_Graph, new object[] { new KeyEventArgs(Keys.Control | Keys.V) });
+            Assert.Equal(0, (int)typeof(MDialogNodeGraph).GetField("m_LayoutLocked", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_Graph));
+        }
     }
 }
