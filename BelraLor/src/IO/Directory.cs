@@ -25,7 +25,8 @@ namespace BelraLor.IO
 
 		public static void Delete(Path path)
 		{
-			Win32Helper.RemoveDirectory(path.ExtendedPath);
+			if (!Win32Helper.RemoveDirectory(path.ExtendedPath))
+				throw new CEFIO.IOException(string.Format("Folder \"{0}\" could not be deleted", path.StringPath));
 		}
 		
 		public static void Delete(Path fullPath, bool recursive)
@@ -37,6 +38,8 @@ namespace BelraLor.IO
 				// below so the loop stays inside this folder.
 				var searchHandle = Win32Wrapper.FindFirstFileW(Path.GetExtendedPath(Path.Combine(fullPath.StringPath, "*")), out fileData);
 
+				try
+				{
 				if(searchHandle != Win32Wrapper.s_InvalidHandle)
 				{
 					do
@@ -56,12 +59,16 @@ namespace BelraLor.IO
 
 					while(Win32Wrapper.FindNextFileW(searchHandle, out fileData) > 0);
 				}
-
+				}
+				finally
+				{
 				Win32Wrapper.FindClose(searchHandle);				
+				}
 			}
 
-			//remove original directory
-			Win32Wrapper.RemoveDirectoryW(fullPath.ExtendedPath);
+			//remove original directory; it is left when a file or folder in it could not be deleted
+			if (!Win32Wrapper.RemoveDirectoryW(fullPath.ExtendedPath))
+				throw new CEFIO.IOException(string.Format("Folder \"{0}\" could not be deleted", fullPath.StringPath));
 		}
 		
 
