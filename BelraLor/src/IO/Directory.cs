@@ -219,24 +219,9 @@ namespace BelraLor.IO
 					
 					Path subPath = (Path)Path.Combine(path.StringPath, fileData.cFileName);
 					
-					if(fileData.dwFileAttributes.HasAttribute(IODO.FILE_ATTRIBUTE_DIRECTORY))
-					{
-						if(searchOption == IOSO.AllDirectories)
-						{
-							// Only folders that match searchPattern are descended into, so a
-							// pattern that excludes a folder also hides everything below it.
-							foreach (var subDir in Directory.EnumerateDirectories(subPath, searchPattern, searchOption))
-							{
-								yield return subDir;
-							}
-						}
-					}
-					else
-					{
-						continue;
-					}
+					if(!fileData.dwFileAttributes.HasAttribute(IODO.FILE_ATTRIBUTE_DIRECTORY)) continue;
 					
-					// Matching folders come after their subfolders in the output.
+					// Matching folders of this level come before those found in their subfolders.
 					yield return subPath.StringPath;
 				}
 				while(Win32Wrapper.FindNextFileW(searchHandle, out fileData) != 0);
@@ -244,6 +229,33 @@ namespace BelraLor.IO
 				finally
 				{
 					Win32Wrapper.FindClose(searchHandle);
+				}
+			}
+			
+			// With AllDirectories, a second search with "*" walks every subfolder, because
+			// searchPattern may not match the folder names.
+			if(searchOption == IOSO.AllDirectories)
+			{
+				var searchHandle2 = Win32Wrapper.FindFirstFileW(Path.GetExtendedPath(Path.Combine(path.StringPath, "*")), out fileData);
+				if(searchHandle2 == Win32Wrapper.s_InvalidHandle) yield break;
+				try
+				{
+				do
+				{
+					if(fileData.cFileName.StartsWith(".")) continue;
+					
+					if(!fileData.dwFileAttributes.HasAttribute(IODO.FILE_ATTRIBUTE_DIRECTORY)) continue;
+					
+					foreach (var subDir in Directory.EnumerateDirectories((Path)Path.Combine(path.StringPath, fileData.cFileName), searchPattern, searchOption))
+					{
+						yield return subDir;
+					}
+				}
+				while(Win32Wrapper.FindNextFileW(searchHandle2, out fileData) != 0);
+				}
+				finally
+				{
+					Win32Wrapper.FindClose(searchHandle2);
 				}
 			}
 		}

@@ -159,6 +159,7 @@ namespace Editor.Tests
                 Assert.Equal(new[] { "arena.lsx", "level.lsx", "t.lsx" },
                     Directory.GetFiles(levels, "*.lsx", SearchOption.AllDirectories).Select(System.IO.Path.GetFileName).OrderBy(n => n));
                 Assert.Equal(new[] { "Arena" }, Directory.GetDirectories(levels).Select(System.IO.Path.GetFileName));
+                Assert.Equal(new[] { "Terrains" }, Directory.GetDirectories(levels, "Terrains", SearchOption.AllDirectories).Select(System.IO.Path.GetFileName));
                 Assert.Equal(temp.Combine("Levels", "Arena"), Directory.GetParent(temp.Combine("Levels", "Arena", "arena.lsx")).FullName);
 
                 Directory.Delete(levels, true);
