@@ -5,16 +5,13 @@ namespace Genome.DataModel.EventGraph.Links
     /// <summary>
     /// Класс, описывающий исполняемую связь между нодами.
     /// </summary>
-    public sealed class ExecLink : Connection
+    public sealed partial class ExecLink : Link
     {
         #region Методы
 
         #endregion
 
         #region Конструкторы
-
-        public ExecLink(Graph graph) : base(graph)
-        {}
 
         #endregion
     }

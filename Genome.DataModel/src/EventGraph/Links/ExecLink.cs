@@ -8,7 +8,7 @@ namespace Genome.DataModel.EventGraph.Links
     /// Link type for execution flow; Begin and End are re-typed with casts, which throw if the base
     /// link holds some other socket type.
     /// </summary>
-    public class ExecLink : Link
+    public partial class ExecLink : Link
     {
         public new ExecOutputSocket Begin
         {
