@@ -182,8 +182,8 @@ namespace MaterialGenerator
         public override string CreateEarlyDepthStencilTag()
         {
             // This makes depth and stencil tests run before the fragment shader. The layout
-            // qualifier needs GLSL 4.20 or the image load/store extension, while VersionNumber
-            // declares 150.
+            // qualifier needs GLSL 4.20 or the image load/store extension; VersionNumber declares
+            // 150, so Shader.GenerateShaderCode enables the extension after the version line.
             return "layout(early_fragment_tests) in;\n";
         }
 

@@ -127,6 +127,9 @@ namespace MaterialGenerator
 
 			if (isMetalShader)
               shaderCode += "#extension GL_NV_gpu_shader5 : enable\n";
+			// OGL specific: early_fragment_tests (see CreateEarlyDepthStencilTag) is not in GLSL 1.50
+			if (IsPS && earlyDepthStencil && (m_CodeGenerator.GetGeneratorType() & EMaterialGeneratorType.eMatGenType_GLSL_OGL) > 0)
+				shaderCode += "#extension GL_ARB_shader_image_load_store : enable\n";
 
 			// Add include files, if any
 			if (m_Includes.Count > 0) {

@@ -108,6 +108,25 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void GlslEarlyDepthStencilEnablesTheExtensionThatDeclaresIt()
+        {
+            using (NodeGraph.NodeGraph graph = new NodeGraph.NodeGraph())
+            {
+                MaterialNode root = BuildGraph(graph);
+                root.EarlyDepthStencil = true;
+
+                MaterialBuildResult result = MaterialBuilder.Build(root, "test", new ShaderCodeGenerator[] { new GLSLOGLCodeGenerator() });
+
+                Assert.Empty(result.Errors.Select(e => e.ErrorMessage));
+                string glsl = result.GetCode(EMaterialGeneratorType.eMatGenType_GLSL_OGL, EShaderType.eShaderType_StaticForward);
+                string fragment = glsl.Substring(glsl.IndexOf("[Fragment shader]"));
+                Assert.Contains("layout(early_fragment_tests) in;", fragment);
+                // early_fragment_tests is not in GLSL 1.50; its extension goes right after the version
+                Assert.Contains("#version 150\n#extension GL_ARB_shader_image_load_store : enable\n", fragment);
+            }
+        }
+
+        [Fact]
         public void SavedGraphLoadsAndGeneratesTheSameShaders()
         {
             string file = Path.Combine(Path.GetTempPath(), "material-graph-test.lsmg");
