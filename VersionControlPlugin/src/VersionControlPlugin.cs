@@ -181,12 +181,15 @@ namespace VCPlugin
             IVersionControl versionControl = ToolFramework.Instance.BuildVersionControl();
             m_ShowProgress = versionControl.ShowProgress;
 
-            foreach (var vc in m_AllVersionControl)
+            lock (m_AllVersionControl)
             {
-                vc.Dispose();
-            }
+                foreach (var vc in m_AllVersionControl)
+                {
+                    vc.Dispose();
+                }
 
-            m_AllVersionControl.Clear();
+                m_AllVersionControl.Clear();
+            }
             m_VersionControlPool.Clear();
 
             // The completion callback may run off the UI thread, so the changelist and panel work
@@ -206,7 +209,8 @@ namespace VCPlugin
 
             // This backend must be the first entry: AllocVersionControl clones
             // m_AllVersionControl[0].
-            m_AllVersionControl.Add(versionControl);
+            lock (m_AllVersionControl)
+                m_AllVersionControl.Add(versionControl);
             m_VersionControlPool.Add(versionControl);
         }
 
@@ -1840,7 +1844,8 @@ namespace VCPlugin
 
             // m_AllVersionControl[0] is the backend built by Reset, which is always the first
             // entry after Reset runs. The clone copies its settings for the new connection.
-            versionControl = m_AllVersionControl[0].Clone();
+            lock (m_AllVersionControl)
+                versionControl = m_AllVersionControl[0].Clone();
 
             bool initSucceed = false;
             // Up to RetryCount attempts with RetryTimeoutMs between failures: at most 10 × 1000 ms
@@ -1884,7 +1889,8 @@ namespace VCPlugin
 
             // Every newly created backend is tracked so that Reset and Dispose can dispose it. It
             // is not added to the pool here; it joins the pool only when the caller frees it.
-            m_AllVersionControl.Add(versionControl);
+            lock (m_AllVersionControl)
+                m_AllVersionControl.Add(versionControl);
             return versionControl;
         }
 
