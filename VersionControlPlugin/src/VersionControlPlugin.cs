@@ -2005,20 +2005,23 @@ namespace VCPlugin
         #region Workspace health checker functions
 
         /// <summary>
-        /// The pool is read without taking its lock, and backends currently allocated to an
-        /// operation are not considered. A fully busy pool therefore reports no connection.
+        /// The pool is read under its lock, and backends currently allocated to an operation are
+        /// not considered. A fully busy pool therefore reports no connection.
         /// </summary>
         public bool HasEstablishedConnection()
         {
             // A HashSet here would not help, because the pool may hold the same backend reference
             // only once per free.
-            if (m_VersionControlPool.Count > 0)
+            lock (m_VersionControlPool)
             {
-                foreach (IVersionControl vc in m_VersionControlPool)
+                if (m_VersionControlPool.Count > 0)
                 {
-                    if (vc.IsConnected() && !(vc is NullVersionControl))
+                    foreach (IVersionControl vc in m_VersionControlPool)
                     {
-                        return true;
+                        if (vc.IsConnected() && !(vc is NullVersionControl))
+                        {
+                            return true;
+                        }
                     }
                 }
             }
