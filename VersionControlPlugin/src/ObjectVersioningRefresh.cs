@@ -169,11 +169,12 @@ namespace VCPlugin
             Result = new List<AlnoTix.EditableObject>();
             foreach(var obj in validAffectedObjects)
             {
-                // Only objects left NotAvailable are returned, and they are all marked as writable
-                // elsewhere, whatever the status actually was.
+                // Only objects left NotAvailable are returned, and they are marked as writable
+                // elsewhere, unless their file has no status at all (it is in no workspace).
                 if (obj.FileRights == EFileRights.NotAvailable)
                 {
-                    obj.VersionControlStatus = FileStatus.OutSync;
+                    if (obj.VersionControlStatus != FileStatus.Unknown)
+                        obj.VersionControlStatus = FileStatus.OutSync;
                     Result.Add(obj);
                 }
             }

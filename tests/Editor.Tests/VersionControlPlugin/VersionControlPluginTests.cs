@@ -330,6 +330,35 @@ namespace Editor.Tests
         }
 
         /// <summary>
+        /// An object whose file is in neither the workspace nor the depot: refreshed, it cannot be
+        /// edited and its state stays unknown; it is not shown as out of sync.
+        /// </summary>
+        [Fact]
+        public void RefreshingAnObjectWhoseFileIsMissingLeavesItsStateUnknown()
+        {
+            ServiceManager oldServices = UseCheckoutServices();
+            var controller = new EntityController("Missing file objects");
+            try
+            {
+                StartPlugin(true);
+                Pump(() => m_Plugin.CLManager.GetActiveChangelistId() > 0);
+                var entity = new FileEntity(controller, System.IO.Path.Combine(m_Workspace, "missing.lsx"));
+                controller.AddObject(entity, false);
+
+                m_Plugin.RefreshObjects(new List<EditableObject> { entity });
+                Pump(() => entity.FileRights != EFileRights.Unavailable);
+
+                Assert.Equal(EFileRights.NotAvailable, entity.FileRights);
+                Assert.Equal(FileStatus.Unknown, entity.VersionControlStatus);
+            }
+            finally
+            {
+                controller.Clear();
+                ToolFramework.Instance.ServiceManagerInstance = oldServices;
+            }
+        }
+
+        /// <summary>
         /// The framework asks for the plugin by its interface: the selection panel's Open For
         /// Edit..., the side bar's check out before an edit (SelectionSet.OpenForEdit) and the
         /// WinForms side bar's Checkout Current Item (its state read again: EntityController.UpdateP4Status).
