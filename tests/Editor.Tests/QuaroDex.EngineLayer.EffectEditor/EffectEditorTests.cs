@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -7,8 +8,11 @@ using AlnoTix;
 using DortaLor;
 using QuaroDex.DataLayer;
 using QuaroDex.DataLayer.Module;
+using QuaroDex.DataLayer.Platforms;
+using QuaroDex.DataLayer.Property.Data;
 using QuaroDex.EngineLayer.EffectEditor;
 using QuaroDex.EngineLayer.EffectEditor.Controls;
+using QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews;
 using QuaroDex.EngineLayer.EffectEditor.Documents;
 using Xunit;
 using Component = QuaroDex.DataLayer.Component;
@@ -226,6 +230,37 @@ namespace Editor.Tests
                 document.Commands.Undo();
                 Assert.Equal(height, trackGroups.ContentSize.Height);
             }
+        }
+
+        [Fact]
+        public void Escaping_a_float_row_editor_keeps_a_value_with_many_decimals()
+        {
+            var document = NewDocument();
+            var effect = document.VisualEffect;
+            document.AddComponent(Factory(effect, "light"), effect.TrackGroups[0].Tracks[0], 0f);
+            var radius = effect.Components.Single().Modules.Modules.SelectMany(m => m.ModuleAttributes.Values).Single(a => a.Name == "Radius");
+            using (var form = new Form())
+            {
+                var view = (QuaroDex.EngineLayer.EffectEditor.Views.EffectView)document.CreateView();
+                view.TopLevel = false;
+                form.Controls.Add(view);
+                var row = AttributeListItem.CreateItem(Find<AttributeList>(view), radius);
+
+                row.OnClick(Point.Empty);
+                row.Control.Text = "0.0012345";
+                Press(row.Control, Keys.Return);
+                Assert.Equal(0.0012345f, ((FloatPropertyData)radius.Property.GetData(PlatformManager.DefaultPlatform.Id, LodCategory.DefaultLevelOfDetailsId)).Value);
+
+                row.OnClick(Point.Empty);
+                Press(row.Control, Keys.Escape);
+                Assert.Equal(0.0012345f, ((FloatPropertyData)radius.Property.GetData(PlatformManager.DefaultPlatform.Id, LodCategory.DefaultLevelOfDetailsId)).Value);
+            }
+        }
+
+        private static void Press(Control control, Keys key)
+        {
+            var message = System.Windows.Forms.Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+            control.PreProcessControlMessage(ref message);
         }
 
         [Fact]

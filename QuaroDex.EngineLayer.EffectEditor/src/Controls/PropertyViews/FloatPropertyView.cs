@@ -119,9 +119,9 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
                 FloatPropertyData;
 
 
-            // Six decimals keep more precision than the drawn text, so opening and closing the box
-            // without edits leaves the value unchanged, e.g. 0.5 becomes "0.500000".
-            string textValue = ((double) data.Value).ToString("F6", BelraLor.Helpers.GlobalizationHelper.NumberFormatInfo);
+            // The round-trip format parses back to the stored value, so opening and closing the box
+            // without edits leaves the value unchanged, e.g. 0.0012345 stays "0.0012345".
+            string textValue = data.Value.ToString("R", BelraLor.Helpers.GlobalizationHelper.NumberFormatInfo);
 
             this.control = new TextBox
                                {

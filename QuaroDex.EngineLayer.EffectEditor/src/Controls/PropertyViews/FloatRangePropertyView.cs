@@ -153,9 +153,9 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
 		private void CreateTextBox(int index)
 		{
 			FloatRangePropertyData data = this.CurrentModuleAttribute.Property.GetData(PlatformManager.DefaultPlatform.Id, DataLayer.LodCategory.DefaultLevelOfDetailsId) as FloatRangePropertyData;
-			// The editor starts from six fixed decimals, so more precision is visible than in the
-			// drawn "0.00" text.
-			string value = index == 0 ? ((double) data.Lower).ToString("F6", GlobalizationHelper.NumberFormatInfo) : ((double) data.Upper).ToString("F6", GlobalizationHelper.NumberFormatInfo);
+			// The editor starts from the round-trip text, so more precision is visible than in the
+			// drawn "0.00" text and it parses back to the stored value.
+			string value = index == 0 ? data.Lower.ToString("R", GlobalizationHelper.NumberFormatInfo) : data.Upper.ToString("R", GlobalizationHelper.NumberFormatInfo);
 
 			this.control = new System.Windows.Forms.TextBox
 				{

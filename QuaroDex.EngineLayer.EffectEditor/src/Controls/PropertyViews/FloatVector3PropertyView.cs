@@ -205,8 +205,9 @@ namespace QuaroDex.EngineLayer.EffectEditor.Controls.PropertyViews
 		private void CreateTextBox(int index)
 		{
 			Vector3PropertyData data = this.CurrentModuleAttribute.Property.GetData(PlatformManager.DefaultPlatform.Id, DataLayer.LodCategory.DefaultLevelOfDetailsId) as Vector3PropertyData;
-			// The editor starts from six fixed decimals of the clicked axis.
-			string value = index == 0 ? ((double) data.X).ToString("F6", GlobalizationHelper.NumberFormatInfo) : (index == 1 ? ((double) data.Y).ToString("F6", GlobalizationHelper.NumberFormatInfo) : ((double) data.Z).ToString("F6", GlobalizationHelper.NumberFormatInfo));
+			// The editor starts from the round-trip text of the clicked axis, which parses back to
+			// the stored value.
+			string value = index == 0 ? data.X.ToString("R", GlobalizationHelper.NumberFormatInfo) : (index == 1 ? data.Y.ToString("R", GlobalizationHelper.NumberFormatInfo) : data.Z.ToString("R", GlobalizationHelper.NumberFormatInfo));
 
 			this.control = new System.Windows.Forms.TextBox
 				{
