@@ -132,6 +132,9 @@ namespace AlnoTix
 
         public virtual bool Stop()
         {
+            SelectionManager.Instance.ObjectsSelected -= new System.EventHandler<SelectionEventArgs>(SelectManager_ObjectSelected);
+            SelectionManager.Instance.ObjectsDeselected -= new System.EventHandler<SelectionEventArgs>(SelectManager_ObjectDeselected);
+
             PanelService panel = null;
             if (ToolFramework.Instance != null && ToolFramework.Instance.ServiceManagerInstance != null)
             {
