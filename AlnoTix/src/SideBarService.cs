@@ -100,8 +100,8 @@ namespace AlnoTix
 
         public virtual bool Start()
         {
-            // The selection handlers are hooked even if no form is made, and they read the form
-            // without a null check.
+            // The selection handlers are hooked even if no form is made; they then ignore the
+            // selection changes.
             SelectionManager.Instance.ObjectsSelected += new System.EventHandler<SelectionEventArgs>(SelectManager_ObjectSelected);
             SelectionManager.Instance.ObjectsDeselected += new System.EventHandler<SelectionEventArgs>(SelectManager_ObjectDeselected);
 
@@ -386,9 +386,9 @@ namespace AlnoTix
             if (m_SidebarPanel != null && e.UpdateFocus)
                 m_SidebarPanel.SetSelectedObjects(e.Selection);
 
-            // While the form is hidden, disposed or locked, selection changes are ignored;
+            // While the form is missing, hidden, disposed or locked, selection changes are ignored;
             // DockPanel and ShowPanel catch up on the selection.
-            if (m_SideBarForm.Visible == false || m_SideBarForm.IsDisposed == true || m_SideBarForm.SelectedObjectLocked == true)
+            if (m_SideBarForm == null || m_SideBarForm.Visible == false || m_SideBarForm.IsDisposed == true || m_SideBarForm.SelectedObjectLocked == true)
                 return;
 
             // Only events that ask to update focus refresh the grid.
@@ -403,7 +403,7 @@ namespace AlnoTix
             if (m_SidebarPanel != null && e.UpdateFocus)
                 m_SidebarPanel.SetSelectedObjects(SelectionManager.Instance.CurrentSelection);
 
-            if (m_SideBarForm.Visible == false || m_SideBarForm.IsDisposed == true || m_SideBarForm.SelectedObjectLocked == true)
+            if (m_SideBarForm == null || m_SideBarForm.Visible == false || m_SideBarForm.IsDisposed == true || m_SideBarForm.SelectedObjectLocked == true)
                 return;
 
             if (e.UpdateFocus == true)
