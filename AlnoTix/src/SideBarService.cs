@@ -37,10 +37,13 @@ namespace AlnoTix
 
         #region Public methods
         /// <summary>
-        /// Requires Start to have created the form; it is null when no PanelService was found.
+        /// Does nothing without the form that Start creates; it is null when no PanelService was
+        /// found, and after Stop.
         /// </summary>
         public void DockPanel(DockPanel dockPanel, DockState dockState)
         {
+            if (m_SideBarForm == null)
+                return;
             m_SideBarForm.DockPanel = dockPanel;
             m_SideBarForm.DockState = dockState;
             m_SideBarForm.Show();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using AlnoTix;
 using Xunit;
@@ -231,6 +232,18 @@ namespace Editor.Tests
             // No panel service holds its form, as when Start found none.
             Assert.True(sideBar.Stop());
             Assert.Null(sideBar.SidebarPanel);
+        }
+
+        [Fact]
+        public void SideBarService_MenuItem_DoesNothingOnceStopHasDisposedTheForm()
+        {
+            ServiceManager serviceManager = NewServiceManager();
+            SideBarService sideBar = new SideBarService();
+            serviceManager.AddService(sideBar);
+            Assert.True(sideBar.Stop());
+
+            // The View menu's SideBar item (and Ctrl+B) stays after Stop; this is its click handler.
+            typeof(SideBarService).GetMethod("OnMenuItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sideBar, new object[] { null, EventArgs.Empty });
         }
 
         [Fact]
