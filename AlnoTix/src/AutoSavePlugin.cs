@@ -285,8 +285,8 @@ namespace AlnoTix
 
 			// -1 means no slot has been chosen since the last reset. The loop then looks for the
 			// first numbered folder that doesn't exist yet. If folders 0 and 1 exist but 2
-			// doesn't, slot 2 is picked. If every folder up to the count exists, the index reaches
-			// the count and the modulo wraps it back to 0.
+			// doesn't, slot 2 is picked. If every folder up to the count exists, the one written
+			// longest ago is picked.
 			if (m_AutoSavePreviousNumber == -1)
 			{
 				m_AutoSavePreviousNumber++;
@@ -303,6 +303,18 @@ namespace AlnoTix
 					else
 					{
 						break;
+					}
+				}
+
+				if (m_AutoSavePreviousNumber == maxSaveCount)
+				{
+					m_AutoSavePreviousNumber = 0;
+					for (int i = 1; i < maxSaveCount; i++)
+					{
+						if (Directory.GetLastWriteTime(GetFullPath(Path.Combine(GetAutoSavePath(), "" + i))) < Directory.GetLastWriteTime(GetFullPath(Path.Combine(GetAutoSavePath(), "" + m_AutoSavePreviousNumber))))
+						{
+							m_AutoSavePreviousNumber = i;
+						}
 					}
 				}
 			}
@@ -323,6 +335,9 @@ namespace AlnoTix
 			{
 				Directory.CreateDirectory(fullPath);
 			}
+			// Writing into the folder later need not change its time, so it is marked as the
+			// newest slot here.
+			Directory.SetLastWriteTime(fullPath, DateTime.Now);
 
 			m_SubPath = subPath;
 			

@@ -377,6 +377,41 @@ namespace Editor.Tests
         }
 
         [Fact]
+        public void AutoSave_OnEnteringTheGame_WithEverySlotTaken_OverwritesTheOldestSlotInTurn()
+        {
+            ServiceManager serviceManager = NewServiceManager();
+            PluginService pluginService = new PluginService();
+            serviceManager.AddService(pluginService);
+            RecordingPlugin plugin = new RecordingPlugin("a", new List<string>());
+            pluginService.AddPlugin(plugin);
+            pluginService.AddPlugin(new AutoSavePlugin());
+            string root = Path.Combine(Path.GetTempPath(), "autosave-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            ToolFramework.Instance.EditorDataPath = root;
+            ToolFramework.Instance.AutoSaveCount = 2;
+            ToolFramework.Instance.AutoSaveEditorToGame = true;
+            // Both slots hold backups of an earlier run; slot 0 is the newer one.
+            Directory.SetLastWriteTime(Directory.CreateDirectory(root + "0").FullName, DateTime.Now.AddHours(-1));
+            Directory.SetLastWriteTime(Directory.CreateDirectory(root + "1").FullName, DateTime.Now.AddHours(-2));
+            try
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    serviceManager.OnGamePaused(this, EventArgs.Empty);
+                    serviceManager.OnGameUnPaused(this, EventArgs.Empty);
+                }
+
+                Assert.Equal(new[] { "1", "0" }, plugin.AutoSavePaths);
+            }
+            finally
+            {
+                ToolFramework.Instance.AutoSaveEditorToGame = false;
+                ToolFramework.Instance.AutoSaveCount = 0;
+                ToolFramework.Instance.EditorDataPath = string.Empty;
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void PostedMessages_ReachTheFrameworksMessageService()
         {
             ServiceManager serviceManager = NewServiceManager();
