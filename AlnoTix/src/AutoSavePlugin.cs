@@ -308,11 +308,13 @@ namespace AlnoTix
 
 				if (m_AutoSavePreviousNumber == maxSaveCount)
 				{
-					m_AutoSavePreviousNumber = 0;
-					for (int i = 1; i < maxSaveCount; i++)
+					DateTime oldest = DateTime.MaxValue;
+					for (int i = 0; i < maxSaveCount; i++)
 					{
-						if (Directory.GetLastWriteTime(GetFullPath(Path.Combine(GetAutoSavePath(), "" + i))) < Directory.GetLastWriteTime(GetFullPath(Path.Combine(GetAutoSavePath(), "" + m_AutoSavePreviousNumber))))
+						DateTime written = Directory.GetLastWriteTime(GetFullPath(Path.Combine(GetAutoSavePath(), "" + i)));
+						if (written < oldest)
 						{
+							oldest = written;
 							m_AutoSavePreviousNumber = i;
 						}
 					}

@@ -232,30 +232,16 @@ namespace BelraLor.IO
 				}
 			}
 			
-			// With AllDirectories, a second search with "*" walks every subfolder, because
-			// searchPattern may not match the folder names.
+			// With AllDirectories, every subfolder is searched too, because searchPattern may not
+			// match the folder names.
 			if(searchOption == IOSO.AllDirectories)
 			{
-				var searchHandle2 = Win32Wrapper.FindFirstFileW(Path.GetExtendedPath(Path.Combine(path.StringPath, "*")), out fileData);
-				if(searchHandle2 == Win32Wrapper.s_InvalidHandle) yield break;
-				try
+				foreach (var dir in EnumerateDirectories(path, "*"))
 				{
-				do
-				{
-					if(fileData.cFileName.StartsWith(".")) continue;
-					
-					if(!fileData.dwFileAttributes.HasAttribute(IODO.FILE_ATTRIBUTE_DIRECTORY)) continue;
-					
-					foreach (var subDir in Directory.EnumerateDirectories((Path)Path.Combine(path.StringPath, fileData.cFileName), searchPattern, searchOption))
+					foreach (var subDir in EnumerateDirectories((Path)dir, searchPattern, searchOption))
 					{
 						yield return subDir;
 					}
-				}
-				while(Win32Wrapper.FindNextFileW(searchHandle2, out fileData) != 0);
-				}
-				finally
-				{
-					Win32Wrapper.FindClose(searchHandle2);
 				}
 			}
 		}
