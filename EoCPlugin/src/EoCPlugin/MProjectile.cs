@@ -293,7 +293,7 @@ namespace EoCPlugin
             {
                 // The old value is read before the write so the change notice carries the value
                 // being replaced.
-                uint path = (uint)PathOffset;
+                int path = PathOffset;
                 ((GetProjectileTemplate())->PathOffset) = ((float)(value / 100.0));
                 NotifyPropertyChanged("PathOffset", path);
             }
@@ -311,7 +311,7 @@ namespace EoCPlugin
             }
             set
             {
-                uint path = (uint)PathRepeat;
+                int path = PathRepeat;
                 ((GetProjectileTemplate())->PathRepeat) = (value);
                 NotifyPropertyChanged("PathRepeat", path);
             }
